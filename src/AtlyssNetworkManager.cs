@@ -1,0 +1,207 @@
+using System.Collections.Generic;
+using Mirror;
+using UnityEngine;
+
+public class AtlyssNetworkManager : NetworkManager
+{
+	public static AtlyssNetworkManager _current;
+
+	[HideInInspector]
+	public MapInstancingManager _mapInstanceManager;
+
+	[HideInInspector]
+	public ProfileDataSender _profileDataSender;
+
+	[Header("Server Information")]
+	public string _serverName;
+
+	public string _serverPassword;
+
+	public string _sentPassword;
+
+	public string _serverMotd;
+
+	public AtlyssSteamLobbyTag _steamLobbyTag;
+
+	public ServerInfoObject _cachedInfoObject;
+
+	public List<BannedClientParameter> _bannedClientList = new List<BannedClientParameter>();
+
+	public List<BannedClientParameter> _mutedClientList = new List<BannedClientParameter>();
+
+	[Space]
+	public bool _soloMode;
+
+	public bool _serverMode;
+
+	public bool _steamworksMode;
+
+	[Header("Headless Console")]
+	public string _consoleInputBuffer;
+
+	public bool _allowConsoleInput;
+
+	[Header("Network Object Registry")]
+	public NetworkObjectLibrary _networkObjectLibrary;
+
+	/// <summary>
+	/// Assigns the static instance without calling base Awake.
+	/// </summary>
+	public override void Awake()
+	{
+		_current = this;
+	}
+
+	/// <summary>
+	/// Replaces base Update; only the key handling below runs each frame.
+	/// </summary>
+	public override void Update()
+	{
+		Handle_NetworkManagerControl();
+	}
+
+	public void Handle_NetworkManagerControl()
+	{
+		// Hotkeys are ignored in solo mode and while typing: F6 hosts, F9 clears the console, F12
+		// stops the host.
+		if (!_soloMode)
+		{
+			if (Input.GetKeyDown(KeyCode.F6) && !InputField._isTyping)
+			{
+				StartHost();
+				NetConsoleUI._netConsoleUI.Push_TextToUI("You Started a Host Session");
+			}
+			if (Input.GetKeyDown(KeyCode.F9) && !InputField._isTyping)
+			{
+				Clear_ConsoleInit();
+			}
+			if (Input.GetKeyDown(KeyCode.F12) && !InputField._isTyping)
+			{
+				StopHost();
+				NetConsoleUI._netConsoleUI.Push_TextToUI("You stopped the Host!");
+			}
+		}
+	}
+
+	public void Clear_ConsoleInit()
+	{
+		// Resets the header, shows the console's current visibility and empties the line history.
+		NetConsoleUI._netConsoleUI._netConsoleText.text = "";
+		NetConsoleUI._netConsoleUI._netConsoleText.text = "<#8BB6FF>Atlyss Dedicated Server Console</color>... IsActive: " + NetConsoleUI._netConsoleUI._netConsoleGroup.activeSelf;
+		NetConsoleUI._netConsoleUI._consoleTextArray.Clear();
+	}
+
+	public void ProcessInput()
+	{
+		// Commands are matched in lower case; unknown input does nothing.
+		_consoleInputBuffer = _consoleInputBuffer.ToLower();
+		switch (_consoleInputBuffer)
+		{
+		case "1":
+			NetConsoleUI._netConsoleUI.Push_TextToUI("Hello World");
+			break;
+		case "2":
+			NetConsoleUI._netConsoleUI.Push_TextToUI("You have been selected...");
+			break;
+		case "3":
+			NetConsoleUI._netConsoleUI.Push_TextToUI("<#FF77D3>A B A N D O N</color> <#6BD3FF>H O P E</color>");
+			break;
+		case "4":
+			Clear_ConsoleInit();
+			break;
+		case "5":
+			// Toggles console visibility and flips the button label and colour to the opposite
+			// action.
+			if (!NetConsoleUI._netConsoleUI._netConsoleGroup.activeSelf)
+			{
+				NetConsoleUI._netConsoleUI._netConsoleGroup.SetActive(value: true);
+				NetConsoleUI._netConsoleUI._netConsoleBtnText.text = "Hide";
+				NetConsoleUI._netConsoleUI._netConsoleBtnText.color = new Color(1f, 0.459f, 0.459f, 1f);
+			}
+			else
+			{
+				NetConsoleUI._netConsoleUI._netConsoleGroup.SetActive(value: false);
+				NetConsoleUI._netConsoleUI._netConsoleBtnText.text = "Show";
+				NetConsoleUI._netConsoleUI._netConsoleBtnText.color = new Color(0.243f, 1f, 0.61f, 1f);
+			}
+			break;
+		}
+	}
+
+	/// <summary>
+	/// The first call only enters typing mode; input is processed only on a call made while already
+	/// typing.
+	/// </summary>
+	public void Console_GetInput()
+	{
+		if (!InputField._isTyping)
+		{
+			InputField._isTyping = true;
+		}
+		else
+		{
+			ProcessInput();
+		}
+	}
+
+	public override void OnStartServer()
+	{
+		MasterServerTools._current.Start_MasterServerToolHook();
+		// With a Steam manager present, the Steam lobby is started and the headless setup below is
+		// skipped.
+		if (AtlyssSteamManager._current != null)
+		{
+			AtlyssSteamManager._current.Init_SteamLobby();
+			return;
+		}
+		_serverMode = true;
+		if (NetConsoleUI._netConsoleUI != null)
+		{
+			// The transport name is shown only when Steam is initialised.
+			if (SteamManager._initialized)
+			{
+				NetConsoleUI._netConsoleUI._lobbyIDText.text = $"Non-Steamworks Server <color=#6BD3FF>{Transport.active}</color>";
+			}
+			else
+			{
+				NetConsoleUI._netConsoleUI._lobbyIDText.text = "Non-Steamworks Server";
+			}
+		}
+		Clear_ConsoleInit();
+	}
+
+	public override void OnStopServer()
+	{
+		MasterServerTools._current.CloseListener_Wrapper();
+	}
+
+	public override void OnStopClient()
+	{
+		GameConsole._console.Post("shutting down");
+		if (NetConsoleUI._netConsoleUI != null)
+		{
+			NetConsoleUI._netConsoleUI._lobbyIDText.text = "";
+		}
+	}
+
+	public override void OnServerConnect(NetworkConnectionToClient _conn)
+	{
+		NetConsoleUI._netConsoleUI.Push_TextToUI("New Client:" + _conn.connectionId + "...Connected!");
+	}
+
+	public override void OnServerDisconnect(NetworkConnectionToClient _conn)
+	{
+		if (_mapInstanceManager != null)
+		{
+			_mapInstanceManager.Cancel_MapInstanceCache();
+		}
+		// When one connection remains, the lobby listing is refreshed with the current connection
+		// count.
+		if (NetworkServer.connections.Count == 1)
+		{
+			// The name carries the id of the disconnecting connection as a suffix.
+			_steamLobbyTag.Init_ServerListing($"{_serverName}-{_conn.connectionId}", _serverPassword, _sentPassword, _serverMotd, NetworkServer.connections.Count);
+		}
+		NetConsoleUI._netConsoleUI.Push_TextToUI($"Client: {_conn.connectionId} has disconnected!");
+	}
+}

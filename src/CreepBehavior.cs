@@ -1,0 +1,100 @@
+using Mirror;
+using UnityEngine;
+
+public abstract class CreepBehavior : MonoBehaviour
+{
+    [HideInInspector] public Creep _baseCreep;
+    [HideInInspector] public StatusEntity _statusEntity;
+    [HideInInspector] public ScriptableCreep _scriptCreep;
+    public Collider[] _creepTriggerColliders;
+    public CombatCollider[] _creepCombatColliders;
+
+    [Header("General Behavior Params")]
+    public float _resetBehaviorOnSpawnTime;
+    public bool _attackAnimSmoothReset;
+
+    [Space]
+    [Header("Dashing")]
+    [SerializeField] public float _distanceToDash;
+    [SerializeField] public bool _dashIfNearTarget;
+
+    [Header("Projectiles")]
+    [SerializeField] public Transform _projectileAimerPos;
+    [SerializeField] public GameObject[] _setProjectiles;
+
+    /// <summary>
+    /// Server check used to gate per-frame behaviour, so clients never run Behavior_OnUpdate or
+    /// Behavior_OnFixedUpdate.
+    /// </summary>
+    public bool IsBehaviorServer()
+    {
+        if (_baseCreep.isServer)
+        {
+            return true;
+        }
+
+        return false;
+    }
+
+    public virtual void Awake()
+    {
+        _statusEntity = GetComponent<StatusEntity>();
+
+        _baseCreep = GetComponent<Creep>();
+        // Read from the sibling Creep during Awake, so the Creep must already have its scriptable
+        // data assigned by then.
+        _scriptCreep = GetComponent<Creep>()._scriptCreep;
+    }
+    public virtual void Update()
+    {
+        if (IsBehaviorServer())
+        {
+            Behavior_OnUpdate();
+        }
+    }
+
+    public void FixedUpdate()
+    {
+
+        if (IsBehaviorServer())
+        {
+            Behavior_OnFixedUpdate();
+        }
+    }
+
+    public void Play_CreepAttackSound(int _value)
+    {
+    }
+
+    /// <summary>
+    //TIMED BEHAVIOR STATE STUFF
+    /// </summary>
+
+    public abstract void Behavior_OnHurt();
+    public abstract void Behavior_OnFixedUpdate();
+    public abstract void Behavior_OnUpdate();
+    public abstract void Reset_Behavior();
+
+    #region Non Abstract Behavior Functions
+
+    public virtual void Server_Behavior_OnSpawn()
+    {
+        // This function can be overriden to execute specific behavior on the creep
+        // upon spawning in.
+    }
+
+    public void VelocityDash_Forward(float _velocityAmount)
+    {
+        _baseCreep.Command_PArry_AdjustVelocity(transform.forward * _velocityAmount);
+
+        _baseCreep.DisableMovement_ForTime(2.0f);
+        // Both calls run back to back, so the later and longer lock is meant to win; with a zero
+        // spawn time the creep still stays still for 12 seconds.
+        _baseCreep.DisableMovement_ForTime(_resetBehaviorOnSpawnTime + 12f);
+    }
+
+    public void Generate_Projectile(int _index)
+    {
+    }
+    #endregion
+}

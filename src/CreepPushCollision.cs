@@ -1,0 +1,69 @@
+using UnityEngine;
+
+public class CreepPushCollision : MonoBehaviour
+{
+    public Creep _parentCreep;
+    public Collider _physicalCollider;
+
+    [SerializeField]
+    public float _pushJumpBuffer;
+
+    public void Awake()
+    {
+        _physicalCollider = gameObject.GetComponent<MeshCollider>();
+    }
+
+    public void FixedUpdate()
+    {
+        // Push cooldown counts down in seconds; Time.deltaTime gives the fixed step inside
+        // FixedUpdate.
+        if (_pushJumpBuffer > 0)
+        {
+            _pushJumpBuffer -= 1 * Time.deltaTime;
+        }
+    }
+
+    // Checking for collisions with other creeps.
+    // If a creep has loads of creeps hugging up against it, it will push itself to make room for the growing mass.
+    public void Init_CollisionCheck(Collider _collider)
+    {
+        //Nullcheck
+        if (_collider == null) return;
+
+        if (_collider.CompareTag("Creep"))
+        {
+            if (_pushJumpBuffer > 0) return;
+
+            Creep _creep = _collider.GetComponent<Creep>();
+
+            //Some Nullchecks
+            if (_creep == null) return;
+            // A creep never pushes off its own colliders.
+            if (_creep._localNetIdentity == _parentCreep._localNetIdentity) return;
+
+            GameObject _spawnObject = _creep._homeCreepSpawner._dropPointObject;
+
+            // The spawner drop point is moved by 0, 1 or 2 times the offset, in either direction,
+            // and the force is then taken from its negated position, so a multiplier of 0 pushes
+            // toward the point's unchanged position.
+            int _randSide = Random.Range(0, 2);
+            Vector3 _dirVector = gameObject.transform.position - _spawnObject.transform.position;
+            int _v3Increase = Random.Range(0, 3);
+
+            Rigidbody _rb = GetComponentInParent<Rigidbody>();
+
+            switch (_randSide)
+            {
+                case 0: _spawnObject.transform.position += _dirVector * _v3Increase; break;
+                case 1: _spawnObject.transform.position -= _dirVector * _v3Increase; break;
+            }
+
+            _rb.AddForce(-_spawnObject.transform.position, ForceMode.Force);
+            // The shared drop point is moved to world origin afterwards, not back to where it was.
+            _spawnObject.transform.position = Vector3.zero;
+
+            // Two-second cooldown before this creep can push again.
+            _pushJumpBuffer = 2;
+        }
+    }
+}

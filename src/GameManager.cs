@@ -1,0 +1,371 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using DamageNumbersPro;
+using Mirror;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Label and buffer pair edited in the inspector.
+/// </summary>
+[System.Serializable]
+public class LatencyBuffers
+{
+    public string _label;
+    public int _buffer;
+}
+
+/// <summary>
+/// Persistent singleton that caches scriptable data by name and spawns item drops and floating
+/// damage numbers.
+/// </summary>
+public class GameManager : MonoBehaviour
+{
+    public static float GlobalGravity
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        get
+        {
+            // Positive gravity magnitude at 80% of Physics.gravity; for example, -9.81 gives
+            // 7.848.
+            return -1 * (Physics.gravity.y * 0.8f);
+        }
+    }
+    /// <summary>
+    /// Captured once when static fields initialise. Later changes to targetFrameRate, including the
+    /// one in Awake, do not update it.
+    /// </summary>
+    public static readonly float _initialFrameRate = Application.targetFrameRate;
+    public static GameManager _current;
+
+    public StatLogics _statLogics;
+    public MapInstance _loadedHubScene;
+
+    [Space]
+    public LatencyBuffers[] _latencyBuffers;
+
+    /// <summary>
+    /// Every cache is keyed by each asset's _gName.
+    /// </summary>
+    public readonly Dictionary<string, ScriptableItem> _cachedScriptableItems = new Dictionary<string, ScriptableItem>();
+
+    public readonly Dictionary<string, ScriptableCreep> _cachedScriptableCreeps = new Dictionary<string, ScriptableCreep>();
+
+    public readonly Dictionary<string, ScriptableQuest> _cachedScriptableQuests = new Dictionary<string, ScriptableQuest>();
+
+    public readonly Dictionary<string, ScriptablePlayerRace> _cachedScriptableRaces = new Dictionary<string, ScriptablePlayerRace>();
+
+    public readonly Dictionary<string, ScriptableCondition> _cachedScriptableConditions = new Dictionary<string, ScriptableCondition>();
+
+    public readonly Dictionary<string, ScriptableStatModifier> _cachedScriptableStatModifiers = new Dictionary<string, ScriptableStatModifier>();
+
+    public readonly Dictionary<string, ScriptableCombatElement> _cachedScriptableCombatElements = new Dictionary<string, ScriptableCombatElement>();
+
+    public readonly Dictionary<string, ScriptablePlayerBaseClass> _cachedScriptablePlayerClasses = new Dictionary<string, ScriptablePlayerBaseClass>();
+
+    public readonly Dictionary<string, ScriptableSkill> _cachedScriptableSkills = new Dictionary<string, ScriptableSkill>();
+
+    public int _floatTextDirNum;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    // OnValidate -> Called in Inspector when script is fixed in Editor Mode
+    public void OnValidate()
+    {
+        // Assigned in the editor so _current is usable before Awake runs.
+        _current = this;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    // Awake -> Called when object becomes enabled
+    public void Awake()
+    {
+        // Sets the frame target to 60 on every instance, including a duplicate about to be
+        // destroyed.
+        if(Application.targetFrameRate != 60)
+            Application.targetFrameRate = 60;
+
+        // The first instance survives scene loads; any later copy destroys its own object.
+        if (_current == null)
+        {
+            _current = this;
+            DontDestroyOnLoad(gameObject);
+        }
+        else if (_current != this)
+        {
+            Destroy(gameObject);
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    // Start -> Called at start of game
+    public void Start()
+    {
+        // Caches fill first so later lookups work.
+        Cache_ScriptableAssets();
+        Init_ClientCheck();
+        Init_CacheExplorer();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    // Cache_ScriptableAssets -> Once per GM init, save "Scriptable" objects into dictionary
+    public void Cache_ScriptableAssets()
+    {
+        // Dictionary.Add throws on a duplicate _gName. That would stop this method, and the lists
+        // after it would stay uncached, so names must be unique within each kind.
+        for (int i = 0; i < _statLogics._equipment._cachedItems.Length; i++)
+            _cachedScriptableItems.Add(_statLogics._equipment._cachedItems[i]._gName, _statLogics._equipment._cachedItems[i]);
+
+        for (int i = 0; i < _statLogics._cachedCreeps.Length; i++)
+            _cachedScriptableCreeps.Add(_statLogics._cachedCreeps[i]._gName, _statLogics._cachedCreeps[i]);
+
+        for (int i = 0; i < _statLogics._cachedConditions.Length; i++)
+            _cachedScriptableConditions.Add(_statLogics._cachedConditions[i]._gName, _statLogics._cachedConditions[i]);
+
+        for (int i = 0; i < _statLogics._cachedStatModifiers.Length; i++)
+            _cachedScriptableStatModifiers.Add(_statLogics._cachedStatModifiers[i]._gName, _statLogics._cachedStatModifiers[i]);
+
+        // The class cache is filled from _cachedFactions.
+        for (int i = 0; i < _statLogics._cachedFactions.Length; i++)
+            _cachedScriptablePlayerClasses.Add(_statLogics._cachedFactions[i]._gName, _statLogics._cachedFactions[i]);
+
+        for (int i = 0; i < _statLogics.cachedObjectSkills.Length; i++)
+        {
+            _cachedScriptableSkills.Add(_statLogics.cachedObjectSkills[i]._gName, _statLogics.cachedObjectSkills[i]);
+        }
+
+        for (int i = 0; i < _statLogics._cachedRaces.Length; i++)
+        {
+            _cachedScriptableRaces.Add(_statLogics._cachedRaces[i]._gName, _statLogics._cachedRaces[i]);
+        }
+        for (int i = 0; i < _statLogics._elementalTypes.Length; i++)
+        {
+            _cachedScriptableCombatElements.Add(_statLogics._elementalTypes[i]._gName, _statLogics._elementalTypes[i]);
+        }
+
+        for (int i = 0; i < _statLogics.cachedQuests.Length; i++)
+        {
+            _cachedScriptableQuests.Add(_statLogics.cachedQuests[i]._gName, _statLogics.cachedQuests[i]);
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    // Init_ClientCheck -> This is primarily used to have some client properties function
+    public void Init_ClientCheck()
+    {
+        // Stance starts on and every notification and damage display starts off.
+        GlobalVariables._stance = true;
+
+        GlobalVariables._enableChatNotification = false;
+        GlobalVariables._enableDamage = false;
+        GlobalVariables._enableHitIndicator = false;
+
+        GlobalVariables._enableActionBarNotif = false;
+        GlobalVariables._enableCombatNotif = false;
+        GlobalVariables._enableExpNotif = false;
+        GlobalVariables._enableItemNotif = false;
+        GlobalVariables._enableLootNotif = false;
+        GlobalVariables._enableMissedAttackNotif = false;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    // Init_CacheExplorer -> This is prefered as it reduces overhead from needing to do a Look-up instance call
+    public void Init_CacheExplorer()
+    {
+        // If camera does not exist, you won't be able to call camera functions from properties. Throws error if not assigned in scene
+        try
+        {
+            if (Camera.main != null)
+            {
+                GlobalVariables._mainCamTransform = Camera.main.transform;
+                // Shadow settings are applied only when a main camera exists.
+                QualitySettings.shadows = GlobalVariables._shadowSetting;
+                QualitySettings.shadowResolution = GlobalVariables._shadowResSetting;
+            }
+            else
+            {
+                Debug.LogWarning("GM doesn't exist in scene. Make sure to have a GM Object with GM script.");
+            }
+        }
+        catch
+        {
+            Debug.LogWarning("GM doesn't exist in scene. Make sure to have a GM Object with GM script.");
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    // Update -> Called once per client update
+    public void Update()
+    {
+
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public Vector3 CameraRelativeFlatten(Vector3 input, Vector3 localUp)
+    {
+        // Camera.main must exist here; it is not checked.
+        Vector3 forward = Camera.main.transform.forward;
+
+        // The result is clamped to length 1. For example, input (1,0,1) with a perpendicular unit
+        // forward and right gives about 1.41 before clamping.
+        Vector3 cameraFlatten = forward.normalized * input.z + Camera.main.transform.right * input.x;
+        if (cameraFlatten.magnitude > 1)
+        {
+            cameraFlatten.Normalize();
+        }
+
+        // Align it to the current global up
+        Quaternion up2 = Quaternion.FromToRotation(Vector3.up, localUp);
+
+        // Rotating from world up to localUp tilts the result onto that plane.
+        return up2 * cameraFlatten;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Shuffle_List<T>(List<T> inputList)
+    {
+        // Each index swaps with a random index in [i, Count), since the int overload of
+        // Random.Range excludes the maximum. Empty or single-item lists are unchanged.
+        for (int i = 0; i < inputList.Count; i++)
+        {
+            T temp = inputList[i];
+            int randomIndex = Random.Range(i, inputList.Count);
+            inputList[i] = inputList[randomIndex];
+            inputList[randomIndex] = temp;
+        }
+    }   
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public ScriptableItem LocateItem(string _requestedItemName)
+    {
+        // locate object Scriptable Item through dictionary call
+        return _cachedScriptableItems[_requestedItemName];
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ServerCallback]
+    public void Server_SpawnNetItemObject(GameObject _parentObject, ItemData _itemData,
+        NetworkIdentity _taggedID, Vector3 _position, int _currencyAmount, Scene _scene)
+    {
+        if (!_parentObject)
+        {
+            // The warning reads _itemData._scrObj, so _itemData must be set even when the prefab
+            // is missing.
+            Debug.LogWarning("ItemData - " + _itemData._scrObj._gName + ", item object failed to create");
+            return;
+        }
+        var baseItem = Instantiate(_parentObject.gameObject, _position, Quaternion.identity);
+        baseItem.name = _parentObject.name;
+        baseItem.GetComponent<Interactable>()._taggedID = _taggedID;
+        // set gold bag with currency amount collected from creep
+        if (baseItem.GetComponent<Interactable>()._coinAmount != default(int))
+            baseItem.GetComponent<Interactable>()._coinAmount = _currencyAmount;
+        // Spawned to clients before being moved into the target scene.
+        NetworkServer.Spawn(baseItem);
+        SceneManager.MoveGameObjectToScene(baseItem.gameObject, _scene);
+        baseItem.GetComponent<Interactable>()._openInteractableImmediately = true;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Client_SpawnLocalItemObject(ItemData _itemData,
+    NetworkIdentity _taggedID, Vector3 _position, int _currencyAmount, Transform _parentTransform, bool _disableDestroyTimer)
+    {
+        if (!_itemData._scrObj._itemPrefab)
+        {
+            Debug.LogWarning("ItemData - " + _itemData._scrObj._gName + ", item object failed to create");
+            return;
+        }
+            
+        var baseItem = Instantiate(_itemData._scrObj._itemPrefab, _position, Quaternion.identity);
+        baseItem.name = _itemData._scrObj._itemPrefab.name;
+        // With a parent, the item follows it; otherwise it goes into the active scene. This object
+        // is local and not network-spawned.
+        if (_parentTransform != null)
+        {
+            baseItem.transform.SetParent(_parentTransform);
+        }
+        else
+        {
+            SceneManager.MoveGameObjectToScene(baseItem.gameObject, SceneManager.GetActiveScene());
+        }    
+        baseItem.GetComponent<Interactable>()._taggedID = _taggedID;
+        baseItem.GetComponent<Interactable>()._disableDestroyTimer = _disableDestroyTimer;
+        // set gold bag with currency amount collected from creep
+        if (baseItem.GetComponent<Interactable>()._coinAmount != default(int))
+            baseItem.GetComponent<Interactable>()._coinAmount = _currencyAmount;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public ScriptableCreep LocateCreep(string _requestedCreepName)
+    {
+        // locate object Scriptable Item through dictionary call
+        return _cachedScriptableCreeps[_requestedCreepName];
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public ScriptableCondition LocateCondition(string _requestedConditionName)
+    {
+        return _cachedScriptableConditions[_requestedConditionName];
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public ScriptableStatModifier LocateStatModifier(string _requestedStatModifierName)
+    {
+        return _cachedScriptableStatModifiers[_requestedStatModifierName];
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public ScriptablePlayerRace LocateRace(string _requestedRaceName)
+    {
+        return _cachedScriptableRaces[_requestedRaceName];
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public ScriptableCombatElement LocateCombatElement(string _requestedCombatElement)
+    {
+        return _cachedScriptableCombatElements[_requestedCombatElement];
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public ScriptablePlayerBaseClass LocateClass(string _requestedClassName)
+    {
+        return _cachedScriptablePlayerClasses[_requestedClassName];
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public ScriptableSkill LocateSkill(string _requestedSkillName)
+    {
+        return _cachedScriptableSkills[_requestedSkillName];
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public ScriptableQuest LocateQuest(string _requestedQuestName)
+    {
+        return _cachedScriptableQuests[_requestedQuestName];
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public FloatingValue Spawn_FloatingText(int _value, NetworkIdentity _netID,
+        FloatTextColor _gradientIndex, float _scale, float _speed)
+    {
+        // Fixed hierarchy path: child 10, then its child 2. Reordering those children in the
+        // prefab breaks this.
+        FloatingValue _FVObj = _netID.transform.GetChild(10).GetChild(2).GetComponent<ExplicitAPI.SpawnCustomDamageNumbers>().Spawn(_value);
+        _FVObj.gradientIndex = _gradientIndex;
+        _FVObj.scale = _scale;
+
+        FloatingRoot _localPlayerFVRoot = _netID.transform.GetChild(10).GetChild(2).GetComponent<FloatingRoot>();
+        // _xDir needs at least 16 entries, because index 15 is written here before the wrap.
+        _localPlayerFVRoot._xDir[_floatTextDirNum] = true;
+        // After the wrap, counter values 0–7 mark true and 8–14 mark false. The pattern repeats
+        // every 15 spawns across all targets.
+        if (_floatTextDirNum == 15) _floatTextDirNum = 0;
+        if (_floatTextDirNum < 8)
+            _localPlayerFVRoot._xDir[_floatTextDirNum] = true;
+        else
+            _localPlayerFVRoot._xDir[_floatTextDirNum] = false;
+
+        _floatTextDirNum++;
+
+        return _FVObj;
+    }
+}

@@ -1,0 +1,19 @@
+using Mirror;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class HC_InstanceListEntry : ListDataEntry
+{
+    [Header("Host Console Instance List Entry")]
+    public NetworkIdentity _netId = null;
+    public MapInstance _mapInstance = null;
+    public PatternInstanceManager _patternInstance = null;
+
+    public void Apply_MapInstanceData() {
+        int _instancesOpen = (_netId.gameObject.GetComponentInChildren<DungeonPattern>() != null) ? _netId.gameObject.GetComponentInChildren<DungeonPattern>()._entityCount : 0;
+
+        _entryLiteral.text = (_mapInstance != null) ? _mapInstance._sceneNameLiteral : _patternInstance._name;
+        _entryIntegerValue.text = (_instancesOpen >= 1) ? _instancesOpen.ToString() : "";
+        Apply_EntryExtra(_mapInstance ? $"Scene {_mapInstance._sceneName}" : _patternInstance ? $"Controller {_netId.gameObject.name}" : "\n");
+    }
+}

@@ -1,0 +1,238 @@
+using UnityEngine;
+using System.IO;
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// Singleton holding key bindings and per-frame axis values; the key fields are filled by
+/// InputProfile_SetDefaults, while the saved profile goes to _inputProfile.
+/// </summary>
+public class InputControlManager : MonoBehaviour
+{
+    /// <summary>
+    /// Set in Awake, so other scripts may read it from their own Start onward; the last instance to
+    /// wake wins.
+    /// </summary>
+    public static InputControlManager current;
+
+    [Header("Input Control Management")]
+    [SerializeField] public string dataPath;
+    public GamepadType _setGamepadType = GamepadType.Xbox;
+    public GamepadInfo _setGamepadInfo;
+    [Space]
+    public ControlInputProfile _inputProfile;
+
+    [Header("Movement Inputs")]
+    public KeyCode _up;
+    public KeyCode _down;
+    public KeyCode _left;
+    public KeyCode _right;
+    public KeyCode _jump;
+    public KeyCode _dash;
+    public KeyCode _lockDirection;
+    public bool isLockDirectionToggled = false;
+
+    [Header("Action Inputs")]
+    public KeyCode _attack;
+    public KeyCode _chargeAttack;
+    public KeyCode _block;
+    public KeyCode _target;
+    public KeyCode _interact;
+    public KeyCode _flagPvp;
+    public KeyCode _resetCamera;
+    public KeyCode actionBar_0;
+    public KeyCode actionBar_1;
+    public KeyCode actionBar_2;
+    public KeyCode actionBar_3;
+    public KeyCode actionBar_4;
+    public KeyCode actionBar_5;
+    public KeyCode _recall;
+    public KeyCode _quickSwapWeapon;
+    public KeyCode _sheatheWeapon;
+    public KeyCode _sit;
+    public KeyCode gamepad_InitActionbar;
+    public bool isGamePad_Actionbar = false;
+
+    [Header("Items")]
+    public KeyCode _consumableSlot_0;
+    public KeyCode _consumableSlot_1;
+    public KeyCode _consumableSlot_2;
+    public KeyCode _consumableSlot_3;
+    public KeyCode _consumableSlot_4;
+
+    [Header("UI")]
+    public KeyCode _tabMenu;
+    public KeyCode _lexiconHotkey;
+    public KeyCode _itemMenuHotkey;
+    public KeyCode _statMenuHotkey;
+    public KeyCode _skillMenuHotkey;
+    public KeyCode _questMenuHotkey;
+    public KeyCode _whoMenuHotkey;
+    public KeyCode _hideUI;
+    public KeyCode _hostConsole;
+    
+    [Header("Input Axis")]
+    public float horiz_input;
+    public float vert_input;
+    public bool _invert_HorizInput;
+    public bool _invert_VertInput;
+    [Space]
+    public float altAxis_Sensitivity = 0;
+    public float _analogAltAxisModifier = 50; // target strafe
+    public float altHoriz_input;
+    public float altVert_input;   
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Awake()
+    {
+        current = this;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Start()
+    {
+        // Rebuilt in Start, so any value set in the inspector is replaced before the file is read
+        // or written.
+        dataPath = Application.dataPath + "/StreamingAssets/InputControl_Data/";
+
+        // --- load preferences
+        LoadInputData();
+
+        // --- write preferences back to file
+        SaveInputData();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ContextMenu("Reset Input Profile")]
+    public void InputProfile_NewProfile()
+    {
+        _inputProfile = new ControlInputProfile();
+
+        // Only the KeyCode fields get defaults; the new ControlInputProfile keeps its own
+        // constructor values.
+        InputProfile_SetDefaults();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void InputProfile_SetDefaults()
+    {
+        // --- Movement
+        _up = KeyCode.W;
+        _down = KeyCode.S;
+        _left = KeyCode.A;
+        _right = KeyCode.D;
+        _jump = KeyCode.Space;
+        _dash = KeyCode.LeftShift;
+        _lockDirection = KeyCode.BackQuote;
+
+        // --- Action
+        _attack = KeyCode.Mouse0;
+        _chargeAttack = KeyCode.Mouse1;
+        _block = KeyCode.BackQuote;
+        _target = KeyCode.Mouse2;
+        _interact = KeyCode.F;
+        _flagPvp = KeyCode.C;
+        _resetCamera = KeyCode.Mouse2;
+        actionBar_0 = KeyCode.Alpha1;
+        actionBar_1 = KeyCode.Alpha2;
+        actionBar_2 = KeyCode.Alpha3;
+        actionBar_3 = KeyCode.Alpha4;
+        actionBar_4 = KeyCode.Alpha5;
+        actionBar_5 = KeyCode.Alpha6;
+        _recall = KeyCode.R;
+        _quickSwapWeapon = KeyCode.B;
+        _sheatheWeapon = KeyCode.N;
+        _sit = KeyCode.T;
+        gamepad_InitActionbar = KeyCode.JoystickButton9; // L3
+        isGamePad_Actionbar = false;
+
+        // --- Item
+        _consumableSlot_0 = KeyCode.Y;
+        _consumableSlot_1 = KeyCode.X;
+        _consumableSlot_2 = KeyCode.Z;
+        _consumableSlot_3 = KeyCode.H;
+        _consumableSlot_4 = KeyCode.J;
+
+        // --- UI
+        _tabMenu = KeyCode.Tab;
+        _lexiconHotkey = KeyCode.U;
+        _itemMenuHotkey = KeyCode.I;
+        _statMenuHotkey = KeyCode.O;
+        _skillMenuHotkey = KeyCode.K;
+        _questMenuHotkey = KeyCode.L;
+        _whoMenuHotkey = KeyCode.P;
+        _hideUI = KeyCode.BackQuote;
+        _hostConsole = KeyCode.F4;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SaveInputData()
+    {
+        // The return value is discarded, so this call has no effect on what is saved.
+        Convert_KeyCodeName("0");
+
+        // create path to port Json files / if folder does not exist 
+        if (!Directory.Exists(dataPath))
+        {
+            Directory.CreateDirectory(dataPath);
+            Debug.Log("data directory created...");
+        }
+
+        // --- create json object
+        string _inputData_json = JsonUtility.ToJson(_inputProfile);
+
+        // --- open settings file / overwrite existing settings
+        StreamWriter saveFile = new StreamWriter(dataPath + "InputControlSettings.json");
+
+        // --- write code
+        saveFile.WriteLine(_inputData_json);
+
+        // --- close file connection to JsonFile
+        saveFile.Close();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void LoadInputData()
+    {
+        // Built separately from dataPath, so the load and save paths only agree while both use the
+        // same folder and file name.
+        string filePath = Application.dataPath + "/StreamingAssets/InputControl_Data/InputControlSettings.json";
+
+        // --- confirm file exist and extract latest game data
+        if (File.Exists(filePath))
+        {
+            string myLoadedData = File.ReadAllText(filePath);
+
+            // --- convert .json file data back to main data struct format
+            ControlInputProfile _loadedInputProfile = JsonUtility.FromJson<ControlInputProfile>(myLoadedData);
+            // The loaded profile replaces the current one wholesale; the KeyCode fields are not
+            // touched here.
+            _inputProfile = _loadedInputProfile;
+        }
+        else
+            Debug.Log("Input File does not exist");
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Update()
+    {
+        // --- set axis / 2d
+        horiz_input = Input.GetAxis("Horizontal");
+        // These values are written before the inversion below, so other readers see an inverted
+        // vertical axis after this frame's Update.
+        vert_input = Input.GetAxis("Vertical");
+       
+        // locking camera (alt axis) to targeted target
+        if (_invert_HorizInput)
+            altHoriz_input = horiz_input * altAxis_Sensitivity;
+        else
+            altHoriz_input = horiz_input * -1 * altAxis_Sensitivity;
+
+        if (_invert_VertInput) vert_input *= -1;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public string Convert_KeyCodeName(string _string)
+    {
+        return null;
+    }
+}

@@ -1,0 +1,1015 @@
+using System.Collections.Generic;
+using UnityEngine;
+using TMPro;
+using UnityEngine.UI;
+using System.Linq;
+using System.Linq.Expressions;
+using Mirror;
+
+
+// Item Menu Cell - Runtime Building Class, Function Driver
+public class ItemMenuCell : TabMenuCell
+{
+	// Item Cell Vars
+	[Header("Item Cell")]
+	public GameObject _itemCellBackdrop;
+	public MenuElement _itemCell_quantityPromptElement;
+	[SerializeField] public InputField _itemCell_quantityDropInputField;	
+	[SerializeField] public Button _applyQuantityButton;
+	[SerializeField] public Button _cancelQuantityButton;
+	[SerializeField] public Button _subQuantityButton;
+  [SerializeField] public Button _addQuantityButton;
+
+	// Currency Display Vars
+	[Header("Currency Display")]
+	[SerializeField] public Text _currencyNameTag;
+	[SerializeField] public Text _currencyDisplayCounter;
+	
+	// Illusion Stone Vars
+	[Space]
+	[SerializeField] public MenuElement _illusionStoneCounterElement;
+	[SerializeField] public Text _illusionStoneCounter;
+	public int _currentIllusionStones;
+
+	// Equip Cell Vars
+	[Header("Equip Cell")]
+	[SerializeField] public Text _equipTabHeader;
+	[SerializeField] public EquipUISlot[] _equipSlots;
+  [SerializeField] public GameObject _mainWeaponHighlight;
+	[SerializeField] public GameObject _altWeaponHighlight;
+	[SerializeField] public Toggle _hideHelmToggle;
+	[SerializeField] public Toggle _hideCapeToggle;
+	[SerializeField] public Toggle _hideChestToggle;
+	[SerializeField] public Toggle _hideLeggingsToggle;
+	[SerializeField] public Image _shieldErrorIcon;
+
+	// Equip Character Panel Vars
+	[Header("Equip Character Display")]
+	public Transform _raceModelDisplayContainer;
+	public GameObject _equipViewportBackdrop;
+	[Space]
+	public GameObject _vanityInitEffect;
+	public GameObject _vanityRemoveEffect;
+	[Space]
+	public PlayerRaceModel[] _playerRaceModelDisplays;
+	public PlayerRaceModel _setRaceModel;
+	public bool _isRotatingDisplay = false;
+	public float _rotationValue = 2f;
+	
+	// Inventory Tab Vars
+	[Header("Inventory Tabs")]
+	public ItemType _currentTab;
+	public EquipCellTab _currentEquipCellTab;
+	public GameObject _itemCellTabObject;
+	public GameObject _equipCellTabDockObject;
+	public Transform _itemCell_gearContent;
+	public Transform _itemCell_consumableContent;
+	public Transform _itemCell_tradeContent;
+	[SerializeField] public Button[] _inventoryTabButtons;
+  [SerializeField] public GameObject[] _tabButtonHighlights;
+
+	// Item Slot Vars
+	[Header("Item Slots")]
+	[SerializeField] public Transform _slotContainer;
+	public ItemSlotUI _currentHighlightedItemSlot;
+	[Space]
+	public ItemSlotUI[] _itemSlots;
+
+	// Item Prompt Vars
+	[Header("Item Prompt Window")]
+	public MenuElement _itemPromptWindowElement;
+	public ItemListDataEntry _selectedItemListDataEntry;
+	public ItemListDataEntry _heldItemListDataEntry;
+	[SerializeField] public Button _equipButton;
+  [SerializeField] public Button _transmogButton;
+	[SerializeField] public Button _removeButton;
+	[SerializeField] public Button _useButton;
+	[SerializeField] public Button _dropButton;
+	[SerializeField] public Button _cancelButton;
+	[SerializeField] public Vector3 _promptOffsetPosition;
+
+	// Item Audio Vars
+	[Header("Audio")]
+	public AudioSource _aSrc_itemPick;
+	public AudioSource _aSrc_itemPlace;
+	
+	/// <summary>
+	/// List entries are built once on awake, so items added after this point depend on
+	/// Create_ItemListData being called again.
+	/// </summary>
+	public override void Cell_OnAwake()
+	{	
+		Create_AllItemListDataEntries();
+	}
+	
+	public void Start()
+	{
+    // Opens tab 0 before any refresh so _slotContainer holds a valid content transform.
+    Init_InventoryTab(0);
+
+    // Each listener is cleared before it is added, so calling Start again does not stack duplicate
+    // handlers.
+    _applyQuantityButton.onClick.RemoveAllListeners();
+		_applyQuantityButton.onClick.AddListener(delegate {Apply_QuantityInput();});
+
+		_cancelQuantityButton.onClick.RemoveAllListeners();
+		_cancelQuantityButton.onClick.AddListener(delegate {Cancel_QuantityPrompt();});
+
+    _addQuantityButton.onClick.RemoveAllListeners();
+    _addQuantityButton.onClick.AddListener(delegate {OnClick_AddQuantity();});
+
+    _subQuantityButton.onClick.RemoveAllListeners();
+		_subQuantityButton.onClick.AddListener(delegate {OnClick_SubQuantity();});
+
+    // These toggles call back whenever isOn changes, including when the code sets it, so a sync
+    // from the appearance data also fires the hide command.
+    _hideHelmToggle.onValueChanged.RemoveAllListeners();
+    _hideHelmToggle.onValueChanged.AddListener(delegate { PromptCmd_HideHelm(); } );
+
+    _hideCapeToggle.onValueChanged.RemoveAllListeners();
+    _hideCapeToggle.onValueChanged.AddListener(delegate { PromptCmd_HideCape(); } );
+
+    _hideChestToggle.onValueChanged.RemoveAllListeners();
+    _hideChestToggle.onValueChanged.AddListener(delegate { PromptCmd_HideChest(); } );
+
+    _hideLeggingsToggle.onValueChanged.RemoveAllListeners();
+    _hideLeggingsToggle.onValueChanged.AddListener(delegate { PromptCmd_HideLeggings(); } );
+  }
+
+	
+	
+	/// <summary>
+	/// Clicking while the prompt is open only closes it and keeps the previous selection; the
+	/// listeners are still rebuilt from the clicked entry.
+	/// </summary>
+	public void Init_ItemPromptWindow(ItemListDataEntry _listEntry)
+	{
+    if(_itemPromptWindowElement._isOpen)
+    {
+      _itemPromptWindowElement.Close_Element();
+    } else {
+      _itemPromptWindowElement.Toggle_Element();
+		  _selectedItemListDataEntry = _listEntry;
+    }
+		ItemData _itemData = _listEntry._scriptItem._itemData;
+
+    // The cancel button is not cleared here, so each call adds another Cancel_ItemPromptWindow
+    // listener to it.
+    _equipButton.onClick.RemoveAllListeners();
+		_transmogButton.onClick.RemoveAllListeners();
+		_removeButton.onClick.RemoveAllListeners();
+		_useButton.onClick.RemoveAllListeners();
+		_dropButton.onClick.RemoveAllListeners();
+
+		// Equip, transmog and remove are only ever hidden here, never shown again, so one
+		// non-equippable item leaves them hidden for later items.
+		if(!_itemData.equippable || _itemData.gearSlot == GearSlot.Illusion || _itemData.gearSlot == GearSlot.Parachute)
+		{
+			_equipButton.gameObject.SetActive(false);
+      _transmogButton.gameObject.SetActive(false);
+			_removeButton.gameObject.SetActive(false);
+		}
+		if(_itemData.useable)
+		{
+			_useButton.gameObject.SetActive(true);
+		} else { _useButton.gameObject.SetActive(false); }
+	
+    _equipButton.onClick.AddListener(delegate { PromptButton_EquipItem(); });
+    _transmogButton.onClick.AddListener(delegate { PromptButton_TransmogEquip(); });
+		_removeButton.onClick.AddListener(delegate { PromptButton_RemoveEquip(); });
+		_useButton.onClick.AddListener(delegate { PromptButton_UseItem(); });
+		_dropButton.onClick.AddListener(new UnityEngine.Events.UnityAction(PromptButton_DropItem));
+		_cancelButton.onClick.AddListener(new UnityEngine.Events.UnityAction(Cancel_ItemPromptWindow));
+
+    // Transmog is refused for Illusion, Food and Parachute slots; see AbleToTransmogEquip.
+    _transmogButton.interactable = AbleToTransmogEquip(_listEntry);
+	}
+
+	
+	// Prompt Button Commands
+	public void PromptButton_EquipItem()
+	{
+		ItemListDataEntry _listEntry = _selectedItemListDataEntry;
+
+    _aSrc_itemPlace.Play();
+		this.PromptCmd_EquipItem(_listEntry);
+	}
+
+	public void PromptButton_RemoveEquip()
+	{		
+		ItemListDataEntry _listEntry = _selectedItemListDataEntry;
+
+    _aSrc_itemPlace.Play();
+		this.PromptCmd_RemoveEquip(_listEntry);
+	}
+
+  public void PromptButton_TransmogEquip()
+	{		
+		ItemListDataEntry _listEntry = _selectedItemListDataEntry;
+
+    _aSrc_itemPlace.Play();
+		this.PromptCmd_TransmogEquip(_listEntry);
+	}
+
+	public void PromptCmd_EquipItem(ItemListDataEntry _listEntry)
+	{
+		_pEquip.Cmd_RequestEquip(_listEntry._equipSlot, _listEntry._itemSlotID);
+	}
+
+	public void PromptCmd_RemoveEquip(ItemListDataEntry _listEntry)
+	{
+		_pEquip.Cmd_RemoveEquip(_listEntry._scriptItem._itemData.gearSlot);
+	}
+
+  public void PromptCmd_TransmogEquip(ItemListDataEntry _listEntry)
+	{
+    MenuView._current.Init_TransmogWindow(_listEntry);
+	}
+
+
+	public void PromptButton_UseItem()
+	{
+		ItemListDataEntry _listEntry = _selectedItemListDataEntry;
+
+    _aSrc_itemPlace.Play();
+		this.PromptCmd_UseItem(_listEntry);
+	}
+
+  /// <summary>
+  /// Drops the held entry, not the selected one. An empty field counts as 1 and the amount is
+  /// capped at the stack size, so "50" on a stack of 12 drops 12. int.Parse throws on non-numeric
+  /// text.
+  /// </summary>
+  public void PromptButton_DropItem()
+	{
+		ItemListDataEntry _listEntry = _heldItemListDataEntry;
+		int _quantity = _itemCell_quantityDropInputField.text == "" ? 1 : int.Parse(_itemCell_quantityDropInputField.text);
+
+    _aSrc_itemPlace.Play();
+		if(_listEntry._scriptItem._itemData.quantity < _quantity)
+		{
+			_quantity = _listEntry._scriptItem._itemData.quantity;
+		}
+		this.PromptCmd_DropItem(_quantity, _listEntry._scriptItem._itemData);
+	}
+	
+	public void Enable_QuantityPrompt()
+	{
+		PromptEnable_QuantityPrompt(true);
+	}
+
+	/// <summary>
+	/// Toggles the prompt only when true; when false it just rewires apply to the drop action.
+	/// Either way the earlier apply listener set in Start is removed.
+	/// </summary>
+	public void PromptEnable_QuantityPrompt(bool _isTrue)
+	{
+		_applyQuantityButton.onClick.RemoveAllListeners();
+		if(_isTrue == true)
+		{
+			_itemCell_quantityPromptElement.Toggle_Element();
+		} 
+    else {
+			_applyQuantityButton.onClick.AddListener(delegate { PromptButton_DropItem(); });
+		}
+	}
+	
+	public void Cancel_QuantityPrompt()
+	{
+		PromptEnable_QuantityPrompt(false);
+	}
+	
+	/// <summary>
+	/// Caps the field at 999. An empty field is read as 1, so the first press shows 2.
+	/// </summary>
+	public void OnClick_AddQuantity()
+	{
+		int _itemQuantity = _itemCell_quantityDropInputField.text == "" ? 1 : int.Parse(_itemCell_quantityDropInputField.text);
+    	if(_itemQuantity >= 999)
+		{
+			_itemCell_quantityDropInputField.text = "999";
+			return;
+		}
+		
+		_itemCell_quantityDropInputField.text = (_itemQuantity + 1).ToString();
+	}
+
+  /// <summary>
+  /// Floors the field at 0; a 0 then makes Apply_QuantityInput close the prompt without dropping
+  /// anything.
+  /// </summary>
+  public void OnClick_SubQuantity()
+	{
+		int _itemQuantity = _itemCell_quantityDropInputField.text == "" ? 1 : int.Parse(_itemCell_quantityDropInputField.text);
+		if(_itemQuantity <= 0)
+		{
+			_itemCell_quantityDropInputField.text = "0";
+			return;
+		}
+		
+		_itemCell_quantityDropInputField.text = (_itemQuantity - 1).ToString();
+	}
+
+	/// <summary>
+	/// 0 cancels, a missing held entry closes only the quantity prompt, and otherwise the item
+	/// prompt closes before the drop request is sent.
+	/// </summary>
+	public void Apply_QuantityInput()
+	{
+		int _quantity = _itemCell_quantityDropInputField.text == "" ? 1 : int.Parse(_itemCell_quantityDropInputField.text);
+		if(_quantity == 0)
+		{
+			this.Cancel_ItemPromptWindow(); // Cancel out.
+			return;
+		}
+		
+		ItemListDataEntry _listEntry = _heldItemListDataEntry;
+		if(_heldItemListDataEntry == null)
+		{ 
+			this.Cancel_QuantityPrompt();
+			return;
+		}
+
+    this.Cancel_ItemPromptWindow();
+		this.PromptCmd_DropItem(_quantity, _listEntry._scriptItem._itemData);
+
+	}
+
+	public void PromptCmd_DropItem(int _quantity, ItemData _itemData)
+	{
+		_pInventory.Cmd_RequestDropItem(_itemData, _quantity);
+	}
+
+	/// <summary>
+	/// Returns when the counter shows 0 or less; int.Parse throws if the counter text is not a
+	/// number.
+	/// </summary>
+	public void PromptCmd_DropCurrency()
+	{
+		if(int.Parse(_currencyDisplayCounter.text) <= 0)
+		{
+			return;
+		}
+	}
+
+	public void Cancel_ItemPromptWindow()
+	{
+		_itemCell_quantityDropInputField.text = "";
+		_itemPromptWindowElement.Close_Element();
+	}
+
+	/// <summary>
+	/// Runs on every cell refresh. It clears the quantity field, so typed input does not survive an
+	/// update.
+	/// </summary>
+	public override void Handle_CellUpdate()
+	{
+		_equipTabHeader.text = _pTag._name;
+
+    _itemCell_quantityDropInputField.text = "";
+
+    // The stone counter is only rewritten when the cached count differs, and its element opens the
+    // first time this happens.
+    if(_pStats._currentIllusionStones != _currentIllusionStones)
+	  {
+		  _currentIllusionStones = _pStats._currentIllusionStones;
+
+		  if(_illusionStoneCounterElement._isOpen == false) { _illusionStoneCounterElement.Toggle_Element(); }
+
+		  _illusionStoneCounter.text = _currentIllusionStones.ToString();
+	  }
+
+    // The vanity layout is applied on each update, so the preview sits at x = -40 and 315 degrees
+    // unless Display_EquipmentPanel runs afterwards.
+    this.Display_VanityPanel();
+
+    Apply_RaceModelDisplayParams();
+	  Display_StatsPanel();
+
+    Handle_ItemCellData();
+		Refresh_EquipCells();
+		// Sort_Items clears every slot's data straight after binding and colouring it in this same
+		// update.
+		Sort_Items();
+	}
+	
+	/// <summary>
+	/// Binds inventory index i to _itemSlots[i], so _itemSlots must be at least as long as
+	/// _itemDatasInAllSlots. An empty itemID never matches. Non-stackable items are forced to
+	/// quantity 1.
+	/// </summary>
+	public void Handle_ItemCellData()
+	{
+		if(_equipSlots == null || _pInventory._itemDatasInAllSlots == null)
+		{
+			return;
+		}
+
+		int _loopCount = _pInventory._itemDatasInAllSlots.Length;
+		for(int i = 0; i < _loopCount; ++i)
+		{
+			ItemData _itemData = _pInventory._itemDatasInAllSlots[i];
+
+			foreach(ScriptableItem _scriptItem in _itemScriptDatabase)
+			{
+				if(_itemData.itemID != "" && _itemData.itemID == _scriptItem._itemData.itemID)
+				{
+					_itemData.quantity = _itemData.stackable ? _itemData.quantity : 1;
+					_itemData.seed = _itemData.seed == 0 ?_itemData.seed : _itemData.seed;
+					Debug.Log("> Binding Itemdata: " + _itemData.itemName + ", To Available Item Cell Slot: " + i.ToString());				
+
+					// Apply Scriptable Item Data to Slot.
+					_scriptItem._itemData = _itemData;
+
+					// Check if Equipment or Consumable or Trade Cell - Apply to relative designated panel(s)
+					_itemSlots[i]._scriptItem = _scriptItem;
+					_itemSlots[i].Apply_ItemData(_scriptItem);
+
+          // Weapons in the main or alt slot get a blue name; equipped non-weapons are green and
+          // others black.
+          bool _isWeapon = (_scriptItem._itemData.gearSlot == GearSlot.MainWeapon || _scriptItem._itemData.gearSlot == GearSlot.AltWeapon);
+					
+					if(_itemSlots[i].Check_ItemTypeAndSlot(_scriptItem))
+					{
+						_itemSlots[i]._itemImage.sprite = _scriptItem._itemData.itemSprite;
+						bool _isItemEquipped = _itemSlots[i].Check_IsItemEquipped();
+
+						if(_isItemEquipped == true)
+						{
+              _itemSlots[i]._itemName.color = Color.green;
+
+							// Selection is matched by item name, so two items with the same name
+							// both get the red highlight.
+							if(_selectedItemListDataEntry != null && _selectedItemListDataEntry._scriptItem._itemData.itemName == _itemSlots[i]._itemName.text)
+							{
+								if(!_pEquip._isEquipped)
+								{
+                  if(_selectedItemListDataEntry._scriptItem._itemData.gearSlot == GearSlot.MainWeapon
+									|| _selectedItemListDataEntry._scriptItem._itemData.gearSlot == GearSlot.AltWeapon)
+                  {
+                    _itemSlots[i]._itemName.color = Color.blue;
+                    // Slot indices 10 and 30 are the main and alt weapon offsets that
+                    // Refresh_EquipCells also uses.
+                    if(i == 10) { _mainWeaponHighlight.SetActive(true); _altWeaponHighlight.SetActive(false); }
+                    if(i == 30) { _mainWeaponHighlight.SetActive(false); _altWeaponHighlight.SetActive(true); }
+                  }
+
+                  _itemSlots[i]._itemHighlight.color = Color.red;
+                  _itemSlots[i]._itemCellQuantityText.color = Color.red;
+                  // Skips the examine-list binding for the highlighted slot.
+                  continue;
+                }
+						  }
+
+              if(_heldItemListDataEntry != null)
+              {
+                if(_heldItemListDataEntry._equipSlot == GearSlot.MainWeapon
+				        || _heldItemListDataEntry._equipSlot == GearSlot.AltWeapon) 
+                  { _itemSlots[i]._itemName.color = Color.blue;}
+                } else { _itemSlots[i]._itemName.color = Color.green; }
+
+							_itemSlots[i]._itemHighlight.color = Color.white;
+							_itemSlots[i]._itemCellQuantityText.color = Color.black;
+
+						} else {
+
+              if(_isWeapon == true)
+              {
+                _itemSlots[i]._itemName.color = Color.blue;
+              } else { _itemSlots[i]._itemName.color = Color.black; }
+
+							if(_selectedItemListDataEntry != null && _selectedItemListDataEntry._scriptItem._itemData.itemName == _itemSlots[i]._itemName.text)
+							{	
+								if(!_pEquip._isEquipped)
+								{
+                  if(_selectedItemListDataEntry._scriptItem._itemData.gearSlot == GearSlot.MainWeapon
+									|| _selectedItemListDataEntry._scriptItem._itemData.gearSlot == GearSlot.AltWeapon)
+                  {
+                    _itemSlots[i]._itemName.color = Color.blue;
+                  } else { _itemSlots[i]._itemName.color = Color.black; }
+
+								  _itemSlots[i]._itemHighlight.color = Color.red;
+								  _itemSlots[i]._itemCellQuantityText.color = Color.red;
+								  continue;
+								}
+							}
+
+              if(_heldItemListDataEntry != null)
+              {
+							  if(_heldItemListDataEntry._equipSlot == GearSlot.MainWeapon || _heldItemListDataEntry._equipSlot == GearSlot.AltWeapon) 
+                { _itemSlots[i]._itemName.color = Color.blue; } else { _itemSlots[i]._itemName.color = Color.black; }
+                  
+              }
+							
+							_itemSlots[i]._itemHighlight.color = Color.white;
+							_itemSlots[i]._itemCellQuantityText.color = Color.black;
+						}
+					} else { continue; }
+
+					// The examiner is attached only when the examine list reaches index i and its
+					// item type matches. Consumables always count as whitelisted.
+					if(_pScene._examineList.Length - 1 >= i)
+					{
+						if(_pScene._examineList[i]._itemType == _scriptItem._itemData.itemType)
+						{
+							_itemSlots[i]._examiner = _pScene._examineList[i];
+							
+							if(_pScene._examineList[i]._isWhiteListed == true || _scriptItem._itemData.itemType == ItemType.Consumable)
+							{
+								_itemSlots[i]._isWhiteListed = true;
+								continue;
+							}
+              _itemSlots[i]._isWhiteListed = false;
+						}
+					}
+				}
+			}
+		}
+	}
+
+  public bool AbleToTransmogEquip(ItemListDataEntry _listEntry)
+	{
+		if(_listEntry._equipSlot == GearSlot.Illusion
+      || _listEntry._equipSlot == GearSlot.Food
+      || _listEntry._equipSlot == GearSlot.Parachute)
+		{
+			return false;
+		}
+    
+		return true;
+	}
+
+
+	/// <summary>
+	/// Recentres the preview at x = 0 and syncs the hide toggles to the appearance data. Setting
+	/// isOn here triggers the toggles' hide commands.
+	/// </summary>
+	public void Display_EquipmentPanel()
+	{	
+    _equipViewportBackdrop.SetActive(false);
+    _vanityInitEffect.SetActive(false);
+		_raceModelDisplayContainer.localPosition = new Vector3(
+	  0, _raceModelDisplayContainer.localPosition.y, _raceModelDisplayContainer.localPosition.z);
+
+    // localRotation.y is a quaternion component in the range -1..1, not degrees, so it is always
+    // under 180 and only the first branch runs.
+    if(_raceModelDisplayContainer.localRotation.y < 180)
+    {
+      _raceModelDisplayContainer.rotation = Quaternion.Euler(0,
+        _raceModelDisplayContainer.localRotation.y + _rotationValue, 0);
+    }
+    if(_raceModelDisplayContainer.localRotation.y > 180)
+    {
+      _raceModelDisplayContainer.rotation = Quaternion.Euler(0,
+        _raceModelDisplayContainer.localRotation.y - _rotationValue, 0);
+    }
+    
+    if(_hideHelmToggle.isOn != _pAppearance._hideHelm)
+		{
+			_hideHelmToggle.isOn = _pAppearance._hideHelm;
+		}
+		if(_hideCapeToggle.isOn != _pAppearance._hideCape)
+		{
+			_hideCapeToggle.isOn = _pAppearance._hideCape;
+		}
+		if(_hideChestToggle.isOn != _pAppearance._hideChest)
+		{
+			_hideChestToggle.isOn = _pAppearance._hideChest;
+		}
+		if(_hideLeggingsToggle.isOn != _pAppearance._hideLeggings)
+		{
+			_hideLeggingsToggle.isOn = _pAppearance._hideLeggings;
+		}
+	}
+
+  public void Display_VanityPanel()
+  {
+		_equipViewportBackdrop.SetActive(true);
+    _vanityInitEffect.SetActive(true);
+    _raceModelDisplayContainer.localPosition = new Vector3(
+	  -40f, _raceModelDisplayContainer.localPosition.y, _raceModelDisplayContainer.localPosition.z);
+    _raceModelDisplayContainer.rotation = Quaternion.Euler(0, 315, 0);
+
+    // The remove effect shows only while the preview model no longer matches the player's race and
+    // gender.
+    if(_setRaceModel._playerRace == _pStats._playerRace
+      && _setRaceModel._playerGender == _pStats._playerGender)
+    {
+      _vanityRemoveEffect.SetActive(false);
+      return;
+    }
+    _vanityRemoveEffect.SetActive(true);
+  }
+
+	public void Display_StatsPanel()
+	{
+    _shieldErrorIcon.gameObject.SetActive( SkillValidationUtil.IsAnyMainHandSkillInLoadout(_pStats._skill_loadout_active)
+      && _pStats.HAS_SHIELD_REQUIREMENT_UNMET() 
+      && _pStats.HAS_MAINHAND_REQUIREMENT_UNMET() );
+	}
+	
+	/// <summary>
+	/// Left sets +2 and right sets -2 per step for the display rotation. Stop and reset both set 0.
+	/// </summary>
+	public void Start_RaceModelDisplayRotation_Left()
+	{
+		_rotationValue = 2f;
+	}
+	
+	public void Start_RaceModelDisplayRotation_Right()
+	{
+		_rotationValue = -2f;
+	}
+	
+	public void Stop_RaceModelDisplayRotation()
+	{
+		_rotationValue = 0f;
+	}
+	
+	public void Reset_RaceModelDisplayRotation()
+	{
+		_rotationValue = 0f;
+	}
+	
+	/// <summary>
+	/// The preview model is only rebuilt when race or gender changes; the cached pair is updated at
+	/// the end. A slot whose equipType is 0 stops the whole loop, so such slots must come last.
+	/// </summary>
+	public void Apply_RaceModelDisplayParams()
+	{
+    if((_setRaceModel._playerRace == _pStats._playerRace)
+      && (_setRaceModel._playerGender == _pStats._playerGender))
+		{
+			return;
+		}
+		
+		for(int i = 0; i < _equipSlots.Length; ++i)
+		{
+      if((int)_equipSlots[i]._equipType == 0) { return; }
+
+			if(_equipSlots[i].Examine_EquipUISlot() == false)
+			{	
+        if(_equipSlots[i]._container.childCount > 0) { _equipSlots[i]._container.GetChild(0).gameObject.SetActive(false); }
+
+        for(int j = 0; j < _setRaceModel._playerEquipModelInfo.Length; ++j)
+				{
+          if(!_setRaceModel._playerEquipModelInfo[j]._model) { continue; }
+
+          if(((int)_equipSlots[i]._equipType == (int)_setRaceModel._playerEquipModelInfo[j]._modelType))
+					{
+						
+            // Assumes the container has a child; a slot with an empty container throws here.
+            Transform _parent = _equipSlots[i]._container.GetChild(0);
+            _parent.gameObject.SetActive(true);
+            Transform _model = _setRaceModel._playerEquipModelInfo[j]._model.transform;
+						_model.SetParent(_parent);
+
+            _model.localPosition = Vector3.zero;
+						_model.localRotation = Quaternion.Euler(0, 0, 0);
+						_model.localScale = _setRaceModel._playerEquipModelInfo[j]._scale;
+
+						// The model is reparented into the UI container, then its info reference
+						// and PlayerModelDisplay are removed so the source model no longer drives
+						// it. Its layer is set to the backdrop's layer so the viewport camera
+						// renders it.
+						_setRaceModel._playerEquipModelInfo[j].Reset_Model(); // Kill Ref.
+            Destroy(_model.GetComponent<PlayerModelDisplay>());
+            _parent.GetChild(0).gameObject.layer = _equipViewportBackdrop.layer;
+            _parent.GetChild(0).GetChild(0).gameObject.layer = _equipViewportBackdrop.layer;
+						break;
+					}
+				}
+			}
+		}
+		
+    _setRaceModel._playerRace = _pStats._playerRace;
+		_setRaceModel._playerGender = _pStats._playerGender;
+	}
+
+	/// <summary>
+	/// _value is cast straight to ItemType. The item panel shows only for Gear and the equip dock
+	/// for all other tabs. An unlisted value keeps the old _slotContainer.
+	/// </summary>
+	public void Init_InventoryTab(int _value)
+	{
+		_currentTab = (ItemType)_value;
+		_itemCellTabObject.SetActive(_currentTab == ItemType.Gear);
+		_equipCellTabDockObject.SetActive(_currentTab != ItemType.Gear);
+
+    switch (_currentTab)
+    {
+      case ItemType.Gear:
+        _slotContainer = _itemCell_gearContent;
+        break;
+      case ItemType.Consumable:
+        _slotContainer = _itemCell_consumableContent;
+        break;
+      case ItemType.Trade:
+        _slotContainer = _itemCell_tradeContent;
+        break;
+    }
+	}
+
+	/// <summary>
+	/// Rebuilds the local item list from server slot data when it is null, before any slot lookups
+	/// read it.
+	/// </summary>
+	public void Refresh_EquipCells()
+	{	
+		if(_pStats._playerInventory._itemList == null)
+		{
+			Debug.LogWarning("> Item List empty. Unpacking from Sync File.");
+			_pStats._playerInventory._itemList = _pStats._playerInventory.Sync_ServerItemSlotDataToLocalItemDataImport();
+		}
+
+		for(int i = 0; i < _equipSlots.Length; ++i)
+		{
+      // check against player appearance, adjust equip slots
+      if((int)_equipSlots[i]._equipType == 0) { return; }
+
+			for(int j = 0; j < _pStats._playerAppearance._currentEquipSetup.Length; ++j)
+			{
+				if((int)_equipSlots[i]._equipType == (int)_pStats._playerAppearance._currentEquipSetup[j]._gearModelType)
+				{
+          _equipSlots[i]._checkForEquip = _pStats._playerAppearance._currentEquipSetup[j];
+
+          // Main, off-hand and alt weapon slots are cleared when the prerequisite requirements are
+          // not met.
+          bool _prerequisiteRequirements = (_equipSlots[i]._equipType == GearSlot.MainWeapon || _equipSlots[i]._equipType == GearSlot.OffHand
+            || _equipSlots[i]._equipType == GearSlot.AltWeapon) ? _pStats.HAS_PREREQUISITE_REQUIREMENTS_MET() : true;
+
+					if(!_prerequisiteRequirements)
+					{
+						_equipSlots[i].Clear_EquipSlotImage();
+						_equipSlots[i].Refresh_EquipUISlot();
+						break;
+					}
+					if(_pStats._playerAppearance._currentEquipSetup[j].spriteID != "")
+					{
+						for(int k = 0; k < _pStats._playerInventory._itemList.Length; ++k)
+						{
+							if(_pStats._playerInventory._itemList[k].itemID == _pStats._playerAppearance._currentEquipSetup[j].spriteID)
+							{
+								bool _isIllusion = _equipSlots[i]._equipType == GearSlot.Illusion;
+								_equipSlots[i]._espriteImage.sprite = _pStats._playerInventory._itemList[k].itemSprite;
+
+								// The offsets 10, 20, 30 and 40 map each gear slot to its item
+								// slot index. Alt off-hand is only bound when the shield
+								// requirement is unmet; otherwise it falls through to -1.
+								if(_equipSlots[i]._equipType == GearSlot.MainWeapon)
+								{
+									_equipSlots[i].Apply_EquipSlotData(this, 10, _isIllusion); // 10 == mainhand offset
+									_equipSlots[i].Refresh_EquipUISlot();
+									break;
+								}
+
+                if(_equipSlots[i]._equipType == GearSlot.OffHand)
+								{
+									_equipSlots[i].Apply_EquipSlotData(this, 20, _isIllusion); // 20 == offhand offset
+									_equipSlots[i].Refresh_EquipUISlot();
+									break;
+								}
+								
+                if(_equipSlots[i]._equipType == GearSlot.AltWeapon)
+								{
+									_equipSlots[i].Apply_EquipSlotData(this, 30, _isIllusion); // 30 == alt. weapon offset
+									_equipSlots[i].Refresh_EquipUISlot();
+									break;
+								}
+								
+                if(_equipSlots[i]._equipType == GearSlot.AltOffHand && _pStats.HAS_SHIELD_REQUIREMENT_UNMET() == true)
+								{
+									_equipSlots[i].Apply_EquipSlotData(this, 40, _isIllusion); // 40 == alt. offhand offset
+									_equipSlots[i].Refresh_EquipUISlot();
+									break;
+								}
+								_equipSlots[i].Apply_EquipSlotData(this, -1, _isIllusion);
+                _equipSlots[i].Refresh_EquipUISlot();
+							}
+						}
+					}
+					
+				}
+			}
+
+      // Off-hand, alt off-hand and alt weapon slots are made invisible unless the two-hand or
+      // shield requirement is unmet, and their preview child is hidden to match.
+      if((int)_equipSlots[i]._equipType == (int)GearSlot.OffHand
+        || (int)_equipSlots[i]._equipType == (int)GearSlot.AltOffHand
+        || (int)_equipSlots[i]._equipType == (int)GearSlot.AltWeapon)
+      {
+			  // OffHand && AltWeapon && AltOffhand
+			  if(!_pStats.HAS_TWO_HAND_REQUIREMENT_UNMET() 
+				  && !_pStats.HAS_SHIELD_REQUIREMENT_UNMET())
+			  {
+				  Color _invisible = Color.black;
+				  _invisible.a = 0f;
+				  _equipSlots[i]._highlightImage.color = _invisible;
+          _equipSlots[i]._esprite.color = _invisible;
+          if(_equipSlots[i]._equipType == GearSlot.OffHand || _equipSlots[i]._equipType == GearSlot.AltWeapon)
+          {
+            if(_equipSlots[i]._container.childCount < 1 || _equipSlots[i]._container.childCount > 0 
+              && _equipSlots[i]._container.GetChild(0).gameObject == null)
+            {
+              continue;
+            }
+              _equipSlots[i]._container.GetChild(0).gameObject.SetActive(false);
+          }
+          continue;
+				  }
+				Color _active = Color.white;
+				_active.a = 1f;
+				_equipSlots[i]._highlightImage.color = _active;
+				_equipSlots[i]._esprite.color = _active;
+        if(_equipSlots[i]._equipType == GearSlot.OffHand || _equipSlots[i]._equipType == GearSlot.AltWeapon)
+        {
+          if(_equipSlots[i]._container.childCount < 1 || _equipSlots[i]._container.childCount > 0 
+            && _equipSlots[i]._container.GetChild(0).gameObject == null)
+          {
+            continue;
+          }
+          _equipSlots[i]._container.GetChild(0).gameObject.SetActive(true);
+        }
+      }
+		}
+    // Main highlight shows only when both the shield and main-hand requirements are unmet;
+    // otherwise the alt highlight shows. This overrides the highlight set during item binding.
+    if(_pStats.HAS_SHIELD_REQUIREMENT_UNMET() && _pStats.HAS_MAINHAND_REQUIREMENT_UNMET())
+    {
+      _mainWeaponHighlight.SetActive(true);
+			_altWeaponHighlight.SetActive(false);
+      return;
+    }
+
+    _mainWeaponHighlight.SetActive(false);
+    _altWeaponHighlight.SetActive(true);
+	}
+	
+	public void Sort_Items()
+	{
+    for(int i = 0; i < _itemSlots.Length; ++i)
+		{
+			_itemSlots[i].Clear_ItemSlotData();
+		}
+	}
+
+	public bool Check_IfCanHideArmorRender()
+	{
+    if(SkillValidationUtil.IsAnyMainHandSkillInLoadout(_pStats._skill_loadout_active))
+    {
+      return false;
+    }
+    return true;
+	}
+
+  /// <summary>
+  /// Below level 7 the toggle is flipped back and no command is sent. The flip fires onValueChanged
+  /// again, and that second call also flips it back, ending up at its original value. The same
+  /// applies to the cape, chest and leggings toggles.
+  /// </summary>
+  public void PromptCmd_HideHelm()
+	{
+    if(_pStats._playerLevel < 7)
+    {
+      Toggle _toggle = _hideHelmToggle;
+      _toggle.isOn = !_toggle.isOn;
+      return;
+    }
+    _pAppearance.Cmd_HideHelm(_hideHelmToggle.isOn);
+	}
+
+  public void PromptCmd_HideCape()
+	{
+    if(_pStats._playerLevel < 7)
+    {
+      Toggle _toggle = _hideCapeToggle;
+      _toggle.isOn = !_toggle.isOn;
+      return;
+    }
+    _pAppearance.Cmd_HideCape(_hideCapeToggle.isOn);
+	}
+
+  public void PromptCmd_HideChest()
+	{
+    if(_pStats._playerLevel < 7)
+    {
+      Toggle _toggle = _hideChestToggle;
+      _toggle.isOn = !_toggle.isOn;
+      return;
+    }
+    _pAppearance.Cmd_HideChest(_hideChestToggle.isOn);
+	}
+
+  public void PromptCmd_HideLeggings()
+	{
+    if(_pStats._playerLevel < 7)
+    {
+      Toggle _toggle = _hideLeggingsToggle;
+      _toggle.isOn = !_toggle.isOn;
+      return;
+    }
+    _pAppearance.Cmd_HideLeggings(_hideLeggingsToggle.isOn);
+	}
+
+	public void Create_AllItemListDataEntries()
+	{
+		ItemData[] _inventoryItemDataArray = _pInventory.Get_ItemData();
+		if (_inventoryItemDataArray == null)
+		{	
+			return;
+		}
+
+		Debug.Log("> Create Item Cell --=--");
+		int _buffer = _inventoryItemDataArray.Length;
+		for(int i = 0; i < _buffer; ++i)
+		{
+			Create_ItemListData(_inventoryItemDataArray[i]);
+		}
+	}
+
+	/// <summary>
+	/// An entry is only created while the runtime list reports an open slot; otherwise the item is
+	/// silently skipped. Race armor models start hidden with race 0 and an empty ID.
+	/// </summary>
+	public void Create_ItemListData(ItemData _itemData)
+	{
+		if (_inventoryItemDatasRunTime.ListHasOpenSlots(1))
+    	{
+		    ItemListDataEntry _listEntry = Instantiate(_itemData._itemListDataEntry, _inventoryItemDatasRunTime);
+
+		    _listEntry._parentOwner = this;
+		    _listEntry._parentInventory = _pInventory;
+		
+		    if(_listEntry._raceArmors != null)
+		    {
+		    	for(int j = 0; j < _listEntry._raceArmors.Length; ++j)
+		    	{
+		    		_listEntry._raceArmors[j].gameObject.SetActive(false);
+		    		_listEntry._raceArmors[j]._playerRace = 0;
+		    		_listEntry._raceArmors[j]._armorSetDataEntry._itemID = "";
+		    	} 
+		    } else {
+		    	Debug.Log("No Race Armor Model Assigned");
+		    }
+		    
+		    for(int j = 0; j < _listEntry._classTypeIcons.Length; ++j)
+		    {
+		    	// The last class icon that passes the filter wins.
+		    	if(ClassProgressionUIHelper.SkillFilterGauntlet(_itemData.requiredClass.ToString(), _listEntry._classTypeIcons[j]._classType))
+		    	{
+		    		_listEntry._ic_Class.sprite = _listEntry._classTypeIcons[j]._iconSprite;
+		    	}
+		    }
+		}
+	}
+
+	/// <summary>
+	/// Matches by ItemData equality, not by ID. Destroy is deferred, so the children counted in
+	/// this loop stay in place until the end of the frame.
+	/// </summary>
+	public void Destroy_ItemCells_SingleListData(ItemData _itemData)
+	{
+		for(int i = 0; i < _inventoryItemDatasRunTime.childCount; ++i)
+		{
+			Transform _listDataTransform = _inventoryItemDatasRunTime.GetChild(i);
+			if(_listDataTransform == null) { continue; }
+			
+			ItemListDataEntry _listEntry = _listDataTransform.GetComponent<ItemListDataEntry>();
+			if(_listEntry._scriptItem._itemData == _itemData)
+			{
+				Destroy(_listDataTransform.gameObject);
+			}
+		}
+	}
+
+  /// <summary>
+  /// Tab values outside 0..2 keep the previous tooltip key.
+  /// </summary>
+  public void Init_InventoryTooltip(int _tabValue)
+	{
+    switch(_tabValue)
+    {
+      case 0:
+        _toolTipKey = "ITEM_TOOLTIP_INVENTORY_TAB_0";
+        break;
+      case 1:
+        _toolTipKey = "ITEM_TOOLTIP_INVENTORY_TAB_1";
+        break;
+      case 2:
+        _toolTipKey = "ITEM_TOOLTIP_INVENTORY_TAB_2";
+        break;
+    }
+		this.Init_ItemTabToolTip(_tabValue);
+	}
+
+	public void Init_ItemTabToolTip(int _tabValue)
+	{	
+		_inventoryTooltipWindow.Open_TabTooltipWindow();
+	}
+	
+	public void Disable_ItemTabToolTip()
+	{
+		_inventoryTooltipWindow.Close_TooltipWindow();
+	}
+
+}

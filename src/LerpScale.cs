@@ -1,0 +1,34 @@
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+/// <summary>
+/// Each frame eases localScale toward setScale after being reset to originScale on enable.
+/// </summary>
+public class LerpScale : MonoBehaviour
+{
+    // ---------- Initial default Setting ---------- 
+    [SerializeField]    public float lerpSpeed;
+    public Vector3 setScale = new Vector3(1, 1, 1);
+    public Vector3 originScale;
+
+    // ---------- apply origin scale on enable ---------- 
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void OnEnable()  {   Apply_OriginScale();    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Apply_OriginScale()
+    {
+        // Restoring the start scale on every enable lets a pooled object replay the scale-in each
+        // time it is reused.
+        this.transform.localScale = originScale;
+    }
+
+    // ---------- lerp scale ---------- 
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Update()
+    {
+        // Lerp with speed times deltaTime closes that fraction of the gap per frame, e.g. speed 5
+        // at 0.02 s moves 10% of the way.
+        transform.localScale = Vector3.Lerp(transform.localScale, setScale, lerpSpeed * Time.deltaTime);
+    }
+}

@@ -1,0 +1,214 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Mirror;
+using UnityEngine.SceneManagement;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using System;
+
+public class MapInstancingManager : MonoBehaviour
+{
+    public static MapInstancingManager _current;
+
+    [Header("Maps / Instancing")]
+    [Scene] public string _hubMap;
+    public string _hubMainSpawnPointTag;
+    public string _hubRespawnPointTag;
+    public List<MapInstance> _loadedInstances = new List<MapInstance>();
+    public List<string> _instanceQueue = new List<string>();
+
+
+    public void Awake() {
+        _current = this;
+    }
+
+    public void Update() {
+        Iterate_LoadedInstances();
+    }
+
+    [ServerCallback]
+    public void Iterate_LoadedInstances() {
+        if (!NetworkServer.active)
+            return;
+    }
+
+    [ServerCallback]
+    public void Init_LoadSubScene(string _sceneName) => StartCoroutine(Server_LoadScene(_sceneName));
+
+    [ServerCallback]
+    public IEnumerator Server_LoadScene(string _sceneName) {
+        if (!_loadedInstances.Exists(item => item._sceneName == _sceneName)) {
+            _instanceQueue.Add(_sceneName);
+            AsyncOperation _scene = SceneManager.LoadSceneAsync(_sceneName, LoadSceneMode.Additive);
+            yield return _scene;
+
+            Scene _mapReference = SceneManager.GetSceneByName(_sceneName);
+            MapInstance _mapData = _mapReference.GetRootGameObjects()[0].GetComponent<MapInstance>();
+            _loadedInstances.Add(_mapData);
+            _instanceQueue.Remove(_sceneName);
+
+            foreach (GameObject item in _mapReference.GetRootGameObjects()) {
+                NetworkServer.Spawn(item);
+            }
+
+            if (_mapData._instanceType == MapInstance.InstanceType.Dungeon) {
+                DungeonPattern _pattern = _mapData.GetComponentInChildren<DungeonPattern>();
+                if (_pattern != null) {
+                    if (_pattern._entityLimit > 0) {
+                        IEnumerator _patternAssign = _pattern.Init_Iterator();
+                        while (_patternAssign.MoveNext())
+                            yield return _patternAssign.Current;
+                    } else {
+                        _pattern.Init_PatternSetup(false);
+                    }
+                }
+            }
+        }
+    }
+
+    public void Init_UnloadSubScene(Scene _scene) => StartCoroutine(Server_UnloadSubScene(_scene));
+
+    public void Init_UnloadAllSubScenes() => StartCoroutine(Server_UnloadAllSubScenes());
+
+    public IEnumerator Server_UnloadSubScene(Scene _scene) {
+        AsyncOperation _async = SceneManager.UnloadSceneAsync(_scene.name);
+        yield return _async;
+        yield break;
+    }
+
+    public IEnumerator Server_UnloadAllSubScenes() {
+        for (int i = SceneManager.sceneCount - 1; i >= 0; i--) {
+            Scene _scene = SceneManager.GetSceneAt(i);
+            if (_scene.path.Contains("Assets/Scene/Maps/Instances/")) {
+                yield return Server_UnloadSubScene(_scene);
+            }
+        }
+    }
+
+    public MapInstance Find_LoadedInstance(string _newScene, Player _p) {
+        if (_loadedInstances.Exists(item => item._sceneName == _newScene)) {
+            MapInstance _instance = _loadedInstances.Find(item => item._sceneName == _newScene);
+            return _instance;
+        }
+        return null;
+    }
+
+    [ServerCallback]
+    public void Init_SendPeer_ToScene(NetworkConnectionToClient _conn, string _oldScene, string _newScene, string _spawnTag, ZoneDifficulty _difficultyValue) =>
+        StartCoroutine(SendPeer_ToScene(_conn, _oldScene, _newScene, _spawnTag, _difficultyValue));
+
+    /// <summary>
+    /// Player Change / Instance Handling
+    /// </summary>
+    [ServerCallback]
+    public IEnumerator SendPeer_ToScene(NetworkConnectionToClient _conn, string _oldScene, string _newScene, string _spawnTag, ZoneDifficulty _difficultyValue) {
+        // -- Logistics --
+        Player _p = _conn.identity.GetComponent<Player>();
+        MapInstance _loadedInstance = Find_LoadedInstance(_newScene, _p);
+        bool _isInstanceExists = _loadedInstances.Exists(item => item._sceneName == _newScene);
+        bool _prepareInstance = SceneManager.GetSceneByPath(_newScene).name == null && !_isInstanceExists;
+
+        if (_instanceQueue.Contains(_newScene))
+            yield break;
+
+        // -- Check for INSTANCE data ---
+        if (_loadedInstance == null)
+            _loadedInstance = _p._mapInstanceData;
+
+        _loadedInstance._difficulty = _difficultyValue;
+        _p._zoneDifficulty = _difficultyValue;
+
+        // -- Spawn Instance --
+        // Does the instance we are trying to search for --exist-- ?
+        if (_prepareInstance) {
+            yield return Server_LoadScene(_newScene);
+            _loadedInstance = Find_LoadedInstance(_newScene, _p);
+            yield return new WaitForEndOfFrame();
+        }
+
+        // -- Offload Player's old instancing count --
+        if (_p._mapInstanceData != null) {
+            --_p._mapInstanceData._playersInInstance;
+            if (!_p._mapInstanceData._persistant && _p._mapInstanceData._playersInInstance <= 0) { // If old instance was set to NON-permanent, and there are no players active within the instance...
+                if (!Is_MapInstanceLockedDown(_p, _p._mapInstanceData, false) && _p._mapInstanceData._instanceType != MapInstance.InstanceType.Hub)
+                    for (int i = SceneManager.GetSceneByName(_p._mapInstanceData._sceneName).rootCount; i > 0; i--)
+                        NetworkServer.Destroy(SceneManager.GetSceneByName(_p._mapInstanceData._sceneName).GetRootGameObjects()[i-1]);
+            }
+        }
+
+        // -- Is the instance locked for _conn to enter either at start of Server-Session or has been set to at some point ~during~ the Server-Session
+        if (Is_MapInstanceLockedDown(_p, _loadedInstance, true)) {
+            Debug.Log($"< color=red>{_loadedInstance._sceneName} instance, has been closed off to all players. _conn: {_conn}</color>");
+            yield break;
+        }
+
+        // -- Preparing for the Scene change, if player is not already in the requested scene.
+        _conn.identity.GetComponent<__PlayerNetworkPeerSetup>()._spawningIntoNextScene = true;
+        if (SceneManager.GetActiveScene().name != _newScene) {
+            _conn.identity.GetComponent<__PlayerNetworkPeerSetup>()._sceneTransition = _newScene; // Setting the intended scene to change to. [Only valid decleration on PEERS local side.]
+            _conn.identity.GetComponent<__PlayerNetworkPeerSetup>().Update_PlayerActive(false); // Toggling off availability for the client until they are ready to recieve and process packets.
+        } else {
+            _spawnTag = "AdminHideout"; // If the player is already within the Admin's Hideout, just send them there.
+        }
+
+
+        // Swapping to the next *EXISTING* instance.
+        if (SceneManager.GetActiveScene().name != _newScene){
+            SceneManager.MoveGameObjectToScene(_conn.identity.gameObject, _loadedInstance._reference); // Given to the respected Loaded instance.
+
+            if (_p._playerParty != null && _p._playerParty._leader.netIdentity.netId == _p.netIdentity.netId) { // Is the player the party leader? if so then all hail _loadedInstance!!
+                foreach (Player _peer in _p._playerParty._playersInParty) {
+                    if (_peer.netIdentity.netId == _p.netIdentity.netId)
+                        continue;
+
+                    __PlayerNetworkPeerSetup _peerSet = _peer.GetComponent<__PlayerNetworkPeerSetup>();
+                    if (_peerSet._commitedInstanceHost != null) {
+                        _peerSet._commitedInstanceHost = null;
+                    }
+
+                    _peerSet._sceneTransition = _newScene;
+                    _peerSet.Client_HUDPreparation();
+                    _peerSet.Update_PlayerActive(false);
+                    _peerSet.Init_PlayerShift();
+                }
+            }
+
+            // Where in the map shall they spawn around...? Randomly shifted around the default spawn location of the instance.
+            for (int i = SceneManager.GetSceneByName(_newScene).rootCount; i > 0; i--) { // <- Looking around the instanced scene that has been spawned (non-async)...
+                if (SceneManager.GetSceneByName(_newScene).GetRootGameObjects()[i-1].TryGetComponent(out StartPositionManager _spawnShift)) { // ...for the spawn position shiftiness class...
+                    Vector3 _shiftLimit = _spawnShift._shiftLimit; // So we can use it's radius for the shifting rng <3.
+                    Vector3 _shiftValue = new Vector3( // Calculating the random coords...
+                        UnityEngine.Random.Range(-_shiftLimit.x, _shiftLimit.x), // ...on the X axis...
+                        0, // ...the Y axis isn't a factor since we don't want those heck'n players to go flying now dooooo ye!
+                        UnityEngine.Random.Range(-_shiftLimit.z, _shiftLimit.z)); // ...and over on the Z axis. Which can be equal or differ depending on the dungeon/map [~maze-like & pattern dungeons would want this value stronger to make the players spread out!
+                    _p.transform.position = _spawnShift._defaultSpawnPosition.position + _shiftValue; // Sending the players a bit over to the left or right...
+                    _conn.identity.GetComponent<__PlayerNetworkPeerSetup>()._playerSpawnPosition = _p.transform.position; // Updating the players spawn position on the server & client.
+                }
+            }
+
+            // Process change for client packet handling.
+            _conn.identity.GetComponent<__PlayerNetworkPeerSetup>()._commitedSceneName = _newScene;
+            _conn.identity.GetComponent<__PlayerNetworkPeerSetup>()._commitedSpawnTag = _spawnTag;
+        }
+
+        // -- Assigning the respective instance --
+        _p._mapInstanceData = _loadedInstance;
+        _p._stats._zoneDifficultyData = (int)_difficultyValue;
+        _loadedInstance._playersInInstance++;
+
+        _loadedInstance.Init_IteratePlayerList(true);
+
+        yield return new WaitForSeconds(0.6f);
+        _p._playerSteamName._processFriendLinkage = true;
+        _p._playerSteamName.Apply_DevBadge();
+        _conn.identity.GetComponent<__PlayerNetworkPeerSetup>().Update_PlayerActive(true);
+
+        _conn.identity.GetComponent<__PlayerNetworkPeerSetup>().Update_PlayerActive(false);
+
+        yield return new WaitForSeconds(.3f); // We wait for sub-scene to finally finish loading for whatever reason sometimes being unable to be detected at all, even on at 0.0001 seconds.
+        _p._playerSteamName._processFriendLinkage = false;
+        _p._playerSteamName.Apply_DevBadge();
+        _conn.identity.GetComponent<__PlayerNetworkPeerSetup>().Update_PlayerActive(true);
+    }
+}

@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Mirror;
+using Invector.vCharacterController;
+
+
+/// <summary>
+/// Server-side party state. Moves synced peers in front of their zone manager and marks them as
+/// partied.
+/// </summary>
+public class PartyObjectBehavior : NetworkBehaviour
+{
+    [Header("Party Object")]
+    [SyncVar] public Player _partyLeaderPlayer; // This is just refenece for ESC player
+    [SyncVar] public bool _inPatternInstance;
+    [SyncVar] public int _maxPartyLimit; // maximum party allowed on squad
+    public readonly SyncList<Player> _syncPartyPeers = new SyncList<Player>(); // List that syncs all the party member those not on Char Class form
+
+    // party setting
+    public bool _beginListIteration;
+    /// <summary>
+    /// Throttle value. Each pass sets it to 0.1, so the list is walked at most about ten times a
+    /// second.
+    /// </summary>
+    public float _iterationBuffer;
+
+    // Run down the iteration buffer
+    public void Update()
+    {
+        if (_iterationBuffer >= 0)
+        {
+            _iterationBuffer -= Time.deltaTime;
+        }
+    }
+
+    [ServerCallback]
+    public void Iterate_PartyPeerList()
+    {
+        // Dont allow High Volume Iteration
+        if (_iterationBuffer <= 0f)
+        {
+            _iterationBuffer = 0.1f;
+
+            for (int i = 0; i < _syncPartyPeers.Count; i++)
+            {
+                // check nullz
+                if (_syncPartyPeers[i] != null)
+                {
+                    // Only peers whose object is active in the hierarchy are moved.
+                    if (_syncPartyPeers[i]._playerNetID.isClient == true && _syncPartyPeers[i]._playerNetID != null && _syncPartyPeers[i].gameObject.activeInHierarchy == true)
+                    {
+                        // Get and Setup AI on Character Classes
+                        if (_syncPartyPeers[i]._charClassForm != null)
+                        {
+                            _syncPartyPeers[i]._charClassForm.GetComponent<vThirdPersonController>().isStrafing = false;
+                            _syncPartyPeers[i]._charClassForm.GetComponent<vThirdPersonController>().applyAiControl = true;
+                        }
+
+                        // Warp the player to followPartyLeader box
+                        Vector3 newForwardPos = _syncPartyPeers[i]._zoneManager.transform.position + (_syncPartyPeers[i]._zoneManager.transform.forward * (12 - i));
+                        // Peer i is placed 12 - i units ahead along the zone manager's forward:
+                        // index 0 at 12, index 3 at 9. Height is flattened to the manager's y.
+                        newForwardPos.y = _syncPartyPeers[i]._zoneManager.transform.position.y;
+                        // Uses _charClassForm even when the AI setup check above found it null.
+                        _syncPartyPeers[i]._charClassForm.transform.position = newForwardPos;
+                        _syncPartyPeers[i]._charClassForm.transform.rotation = _syncPartyPeers[i]._zoneManager.transform.rotation;
+
+                        // Clear Broadcast
+                        if (_syncPartyPeers[i]._zoneManager._broadcastText != null)
+                        {
+                            _syncPartyPeers[i]._zoneManager._broadcastText.text = null;
+                        }
+
+                        // Enabled party status
+                        _syncPartyPeers[i].Set_PartyStatus(PartyStatus.Party);
+
+                        // fire client RPC 
+                        _syncPartyPeers[i].RpcPartyNoticeMessage();
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,332 @@
+using System.Collections;
+using System.Collections.Generic;
+using Mirror;
+using UnityEngine;
+
+/// <summary>
+/// Per-instance dungeon state. Picks one pattern, caches its arenas and spawners, and picks a boss
+/// and loot tables by _mapInstance difficulty.
+/// </summary>
+public class PatternInstanceManager : NetworkBehaviour
+{
+	public MapInstance _mapInstance; // the base zone manager
+
+	[Header("Pattern Parameters")]
+	[SyncVar] public PartyObjectBehavior _instanceParty; // set the party leader of this client
+	[SyncVar] public int _instancePatternID; // the pattern id for this instance
+	[SyncVar] public ZoneDifficulty _setDungeonDifficulty;  // the set difficulty
+	[SyncVar] public bool _allArenasBeaten; // all arenas are beaten, for boss key mechanic
+	[SyncVar] public bool _isBossEngaged; // if the boss is engaged
+	[SyncVar] public bool _isBossDefeated; // if the boss is defeated
+	[Space] public InstancePattern _setInstancePattern; // the current pattern for this instance
+	public InstancePattern[] _instancePatterns; // the pattern for this instance
+	public ScriptableLootTable[] _difficultyChestLootTables; // the loot table based on difficulty
+	public ScriptableLootTable[] _difficultyBreakableLootTables; // the loot table based on difficulty
+	[Space]
+	[SyncVar] public bool _generatingPattern; // if the pattern is still being generated
+	public bool _isSettingPattern; // this check so we dont mess pattern iteration
+	public bool _hostIterateObjects; // to iterate
+
+	[Header("Instance Boss")]
+	public GameObject _normalBossLightOverride;
+	public GameObject _hardBossLightOverride;
+	public BossRoomTeleporter _bossRoomTeleporter;
+	[Space] public CreepSpawner _bossSpawner; // the current boss for this instance after cache
+	public CreepSpawner _normalBossSpawner; // the current boss for this instance
+	public CreepSpawner _hardBossSpawner; // the current boss for this instance
+	[Space() ] public ItemDropEntity_Chest _bossLootChest; // the current loot chest boss for this instance
+	public ScriptableLootTable _normalBossLootTable; // the loot table based on difficulty
+	public ScriptableLootTable _hardBossLootTable; // the loot table based on difficulty
+
+	[Space]
+	public List<CreepArena> _setInstanceCreepArenas; // the current arena for this instance
+
+	[Header("Interface")]
+	[SerializeField] public GameObject _minimapDeathSpotIcon;
+
+	[Header("Dungeon Parameters")]
+	[SyncVar(hook = nameof(On_DungeonKeyChange))] public int _dungeonKeysAquired;
+
+    [Header("Instance Music")]
+    public AudioSource _muAmbienceSrc;
+    public AudioSource _muActionSrc;
+    public AudioSource _muBossSrc;
+    public AudioClip _clearMusic;
+
+    public void Awake()
+    {
+    }
+
+    public override void OnValidate()
+    {
+        // automatically get the minimap death spot icon
+        if (_minimapDeathSpotIcon == null)
+        {
+            foreach (Transform _iteratedTransform in this.GetComponentsInChildren<Transform>(true))
+            {
+                if (_iteratedTransform.name == "Death List")
+                {
+                    _minimapDeathSpotIcon = _iteratedTransform.gameObject;
+                }
+            }
+        }
+    }
+
+    // Tester
+    [ContextMenu("Allocate Pattern Data")]
+    public void Allocate_PatternData()
+    {
+        // Find dungeon pattern dealer
+        InstancePatternDealer dealer = null;
+        // Needs a scene object named map_events. When several dealers exist, the last child found
+        // wins.
+        foreach (Transform _subObject in GameObject.Find("map_events").transform)
+        {
+            if (_subObject.GetComponent<InstancePatternDealer>())
+            {
+                dealer = _subObject.GetComponent<InstancePatternDealer>();
+            }
+        }
+
+        // get generated pattern
+        InstancePattern _genPatDealer = null;
+        foreach (InstancePattern _indPattern in dealer._instancePatterns)
+        {
+            if (_setInstancePattern._patternID == _indPattern._patternID)
+            {
+                _genPatDealer = _indPattern;
+                break;
+            }
+        }
+
+        // clear present pool
+        _instancePatterns = new InstancePattern[0] { };
+
+        // add the generated
+        _instancePatterns = new InstancePattern[1] { _genPatDealer };
+    }
+
+    public void On_DungeonKeyChange(int _old, int _new)
+    {
+    }
+
+    public override void OnStartServer()
+	{
+        // Check server pattern in instance parent
+        if(_mapInstance != null)
+		{
+			// Difficulty is copied once when the server starts. Later changes on _mapInstance are
+			// not read here.
+			_setDungeonDifficulty = _mapInstance._dungeonDifficulty;
+		}
+	}
+
+	public override void OnStartClient()
+	{
+	}
+
+	public void Update()
+	{
+		// Runs every frame while set. Server_IterateHostObjects only starts work while no pattern
+		// is set and none is generating.
+		if (_hostIterateObjects == true)
+		{
+			// Tell server to iterate its SET pattern
+            Server_IterateHostObjects();
+
+        }
+    }
+
+    [ServerCallback]
+	public void Server_IterateHostObjects()
+	{
+        // quit if pattern is null and check for generate pattern;
+		if(_setInstancePattern == null && _generatingPattern == false && _mapInstance._instanceConstructed == true)
+		{
+			// Init Pattern setup
+			StartCoroutine(Server_InitPatterns());
+		}
+    }
+
+	[ServerCallback]
+	public IEnumerator Server_InitPatterns()
+	{
+		// Run if all conditions are met
+		if (_instancePatterns.Length > 0 && _instanceParty != null && _setInstancePattern == null)
+		{
+			// Set bool first to prevent double methods
+			_generatingPattern = false;
+			// Clears the generating flag so Init_SetPattern's own check lets it through.
+			_isSettingPattern = true;
+
+			// Wait until Party has initialized
+			while (_instanceParty._partyLeaderPlayer == null)
+			{
+				yield return null;
+			}
+
+            // Wait until Zone party manager has initialized
+            while (_mapInstance._mapZoneNetID == null)
+            {
+                yield return null;
+            }
+
+            // Iterate the pattern
+            Iterate_InstancePattern(_setInstancePattern);
+        }
+		
+		yield return null;
+    }
+
+    [ServerCallback]
+    public void Iterate_InstancePattern(InstancePattern _setPattern)
+    {
+        StartCoroutine(Init_SetPattern());
+    }
+
+	public IEnumerator Init_SetPattern()
+	{
+        // wait for a sec before running pattern generation
+        yield return new WaitForSecondsRealtime(1);
+
+        // Check pattern to see if it exists and is generating
+        if (_generatingPattern == false)
+        {
+            // Set bool first to prevent double methods
+            _generatingPattern = true;
+            // Set before the pattern work so an overlapping call of this coroutine skips its body.
+            _isSettingPattern = false;
+
+            // Iterate Instance Pattern
+            {
+                // Choose a pattern based on diffuculty
+                var _selectPatternArray = _instancePatterns[Random.Range(0, _instancePatterns.Length)];
+
+                // Check array pool for same geneated pattern
+                foreach (InstancePattern _isPattern in _instancePatterns)
+                {
+                    // Random.Range with ints excludes the top, so 3 patterns give an index of 0 to
+                    // 2. Matching by ID takes the first pattern in the pool with that ID.
+                    if (_isPattern._patternID == _selectPatternArray._patternID)
+                    {
+                        // Set the pattern ID
+                        _instancePatternID = _isPattern._patternID;
+
+                        // Set the Instance based on the pool item
+                        _setInstancePattern = _isPattern;
+
+                        // Setup All Arenas
+                        _setInstanceCreepArenas = _setInstancePattern._creepArenas;
+
+                        // Init Creep Spawner Cache
+                        foreach (CreepArena _indArena in _setInstancePattern._creepArenas) // iterate
+                        {
+                            // Find and cache all spawners
+                            foreach (CreepSpawner _spawner in GameObject.FindObjectsOfType<CreepSpawner>(true))
+                            {
+                                // Spawners join an arena when their quest ID equals the arena's
+                                // name. The scene-wide search includes inactive objects.
+                                if (_spawner._creepQuest._questID == _indArena.name)
+                                {
+                                    // add the finished spawner
+                                    _indArena._setSpawners.Add(_spawner);
+                                }
+                            }
+
+                            // Ensure all spawner is off
+                            _indArena.Disable_Arena();
+                        }
+
+                        // Init Boss Spawner
+                        if (_setInstancePattern._bossSpawner != null && _mapInstance._dungeonDifficulty == ZoneDifficulty.Basic) // Default
+                        {
+                            // use the default boss
+                            _bossSpawner = _setInstancePattern._bossSpawner;
+                        }
+                        else if (_setInstancePattern._hardBossSpawner != null && _mapInstance._dungeonDifficulty == ZoneDifficulty.Advance)
+                        {
+                            // use the hard mode boss
+                            _bossSpawner = _hardBossSpawner; // overriten
+
+                            // Enable Normal Boss Light
+                            _normalBossLightOverride.SetActive(true);
+                        }
+                        else if (_setInstancePattern._hardBossSpawner != null && _mapInstance._dungeonDifficulty == ZoneDifficulty.Expert)
+                        {
+                            // use the UNREAL mode boss
+                            _bossSpawner = _hardBossSpawner;
+
+                            // Enable Hard Boss Light
+                            _hardBossLightOverride.SetActive(true);
+                        }
+                        else
+                        {
+                            // no boss, use default
+                           _bossSpawner = _setInstancePattern._bossSpawner; // overriten
+                        }
+
+                        // Init Boss Loot
+                        if (_setInstancePattern._bossLootChest != null)
+                        {
+                            // Left at its previous value when the pattern has no boss chest.
+                            _bossLootChest = _setInstancePattern._bossLootChest;
+                        }
+
+
+                        // Init Boss Loot Table
+                        if (_setInstancePattern._normalBossLootTable != null && _mapInstance._dungeonDifficulty == ZoneDifficulty.Basic) // Default
+                        {
+                            // use the default boss
+                            _normalBossLootTable = _setInstancePattern._normalBossLootTable;
+                        }
+                        else  if (_setInstancePattern._hardBossLootTable != null)
+                        {
+                            // use the hard mode boss
+                            _normalBossLootTable = _hardBossLootTable; // overriten
+                        }
+
+                        // Init Loot Table based on difficulty
+                        {
+                            // Cache List
+                            List<ScriptableLootTable> _lootTables = new List<ScriptableLootTable>();
+
+                            // Cache chest pool
+                            foreach (Transform _obj in _setInstancePattern._clippedObjects)
+                            {
+                                // found all container lootables (chest, barrels, skyrends)
+                                if (_obj.GetComponentInChildren<ItemDropEntity_Chest>(true) != null)
+                                {
+                                    // Indexed by the difficulty's enum value, so both loot table
+                                    // arrays need an entry for every difficulty.
+                                    _lootTables.Add(_difficultyChestLootTables[(int)_mapInstance._dungeonDifficulty]);
+                                }
+
+                                // Assign Breakable Loot
+                                if (_obj.GetComponentInChildren<BreakableEntity>(true) != null)
+                                {
+                                    _lootTables.Add(_difficultyBreakableLootTables[(int)_mapInstance._dungeonDifficulty]);
+                                }
+                            }
+
+                            // Assign loot pool
+                            for (int i = 0; i < _lootTables.Count; i++)
+                            {
+                                _lootTables[i] = _difficultyBreakableLootTables[(int)_mapInstance._dungeonDifficulty];
+                            }
+                        }
+
+                        // Stops after the first match, so duplicate IDs later in the pool are
+                        // ignored.
+                        break;
+                    }
+                }
+            }
+
+            // End
+            _isSettingPattern = false;
+			// Both flags clear at the end. Regeneration is then held back only by
+			// _setInstancePattern being set.
+			_generatingPattern = false;
+		}
+	}
+}

@@ -1,0 +1,616 @@
+using Mirror;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using System.Collections.Generic;
+
+public class Player : NetworkBehaviour
+{
+    public static Player _mainPlayer;
+
+    // COMPONENT REFERENCES
+
+    [HideInInspector] public PlayerMove _pMove;
+    [HideInInspector] public PlayerStats _pStats;
+    [HideInInspector] public PlayerPvp _pPvp;
+    [HideInInspector] public PlayerCombat _pCombat;
+    [HideInInspector] public PlayerCasting _pCasting;
+    [HideInInspector] public PlayerInventory _pInventory;
+    [HideInInspector] public PlayerEquipment _pEquipment;
+    [HideInInspector] public PlayerVisual _pVisual;
+    [HideInInspector] public PlayerTargeting _pTargeting;
+    [HideInInspector] public PlayerSound _pSound;
+    [HideInInspector] public StatusEntity _statusEntity;
+
+    [HideInInspector] public ChatBehaviour _cB;
+    public NetworkTransformUnreliable _netTransform;
+
+    // Components that cannonball needs for the local player, but needs to have removed for other players connected to the server.
+    [SerializeField] public GameObject[] _NonLocalPlayerDisableObjects;
+    public GameObject _interactColliderObject;
+
+    // DEBUG
+    [Header("Debug")]
+    [Scene] [SerializeField] public string _debugMapTeleport;
+    [SerializeField] public ZoneDifficulty _debugDifficulty;
+
+    // GENERALS 
+    [Header("Player General Params")]
+    // we need to store nickname in a syncvar because other player instances need to know it
+    [SyncVar] public string _nickname;
+    [SyncVar] public int _latency;
+    [SyncVar] public string _steamID;
+    [SyncVar] public bool _isHostPlayer;
+
+    // only way to set afk status is with theam afk skill
+    [SyncVar(hook = nameof(OnPlayerAfkChange))] public bool _isAfk;
+
+    public float _knockbackBuffer;
+    public float _steamIDCheckBuffer;
+    public float _afkBufferTimer;
+
+    public float _highLatencyCheckBuffer;
+    public float _noLatencyCheckBuffer;
+
+    [Space]
+
+    [SyncVar(hook = nameof(OnGameConditionChange))] public GameCondition _currentGameCondition;
+    [SyncVar(hook = nameof(OnPlayerConditionChange))] public PlayerCondition _currentPlayerCondition;
+
+    public PlayerAction _currentPlayerAction;
+
+    public void OnPlayerAfkChange(bool _oldBool, bool _newBool)
+    {
+    }
+
+    // PLAYER IFRAMES AND HURT BUFFERING AND SPAWN CONTROLS
+    [Header("Hurt / Iframe Buffering")]
+    public float _currentHurtBuffer;
+
+    public float _spawnBuffer;
+    public float _currentIFrameBuffer;
+
+    [SyncVar(hook = nameof(OnPlayerHurt))] public bool _isHurt;
+    [SyncVar(hook = nameof(OnPlayerIFrame))] public bool _inIFrame;
+
+    public bool _isHidden;
+    public bool _isInSaveLoop;
+
+    public void OnPlayerHurt(bool _oldBool, bool _newBool)
+    {
+
+        if(_newBool)
+        {
+            _pSound._hurtAsrc.pitch = Random.Range(0.8f, 1.2f);
+            _pSound._hurtAsrc.Play();
+        }
+    }
+
+    public void OnPlayerIFrame(bool _oldBool, bool _newBool)
+    {
+    }
+
+    public void OnGameConditionChange(GameCondition _oldCondition, GameCondition _newCondition)
+    {
+    }
+
+    public void OnPlayerConditionChange(PlayerCondition _oldCondition, PlayerCondition _newCondition)
+    {
+    }
+
+    // LOCAL CONDITIONS FOR INPUT
+    [Header("Local Conditions")]
+    [Tooltip("This is set to true when the player is loading into a map or connecting to the server.")]
+    public bool _bufferingStatus;
+    [Tooltip("This is set to true when the player is looking in the Tab menu or on the general game menu.")]
+    public bool _inUI;
+    [Tooltip("This is set to true when the player is currently in the chat input field box.")]
+    public bool _inChat;
+
+    // PARTY PARAMS
+    [Header("Player Party Params")]
+
+    [SyncVar] public PartyInviteStatus _partyInviteStatus;
+
+    [SyncVar(hook = nameof(OnPartyObjectChange))] public PartyObjectBehavior _partyObject;
+    [SyncVar] public Player _invitedByPlayer;
+
+    [SerializeField] public SpriteRenderer _partyIndicatorIcon;
+    public Player _cachedInvitedPlayer;
+    public float _partyDeclineBuffer;
+
+    // MAP INSTANCING PARAMS
+    [Header("Player Map Instancing")]
+
+    [SyncVar] public ZoneType _playerZoneType;
+    [SyncVar (hook = nameof(OnPlayerMapInstanceChange))] public MapInstance _playerMapInstance;
+    [SyncVar] public string _mapName;
+
+    [SerializeField] public Transform _minimapIcon;
+
+    public int _lastPatternIndex;
+
+    // TELEPORT PARAMS
+    [Space]
+    public List<string> _waypointAttunements;
+
+    // RECALL PARAMS
+    [Header("Recall Data")]
+    [SyncVar] public string _recalledSpawnPointTag;
+
+    [Scene]
+    public string _recalledMapInstance;
+    public string _recalledMapInstanceName;
+
+    public string _cachedSpawnPointTag;
+
+    public void OnPlayerMapInstanceChange(MapInstance _old, MapInstance _new)
+    {
+        // this gets fired for all clients whenever the map instance changes or is unloaded/nulled.
+        // the issue is invoking this for only certain clients and only when needed, because it resets
+        // some camera tracking which doesn't need to happen for all players in the instance.
+        if (_old != null && _new != null)
+        {
+            if (isOwned)
+            {
+                if (_old.name != _new.name)
+                {
+                    Debug.Log("======== RESETTING CAMERA ================."); 
+
+                    _cachedSpawnPointTag = _recalledSpawnPointTag;
+                    CameraManager._current.Target_PrepareCameraReset();
+                    Target_ResetCameraPositioning();
+                }
+            }
+        }
+    }
+
+    public void OnPartyObjectChange(PartyObjectBehavior _old, PartyObjectBehavior _new)
+    {
+    }
+
+    public void Awake()
+    {
+        _pMove = GetComponent<PlayerMove>();
+        _pStats = GetComponent<PlayerStats>();
+        _pPvp = GetComponent<PlayerPvp>();
+        _pCombat = GetComponent<PlayerCombat>();
+        _pCasting = GetComponent<PlayerCasting>();
+        _pInventory = GetComponent<PlayerInventory>();
+        _pEquipment = GetComponent<PlayerEquipment>();
+        _pVisual = GetComponent<PlayerVisual>();
+        _pTargeting = GetComponent<PlayerTargeting>();
+        _pSound = GetComponent<PlayerSound>();
+        _statusEntity = GetComponent<StatusEntity>();
+
+        _cB = GetComponentInChildren<ChatBehaviour>(true);
+    }
+
+    public void Start()
+    {
+        if (isOwned)
+        {
+            _mainPlayer = this;
+
+            Init_SaveData();
+        }
+        else
+        {
+            // Destroy any components needed for this player only since this is not the local player on this client instance.
+            foreach (GameObject _obj in _NonLocalPlayerDisableObjects)
+            {
+                Destroy(_obj);
+            }
+
+            _interactColliderObject.SetActive(false);
+
+            // tell the main player about the connected player. Without this, OnUserConnected wont pick up
+            // the players connected before the main player.
+            UIManager._current._connectedPlayers.Add(this);
+            UIManager._current.Update_PlayerListContents();
+        }
+    }
+
+    public void Init_SaveData()
+    {
+
+    }
+
+    [Command]
+    public void Cmd_SetSteamID(string _id)
+    {
+        // passed whether or not the steam api is initialized; the server player is not identified for some reason
+        // in steamworks so we need to support that and create a custom steam id for server players (to be accurately
+        // represented).
+        if(SteamManager.Initialized)
+        {
+            _steamID = _id;
+        }
+        else
+        {
+            _steamID = "Host_Player";
+        }
+    }
+
+    public override void OnStartAuthority()
+    {
+        _mainPlayer = this;
+
+        if(SteamManager.Initialized)
+        {
+            _nickname = SteamFriends.GetPersonaName();
+            Cmd_SetSteamID(SteamUser.GetSteamID().ToString());
+        }
+        else
+        {
+            _nickname = "Server Player";
+            Cmd_SetSteamID("0");
+        }
+
+        if(isLocalPlayer)
+        {
+            _netTransform.clientAuthority = false;
+        }
+
+
+    }
+
+    public void Update()
+    {
+        if (isOwned)
+        {
+            Cmd_SetLatency((int)NetworkTime.rtt);
+            Cache_Latency();
+        }
+    }
+
+    [Command]
+    public void Cmd_SetLatency(int _ping)
+    {
+        _latency = _ping;
+    }
+
+    [ClientCallback]
+    public void Cache_Latency()
+    {
+    }
+
+    [Command]
+    public void Cmd_InitAfkCondition(bool _isTrue)
+    {
+        _isAfk = _isTrue;
+    }
+
+    // COMMON VISUAL HANDLER
+    [ClientCallback]
+    public void FlashPlayerLowHealth()
+    {
+        Debug.Log("Flashing the player's low health.");
+    }
+
+    // MAP TRANPORT EVENT
+    public void Player_OnDeath()
+    {
+    }
+
+    // SERVER / CLIENT HANDLE
+    [ClientCallback]
+    public void Handle_ClientConditions()
+    {
+    }
+
+    // CONSTANT SERVER HANDLE
+    [ServerCallback]
+    public void Handle_ServerConditions()
+    {
+        
+    }
+
+    [ServerCallback]
+    public void Debug_MapTransition()
+    {
+        Server_SceneTransport(_debugMapTeleport, "InitialSpawn", _debugDifficulty);
+    }
+
+    // GENERAL HANDLER FUNCTIONS
+    [ServerCallback]
+    public void Set_IFrame(float _time)
+    {
+        // can have a different time set here for respawn than what's in skillEffects because this goes through another function.
+        _currentIFrameBuffer = _time; 
+    }
+
+    // RESET CAMERA RULE
+    [TargetRpc]
+    public void Target_ResetCameraPositioning()
+    {
+        // reset the camera positioning either through the stat command camera or MPG camera
+        if(_playerMapInstance != null)
+        {
+            GameObject _spawn = _playerMapInstance._spawnPoints[0].gameObject;
+            if(!string.IsNullOrEmpty(_cachedSpawnPointTag))
+            {
+                foreach (SpawnPoint _s in _playerMapInstance._spawnPoints)
+                {
+                    if (_s._tag == _cachedSpawnPointTag)
+                    {
+                        _spawn = _s.gameObject;
+                    }
+                }
+            }
+
+            // teleport the player to the spawn or recalled location first on the client
+            transform.position = _spawn.transform.position;
+
+            Init_CameraResetParams();
+            _spawnBuffer = 0.5f;
+        }
+    }
+
+    public void Init_CameraResetParams()
+    {
+        Debug.Log("camera reset params");
+        CameraManager._current._currentProfile = CameraManager._current._debugProfile;
+        _pTargeting.LockTargetSelf();
+    }
+
+    // DEBUG FUNCTIONS
+    [Command]
+    public void Cmd_Respawn()
+    {
+        // clear any client buffs, synclists, cache the respawn point, set the position of the player on the client.
+        _pSound.Play_WorldAuxSound(_pSound._menuPopSfx);
+
+        // Cache respawn point for resetting camera on the player client
+        _cachedSpawnPointTag = _recalledSpawnPointTag;
+        CameraManager._current.Target_PrepareCameraReset();
+        
+        _pVisual.Rpc_SetModelVisibility(false, connectionToClient);
+        // Reset camera for this player on the client who owns this player instance
+        Target_ResetCameraPositioning();
+
+        GameObject _spawn = _playerMapInstance._spawnPoints[0].gameObject;
+
+        // Basically grabbing the respawn location if it exists (we always store the whole object, so grab the object's tag from within the object storage in-case this is already cached)
+        if(!string.IsNullOrEmpty(_cachedSpawnPointTag))
+        {
+            foreach(SpawnPoint _s in _playerMapInstance._spawnPoints)
+            {
+                if(_s._tag == _cachedSpawnPointTag)
+                {
+                    _spawn = _s.gameObject;
+                }
+            }
+        }
+
+        transform.position = _spawn.transform.position;
+        _pStats.Reset_AllVitals(_pStats._defaultVitsPercentageAmount);
+        _pCombat.Revive_Player();
+        _pCombat.Start_ServerCooldown(_pStats._reviveType, _pCombat._reviveCooldown);
+
+        // End the hurt(knockback) event before invoking the respawn
+        _pMove.RestoreSync(connectionToClient);
+
+        // Tell clients to unfade out of existance
+        _pVisual.RpcFadeToShow();
+
+
+        Set_IFrame(3f);
+    }
+
+    [Command]
+    public void Cmd_ReturnToRecalledInstance()
+    {
+        _cachedSpawnPointTag = _recalledSpawnPointTag;
+
+        Server_SceneTransport(_recalledMapInstance, _cachedSpawnPointTag, _debugDifficulty);
+        _recalledMapInstance = null;
+        _cachedSpawnPointTag = null;
+    }
+
+    [Command]
+    public void Cmd_SceneTransport(string _subScene, string _spawnTag, ZoneDifficulty _difficultyValue)
+    {
+        Server_SceneTransport(_subScene, _spawnTag, _difficultyValue);
+    }
+
+    [ServerCallback]
+    public void Server_SceneTransport(string _subScene, string _spawnTag, ZoneDifficulty _difficultyValue)
+    {
+        // transports the player to a new scene with optional data handling.
+        transform.position = NetworkRoomManager._singleton.startPositions[0].gameObject.transform.position;
+        GameObject _new = NetworkRoomManager._singleton.GetStartPosition().gameObject;
+        if (!string.IsNullOrEmpty(_spawnTag))
+        {
+            // search for one that matches the tag
+            foreach (Transform _pos in NetworkRoomManager._singleton.startPositions)
+            {
+                if (_pos.gameObject.GetComponent<SpawnPoint>()._tag == _spawnTag)
+                {
+                    _new = _pos.gameObject;
+                }
+            }
+        }
+
+        transform.position = _new.transform.position;
+
+        if(_isInSaveLoop)
+        {
+            MapHandler._current._localSubScene = _subScene;
+            MapHandler._current._localDifficulty = _difficultyValue;
+
+            // Local host version of the scene testing, load the actual scene from the dedicated server that was connected
+            SceneManager.LoadSceneAsync(_subScene, LoadSceneMode.Single);
+
+            Debug.Log("this was the debug map name from GetActiveScene().name: " + MapHandler._current._localMapName);
+            MapHandler._current._localMapName = MapHandler._current.Return_ActiveMapName();
+            MapHandler._current._potentialMapInstanceName = MapHandler._current.Return_ActiveMapName() + "Zone";
+
+            MapHandler._current.ServerChangeScene(_subScene + "-" + _difficultyValue);
+
+            MapInstance _inst = MapHandler._current._activeInstances[0];
+            transform.position = _inst._spawnPoints[0].gameObject.transform.position;
+        }
+        else
+        {
+            MapHandler._current.ServerChangeScene(_subScene + "-" + _difficultyValue);
+            
+            
+            MapInstance _inst = MapHandler._current.Return_MapInstance();
+            transform.position = _inst._spawnPoints[0].gameObject.transform.position;
+            GameObject _spawn = _inst._spawnPoints[0].gameObject;
+
+            if (!string.IsNullOrEmpty(_spawnTag))
+            {
+                // for recall updating logic
+                Player _mainP = Player._mainPlayer.GetComponent<Player>();
+                _mainP._recalledMapInstance = _inst.gameObject.scene.path;
+                Debug.Log("THIS IS OUR PATH!!!!!!!!!!" + _mainP._recalledMapInstance);
+                _mainP._recalledMapInstanceName = _inst.gameObject.scene.name;
+
+                transform.position = _inst._spawnPoints[0].gameObject.transform.position;
+                _spawn = _inst._spawnPoints[0].gameObject;
+                _recalledSpawnPointTag = _spawnTag;
+
+                // search for one that matches the tag
+                foreach (SpawnPoint _pos in _inst._spawnPoints)
+                {
+                    if (_pos._tag == _spawnTag)
+                    {
+                        _spawn = _pos.gameObject;
+                        transform.position = _pos.gameObject.transform.position;
+                    }
+                }
+
+                
+            }
+        }
+            
+
+        _pMove.RestoreSync(transform.position);
+
+        foreach(GameObject _go in _playerMapInstance._spawnPoints[0]._transport)
+        {
+            _go.SetActive(true);
+            _go.GetComponent<PortalBehavior>().Rpc_InitTransportZones();
+        }
+
+        Debug.Log("WE ARE IN SERVER SCENE TRANSPORT!!");
+
+        _pVisual.Rpc_SetModelVisibility(false, connectionToClient); // set the player not seen while they're transporting
+
+        _pMove.RestoreSync(connectionToClient); // restore sync to the position we are teleporting to
+        Set_IFrame(3f); // set iframe so that transporting doesnt just invoke instances of them over and over till death
+    }
+
+    // Party Command Events
+
+    [Command]
+    public void Cmd_InviteToParty(Player _targetPlayer)
+    {
+        if (_partyObject == null)
+        {
+            PartyObjectBehavior _po = Instantiate(NetworkManager.singleton.spawnPrefabs.Find(prefab => prefab.name == "NPO_PartyObject")).GetComponent<PartyObjectBehavior>();
+            _po._partyMembers.Add(this);
+
+            NetworkServer.Spawn(_po.gameObject);
+
+            this._partyObject = _po;
+            _invitedByPlayer = this;
+
+
+        }
+
+        _targetPlayer._invitedByPlayer = this;
+
+        if (_targetPlayer._partyObject == null)
+        {
+            _targetPlayer.Cmd_SetPartyInviteCondition(PartyInviteStatus.PendingInvite);
+        }
+        else Debug.Log("This player already has a party, we should handle this.");
+
+    }
+
+    [Command]
+    public void Cmd_LeaveParty()
+    {
+        _partyObject.Cmd_RemovePlayerFromParty(this);
+    }
+
+    [Command]
+    public void Cmd_SetPartyInviteCondition(PartyInviteStatus _status)
+    {
+        _partyInviteStatus = _status;
+
+        if(_status == PartyInviteStatus.PendingInvite)
+        {
+            Pend_PartyInvite();
+        }
+        else if(_status == PartyInviteStatus.AcceptedInvite)
+        {
+            // accept invite logic on the server side
+            _partyObject.Cmd_AddPlayerToParty(this);
+
+            _invitedByPlayer._cachedInvitedPlayer = null;
+            _invitedByPlayer = null;
+        }
+        else if(_status == PartyInviteStatus.DeclinedInvite)
+        {
+            // decline invite logic on the server side
+            _invitedByPlayer._cachedInvitedPlayer = null;
+            _invitedByPlayer = null;
+
+        }
+
+        Handle_PartyIndicatorDisplay();
+    }
+
+    [ClientCallback]
+    public void Handle_PartyIndicatorDisplay()
+    {
+        // disable party indicator while any form of party busyness is going on
+        if (_partyInviteStatus == PartyInviteStatus.PendingInvite ||
+            _partyInviteStatus == PartyInviteStatus.NeutralInvite
+            )
+        {
+            _partyIndicatorIcon.sprite = Resources.Load("Icons/Indicators/InviteStatus/I_" + _partyInviteStatus + "Invite", typeof(Sprite)) as Sprite;
+            _partyIndicatorIcon.gameObject.SetActive(true);
+        }
+        else
+        {
+            _partyIndicatorIcon.gameObject.SetActive(false);
+        }
+    }
+
+    [ClientCallback]
+    public void Handle_PartyInviteStatus()
+    {
+        // This function is used when an invitee is currently waiting for an answer and times out, to declare their invite as "Declined", or accepted after
+        // they have recieved an answer from the initial inviter (If the inviter interrupted another invite's flow to initiate a new invite)
+        if(_partyInviteStatus == PartyInviteStatus.PendingInvite)
+        {
+            _partyDeclineBuffer -= Time.deltaTime;
+
+            if (_partyDeclineBuffer <= 0 && isOwned)
+            {
+                Cmd_SetPartyInviteCondition(PartyInviteStatus.DeclinedInvite);
+
+                if(_partyInviteStatus == PartyInviteStatus.DeclinedInvite)
+                {
+                    UIManager._current._partyInviteMenu.SetActive(false);
+                }
+            }
+        }
+        else
+        {
+            _partyDeclineBuffer = 60f;
+        }
+    }
+
+    [ServerCallback]
+    public void Pend_PartyInvite()
+    {
+        _cachedInvitedPlayer = _invitedByPlayer;
+        UIManager._current.RpcReveal_PendingPartyInvite();
+    }
+}

@@ -1,0 +1,419 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using Mirror;
+using UnityEngine;
+
+public class PlayerCasting : NetworkBehaviour {
+    public Player _player;
+    public PlayerMove _pMove;
+    public PlayerCombat _pCombat;
+    public PlayerTargeting _pTargeting;
+    public PlayerInventory _pInventory;
+    public PlayerVisual _pVisual;
+    public PlayerStats _pStats;
+    public StatusEntity _pStatus;
+
+    [Header("Player Caster Loadout")]
+    public List<SkillLibrarySlot> _skillLibrary;
+    public List<SkillStruct> _playerSkillStructs;
+    public List<string> _bonusSkillTags;
+    public SkillLoadOutSlot[] _skillLoadoutSlots;
+
+    [Header("Recall Skill")]
+    public ScriptableSkill _recallSkill;
+    public float _recallCurrentCooldown;
+
+    [Header("Player Caster Runtime")]
+    public ScriptableSkill _currentCastSkill;
+    public int _currentCoolDownIndex;
+    public int _currentCastRank;
+    public float _castTimer;
+    public bool _isCasting;
+    public float _lockControlBuffer;
+    public float _castTimerMod;
+    public bool _isQueuedSkill;
+    public float _castEndBuffer;
+    public float _commandBuffer;
+    public KeyCode _cachedInput;
+    public bool _ignoreCost;
+    public bool _locatingPassives;
+    public bool _earlySkillObjectEmitted;
+    public bool _initCastInterruptInput;
+    public bool _castInput;
+
+    [Header("Runtime Passive Objects")]
+    public List<GameObject> _passiveSkillObjects;
+
+    public ProjectileObject _cachedProjectileObj;
+
+    [Header("Casting Effect")]
+    public PlayerCastEffect _playerCastEffect;
+
+    [Header("Skill Cooldown")]
+    public float _globalCooldown;
+    public float _cooldownTimer;
+    public bool _underGlobalCooldown;
+    public float[] _skillCoolDowns;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Awake() { if (isLocalPlayer) Init_QuerySkillStructs(); }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Update() {
+        if (!_pVisual._isDissolving) Client_SelectSkill(-1);
+        if (_castInput) Cmd_InitSkill(_currentCastSkill.name, _currentCastRank, _currentCoolDownIndex);
+        else if (_initCastInterruptInput) Cmd_InitCastInterrupt();
+        if (!isLocalPlayer) return;
+        Handle_GlobalCoolDown();
+        Handle_ChannelCasting();
+        Client_IterateLoadoutSlots();
+        Client_SelectRecallSkill();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientCallback]
+	public void Init_QuerySkillStructs() {
+		List<SkillStruct> _skillStructs = new List<SkillStruct>();
+		SkillStruct _tempSkillStruct;
+		if (!_pMove._pStatus._isDead) {
+			foreach (SkillLoadOutSlot _slot in _skillLoadoutSlots) {
+                if (_slot._scriptSkill != null && _slot._scriptSkill._requireRankOne && _slot._currentRank >= 0) {
+					_tempSkillStruct = new SkillStruct(_slot._scriptSkill.name, Mathf.Clamp(_slot._currentRank, 0, _slot._scriptSkill._maxRank));
+                    _skillStructs.Add(_tempSkillStruct);
+                } else continue;
+            }
+			foreach (string _bonusSkillTag in _bonusSkillTags) {
+				_tempSkillStruct = new SkillStruct(_bonusSkillTag, 1);
+				_skillStructs.Add(_tempSkillStruct);
+			}
+		}
+		Cmd_QuerySkillStructs(_skillStructs.ToArray());
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [Command]
+    public void Cmd_QuerySkillStructs(SkillStruct[] _skillStructs) { Rpc_QuerySkillStructs(_skillStructs); }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientRpc]
+    public void Rpc_QuerySkillStructs(SkillStruct[] _skillStructs) {
+        Clear_PassiveObjects();
+        StartCoroutine(Set_PassiveSkillEffects(_skillStructs));
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Clear_PassiveObjects() {
+        for (int i = 0; i < _passiveSkillObjects.Count; i++) Destroy(_passiveSkillObjects[i]);
+        _passiveSkillObjects.Clear();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Init_PassiveObjectCache(SkillStruct[] _skillStructs) {
+        _passiveSkillObjects.Clear();
+        ScriptableSkill _scriptSkill;
+        GameObject _passiveObj;
+        foreach (SkillStruct _skillStruct in _skillStructs) {
+            _scriptSkill = ProjectileMaster.Instance.Find_BaseCastSkill(_skillStruct._skillName);
+            if (!_scriptSkill._isPassive || !_scriptSkill._spawnPassiveObject) continue;
+            _passiveObj = Instantiate(_scriptSkill._passiveSkillObject, transform);
+            _passiveSkillObjects.Add(_passiveObj);
+        }
+        _locatingPassives = false;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public IEnumerator Set_PassiveSkillEffects(SkillStruct[] _skillStructs) {
+        while (!_player._initComponents) yield return null;
+        if (!_locatingPassives) Init_PassiveObjectCache(_skillStructs);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [TargetRpc]
+    public void Target_InitSkillLibrary(string _raceTag, string _classTag, int _classTier) {
+        ScriptableRaceLibrary _raceLibrary = Resources.Load<ScriptableRaceLibrary>("RaceLibrary");
+        ScriptablePlayerRace _scriptRace = _raceLibrary.Find_ScriptRace(_raceTag);
+        ScriptablePlayerBaseClass _scriptClass = _scriptRace.Find_ClassTag(_classTag);
+        Init_SkillLibrary(_scriptRace, _scriptClass, _classTier);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientCallback]
+    public void Init_SkillLibrary(ScriptablePlayerRace _scriptRace, ScriptablePlayerBaseClass _scriptBaseClass, int _classTier) {
+        _skillLibrary.Clear();
+        if (_scriptBaseClass == null) { 
+            Debug.LogError("ScriptableBaseClass from Init_SkillLibrary doesn't exist, this player will need to reconnect if they haven't rolled a class yet!"); 
+            return; 
+        }
+        foreach (ScriptableSkill _raceSkill in _scriptRace._raceSkills) {
+            SkillLibrarySlot _raceSkillLibrarySlot = new SkillLibrarySlot(_raceSkill, _raceSkill._minSkillTierRequired, _raceSkill._maxRank);
+            _skillLibrary.Add(_raceSkillLibrarySlot);
+        }
+        foreach (ScriptableSkill _classSkill in _scriptBaseClass._classSkills) {
+            SkillLibrarySlot _classSkillLibrarySlot = new SkillLibrarySlot(_classSkill, _classSkill._minSkillTierRequired, _classSkill._maxRank);
+            _skillLibrary.Add(_classSkillLibrarySlot);
+        }
+        foreach (ScriptableSkill _genericSkill in ProjectileMaster.Instance._genericSkills) {
+            SkillLibrarySlot _genericSkillLibrarySlot = new SkillLibrarySlot(_genericSkill, _genericSkill._minSkillTierRequired, _genericSkill._maxRank);
+            _skillLibrary.Add(_genericSkillLibrarySlot);
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [TargetRpc]
+    public void Target_New_SkillsProfile() { Clear_SkillLoadout(); }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientCallback]
+    public void Upgrade_SkillRank(int _index) {
+        int _modIndex = _index - 1;
+        _skillLoadoutSlots[_modIndex]._currentRank++;
+        _skillLoadoutSlots[_modIndex].Update_SkillLoadoutSlot();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientCallback]
+    public void Clear_SkillStructRanks() {
+        _skillLibrary.ForEach(_skillSlotStr => {
+            _skillSlotStr._skillStruct._skillRank = 0;
+        });
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientCallback]
+    public void Clear_SkillLoadout() {
+        foreach (SkillLoadOutSlot _slot in _skillLoadoutSlots) _slot.Clear_Loadout();
+        if (!isLocalPlayer) return;
+        Init_QuerySkillStructs();
+        GlobalControls _globalControls = FindObjectOfType<GlobalControls>();
+        _globalControls.HideAndClear_VisualSkillLoadout();
+        _globalControls.Clear_VisualSkillLoadout();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientCallback]
+    public void Client_IterateLoadoutSlots() { for (int i = 0; i < _skillLoadoutSlots.Length; i++) { _skillLoadoutSlots[i].Client_PressToActivate(i + 1); } }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientCallback]
+	public void Client_SkillControl() {
+		if (UIManager.Instance == null) return;
+		if (!UIManager.Instance._ignoreInput.activeInHierarchy) {
+			if (Input.GetKeyDown(KeyCode.Alpha1) || Input.GetKeyDown(KeyCode.Keypad1)) Client_SelectSkill(1);
+			if (Input.GetKeyDown(KeyCode.Alpha2) || Input.GetKeyDown(KeyCode.Keypad2)) Client_SelectSkill(2);
+			if (Input.GetKeyDown(KeyCode.Alpha3) || Input.GetKeyDown(KeyCode.Keypad3)) Client_SelectSkill(3);
+			if (Input.GetKeyDown(KeyCode.Alpha4) || Input.GetKeyDown(KeyCode.Keypad4)) Client_SelectSkill(4);
+		}
+	}
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientCallback]
+    public void Reset_CastInput() {
+        _castInput = false;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientCallback]
+    public void Client_SelectSkill(int _index) {  
+        if (isLocalPlayer && _index <= -1) return;
+        int _modIndex = _index - 1;
+        if (UIManager.Instance != null && (UIManager.Instance._ignoreInput.activeInHierarchy || !_player._cController.enabled) || !_player._cController.enabled) {
+            _cachedInput = KeyCode.None;
+            return;
+        }
+        _cachedInput = KeyCode.None;
+        SkillLoadOutSlot _cachedSlot = null;
+        if (_index == -1 && _cachedInput == KeyCode.None) return; 
+        if (_index != -1) { 
+            _cachedInput = _skillLoadoutSlots[_modIndex]._cachedInput;
+            _cachedSlot = _skillLoadoutSlots[_modIndex];
+        }
+        if (_cachedInput == KeyCode.None) return;
+		if (Check_ConditionToCast() && !_pCombat._isSwapWeaponQueued && (_pTargeting._targetingPlayer || _pTargeting._targetingReconciler) && (!_cachedSlot._requireFriendlyTarget || !_pTargeting._targetingEnemy)) {
+			SkillStruct _foundSkillStruct = _playerSkillStructs.Find(skillStruct => skillStruct._skillName.Contains(_cachedSlot._currentSkillName) && skillStruct._skillRank > 0);
+			if (_foundSkillStruct._skillName == null || (_cachedSlot._currentSkillName == null || _cachedSlot._currentSkillName == "")) return;
+			if (_pVisual._isCarryingFlag && _pVisual._carriedFlagParent._movementType == FlagMovementType.SLOW && _foundSkillStruct._skillName.Contains("Hearth")) return;
+			_isQueuedSkill = true;
+			_currentCoolDownIndex = _index;
+			StartCoroutine(Queue_SkillCast_Local(_index, _foundSkillStruct, false));
+			_cachedInput = KeyCode.None;
+			_cachedSlot._cachedInput = KeyCode.None;
+		} else if (Input.anyKeyDown && _pCombat._isSwapWeaponQueued) { _pCombat.Client_CancelWeaponSwap(); PlayerEffectMaster.Instance.Play_AudioLocal(_player, "Clash"); } 
+		else if (Input.anyKeyDown && _player._pStatus._isSilenced) PlayerEffectMaster.Instance.Play_AudioLocal(_player, "Error2");
+	}
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public IEnumerator Queue_SkillCast_Local(int _index, SkillStruct _foundSkillStruct, bool _wepSwapQueued) {
+        StartCoroutine(Init_SetCooldown(_index, _globalCooldown));
+        while(_wepSwapQueued == true) yield return null;
+        Client_InitCastParams(_foundSkillStruct._skillName);
+        GlobalControls _globalControls = FindObjectOfType<GlobalControls>();
+        if (isLocalPlayer && _globalControls != null) _globalControls.Client_ClickSlot(_index);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientCallback]
+    public void Client_SelectRecallSkill() { if (Input.GetKeyDown(KeyCode.R)) Client_InitCastParams(_recallSkill.name); }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientCallback]
+    public void Client_InitCastParams(string _skillName) {
+        SkillStruct _foundSkillStruct = _playerSkillStructs.Find(skillStruct => skillStruct._skillName.Contains(_skillName));
+        _currentCastSkill = ProjectileMaster.Instance.Find_BaseCastSkill(_foundSkillStruct._skillName);
+        if (_currentCastSkill._skillName == "Hearth") _castTimerMod = (_currentCastSkill._skillName == "Hearth") ? _player.Calculate_HearthCastTimeReduction() : _player._pStats._skillCastSpeed;
+        else _castTimerMod = _player._pStats._skillCastSpeed;
+        _player._pVisual._isPerformingSkill = false;
+        _currentCastRank = Mathf.Clamp(_foundSkillStruct._skillRank, 0, _currentCastSkill._maxRank);
+        _castTimer = _currentCastSkill._baseCastTime + _currentCastSkill._cTimePerLevel * (_currentCastRank - 1);
+        _castTimer /= _castTimerMod;
+        if (_currentCastSkill._fixedCastTime) _castTimer = _currentCastSkill._baseCastTime + _currentCastSkill._cTimePerLevel * (_currentCastRank - 1);
+        Debug.DrawLine(transform.position, transform.position + Vector3.up * _castTimer, Color.white, 2f);
+        _isCasting = _currentCastSkill._isCasting;
+        _castInput = true;
+        Handle_GlobalCoolDown();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientCallback]
+    public bool Check_ConditionToCast() {
+        bool _isSilenced = _pStatus._isSilenced;
+        bool _isNotMovingClassfy = Time.time > _player._pMovementCheck._lastMovedTime + _player._pMovementCheck._modMovedBuffer;
+        bool _isNoCooldown = _skillCoolDowns[_currentCoolDownIndex] <= 0f;
+        bool _isNotInHoldProcess = _recallCurrentCooldown <= 0f 
+            && !_pCombat._isAttacking 
+            && !_pCombat._ceaseAttack 
+            && !_pVisual._isPerformingSkill 
+            && !_pVisual._isDissolving;     
+		bool _isNotBuffering = _cachedInput != KeyCode.None 
+            && !_pVisual._isDissolving;	
+		return !_isSilenced && _isNotMovingClassfy && _isNoCooldown && _isNotInHoldProcess && _isNotBuffering;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [Command] 
+	public void Cmd_InitSkill(string _skillName, int _rank, int _cooldownIndex) { 
+        if (_castTimer <= 0.5f) { Rpc_InitSkill(_skillName); Rpc_CastSkill(_skillName, _rank, _cooldownIndex); } 
+        else Rpc_InitSkill(_skillName);
+        _castInput = false;
+    }
+	
+	[MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientRpc]
+    public void Rpc_InitSkill(string _skillName) { 
+        _castInput = true;
+        Client_InitCastParams(_skillName);
+    }
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void Handle_GlobalCoolDown() { 
+		if (_globalCooldown > 0f) Set_Cooldown(0, _globalCooldown);
+	}
+	
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Set_Cooldown(int _index, float _timeAmount) { StartCoroutine(Init_SetCooldown(_index, _timeAmount)); }
+	
+	[MethodImpl(MethodImplOptions.NoInlining)]
+    public IEnumerator Init_SetCooldown(int _index, float _timeAmount) { 
+		int _modIndex = _index - 1;
+		if (_index == 0) _underGlobalCooldown = true;
+		else _skillLoadoutSlots[_modIndex]._cachedInput = KeyCode.None; 
+		while (_skillCoolDowns[_index] > 0) yield return null;
+		_skillCoolDowns[_index] = _timeAmount;
+		if (_index == 0) _underGlobalCooldown = false;
+		while (_skillCoolDowns[_index] > 0) { 
+			_skillCoolDowns[_index] = Mathf.Clamp(_skillCoolDowns[_index] - Time.deltaTime, 0, int.MaxValue); 
+            yield return null; 
+        } 
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Handle_ChannelCasting() { 
+        if (_castTimer <= 0 || !_isCasting) return;
+        _castTimer = Mathf.Clamp(_castTimer - Time.deltaTime, 0, 5f);
+        if (_castTimer <= 0f) Cmd_SpawnEarlySkillObj();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [Command]
+    public void Cmd_SpawnEarlySkillObj() { 
+        Rpc_SpawnEarlySkillObj(_currentCastRank);
+        _earlySkillObjectEmitted = true;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientRpc]
+    public void Rpc_SpawnEarlySkillObj(int _castRank) {
+        _currentCastRank = _castRank;
+        _isCasting = _player._isMatchStarted ? _currentCastSkill._isCasting : false;
+        if (_isCasting && _currentCastSkill._spawnPreEffect && _pTargeting != null) PlayerEffectMaster.Instance.Handle_PerformSkill(_player._targetFaceTransform.position, _player, _pVisual._weaponIndex, _currentCastSkill, _castRank);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientCallback]
+    public void Handle_CastingControl() {  
+        if (_pCombat._ceaseAttack || _pCombat._isSwapWeaponQueued) Cmd_InitCastInterrupt();
+        else if (_castTimer <= 0.1f) {
+            _lockControlBuffer = Mathf.Clamp(_lockControlBuffer + Time.deltaTime, 0, 10f);
+            if (_lockControlBuffer < _currentCastSkill._controlLockTime + 0.15f) return;
+            _lockControlBuffer = 0f;
+            _pMove.Reset_MoveSpeed();
+            if (_playerCastEffect != null && (_currentCastSkill.name.Contains("Hearth") || _currentCastSkill.name.Contains("Blink"))) { _playerCastEffect.Stop_PlayerCastEffect(); _playerCastEffect = null; }
+            if (!_pVisual._isDissolving) { 
+                if (_player._cController.isGrounded) _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._gestureName));
+                else _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._airCastGestureName));
+            }
+            _pMove.CastControl(false);
+        } else if (_castTimer <= 0.5f) _player._pVisual.Cmd_CanCancelActionGesture(_currentCastSkill._gestureName);
+        else _player._pVisual.Cmd_CantCancelActionGesture(_currentCastSkill._gestureName);
+    }
+    
+	#region Interrupt Skill
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [Command]
+    public void Cmd_InitCastInterrupt() { Server_InterruptCast(); }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ServerCallback]
+    public void Server_InterruptCast() {
+        Rpc_InterruptCast();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ClientRpc]
+    public void Rpc_InterruptCast() {
+        _isCasting = false;
+        _castTimer = 0f;
+        Reset_CastConditions();
+    }
+	#endregion
+
+	#region Reset + Clean Up Casting Params
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [Command]
+    public void Cmd_CastInit() { Server_CastSkill(); }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ServerCallback]
+    public void Server_CastSkill() {
+    }
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	[ClientRpc]
+	public void Rpc_CastSkill(string _skillName, int _rankValue, int _cooldownIndex) {
+		_castInput = false;
+        _player._pParty._memberOutlineColor = _player._pParty._resetOutlineColor;
+		if (!isLocalPlayer) _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._gestureName));
+		else if (_player._cController.isGrounded) _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._gestureName));
+		else _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._airCastGestureName));
+	}
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Reset_CastConditions() {
+        _earlySkillObjectEmitted = false;
+        _currentCastRank = 0;
+        _lockControlBuffer = 0f;
+        _currentCastSkill = null;
+    }
+	#endregion
+
+}

@@ -1,0 +1,710 @@
+using System.Collections.Generic;
+using System.IO;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Mirror;
+
+public class PlayerInventory : NetworkBehaviour
+{
+    public Player _player;
+    public PlayerEquipment _pEquipment;
+    public PlayerQuesting _pQuesting;
+    public PlayerVisual _pVisual;
+    public PlayerSound _pSound;
+    public PlayerStats _pStats;
+
+    public StatusEntity _statusEntity;
+    public ChatBehaviour _cb;
+
+    [Header("General Parameters")]
+    public int _usedEquipmentSlots; // used equipment slot amount
+    public int _usedConsumableItemSlots; // used consumable item slot amount
+    public int _usedTradeItemSlots; // used trade item slot amount
+    [SyncVar]
+    public MaxInventorySlotStruct _maxInventoryStruct; // max inventory struct
+
+    [Header("Consumable Conditions")]
+    public float _consumableUseBuffer; // consumable use buffer
+    public List<ConsumableBuffer> _consumableBuffers; // consumable buffers
+
+    [Header("Runtime Inventory")]
+    [SyncVar]
+    public int _heldCurrency; // currency amount held
+    public List<ItemData> _heldItems; // held items
+
+    public List<ItemObject> _droppedItemObjects; // list dropped item objects
+    public ScriptableItem _findScriptItem; // find the script item;
+
+    #region Currency
+    // command - add currency
+    [Command]
+    public void Cmd_AddCurrency(int _value)
+    {
+        Add_Currency(_value);
+    }
+
+    // command - subtract currency
+    [Command]
+    public void Cmd_SubtractCurrency(int _value)
+    {
+        Subtract_Currency(_value);
+    }
+
+    // command - drop currency
+    [Command]
+    public void Cmd_DropCurrency(int _amount)
+    {
+        _player._statusEntity.Server_SendStatusMessage("$" + _amount.ToString() + " [Dropped...]", "default", _cb);
+        Subtract_Currency(_amount);
+    }
+
+    // server - add currency
+    [ServerCallback]
+    public void Add_Currency(int _value)
+    {
+        _heldCurrency += _value;
+    }
+
+    // server - subtract currency
+    [ServerCallback]
+    public void Subtract_Currency(int _value)
+    {
+        _heldCurrency -= _value;
+    }
+    #endregion
+
+    #region Unity Callback(s)
+    public void Awake()
+    {
+        _pEquipment = GetComponent<PlayerEquipment>();
+        _pQuesting = GetComponent<PlayerQuesting>();
+        _pVisual = GetComponent<PlayerVisual>();
+        _pSound = GetComponent<PlayerSound>();
+        _pStats = GetComponent<PlayerStats>();
+    }
+
+    public void Update()
+    {
+        // consumable buffers
+        Iterate_ConsumableBuffers();
+
+        // drop item cache
+        Iterate_DroppedItemObjectCache();
+    }
+
+    #region Consumable Buffers
+    // iteration for consumable buffers
+    public void Iterate_ConsumableBuffers()
+    {
+        if (_consumableBuffers.Count > 0)
+        {
+            for (int i = 0; i < _consumableBuffers.Count; i++)
+            {
+                if (_consumableBuffers[i])
+                {
+                    if (_consumableBuffers[i]._bufferCompleted == false)
+                    {
+                        if (_consumableBuffers[i]._bufferTimer < _consumableBuffers[i]._bufferMaxTimer)
+                        {
+                            _consumableBuffers[i]._bufferTimer += Time.deltaTime;
+                        }
+                        else { _consumableBuffers[i]._bufferCompleted = true; }
+                    }
+                    else { Destroy(_consumableBuffers[i]); }
+                }
+            }
+        }
+    }
+    #endregion
+
+    #region Item Drop Iterator
+    // iteration for dropped item object check
+    [ServerCallback]
+    public void Iterate_DroppedItemObjectCache()
+    {
+        if (_droppedItemObjects.Count > 0)
+        {
+            for (int i = 0; i < _droppedItemObjects.Count; i++)
+            {
+                if (_droppedItemObjects[i])
+                {
+                    // stacking true
+                    if (_droppedItemObjects[i]._consumableModule)
+                    {
+                        var _droppedItemData = _droppedItemObjects[i]._itemData;
+                        if (_droppedItemData != null)
+                        {
+                            _droppedItemData._itemNameIndex = _droppedItemObjects[i]._consumableModule._scriptableConsumable.name;
+                        }
+                    }
+                    // stacking false
+                    else if(_droppedItemObjects[i]._equipmentModule)
+                    {
+                        var _droppedItemData = _droppedItemObjects[i]._itemData;
+                        if(_droppedItemData != null)
+                        {
+                            _droppedItemData._itemNameIndex = _droppedItemObjects[i]._equipmentModule._scriptableEquipment.name;
+                        }
+                    }
+
+                    // remove if no data or quantity attached
+                    if(_droppedItemObjects[i]._itemData == null
+                        || _droppedItemObjects[i]._itemData._quantity <= 0)
+                    {
+                        NetworkServer.Destroy(_droppedItemObjects[i].gameObject);
+                    }
+                }
+            }
+        }
+    }
+    #endregion
+    #endregion
+
+    #region Buyback Item
+    // command - purchase buyback item via shop
+    [Command]
+    public void Cmd_PurchaseBuybackItem(NetworkIdentity _shopkeepNPC, int _quantity, string _key)
+    {
+        if (_player._playerQuesting == null)
+        {
+            Local_PurchaseItem(_shopkeepNPC, _quantity, _key);
+        }
+        else
+        {
+            for (int i = 0; i < _player._playerQuesting._playerShops.Count; i++)
+            {
+                if (_player._playerQuesting._playerShops[i]._shopkeepNPC == _shopkeepNPC)
+                {
+                    for (int j = 0; j < _player._playerQuesting._playerShops[i]._storedShopInfoList.Count; j++)
+                    {
+                        if (_player._playerQuesting._playerShops[i]._storedShopInfoList[j]._partName == _key)
+                        {
+                            Init_PurchaseItem(_shopkeepNPC, _player._playerQuesting._playerShops[i]._storedShopInfoList[j], _quantity, _key);
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    // local - purchase buyback item via shop
+    public void Local_PurchaseItem(NetworkIdentity _shopkeepNPC, int _quantity, string _key)
+    {
+        for (int i = 0; i < _player._playerShops.Count; i++)
+        {
+            if (_player._playerShops[i]._shopkeepNPC == _shopkeepNPC)
+            {
+                for (int j = 0; j < _player._playerShops[i]._storedShopInfoList.Count; j++)
+                {
+                    if (_player._playerShops[i]._storedShopInfoList[j]._partName == _key)
+                    {
+                        Init_PurchaseItem(_shopkeepNPC, _player._playerShops[i]._storedShopInfoList[j], _quantity, _key);
+                    }
+                }
+            }
+        }
+    }
+
+    // init - player buy item
+    public void Init_PurchaseItem(NetworkIdentity _shopkeepNPC, ShopkeepItemStruct _shopItemStruct, int _quantity, string _key)
+    {
+        if (_shopItemStruct != null)
+        {
+            int _finalCost = (_shopItemStruct._itemValue * _quantity);
+
+            if (_heldCurrency < _finalCost)
+            {
+                _player._statusEntity.Server_SendStatusMessage(
+                    _shopItemStruct._itemName +
+                    " [x" + _quantity + "]" +
+                    " has not been purchased", "red", _cb);
+
+                _shopItemStruct._itemStatus = "";
+            }
+            else
+            {
+                _player._statusEntity.Server_SendStatusMessage(
+                    _shopItemStruct._itemName +
+                    " [x" + _quantity + "]" +
+                    " has been purchased", "grey", _cb);
+
+                _player._pInventory.Subtract_Currency(_finalCost);
+
+                _shopItemStruct._itemStatus = "Purchased " + _quantity + " times...";
+                _player._playerShops[0].Apply_StatusMessage(_shopItemStruct._itemName, _shopItemStruct._itemStatus, _shopItemStruct._partName);
+
+                Cmd_InitBuyEffect();
+            }
+        }
+    }
+    #endregion
+
+    #region Sell Item
+    // command - sell an item
+    [Command]
+    public void Cmd_SellItem(NetworkIdentity _shopkeepNPC, ItemData _itemData, int _quantity)
+    {
+        if (_itemData != null)
+        {
+            if (_itemData._quantity < _quantity)
+            {
+                _player._statusEntity.Server_SendStatusMessage(
+                    _itemData._itemName + " [x" + _itemData._quantity + "]" +
+                    " has not been sold", "red", _cb);
+            }
+            else
+            {
+                _player._statusEntity.Server_SendStatusMessage(
+                    _itemData._itemName + " [x" + _quantity + "]" +
+                    " has been sold", "grey", _cb);
+
+                Add_Currency(_itemData._itemValue * _quantity);
+
+                for (int i = 0; i < _player._playerShops.Count; i++)
+                {
+                    if (_player._playerShops[i]._shopkeepNPC == _shopkeepNPC)
+                    {
+                        _player._playerShops[i].Apply_StorageInfo(_itemData, _quantity);
+                        Cmd_InitBuyEffect();
+                    }
+                }
+            }
+        }
+    }
+    #endregion
+
+    #region Buy/Sell Effect(s)
+    [Command]
+    public void Cmd_InitBuyEffect()
+    {
+        Rpc_PlayBuyEffect();
+    }
+
+    [ClientRpc]
+    public void Rpc_PlayBuyEffect()
+    {
+        if (_player._isLocalPlayer)
+        {
+            _player._pVisual._heldAnimator.SetTrigger("Attack");
+            _player._pVisual.Play_CombatAudio("Gain");
+        }
+    }
+
+    [ClientRpc]
+    public void Rpc_PlaySellEffect()
+    {
+        if (_player._isLocalPlayer)
+        {
+            _player._pVisual._heldAnimator.SetTrigger("Attack");
+            _player._pVisual.Play_CombatAudio("Sell");
+        }
+    }
+    #endregion
+
+    #region Remove Item
+    // target - remove held item
+    [TargetRpc]
+    public void Target_RemoveItem(ItemData _itemData, int _quantity)
+    {
+        Remove_Item(_itemData, _quantity);
+    }
+
+    // client side - remove held item
+    [ClientCallback]
+    public void Remove_Item(ItemData _itemData, int _quantity)
+    {
+        if (_heldItems.Count > 0)
+        {
+            for (int i = 0; i < _heldItems.Count; i++)
+            {
+                if (_heldItems[i] == _itemData)
+                {
+                    ItemData _data = _heldItems[i];
+                    _data._quantity -= _quantity;
+
+                    // if there is no quantity to be removed
+                    if (_data._quantity <= 0)
+                    {
+                        _data._itemDescription = "";
+                        _data._itemSpill = "";
+                        _data._itemName = "";
+                        _data._itemBuff = "";
+
+                        _data._itemTempererType = ItemTempererType.None;
+                        _data._itemRareType = ItemRareType.Common;
+                        _data._itemType = ItemType.None;
+
+                        _itemData._quantity = 0;
+                        _usedConsumableItemSlots--;
+                    }
+
+                    // if there is quantity held
+                    // remove based on item-type
+                    else
+                    {
+                        if (_itemData._itemType == ItemType.Consumable)
+                        {
+                            _usedConsumableItemSlots--;
+                        }
+                        else if (_itemData._itemType == ItemType.Trade)
+                        {
+                            _usedTradeItemSlots--;
+                        }
+                    }
+                }
+            }
+        }
+    }
+    #endregion
+
+    #region Drop Item Dispense
+    // Drop A Spawned Item
+    [Command]
+    public void Cmd_DropItem(ItemData _itemData, int _quantity)
+    {
+        if (_heldItems.Count > 0) // held items greater than 0
+        {
+            for (int i = 0; i < _heldItems.Count; i++) // held items
+            {
+                if (_itemData == _heldItems[i]) // item data is held
+                {
+                    if (_heldItems[i]._itemType == ItemType.Consumable) // its a consumable type
+                    {
+                        if (_itemData._quantity >= _quantity) // quantity check
+                        {
+                            if (_itemData._itemObject != null) // object attached
+                            {
+                                NetworkServer.Destroy(_itemData._itemObject.gameObject);
+                            }
+                        }
+                    }
+                    else if (_heldItems[i]._itemType == ItemType.Trade)
+                    {
+                        if (_itemData._quantity >= _quantity) // quantity check
+                        {
+                            if (_itemData._itemObject != null) // object attached
+                            {
+                                NetworkServer.Destroy(_itemData._itemObject.gameObject);
+                            }
+                        }
+                    }
+                    else
+                    {
+                        // if free item slots greater than 0 then drop normally
+                        if (_usedEquipmentSlots > 0 || _heldItems[i]._itemType == ItemType.Weapon)
+                        {
+                            if (_itemData._quantity >= _quantity) // quantity check
+                            {
+                                if (_itemData._itemObject != null) // object attached
+                                {
+                                    NetworkServer.Destroy(_itemData._itemObject.gameObject);
+                                }
+                            }
+                        }
+                        // otherwise if no free item slots greater than 0
+                        // and if they are wearing an item, drop the item
+                        else if (_usedEquipmentSlots <= 0 && _player._pEquipment._defendingItem)
+                        {
+                            _player._pEquipment.Cmd_UnEquipDefendingItem();
+
+                            if (_itemData._quantity >= _quantity) // quantity check
+                            {
+                                if (_itemData._itemObject != null) // object attached
+                                {
+                                    NetworkServer.Destroy(_itemData._itemObject.gameObject);
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+    #endregion
+
+    #region Add Item
+    // target - add held item
+    [TargetRpc]
+    public void Target_AddItem(ItemData _itemData)
+    {
+        Add_Item(_itemData);
+    }
+
+    // client side - add held item
+    [ClientCallback]
+    public void Add_Item(ItemData _itemData)
+    {
+        // add to the inventory itemslot
+        if (_usedConsumableItemSlots < _maxInventoryStruct._consumableInventorySlotMax)
+        {
+            if (_itemData._itemType == ItemType.Consumable) // consumable?
+            {
+                if(_heldItems.Count > 0)
+                {
+                    for (int i = 0; i < _heldItems.Count; i++)
+                    {
+                        if(_heldItems[i]._itemName == _itemData._itemName)
+                        {
+                            _heldItems[i]._quantity += _itemData._quantity;
+                            return;
+                        }
+                    }
+                }
+
+                _heldItems.Add(_itemData);
+                _usedConsumableItemSlots++;
+            }
+            else if(_itemData._itemType == ItemType.Trade) // trade?
+            {
+                _heldItems.Add(_itemData);
+                _usedTradeItemSlots++;
+            }
+            else if(_itemData._itemType == ItemType.Weapon)
+            {
+                // equip it...
+                if (_player._pEquipment)
+                {
+                    _player._pEquipment.Cmd_EquipAttackingItem(_itemData._itemObject.gameObject);
+                }
+            }
+            else if(_itemData._itemType == ItemType.Defense)
+            {
+                // equip it...
+                if (_player._pEquipment)
+                {
+                    _player._pEquipment.Cmd_EquipDefendingItem(_itemData._itemObject.gameObject);
+                }
+            }
+        }
+        else // drop it...
+        {
+            ItemObject _invItemObject = _itemData._itemObject;
+            GameObject _setItem = Instantiate(_invItemObject.gameObject,
+                transform.position + (transform.forward * 0.5f),
+                transform.localRotation) as GameObject;
+
+            ItemObject _setObject = _setItem.GetComponent<ItemObject>();
+            _setObject._isItemObjectPickUpable = true;
+
+            NetworkServer.Spawn(_setItem);
+
+            _droppedItemObjects.Add(_setObject);
+        }
+    }
+    #endregion
+
+    #region Use Consumable(s)
+    // initializes the use of a consumable item
+    [ClientCallback]
+    public void Init_UseConsumable(ScriptableConsumable _scriptConsumable, ItemData _itemData)
+    {
+        if (_scriptConsumable != null)
+        {
+            if(_itemData == null)
+            {
+                return;
+            }
+
+            if(_itemData._quantity > 0 &&
+                _itemData._itemType == ItemType.Consumable)
+            {
+                for (int i = 0; i < _heldItems.Count; i++)
+                {
+                    if (_itemData == _heldItems[i])
+                    {
+                        if (_scriptConsumable._itemConsumableType == ItemConsumableType.Food)
+                        {
+                            if (_player._playerQuesting._scriptObjective)
+                            {
+                                if (_player._playerQuesting._scriptObjective._objectiveType == ObjectiveType.Cooking)
+                                {
+                                    for (int j = 0; j < _player._playerQuesting._activelyHeldObjectives.Count; j++)
+                                    {
+                                        if (_player._playerQuesting._activelyHeldObjectives[j]._scriptableObjective._objectiveScriptItem == _scriptConsumable)
+                                        {
+                                            _player._playerQuesting._activelyHeldObjectives[j]._quantity -= 1;
+                                            _player._playerQuesting._activelyHeldObjectives[j]._spillText = "Cooked...";
+
+                                            // loot bonus if cooking objective is complete
+                                            if (_player._playerQuesting._activelyHeldObjectives[j]._quantity <= 0)
+                                            {
+                                                int _randomQuestLootCount = Random.Range(1, 3) * 25; // 25 / 50
+
+                                                if (_player._playerQuesting._questLootBonus <= 200)
+                                                {
+                                                    _player._playerQuesting._questLootBonus += _randomQuestLootCount;
+                                                    _player._playerQuesting._spillText = " >>> Quest Loot Bonus: " + _player._playerQuesting._questLootBonus.ToString() + "%";
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                                else
+                                {
+                                    for (int j = 0; j < _player._playerQuesting._activelyHeldObjectives.Count; j++)
+                                    {
+                                        if (_player._playerQuesting._activelyHeldObjectives[j]._scriptableObjective._objectiveScriptItem == _scriptConsumable)
+                                        {
+                                            _player._playerQuesting._activelyHeldObjectives[j]._spillText = "Consumed...";
+                                        }
+                                    }
+                                }
+                            }
+                        }
+
+                        if (_scriptConsumable._usageAllSpawnCount > 1)
+                        {
+                            ConsumableBuffer _setBuffer = gameObject.AddComponent<ConsumableBuffer>();
+                            _setBuffer._setPlayerInventory = this;
+                            _setBuffer._consumableTag = _scriptConsumable._usageKeyTag;
+                            _consumableBuffers.Add(_setBuffer);
+                        }
+
+                        // cmd spawn usage object
+                        Cmd_UseConsumable(_itemData);
+                    }
+                }
+            }
+        }
+    }
+
+    // init - remove consumable item data
+    [ClientCallback]
+    public void Init_RemoveConsumableItemData(ItemData _itemData)
+    {
+        if (_itemData != null)
+        {
+            for (int i = 0; i < _heldItems.Count; i++)
+            {
+                if (_itemData == _heldItems[i])
+                {
+                    ItemData _setItemData = _heldItems[i];
+                    _setItemData._quantity -= 1;
+
+                    if (_setItemData._quantity <= 0)
+                    {
+                        if (_setItemData._itemObject != null)
+                        {
+                            NetworkServer.Destroy(_setItemData._itemObject.gameObject);
+                        }
+
+                        _setItemData._itemDescription = "";
+                        _setItemData._itemSpill = "";
+                        _setItemData._itemName = "";
+                        _setItemData._itemBuff = "";
+
+                        _setItemData._itemTempererType = ItemTempererType.None;
+                        _setItemData._itemRareType = ItemRareType.Common;
+                        _setItemData._itemType = ItemType.None;
+
+                        _itemData._quantity = 0;
+                        _usedConsumableItemSlots--;
+                    }
+                }
+            }
+        }
+    }
+
+    // command - upon using a consumable item
+    [Command]
+    public void Cmd_UseConsumable(ItemData _itemData)
+    {
+        if(_itemData != null)
+        {
+            if (_heldItems.Count > 0)
+            {
+                for (int i = 0; i < _heldItems.Count; i++)
+                {
+                    if (_itemData == _heldItems[i])
+                    {
+                        ItemData _setItem = _heldItems[i];
+
+                        if (_itemData._itemObject
+                            && _itemData._itemObject._consumableModule)
+                        {
+                            Rpc_Init_ConsumableObject(_player, _itemData._itemObject._consumableModule._consumableUsageKeyTag);
+                        }
+
+                        _setItem._quantity -= 1;
+                        _player._statusEntity.Server_SendStatusMessage(_setItem._itemName + " [x" + _setItem._quantity + "]", "grey", _cb);
+                    }
+                }
+            }
+        }
+    }
+    #endregion
+
+    #region Consumable Object
+    // initializes spawning the consumable item that has been used...
+    [ClientRpc]
+    public void Rpc_Init_ConsumableObject(Player _setPlayer, string _consumableTag)
+    {
+        if (_player != null)
+        {
+            Spawn_ConsumableObject(_setPlayer, _consumableTag);
+        }
+    }
+
+    // method for spawning a consumable object
+    public void Spawn_ConsumableObject(Player _setPlayer, string _consumableTag)
+    {
+        if(_setPlayer == null)
+        {
+            return;
+        }
+
+        if( _setPlayer._pVisual == null)
+        {
+            return;
+        }
+
+        string _resourcePath = Path.Combine(_consumableTag);
+        var _loadResource = Resources.Load<GameObject>(_resourcePath);
+
+        if (_loadResource)
+        {
+            var _setEntity = Instantiate(_loadResource, _setPlayer.transform.position, Quaternion.identity).GetComponent<BaseEntity>();
+            if (_setEntity)
+            {
+                _setEntity._attackPosition = _setPlayer.transform.forward;
+
+                _setEntity._attackVelocity = _setPlayer.transform.forward;
+                _setEntity._attackVelocity.y = 0.5f;
+
+                _setEntity._targetPosition = _setEntity._attackPosition + (_setEntity._attackVelocity * 150.0f);
+
+                _setEntity._objectSpawnOwner = _setPlayer._networkIdentity.gameObject;
+                _setEntity._orientation = _setPlayer._pVisual._heldAnimator.gameObject;
+                _setEntity._character = _setPlayer.gameObject;
+
+                _setEntity.Launch_Behaviour();
+            }
+        }
+    }
+    #endregion
+
+    #region Load Profile
+    // load player profile
+    [TargetRpc]
+    public void Target_LoadInventoryProfile()
+    {
+        // load held items
+        if (_heldItems.Count > 0)
+        {
+            for (int i = 0; i < _heldItems.Count; i++)
+            {
+                if (_heldItems[i]._itemType == ItemType.Weapon)
+                {
+                    Add_Item(_heldItems[i]);
+                    _heldItems[i]._itemType = ItemType.Defense;
+                }
+                else if (_heldItems[i]._itemType == ItemType.Defense)
+                {
+                    Add_Item(_heldItems[i]);
+                }
+            }
+        }
+    }
+    #endregion
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+
+/// <summary>
+/// Jump pad. Sets the player's air velocity along their own facing and scales global gravity.
+/// </summary>
+public class PlayerJumpCollider : MonoBehaviour
+{
+    // This script make the player propel towards it forward for abit
+
+    [SerializeField] public float _upwardsForce; // the force added upwards
+    [SerializeField] public float _forwardForce; // forward force
+    [SerializeField] public float _gravityMod; // gravity on player mod
+    [SerializeField] public bool _onlyWorkMidAir; // only work if the players is mid air
+    /// <summary>
+    /// Seconds between launches while the player stays inside the collider.
+    /// </summary>
+    [SerializeField] public float _colliderBufferTime;
+    public float _currentBuffer;
+
+    public void Update()
+    {
+        // update buffer
+        if(_currentBuffer >= 0)
+        {
+            _currentBuffer -= Time.deltaTime;
+        }
+    }
+
+    // on Triggers if there is buffer to spare
+    public void OnTriggerStay(Collider other)
+    {
+        // Physics.gravity is global and is multiplied on each launch: a mod of 0.5 applied twice
+        // leaves a quarter of the gravity.
+        if (other.gameObject.GetComponent<Player>() && _currentBuffer <= 0)
+        {
+            // reset buffer
+            _currentBuffer = _colliderBufferTime;
+
+            // Get the player
+            Player _localPlayer = other.gameObject.GetComponent<Player>();
+
+            // add force upwards
+            _localPlayer._charControl.Set_AirVelocity(new Vector3(_forwardForce * _localPlayer.transform.forward.x, _upwardsForce, _forwardForce * _localPlayer.transform.forward.z));
+
+            // modify player gravity
+            Physics.gravity *= _gravityMod;
+        }
+    }
+}

@@ -1,0 +1,261 @@
+using System.Collections.Generic;
+using Mirror;
+using UnityEngine;
+
+// A special type of trigger that initialized a map instance
+
+public class Portal : NetworkBehaviour
+{
+    [Header("Portal Parameters")]
+    public ScenePortalData _scenePortal; // the portal data
+
+    /// <summary>
+    /// Set only through Toggle_NetDisabler, which is server-only, so client calls leave it
+    /// unchanged.
+    /// </summary>
+    [Space()] [SyncVar] public bool _netDisablePortal;
+    public bool _isPortalOpen;
+    public bool _disableIfSoloMode;
+
+    [Header("Visual")]
+    public GameObject _portalVisualContainer; // the visual container to be disabled or enabled
+    public ParticleSystem _portalEffect; // portal effect
+
+    /// <summary>
+    /// Filled in OnValidate with every child AudioSource, each given full volume and a random
+    /// spatial blend on every validation.
+    /// </summary>
+    public AudioSource[] _aSrcCache;
+
+    [Header("Quest Attunement")]
+    public ScriptableQuest _scriptQuestOverride; // the quest conditions override so it doenst default to mainquest
+    public bool _openPortalIfQuestComplete;
+    public bool _openPortalIfOnQuest;
+
+    public override void OnValidate()
+    {
+        // Get all Audio src with random 3d volume force
+        List<AudioSource> _audSrcList = new List<AudioSource>();
+        foreach (Transform _child in this.GetComponentsInChildren<Transform>(true))
+        {
+            if (_child.GetComponent<AudioSource>())
+            {
+                // Set Max Volume and random spatial blend
+                _child.GetComponent<AudioSource>().spatialBlend = Random.value;
+                _child.GetComponent<AudioSource>().volume = 1;
+
+                // add to cache
+                _audSrcList.Add(_child.GetComponent<AudioSource>());
+
+            }
+        }
+
+        // convert to array
+        _aSrcCache = _audSrcList.ToArray();
+    }
+
+    [ServerCallback]
+    public void Toggle_NetDisabler(bool _isTrue)
+    {
+        // set a neat disabler
+        _netDisablePortal = _isTrue;
+    }
+
+    /// <summary>
+    /// Registers the portal in the static dungeon portal list.
+    /// </summary>
+    public void Awake()
+    {
+        // Set the portal to the set dungeon portal list
+        SceneDungeonPortal.AddPortal(this);
+    }
+
+    /// <summary>
+    /// Runs on both server and client. While hidden, it re-checks quest gates against all connected
+    /// players and silences the audio.
+    /// </summary>
+    public virtual void Update()
+    {
+        // Client Initialize on Disabled
+        if (_portalVisualContainer.active == false)
+        {
+            // Filter out quest attunement
+            Handle_QuestOverrideConditions(null);
+
+            // Disable all Audiosource
+            foreach (AudioSource _aSrc in _aSrcCache)
+            {
+                _aSrc.gameObject.SetActive(false);
+            }
+        }
+        else
+        {
+            Client_PortalRuntime();
+        }
+
+        // Solo rule: two or more players on the map set the net disabler to false, and fewer set
+        // it to true.
+        if(_portalVisualContainer.active == true && _isPortalOpen == true && _disableIfSoloMode == true) // only when configurable
+        {
+            // See if there are more than 1 player on map
+            if(ZoneManager._singleton.allPlayersInMap.Count >= 2)
+            {
+                // Toggle netDisabler
+                Toggle_NetDisabler(false);
+            }
+            else
+            {
+                // Toggle netDisabler
+                Toggle_NetDisabler(true);
+            }
+        }
+        else if(_portalVisualContainer.active == false && _isPortalOpen == false && _disableIfSoloMode == true) // only when configurable
+        {
+            // See if there is at most 1 player on map
+            if (ZoneManager._singleton.allPlayersInMap.Count <= 1 && ZoneManager._singleton.SampleRNG_03(50) == 3 && PlayerSession._singleton._playerAccountFlags._masterResetStones >= 3) // only when limited
+            {
+                // Toggle netDisabler
+                Toggle_NetDisabler(false);
+            }
+        }
+    }
+
+    [ClientCallback]
+    public void Client_PortalRuntime()
+	{
+        // Run Quest Override Conditions
+        Handle_QuestOverrideConditions(Player._playerInstance);
+
+        // Enable all Audiosource
+        foreach (AudioSource _aSrc in _aSrcCache)
+        {
+            // Change Sound FX mix to 3D
+            _aSrc.gameObject.SetActive(true);
+
+        }
+
+        // Only the local player within 5 units sends the portal interaction.
+        if (_scenePortal != null)
+        {
+            // Get all colliders within the portal range
+            Collider[] _collide = Physics.OverlapSphere(transform.position, 5f);
+
+            // Looping Colliders
+            for (int i = 0; i < _collide.Length; i++)
+            {
+                // find the local player
+                if (Player._playerInstance != null && _collide[i].gameObject.GetComponent<Player>() == Player._playerInstance)
+                {
+                    // Search for network identity
+                    if (_collide[i].gameObject.GetComponent<NetworkIdentity>())
+                    {
+                        // Init network
+                        Server._singleton.Server_ReceivePlayerPortalInteraction(_collide[i].gameObject.GetComponent<NetworkIdentity>(),_scenePortal);
+                    }
+
+                    // Create a zone event update field
+                    GameObject _shPortal = Instantiate(this.gameObject,this.transform.position + Vector3.up, Quaternion.identity);
+                    // Needs a ScenePortalDataHolder on this object, because the copy is made from
+                    // it.
+                    _shPortal.GetComponent<ScenePortalDataHolder>()._portalData = _scenePortal;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// With a null player and a hidden portal, checks every connected player. With a null player
+    /// and a visible portal, does nothing.
+    /// </summary>
+    public void Handle_QuestOverrideConditions(Player _p)
+    {
+        // No player given: check all connected players while the portal is hidden
+        if(_p == null && _portalVisualContainer.active == false)
+        {
+            foreach (Player _player in PlayerSession._playerSessionStatic.connectedPlayers)
+            {
+                if (_player != null)
+                {
+                    // Check current quest requirement
+                    if (_openPortalIfQuestComplete == true && _scriptQuestOverride != null)
+                    {
+                        // Check to see if the player has already completed this quest before
+                        if (!_player._lifeTimeData._playerQuestCleared.Contains(_scriptQuestOverride))
+                        {
+                            // Disable the portal if its not open
+                            _portalVisualContainer.SetActive(_isPortalOpen);
+                        }
+                    }
+                }
+            }
+
+            return;
+        }
+
+        // Returns early so the per-player checks below never read a null player.
+        if (_p == null)
+        {
+            return;
+        }
+
+        // Check current quest requirement
+        if (_openPortalIfQuestComplete == true && _scriptQuestOverride != null)
+        {
+            // Check to see if the player has already completed this quest before
+            if (!_p._lifeTimeData._playerQuestCleared.Contains(_scriptQuestOverride))
+            {
+                // Disable the portal if its not open
+                _portalVisualContainer.SetActive(_isPortalOpen);
+            }
+            else
+            {
+                // Enable the visual container
+                _portalVisualContainer.SetActive(true);
+            }
+        }
+
+
+        // Check current quest requirement
+        if (_openPortalIfOnQuest == true && _scriptQuestOverride != null)
+        {
+            // Check to see if the player is currently on dquest
+            if (!_p._questStatus.questsCurrentlyEngaging.Contains(_scriptQuestOverride))
+            {
+                // Disable the portal if its not open
+                _portalVisualContainer.SetActive(_isPortalOpen);
+            }
+            else
+            {
+                // Enable the visual container
+                _portalVisualContainer.SetActive(true);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Stores this portal on the player first, so the teleport at the destination can read it.
+    /// </summary>
+    [ServerCallback]
+    public void Server_InteractPortal(NetworkIdentity _netID, ZoneDifficulty _setDifficulty)
+    {
+        if (_scenePortal != null)
+        {
+            // Set player to this portal to allow teleport on the target destination
+            _netID.GetComponent<Player>()._interactingPortal = this;
+
+            Server._singleton.Server_ReceivePlayerPortalInteraction(_netID.GetComponent<NetworkIdentity>(),_scenePortal);
+        }
+    }
+
+    /// <summary>
+    /// Draws a 5-unit cube centred 3 units above the portal.
+    /// </summary>
+    public virtual void OnDrawGizmos()
+    {
+        // Draw the portal area
+        Gizmos.color = new Color(182f / 255f, 225f / 255f, 182f / 255f, 0.4f);
+
+        // draw a cube above the portal
+        Gizmos.DrawCube(this.transform.position + Vector3.up * 3f, new Vector3(5, 5, 5));
+    }
+}

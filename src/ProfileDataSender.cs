@@ -1,0 +1,329 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using Mirror;
+using UnityEngine.SceneManagement;
+
+public class ProfileDataSender : MonoBehaviour
+{
+    #region Clean Mechanism: ...
+
+    [SerializeField] public AtlyssNetworkManager _nM;
+    public bool _isSendingData = true;
+    public bool _resetSkillPointsOnNewVersion = true;
+
+    public void Awake() => Init_RegisterProfileMessage();
+
+    public void Init_RegisterProfileMessage() {
+        if (_nM == null)
+            _nM = NetworkManager.singleton.GetComponentInParent<AtlyssNetworkManager>();
+
+        // https://mirror-networking.gitbook.io/docs/guides/communications/network-messages#registering-network-messages
+        //   https://mirror-networking.gitbook.io/docs/manual/general/event-callbacks#network-messages-clientconnection-callbacks
+        //
+        //   When using custom messages, on the client and the
+        //   server, NetworkManager.RegisterHandler needs to be called to link up
+        //   the receiving code with the sending code
+        //
+        //   Clients face the server, check for incoming messages, and then handles them.
+        //   The other way around for the server, whereas the server checks for incomping messages (ie. acting as the reciever, not client,) and then
+        //   handles the messages that goes outward to the client.
+        NetworkClient.ReplaceHandler<PlayerProfileDataMessage>(message => OnSend_CharacterFileData());
+        NetworkServer.ReplaceHandler<PlayerProfileDataMessage>((conn, message) => OnRecieve_PlayerProfileData(conn, message));
+    }
+    #endregion
+
+    #region Client Mechanism: Where do we send the message to the server about our data? ^^
+    [ClientCallback]
+    public void Client_SendCharacterFileData() => NetworkClient.Send(new PlayerProfileDataMessage { });
+
+    // Client PreMeasures (right as we join a server!!)
+    [ClientCallback]
+    public IEnumerator Init_ClientConnectionToServer() {
+        while (NetworkClient.localPlayer == null) {
+            yield return null;
+        }
+
+        Player _p = NetworkClient.localPlayer.GetComponent<Player>();
+        SteamManager _manager = SteamManager.Instance;
+
+        if (_manager._isReady && (int)_manager._steamId != 0) {
+            PlayerPrefs.SetString("LastCharacterPlayed", _p._inventory._currentCharacter);
+            Client_SendCharacterFileData();
+        } else {
+            PlayerPrefs.SetString("LastCharacterPlayed", _p._playerName + _p._playerIdentification);
+        }
+    }
+
+    // And so begins the magical packets, [as an example]
+    //           Client sends to the server; data about it's current character, specifically for the server
+    //           to remember their data until they leave.
+    [ClientCallback]
+    public void OnSend_CharacterFileData() {
+        if (_isSendingData) {
+            if (NetworkClient.connection == null) { return; } // If the local NetworkClient has not found it's connection to the server, lets NOT proceed.
+
+            // If we have found it's native connection...
+            Player _p = NetworkClient.localPlayer.GetComponent<Player>();
+            if (_p != null) {
+                PlayerProfileDataMessage _data = new PlayerProfileDataMessage { 
+                    // Player
+                    statsMessage = new PlayerStatsMessage() {
+                        _stamina = _p._stamina,
+                        _maxStamina = _p._maxStamina,
+                        _health = _p._health,
+                        _maxHealth = _p._maxHealth,
+                        _mana = _p._mana,
+                        _maxMana = _p._maxMana,
+                        _vigor = _p._vigor,
+                        _might = _p._might,
+                        _charisma = _p._charisma,
+                        _guile = _p._guile,
+                        _scholastic = _p._scholastic,
+                        _dysphoria = _p._dysphoria,
+                        _block = _p._block,
+                        _healthRegenRate = _p._healthRegenRate,
+                        _manaRegenRate = _p._manaRegenRate,
+                        _critRatio = _p._critMultiplier,
+
+                        _damageNeutral = _p._damageNeutral,
+                        _damageFire = _p._damageFire,
+                        _damageIce = _p._damageIce,
+                        _damageWind = _p._damageWind,
+                        _damageLightning = _p._damageLightning,
+                        _damageEarth = _p._damageEarth,
+                        _damageHoly = _p._damageHoly,
+                        _damageDarkness = _p._damageDarkness,
+                        _damageSilver = _p._damageSilver,
+
+                        _statPoints = _p._statPoints,
+
+                        _zoneDifficulty = _p._stats._zoneDifficultyData,
+                        _recallPosition = (int)_p._stats._recallPosition,
+                        _recallDungeon = _p._stats._isDungeonRecall,
+                        _recallFrontier = _p._stats._isFrontierRecall
+                    },
+
+                    castMessage = new PlayerCastingMessage() {
+                        _equippedSkillString = _p._casting._equippedSkillString,
+                        _skillLayout = _p._casting._skillLayout,
+                        _skillProgression = _p._casting._skillProgression
+                    },
+
+                    inventoryMessage = new PlayerInventoryMessage() {
+                        _coinString = _p._coin,
+                        _gearIDs = _p._inventory._gearIDs,
+                        _itemKeyID = _p._inventory._itemDurabilityValues,
+                        _itemQuantity = _p._inventory._itemQuantity,
+                        _quickSlotIDs = _p._inventory._quickSlotIDs,
+
+                        _inventoryIDs = new int[] { // The last 6 visually showcased container slots on a players inventory.
+                            _p._inventory._inventoryIDs[0],
+                            _p._inventory._inventoryIDs[1],
+                            _p._inventory._inventoryIDs[2],
+                            _p._inventory._inventoryIDs[3],
+                            _p._inventory._inventoryIDs[4],
+                            _p._inventory._inventoryIDs[5]
+                        }
+                    },
+
+                    visualMessage = new PlayerVisualMessage() {
+                        _hairColor = LobbyMenuManager._lobbyPlayerVisual._playerColor._playerHairColor,
+                        _armColor = LobbyMenuManager._lobbyPlayerVisual._playerColor._playerArmColor,
+                        _eyeColor = LobbyMenuManager._lobbyPlayerVisual._playerColor._playerEyeColor,
+                        _hairIndex = LobbyMenuManager._lobbyPlayerVisual._playerCosmetic._playerFace,
+                        _scleraColor = LobbyMenuManager._lobbyPlayerVisual._playerColor._playerSkinColor,
+                        _visualIndex = _p.Network_visualIndex
+                    },
+
+                    questMessage = new PlayerQuestingMessage() {
+                        _questsCompletedIDs = _p._quests._questsCompletedIDs,
+                        _questsInProgressIDs = _p._quests._questsInProgressIDs,
+                        _monstersCompletedIDs = _p._quests._monstersCompletedIDs,
+                        _monsterBountyProgressIDs = _p._quests._monsterBountyProgressIDs
+                    }
+                };
+                NetworkClient.Send(_data);
+            }
+        }
+    }
+    #endregion
+
+    #region Server Mechanism: Recieving said data, now applying it to the client's characters (players)
+    // Server - Handling the client's POST data.
+    [ServerCallback]
+    public void OnRecieve_PlayerProfileData(NetworkConnectionToClient _conn, PlayerProfileDataMessage _message) {
+        UnityAction _action = new UnityAction(() => {
+            if (_nM == null)
+                _nM = NetworkManager.singleton.GetComponentInParent<AtlyssNetworkManager>();
+
+            StartCoroutine(Assign_PlayerData(_conn, _message));
+        });
+
+        if (SceneManager.GetActiveScene().name == _nM.OfflineScene) {
+            _nM._onServerSceneChanged = _action;
+        } else {
+            StartCoroutine(Assign_PlayerData(_conn, _message));
+        }
+    }
+
+    // Lets apply the data to the PlayerData / {Player}
+    [ServerCallback]
+    public IEnumerator Assign_PlayerData(NetworkConnectionToClient _conn, PlayerProfileDataMessage _message) {
+        while (_conn.identity.netId <= 0)
+            yield return new WaitForEndOfFrame();
+
+        GameObject _serverInfoObject = GameObject.Find("---HOST_INFORMATION---");
+        if (_serverInfoObject == null)
+            yield break;
+
+        #region Data Retrieval
+        Player _player = _conn.identity.GetComponent<Player>();
+        PlayerStats _pStats = _player._stats;
+        PlayerCombat _pCombat = _player._combat;
+        PlayerInventory _pInventory = _player._inventory;
+        PlayerVisual _pVisual = _player._visual;
+        PlayerCasting _pCast = _player._casting;
+        PlayerQuesting _pQuest = _player._quests;
+        #endregion
+
+        if (_nM == null)
+            _nM = NetworkManager.singleton.GetComponentInParent<AtlyssNetworkManager>();
+
+        // -- Running Processes below -- [*~]
+        Assign_PlayerStats(_player, _pStats, _message);
+        Assign_PlayerSkill(_pCast, _message);
+        Assign_PlayerInventory(_pInventory, _message);
+        Assign_PlayerVisual(_pVisual, _message);
+        Assign_QuestProgressData(_pQuest);
+
+        // Gearing the player (if their gear ID is at 0 aka None).
+        if (_pInventory._currentGear[0] == 0 || _pInventory._armorVisualPrefabs.Count == 0 || _pInventory._currentGear[3] == 0) {
+            Player._mainPlayer._playerStepController._isStep = false;
+            _pInventory.Init_InventoryEquip();
+            _pInventory._gearStat.enabled = true;
+
+            if (_player._zoneDifficulty > 0) {
+                Debug.Log("(!!!) Player removed from main-lobby after data fetch, returning to default scene.");
+                _conn.identity.GetComponent<__PlayerNetworkPeerSetup>()._ignoreFirstLoad = true;
+                StartCoroutine(MapInstancingManager._current.SendPeer_ToScene(_conn, "Hub", _message.statsMessage._recallDungeon ? "DreamscarIntro" : _message.statsMessage._recallFrontier ? "StowawayFrontier" : "Hub", _message.statsMessage._recallDungeon ? "EntranceSpawn" : _message.statsMessage._recallFrontier ? "FrontierSpawn" : "RecallSpawn", ZoneDifficulty.Normal));
+                _player._zoneDifficulty = ZoneDifficulty.Normal;
+            }
+        }
+        _player._combat.Init_SetWeaponStance(_player);
+        _pInventory._gearStat.enabled = true;
+        _nM.OnServerReadied(_conn);
+        yield break;
+    }
+
+    [ServerCallback]
+    public void Assign_PlayerStats(Player _player, PlayerStats _pStats, PlayerProfileDataMessage _message) {
+        _pStats._stamina = _message.statsMessage._stamina;
+        _pStats._maxStamina = _message.statsMessage._maxStamina;
+        _pStats._health = _message.statsMessage._health;
+        _pStats._maxHealth = _message.statsMessage._maxHealth;
+        _pStats._mana = _message.statsMessage._mana;
+        _pStats._maxMana = _message.statsMessage._maxMana;
+
+        _pStats._vigor = _message.statsMessage._vigor;
+        _pStats._might = _message.statsMessage._might;
+        _pStats._charisma = _message.statsMessage._charisma;
+        _pStats._guile = _message.statsMessage._guile;
+        _pStats._scholastic = _message.statsMessage._scholastic;
+        _pStats._dysphoria = _message.statsMessage._dysphoria;
+        _pStats._block = _message.statsMessage._block;
+        _pStats._healthRegenRate = _message.statsMessage._healthRegenRate;
+        _pStats._manaRegenRate = _message.statsMessage._manaRegenRate;
+
+        _pStats._critRatio = _message.statsMessage._critRatio;
+
+        _pStats._damageNeutral = _message.statsMessage._damageNeutral;
+        _pStats._damageFire = _message.statsMessage._damageFire;
+        _pStats._damageIce = _message.statsMessage._damageIce;
+        _pStats._damageWind = _message.statsMessage._damageWind;
+        _pStats._damageLightning = _message.statsMessage._damageLightning;
+        _pStats._damageEarth = _message.statsMessage._damageEarth;
+        _pStats._damageHoly = _message.statsMessage._damageHoly;
+        _pStats._damageDarkness = _message.statsMessage._damageDarkness;
+        _pStats._damageSilver = _message.statsMessage._damageSilver;
+
+        _pStats._statPoints = _message.statsMessage._statPoints;
+
+        _pStats._zoneDifficulty = _player._zoneDifficulty = (ZoneDifficulty)_message.statsMessage._zoneDifficulty;
+        _pStats._recallPosition = (Recall_Positions)_message.statsMessage._recallPosition;
+
+        _pStats._isDungeonRecall = _message.statsMessage._recallDungeon;
+        _pStats._isFrontierRecall = _message.statsMessage._recallFrontier;
+
+        _pStats.Network_stamina = _pStats._stamina;
+        _pStats.Network_health = _pStats._health;
+        _pStats.Network_mana = _pStats._mana; // The CSync functions are client "side," as in, ran through the client as a command -- _pStats library will treat quaffable potions (which are synced) as 'it needs to cmd remove this item --potion
+        _pStats.Network_cash = _pStats._cash;
+    }
+
+    [ServerCallback]
+    public void Assign_PlayerSkill(PlayerCasting _pCast, PlayerProfileDataMessage _message) {
+        // Clear SyncList manually to avoid false-positive handling for equips. (rogue-6.5+)
+        if (_pCast.SyncList_hotbarSkills.Count > 0)
+            _pCast.SyncList_hotbarSkills.Clear();
+
+        for (int v = 0; v < _pCast.sync_eq.Length; v++) { // Temperary. (for security)
+            _pCast.sync_eq[v] = $"{_message.castMessage._equippedSkillString[v]}";
+        }
+
+        for (int i = 0; i < _pCast._skillLayout.Length; i++) {
+            _pCast._skillLayout[i] = _message.castMessage._skillLayout[i];
+        }
+
+        for (int i = 0; i < _pCast._skillProgression.Length; i++) {
+            _pCast._skillProgression[i] = _message.castMessage._skillProgression[i];
+        }
+    }
+
+    [ServerCallback]
+    public void Assign_PlayerInventory(PlayerInventory _pInventory, PlayerProfileDataMessage _message) {
+        for (int i = 0; i < _pInventory._inventoryIDs.Length; i++) {
+            _pInventory._inventoryIDs[i] = _message.inventoryMessage._inventoryIDs[i];
+        }
+
+        for (int i = 0; i < _pInventory._gearIDs.Length; i++) {
+            _pInventory._gearIDs[i] = _message.inventoryMessage._gearIDs[i];
+        }
+
+        for (int i = 0; i < _pInventory._itemDurabilityValues.Length; i++) {
+            _pInventory._itemDurabilityValues[i] = _message.inventoryMessage._itemKeyID[i];
+        }
+
+        for (int i = 0; i < _pInventory._itemQuantity.Length; i++) {
+            _pInventory._itemQuantity[i] = _message.inventoryMessage._itemQuantity[i];
+        }
+
+        for (int i = 0; i < _pInventory._quickSlotIDs.Length; i++) {
+            _pInventory._quickSlotIDs[i] = _message.inventoryMessage._quickSlotIDs[i];
+        }
+
+        _pInventory._coin = _message.inventoryMessage._coinString;
+        _pInventory._visuals = $"{ _message.visualMessage._visualIndex}";
+    }
+
+    [ServerCallback]
+    public void Assign_PlayerVisual(PlayerVisual _pVisual, PlayerProfileDataMessage _message) {
+        _pVisual._colorScleraOne = _message.visualMessage._scleraColor;
+        _pVisual._colorEyeOne = _message.visualMessage._eyeColor;
+        _pVisual._colorHairOne = _message.visualMessage._hairColor;
+        _pVisual._colorHairTwo = _message.visualMessage._armColor;
+        _pVisual._beardIndex = _message.visualMessage._hairIndex;
+        _pVisual._hairIndex = _message.visualMessage._hairIndex;
+        _pVisual._eyeIndex = _message.visualMessage._visualIndex;
+    }
+
+    [ServerCallback]
+    public void Assign_QuestProgressData(PlayerQuesting _pQuest) {
+        _pQuest.Network_monsterBountyProgressIDs = _pQuest._monsterBountyProgressIDs;
+        _pQuest.Network_questsInProgressIDs = _pQuest._questsInProgressIDs;
+        _pQuest.Network_questsCompletedIDs = _pQuest._questsCompletedIDs;
+        _pQuest.Network_monstersCompletedIDs = _pQuest._monstersCompletedIDs;
+    }
+    #endregion
+}

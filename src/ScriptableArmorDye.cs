@@ -1,0 +1,30 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "dyeConsumable_", menuName = "ScriptableObjects/Item/Consumables/Armor Dye", order = 1)]
+public class ScriptableArmorDye : ScriptableConsumable
+{
+    [Header("Scriptable Armor Dye")]
+    public ColorAdjustShader_Profile _dyeParams;
+
+    #region Override Methods
+    /// <summary>
+    /// Always allows use; caller state is not checked.
+    /// </summary>
+    public override bool CanUseConsumable(StatusEntity _statusEntity, bool _isButtonPrompt)
+    {
+        return true;
+    }
+    #endregion
+
+    #region Integrated Methods
+    public override void Use_Consumable(StatusEntity _statusEntity)
+    {
+        // Has an effect only for PlayerStats; any other StatusEntity is ignored.
+        PlayerStats _pStats = _statusEntity as PlayerStats;
+
+        if (_pStats != null)
+        {
+        }
+    }
+    #endregion
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Steamworks;
+using Mirror;
+using Mirror.RemoteCalls;
+
+public class 
+SteamAchievementManager : MonoBehaviour
+{
+    public static SteamAchievementManager current;
+    public bool _disableManager;
+
+    // Initalize download stats
+    public void Init_DownloadStats()
+    {
+        SteamUserStats.RequestCurrentStats();
+    }
+
+    // Basic add stat function (Keep values low, 0.1f should be fine)
+    public void AddStatValue(string statTag)
+    {
+        // Reads the cached stat, so stats must have been received from Steam first for the value
+        // to be current.
+        SteamUserStats.GetStat(statTag, out float dataValue);
+
+        // Each trigger adds 0.1, so ten entries add 1.0 to the stat.
+        dataValue += 0.1f;
+
+        SteamUserStats.SetStat(statTag, dataValue);
+        SteamUserStats.StoreStats();
+        
+        Debug.Log("Stat: " + statTag + " - Value: " + dataValue);
+    }
+
+    public void Init_EarnAchievement(string achievementTag)
+    {
+    }
+
+    // Reset stats
+    public void ResetAllStats()
+    {
+        // Passing true also resets achievements, not only stats.
+        SteamUserStats.ResetAllStats(true);
+        SteamUserStats.RequestCurrentStats();
+        SteamUserStats.StoreStats();
+
+        Debug.Log("Reset all stats.");
+    }
+}

@@ -1,0 +1,194 @@
+using System.Collections;
+using System.Collections.Generic;
+using Mirror;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// Steam lobby wrapper; lobby creation starts the Mirror host and entering a lobby starts the
+/// client.
+/// </summary>
+public class SteamLobby : MonoBehaviour
+{
+	public static SteamLobby _current;
+
+	public Callback<LobbyCreated_t> 				_lobbyCreated;
+	public Callback<GameLobbyJoinRequested_t> 		_gameLobbyJoinRequested;
+	public Callback<GameRichPresenceJoinRequested_t>_gameRichLobbyJoinQuested;
+	public Callback<LobbyEnter_t> 					_lobbyEntered;
+	public Callback<LobbyKicked_t>					_lobbyKicked;
+
+	public Callback<LobbyMatchList_t>				_LobbyList;
+	public Callback<LobbyDataUpdate_t>				_LobbyDataUpdated;
+
+	public List<CSteamID> 							_lobbyIds = new List<CSteamID>();
+
+
+	public ulong			_currentLobbyID;
+	public const string		_hostAddressKey = "HostAddress";
+
+	public CSteamID			_cachedSteamID;
+
+    public void Awake()
+    {
+	    _current = this;
+    }
+
+	public void Start () 
+	{
+		if (!SteamManager.Initialized)
+			return;
+
+		Init_LobbyCallbacks();
+
+		// Every session with Steam ready hosts an invisible lobby at startup.
+		HostLobby(ELobbyType.k_ELobbyTypeInvisible);
+	}
+
+	public void Init_LobbyCallbacks()
+	{
+		// Callback handles are kept in fields so they live as long as this component.
+		this._lobbyCreated = Callback<LobbyCreated_t>.Create(OnLobbyCreated);
+		this._gameLobbyJoinRequested = Callback<GameLobbyJoinRequested_t>.Create(OnJoinRequest);
+		this._lobbyEntered = Callback<LobbyEnter_t>.Create(OnLobbyEntered);
+		this._lobbyKicked = Callback<LobbyKicked_t>.Create(OnLobbyKicked);
+
+		this._gameRichLobbyJoinQuested = Callback<GameRichPresenceJoinRequested_t>.Create(OnJoinRichRequest);
+
+		this._LobbyList = Callback<LobbyMatchList_t>.Create(OnGetLobbyList);
+		this._LobbyDataUpdated = Callback<LobbyDataUpdate_t>.Create(OnGetLobbyData);
+
+	}
+
+	public void HostLobby(ELobbyType lobbyType)
+	{
+		if (!SteamManager.Initialized)
+			return;
+
+		// Requests a steam lobby
+		SteamMatchmaking.CreateLobby(lobbyType, AtlyssNetworkManager.singleton.maxConnections);
+	}
+
+	public void OnLobbyCreated(LobbyCreated_t _callback)
+	{
+		if (_callback.m_eResult != EResult.k_EResultOK)
+			return;
+
+		Debug.Log("On Steam lobby created");
+		Set_HostLocation(new CSteamID(_callback.m_ulSteamIDLobby));
+		// The host starts only after Steam confirms the lobby, so HostAddress is already set for
+		// joiners.
+		AtlyssNetworkManager.singleton.StartHost ();
+	}
+
+	// Setting host location (Steam ID)
+	public void Set_HostLocation(CSteamID _setSteamID)
+	{
+		// Joiners read this key in OnLobbyEntered and use it as the network address.
+		SteamMatchmaking.SetLobbyData(_setSteamID, _hostAddressKey, SteamUser.GetSteamID().ToString());
+
+		// Update Lobby Data
+		if(this._currentLobbyID == 0)
+			this._currentLobbyID = _setSteamID.m_SteamID;
+	}
+
+	// Joining the lobby (SteamID)
+	public void JoinLobby(CSteamID _lobbyID)
+	{
+		if (!SteamManager.Initialized)
+			return;
+
+		SteamMatchmaking.JoinLobby(_lobbyID);
+	}
+
+	// Quest to join the lobby
+	public void OnJoinRequest(GameLobbyJoinRequested_t _callback)
+	{
+		Init_LobbyJoinQuest(_callback.m_steamIDLobby);
+	}
+
+	public void OnJoinRichRequest(GameRichPresenceJoinRequested_t _callback)
+	{
+		// This passes the friend's ID, not a lobby ID, to JoinLobby.
+		Init_LobbyJoinQuest(_callback.m_steamIDFriend);
+	}
+
+	// Init Lobby Join
+	public void Init_LobbyJoinQuest(CSteamID _steamID)
+	{
+		SteamMatchmaking.JoinLobby(_steamID);
+	}
+
+	public IEnumerator Connect_ToLobby(CSteamID _lobbyID)
+	{
+		yield break;
+	}
+
+	// Entered lobby function + init steam rich presence
+	public void OnLobbyEntered(LobbyEnter_t _callback)
+	{
+		// The host enters its own lobby too; it returns here so it does not start a client against
+		// itself.
+		if(AtlyssNetworkManager._current.Call_NetworkServerOnline())return;
+		{
+			// Enabling stream mode info display
+			UIManager._current.Enable_StreamingModDevInfo();
+			
+			string _hostAddress = SteamMatchmaking.GetLobbyData(new CSteamID(_callback.m_ulSteamIDLobby), _hostAddressKey);
+			AtlyssNetworkManager.singleton.networkAddress = _hostAddress;
+
+			// Set rich presence data
+			SteamFriends.SetRichPresence("connect", _hostAddress);
+
+			AtlyssNetworkManager.singleton.StartClient();
+		}
+	}
+
+	public void OnLobbyKicked(LobbyKicked_t _callback)
+	{
+	}
+
+	// Populate GetLobby list
+	public void GetLobbiesList()
+	{
+		// The count filter applies only to the next request, so it must be set right before
+		// RequestLobbyList.
+		if(!NetworkClient.active)
+		SteamMatchmaking.AddRequestLobbyListResultCountFilter(25);
+
+		SteamMatchmaking.RequestLobbyList();
+	}
+
+	// Receives lobby data updates
+	public void OnGetLobbyData(LobbyDataUpdate_t _result)
+	{
+	}
+
+	public void OnGetLobbyList(LobbyMatchList_t _result)
+	{
+		// We perform no operations if we're connected
+		if(NetworkClient.active)return;
+
+		// We perform no operations if a dev doesn't want us to
+		Debug.Log("Streaming mode :: " + UIManager._current._streamModeOn);
+		// The list is processed only when stream mode is on.
+		if(!UIManager._current._streamModeOn)return;
+
+		// Lobbylist debugging
+		Debug.Log("LobbyIDs Found: " + _lobbyIds.Count.ToString());
+
+		LobbyListManager._current.Clear_Lobbylist();
+
+        // _lobbyIds is never filled in this class, so this loop only logs whatever else has put in
+        // it.
+        for (int i = 0; i < _lobbyIds.Count; i++)
+        {
+			CSteamID _lobbyID = _lobbyIds[i];
+            var _lobbyPointer = SteamMatchmaking.GetLobbyData(_lobbyID, "gameName");
+
+            UnityEngine.Debug.Log("LOBBY DATA FOR LOBBY (" + _lobbyID.m_SteamID + "): " + _lobbyPointer);
+        }
+	}
+}

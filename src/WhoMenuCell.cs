@@ -1,0 +1,99 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Mirror;
+
+/// <summary>
+/// Player list tab with party, mute and Steam actions.
+/// </summary>
+public class WhoMenuCell : TabMenuCell
+{
+    [Header("Who Menu Cell")]
+    [SerializeField] public Text _refreshProgressText;
+    [SerializeField] public Text _serverNameText;
+    [SerializeField] public Text _foundPlayerCounterText;
+    [SerializeField] public Text _localPingCounterText;
+
+    [Space]
+    public WhoListDataEntry _selectedDataEntry;
+
+    [SerializeField] public Button _inviteToPartyButton;
+    [SerializeField] public Button _leavePartyButton;
+    [SerializeField] public Button _mutePeerButton;
+    [SerializeField] public Button _refreshListButton;
+
+    [SerializeField] public Text _invitePartyButtonText;
+    [SerializeField] public Text _leavePartyText;
+    [SerializeField] public Text _mutePeerButtonText;
+    [SerializeField] public Text _refreshListButtonText;
+    public float _refreshListButtonBuffer;
+
+    [Space]
+    [Header("Steamworks Elements")]
+    [SerializeField] public MenuElement _steamworksPromptWindow;
+    [SerializeField] public Button _steamworksButton_openOverlay;
+    [SerializeField] public Button _steamworksButton_openSteamProfile;
+
+    #region Initializers
+
+    public override void Cell_OnAwake()
+    {
+    }
+
+    /// <summary>
+    /// Both Steam buttons only open the prompt window; the overlay and profile are not opened here.
+    /// </summary>
+    public void Init_OpenSteamOverlay()
+    {
+        _steamworksPromptWindow.PlayOpenAnim();
+    }
+
+    public void Init_OpenSteamProfile()
+    {
+        _steamworksPromptWindow.PlayOpenAnim();
+    }
+
+    public override void Handle_CellUpdate()
+    {
+    }
+
+    public void Init_InviteToParty()
+    {
+    }
+
+    public void Init_LeaveParty()
+    {
+    }
+
+    public void Init_MutePeer()
+    {
+    }
+
+    /// <summary>
+    /// Sets a one-second refresh buffer.
+    /// </summary>
+    public void Refresh_PlayerList()
+    {
+        _refreshListButtonBuffer = 1f;
+    }
+
+    /// <summary>
+    /// Entries are gathered in a coroutine so the search can span frames.
+    /// </summary>
+    public void Create_PlayerDataEntries()
+    {
+        StartCoroutine(Process_FindEntries());
+    }
+
+    #endregion Initializers
+
+    #region LifetimeFunctions
+
+    public IEnumerator Process_FindEntries()
+    {
+        yield return null;
+    }
+
+    #endregion LifetimeFunctions
+}
