@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using Mirror;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 
 public class AtlyssNetworkManager : NetworkManager
 {
@@ -45,11 +47,47 @@ public class AtlyssNetworkManager : NetworkManager
 	public NetworkObjectLibrary _networkObjectLibrary;
 
 	/// <summary>
+	/// Work held back until the server has left the offline scene (a peer's profile data that
+	/// arrived too early); run once on the next scene load, then cleared.
+	/// </summary>
+	public UnityAction _onServerSceneChanged;
+
+	/// <summary>
 	/// Assigns the static instance without calling base Awake.
 	/// </summary>
 	public override void Awake()
 	{
 		_current = this;
+		SceneManager.sceneLoaded -= OnServerSceneLoaded;
+		SceneManager.sceneLoaded += OnServerSceneLoaded;
+	}
+
+	public void OnServerSceneLoaded(Scene _scene, LoadSceneMode _mode)
+	{
+		if (!NetworkServer.active || _onServerSceneChanged == null || _scene.name == offlineScene)
+		{
+			return;
+		}
+		UnityAction _action = _onServerSceneChanged;
+		_onServerSceneChanged = null;
+		_action.Invoke();
+	}
+
+	/// <summary>
+	/// Called once a peer's profile data is applied: the connection is marked ready, the console
+	/// logs it and the lobby listing shows the new player count.
+	/// </summary>
+	public void OnServerReadied(NetworkConnectionToClient _conn)
+	{
+		if (!_conn.isReady)
+		{
+			NetworkServer.SetClientReady(_conn);
+		}
+		if (NetConsoleUI._netConsoleUI != null)
+		{
+			NetConsoleUI._netConsoleUI.Push_TextToUI($"Client: {_conn.connectionId} is ready!");
+		}
+		_steamLobbyTag.Init_ServerListing(_serverName, _serverPassword, _sentPassword, _serverMotd, NetworkServer.connections.Count);
 	}
 
 	/// <summary>
@@ -66,16 +104,16 @@ public class AtlyssNetworkManager : NetworkManager
 		// stops the host.
 		if (!_soloMode)
 		{
-			if (Input.GetKeyDown(KeyCode.F6) && !InputField._isTyping)
+			if (Input.GetKeyDown(KeyCode.F6) && !NetConsoleUI._isTyping)
 			{
 				StartHost();
 				NetConsoleUI._netConsoleUI.Push_TextToUI("You Started a Host Session");
 			}
-			if (Input.GetKeyDown(KeyCode.F9) && !InputField._isTyping)
+			if (Input.GetKeyDown(KeyCode.F9) && !NetConsoleUI._isTyping)
 			{
 				Clear_ConsoleInit();
 			}
-			if (Input.GetKeyDown(KeyCode.F12) && !InputField._isTyping)
+			if (Input.GetKeyDown(KeyCode.F12) && !NetConsoleUI._isTyping)
 			{
 				StopHost();
 				NetConsoleUI._netConsoleUI.Push_TextToUI("You stopped the Host!");
@@ -134,9 +172,9 @@ public class AtlyssNetworkManager : NetworkManager
 	/// </summary>
 	public void Console_GetInput()
 	{
-		if (!InputField._isTyping)
+		if (!NetConsoleUI._isTyping)
 		{
-			InputField._isTyping = true;
+			NetConsoleUI._isTyping = true;
 		}
 		else
 		{
@@ -149,9 +187,9 @@ public class AtlyssNetworkManager : NetworkManager
 		MasterServerTools._current.Start_MasterServerToolHook();
 		// With a Steam manager present, the Steam lobby is started and the headless setup below is
 		// skipped.
-		if (AtlyssSteamManager._current != null)
+		if (SteamLobby._current != null)
 		{
-			AtlyssSteamManager._current.Init_SteamLobby();
+			SteamLobby._current.Init_SteamLobby();
 			return;
 		}
 		_serverMode = true;
@@ -177,7 +215,7 @@ public class AtlyssNetworkManager : NetworkManager
 
 	public override void OnStopClient()
 	{
-		GameConsole._console.Post("shutting down");
+		HostConsole._current.New_LogMessage("shutting down");
 		if (NetConsoleUI._netConsoleUI != null)
 		{
 			NetConsoleUI._netConsoleUI._lobbyIDText.text = "";

@@ -16,4 +16,8 @@ public struct AttributeStruct
 	public int _attributeID;
 
 	public int _attributeValue;
+
+	public int attribTier;
+
+	public Sprite attribIcon;
 }

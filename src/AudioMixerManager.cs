@@ -1,7 +1,6 @@
 using Mirror;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.Rendering;
 using UnityEngine.Audio;
 using UnityEngine.UI;
 

@@ -80,7 +80,7 @@ public class BossRoomTeleporter : NetworkBehaviour
     public void Server_BossTeleporter()
     {
         _isEnabled = true;
-        _shortcutTeleporter._shortcutTeleporterEnabled = true;
+        _shortcutTeleporter._isEnabled = true;
     }
 
     public void OnTriggerStay(Collider other)

@@ -42,6 +42,9 @@ public class CameraFunction : MonoBehaviour
     public float _snapLoadCameraBuffer;
     public bool _isLerpingReset = false;
     public float _cachedEuler = -40f;
+    [Header("Profiles")]
+    public CameraProfile _currentProfile;
+    public CameraProfile _debugProfile;
 
     //-------------------------------------------------------------------------------
     //---------------------------------- M A N A G E M E N T --------------------------------
@@ -138,6 +141,22 @@ public class CameraFunction : MonoBehaviour
         _RotX = _cachedEuler;
     }
 
+    /// Before a player is moved to a new spawn: takes the current profile's framing and resets the view.
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Target_PrepareCameraReset()
+    {
+        if (_currentProfile != null)
+        {
+            inputSensitivity = _currentProfile._inputSensitivity;
+            _clampAngleUp = _currentProfile._clampAngleUp;
+            _clampAngleDown = _currentProfile._clampAngleDown;
+        }
+        _snapLoadCameraBuffer = 0.5f;
+        CameraReset();
+        if (_currentProfile != null)
+            positionAdjust = _currentProfile._positionAdjust;
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void CameraReset_Lerp()
     {
@@ -216,4 +235,14 @@ public class CameraFunction : MonoBehaviour
             Camera.main.transform.rotation = _CameraFollowObj.rotation;
         }
     }
-}  
+}
+
+/// Framing and control limits the camera takes when it is reset.
+[Serializable]
+public class CameraProfile
+{
+    public Vector3 _positionAdjust;
+    public float _inputSensitivity = 5.0f;
+    public float _clampAngleUp = 35;
+    public float _clampAngleDown = -10;
+}

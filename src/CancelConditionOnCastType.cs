@@ -7,5 +7,6 @@ public enum CancelConditionOnCastType : byte
 	NONE,
 	ANY,
 	OFFENSIVE,
-	SUPPORT
+	SUPPORT,
+	SkillAttack
 }

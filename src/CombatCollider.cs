@@ -25,7 +25,10 @@ public class CombatCollider : MonoBehaviour
     public ScriptableCombatElement _combatElement;
     public DamageType _dmgType;
     public CombatColliderType _colliderType;
+    public DmgColliderType _dmgColliderType;
     public Collider _collider;
+    public bool _isActive;
+    public bool _triggerAudioEffect;
 
     public bool _disableCollider;
     public bool _applyToParent;
@@ -452,7 +455,7 @@ public class CombatCollider : MonoBehaviour
                     _statStruct._stacc = 0;
                     if(_scriptWeapon != null) 
                     { 
-                        _statStruct._stacc = _isParentPlayer._playerScriptReferences._pcWeaponController._heldCombatWeapon._statSheet.GetComponent<Statistics_Weapon>()._statStruct._stacc;
+                        _statStruct._stacc = _isParentPlayer.GetComponentInChildren<Statistics_Weapon>()._statStruct._stacc;
                     }
 
                     // Calculate the total, base attack as well as weapon power for creating a non-zero dmg output.
@@ -463,11 +466,11 @@ public class CombatCollider : MonoBehaviour
                         case DamageType.PhysicalDamage:
                         // Cache and store player criticalStrikeChance into Stat Struct.
 
-                            _setPhysCritChance = _isParentPlayer._playerScriptReferences._modifiedComponents._modComponent_Statistics.accy.pysCritRate + (_isParentPlayer._statStruct._percAdjust._critChanceAdjust / 100);
+                            _setPhysCritChance = _isParentPlayer.GetComponent<Statistics>().accy.pysCritRate + (_isParentPlayer._statStruct._percAdjust._critChanceAdjust / 100);
                         break;
 
                         case DamageType.MagicalDamage:
-                            _setMagicCritChance = _isParentPlayer._playerScriptReferences._modifiedComponents._modComponent_Statistics.accy.mgcCritRate + (_isParentPlayer._statStruct._percAdjust._critChanceAdjust / 100);
+                            _setMagicCritChance = _isParentPlayer.GetComponent<Statistics>().accy.mgcCritRate + (_isParentPlayer._statStruct._percAdjust._critChanceAdjust / 100);
                         break;
 
                         default:

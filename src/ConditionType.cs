@@ -10,5 +10,6 @@ public enum ConditionType : byte
 	CURSE,
 	POISON,
 	SNARE,
-	STUN
+	STUN,
+	DispelMagic
 }

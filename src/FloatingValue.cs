@@ -80,7 +80,7 @@ public partial class FloatingValue : MonoBehaviour {
 		this._returnToPoolTime 		= this._returnToPoolTimeSet;
 		this._displayTimer 			= this._displayTimerSet;
 		this._speedTime 			= this._speedTimeSet;
-		this._lerpScaler._isEnabled = true;
+		this._lerpScaler.enabled = true;
 
 		// Clears the shared exp-gain sound flag each time a value is reused.
 		UserInterface.current.DisablePlayerExpGainSound();
@@ -108,7 +108,7 @@ public partial class FloatingValue : MonoBehaviour {
 		} else {
 
 			// Revert size
-			_lerpScaler._isEnabled = false;
+			_lerpScaler.enabled = false;
 			// After the display time the scaler is switched off and the scale snapped back to 1,
 			// undoing any emphasis scale.
 			this._setNumberContainer.localScale = new Vector3 ( 1.0f, 1.0f, 1.0f );
@@ -122,7 +122,7 @@ public partial class FloatingValue : MonoBehaviour {
 
 			// The object goes back to the pool once _returnToPoolTime reaches zero, which is 2
 			// seconds by default, after the 1 second display time.
-			GameManager.current.ReturnFloatingValueObject ( gameObject );
+			GameManager._current.ReturnFloatingValueObject ( gameObject );
 		}
 	}
 

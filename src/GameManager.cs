@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using DamageNumbersPro;
 using Mirror;
 using UnityEngine.SceneManagement;
 
@@ -67,6 +66,24 @@ public class GameManager : MonoBehaviour
 
     public int _floatTextDirNum;
 
+    [Header("Item Drop Tables")]
+    public ScriptableItem[] _gearScripts = new ScriptableItem[0];
+    public ScriptableItem[] _consumableScripts = new ScriptableItem[0];
+    public ScriptableItem[] _tradeScripts = new ScriptableItem[0];
+
+    [Header("Currency")]
+    public int _personalCurrencyHeldServer;
+    public float _personalCurrencyPercentBonus;
+    public float _serverPartyBonus;
+
+    // The player's saved inventory and game state, kept by the session's NetGameWrapper.
+    public (PersistantData, GameState) Delegated_LoadLocalPlayerData(NetworkIdentity _netID, bool _createIfMissing)
+    {
+        if (NetGameWrapper._NetGame == null)
+            return (new PersistantData(), new GameState());
+        return NetGameWrapper._NetGame.Load_PlayerData(_netID, _createIfMissing);
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     // OnValidate -> Called in Inspector when script is fixed in Editor Mode
     public void OnValidate()
@@ -113,38 +130,38 @@ public class GameManager : MonoBehaviour
         // Dictionary.Add throws on a duplicate _gName. That would stop this method, and the lists
         // after it would stay uncached, so names must be unique within each kind.
         for (int i = 0; i < _statLogics._equipment._cachedItems.Length; i++)
-            _cachedScriptableItems.Add(_statLogics._equipment._cachedItems[i]._gName, _statLogics._equipment._cachedItems[i]);
+            _cachedScriptableItems.Add(_statLogics._equipment._cachedItems[i]._itemName, _statLogics._equipment._cachedItems[i]);
 
         for (int i = 0; i < _statLogics._cachedCreeps.Length; i++)
-            _cachedScriptableCreeps.Add(_statLogics._cachedCreeps[i]._gName, _statLogics._cachedCreeps[i]);
+            _cachedScriptableCreeps.Add(_statLogics._cachedCreeps[i]._creepName, _statLogics._cachedCreeps[i]);
 
         for (int i = 0; i < _statLogics._cachedConditions.Length; i++)
-            _cachedScriptableConditions.Add(_statLogics._cachedConditions[i]._gName, _statLogics._cachedConditions[i]);
+            _cachedScriptableConditions.Add(_statLogics._cachedConditions[i]._conditionName, _statLogics._cachedConditions[i]);
 
         for (int i = 0; i < _statLogics._cachedStatModifiers.Length; i++)
             _cachedScriptableStatModifiers.Add(_statLogics._cachedStatModifiers[i]._gName, _statLogics._cachedStatModifiers[i]);
 
         // The class cache is filled from _cachedFactions.
         for (int i = 0; i < _statLogics._cachedFactions.Length; i++)
-            _cachedScriptablePlayerClasses.Add(_statLogics._cachedFactions[i]._gName, _statLogics._cachedFactions[i]);
+            _cachedScriptablePlayerClasses.Add(_statLogics._cachedFactions[i]._className, _statLogics._cachedFactions[i]);
 
         for (int i = 0; i < _statLogics.cachedObjectSkills.Length; i++)
         {
-            _cachedScriptableSkills.Add(_statLogics.cachedObjectSkills[i]._gName, _statLogics.cachedObjectSkills[i]);
+            _cachedScriptableSkills.Add(_statLogics.cachedObjectSkills[i]._skillName, _statLogics.cachedObjectSkills[i]);
         }
 
         for (int i = 0; i < _statLogics._cachedRaces.Length; i++)
         {
-            _cachedScriptableRaces.Add(_statLogics._cachedRaces[i]._gName, _statLogics._cachedRaces[i]);
+            _cachedScriptableRaces.Add(_statLogics._cachedRaces[i]._raceName, _statLogics._cachedRaces[i]);
         }
         for (int i = 0; i < _statLogics._elementalTypes.Length; i++)
         {
-            _cachedScriptableCombatElements.Add(_statLogics._elementalTypes[i]._gName, _statLogics._elementalTypes[i]);
+            _cachedScriptableCombatElements.Add(_statLogics._elementalTypes[i]._elementName, _statLogics._elementalTypes[i]);
         }
 
         for (int i = 0; i < _statLogics.cachedQuests.Length; i++)
         {
-            _cachedScriptableQuests.Add(_statLogics.cachedQuests[i]._gName, _statLogics.cachedQuests[i]);
+            _cachedScriptableQuests.Add(_statLogics.cachedQuests[i]._questName, _statLogics.cachedQuests[i]);
         }
     }
 
@@ -250,7 +267,7 @@ public class GameManager : MonoBehaviour
         {
             // The warning reads _itemData._scrObj, so _itemData must be set even when the prefab
             // is missing.
-            Debug.LogWarning("ItemData - " + _itemData._scrObj._gName + ", item object failed to create");
+            Debug.LogWarning("ItemData - " + _itemData._item._itemName + ", item object failed to create");
             return;
         }
         var baseItem = Instantiate(_parentObject.gameObject, _position, Quaternion.identity);
@@ -269,14 +286,14 @@ public class GameManager : MonoBehaviour
     public void Client_SpawnLocalItemObject(ItemData _itemData,
     NetworkIdentity _taggedID, Vector3 _position, int _currencyAmount, Transform _parentTransform, bool _disableDestroyTimer)
     {
-        if (!_itemData._scrObj._itemPrefab)
+        if (!_itemData._item._itemPrefab)
         {
-            Debug.LogWarning("ItemData - " + _itemData._scrObj._gName + ", item object failed to create");
+            Debug.LogWarning("ItemData - " + _itemData._item._itemName + ", item object failed to create");
             return;
         }
             
-        var baseItem = Instantiate(_itemData._scrObj._itemPrefab, _position, Quaternion.identity);
-        baseItem.name = _itemData._scrObj._itemPrefab.name;
+        var baseItem = Instantiate(_itemData._item._itemPrefab, _position, Quaternion.identity);
+        baseItem.name = _itemData._item._itemPrefab.name;
         // With a parent, the item follows it; otherwise it goes into the active scene. This object
         // is local and not network-spawned.
         if (_parentTransform != null)
@@ -341,6 +358,15 @@ public class GameManager : MonoBehaviour
     public ScriptableQuest LocateQuest(string _requestedQuestName)
     {
         return _cachedScriptableQuests[_requestedQuestName];
+    }
+
+    /// <summary>
+    /// Takes a floating value back into the pool: hidden until it is spawned again.
+    /// </summary>
+    public void ReturnFloatingValueObject(GameObject _floatingValueObject)
+    {
+        if (_floatingValueObject != null)
+            _floatingValueObject.SetActive(false);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

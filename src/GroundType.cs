@@ -26,3 +26,5 @@ public class GroundType : MonoBehaviour
         
     }
 }
+
+public enum GroundMaterial { WOOD, GRASS, FLOORBOARD, STONE, SAND, TILE, WATER }

@@ -30,7 +30,7 @@ public partial class ItemDropEntity : NetworkBehaviour
     [Range(1, 10)] public int _currencyRate;
     public int _currentCoinRate;
 
-    protected override void OnValidate()
+    public override void OnValidate()
     {
         
     }
@@ -46,7 +46,7 @@ public partial class ItemDropEntity : NetworkBehaviour
     [ClientCallback]
     public void Interactable_DropItems()
     {
-        NetworkIdentity _netIDTag = GameManager._current._localNetIdentity;
+        NetworkIdentity _netIDTag = NetworkClient.localPlayer;
         
         for (int i = 0; i < _queriedItemDrops.Count; i++)
         {
@@ -157,7 +157,7 @@ public partial class ItemDropEntity : NetworkBehaviour
         {
             if (_itemDrops[i]._dropped)
             {
-                int _slotCount = _itemDrops[i]._itemData._itemQuantity;
+                int _slotCount = _itemDrops[i]._itemData._quantity;
 
                 // drop gear
                 for (int c = 0; c < _slotCount; c++)
@@ -166,17 +166,17 @@ public partial class ItemDropEntity : NetworkBehaviour
                     {
                         if (_itemDrops[i]._itemData._refItem > -1 && _itemDrops[i]._itemData._refItem < GameManager._current._gearScripts.Length)
                         {
-                            ItemRarity _setRarity = ItemRarity.RNG_Common;
+                            ItemRarity _setRarity = ItemRarity.Common;
                             if (_itemDrops[i]._overrideItemRarity)
                             {
                                 _setRarity = _itemDrops[i]._itemData._itemRarity;
                             }
-                            else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.RNG_Common)
+                            else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.Common)
                             {
                                 _setRarity = RNG_Tools.Calculate_RandomRarity();
                             }
                         
-                            _playerData._inventoryData._inventoryGear.Add(new ItemData(_setRarity, ItemType.ITEM_Gear, _itemDrops[i]._itemData._refItem));
+                            _playerData._inventoryData._inventoryGear.Add(new ItemData(_setRarity, ItemType.Gear, _itemDrops[i]._itemData._refItem));
                         }
                         else
                         {
@@ -187,17 +187,17 @@ public partial class ItemDropEntity : NetworkBehaviour
                                     int _rngDrop = ItemDrop._dropMethod_RNG_OneOfArray(_lootTableOverride._lootGear);
                                     _itemDrops[i]._itemData._refItem = 0;
                                     
-                                    ItemRarity _setRarity = ItemRarity.RNG_Common;
+                                    ItemRarity _setRarity = ItemRarity.Common;
                                     if (_itemDrops[i]._overrideItemRarity)
                                     {
                                         _setRarity = _itemDrops[i]._itemData._itemRarity;
                                     }
-                                    else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.RNG_Common)
+                                    else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.Common)
                                     {
                                         _setRarity = RNG_Tools.Calculate_RandomRarity();
                                     }
                         
-                                    _playerData._inventoryData._inventoryGear.Add(new ItemData(_setRarity, ItemType.ITEM_Gear, _rngDrop));
+                                    _playerData._inventoryData._inventoryGear.Add(new ItemData(_setRarity, ItemType.Gear, _rngDrop));
                                 }
                             }
                             else
@@ -207,17 +207,17 @@ public partial class ItemDropEntity : NetworkBehaviour
                                     int _rngDrop = ItemDrop._dropMethod_RNG_OneOfArray(_itemDrops[i]._itemGear);
                                     _itemDrops[i]._itemData._refItem = 0;
                                     
-                                    ItemRarity _setRarity = ItemRarity.RNG_Common;
+                                    ItemRarity _setRarity = ItemRarity.Common;
                                     if (_itemDrops[i]._overrideItemRarity)
                                     {
                                         _setRarity = _itemDrops[i]._itemData._itemRarity;
                                     }
-                                    else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.RNG_Common)
+                                    else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.Common)
                                     {
                                         _setRarity = RNG_Tools.Calculate_RandomRarity();
                                     }
                         
-                                    _playerData._inventoryData._inventoryGear.Add(new ItemData(_setRarity, ItemType.ITEM_Gear, _rngDrop));
+                                    _playerData._inventoryData._inventoryGear.Add(new ItemData(_setRarity, ItemType.Gear, _rngDrop));
                                 }
                             }
                         }
@@ -226,17 +226,17 @@ public partial class ItemDropEntity : NetworkBehaviour
                     // drop consumable
                     if (_itemDrops[i]._itemData._refItem > -1 && _itemDrops[i]._itemData._refItem < GameManager._current._consumableScripts.Length)
                     {
-                        ItemRarity _setRarity = ItemRarity.RNG_Common;
+                        ItemRarity _setRarity = ItemRarity.Common;
                         if (_itemDrops[i]._overrideItemRarity)
                         {
                             _setRarity = _itemDrops[i]._itemData._itemRarity;
                         }
-                        else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.RNG_Common)
+                        else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.Common)
                         {
                             _setRarity = RNG_Tools.Calculate_RandomRarity();
                         }
                         
-                        _playerData._inventoryData._inventoryConsumable.Add(new ItemData(_setRarity, ItemType.ITEM_Consumable, _itemDrops[i]._itemData._refItem));
+                        _playerData._inventoryData._inventoryConsumable.Add(new ItemData(_setRarity, ItemType.Consumable, _itemDrops[i]._itemData._refItem));
                     }
                     else
                     {
@@ -247,17 +247,17 @@ public partial class ItemDropEntity : NetworkBehaviour
                                 int _rngDrop = ItemDrop._dropMethod_RNG_OneOfArray(_lootTableOverride._lootConsumable);
                                 _itemDrops[i]._itemData._refItem = 0;
                                 
-                                ItemRarity _setRarity = ItemRarity.RNG_Common;
+                                ItemRarity _setRarity = ItemRarity.Common;
                                 if (_itemDrops[i]._overrideItemRarity)
                                 {
                                     _setRarity = _itemDrops[i]._itemData._itemRarity;
                                 }
-                                else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.RNG_Common)
+                                else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.Common)
                                 {
                                     _setRarity = RNG_Tools.Calculate_RandomRarity();
                                 }
                         
-                                _playerData._inventoryData._inventoryConsumable.Add(new ItemData(_setRarity, ItemType.ITEM_Consumable, _rngDrop));
+                                _playerData._inventoryData._inventoryConsumable.Add(new ItemData(_setRarity, ItemType.Consumable, _rngDrop));
                             }
                         }
                         else
@@ -267,17 +267,17 @@ public partial class ItemDropEntity : NetworkBehaviour
                                 int _rngDrop = ItemDrop._dropMethod_RNG_OneOfArray(_itemDrops[i]._itemConsumable);
                                 _itemDrops[i]._itemData._refItem = 0;
                                 
-                                ItemRarity _setRarity = ItemRarity.RNG_Common;
+                                ItemRarity _setRarity = ItemRarity.Common;
                                 if (_itemDrops[i]._overrideItemRarity)
                                 {
                                     _setRarity = _itemDrops[i]._itemData._itemRarity;
                                 }
-                                else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.RNG_Common)
+                                else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.Common)
                                 {
                                     _setRarity = RNG_Tools.Calculate_RandomRarity();
                                 }
                         
-                                _playerData._inventoryData._inventoryConsumable.Add(new ItemData(_setRarity, ItemType.ITEM_Consumable, _rngDrop));
+                                _playerData._inventoryData._inventoryConsumable.Add(new ItemData(_setRarity, ItemType.Consumable, _rngDrop));
                             }
                         }
                     }
@@ -285,17 +285,17 @@ public partial class ItemDropEntity : NetworkBehaviour
                     // drop trade
                     if (_itemDrops[i]._itemData._refItem > -1 && _itemDrops[i]._itemData._refItem < GameManager._current._tradeScripts.Length)
                     {
-                        ItemRarity _setRarity = ItemRarity.RNG_Common;
+                        ItemRarity _setRarity = ItemRarity.Common;
                         if (_itemDrops[i]._overrideItemRarity)
                         {
                             _setRarity = _itemDrops[i]._itemData._itemRarity;
                         }
-                        else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.RNG_Common)
+                        else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.Common)
                         {
                             _setRarity = RNG_Tools.Calculate_RandomRarity();
                         }
                         
-                        _playerData._inventoryData._inventoryTrade.Add(new ItemData(_setRarity, ItemType.ITEM_Trade, _itemDrops[i]._itemData._refItem));
+                        _playerData._inventoryData._inventoryTrade.Add(new ItemData(_setRarity, ItemType.Trade, _itemDrops[i]._itemData._refItem));
                     }
                     else
                     {
@@ -306,17 +306,17 @@ public partial class ItemDropEntity : NetworkBehaviour
                                 int _rngDrop = ItemDrop._dropMethod_RNG_OneOfArray(_lootTableOverride._lootTrade);
                                 _itemDrops[i]._itemData._refItem = 0;
                                 
-                                ItemRarity _setRarity = ItemRarity.RNG_Common;
+                                ItemRarity _setRarity = ItemRarity.Common;
                                 if (_itemDrops[i]._overrideItemRarity)
                                 {
                                     _setRarity = _itemDrops[i]._itemData._itemRarity;
                                 }
-                                else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.RNG_Common)
+                                else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.Common)
                                 {
                                     _setRarity = RNG_Tools.Calculate_RandomRarity();
                                 }
                         
-                                _playerData._inventoryData._inventoryTrade.Add(new ItemData(_setRarity, ItemType.ITEM_Trade, _rngDrop));
+                                _playerData._inventoryData._inventoryTrade.Add(new ItemData(_setRarity, ItemType.Trade, _rngDrop));
                             }
                         }
                         else
@@ -326,17 +326,17 @@ public partial class ItemDropEntity : NetworkBehaviour
                                 int _rngDrop = ItemDrop._dropMethod_RNG_OneOfArray(_itemDrops[i]._itemTrade);
                                 _itemDrops[i]._itemData._refItem = 0;
                                 
-                                ItemRarity _setRarity = ItemRarity.RNG_Common;
+                                ItemRarity _setRarity = ItemRarity.Common;
                                 if (_itemDrops[i]._overrideItemRarity)
                                 {
                                     _setRarity = _itemDrops[i]._itemData._itemRarity;
                                 }
-                                else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.RNG_Common)
+                                else if (_itemDrops[i]._itemData._itemRarity != ItemRarity.Common)
                                 {
                                     _setRarity = RNG_Tools.Calculate_RandomRarity();
                                 }
                         
-                                _playerData._inventoryData._inventoryTrade.Add(new ItemData(_setRarity, ItemType.ITEM_Trade, _rngDrop));
+                                _playerData._inventoryData._inventoryTrade.Add(new ItemData(_setRarity, ItemType.Trade, _rngDrop));
                             }
                         }
                     }

@@ -91,7 +91,7 @@ public class ItemDropEntity_Chest : ItemDropEntity
         }
     }
 
-    protected override void OnValidate()
+    public override void OnValidate()
     {
         base.OnValidate();
 
@@ -101,6 +101,35 @@ public class ItemDropEntity_Chest : ItemDropEntity
         }
     }
     
+    //client asks the server to open (true) or close (false) the chest
+    [Command(requiresAuthority = false)]
+    public void CmdOn_ToggleChestStatus(bool _isOpen)
+    {
+        _isChestOpen = _isOpen;
+        _chestOpenToResetTimer = 0;
+    }
+
+    [Header("Golden Chest")]
+    [SerializeField] [Range(0, 100f)] public float _goldenChestChance = 10f;
+    public bool _isGoldenChest;
+
+    //rolls once whether this chest is golden; a golden chest's drops all come out at least Exotic
+    public System.Collections.IEnumerator Filter_GoldenChanceTypes()
+    {
+        yield return null;
+
+        _isGoldenChest = Random.Range(0f, 100f) < _goldenChestChance;
+        if (!_isGoldenChest)
+            yield break;
+
+        foreach (ItemDrop _drop in _itemDrops)
+        {
+            _drop._overrideItemRarity = true;
+            if (_drop._itemData._itemRarity < ItemRarity.Exotic)
+                _drop._itemData._itemRarity = ItemRarity.Exotic;
+        }
+    }
+
     [ServerCallback]
     public void Appear_Chest()
     {

@@ -34,6 +34,9 @@ public class ItemObject : MonoBehaviour, IInteractable
     public ScriptableItem _foundItem;
     public ItemData _local_itemData;
     public int _currencyDropAmount;
+    public ConsumableModule _consumableModule;          //set on consumable items
+    public EquipmentModule _equipmentModule;            //set on equipment items
+    public bool _isItemObjectPickUpable;
     #endregion
 
     #region Physics Params
@@ -75,6 +78,21 @@ public class ItemObject : MonoBehaviour, IInteractable
     }
 
     #endregion
+
+    //makes a local item object for the item data (equipment shown on other players); null without a prefab
+    public static ItemObject Create(ItemData _itemData)
+    {
+        if (_itemData == null || _itemData._item == null || _itemData._item._itemPrefab == null)
+            return null;
+
+        ItemObject _itemObj = Instantiate(_itemData._item._itemPrefab).GetComponent<ItemObject>();
+        if (_itemObj == null)
+            return null;
+
+        _itemObj._foundItem = _itemData._item;
+        _itemObj.Client_SetLocalItemData(_itemData);
+        return _itemObj;
+    }
 
     //set item data on client regardless of server spawning    //used for clients spawning item obj locally
     public void Client_SetLocalItemData(ItemData _setItemData)

@@ -191,7 +191,7 @@ public class ItemObjectVisual : MonoBehaviour
 
         //EQUIP VISUALS ==========================================================================
         if (_itemObject._foundItem != null)
-            if (_itemObject._foundItem._itemType == ItemType.Equipment)
+            if (_itemObject._foundItem._itemType == ItemType.Gear)
             {
                 // A direct cast, so an asset marked as Equipment has to derive from
                 // ScriptableEquipment or an InvalidCastException is thrown.

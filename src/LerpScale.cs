@@ -23,6 +23,9 @@ public class LerpScale : MonoBehaviour
         this.transform.localScale = originScale;
     }
 
+    // ---------- set a new target scale to ease toward ---------- 
+    public void AdjustScale(Vector3 _newScale)  {   setScale = _newScale;   }
+
     // ---------- lerp scale ---------- 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Update()

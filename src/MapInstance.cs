@@ -76,6 +76,38 @@ public class MapInstance : NetworkBehaviour {
     public float _dayNightCycleSmooth;
     public bool _resettingDayNightCycleSmoothing;
 
+    [Header("Instance Data")]
+    [SyncVar] public ZoneDifficulty _dungeonDifficulty;
+    public int _playersInInstance;
+
+    // The scene this map instance sits in.
+    public string _sceneName => gameObject.scene.name;
+    // Constructed once the instancing manager has registered the loaded instance.
+    public bool _instanceConstructed => MapInstancingManager._current != null && MapInstancingManager._current._loadedInstances.Contains(this);
+    // The map zone's network identity, once it is spawned on the network.
+    public NetworkIdentity _mapZoneNetID => netId != 0 ? netIdentity : null;
+    // The arena event of this instance is over once every arena of its pattern is beaten.
+    public bool ArenaEventProcessed => _patternInstance != null && _patternInstance._allArenasBeaten;
+
+    /// <summary>
+    /// Rebuilds the peer list from the players whose map instance is this one. A peer entering
+    /// keeps the instance from being unloaded.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ServerCallback]
+    public void Init_IteratePlayerList(bool _isEntering) {
+        _peersInInstance.Clear();
+        foreach (NetworkConnectionToClient _conn in NetworkServer.connections.Values) {
+            if (_conn != null && _conn.identity != null && _conn.identity.TryGetComponent(out Player _p) && _p._playerMapInstance == this) {
+                _peersInInstance.Add(_conn.identity);
+            }
+        }
+        _playersInInstance = _peersInInstance.Count;
+        if (_isEntering) {
+            _availableToUnload = false;
+        }
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnWorldTimeChange (WorldTime _oldTime, WorldTime _newTime) 
     {
@@ -96,7 +128,7 @@ public class MapInstance : NetworkBehaviour {
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    protected override void OnValidate() {
+    public override void OnValidate() {
         // Editor-only seeding: copies the scene's current render settings into a new visuals block
         // so the map starts with what the scene already shows.
         if (_mapVisuals == null) {
@@ -175,7 +207,7 @@ public class MapInstance : NetworkBehaviour {
         for (int i = 0; i < _instanceSpawnPoints.Count; ++i) {
             // Each spawn point's tag is copied from its GameObject tag; SendPeer_ToSpawnPoint
             // matches on this copy.
-            _instanceSpawnPoints[i]._spawnTag = _instanceSpawnPoints[i].gameObject.tag;
+            _instanceSpawnPoints[i]._spawnPointTag = _instanceSpawnPoints[i].gameObject.tag;
         }
     }
 
@@ -246,7 +278,7 @@ public class MapInstance : NetworkBehaviour {
             SpawnPoint _s = _instanceSpawnPoints[i];
             // Spawn points are matched by tag; non-matching points still move the peer, so with no
             // match the peer ends on the last point in the list.
-            if (_s._spawnTag == _spawnTag) {
+            if (_s._spawnPointTag == _spawnTag) {
                 // Navmesh peers are warped through the agent so position stays in sync.
                 if (_peerObject.GetComponent<NetworkNavMeshAgent>() != null) {
                     _peerObject.GetComponent<NetworkNavMeshAgent>().Server_Warp(_s.transform.position, false, false);
@@ -269,11 +301,11 @@ public class MapInstance : NetworkBehaviour {
     [MethodImpl(MethodImplOptions.NoInlining)]
     [ServerCallback]
     public void Handle_InstanceRuntime() {
-        if (_patternInstance._spawnGroup != null) {
+        if (_patternInstance._instanceParty != null) {
             if (_patternInstance._boostTerrainRenderRange
             && _patternInstance._pManager._overrideTerrainDetailDistance) {
                 if (_patternInstance._pManager != null) {
-                    if (_patternInstance._spawnGroup._peersInGroup.Count > 0) {
+                    if (_patternInstance._instanceParty._syncPartyPeers.Count > 0) {
                         // While the spawn group holds peers, terrain detail draws at full density
                         // out to 999 units; otherwise it falls back to the configured distance
                         // with detail hidden.
@@ -446,7 +478,7 @@ public class MapInstance : NetworkBehaviour {
                 SimpleSettingsMenu._current._ambienceValue : 0;
             if (_dayAmbience[i].gameObject.name.Contains("Interior")) {
                 // Interior ambience is muted while the local player is outside any interior.
-                _dayAmbience[i].mute = Player.localPlayer != null && Player.localPlayer._interactionSensor._currentInterior == null;
+                _dayAmbience[i].mute = Player._mainPlayer != null && Player._mainPlayer._interactionSensor._currentInterior == null;
             }
         }
 

@@ -19,8 +19,39 @@ public class MapInstancingManager : MonoBehaviour
     public List<string> _instanceQueue = new List<string>();
 
 
+    [Header("Locked Instances")]
+    public List<string> _lockedDownInstances = new List<string>();
+
     public void Awake() {
         _current = this;
+    }
+
+    /// <summary>
+    /// Drops what the instancing still holds for peers that are gone: queued loads, destroyed
+    /// instances, and empty instances flagged for unloading (their scene is unloaded).
+    /// </summary>
+    [ServerCallback]
+    public void Cancel_MapInstanceCache() {
+        _instanceQueue.Clear();
+        _loadedInstances.RemoveAll(item => item == null);
+        foreach (MapInstance _instance in _loadedInstances.ToArray()) {
+            if (_instance._availableToUnload && _instance._playersInInstance <= 0 && !_instance._isHubMap) {
+                _loadedInstances.Remove(_instance);
+                Init_UnloadSubScene(_instance.gameObject.scene);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Whether an instance is closed off: its scene is on the locked list. The host is never
+    /// locked out of an instance it enters.
+    /// </summary>
+    public bool Is_MapInstanceLockedDown(Player _p, MapInstance _instance, bool _isEntering) {
+        if (_instance == null)
+            return false;
+        if (_isEntering && _p != null && _p._isHostPlayer)
+            return false;
+        return _lockedDownInstances.Contains(_instance._sceneName);
     }
 
     public void Update() {
@@ -52,7 +83,7 @@ public class MapInstancingManager : MonoBehaviour
                 NetworkServer.Spawn(item);
             }
 
-            if (_mapData._instanceType == MapInstance.InstanceType.Dungeon) {
+            if (_mapData._zoneType == ZoneType.Dungeon) {
                 DungeonPattern _pattern = _mapData.GetComponentInChildren<DungeonPattern>();
                 if (_pattern != null) {
                     if (_pattern._entityLimit > 0) {
@@ -114,9 +145,9 @@ public class MapInstancingManager : MonoBehaviour
 
         // -- Check for INSTANCE data ---
         if (_loadedInstance == null)
-            _loadedInstance = _p._mapInstanceData;
+            _loadedInstance = _p._playerMapInstance;
 
-        _loadedInstance._difficulty = _difficultyValue;
+        _loadedInstance._dungeonDifficulty = _difficultyValue;
         _p._zoneDifficulty = _difficultyValue;
 
         // -- Spawn Instance --
@@ -128,12 +159,12 @@ public class MapInstancingManager : MonoBehaviour
         }
 
         // -- Offload Player's old instancing count --
-        if (_p._mapInstanceData != null) {
-            --_p._mapInstanceData._playersInInstance;
-            if (!_p._mapInstanceData._persistant && _p._mapInstanceData._playersInInstance <= 0) { // If old instance was set to NON-permanent, and there are no players active within the instance...
-                if (!Is_MapInstanceLockedDown(_p, _p._mapInstanceData, false) && _p._mapInstanceData._instanceType != MapInstance.InstanceType.Hub)
-                    for (int i = SceneManager.GetSceneByName(_p._mapInstanceData._sceneName).rootCount; i > 0; i--)
-                        NetworkServer.Destroy(SceneManager.GetSceneByName(_p._mapInstanceData._sceneName).GetRootGameObjects()[i-1]);
+        if (_p._playerMapInstance != null) {
+            --_p._playerMapInstance._playersInInstance;
+            if (_p._playerMapInstance._unloadMapIfEmpty && _p._playerMapInstance._playersInInstance <= 0) { // If old instance was set to NON-permanent, and there are no players active within the instance...
+                if (!Is_MapInstanceLockedDown(_p, _p._playerMapInstance, false) && !_p._playerMapInstance._isHubMap)
+                    for (int i = SceneManager.GetSceneByName(_p._playerMapInstance._sceneName).rootCount; i > 0; i--)
+                        NetworkServer.Destroy(SceneManager.GetSceneByName(_p._playerMapInstance._sceneName).GetRootGameObjects()[i-1]);
             }
         }
 
@@ -155,10 +186,10 @@ public class MapInstancingManager : MonoBehaviour
 
         // Swapping to the next *EXISTING* instance.
         if (SceneManager.GetActiveScene().name != _newScene){
-            SceneManager.MoveGameObjectToScene(_conn.identity.gameObject, _loadedInstance._reference); // Given to the respected Loaded instance.
+            SceneManager.MoveGameObjectToScene(_conn.identity.gameObject, _loadedInstance.gameObject.scene); // Given to the respected Loaded instance.
 
-            if (_p._playerParty != null && _p._playerParty._leader.netIdentity.netId == _p.netIdentity.netId) { // Is the player the party leader? if so then all hail _loadedInstance!!
-                foreach (Player _peer in _p._playerParty._playersInParty) {
+            if (_p._partyObject != null && _p._partyObject._partyLeaderPlayer.netIdentity.netId == _p.netIdentity.netId) { // Is the player the party leader? if so then all hail _loadedInstance!!
+                foreach (Player _peer in _p._partyObject._syncPartyPeers) {
                     if (_peer.netIdentity.netId == _p.netIdentity.netId)
                         continue;
 
@@ -193,8 +224,8 @@ public class MapInstancingManager : MonoBehaviour
         }
 
         // -- Assigning the respective instance --
-        _p._mapInstanceData = _loadedInstance;
-        _p._stats._zoneDifficultyData = (int)_difficultyValue;
+        _p._playerMapInstance = _loadedInstance;
+        _p._pStats._zoneDifficultyData = (int)_difficultyValue;
         _loadedInstance._playersInInstance++;
 
         _loadedInstance.Init_IteratePlayerList(true);

@@ -47,6 +47,51 @@ public class PatternInstanceManager : NetworkBehaviour
 	[Header("Dungeon Parameters")]
 	[SyncVar(hook = nameof(On_DungeonKeyChange))] public int _dungeonKeysAquired;
 
+    [Header("Instance Progress")]
+    [SyncVar] public int _instanceLevel; // arenas won in this instance
+    public bool _canLevelUpInstance; // raised when an arena is won, held down while the boss room is shut
+    [SerializeField] public InstanceTraitObject _traitObject; // the instance's trait editor
+
+    [Header("Terrain Render Range")]
+    public bool _boostTerrainRenderRange; // draw terrain detail far while the party is in the instance
+    [SerializeField] public InstanceTerrainParams _pManager = new InstanceTerrainParams();
+
+    // 0 on normal difficulties, 1 on the hard ones (Advance, Expert).
+    public int _patternDifficulty => _setDungeonDifficulty == ZoneDifficulty.Advance || _setDungeonDifficulty == ZoneDifficulty.Expert ? 1 : 0;
+
+    // The players whose peers are in this map instance.
+    public List<Player> _instanceList
+    {
+        get
+        {
+            List<Player> _players = new List<Player>();
+            if (_mapInstance != null)
+            {
+                foreach (NetworkIdentity _peer in _mapInstance._peersInInstance)
+                {
+                    if (_peer != null && _peer.TryGetComponent(out Player _player) && !_players.Contains(_player))
+                        _players.Add(_player);
+                }
+            }
+            return _players;
+        }
+    }
+
+    // The party's level is that of its lowest member in the instance (0 while empty).
+    public int _partyLevel
+    {
+        get
+        {
+            int _level = 0;
+            foreach (Player _player in _instanceList)
+            {
+                if (_level == 0 || _player._pStats._currentLevel < _level)
+                    _level = _player._pStats._currentLevel;
+            }
+            return _level;
+        }
+    }
+
     [Header("Instance Music")]
     public AudioSource _muAmbienceSrc;
     public AudioSource _muActionSrc;
@@ -108,6 +153,18 @@ public class PatternInstanceManager : NetworkBehaviour
 
     public void On_DungeonKeyChange(int _old, int _new)
     {
+    }
+
+    /// <summary>
+    /// An arena of the pattern was won: the instance gains a level and checks whether every arena
+    /// of the pattern is now beaten (the boss key condition).
+    /// </summary>
+    [ServerCallback]
+    public void Server_InitPatternInstanceEnd()
+    {
+        _instanceLevel++;
+        _canLevelUpInstance = true;
+        _allArenasBeaten = _setInstanceCreepArenas != null && _setInstanceCreepArenas.TrueForAll(_arena => _arena == null || _arena._arenaCompleted);
     }
 
     public override void OnStartServer()
@@ -302,7 +359,7 @@ public class PatternInstanceManager : NetworkBehaviour
                                 }
 
                                 // Assign Breakable Loot
-                                if (_obj.GetComponentInChildren<BreakableEntity>(true) != null)
+                                if (_obj.GetComponentInChildren<BreakableObject>(true) != null)
                                 {
                                     _lootTables.Add(_difficultyBreakableLootTables[(int)_mapInstance._dungeonDifficulty]);
                                 }

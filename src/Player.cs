@@ -21,6 +21,7 @@ public class Player : NetworkBehaviour
     [HideInInspector] public PlayerTargeting _pTargeting;
     [HideInInspector] public PlayerSound _pSound;
     [HideInInspector] public StatusEntity _statusEntity;
+    [HideInInspector] public PlayerWater _pWater;
 
     [HideInInspector] public ChatBehaviour _cB;
     public NetworkTransformUnreliable _netTransform;
@@ -158,7 +159,7 @@ public class Player : NetworkBehaviour
                     Debug.Log("======== RESETTING CAMERA ================."); 
 
                     _cachedSpawnPointTag = _recalledSpawnPointTag;
-                    CameraManager._current.Target_PrepareCameraReset();
+                    CameraFunction._current.Target_PrepareCameraReset();
                     Target_ResetCameraPositioning();
                 }
             }
@@ -182,6 +183,7 @@ public class Player : NetworkBehaviour
         _pTargeting = GetComponent<PlayerTargeting>();
         _pSound = GetComponent<PlayerSound>();
         _statusEntity = GetComponent<StatusEntity>();
+        _pWater = GetComponentInChildren<PlayerWater>();
 
         _cB = GetComponentInChildren<ChatBehaviour>(true);
     }
@@ -350,7 +352,7 @@ public class Player : NetworkBehaviour
     public void Init_CameraResetParams()
     {
         Debug.Log("camera reset params");
-        CameraManager._current._currentProfile = CameraManager._current._debugProfile;
+        CameraFunction._current._currentProfile = CameraFunction._current._debugProfile;
         _pTargeting.LockTargetSelf();
     }
 
@@ -363,7 +365,7 @@ public class Player : NetworkBehaviour
 
         // Cache respawn point for resetting camera on the player client
         _cachedSpawnPointTag = _recalledSpawnPointTag;
-        CameraManager._current.Target_PrepareCameraReset();
+        CameraFunction._current.Target_PrepareCameraReset();
         
         _pVisual.Rpc_SetModelVisibility(false, connectionToClient);
         // Reset camera for this player on the client who owns this player instance
@@ -613,4 +615,22 @@ public class Player : NetworkBehaviour
         _cachedInvitedPlayer = _invitedByPlayer;
         UIManager._current.RpcReveal_PendingPartyInvite();
     }
+
+    /// <summary>Turns the player to face the direction of the attack it is making (flattened).</summary>
+    [Command]
+    public void Cmd_AttackDirection(Vector3 _direction)
+    {
+        _direction.y = 0;
+        if (_direction.sqrMagnitude > 0.0001f) transform.rotation = Quaternion.LookRotation(_direction.normalized);
+    }
 }
+
+public enum GameCondition { None, Loading, InGame, Paused, Disconnected }
+
+public enum PlayerCondition { Active, Dead, Respawning, Teleporting, Afk }
+
+public enum PlayerAction { Idle, Moving, Attacking, Casting, Interacting, Climbing }
+
+public enum PartyInviteStatus { NeutralInvite, PendingInvite, AcceptedInvite, DeclinedInvite }
+
+public enum ZoneType { Safe, Field, Dungeon, Arena }

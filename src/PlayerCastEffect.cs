@@ -44,11 +44,11 @@ public class PlayerCastEffect : MonoBehaviour
 
     public void Handle_CastEffectConditions()
     {
-        if (_player._pCasting._pendingSkill != null && _player._pCasting._pendingSkill != _currentSkill)
+        if (_player._pCasting._currentCastSkill != null && _player._pCasting._currentCastSkill != _currentSkill)
         {
-            _currentSkill = _player._pCasting._pendingSkill;
+            _currentSkill = _player._pCasting._currentCastSkill;
         }
-        else if (_player._pCasting._pendingSkillEffect == null && _player._pCasting._pendingSkill == null)
+        else if (_player._pCasting._pendingSkillEffect == null && _player._pCasting._currentCastSkill == null)
         {
             _currentSkill = null;
         }

@@ -49,6 +49,7 @@ public class PlayerCasting : NetworkBehaviour {
 
     [Header("Casting Effect")]
     public PlayerCastEffect _playerCastEffect;
+    public SkillObject _pendingSkillEffect;
 
     [Header("Skill Cooldown")]
     public float _globalCooldown;
@@ -76,7 +77,7 @@ public class PlayerCasting : NetworkBehaviour {
 	public void Init_QuerySkillStructs() {
 		List<SkillStruct> _skillStructs = new List<SkillStruct>();
 		SkillStruct _tempSkillStruct;
-		if (!_pMove._pStatus._isDead) {
+		if (!_pStatus._isDead) {
 			foreach (SkillLoadOutSlot _slot in _skillLoadoutSlots) {
                 if (_slot._scriptSkill != null && _slot._scriptSkill._requireRankOne && _slot._currentRank >= 0) {
 					_tempSkillStruct = new SkillStruct(_slot._scriptSkill.name, Mathf.Clamp(_slot._currentRank, 0, _slot._scriptSkill._maxRank));
@@ -114,7 +115,7 @@ public class PlayerCasting : NetworkBehaviour {
         ScriptableSkill _scriptSkill;
         GameObject _passiveObj;
         foreach (SkillStruct _skillStruct in _skillStructs) {
-            _scriptSkill = ProjectileMaster.Instance.Find_BaseCastSkill(_skillStruct._skillName);
+            _scriptSkill = GameManager._current.LocateSkill(_skillStruct._skillName);
             if (!_scriptSkill._isPassive || !_scriptSkill._spawnPassiveObject) continue;
             _passiveObj = Instantiate(_scriptSkill._passiveSkillObject, transform);
             _passiveSkillObjects.Add(_passiveObj);
@@ -133,7 +134,7 @@ public class PlayerCasting : NetworkBehaviour {
     public void Target_InitSkillLibrary(string _raceTag, string _classTag, int _classTier) {
         ScriptableRaceLibrary _raceLibrary = Resources.Load<ScriptableRaceLibrary>("RaceLibrary");
         ScriptablePlayerRace _scriptRace = _raceLibrary.Find_ScriptRace(_raceTag);
-        ScriptablePlayerBaseClass _scriptClass = _scriptRace.Find_ClassTag(_classTag);
+        ScriptablePlayerBaseClass _scriptClass = GameManager._current.LocateClass(_classTag);
         Init_SkillLibrary(_scriptRace, _scriptClass, _classTier);
     }
 
@@ -145,7 +146,7 @@ public class PlayerCasting : NetworkBehaviour {
             Debug.LogError("ScriptableBaseClass from Init_SkillLibrary doesn't exist, this player will need to reconnect if they haven't rolled a class yet!"); 
             return; 
         }
-        foreach (ScriptableSkill _raceSkill in _scriptRace._raceSkills) {
+        foreach (ScriptableSkill _raceSkill in _scriptRace._racialSkills) {
             SkillLibrarySlot _raceSkillLibrarySlot = new SkillLibrarySlot(_raceSkill, _raceSkill._minSkillTierRequired, _raceSkill._maxRank);
             _skillLibrary.Add(_raceSkillLibrarySlot);
         }
@@ -217,7 +218,7 @@ public class PlayerCasting : NetworkBehaviour {
     public void Client_SelectSkill(int _index) {  
         if (isLocalPlayer && _index <= -1) return;
         int _modIndex = _index - 1;
-        if (UIManager.Instance != null && (UIManager.Instance._ignoreInput.activeInHierarchy || !_player._cController.enabled) || !_player._cController.enabled) {
+        if (UIManager.Instance != null && (UIManager.Instance._ignoreInput.activeInHierarchy || !_pMove._playerController.enabled) || !_pMove._playerController.enabled) {
             _cachedInput = KeyCode.None;
             return;
         }
@@ -229,7 +230,7 @@ public class PlayerCasting : NetworkBehaviour {
             _cachedSlot = _skillLoadoutSlots[_modIndex];
         }
         if (_cachedInput == KeyCode.None) return;
-		if (Check_ConditionToCast() && !_pCombat._isSwapWeaponQueued && (_pTargeting._targetingPlayer || _pTargeting._targetingReconciler) && (!_cachedSlot._requireFriendlyTarget || !_pTargeting._targetingEnemy)) {
+		if (Check_ConditionToCast() && !_pCombat._weaponSwapQueued && (_pTargeting._targetingPlayer || _pTargeting._targetingReconciler) && (!_cachedSlot._requireFriendlyTarget || !_pTargeting._targetingEnemy)) {
 			SkillStruct _foundSkillStruct = _playerSkillStructs.Find(skillStruct => skillStruct._skillName.Contains(_cachedSlot._currentSkillName) && skillStruct._skillRank > 0);
 			if (_foundSkillStruct._skillName == null || (_cachedSlot._currentSkillName == null || _cachedSlot._currentSkillName == "")) return;
 			if (_pVisual._isCarryingFlag && _pVisual._carriedFlagParent._movementType == FlagMovementType.SLOW && _foundSkillStruct._skillName.Contains("Hearth")) return;
@@ -238,8 +239,8 @@ public class PlayerCasting : NetworkBehaviour {
 			StartCoroutine(Queue_SkillCast_Local(_index, _foundSkillStruct, false));
 			_cachedInput = KeyCode.None;
 			_cachedSlot._cachedInput = KeyCode.None;
-		} else if (Input.anyKeyDown && _pCombat._isSwapWeaponQueued) { _pCombat.Client_CancelWeaponSwap(); PlayerEffectMaster.Instance.Play_AudioLocal(_player, "Clash"); } 
-		else if (Input.anyKeyDown && _player._pStatus._isSilenced) PlayerEffectMaster.Instance.Play_AudioLocal(_player, "Error2");
+		} else if (Input.anyKeyDown && _pCombat._weaponSwapQueued) { _pCombat.Client_CancelWeaponSwap(); PlayerEffectMaster.Instance.Play_AudioLocal(_player, "Clash"); } 
+		else if (Input.anyKeyDown && _player._statusEntity._isSilenced) PlayerEffectMaster.Instance.Play_AudioLocal(_player, "Error2");
 	}
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -259,7 +260,7 @@ public class PlayerCasting : NetworkBehaviour {
     [ClientCallback]
     public void Client_InitCastParams(string _skillName) {
         SkillStruct _foundSkillStruct = _playerSkillStructs.Find(skillStruct => skillStruct._skillName.Contains(_skillName));
-        _currentCastSkill = ProjectileMaster.Instance.Find_BaseCastSkill(_foundSkillStruct._skillName);
+        _currentCastSkill = GameManager._current.LocateSkill(_foundSkillStruct._skillName);
         if (_currentCastSkill._skillName == "Hearth") _castTimerMod = (_currentCastSkill._skillName == "Hearth") ? _player.Calculate_HearthCastTimeReduction() : _player._pStats._skillCastSpeed;
         else _castTimerMod = _player._pStats._skillCastSpeed;
         _player._pVisual._isPerformingSkill = false;
@@ -351,15 +352,15 @@ public class PlayerCasting : NetworkBehaviour {
     [MethodImpl(MethodImplOptions.NoInlining)]
     [ClientCallback]
     public void Handle_CastingControl() {  
-        if (_pCombat._ceaseAttack || _pCombat._isSwapWeaponQueued) Cmd_InitCastInterrupt();
+        if (_pCombat._ceaseAttack || _pCombat._weaponSwapQueued) Cmd_InitCastInterrupt();
         else if (_castTimer <= 0.1f) {
             _lockControlBuffer = Mathf.Clamp(_lockControlBuffer + Time.deltaTime, 0, 10f);
             if (_lockControlBuffer < _currentCastSkill._controlLockTime + 0.15f) return;
             _lockControlBuffer = 0f;
             _pMove.Reset_MoveSpeed();
-            if (_playerCastEffect != null && (_currentCastSkill.name.Contains("Hearth") || _currentCastSkill.name.Contains("Blink"))) { _playerCastEffect.Stop_PlayerCastEffect(); _playerCastEffect = null; }
+            if (_playerCastEffect != null && (_currentCastSkill.name.Contains("Hearth") || _currentCastSkill.name.Contains("Blink"))) { _playerCastEffect.Stop_ChannelEffect(); _playerCastEffect = null; }
             if (!_pVisual._isDissolving) { 
-                if (_player._cController.isGrounded) _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._gestureName));
+                if (_pMove._playerController.isGrounded) _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._gestureName));
                 else _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._airCastGestureName));
             }
             _pMove.CastControl(false);
@@ -383,6 +384,7 @@ public class PlayerCasting : NetworkBehaviour {
     public void Rpc_InterruptCast() {
         _isCasting = false;
         _castTimer = 0f;
+        if (_pendingSkillEffect != null) _pendingSkillEffect._interrupted = true;
         Reset_CastConditions();
     }
 	#endregion
@@ -403,7 +405,7 @@ public class PlayerCasting : NetworkBehaviour {
 		_castInput = false;
         _player._pParty._memberOutlineColor = _player._pParty._resetOutlineColor;
 		if (!isLocalPlayer) _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._gestureName));
-		else if (_player._cController.isGrounded) _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._gestureName));
+		else if (_pMove._playerController.isGrounded) _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._gestureName));
 		else _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._airCastGestureName));
 	}
 

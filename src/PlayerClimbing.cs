@@ -56,7 +56,7 @@ public class PlayerClimbing : NetworkBehaviour {
 	[MethodImpl(MethodImplOptions.NoInlining)]
     [ClientCallback]
     public void Handle_LedgeClimbControl() {
-		if (_parentGroundTypeObject == null || _player._cController.isGrounded) return;
+		if (_parentGroundTypeObject == null || _player._pMove._playerController.isGrounded) return;
 		if (_onLedge && _statusEntity._entityType == EntityType.Player && _airTimeNeededToLedgeClimb > 0f && _pMove._airTime < _airTimeNeededToLedgeClimb) { 
 			float _jumpUpForce = 15f;
 			float _jumpForwardForce = 10f;
@@ -81,9 +81,9 @@ public class PlayerClimbing : NetworkBehaviour {
         _player._pParty._memberOutlineColor = _player._pParty._resetOutlineColor;
         _onLedge = false;
         _ledgeGrabBuffer = 0f;
-        if (_airTimeNeededToLedgeClimb > 0f && _player._pMove._airTime < _airTimeNeededToLedgeClimb && _player._playerName != "") { 
-            PlayerEffectMaster.Instance.Create_CombatStompFX_Bundle(_player, "fx46", Quaternion.identity, _player._cController.transform.position);
-            PlayerEffectMaster.Instance.Play_AudioGlobalAttached(_player._cController.transform, "FallDamage", 0.5f);
+        if (_airTimeNeededToLedgeClimb > 0f && _player._pMove._airTime < _airTimeNeededToLedgeClimb && _player._nickname != "") { 
+            PlayerEffectMaster.Instance.Create_CombatStompFX_Bundle(_player, "fx46", Quaternion.identity, _player._pMove._playerController.transform.position);
+            PlayerEffectMaster.Instance.Play_AudioGlobalAttached(_player._pMove._playerController.transform, "FallDamage", 0.5f);
 		}
         _pMove.Init_JumpOffLedgeGrab(_force, _fowardForce, _altGravity);
     }
@@ -108,11 +108,11 @@ public class PlayerClimbing : NetworkBehaviour {
         if (_climbInitBuffer < 0.15f) return;
         if (_yInput <= -0.01f) {
             _isMovingOnRope = true;
-            if (_player._pStatus.Check_IsAlive() && _pCombat._isAttacking) _isClimbing = false;
+            if (_player._statusEntity.Check_IsAlive() && _pCombat._isAttacking) _isClimbing = false;
             else _isClimbing = true;
         } else if (_yInput >= 0.7f) {
             _isMovingOnRope = true;
-            if (_player._pStatus.Check_IsAlive() && _pCombat._isAttacking) _isClimbing = false;
+            if (_player._statusEntity.Check_IsAlive() && _pCombat._isAttacking) _isClimbing = false;
             else _isClimbing = true;
         } else {
             _isMovingOnRope = false;

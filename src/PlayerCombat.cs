@@ -139,8 +139,8 @@ public partial class PlayerCombat : NetworkBehaviour
         // re-enables attacks only.
         _canAttack = focus;
 
-        if(focus == false && _statusEntity._regenerateStamina)
-            _statusEntity._regenerateStamina = false;
+        if(focus == false && _statusEntity._canRegenStamina)
+            _statusEntity._canRegenStamina = false;
     }
     #endregion
 }

@@ -16,8 +16,8 @@ public partial class PlayerCombat
                 // Switching moves read the swing at the move's own animation swing state; that
                 // index must be valid in both the main and alt swing lists.
                 _damageTypeOverride = _meleeMoveStateRef._meleeInfo._isUsingAlternativWeaponWhenSwitching ? 
-                (_isUsingAltWeapon ? _equippedWeapon._weaponType._combatParams._swingProperties[_swingState]._damageType :               _equippedWeapon._weaponType._combatParams._altSwingProperties[_swingState]._damageType) : 
-                _equippedWeapon._weaponType._combatParams._swingProperties[_swingState]._damageType;
+                (_isUsingAltWeapon ? _equippedWeapon.weaponType._combatParams._swingProperties[_swingState]._damageType :               _equippedWeapon.weaponType._combatParams._altSwingProperties[_swingState]._damageType) : 
+                _equippedWeapon.weaponType._combatParams._swingProperties[_swingState]._damageType;
             }else{
                 _damageTypeOverride = _useDamageTypeOverride?
                 _damageTypeOverride : _setWepTypeCombatParams._swingProperties[_currentSwingState]._damageType;

@@ -125,7 +125,7 @@ public partial class PlayerCombat : NetworkBehaviour
         // On a pure client this path only sets the animator to the expected value; the synced flag
         // changes only when the server itself runs it.
         if(isClientOnly)
-            _anim.SetBool("Is Using Alt", !_isUsingAltWeapon);
+            _pAnimator.SetBool("Is Using Alt", !_isUsingAltWeapon);
         else _isUsingAltWeapon = !_isUsingAltWeapon;
     }
     
@@ -141,7 +141,7 @@ public partial class PlayerCombat : NetworkBehaviour
         // Reads the equipped weapon whenever the new state is not unarmed, so an equipped weapon
         // must be set by then.
         _currentScriptableWeaponType = _newValue == WeaponSheatheCondition.UNARMED ?
-            _unarmedScriptableWeaponType : _equippedWeapon._weaponType;
+            _unarmedScriptableWeaponType : _equippedWeapon.weaponType;
 
         _setWepTypeCombatParams = _currentScriptableWeaponType._combatParams != null ? _currentScriptableWeaponType._combatParams : null;
     }
@@ -175,7 +175,7 @@ public partial class PlayerCombat : NetworkBehaviour
             if(!_canCastWep && !_spellCastingCondition){
                 _currentSheathCondition = WeaponSheatheCondition.UNARMED;
                 _isDisarmed = true; //<-- dont need to invoke this purely on the client
-                _anim.SetBool("Disarmed", true);
+                _pAnimator.SetBool("Disarmed", true);
             }
         }
 
@@ -184,7 +184,7 @@ public partial class PlayerCombat : NetworkBehaviour
             _isDisarmed = false;
             _canCastWep = true;
             _currentSheathCondition = WeaponSheatheCondition.SHEATHED;
-            _anim.SetBool("Disarmed", false);
+            _pAnimator.SetBool("Disarmed", false);
         }
     }
 
@@ -354,7 +354,7 @@ public partial class PlayerCombat : NetworkBehaviour
     public bool CanJumpAttack(){
         // Requires falling faster than 1 unit and an expired jump-attack buffer; unlike normal
         // attacks this does not check _canAttack.
-        return _pMove._currentFallSpeed > 1f && 
+        return -_pMove._playerController.velocity.y > 1f && 
         _jumpAttackBuffer <= 0 &&  
         !_isWounded && !_isKnockedDown &&  _canMove;
     }
@@ -373,7 +373,7 @@ public partial class PlayerCombat : NetworkBehaviour
             // Clears vertical velocity first so every jump has the same height, whether the player
             // was rising or falling.
             _pMove._rigidBody.velocity = new Vector3(_pMove._rigidBody.velocity.x, 0, _pMove._rigidBody.velocity.z); //reset only Y axis
-            _pMove._rigidBody.velocity += Vector3.up * _pMove.airJumpStrength; //jump strength only applied once
+            _pMove._rigidBody.velocity += Vector3.up * _pMove._jumpForce; //jump strength only applied once
         }   
     }
 
@@ -394,7 +394,7 @@ public partial class PlayerCombat : NetworkBehaviour
 
             // Pushes against the current motion at three times the jump strength; e.g. a strength
             // of 5 gives a force of 15 opposite the velocity.
-            _pMove._rigidBody.AddForce((-_pMove._rigidBody.velocity.normalized * _pMove.airJumpStrength) * 3f);
+            _pMove._rigidBody.AddForce((-_pMove._rigidBody.velocity.normalized * _pMove._jumpForce) * 3f);
             _isAirAttacked = false;
             _detectGroundFromAirAttack = !_isGrounded;
             yield return new WaitUntil(()=> _detectGroundFromAirAttack);

@@ -22,6 +22,29 @@ public class PlayerEquipment : NetworkBehaviour
 
     public Dictionary<string, EquipData> _equips = new Dictionary<string, EquipData>();
     public float _equipSoundInitBuffer;
+
+    [Header("Held Items")]
+    public GameObject _attackingItem;
+    public GameObject _defendingItem;
+    #endregion
+
+    #region HELD ITEMS
+    // Server: the weapon held for attacking.
+    [Command] public void Cmd_EquipAttackingItem(GameObject _item)
+    {
+        _attackingItem = _item;
+    }
+
+    // Server: the armour or shield held for defending.
+    [Command] public void Cmd_EquipDefendingItem(GameObject _item)
+    {
+        _defendingItem = _item;
+    }
+
+    [Command] public void Cmd_UnEquipDefendingItem()
+    {
+        _defendingItem = null;
+    }
     #endregion
 
     #region SERVER PROCESS
@@ -168,7 +191,7 @@ public class PlayerEquipment : NetworkBehaviour
         }
 
         if (_pStats){
-            _pStats.InitBonusBuff(_itemData._iObject, 
+            _pStats.InitBonusBuff(_itemData._itemObject, 
                 _itemData.ItemBuffs._matkBonus, 
                 _itemData.ItemBuffs._wAtkBonus, 
                 _itemData.ItemBuffs._mAtkBonus, 
@@ -202,7 +225,7 @@ public class PlayerEquipment : NetworkBehaviour
 
                 // Item Stats
                 if (_pStats)
-                    _pStats.RemoveItemBuffs(_itemData._iObject);
+                    _pStats.RemoveItemBuffs(_itemData._itemObject);
 
                 // Function Start
                 int key = Definitions.GetEquipSlotsList[_itemData._eSlots.ToString()];
@@ -307,7 +330,7 @@ public class PlayerEquipment : NetworkBehaviour
 
                 // We Add Mogged Items on Vanity Struct.
                 if (_pVisual)
-                    _vanitySyncStruct._scrip[(int)_itemData._eData._eSlotNum] = _itemData._eData;
+                    _vanitySyncStruct._scrip[(int)_itemData._eData._equipType] = _itemData._eData;
 
                 this.Init_SendVanityStruct();
             }else{
@@ -324,3 +347,17 @@ public class PlayerEquipment : NetworkBehaviour
     #endregion
     #endregion
 }
+
+//what a player wears, slot by slot: the slot key, the item data and the equipment asset
+[System.Serializable]
+public class EquipSyncStruct
+{
+    public static readonly int _slotCount = System.Enum.GetValues(typeof(ItemEquipType)).Length;
+
+    public string[] _keys = new string[_slotCount];
+    public ItemData[] _items = new ItemData[_slotCount];
+    public ScriptableEquipment[] _scrip = new ScriptableEquipment[_slotCount];
+}
+
+//item sounds a player makes
+public enum SoundAction { Base_Equip, Base_Unequip }

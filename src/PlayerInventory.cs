@@ -36,6 +36,20 @@ public class PlayerInventory : NetworkBehaviour
     public List<ItemObject> _droppedItemObjects; // list dropped item objects
     public ScriptableItem _findScriptItem; // find the script item;
 
+    // true while a used consumable is still running its buffer
+    public bool GetConsummableItem => _consumableBuffers.Count > 0;
+
+    // the _index-th held item that goes into the equipment slot named _slotKey, or null
+    public ItemData GetItemData(string _slotKey, int _index)
+    {
+        for (int i = 0; i < _heldItems.Count; i++)
+        {
+            if (_heldItems[i]._eData != null && _heldItems[i]._eSlots.ToString() == _slotKey && _index-- == 0)
+                return _heldItems[i];
+        }
+        return null;
+    }
+
     #region Currency
     // command - add currency
     [Command]
@@ -132,7 +146,7 @@ public class PlayerInventory : NetworkBehaviour
                     // stacking true
                     if (_droppedItemObjects[i]._consumableModule)
                     {
-                        var _droppedItemData = _droppedItemObjects[i]._itemData;
+                        var _droppedItemData = _droppedItemObjects[i]._local_itemData;
                         if (_droppedItemData != null)
                         {
                             _droppedItemData._itemNameIndex = _droppedItemObjects[i]._consumableModule._scriptableConsumable.name;
@@ -141,7 +155,7 @@ public class PlayerInventory : NetworkBehaviour
                     // stacking false
                     else if(_droppedItemObjects[i]._equipmentModule)
                     {
-                        var _droppedItemData = _droppedItemObjects[i]._itemData;
+                        var _droppedItemData = _droppedItemObjects[i]._local_itemData;
                         if(_droppedItemData != null)
                         {
                             _droppedItemData._itemNameIndex = _droppedItemObjects[i]._equipmentModule._scriptableEquipment.name;
@@ -149,8 +163,8 @@ public class PlayerInventory : NetworkBehaviour
                     }
 
                     // remove if no data or quantity attached
-                    if(_droppedItemObjects[i]._itemData == null
-                        || _droppedItemObjects[i]._itemData._quantity <= 0)
+                    if(_droppedItemObjects[i]._local_itemData == null
+                        || _droppedItemObjects[i]._local_itemData._quantity <= 0)
                     {
                         NetworkServer.Destroy(_droppedItemObjects[i].gameObject);
                     }
@@ -166,21 +180,21 @@ public class PlayerInventory : NetworkBehaviour
     [Command]
     public void Cmd_PurchaseBuybackItem(NetworkIdentity _shopkeepNPC, int _quantity, string _key)
     {
-        if (_player._playerQuesting == null)
+        if (_pQuesting == null)
         {
             Local_PurchaseItem(_shopkeepNPC, _quantity, _key);
         }
         else
         {
-            for (int i = 0; i < _player._playerQuesting._playerShops.Count; i++)
+            for (int i = 0; i < _pQuesting._playerShops.Count; i++)
             {
-                if (_player._playerQuesting._playerShops[i]._shopkeepNPC == _shopkeepNPC)
+                if (_pQuesting._playerShops[i]._shopkeepNPC == _shopkeepNPC)
                 {
-                    for (int j = 0; j < _player._playerQuesting._playerShops[i]._storedShopInfoList.Count; j++)
+                    for (int j = 0; j < _pQuesting._playerShops[i]._storedShopInfoList.Count; j++)
                     {
-                        if (_player._playerQuesting._playerShops[i]._storedShopInfoList[j]._partName == _key)
+                        if (_pQuesting._playerShops[i]._storedShopInfoList[j]._partName == _key)
                         {
-                            Init_PurchaseItem(_shopkeepNPC, _player._playerQuesting._playerShops[i]._storedShopInfoList[j], _quantity, _key);
+                            Init_PurchaseItem(_shopkeepNPC, _pQuesting._playerShops[i]._storedShopInfoList[j], _quantity, _key);
                         }
                     }
                 }
@@ -211,7 +225,7 @@ public class PlayerInventory : NetworkBehaviour
     {
         if (_shopItemStruct != null)
         {
-            int _finalCost = (_shopItemStruct._itemValue * _quantity);
+            int _finalCost = (_shopItemStruct._itemPrice * _quantity);
 
             if (_heldCurrency < _finalCost)
             {
@@ -284,7 +298,7 @@ public class PlayerInventory : NetworkBehaviour
     [ClientRpc]
     public void Rpc_PlayBuyEffect()
     {
-        if (_player._isLocalPlayer)
+        if (_player.isLocalPlayer)
         {
             _player._pVisual._heldAnimator.SetTrigger("Attack");
             _player._pVisual.Play_CombatAudio("Gain");
@@ -294,7 +308,7 @@ public class PlayerInventory : NetworkBehaviour
     [ClientRpc]
     public void Rpc_PlaySellEffect()
     {
-        if (_player._isLocalPlayer)
+        if (_player.isLocalPlayer)
         {
             _player._pVisual._heldAnimator.SetTrigger("Attack");
             _player._pVisual.Play_CombatAudio("Sell");
@@ -332,7 +346,7 @@ public class PlayerInventory : NetworkBehaviour
                         _data._itemBuff = "";
 
                         _data._itemTempererType = ItemTempererType.None;
-                        _data._itemRareType = ItemRareType.Common;
+                        _data._itemRarity = ItemRarity.Common;
                         _data._itemType = ItemType.None;
 
                         _itemData._quantity = 0;
@@ -468,7 +482,7 @@ public class PlayerInventory : NetworkBehaviour
                     _player._pEquipment.Cmd_EquipAttackingItem(_itemData._itemObject.gameObject);
                 }
             }
-            else if(_itemData._itemType == ItemType.Defense)
+            else if(_itemData._itemType == ItemType.Armor)
             {
                 // equip it...
                 if (_player._pEquipment)
@@ -515,26 +529,26 @@ public class PlayerInventory : NetworkBehaviour
                     {
                         if (_scriptConsumable._itemConsumableType == ItemConsumableType.Food)
                         {
-                            if (_player._playerQuesting._scriptObjective)
+                            if (_pQuesting._scriptObjective)
                             {
-                                if (_player._playerQuesting._scriptObjective._objectiveType == ObjectiveType.Cooking)
+                                if (_pQuesting._scriptObjective._objectiveType == ObjectiveType.Cooking)
                                 {
-                                    for (int j = 0; j < _player._playerQuesting._activelyHeldObjectives.Count; j++)
+                                    for (int j = 0; j < _pQuesting._activelyHeldObjectives.Count; j++)
                                     {
-                                        if (_player._playerQuesting._activelyHeldObjectives[j]._scriptableObjective._objectiveScriptItem == _scriptConsumable)
+                                        if (_pQuesting._activelyHeldObjectives[j]._scriptableObjective._objectiveScriptItem == _scriptConsumable)
                                         {
-                                            _player._playerQuesting._activelyHeldObjectives[j]._quantity -= 1;
-                                            _player._playerQuesting._activelyHeldObjectives[j]._spillText = "Cooked...";
+                                            _pQuesting._activelyHeldObjectives[j]._quantity -= 1;
+                                            _pQuesting._activelyHeldObjectives[j]._spillText = "Cooked...";
 
                                             // loot bonus if cooking objective is complete
-                                            if (_player._playerQuesting._activelyHeldObjectives[j]._quantity <= 0)
+                                            if (_pQuesting._activelyHeldObjectives[j]._quantity <= 0)
                                             {
                                                 int _randomQuestLootCount = Random.Range(1, 3) * 25; // 25 / 50
 
-                                                if (_player._playerQuesting._questLootBonus <= 200)
+                                                if (_pQuesting._questLootBonus <= 200)
                                                 {
-                                                    _player._playerQuesting._questLootBonus += _randomQuestLootCount;
-                                                    _player._playerQuesting._spillText = " >>> Quest Loot Bonus: " + _player._playerQuesting._questLootBonus.ToString() + "%";
+                                                    _pQuesting._questLootBonus += _randomQuestLootCount;
+                                                    _pQuesting._spillText = " >>> Quest Loot Bonus: " + _pQuesting._questLootBonus.ToString() + "%";
                                                 }
                                             }
                                         }
@@ -542,11 +556,11 @@ public class PlayerInventory : NetworkBehaviour
                                 }
                                 else
                                 {
-                                    for (int j = 0; j < _player._playerQuesting._activelyHeldObjectives.Count; j++)
+                                    for (int j = 0; j < _pQuesting._activelyHeldObjectives.Count; j++)
                                     {
-                                        if (_player._playerQuesting._activelyHeldObjectives[j]._scriptableObjective._objectiveScriptItem == _scriptConsumable)
+                                        if (_pQuesting._activelyHeldObjectives[j]._scriptableObjective._objectiveScriptItem == _scriptConsumable)
                                         {
-                                            _player._playerQuesting._activelyHeldObjectives[j]._spillText = "Consumed...";
+                                            _pQuesting._activelyHeldObjectives[j]._spillText = "Consumed...";
                                         }
                                     }
                                 }
@@ -595,7 +609,7 @@ public class PlayerInventory : NetworkBehaviour
                         _setItemData._itemBuff = "";
 
                         _setItemData._itemTempererType = ItemTempererType.None;
-                        _setItemData._itemRareType = ItemRareType.Common;
+                        _setItemData._itemRarity = ItemRarity.Common;
                         _setItemData._itemType = ItemType.None;
 
                         _itemData._quantity = 0;
@@ -674,7 +688,7 @@ public class PlayerInventory : NetworkBehaviour
 
                 _setEntity._targetPosition = _setEntity._attackPosition + (_setEntity._attackVelocity * 150.0f);
 
-                _setEntity._objectSpawnOwner = _setPlayer._networkIdentity.gameObject;
+                _setEntity._objectSpawnOwner = _setPlayer.netIdentity.gameObject;
                 _setEntity._orientation = _setPlayer._pVisual._heldAnimator.gameObject;
                 _setEntity._character = _setPlayer.gameObject;
 
@@ -697,9 +711,9 @@ public class PlayerInventory : NetworkBehaviour
                 if (_heldItems[i]._itemType == ItemType.Weapon)
                 {
                     Add_Item(_heldItems[i]);
-                    _heldItems[i]._itemType = ItemType.Defense;
+                    _heldItems[i]._itemType = ItemType.Armor;
                 }
-                else if (_heldItems[i]._itemType == ItemType.Defense)
+                else if (_heldItems[i]._itemType == ItemType.Armor)
                 {
                     Add_Item(_heldItems[i]);
                 }
@@ -707,4 +721,13 @@ public class PlayerInventory : NetworkBehaviour
         }
     }
     #endregion
+}
+
+//slot limits of the player's inventory tabs
+[System.Serializable]
+public struct MaxInventorySlotStruct
+{
+    public int _equipmentInventorySlotMax;
+    public int _consumableInventorySlotMax;
+    public int _tradeInventorySlotMax;
 }

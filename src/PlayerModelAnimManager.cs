@@ -87,7 +87,7 @@ public class PlayerModelAnimManager : MonoBehaviour
             Canvas[] canvasParents = this.gameObject.transform.GetChild(0).GetComponentInChildren<PlayerFeatheryTail>()._dynamicChatBubbleNameUIParents;
             this.gameObject.transform.GetChild(0).GetComponentInChildren<PlayerFeatheryTail>()._isTailMotionActivated = this.Validate_PlayerCondition();
             for (int i = 0; i < canvasParents.Length; i++)
-                canvasParents[i].enabled = (!_pWater._player._eventScanner._isUnderWater && !_pWater._player._eventScanner._isFallingInWater);
+                canvasParents[i].enabled = (!_pWater._isUnderWater && !_pWater._isFallingInWater);
         }
     }
 
@@ -98,7 +98,7 @@ public class PlayerModelAnimManager : MonoBehaviour
 
         // Only the local player toggles tail motion and bubbles. Ground detection runs for every
         // player so their footsteps can pick a sound.
-        if (_player != null && _player._isLocalPlayer)
+        if (_player != null && _player.isLocalPlayer)
             this.Set_TailMovementCondition();
     }
 
@@ -107,7 +107,7 @@ public class PlayerModelAnimManager : MonoBehaviour
     {
         // Water overrides the ground material reported by movement, so footsteps play water sounds
         // even when a solid surface lies underneath.
-        if (_pWater._player._eventScanner._isUnderWater || _pWater._player._eventScanner._isFallingInWater)
+        if (_pWater._isUnderWater || _pWater._isFallingInWater)
             _walkGroundMaterial = GroundMaterial.WATER;
         else
             _walkGroundMaterial = _pMove._groundMaterial;
@@ -133,13 +133,13 @@ public class PlayerModelAnimManager : MonoBehaviour
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void Init_AttackMoveForce()
     {
-        _player._pVisual._animator.SetFloat("attackDampenLerp", 0.8f);
+        _player._pVisual._visualAnimator.SetFloat("attackDampenLerp", 0.8f);
         // The attack state is pushed to the animator together with the dampen value, so the blend
         // tree matches the combat state when the lunge starts.
-        _player._pVisual._animator.SetInteger("attackState", (int)_player._pCombat._attackState);
+        _player._pVisual._visualAnimator.SetInteger("attackState", (int)_player._pCombat._attackState);
 
         _player._pMove.StateToAir();
-        _player._rigidBody.velocity = new Vector3(_player._rigidBody.velocity.x, this.transform.up.normalized.y * _forwardJumpForce, _player._rigidBody.velocity.z);
+        _player._pMove._rigidBody.velocity = new Vector3(_player._pMove._rigidBody.velocity.x, this.transform.up.normalized.y * _forwardJumpForce, _player._pMove._rigidBody.velocity.z);
 
         // The coroutine runs on the Player, so it keeps running even if this model object is
         // disabled during the wait.
@@ -149,14 +149,14 @@ public class PlayerModelAnimManager : MonoBehaviour
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void Init_ChargeAttackMoveForce()
     {
-        _player._pVisual._animator.SetFloat("attackDampenLerp", 0.5f);
-        _player._pVisual._animator.SetInteger("attackState", (int)_player._pCombat._attackState);
+        _player._pVisual._visualAnimator.SetFloat("attackDampenLerp", 0.5f);
+        _player._pVisual._visualAnimator.SetInteger("attackState", (int)_player._pCombat._attackState);
 
         // The speed buff is cleared before going airborne so it does not carry into the charge
         // lunge.
         _player._pMove.ClearSpeedBuff();
         _player._pMove.StateToAir();
-        _player._rigidBody.velocity = new Vector3(_player._rigidBody.velocity.x, this.transform.up.normalized.y * (_forwardJumpForce * 2), _player._rigidBody.velocity.z);
+        _player._pMove._rigidBody.velocity = new Vector3(_player._pMove._rigidBody.velocity.x, this.transform.up.normalized.y * (_forwardJumpForce * 2), _player._pMove._rigidBody.velocity.z);
 
         // The charge attack rises with twice the vertical force but gets only 5% of the forward
         // multiplier. For example, a multiplier of 20 gives a forward force of 1.
@@ -171,10 +171,10 @@ public class PlayerModelAnimManager : MonoBehaviour
         // Time.timeScale.
         yield return new WaitForSecondsRealtime(0.05f);
 
-        _player._pVisual._animator.SetFloat("attackDampenLerp", _dampen);
+        _player._pVisual._visualAnimator.SetFloat("attackDampenLerp", _dampen);
         // The horizontal velocity is overwritten, not added to. For example, with _force 10 and
         // forward (0.6, 0, 0.8), the result is x 6 and z 8, while the vertical velocity is kept.
-        _player._rigidBody.velocity = new Vector3(this.transform.forward.normalized.x * _force, _player._rigidBody.velocity.y, this.transform.forward.normalized.z * _force);
+        _player._pMove._rigidBody.velocity = new Vector3(this.transform.forward.normalized.x * _force, _player._pMove._rigidBody.velocity.y, this.transform.forward.normalized.z * _force);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -312,7 +312,7 @@ public class PlayerModelAnimManager : MonoBehaviour
         // landing cannot spin a grounded model.
         if (_player._pMove.playerState == PlayerMoveState.JUMPING || _player._pMove.playerState == PlayerMoveState.FALLING)
         {
-            _player._pVisual._animator.SetFloat("jumpVerticalSpin2D", _value);
+            _player._pVisual._visualAnimator.SetFloat("jumpVerticalSpin2D", _value);
         }
     }
 
@@ -321,14 +321,14 @@ public class PlayerModelAnimManager : MonoBehaviour
     {
         if (_player._pMove.playerState == PlayerMoveState.JUMPING || _player._pMove.playerState == PlayerMoveState.FALLING)
         {
-            _player._pVisual._animator.SetFloat("jumpHorizontalSpin2D", _value);
+            _player._pVisual._visualAnimator.SetFloat("jumpHorizontalSpin2D", _value);
         }
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void Set_ZRotation(float _value)
     {
-        _player._pVisual._animator.SetFloat("jumpTurning2D", _value);
+        _player._pVisual._visualAnimator.SetFloat("jumpTurning2D", _value);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -336,7 +336,7 @@ public class PlayerModelAnimManager : MonoBehaviour
     {
         // Horizontal spin is cleared only once the player is back on the ground.
         if (_player._pMove.playerState == PlayerMoveState.MOVING)
-            _player._pVisual._animator.SetFloat("jumpHorizontalSpin2D", 0.0f);
+            _player._pVisual._visualAnimator.SetFloat("jumpHorizontalSpin2D", 0.0f);
     }
 
     #endregion
@@ -361,7 +361,7 @@ public class PlayerModelAnimManager : MonoBehaviour
     public void PlayDashEffect()
     {
         // The run dust plays only for the local player and only while running on the ground.
-        if (_player._isLocalPlayer)
+        if (_player.isLocalPlayer)
         {
             if (_pMove.playerState == PlayerMoveState.MOVING && _pMove._isPlayerRunning)
                 _pMove._runCloudEffect.Play();
@@ -384,24 +384,24 @@ public class PlayerModelAnimManager : MonoBehaviour
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void PlaySound(int _index)
     {
-        _pSound.Set_PlaySound(_pSound._movementSource, _index);
+        _pSound.Set_PlaySound(_pSound._aSrcGeneral, _index);
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void PlayJumpSound()
     {
-        _pSound.Set_PlaySound(_pSound._jumpSource, 0);
+        _pSound.Set_PlaySound(_pSound._aSrcJump, 0);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void PlayWeaponSwingSound()
     {
-        _pSound.Set_PlaySound(_pSound._attackSource, 1);
+        _pSound.Set_PlaySound(_pSound._aSrcCombat, 1);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void PlayWeaponTakeOutSound()
     {
-        _pSound.Set_PlaySound(_pSound._attackSource, 2);
+        _pSound.Set_PlaySound(_pSound._aSrcCombat, 2);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -413,19 +413,19 @@ public class PlayerModelAnimManager : MonoBehaviour
         if (_player._pMove._isPlaying)
         {
             if (_walkGroundMaterial == GroundMaterial.WOOD)
-                _pSound.Set_PlaySound(_pSound._walkSource, UnityEngine.Random.Range(4, 9));
+                _pSound.Set_PlaySound(_pSound._aSrcFootstep, UnityEngine.Random.Range(4, 9));
             else if (_walkGroundMaterial == GroundMaterial.GRASS)
-                _pSound.Set_PlaySound(_pSound._walkSource, UnityEngine.Random.Range(0, 4));
+                _pSound.Set_PlaySound(_pSound._aSrcFootstep, UnityEngine.Random.Range(0, 4));
             else if (_walkGroundMaterial == GroundMaterial.FLOORBOARD)
-                _pSound.Set_PlaySound(_pSound._walkSource, UnityEngine.Random.Range(9, 14));
+                _pSound.Set_PlaySound(_pSound._aSrcFootstep, UnityEngine.Random.Range(9, 14));
             else if (_walkGroundMaterial == GroundMaterial.STONE)
-                _pSound.Set_PlaySound(_pSound._walkSource, UnityEngine.Random.Range(14, 19));
+                _pSound.Set_PlaySound(_pSound._aSrcFootstep, UnityEngine.Random.Range(14, 19));
             else if (_walkGroundMaterial == GroundMaterial.SAND)
-                _pSound.Set_PlaySound(_pSound._walkSource, UnityEngine.Random.Range(19, 24));
+                _pSound.Set_PlaySound(_pSound._aSrcFootstep, UnityEngine.Random.Range(19, 24));
             else if (_walkGroundMaterial == GroundMaterial.TILE)
-                _pSound.Set_PlaySound(_pSound._walkSource, UnityEngine.Random.Range(24, 29));
+                _pSound.Set_PlaySound(_pSound._aSrcFootstep, UnityEngine.Random.Range(24, 29));
             else if (_walkGroundMaterial == GroundMaterial.WATER)
-                _pSound.Set_PlaySound(_pSound._walkSource, UnityEngine.Random.Range(29, 34));
+                _pSound.Set_PlaySound(_pSound._aSrcFootstep, UnityEngine.Random.Range(29, 34));
         }
     }
 

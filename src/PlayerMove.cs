@@ -34,6 +34,10 @@ public class PlayerMove : NetworkBehaviour
 
     [Header("General Movement")]
     public CharacterController _playerController;
+    public Rigidbody _rigidBody;
+    public BoxCollider _legCollider;
+    [Tooltip("How fast the player turns toward an aim point, per second.")]
+    public float _turnRate = 10f;
     public MovementAction _currentMovementAction;
     public Vector3 _worldSpaceInput;
 
@@ -243,7 +247,7 @@ public class PlayerMove : NetworkBehaviour
             if (!_player.isOwned)
                 return;
 
-            if (this._playerController.IsGrounded())
+            if (this._playerController.isGrounded)
             {
                 _lockControlMidair = false;
             }
@@ -651,7 +655,7 @@ public class PlayerMove : NetworkBehaviour
 
             if (velDot > 0)
             {
-                if (_player.isOnWater)
+                if (_player._pWater._isOnWater)
                 {
                     slopeForce = 1.000f;
                 }
@@ -677,7 +681,7 @@ public class PlayerMove : NetworkBehaviour
 
             if (velDot > 0)
             {
-                if(_player.isOnWater)
+                if(_player._pWater._isOnWater)
                 {
                     slopeForce = 1.000f;
                 }
@@ -712,14 +716,14 @@ public class PlayerMove : NetworkBehaviour
 
         // Every early return leaves _hitPointNormal as it was, so a stale normal from the ground
         // can outlive leaving it.
-        if (_player.isOnWater && !_player._visualWater.isSubmerged)
+        if (_player._pWater._isOnWater && !_player._pWater._isSubmerged)
         {
             //We return false while player character is on top of waves for more floaty feel.
             //Check grounded is implicitly called in Unity's _playerController lib, only issue is normal not returned
             //So we must RayCast to find normal
             return false;
         }
-        else if (_player._statusEntity._isInAir || _player._visualWater._isUnderWater)
+        else if (_player._statusEntity._isInAir || _player._pWater._isUnderWater)
         {
             //Check those variants against this default
             return false;
@@ -930,7 +934,7 @@ public class PlayerMove : NetworkBehaviour
     public void Handle_Gravity()
     {
         // Water and slope sliding count as grounded here, so landing resets also fire on them.
-        if(_playerController.IsGrounded() || _player.isOnWater || _isSlidingOnSlope)
+        if(_playerController.isGrounded || _player._pWater._isOnWater || _isSlidingOnSlope)
         {
             // Landing resets only after a real fall: air time must pass the lock buffer before
             // locks, jump forces and knock-down clear.
@@ -962,7 +966,7 @@ public class PlayerMove : NetworkBehaviour
             _player._pCombat.slideDirection = Vector3.zero;
             // Sliding without true ground contact pulls down at 4x physics gravity, capped at 95
             // per second downward. With the default -9.81 that is about -39, under the cap.
-            if (!_playerController.IsGrounded() && _isSlidingOnSlope)
+            if (!_playerController.isGrounded && _isSlidingOnSlope)
             {
                 _gravMultiply = 2;
                 _gravity = Physics.gravity * _gravMultiply * 2;
@@ -985,7 +989,7 @@ public class PlayerMove : NetworkBehaviour
 
                 // No ground normal on land means a step down of the controller height per second,
                 // to stay on descending ground.
-                if(_hitPointNormal == Vector3.zero && !_player.isOnWater)
+                if(_hitPointNormal == Vector3.zero && !_player._pWater._isOnWater)
                 {
                     _player._pMove._playerController.Move(Vector3.down * _player._pMove._playerController.height * Time.deltaTime);
                 }
@@ -1006,7 +1010,7 @@ public class PlayerMove : NetworkBehaviour
                 {
                     _gravity -= _hitPointNormal * slopeForce;
 
-                    if (_player.isOnWater)
+                    if (_player._pWater._isOnWater)
                     {
                         _playerController.Move(_gravity * Time.deltaTime);
                     }
@@ -1021,7 +1025,7 @@ public class PlayerMove : NetworkBehaviour
                 else
                 {
 
-                    if (_player.isOnWater)
+                    if (_player._pWater._isOnWater)
                     {
                         _underwaterGravityScaleMod = 2;
                     }
@@ -1055,7 +1059,7 @@ public class PlayerMove : NetworkBehaviour
                 _airTime += 1f * Time.deltaTime;
             }
 
-            if (_player.isOnWater)
+            if (_player._pWater._isOnWater)
             {
                 _underwaterGravityScaleMod = 2;
             }
@@ -1085,7 +1089,7 @@ public class PlayerMove : NetworkBehaviour
     {
         // Leaving the ground or losing control marks the double jump as used once, plays its
         // visual and raises the jump limit to 3.
-        if ( (!_playerController.IsGrounded() || _lockControl) && _disableDoubleJumpAnim == false)
+        if ( (!_playerController.isGrounded || _lockControl) && _disableDoubleJumpAnim == false)
         {
            
             if(_playerController.center.y > -.5f)
@@ -1102,7 +1106,7 @@ public class PlayerMove : NetworkBehaviour
             {
                 // Jumps while the flag is set and under the limit. The flag is never cleared here,
                 // so one input can fire jumps on following frames until the limit is hit.
-                Init_Jump(_jumpForce + .5f, _player.isOnWater ? _underwaterJumpForce : _standardJumpForce, 1);
+                Init_Jump(_jumpForce + .5f, _player._pWater._isOnWater ? _underwaterJumpForce : _standardJumpForce, 1);
 
                 if (_disableDoubleJumpAnim && !_jumpToLandBuffer)
                 {
@@ -1132,7 +1136,7 @@ public class PlayerMove : NetworkBehaviour
         _netTransform.Event_LastGndPos();
 
         // Jumping while submerged doubles the gravity multiplier and emits water particles.
-        if (_player.isOnWater && _pWater._isSubmerged)
+        if (_player._pWater._isOnWater && _pWater._isSubmerged)
         {
             _gravityMultiply *= 2;
             _player._pWater.Request_Emit(_player._pWater._settings, 3, true);
@@ -1178,7 +1182,7 @@ public class PlayerMove : NetworkBehaviour
     {
         // The landing equip visual fires only on a press made while grounded, after an airborne
         // jump set the buffer.
-        if (!_playerController.IsGrounded())
+        if (!_playerController.isGrounded)
             return;
 
 
@@ -1390,7 +1394,7 @@ public class PlayerMove : NetworkBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public bool Can_TurnTowardsInput()
     {
-        if (this._playerController.IsGrounded())
+        if (this._playerController.isGrounded)
         {
             if (!_strafeToggle && !_pCasting._casting && !_pCasting._channelling)
             {
@@ -1481,3 +1485,7 @@ public class PlayerMove : NetworkBehaviour
     }
 
 }
+
+public enum MovementAction { Normal, SlowRevUp, CastStrafeRestrictMovement }
+
+public enum MovementLockType { Normal, MoveLocked, MoveLocked_DirectionLocked, Full_Locked }

@@ -249,3 +249,5 @@ public class PlayerPvp : NetworkBehaviour
     }
     #endregion
 }
+
+public enum VersusCondition { PvE_Locked, Arena_PvP_Ready, Full_PvP_Ready }

@@ -489,3 +489,19 @@ public class PlayerQuesting : NetworkBehaviour
 		}
 	}
 }
+
+//progress of one accepted quest, kept beside it in _questProgressData
+[System.Serializable]
+public struct QuestProgressStruct
+{
+	public string _questTag;
+
+	public int[] _creepKillProgression;
+	public string[] _triggerQueryProgression;
+	public string[] _itemProgression;
+
+	public bool _hasAura;
+	public bool _timesKilled;
+	public bool _timesQueried;
+	public bool _gainedItems;
+}

@@ -368,10 +368,10 @@ public class PlayerRaceModel : MonoBehaviour
 		//Hue modifications
 		if (_player._pStats.isColorWhite)
 		{
-			_setSkinColorProfile._newHue = 0f;
-			_setSkinColorProfile._newSaturation = 0f;
-			_setSkinColorProfile._newBrightness = 0f;
-			_setSkinColorProfile._newContrast = 0f;
+			_setSkinColorProfile._hue = 0f;
+			_setSkinColorProfile._saturation = 0f;
+			_setSkinColorProfile._brightness = 0f;
+			_setSkinColorProfile._contrast = 0f;
 		}
 		else
 		{
@@ -381,46 +381,46 @@ public class PlayerRaceModel : MonoBehaviour
 		if (_baseBodyMesh)
 		{
 			_baseBodyMesh.material.SetColor(_TINT, _player._pStats._skinColor);
-			_baseBodyMesh.material.SetFloat(_HUE, _setSkinColorProfile._newHue);
-			_baseBodyMesh.material.SetFloat(_SATURATION, _setSkinColorProfile._newSaturation);
-			_baseBodyMesh.material.SetFloat(_BRIGHTNESS, _setSkinColorProfile._newBrightness);
-			_baseBodyMesh.material.SetFloat(_CONTRAST, _setSkinColorProfile._newContrast);
+			_baseBodyMesh.material.SetFloat(_HUE, _setSkinColorProfile._hue);
+			_baseBodyMesh.material.SetFloat(_SATURATION, _setSkinColorProfile._saturation);
+			_baseBodyMesh.material.SetFloat(_BRIGHTNESS, _setSkinColorProfile._brightness);
+			_baseBodyMesh.material.SetFloat(_CONTRAST, _setSkinColorProfile._contrast);
 		}
 
 		if (_baseArmMesh)
 		{
 			_baseArmMesh.material.SetColor(_TINT, _player._pStats._skinColor);
-			_baseArmMesh.material.SetFloat(_HUE, _setSkinColorProfile._newHue);
-			_baseArmMesh.material.SetFloat(_SATURATION, _setSkinColorProfile._newSaturation);
-			_baseArmMesh.material.SetFloat(_BRIGHTNESS, _setSkinColorProfile._newBrightness);
-			_baseArmMesh.material.SetFloat(_CONTRAST, _setSkinColorProfile._newContrast);
+			_baseArmMesh.material.SetFloat(_HUE, _setSkinColorProfile._hue);
+			_baseArmMesh.material.SetFloat(_SATURATION, _setSkinColorProfile._saturation);
+			_baseArmMesh.material.SetFloat(_BRIGHTNESS, _setSkinColorProfile._brightness);
+			_baseArmMesh.material.SetFloat(_CONTRAST, _setSkinColorProfile._contrast);
 		}
 
 		if (_baseFeetMesh)
 		{
 			_baseFeetMesh.material.SetColor(_TINT, _player._pStats._skinColor);
-			_baseFeetMesh.material.SetFloat(_HUE, _setSkinColorProfile._newHue);
-			_baseFeetMesh.material.SetFloat(_SATURATION, _setSkinColorProfile._newSaturation);
-			_baseFeetMesh.material.SetFloat(_BRIGHTNESS, _setSkinColorProfile._newBrightness);
-			_baseFeetMesh.material.SetFloat(_CONTRAST, _setSkinColorProfile._newContrast);
+			_baseFeetMesh.material.SetFloat(_HUE, _setSkinColorProfile._hue);
+			_baseFeetMesh.material.SetFloat(_SATURATION, _setSkinColorProfile._saturation);
+			_baseFeetMesh.material.SetFloat(_BRIGHTNESS, _setSkinColorProfile._brightness);
+			_baseFeetMesh.material.SetFloat(_CONTRAST, _setSkinColorProfile._contrast);
 		}
 
 		if (_baseBoobMesh)
 		{
 			_baseBoobMesh.material.SetColor(_TINT, _player._pStats._skinColor);
-			_baseBoobMesh.material.SetFloat(_HUE, _setSkinColorProfile._newHue);
-			_baseBoobMesh.material.SetFloat(_SATURATION, _setSkinColorProfile._newSaturation);
-			_baseBoobMesh.material.SetFloat(_BRIGHTNESS, _setSkinColorProfile._newBrightness);
-			_baseBoobMesh.material.SetFloat(_CONTRAST, _setSkinColorProfile._newContrast);
+			_baseBoobMesh.material.SetFloat(_HUE, _setSkinColorProfile._hue);
+			_baseBoobMesh.material.SetFloat(_SATURATION, _setSkinColorProfile._saturation);
+			_baseBoobMesh.material.SetFloat(_BRIGHTNESS, _setSkinColorProfile._brightness);
+			_baseBoobMesh.material.SetFloat(_CONTRAST, _setSkinColorProfile._contrast);
 		}
 
 		if (_faceMesh)
 		{
 			_faceMesh.material.SetColor(_TINT, _player._pStats._skinColor);
-			_faceMesh.material.SetFloat(_HUE, _setSkinColorProfile._newHue);
-			_faceMesh.material.SetFloat(_SATURATION, _setSkinColorProfile._newSaturation);
-			_faceMesh.material.SetFloat(_BRIGHTNESS, _setSkinColorProfile._newBrightness);
-			_faceMesh.material.SetFloat(_CONTRAST, _setSkinColorProfile._newContrast);
+			_faceMesh.material.SetFloat(_HUE, _setSkinColorProfile._hue);
+			_faceMesh.material.SetFloat(_SATURATION, _setSkinColorProfile._saturation);
+			_faceMesh.material.SetFloat(_BRIGHTNESS, _setSkinColorProfile._brightness);
+			_faceMesh.material.SetFloat(_CONTRAST, _setSkinColorProfile._contrast);
 		}
 		#endregion
 
@@ -451,10 +451,10 @@ public class PlayerRaceModel : MonoBehaviour
 			if (_tailIsBodyColor)
 			{
 				_tailDisplays[i].sharedMaterial.SetColor(_TINT, _player._pStats._skinColor);
-				_tailDisplays[i].sharedMaterial.SetFloat(_HUE, _setSkinColorProfile._newHue);
-				_tailDisplays[i].sharedMaterial.SetFloat(_SATURATION, _setSkinColorProfile._newSaturation);
-				_tailDisplays[i].sharedMaterial.SetFloat(_BRIGHTNESS, _setSkinColorProfile._newBrightness);
-				_tailDisplays[i].sharedMaterial.SetFloat(_CONTRAST, _setSkinColorProfile._newContrast);
+				_tailDisplays[i].sharedMaterial.SetFloat(_HUE, _setSkinColorProfile._hue);
+				_tailDisplays[i].sharedMaterial.SetFloat(_SATURATION, _setSkinColorProfile._saturation);
+				_tailDisplays[i].sharedMaterial.SetFloat(_BRIGHTNESS, _setSkinColorProfile._brightness);
+				_tailDisplays[i].sharedMaterial.SetFloat(_CONTRAST, _setSkinColorProfile._contrast);
 			}
 			else
             {
@@ -471,10 +471,10 @@ public class PlayerRaceModel : MonoBehaviour
 			if (_copyBodyColorProfile)
             {
 				_miscSkinnedDisplays[i].sharedMaterial.SetColor(_TINT, _player._pStats._skinColor);
-				_miscSkinnedDisplays[i].sharedMaterial.SetFloat(_HUE, _setSkinColorProfile._newHue);
-				_miscSkinnedDisplays[i].sharedMaterial.SetFloat(_SATURATION, _setSkinColorProfile._newSaturation);
-				_miscSkinnedDisplays[i].sharedMaterial.SetFloat(_BRIGHTNESS, _setSkinColorProfile._newBrightness);
-				_miscSkinnedDisplays[i].sharedMaterial.SetFloat(_CONTRAST, _setSkinColorProfile._newContrast);
+				_miscSkinnedDisplays[i].sharedMaterial.SetFloat(_HUE, _setSkinColorProfile._hue);
+				_miscSkinnedDisplays[i].sharedMaterial.SetFloat(_SATURATION, _setSkinColorProfile._saturation);
+				_miscSkinnedDisplays[i].sharedMaterial.SetFloat(_BRIGHTNESS, _setSkinColorProfile._brightness);
+				_miscSkinnedDisplays[i].sharedMaterial.SetFloat(_CONTRAST, _setSkinColorProfile._contrast);
 			}
             else
             {
@@ -514,3 +514,7 @@ public class PlayerRaceModel : MonoBehaviour
 		}
 	}
 }
+
+public enum EyeCondition { none, open, half, closed, sad, mad, SunglassesHalf }
+
+public enum MouthCondition { none, smile, frown, opened, SpeechBubble }

@@ -14,6 +14,7 @@ public class PlayerSound : NetworkBehaviour
 	public AudioSource _aSrcGeneral;
 	public AudioSource _aSrcJump;
 	public AudioSource _aSrcCombat;
+	public AudioSource _hurtAsrc;
 
 	[SpaceAttribute]
 	public AudioClip _teleport;
@@ -24,6 +25,10 @@ public class PlayerSound : NetworkBehaviour
 	public AudioClip _purchaseItemSound;
 	public AudioClip _pickupKeySound;
 	public AudioClip[] _generalSounds;
+	public AudioClip _menuPopSfx;
+	public AudioClip[] _combatSounds;
+	// movement speed of the owner, set by PlayerMove; footsteps are pitched with it.
+	public float _moveSpeedParam = 1f;
 
 	[HeaderAttribute("Footstep Audio")]
 	public AudioSource _aSrcFootstep;
@@ -101,6 +106,34 @@ public class PlayerSound : NetworkBehaviour
 		{
 			_aSrcTargeting = GetComponent<AudioSource>();
 		}
+	}
+
+	/// <summary>
+	/// Plays clip `_index` of the list that belongs to the given source (footsteps, jump/general or
+	/// combat sounds); an index outside the list plays nothing.
+	/// </summary>
+	public void Set_PlaySound(AudioSource _source, int _index)
+	{
+		if (_source == null)
+			return;
+
+		AudioClip[] _clips = _source == _aSrcFootstep ? _footstepSounds : _source == _aSrcCombat ? _combatSounds : _generalSounds;
+		if (_clips == null || _index < 0 || _index >= _clips.Length)
+			return;
+
+		if (_source == _aSrcFootstep)
+			_source.pitch = Mathf.Clamp(_moveSpeedParam, 0.8f, 1.2f);
+		_source.PlayOneShot(_clips[_index]);
+	}
+
+	/// <summary>
+	/// Plays a clip from this player for everyone in the world (called on the server).
+	/// </summary>
+	[ClientRpc]
+	public void Play_WorldAuxSound(AudioClip _clip)
+	{
+		if (_clip != null && _aSrcGeneral != null)
+			_aSrcGeneral.PlayOneShot(_clip);
 	}
 
 	/// <summary>

@@ -271,7 +271,7 @@ public partial class PlayerStats : NetworkBehaviour
         {
             // Every slot goes back to tier 0 and value 1, the same start values
             // Init_AttributeListing uses.
-            AttributeStruct _temp = new AttributeStruct { attribTier = 0, attribValue = 1 };
+            AttributeStruct _temp = new AttributeStruct { attribTier = 0, _attributeValue = 1 };
             _syncAttributes[i] = _temp;
         }
 
@@ -297,7 +297,7 @@ public partial class PlayerStats : NetworkBehaviour
         {
             AttributeStruct _modifyAttrib = _syncAttributes[i];
             _modifyAttrib.attribTier = 0;
-            _modifyAttrib.attribValue = 1;
+            _modifyAttrib._attributeValue = 1;
             _syncAttributes[i] = _modifyAttrib;
         }
     }
@@ -346,24 +346,24 @@ public partial class PlayerStats : NetworkBehaviour
             {
                 // Slots 0 to 3 map to strength, intellect, dexterity and fervorMultiplier; any
                 // other index is ignored here.
-                _statStruct.strength = _syncAttributes[_i].attribValue;
+                _statStruct.strength = _syncAttributes[_i]._attributeValue;
             }
             if (_i == 1)
             {
-                _statStruct.intellect = _syncAttributes[_i].attribValue;
+                _statStruct.intellect = _syncAttributes[_i]._attributeValue;
             }
             if (_i == 2)
             {
-                _statStruct.dexterity = _syncAttributes[_i].attribValue;
+                _statStruct.dexterity = _syncAttributes[_i]._attributeValue;
             }
             if (_i == 3)
             {
-                _statStruct.fervorMultiplier = _syncAttributes[_i].attribValue;
+                _statStruct.fervorMultiplier = _syncAttributes[_i]._attributeValue;
             }
 
 
             //Send into Server
-            Cmd_ApplyAttributePoints(new int[] { _syncAttributes[0].attribValue, _syncAttributes[1].attribValue, _syncAttributes[2].attribValue, _syncAttributes[3].attribValue },
+            Cmd_ApplyAttributePoints(new int[] { _syncAttributes[0]._attributeValue, _syncAttributes[1]._attributeValue, _syncAttributes[2]._attributeValue, _syncAttributes[3]._attributeValue },
             new int[] { _syncAttributes[0].attribTier, _syncAttributes[1].attribTier, _syncAttributes[2].attribTier, _syncAttributes[3].attribTier });
 
             //Send into Client
@@ -371,7 +371,7 @@ public partial class PlayerStats : NetworkBehaviour
             {
                 // Each local entry is rebuilt from the synced slot with the class icon and tag
                 // added.
-                AttributeStruct _temp = new AttributeStruct { attribIcon = _player._playerClass.baseIcon, tag = _player._playerClass.tag, attribTier = _syncAttributes[i].attribTier, attribValue = _syncAttributes[i].attribValue };
+                AttributeStruct _temp = new AttributeStruct { attribIcon = _player._playerClass.baseIcon, _attributeName = _player._playerClass.tag, attribTier = _syncAttributes[i].attribTier, _attributeValue = _syncAttributes[i]._attributeValue };
                 _playerAttributes[i] = _temp;
             }
 
@@ -424,7 +424,7 @@ public partial class PlayerStats : NetworkBehaviour
         {
             // Any value or tier that differs from the server's synced slot drops the whole request
             // without changing anything.
-            if (_attributeValues[i] != _syncAttributes[i].attribValue || _pointsSpent[i] != _syncAttributes[i].attribTier)
+            if (_attributeValues[i] != _syncAttributes[i]._attributeValue || _pointsSpent[i] != _syncAttributes[i].attribTier)
             {
                 return;
             }
@@ -435,9 +435,9 @@ public partial class PlayerStats : NetworkBehaviour
             AttributeStruct _temp = new AttributeStruct
             {
                 attribIcon = _player._playerClass.baseIcon,
-                tag = _player._playerClass.tag,
+                _attributeName = _player._playerClass.tag,
                 attribTier = _pointsSpent[i],
-                attribValue = _attributeValues[i]
+                _attributeValue = _attributeValues[i]
             };
             _playerAttributes[i] = _temp;
         }
@@ -461,16 +461,16 @@ public partial class PlayerStats : NetworkBehaviour
             AttributeStruct _temp = new AttributeStruct
             {
                 attribTier = 0,
-                attribValue = 1,
+                _attributeValue = 1,
                 attribIcon = _attrito[i].attribIcon,
-                tag = _attrito[i].tag
+                _attributeName = _attrito[i]._attributeName
             };
             // Appends to the list without clearing it, so calling this twice duplicates the
             // entries.
             _playerAttributes.Add(_temp);
 
             //Spawn Custom Event
-            GameEvents.AttributeValues _gA = new GameEvents.AttributeValues(i, _attrito[i].tag, _attrito[i].attribIcon, _attribSpread);
+            GameEvents.AttributeValues _gA = new GameEvents.AttributeValues(i, _attrito[i]._attributeName, _attrito[i].attribIcon, _attribSpread);
             // Tags the event with the owner's network id so receivers can tell which player it is
             // for.
             _gA.nId = _player._playerSync._networkId;
@@ -482,19 +482,19 @@ public partial class PlayerStats : NetworkBehaviour
         {
             if (i == 0)
             {
-                _statStruct.strength = _syncAttributes[i].attribValue;
+                _statStruct.strength = _syncAttributes[i]._attributeValue;
             }
             if (i == 1)
             {
-                _statStruct.intellect = _syncAttributes[i].attribValue;
+                _statStruct.intellect = _syncAttributes[i]._attributeValue;
             }
             if (i == 2)
             {
-                _statStruct.dexterity = _syncAttributes[i].attribValue;
+                _statStruct.dexterity = _syncAttributes[i]._attributeValue;
             }
             if (i == 3)
             {
-                _statStruct.fervorMultiplier = _syncAttributes[i].attribValue;
+                _statStruct.fervorMultiplier = _syncAttributes[i]._attributeValue;
             }
         }
 
@@ -540,12 +540,12 @@ public partial class PlayerStats : NetworkBehaviour
 
 
                     //Adjust Attributes to Baseline
-                    _syncAttributes[0] = new AttributeStruct { attribValue = _statStruct.strength + _attrList[0] };
+                    _syncAttributes[0] = new AttributeStruct { _attributeValue = _statStruct.strength + _attrList[0] };
                     // These reads use _statStruct, which stays unchanged inside the loop, so each
                     // pass writes the same values.
-                    _syncAttributes[1] = new AttributeStruct { attribValue = _statStruct.intellect + _attrList[1] };
-                    _syncAttributes[2] = new AttributeStruct { attribValue = _statStruct.dexterity + _attrList[2] };
-                    _syncAttributes[3] = new AttributeStruct { attribValue = _statStruct.fervorMultiplier + _attrList[3] };
+                    _syncAttributes[1] = new AttributeStruct { _attributeValue = _statStruct.intellect + _attrList[1] };
+                    _syncAttributes[2] = new AttributeStruct { _attributeValue = _statStruct.dexterity + _attrList[2] };
+                    _syncAttributes[3] = new AttributeStruct { _attributeValue = _statStruct.fervorMultiplier + _attrList[3] };
                 }
 
                 // Recalculated once after all levels are applied, not once per level.

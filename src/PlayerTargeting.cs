@@ -83,7 +83,7 @@ public partial class PlayerTargeting : NetworkBehaviour
     {
         if (hasAuthority)
         {
-            camFunc = Central_Reference.Instance.camFunc;
+            camFunc = CameraFunction._current;
         }
 
         //Delay Start Input Buffer - AVOID DEAD CLIENTS.
@@ -126,7 +126,7 @@ public partial class PlayerTargeting : NetworkBehaviour
                 //Attack Targeting Launch
                 if (_pCombat._currentTarget != null && _pCombat._currentTarget.TryGetComponent(out StatusEntity _singledEntity))
                 {
-                    _nId = _singledEntity._netIdentity;
+                    _nId = _singledEntity.netIdentity;
                 }
                 else
                 {

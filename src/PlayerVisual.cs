@@ -367,7 +367,7 @@ public class PlayerVisual : NetworkBehaviour
             bool _isNPC = _playerAppearanceStruct._gameModeName.StartsWith("NPC");
 
             // DEFAULT
-            _raceModelObject.layer = LayerMask.NameToLayer(_player._visual.gameObject.layer == 15 ? "Networked - Player" : "GhostMode");
+            _raceModelObject.layer = LayerMask.NameToLayer(_player._pVisual.gameObject.layer == 15 ? "Networked - Player" : "GhostMode");
 
             // ALT VARIABLES & COMPARRISON / SET ACTIVE / CLONE
             _raceModelObject.SetActive(!(_isClone || _isDarkmode));
@@ -401,7 +401,7 @@ public class PlayerVisual : NetworkBehaviour
 
             // Hide Unnessary elements
             ITween.Scale(_player._cc.transform.parent.GetChild(0).gameObject, Vector3.one, 0f);
-            foreach (var obj in _objectsToHideOnSeperateScene) { obj.SetActive(_player._visual._playerAppearanceStruct._inPlayerObjectMode); }
+            foreach (var obj in _objectsToHideOnSeperateScene) { obj.SetActive(_player._pVisual._playerAppearanceStruct._inPlayerObjectMode); }
         }
     }
 
@@ -588,4 +588,24 @@ public class PlayerVisual : NetworkBehaviour
             }
         }
     }
+}
+
+/// Network-synced look of a player: race, colour profile, scale and the scene mode it is shown in.
+[Serializable]
+public struct PlayerAppearanceStruct
+{
+    public string _raceName;
+    public string _gameModeName;
+    public ColorAdjustShader_Profile _raceColor;
+    public float _raceScaleMod;
+    public float _rotationSpeed;
+    public bool _inPlayerSelect, _inCharacterCreator, _inPlayerEditor, _inSwimming, _inPlayerObjectMode;
+}
+
+/// Delays used to play an owner's animation in step with what the other clients see.
+[Serializable]
+public struct LatencyCheck
+{
+    public float _latencyExecuteTime;
+    public float _totalLatencyTime;
 }

@@ -161,7 +161,7 @@ public class ProfileDataSender : MonoBehaviour
             StartCoroutine(Assign_PlayerData(_conn, _message));
         });
 
-        if (SceneManager.GetActiveScene().name == _nM.OfflineScene) {
+        if (SceneManager.GetActiveScene().name == _nM.offlineScene) {
             _nM._onServerSceneChanged = _action;
         } else {
             StartCoroutine(Assign_PlayerData(_conn, _message));
@@ -326,4 +326,52 @@ public class ProfileDataSender : MonoBehaviour
         _pQuest.Network_monstersCompletedIDs = _pQuest._monstersCompletedIDs;
     }
     #endregion
+}
+
+//where a player returns to on recall
+public enum Recall_Positions { Hub, Dungeon, Frontier }
+
+//a character's saved data, sent by the client to the server when it joins
+public struct PlayerProfileDataMessage : NetworkMessage
+{
+    public PlayerStatsMessage statsMessage;
+    public PlayerCastingMessage castMessage;
+    public PlayerInventoryMessage inventoryMessage;
+    public PlayerVisualMessage visualMessage;
+    public PlayerQuestingMessage questMessage;
+}
+
+public struct PlayerStatsMessage
+{
+    public int _stamina, _maxStamina, _health, _maxHealth, _mana, _maxMana;
+    public int _vigor, _might, _charisma, _guile, _scholastic, _dysphoria, _block;
+    public float _healthRegenRate, _manaRegenRate, _critRatio;
+    public int _damageNeutral, _damageFire, _damageIce, _damageWind, _damageLightning, _damageEarth, _damageHoly, _damageDarkness, _damageSilver;
+    public int _statPoints;
+    public int _zoneDifficulty, _recallPosition;
+    public bool _recallDungeon, _recallFrontier;
+}
+
+public struct PlayerCastingMessage
+{
+    public string[] _equippedSkillString;
+    public int[] _skillLayout;
+    public int[] _skillProgression;
+}
+
+public struct PlayerInventoryMessage
+{
+    public string _coinString;
+    public int[] _gearIDs, _itemKeyID, _itemQuantity, _quickSlotIDs, _inventoryIDs;
+}
+
+public struct PlayerVisualMessage
+{
+    public Color _hairColor, _armColor, _eyeColor, _scleraColor;
+    public int _hairIndex, _visualIndex;
+}
+
+public struct PlayerQuestingMessage
+{
+    public int[] _questsCompletedIDs, _questsInProgressIDs, _monstersCompletedIDs, _monsterBountyProgressIDs;
 }

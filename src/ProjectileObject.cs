@@ -9,7 +9,16 @@ using MilkShake;
 [RequireComponent(typeof(Rigidbody))]
 public class ProjectileObject : MonoBehaviour
 {
+    /// <summary>Attack the projectile carries from its shooter (stat) and of its own (base).</summary>
+    [System.Serializable]
+    public struct ProjectileObjectData
+    {
+        public int _projObjAttackStat;
+        public int _projObjBaseAttack;
+    }
+
     public Rigidbody _rb;
+    public ProjectileObjectData _projObjData;
 
     public CombatCollider[] _dmgColliders;
 

@@ -1,7 +1,5 @@
 using Mirror;
-using Pathfinding;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

@@ -1,8 +1,6 @@
 using Mirror;
-using Pathfinding;
 using System;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

@@ -62,9 +62,36 @@ public abstract class ScriptableCondition : ScriptableObject
     public float _shineIntensity;
     public bool _shineEntityOnEffect;
 
+    [Header("Application")]
+    public TargetType _targetType;
+    public int _priority;
+    public int _ranks;
+    public DamageStructCondition _conditionParams;
+    public bool _cancelConditionOnSkillAttack;
+    public GameObject _particlePrefab;
+    public bool _storeParentTransform;
+    public Vector3 _particleToXYZ;
+
     public abstract void Init_ConditionEffect(StatusEntity _targetEntity, StatStruct _parentStatStruct);
     public abstract void Update_ConditionEffect(StatusEntity _targetEntity, ConditionData _conDat);
     public abstract void End_ConditionEffect(StatusEntity _targetEntity);
+
+    /// <summary>
+    /// A condition asset has no components: it stands for itself (its own item data included).
+    /// </summary>
+    public T GetComponent<T>() where T : class
+    {
+        return this as T;
+    }
+
+    /// <summary>
+    /// Called when the condition runs out on an entity; a one-shot tidy-up of the effect objects.
+    /// </summary>
+    public virtual void OnConditionEnd()
+    {
+        if (_endConditionObject != null && _conditionObject != null)
+            Object.Instantiate(_endConditionObject, _conditionObject.transform.position, Quaternion.identity);
+    }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Apply_ConditionToEntity(StatusEntity _targetEntity)

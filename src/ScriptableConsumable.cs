@@ -13,11 +13,14 @@ public abstract class ScriptableConsumable : ScriptableItem
     [Space]
     public float _consumableCooldown;
     public bool _useOnlyInTown;                 //used for vendor conjured items
+    public ItemConsumableType _itemConsumableType;
     #endregion
 
     #region Item Object Spawn
     [Header("Consumable Object Spawn")]
     public GameObject _consumableObject;        //visual sphere or capsule to represent object being "consumed"
+    public string _usageKeyTag;                 //resource path of the object spawned on use
+    public int _usageAllSpawnCount = 1;         //objects spawned per use; more than one keeps a buffer running
     #endregion
 
     #region Abstract
@@ -38,3 +41,6 @@ public abstract class ScriptableConsumable : ScriptableItem
         _itemType = ItemType.Consumable;
     }
 }
+
+//what kind of consumable an item is
+public enum ItemConsumableType { Potion, Food, Scroll }

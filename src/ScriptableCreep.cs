@@ -1,6 +1,5 @@
 using UnityEngine;
 using Mirror;
-using Level;
 
 [CreateAssetMenu(fileName = "creep_", menuName = "ScriptableObjects/Entity/Creep", order = 1)]
 public class ScriptableCreep : ScriptableObject

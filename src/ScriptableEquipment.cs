@@ -48,3 +48,14 @@ public abstract class ScriptableEquipment : ScriptableItem
         return false;
     }
 }
+
+//equipment slot; the value indexes the player's equip array
+public enum ItemEquipType { Helm, Chest, Arms, Legs, RobeSkirt, Cape, Shield, Weapon, Ring }
+
+//cost of applying an equipment's stats, before the class modifier table is taken into account
+[System.Serializable]
+public struct StatModifierCost
+{
+    public int _baseCost;
+    public float _costPerLevel;
+}

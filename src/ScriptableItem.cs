@@ -14,6 +14,7 @@ public abstract class ScriptableItem : ScriptableObject
     [Header("General Item Parameters")]
     public string _itemName;                     //item name
     public Sprite _itemIcon;                    //item sprite icon
+    public GameObject _itemPrefab;               //world object spawned for the item when dropped
     public ItemRarity _itemRarity;              //string color
     [TextArea(1, 15)] public string _itemDescription;     //text description
 
@@ -70,3 +71,9 @@ public abstract class ScriptableItem : ScriptableObject
         }
     }
 }
+
+//kind of item; decides which subclass parameters are read
+public enum ItemType { None, Consumable, Trinket, Weapon, Armor, KeyItem, Currency, Trade, Gear }
+
+//ordered from least to most rare; also indexes the rarity colour arrays
+public enum ItemRarity { Common, Uncommon, Rare, Exotic, Unique, Legendary }

@@ -39,9 +39,9 @@ public class ScriptableLeggings : ScriptableArmor
 	/// </summary>
 	public override void OnValidate()
 	{
-		if (_armorType != ArmorType.Leggings)
+		if (_equipType != ItemEquipType.Legs)
 		{
-			_armorType = ArmorType.Leggings;
+			_equipType = ItemEquipType.Legs;
 		}
 		base.OnValidate();
 	}

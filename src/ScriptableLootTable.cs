@@ -8,5 +8,10 @@ public class ScriptableLootTable : ScriptableObject
 {
 	public ItemDrop[] _itemDrops;
 
+	// Indices into the manager's gear, consumable and trade tables that a drop picks one of.
+	public int[] _lootGear = new int[0];
+	public int[] _lootConsumable = new int[0];
+	public int[] _lootTrade = new int[0];
+
 	public int _currencyAmount;
 }

@@ -93,7 +93,7 @@ public class ScriptablePlayerRace : ScriptableObject
         {
             // The default body colour takes the X component of each hue, saturation and brightness
             // range.
-            _aP._bodyColor = new Vector3(_raceDisplayParams._hueMaxMin.x, _raceDisplayParams._saturationMaxMin.x, _raceDisplayParams._brightnessMaxMin.x);
+            _aP._bodyColor = new Vector3(_raceDisplayParams._bodyHueRange.x, _raceDisplayParams._bodySaturationRange.x, _raceDisplayParams._bodyBrightnessRange.x);
         }
         else
         {
@@ -104,7 +104,7 @@ public class ScriptablePlayerRace : ScriptableObject
         {
             if (!_defaultHairColorToBodyValue)
             {
-                _aP._hairColor = new Vector3(_raceDisplayParams._hueMaxMin.x, _raceDisplayParams._saturationMaxMin.x, _raceDisplayParams._brightnessMaxMin.x);
+                _aP._hairColor = new Vector3(_raceDisplayParams._bodyHueRange.x, _raceDisplayParams._bodySaturationRange.x, _raceDisplayParams._bodyBrightnessRange.x);
             }
             else
             {
@@ -126,7 +126,7 @@ public class ScriptablePlayerRace : ScriptableObject
             }
             else
             {
-                _aP._miscColor = new Vector3(_raceDisplayParams._hueMaxMin.x, _raceDisplayParams._saturationMaxMin.x, _raceDisplayParams._brightnessMaxMin.x);
+                _aP._miscColor = new Vector3(_raceDisplayParams._bodyHueRange.x, _raceDisplayParams._bodySaturationRange.x, _raceDisplayParams._bodyBrightnessRange.x);
             }
         }
         else
@@ -140,8 +140,8 @@ public class ScriptablePlayerRace : ScriptableObject
         {
             // Unmodified proportions are rolled at random within the race's X to Y range on each
             // first initialisation.
-            _aP._setHeightWeight = Random.Range(_raceDisplayParams._heightWeightMaxMin.x, _raceDisplayParams._heightWeightMaxMin.y);
-            _aP._setWidthWeight = Random.Range(_raceDisplayParams._widthWeightMaxMin.x, _raceDisplayParams._widthWeightMaxMin.y);
+            _aP._setHeightWeight = Random.Range(_raceDisplayParams._heightRange.x, _raceDisplayParams._heightRange.y);
+            _aP._setWidthWeight = Random.Range(_raceDisplayParams._widthRange.x, _raceDisplayParams._widthRange.y);
         }
         else
         {
@@ -154,14 +154,14 @@ public class ScriptablePlayerRace : ScriptableObject
         {
             if (!_muzzleWeightIsHead)
             {
-                _aP._setHeadWidthWeight = Random.Range(_raceDisplayParams._headSizeMaxMin.x, _raceDisplayParams._headSizeMaxMin.y);
-                _aP._setMuzzleWeight = Random.Range(_raceDisplayParams._muzzleWeightMaxMin.x, _raceDisplayParams._muzzleWeightMaxMin.y);
+                _aP._setHeadWidthWeight = Random.Range(_raceDisplayParams._headWidthRange.x, _raceDisplayParams._headWidthRange.y);
+                _aP._setMuzzleWeight = Random.Range(_raceDisplayParams._headModRange.x, _raceDisplayParams._headModRange.y);
             }
             else
             {
                 // When the muzzle is tied to the head one roll drives both, taken from the muzzle
                 // range rather than the head range.
-                float _headMuzzleSize = Random.Range(_raceDisplayParams._muzzleWeightMaxMin.x, _raceDisplayParams._muzzleWeightMaxMin.y);
+                float _headMuzzleSize = Random.Range(_raceDisplayParams._headModRange.x, _raceDisplayParams._headModRange.y);
                 _aP._setHeadWidthWeight = _headMuzzleSize;
                 _aP._setMuzzleWeight = _headMuzzleSize;
             }
@@ -186,11 +186,11 @@ public class ScriptablePlayerRace : ScriptableObject
         // Arms, Torso, Boobs, Belly, Bottom
         if (!_aP._bodyModified)
         {
-            _aP._setTorsoWeight = Random.Range(_raceDisplayParams._torsoSizeMaxMin.x, _raceDisplayParams._torsoSizeMaxMin.y);
-            _aP._setBoobWeight = Random.Range(_raceDisplayParams._boobSizeMaxMin.x, _raceDisplayParams._boobSizeMaxMin.y);
-            _aP._setArmWeight = Random.Range(_raceDisplayParams._armWeightMaxMin.x, _raceDisplayParams._armWeightMaxMin.y);
-            _aP._setBellyWeight = Random.Range(_raceDisplayParams._bellySizeMaxMin.x, _raceDisplayParams._bellySizeMaxMin.y);
-            _aP._setBottomWeight = Random.Range(_raceDisplayParams._bottomSizeMaxMin.x, _raceDisplayParams._bottomSizeMaxMin.y);
+            _aP._setTorsoWeight = Random.Range(_raceDisplayParams._torsoRange.x, _raceDisplayParams._torsoRange.y);
+            _aP._setBoobWeight = Random.Range(_raceDisplayParams._boobRange.x, _raceDisplayParams._boobRange.y);
+            _aP._setArmWeight = Random.Range(_raceDisplayParams._armRange.x, _raceDisplayParams._armRange.y);
+            _aP._setBellyWeight = Random.Range(_raceDisplayParams._bellyRange.x, _raceDisplayParams._bellyRange.y);
+            _aP._setBottomWeight = Random.Range(_raceDisplayParams._bottomRange.x, _raceDisplayParams._bottomRange.y);
         }
         else
         {
@@ -204,7 +204,7 @@ public class ScriptablePlayerRace : ScriptableObject
         // Voice
         if (!_aP._voiceModified)
         {
-            _aP._setVoicePitch = Random.Range(_raceDisplayParams._voicePitchMaxMin.x, _raceDisplayParams._voicePitchMaxMin.y);
+            _aP._setVoicePitch = Random.Range(_raceDisplayParams._pitchRange.x, _raceDisplayParams._pitchRange.y);
         }
         else
         {
@@ -216,4 +216,26 @@ public class ScriptablePlayerRace : ScriptableObject
         _aP.paramsInit = true;
         return _aP;
     }
+}
+
+/// Texture sets a race offers for skin, eyes and mouth; one group per selectable variation.
+[System.Serializable]
+public class SkinTextureGroup
+{
+    public string _groupName;
+    public Texture[] _textures;
+}
+
+[System.Serializable]
+public class EyeTextureGroup
+{
+    public string _groupName;
+    public Texture[] _textures;
+}
+
+[System.Serializable]
+public class MouthTextureGroup
+{
+    public string _groupName;
+    public Texture[] _textures;
 }

@@ -45,3 +45,30 @@ public class ScriptableQuest : ScriptableObject
 
     }
 }
+
+public enum QuestType { Standard, Repeatable }
+
+public enum QuestSubType { None, Class, Mastery }
+
+//an item given as a quest reward, or an item the quest asks to be gained
+[System.Serializable]
+public class QuestItemReward
+{
+    public ScriptableItem _itemGained;
+    public string _itemTag;
+    public int _quantity;
+    public int _quantityForCompletion;
+    public string _itemProgressionMessage;
+}
+
+//a quest objective: creeps to kill or a trigger to reach
+[System.Serializable]
+public class QuestObjective
+{
+    public ScriptableCreep _creepBase;
+    public int _quantityForCompletion;
+    public string _killProgressionMessage;
+    [Space]
+    public QuestTrigger _questTrigger;
+    public string _queryProgressionMessage;
+}

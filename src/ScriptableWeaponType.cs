@@ -49,6 +49,8 @@ public class ScriptableWeaponType : ScriptableObject
 
     [Header("Weapon Type Mastery Levels")]
     public WeaponTypeCombatParams[] _weaponTypeCombatParams;
+    [Tooltip("Swing parameters in use for this weapon type.")]
+    public WeaponTypeCombatParams _combatParams;
 
     [Header("General Animation Clip Params")]
     public string _weaponTypeSheatheClipHandle;

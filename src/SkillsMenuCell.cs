@@ -46,7 +46,7 @@ public class SkillsMenuCell : TabMenuCell
 	public RectTransform _skillDragIconRect;
 	public Image _skillDragIconSprite;
 	public bool _isDraggingSkillIcon;
-	public SkillStruct _skillStructDrag;
+	public SkillStruct? _skillStructDrag;
 	
 	// Skill Audio Vars
 	[Header("Audio")]

@@ -124,9 +124,9 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
                     if ( _sp.TryGetComponent<ScriptableCondition>(out ScriptableCondition _foundConditionScript) )
                     {
                         ConditionData _data = new ConditionData(
-                            _foundConditionScript.GetComponent<ScriptableItems>()._tag, 
+                            _foundConditionScript.GetComponent<ScriptableCondition>()._conditionName, 
                             _foundConditionScript._conditionParams, 
-                            _foundConditionScript.GetComponent<ScriptableItems>()._duration, 
+                            _foundConditionScript.GetComponent<ScriptableCondition>()._duration, 
                             _foundConditionScript, 
                             _foundConditionScript._targetType, 
                             _foundConditionScript._particlePrefab, 
@@ -151,7 +151,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
     {
         if (_cancelCastType == CancelConditionOnCastType.SkillAttack)
         {
-            List<string> _remCons = _appliedConditions.Where(_s => _s._scriptCondition._cancelConditionOnSkillAttack == true).Select(_s => _s._tag).ToList();
+            List<string> _remCons = _appliedConditions.Where(_s => _s._scriptableCondition._cancelConditionOnSkillAttack == true).Select(_s => _s._tag).ToList();
             foreach ( var _con in _remCons )
             {
                 Server_RemoveCondition(_con);
@@ -164,7 +164,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
     {
         foreach (ConditionData _conData in _appliedConditions)
         {
-            StartCoroutine(End_ConditionEffect(_conData._scriptCondition));
+            StartCoroutine(End_ConditionEffect(_conData._scriptableCondition));
         }
     }
 
@@ -230,7 +230,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
     [Command]
     public void Cmd_RevivePlayer(Player _p)
     {
-        PlayerStatusEntity _pSt = _p.gameObject.GetComponent<PlayerStatusEntity>();
+        StatusEntity _pSt = _p.gameObject.GetComponent<StatusEntity>();
         _pSt._syncIsDead = false;
         _pSt._currentHealth = _pSt._pStats.Stat_Health;
         _pSt._currentMana = _pSt._pStats.Stat_Mana;
@@ -282,7 +282,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
     [Command]
     public void Cmd_TakeDamage(int _value, float _force, DamageWeight _damageWeight, Vector3 _hitPoint, Vector3 _setDir)
     {
-        PlayerStatusEntity _incomingCmdPStatus = PlayerHelperMethods.Find_InGameObjectSpace_MyStatus(transform.gameObject);
+        StatusEntity _incomingCmdPStatus = PlayerHelperMethods.Find_InGameObjectSpace_MyStatus(transform.gameObject);
         DamageStruct setInst;
 
         setInst = new DamageStruct(_value, _force, _damageWeight, _incomingCmdPStatus, this, null, DamageType.Normal, false, true, FloatTextColor.White, _hitPoint);
@@ -633,7 +633,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         
         if ( _statusEntityGUI != null )
         {
-            _statusEntityGUI.Client_UpdateAppliedConditionIcon(true, _incomingData._conditionParams, _incomingData._scriptCondition._priority, _incomingData._tag, _incomingData._duration, _incomingData._particlePrefab, _incomingData._particleToXYZ, _incomingData._storeParentTransform);
+            _statusEntityGUI.Client_UpdateAppliedConditionIcon(true, _incomingData._conditionParams, _incomingData._scriptableCondition._priority, _incomingData._tag, _incomingData._duration, _incomingData._particlePrefab, _incomingData._particleToXYZ, _incomingData._storeParentTransform);
         }
     }
     #endregion

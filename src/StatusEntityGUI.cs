@@ -1,9 +1,7 @@
 using Mirror;
-using Pathfinding;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Steamworks;
 using Mirror;
-using Mirror.RemoteCalls;
 
 public class 
 SteamAchievementManager : MonoBehaviour

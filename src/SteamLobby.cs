@@ -71,6 +71,19 @@ public class SteamLobby : MonoBehaviour
 		SteamMatchmaking.CreateLobby(lobbyType, AtlyssNetworkManager.singleton.maxConnections);
 	}
 
+	// Starts the Steam lobby of a server that has just come up: hosts a public lobby when none is
+	// open yet, otherwise republishes this host's address in the open one.
+	public void Init_SteamLobby()
+	{
+		if (!SteamManager.Initialized)
+			return;
+
+		if (this._currentLobbyID == 0)
+			HostLobby(ELobbyType.k_ELobbyTypePublic);
+		else
+			Set_HostLocation(new CSteamID(this._currentLobbyID));
+	}
+
 	public void OnLobbyCreated(LobbyCreated_t _callback)
 	{
 		if (_callback.m_eResult != EResult.k_EResultOK)

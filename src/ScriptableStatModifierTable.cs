@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Per-class toggles for equipment stat costs: a class listed here has the cost removed or reduced
+/// when the equipment's stats are applied.
+/// </summary>
+[CreateAssetMenu(fileName = "statModTable_", menuName = "ScriptableObjects/Item/Stat Modifier Table", order = 4)]
+public class ScriptableStatModifierTable : ScriptableObject
+{
+    [Header("Stat Modifier Table")]
+    public ScriptablePlayerBaseClass[] _costFreeClasses = new ScriptablePlayerBaseClass[0];
+    [Range(0f, 1f)] public float _reducedCostMultiplier = 1f;
+}

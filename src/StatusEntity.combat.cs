@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public partial class StatusEntity
+{
+    /// <summary>Set while a hit or a parry has staggered this entity.</summary>
+    public bool _isStaggered;
+    /// <summary>What this entity is; projectiles hitting it are worked out by it.</summary>
+    public EntityType _entityType;
+    /// <summary>The breakable prop behind an Object entity.</summary>
+    public BreakableObject _breakableObject;
+
+    /// <summary>
+    /// ITakeDamage: a hitbox's hit, turned into the DamageStruct that Take_Damage works on (a
+    /// critical hit shows as Crit, anything else as Normal). Damage is dealt on the server only.
+    /// </summary>
+    public void DamageEntity(GameObject _attacker, int _level, DamageType _damageType, CombatColliderType _colliderType, int _damageValue,
+        ScriptableCombatElement _combatElement, ConditionSlot _conditionSlot, Vector3 _hitPoint, bool _isCriticalHit, int _threatAmount)
+    {
+        if (!isServer) return;
+        StatusEntity _attackerStatus = _attacker != null ? _attacker.GetComponent<StatusEntity>() : null;
+        DamageStruct _dmgStruct = new DamageStruct(_damageValue, 0f, DamageWeight.Punchable, _attackerStatus, _attackerStatus, null,
+            _isCriticalHit ? DamageType.Crit : DamageType.Normal, false, true, FloatTextColor.White, _hitPoint);
+        Take_Damage(_dmgStruct);
+    }
+}

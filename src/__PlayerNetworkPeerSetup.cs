@@ -1,0 +1,54 @@
+using Mirror;
+using UnityEngine;
+
+/// <summary>
+/// Per-player network state used while a peer moves between map instances: the scene it is going
+/// to, where it spawns there, and whether it is active (able to take part) while it loads.
+/// </summary>
+public class __PlayerNetworkPeerSetup : NetworkBehaviour
+{
+    public Player _player;
+
+    [Header("Scene Transition")]
+    public bool _spawningIntoNextScene;
+    public string _sceneTransition;
+    public bool _ignoreFirstLoad;
+    public NetworkIdentity _commitedInstanceHost;
+
+    [Header("Committed Spawn")]
+    [SyncVar] public string _commitedSceneName;
+    [SyncVar] public string _commitedSpawnTag;
+    [SyncVar] public Vector3 _playerSpawnPosition;
+    [SyncVar] public bool _isPlayerActive = true;
+
+    public void Awake()
+    {
+        if (_player == null)
+            _player = GetComponent<Player>();
+    }
+
+    //turns the peer's colliders off while it cannot receive packets, back on when it can
+    public void Update_PlayerActive(bool _active)
+    {
+        _isPlayerActive = _active;
+
+        foreach (Collider _col in GetComponentsInChildren<Collider>())
+            _col.enabled = _active;
+    }
+
+    //on the peer's own client, covers the screen while the next scene loads
+    public void Client_HUDPreparation()
+    {
+        if (!isLocalPlayer || LoadSceneManager._current == null)
+            return;
+
+        LoadSceneManager._current.Init_LoadScreen();
+    }
+
+    //places the peer at its committed spawn position; the transition is then done
+    public void Init_PlayerShift()
+    {
+        transform.position = _playerSpawnPosition;
+        _spawningIntoNextScene = false;
+    }
+}

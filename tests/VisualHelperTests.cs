@@ -1,0 +1,28 @@
+using UnityEngine;
+using Xunit;
+
+public class VisualHelperTests : EngineTest
+{
+    [Fact]
+    public void RotateObject_SpinsThirtyTimesItsValuePerSecond()
+    {
+        var rot = new GameObject("spinner").AddComponent<RotateObject>();
+        rot._rotY = 2;
+        EngineLoop.RunSeconds(1f);
+        Assert.InRange(rot.transform.localEulerAngles.y, 59.5f, 60.5f);
+    }
+
+    [Fact]
+    public void RotateObject_LerpReachesTheEndAngleAndHolds()
+    {
+        var go = new GameObject("lerp");
+        go.SetActive(false);
+        var rot = go.AddComponent<RotateObject>();
+        rot._lerpRotation = true;
+        rot._rotZ = 90;
+        go.SetActive(true);
+        EngineLoop.RunSeconds(2f);
+        Assert.InRange(rot.transform.localEulerAngles.z, 89.5f, 90.5f);
+        Assert.InRange(rot.transform.localEulerAngles.x, -0.5f, 0.5f);
+    }
+}
