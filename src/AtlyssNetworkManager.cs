@@ -38,6 +38,40 @@ public class AtlyssNetworkManager : NetworkManager
 
 	public bool _steamworksMode;
 
+	[Header("Main Menu Session")]
+	public MultiplayerRoles _multiplayerRole;
+	public MultiplayerMode _multiplayerMode;
+	public string _networkDisplayName;
+	public string _cachedDisplayName;
+	public bool _deleteCharacterSelect;
+
+	[Header("Connection Control")]
+	public bool _noMoreClients;
+
+	public bool _noMorePeers;
+
+	[Header("Host Console")]
+	// The port the host listens on, shown in the host console.
+	public ushort networkPort = 7777;
+
+	// Delay before queued sends go out; the host console shortens it while closing.
+	public float sendActiveDelay = 0.1f;
+
+	// The server's players with their connection ids (built from the connections on each call).
+	public Dictionary<Player, int> _playerTable
+	{
+		get
+		{
+			Dictionary<Player, int> _table = new Dictionary<Player, int>();
+			foreach (NetworkConnectionToClient _conn in NetworkServer.connections.Values)
+			{
+				if (_conn.identity != null && _conn.identity.TryGetComponent(out Player _player))
+					_table[_player] = _conn.connectionId;
+			}
+			return _table;
+		}
+	}
+
 	[Header("Headless Console")]
 	public string _consoleInputBuffer;
 
@@ -87,7 +121,11 @@ public class AtlyssNetworkManager : NetworkManager
 		{
 			NetConsoleUI._netConsoleUI.Push_TextToUI($"Client: {_conn.connectionId} is ready!");
 		}
-		_steamLobbyTag.Init_ServerListing(_serverName, _serverPassword, _sentPassword, _serverMotd, NetworkServer.connections.Count);
+		// A closing server no longer advertises itself to new peers.
+		if (!_noMorePeers)
+		{
+			_steamLobbyTag.Init_ServerListing(_serverName, _serverPassword, _sentPassword, _serverMotd, NetworkServer.connections.Count);
+		}
 	}
 
 	/// <summary>
@@ -222,8 +260,58 @@ public class AtlyssNetworkManager : NetworkManager
 		}
 	}
 
+	/// <summary>
+	/// True while this process runs the server (the host entering its own lobby must not join it
+	/// again as a client).
+	/// </summary>
+	public bool Call_NetworkServerOnline()
+	{
+		return NetworkServer.active;
+	}
+
+	[ServerCallback]
+	public void Server_DisconnectPeer(int _connectionId)
+	{
+		if (NetworkServer.connections.TryGetValue(_connectionId, out NetworkConnectionToClient _conn))
+		{
+			_conn.Disconnect();
+		}
+	}
+
+	/// <summary>
+	/// A peer went through a portal: the instancing manager sends it from the map it is in to the
+	/// portal's scene and spawn point. Server only; ignored while the peer is already in that scene.
+	/// </summary>
+	public void Server_ReceivePlayerPortalInteraction(NetworkIdentity _netID, ScenePortalData _portal, ZoneDifficulty _difficulty = ZoneDifficulty.Normal)
+	{
+		MapInstancingManager _instancing = _mapInstanceManager != null ? _mapInstanceManager : MapInstancingManager._current;
+		if (!NetworkServer.active || _instancing == null || _netID == null || _portal == null || string.IsNullOrEmpty(_portal._targetScene) || !_netID.TryGetComponent(out Player _player))
+			return;
+		string _oldScene = _player._playerMapInstance != null ? _player._playerMapInstance._sceneName : _netID.gameObject.scene.name;
+		if (_oldScene != _portal._targetScene)
+			_instancing.Init_SendPeer_ToScene(_netID.connectionToClient, _oldScene, _portal._targetScene, _portal._spawnPointTag, _difficulty);
+	}
+
+	// The map this session's world region runs, and the map each peer last attuned to at a waypoint
+	// (where the world portal sends it).
+	[Header("World Portal")]
+	public ScriptableMapData _mapData;
+	public readonly Dictionary<NetworkConnection, ScriptableMapData> _preferredServerScenes = new Dictionary<NetworkConnection, ScriptableMapData>();
+
+	public void SetPreferredMultiplayerServerScene(NetworkConnection _conn, ScriptableMapData _data)
+	{
+		if (_conn != null && _data != null)
+			_preferredServerScenes[_conn] = _data;
+	}
+
 	public override void OnServerConnect(NetworkConnectionToClient _conn)
 	{
+		// A closing server (shutdown countdown) turns new clients away.
+		if (_noMoreClients)
+		{
+			_conn.Disconnect();
+			return;
+		}
 		NetConsoleUI._netConsoleUI.Push_TextToUI("New Client:" + _conn.connectionId + "...Connected!");
 	}
 

@@ -92,7 +92,7 @@ public class AttributeListDataEntry : ListDataEntry
     {
         if (!_isApplyingAttributePoints)
         {
-            if (_pStats._attributePoints > 0)
+            if (_pStats._currentAttributePoints > 0)
             {
                 _aSrc_upAttribute.Play();
                 _attributeAnimator.SetTrigger("normal");
@@ -100,7 +100,7 @@ public class AttributeListDataEntry : ListDataEntry
 
                 // Paired with the increment above so points on rows plus the free pool stay
                 // constant.
-                _pStats._attributePoints --;
+                _pStats._currentAttributePoints --;
             }
             else
             {
@@ -123,7 +123,7 @@ public class AttributeListDataEntry : ListDataEntry
                 _attributeAnimator.SetTrigger("normal");
                 _pointsPutIn --;
 
-                _pStats._attributePoints ++;
+                _pStats._currentAttributePoints ++;
             }
             else
             {
@@ -137,16 +137,16 @@ public class AttributeListDataEntry : ListDataEntry
     public void Init_TooltipInfo()
     {
         // The tooltip is suppressed while a dialogue is open so it cannot draw over it.
-        if (!_pStats._gm._isDialogueOpen)
+        if (DialogManager._current == null || !DialogManager._current._isDialogEnabled)
         {
-            _gm._toolTip_MenuCell.SetActive(true);
-            _gm._toolTip_MenuCell_Text.text = _scriptableAttribute._attributeTooltip;
-            _gm._toolTip_MenuCell_RT.anchoredPosition = _tooltipAnchorPos;
+            ToolTipManager._current.Apply_GenericToolTip(_scriptableAttribute._attributeTooltip);
+            ToolTipManager._current._genericToolTip.Enable_ToolTip();
+            ToolTipManager._current._genericToolTip.Set_TooltipAnchorPos(_tooltipAnchorPos);
         }
     }
     public void Disable_TooltipInfo()
     {
-        _gm._toolTip_MenuCell.SetActive(false);
-        _gm._toolTip_MenuCell_Text.text = "";
+        ToolTipManager._current._genericToolTip.Disable_ToolTip();
+        ToolTipManager._current._genericToolTip._toolTipName.text = "";
     }
 }

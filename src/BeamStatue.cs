@@ -66,7 +66,7 @@ public class BeamStatue : NetworkBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Update()
     {
-        if (Utilities.Handle_FalseGameState())
+        if (!NetworkServer.active && !NetworkClient.active)
             return;
 
         if (_focusedTarget != null)
@@ -189,8 +189,8 @@ public class BeamStatue : NetworkBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Handle_BeamServerParams()
     {
-        if (_beamHitBox != null && _beamHitBox._detectionCollider.enabled == false)
-            _beamHitBox._detectionCollider.enabled = true;
+        if (_beamHitBox != null && _beamHitBox._collider.enabled == false)
+            _beamHitBox._collider.enabled = true;
 
         // _focusedTarget can be null here, and this runs even when _beamHitBox is null.
         _beamHitBox.SetEntityBaseStats(null, _focusedTarget);

@@ -106,7 +106,7 @@ public class BossRoomTeleporter : NetworkBehaviour
                 bool _allPassedLevelReq = true;
                 foreach(Player _pl in _playersWithinRadius)
                 {
-                    if(_pl._playerStats._statSheet.persistent_Level < _levelReq_normal)
+                    if(_pl._pStats._currentLevel < _levelReq_normal)
                     {
                         _allPassedLevelReq = false;
                     }

@@ -44,10 +44,10 @@ public class CameraCollision : MonoBehaviour
         LayerMask _lm_home_terrain = LayerMask.NameToLayer("home_terrain");
         LayerMask _lm_terrain = LayerMask.NameToLayer("Terrain");
 
-        // Returns true when the player is on the home_terrain layer or its for_CC equals the
+        // Returns true when the player is on the home_terrain layer or its controller is on the
         // Terrain layer index.
         if (transform.parent.GetComponent<Player>().gameObject.layer != _lm_home_terrain
-            && transform.parent.GetComponent<Player>().for_CC != _lm_terrain )
+            && transform.parent.GetComponent<Player>()._pMove._playerController.gameObject.layer != _lm_terrain )
             return false;
         else
             return true;

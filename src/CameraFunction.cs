@@ -39,6 +39,7 @@ public class CameraFunction : MonoBehaviour
     public float _RotY;   
     public Quaternion localRotation;
     public bool _unlockedCamera = false;
+    public Transform _cameraMarker;     // fixed spot an unlocked camera is placed at
     public float _snapLoadCameraBuffer;
     public bool _isLerpingReset = false;
     public float _cachedEuler = -40f;
@@ -76,10 +77,10 @@ public class CameraFunction : MonoBehaviour
             return;
 
         //---------------- EXE CAMERA ACTIONS
-        if (UI_GameCursor.current.isCameraResetting == false)
+        if (_isLerpingReset == false)
         {
             // Uses InputManager.current, not InputControlManager, for the reset key.
-            if (Input.GetKeyDown(InputManager.current._resetCamera))
+            if (Input.GetKeyDown(InputControlManager.current._resetCamera))
                 CameraReset();
 
             float mouseX = Input.GetAxis("Mouse X");
@@ -191,7 +192,7 @@ public class CameraFunction : MonoBehaviour
         }
 
         // ---------- dont run during title screen 
-        if (GameManager._current._menuState == CharacterCreation.MenuStateMain.TitleScreen)
+        if (MainMenuManager._current && MainMenuManager._current._mainMenuCondition == MainMenuCondition.NO_STATE)
             return;
 
         // ---------- bug avoidance
@@ -213,8 +214,8 @@ public class CameraFunction : MonoBehaviour
         {
             // An unlocked camera copies CameraMarker instead of the follow object and skips
             // FollowTargetObj.
-            Camera.main.transform.localPosition = CameraMarker._current.transform.localPosition + positionAdjust;
-            Camera.main.transform.rotation = CameraMarker._current.transform.localRotation;
+            Camera.main.transform.localPosition = _cameraMarker.localPosition + positionAdjust;
+            Camera.main.transform.rotation = _cameraMarker.localRotation;
             return;
         }
     }

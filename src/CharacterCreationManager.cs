@@ -15,6 +15,7 @@ public class CharacterCreationManager : MonoBehaviour {
     public PlayerRaceModel[]            _raceDisplayModels;
     public PlayerRaceModel              _currentRaceModel;
     public RaceModelEquipDisplay        _eD;
+    public CharacterTemplateData        _dy = new CharacterTemplateData();
 
     public Animator                     _raceModelAnim;
 
@@ -268,6 +269,15 @@ public class CharacterCreationManager : MonoBehaviour {
 
     public void Awake()
     {
+        // Every race gets at least one template, and the typed name goes to the profile.
+        _dy.Init_Templates(_scriptablePlayerRaces.Length);
+        _characterNameInputField.onValueChanged.AddListener(_name => SelectedProfile._cp._nickName = _name);
+    }
+
+    /// Scales an int and clamps it into a byte (0 to 255).
+    public static class Convert
+    {
+        public static byte IntTo_Byte(int _value, float _factor) => (byte)Mathf.Clamp(Mathf.RoundToInt(_value * _factor), 0, 255);
     }
 
     public void Update()
@@ -284,7 +294,7 @@ public class CharacterCreationManager : MonoBehaviour {
 
     public void Handle_InterfaceParameters()
     {
-        _raceEmblemIcon.sprite = _scriptablePlayerRaces[_currentRaceSelected]._characterRaceEmblemIcon;
+        _raceEmblemIcon.sprite = _scriptablePlayerRaces[_currentRaceSelected]._raceEmblemIcon;
         for (int i = 0; i < _raceIcons.Length; i++)
         {
             if (i == _currentRaceSelected)
@@ -293,15 +303,15 @@ public class CharacterCreationManager : MonoBehaviour {
                 _raceIcons[i].color = new Color32((byte)232, (byte)232, (byte)232, (byte)255);
         }
 
-        _hairHueSliderImage.sprite = ColorSliderMaterial._spHair[SelectedProfile._pap.hairstyleID];
-        _bodyHueSliderImage.sprite = ColorSliderMaterial._spBody[SelectedProfile._pap.bodyID];
+        _hairHueSliderImage.sprite = _scriptablePlayerRaces[_currentRaceSelected]._raceDisplayParams._miscHueSliderSprite;
+        _bodyHueSliderImage.sprite = _scriptablePlayerRaces[_currentRaceSelected]._raceDisplayParams._bodyHueSliderSprite;
 
         MenuPanel _ele;
         for (int i = 0; i < _customizationTabs.Length; i++)
         {
             if (i == _currentCustomizationTab)
             {
-                _customizationTabs[i].Activate_Tab();
+                _customizationTabs[i].EnableElement(true);
                 if (_customizationTabs[i]._baseCanvasBoost)
                 {
                     // The override-sorting canvas is taken from the last child of the tab's last
@@ -311,7 +321,7 @@ public class CharacterCreationManager : MonoBehaviour {
                 }
             }
             else
-                _customizationTabs[i].Deactivate_Tab();
+                _customizationTabs[i].EnableElement(false);
         }
         
         //Misc customization
@@ -526,12 +536,12 @@ public class CharacterCreationManager : MonoBehaviour {
                 _raceIcons[i].color = new Color32((byte)232, (byte)232, (byte)232, (byte)255);
         }
 
-        _raceDescriptionHeader.text = _scriptablePlayerRaces[_currentRaceSelected]._characterRaceSubHeader;
-        _raceDescriptorField.text = _scriptablePlayerRaces[_currentRaceSelected]._characterRaceDescriptor;
+        _raceDescriptionHeader.text = _scriptablePlayerRaces[_currentRaceSelected]._raceName;
+        _raceDescriptorField.text = _scriptablePlayerRaces[_currentRaceSelected]._raceDescription;
 
-        _raceInitialSkillIcon.sprite = _scriptablePlayerRaces[_currentRaceSelected]._characterRacialSkillIcon;
-        _raceInitialSkillTag.text = _scriptablePlayerRaces[_currentRaceSelected]._characterRacialSkillTag;
-        _raceInitialSkillDescriptor.text = _scriptablePlayerRaces[_currentRaceSelected]._characterRacialSkillDescriptor;
+        _raceInitialSkillIcon.sprite = _scriptablePlayerRaces[_currentRaceSelected]._racialSkills[0]._skillIcon;
+        _raceInitialSkillTag.text = _scriptablePlayerRaces[_currentRaceSelected]._racialSkills[0]._skillName;
+        _raceInitialSkillDescriptor.text = _scriptablePlayerRaces[_currentRaceSelected]._racialSkills[0]._skillDescription;
 
         for (int i = 0; i < _raceDisplayModels.Length; i++)
         {
@@ -975,7 +985,7 @@ public class CharacterCreationManager : MonoBehaviour {
     {
         // Pitch is mapped through the game manager's curve rather than taken from the slider
         // directly, and is applied before the clip plays.
-        _aSrcCharacterVoice.pitch = GameManager._gM._voicePitchCurve.Evaluate(_voicePitchSlider.value);
+        _aSrcCharacterVoice.pitch = GameManager._current._voicePitchCurve.Evaluate(_voicePitchSlider.value);
         _aSrcCharacterVoice.PlayOneShot(_aSrcCharacterVoice.clip);
     }
 
@@ -1189,9 +1199,9 @@ public class CharacterCreationManager : MonoBehaviour {
 
         // A muzzle value of 0 keeps the camera centred. Any other value shifts it 0.25 along x.
         if (SelectedProfile._cp.headSnoot == 0)
-            _RaceHeadTransform._camPos = new Vector3(0, 0f, 0f);
+            _cameraHeadPosition = new Vector3(0, 0f, 0f);
         else
-            _RaceHeadTransform._camPos = new Vector3(-0.25f, 0, 0f);
+            _cameraHeadPosition = new Vector3(-0.25f, 0, 0f);
 
     }
 
@@ -1262,16 +1272,16 @@ public class CharacterCreationManager : MonoBehaviour {
     {
         switch(_index)
         {
-            case 0: Tool_Tips._toolTips._toolTipTitle.text = "STR"; Tool_Tips._toolTips._toolTipDescriptor.text = "Strength influences the physical strength of a player, enhancing the damage dealt by physical attacks and improving one’s fitness in combat. A tougher player can take a few more hits. Horde Mode waves with physical Daemons would be easier.";break;
-            case 1: Tool_Tips._toolTips._toolTipTitle.text = "MND"; Tool_Tips._toolTips._toolTipDescriptor.text = "Mind influences the magical potency of a player, enhancing the damage dealt by magical attacks, and naturally regenerating Synergy. Horde Mode waves with magical-resistant Daemons would be easier.";break;
-            case 2: Tool_Tips._toolTips._toolTipTitle.text = "DEX"; Tool_Tips._toolTips._toolTipDescriptor.text = "Dexterity influences the agility of a player, increasing the balance and reaction time of a player toward attacks, slightly improving attack speed and also allows for slightly higher movespeeds. Bosses dodge attacks with higher chance.";break;
-            case 3: Tool_Tips._toolTips._toolTipTitle.text = "VIT"; Tool_Tips._toolTips._toolTipDescriptor.text = "Vitality influences the general health of a player, increasing maximum Health and Stamina, causing drinks and food to recharge greater amounts of Well. Drinks and food last longer, and become empty at a slower rate."; break;
+            case 0: ToolTipManager._current._genericToolTip._toolTipName.text = "STR"; ToolTipManager._current._genericToolTip._toolTipDescription.text = "Strength influences the physical strength of a player, enhancing the damage dealt by physical attacks and improving one’s fitness in combat. A tougher player can take a few more hits. Horde Mode waves with physical Daemons would be easier.";break;
+            case 1: ToolTipManager._current._genericToolTip._toolTipName.text = "MND"; ToolTipManager._current._genericToolTip._toolTipDescription.text = "Mind influences the magical potency of a player, enhancing the damage dealt by magical attacks, and naturally regenerating Synergy. Horde Mode waves with magical-resistant Daemons would be easier.";break;
+            case 2: ToolTipManager._current._genericToolTip._toolTipName.text = "DEX"; ToolTipManager._current._genericToolTip._toolTipDescription.text = "Dexterity influences the agility of a player, increasing the balance and reaction time of a player toward attacks, slightly improving attack speed and also allows for slightly higher movespeeds. Bosses dodge attacks with higher chance.";break;
+            case 3: ToolTipManager._current._genericToolTip._toolTipName.text = "VIT"; ToolTipManager._current._genericToolTip._toolTipDescription.text = "Vitality influences the general health of a player, increasing maximum Health and Stamina, causing drinks and food to recharge greater amounts of Well. Drinks and food last longer, and become empty at a slower rate."; break;
         }
     }
 
     public void Disable_Tooltip()
     {
-        Tool_Tips._toolTips._toolTipTitle.text = "";
-        Tool_Tips._toolTips._toolTipDescriptor.text = "";
+        ToolTipManager._current._genericToolTip._toolTipName.text = "";
+        ToolTipManager._current._genericToolTip._toolTipDescription.text = "";
     }
 }

@@ -17,6 +17,9 @@ public class CharacterFile
 
 	public int _currency;
 
+	/// What character creation chose (race, class, level, body, colours, attributes).
+	public CharacterProfile _saveData;
+
 	public PlayerAppearance_Profile _appearanceProfile;
 
 	public PlayerStats_Profile _statsProfile;

@@ -55,6 +55,14 @@ public class CharacterSelectManager : MonoBehaviour
 
     public bool _deleteCharacterPrompt;
 
+    [Header("Character Files")]
+    public bool _newCharacter;
+    public int _characterIndex;
+    public int currentProfileIndex;
+    /// Main menu screen to show (MainMenuCondition index), applied by Change_VisualizeCorPose.
+    public int currentIndex;
+    [SerializeField] public Color _pressedButtonColor_ON = new Color32(115, 46, 157, 255);
+
     // Character Components
     [Header("Character Display")]
     [SerializeField] public GameObject _initSelectEffectObject;
@@ -160,7 +168,7 @@ public class CharacterSelectManager : MonoBehaviour
         }
 
         // Set Enter Game Button
-        if(Network_GameManager._current._multiplayerRole == MultiplayerRoles.HostServer)
+        if(AtlyssNetworkManager._current._multiplayerRole == MultiplayerRoles.HostServer)
         {
             _enterGameButton.GetComponentInChildren<Text>().text = "Host Server";
             _returnButton.GetComponentInChildren<Text>().text = "Stop Server";
@@ -172,7 +180,7 @@ public class CharacterSelectManager : MonoBehaviour
         {
 
             // Set Return Button Text
-            if(KeyManager._current._staticInput._performAction1 == true)
+            if(Input.GetKey(InputControlManager.current._attack))
             {
                 _returnButton.GetComponentInChildren<Text>().text = "Escape To Menu";
             }
@@ -198,11 +206,11 @@ public class CharacterSelectManager : MonoBehaviour
     {
         foreach(CharacterSelectListDataEntry _entry in _characterSelectEntries)
         {
-            _entry._characterSelectButton.interactable = true;
+            _entry._characterFileSelectButton.interactable = true;
 
             // Check if selected character file option is invalid
-            if(_cachedSteamLobby == true && Network_GameManager._current._networkDisplayName != _entry._characterFileKey._FirstName)
-            _entry._characterSelectButton.interactable = false;
+            if(_cachedSteamLobby == true && AtlyssNetworkManager._current._networkDisplayName != _entry._characterFileData._nickName)
+            _entry._characterFileSelectButton.interactable = false;
         }
     }
 
@@ -223,7 +231,7 @@ public class CharacterSelectManager : MonoBehaviour
         if(isTrue == true)
         {
             // Send a Notify
-            ChatManager._current.Handle_NewMessage("Prompting Type To Confirm Deletion", NetworkClient.localPlayer.gameObject.name, ChatManager.MessageTypes.Server);
+            ChatBehaviour._current?.Init_GameLogicMessage("Prompting Type To Confirm Deletion");
         }
     }
 
@@ -235,10 +243,10 @@ public class CharacterSelectManager : MonoBehaviour
     {
         StartCoroutine(_mainMenuManager.Connect_TelepathyServer());
 
-        Network_GameManager._current._deleteCharacterSelect = true;
+        AtlyssNetworkManager._current._deleteCharacterSelect = true;
 
         // Send a Notify
-        ChatManager._current.Handle_NewMessage("Deleting Character...", NetworkClient.localPlayer.gameObject.name, ChatManager.MessageTypes.Server);
+        ChatBehaviour._current?.Init_GameLogicMessage("Deleting Character...");
     }
 
     /// <summary>
@@ -256,12 +264,12 @@ public class CharacterSelectManager : MonoBehaviour
             CharacterSelectListDataEntry _selectEntry = _newSelect.GetComponent<CharacterSelectListDataEntry>();
 
             // Refresh Name Text
-            _selectEntry.Refresh_CharacterName(_characterFiles[index]._FirstName + " " +  _characterFiles[index]._LastName); // Character Name
+            _selectEntry.Refresh_CharacterName(_characterFiles[index]._nickName); // Character Name
             _selectEntry.Refresh_CharacterLevel(_characterFiles[index]); // Character Level
             _selectEntry.Refresh_CharacterAdditionalData(_characterFiles[index]); // Character Map / Race / Creation Date
 
             // Append Player File to Loader
-            _selectEntry._characterFileKey = _characterFiles[index];
+            _selectEntry._characterFileData = _characterFiles[index];
 
             // Set Parent Menu to communicate
             _selectEntry._characterSelectManager = this;
@@ -326,7 +334,7 @@ public class CharacterSelectManager : MonoBehaviour
         _isSendingCharacterFile = true;
 
         // Connect to server host if this instance is not the host...
-        if(Network_GameManager._current._multiplayerRole != MultiplayerRoles.HostServer)
+        if(AtlyssNetworkManager._current._multiplayerRole != MultiplayerRoles.HostServer)
         {
             // Not the base host...
             SteamLobby.EnterLobby(SteamLobby._current._hostAddress);
@@ -334,7 +342,7 @@ public class CharacterSelectManager : MonoBehaviour
             yield return new WaitForSeconds(6);
 
             // Send a Notify
-            ChatManager._current.Handle_NewMessage("Connecting to host...", NetworkClient.localPlayer.gameObject.name, ChatManager.MessageTypes.Server);
+            ChatBehaviour._current?.Init_GameLogicMessage("Connecting to host...");
         }
         else
         {
@@ -359,8 +367,8 @@ public class CharacterSelectManager : MonoBehaviour
         // display name is taken to mean the character was not found.
         yield return new WaitForSeconds(8);
 
-        if(Network_GameManager._current.gameObject.name != Network_GameManager._current._cachedDisplayName)
-            ChatManager._current.Handle_NewMessage("Character Not Found.", Network_GameManager._current.gameObject.name, ChatManager.MessageTypes.Server);
+        if(AtlyssNetworkManager._current.gameObject.name != AtlyssNetworkManager._current._cachedDisplayName)
+            ChatBehaviour._current?.Init_GameLogicMessage("Character Not Found.");
     }
 
 
@@ -377,12 +385,12 @@ public class CharacterSelectManager : MonoBehaviour
         CharacterSelectListDataEntry _selectEntry = _newSelect.GetComponent<CharacterSelectListDataEntry>();
 
         // Refresh Name Text
-        _selectEntry.Refresh_CharacterName(_characterFile._FirstName + " " +  _characterFile._LastName); // Character Name
+        _selectEntry.Refresh_CharacterName(_characterFile._nickName); // Character Name
         _selectEntry.Refresh_CharacterLevel(_characterFile); // Character Level
         _selectEntry.Refresh_CharacterAdditionalData(_characterFile); // Character Map / Race / Creation Date
 
         // Append Player File to Loader
-        _selectEntry._characterFileKey = _characterFile;
+        _selectEntry._characterFileData = _characterFile;
 
         // Add to Selection Entries
         _characterSelectEntries.Add(_selectEntry);
@@ -390,4 +398,26 @@ public class CharacterSelectManager : MonoBehaviour
         return _selectEntry;
     }
 
+    /// Selects the character in the given slot (loading its file), or with _clearSlot empties that
+    /// slot and lists the remaining characters again.
+    public void Set_Character(int _index, bool _clearSlot)
+    {
+        _characterIndex = _index;
+        ProfileDataManager _pdm = ProfileDataManager._current;
+        if (_clearSlot)
+        {
+            _pdm._characterFiles[_index] = null;
+            _pdm.Refresh_CharacterSelectList();
+        }
+        else
+            _pdm.Load_ProfileData(_index);
+    }
+
+    /// Shows the main menu screen currentIndex names and puts the camera back on the character.
+    public void Change_VisualizeCorPose()
+    {
+        _mainMenuManager.Set_MenuCondition(currentIndex);
+        _loadCameraEffect = false;
+        Reset_CameraRotation();
+    }
 }

@@ -93,6 +93,10 @@ public class ChatBehaviour : NetworkBehaviour
 	[SerializeField]
 	public InputField _chatInput;
 
+	// The skill picked in the skills menu for a preview in the chat box; the menu's cancel clears it.
+	public ScriptableSkill _selectedSkill;
+	public void Set_Preview(ScriptableSkill _skill) { _selectedSkill = _skill; }
+
 	[SerializeField]
 	public TextMeshProUGUI _chatText;
 
@@ -187,7 +191,7 @@ public class ChatBehaviour : NetworkBehaviour
 	/// </summary>
 	public void OnClick_ChannelOne()
 	{
-		if (_player._isInParty)
+		if (_player._partyObject != null)
 		{
 			_chatBubble.SetActive(value: true);
 			Cmd_SetChatChannel(ChatChannel.CHANNEL_ONE);
@@ -196,7 +200,7 @@ public class ChatBehaviour : NetworkBehaviour
 
 	public void OnClick_ChannelTwo()
 	{
-		if (_player._isInParty)
+		if (_player._partyObject != null)
 		{
 			_chatBubble.SetActive(value: true);
 			Cmd_SetChatChannel(ChatChannel.CHANNEL_TWO);
@@ -477,6 +481,33 @@ public class ChatBehaviour : NetworkBehaviour
 		aSrc.PlayOneShot(_msgSfx);
 	}
 
+	/// <summary>
+	/// A short notice for the local player (such as a refused action), shown as a trigger message.
+	/// </summary>
+	[ClientCallback]
+	public void Event_ClientNotification(string _message)
+	{
+		Local_RecieveTriggerMessage(_message);
+	}
+
+	/// <summary>
+	/// Writes a quest note into the game logic feed: the title, the quest tag with its progress
+	/// when there is a goal, and the requirement report.
+	/// </summary>
+	public void Send_QuestNoteToClient(string _questTag, int _progress, int _maxProgress, string _title, string _report)
+	{
+		string _note = string.IsNullOrEmpty(_title) ? "" : $"<color=yellow>{_title}</color>";
+		if (!string.IsNullOrEmpty(_questTag))
+		{
+			_note += _maxProgress > 0 ? $" [{_questTag} {_progress}/{_maxProgress}]" : $" [{_questTag}]";
+		}
+		if (!string.IsNullOrEmpty(_report))
+		{
+			_note += " " + _report;
+		}
+		Init_GameLogicMessage(_note.Trim());
+	}
+
 	public void Init_GameLogicMessage(string _message)
 	{
 		if (_gameLogicMessages.Count > _maxGameLogicLines)
@@ -497,6 +528,12 @@ public class ChatBehaviour : NetworkBehaviour
 	[Command]
 	public void Cmd_SendChatMessage(string _message, ChatChannel _chatChannel)
 	{
+		// A peer the host muted is told so and its message goes nowhere.
+		if (BanManager._current != null && BanManager._current.Is_Muted(_player._steamID))
+		{
+			Target_RecieveMessage("You are muted on this server.");
+			return;
+		}
 		// Slash commands go to emotes and are never broadcast as chat.
 		if (_message.StartsWith("/"))
 		{
@@ -507,7 +544,7 @@ public class ChatBehaviour : NetworkBehaviour
 		// Other text is split on '/', and each piece becomes its own chat line.
 		foreach (string text in _message.Split(array))
 		{
-			Rpc_RecieveChatMessage($"[{_chatChannel}] {_player._pStats._charDisplayName}: {Escape_RichText(text)}", _isEmoteMessage: false, _chatChannel);
+			Rpc_RecieveChatMessage($"[{_chatChannel}] {_player._nickname}: {Escape_RichText(text)}", _isEmoteMessage: false, _chatChannel);
 		}
 	}
 
@@ -571,7 +608,7 @@ public class ChatBehaviour : NetworkBehaviour
 			// The emote sound comes from _setEmoteIndex, which must be inside the audio list.
 			_pVoiceASrc.PlayOneShot(_scriptableEmoteList._emoteAudio[_setEmoteIndex]);
 			// Lines go to the local player's chat via _current, whoever sent them.
-			_current.New_ChatMessage($"{_chatChannel} *{_player._pStats._charDisplayName} {message}");
+			_current.New_ChatMessage($"{_chatChannel} *{_player._nickname} {message}");
 		}
 		else
 		{

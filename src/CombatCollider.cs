@@ -195,6 +195,13 @@ public class CombatCollider : MonoBehaviour
         }
     }
 
+    /// <summary>Takes the attacker's stats from the given creep or player instead of the parent object (hitboxes of objects without stats).</summary>
+    public void SetEntityBaseStats(Creep _creep, Player _player)
+    {
+        _isParentCreep = _creep;
+        _isParentPlayer = _player != null ? _player._pStats : null;
+    }
+
     public void Reset_CritChanceParams()
     {
         _setPhysCritChance = 0;

@@ -31,6 +31,10 @@ public class ConditionData
 	public Vector3 _particleToXYZ;
 	public int _rank;
 
+	[Header("HUD Display")]
+	public int _divisibilityValue;          // the HUD counts the duration in steps of 1 / this (1 when 0)
+	public bool _animateAppearance = true;  // the HUD icon scales in when it appears
+
 	public ConditionData() { }
 
 	public ConditionData(string _tag, DamageStructCondition _conditionParams, float _duration, ScriptableCondition _scriptableCondition, TargetType _targetType,

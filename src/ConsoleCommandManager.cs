@@ -17,15 +17,15 @@ public class ConsoleCommandManager : MonoBehaviour
     }
 
     public void Update() {
-        if (_hostConsole?._consoleField.isFocused ?? false) {
-            if (_hostConsole?._consoleField.text != null && _hostConsole?._consoleField.text != string.Empty) {
+        if (_hostConsole?._consoleInputField.isFocused ?? false) {
+            if (_hostConsole?._consoleInputField.text != null && _hostConsole?._consoleInputField.text != string.Empty) {
                 _hostConsole._acceptCountdown = 3;
                 _hostConsole._consoleOuput.interactable = false;
                 if (Input.GetKeyDown(KeyCode.Return)) {
-                    _hostConsole.Init_HostConsoleInput(_hostConsole._consoleField.text);
+                    _hostConsole.Init_HostConsoleInput(_hostConsole._consoleInputField.text);
 
                     // Clear the console.
-                    _hostConsole._consoleField.text = "";
+                    _hostConsole._consoleInputField.text = "";
                 }
             } else {
                 _hostConsole._consoleOuput.interactable = true;
@@ -54,36 +54,36 @@ public class ConsoleCommandManager : MonoBehaviour
                 _hostConsole._availableCommands[_pair.Key]._consoleOutput == "")) {
 
                 if (!_overload.Any(p => p.Key == _pair.Key && p.Value == -1)) {
-                    _hostConsole.Init_ConsoleMessage(_hostConsole._availableCommands[_pair.Key]._consoleOutput.Replace(">", " >"));
+                    _hostConsole.New_LogMessage(_hostConsole._availableCommands[_pair.Key]._consoleOutput.Replace(">", " >"));
                     _overload[_pair.Key] = -1;
                 }
             }
         }
 
-        if (StatusManager._current != null) {
-            StatusManager._current.sending_PlayerInventory = true;
-            StatusManager._current.Init_PlayerHostConsoleScrollBar();
-            StatusManager._current.sending_PlayerInventory = false;
+        if (_hostConsole != null) {
+            _hostConsole.sending_PlayerInventory = true;
+            _hostConsole.ScrollToBottom();
+            _hostConsole.sending_PlayerInventory = false;
         }
 
         #endregion
     }
 
     public void Init_ClearBanList() {
-        if (AtlyssNetworkManager._current._serverBanList.Count <= 0) {
-            _hostConsole.Init_ConsoleMessage("Ban List is already empty! Can not clear it further!");
+        if (AtlyssNetworkManager._current._bannedClientList.Count <= 0) {
+            _hostConsole.New_LogMessage("Ban List is already empty! Can not clear it further!");
             return;
         }
 
-        AtlyssNetworkManager._current._serverBanList.Clear();
+        AtlyssNetworkManager._current._bannedClientList.Clear();
 
-        if (StatusManager._current != null) {
-            StatusManager._current.sending_PlayerInventory = true;
-            StatusManager._current.Init_PlayerHostConsoleScrollBar();
-            StatusManager._current.sending_PlayerInventory = false;
+        if (_hostConsole != null) {
+            _hostConsole.sending_PlayerInventory = true;
+            _hostConsole.ScrollToBottom();
+            _hostConsole.sending_PlayerInventory = false;
         }
 
-        _hostConsole.Init_ConsoleMessage("Ban List has been cleared! Anyone can join now.");
+        _hostConsole.New_LogMessage("Ban List has been cleared! Anyone can join now.");
     }
 
     public void Init_BanClient(int _peerEntryIndex, int _conID) {
@@ -99,13 +99,13 @@ public class ConsoleCommandManager : MonoBehaviour
     public IEnumerator ShutDown_Countdown(int _timer) {
         _isEmittingShutdown = true;
 
-        _hostConsole.Init_ConsoleMessage("Global server shutdown initiated... Commencing shutdown sequence in " + _timer + " seconds.");
+        _hostConsole.New_LogMessage("Global server shutdown initiated... Commencing shutdown sequence in " + _timer + " seconds.");
         AtlyssNetworkManager._current._noMoreClients = true;
         AtlyssNetworkManager._current._noMorePeers = true;
 
         yield return new WaitForSeconds(_timer);
 
-        _hostConsole.Init_ConsoleMessage("Global server shutdown commencing... Removing _Session_Controller, for we do not need it anymore!");
+        _hostConsole.New_LogMessage("Global server shutdown commencing... Removing _Session_Controller, for we do not need it anymore!");
         GameObject _controlsHolder = GameObject.Find("---RuntimeSceneControls---");
         _controlsHolder.GetComponent<GroupInfoNetManager>().Network_activeGroupSessionDataRefs.sessionData.Clear();
         _controlsHolder.GetComponent<GroupInfoNetManager>().Network_activeGroupSessionNames.sessionNameData.Clear();
@@ -117,7 +117,7 @@ public class ConsoleCommandManager : MonoBehaviour
 
         yield return new WaitForSeconds(1);
 
-        _hostConsole.Init_ConsoleMessage("Global server shutdown commencing... Ejecting players.");
+        _hostConsole.New_LogMessage("Global server shutdown commencing... Ejecting players.");
         if (NetworkServer.connections.Count() > 0) {
             foreach (var item in NetworkServer.connections) {
                 AtlyssNetworkManager._current.Server_DisconnectPeer(item.Key);
@@ -126,7 +126,7 @@ public class ConsoleCommandManager : MonoBehaviour
 
         yield return new WaitForSeconds(.2f);
 
-        _hostConsole.Init_ConsoleMessage("Global server shutdown commencing... Shutting down.");
+        _hostConsole.New_LogMessage("Global server shutdown commencing... Shutting down.");
         Application.Quit(0);
     }
     #endregion

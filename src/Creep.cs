@@ -154,7 +154,7 @@ public partial class Creep : NetworkBehaviour
         if (_statusEntity == null)
         {
             _statusEntity = GetComponent<StatusEntity>();
-            _statusEntity._statusType = StatusType.Creep;
+            _statusEntity._isCreep = this;
         }
     }
 
@@ -215,8 +215,8 @@ public partial class Creep : NetworkBehaviour
         }
 
         _creepDisplayName = _scriptCreep.name;
-        _statStruct = _scriptCreep._creepStats;
-        _creepDamageType = _scriptCreep._damageType;
+        _statStruct = _scriptCreep._creepStatStruct;
+        _creepDamageType = _scriptCreep._creepDamageType;
 
         gameObject.layer = LayerMask.NameToLayer("Creep");
 
@@ -225,9 +225,9 @@ public partial class Creep : NetworkBehaviour
         GetComponentInChildren<HitComponent>()._hitComponentParentTag = HitComponentParentTag.Creep;
         _creepAnim.SetBool("Respawn", true);
 
-        if (_scriptCreep.i_model != null)
+        if (_scriptCreep._generalCreepVisual.i_model != null)
         {
-            _meshRends = _scriptCreep.i_model.GetComponentsInChildren<SkinnedMeshRenderer>();
+            _meshRends = _scriptCreep._generalCreepVisual.i_model.GetComponentsInChildren<SkinnedMeshRenderer>();
             // The glow material must sit in material slot 1 of the first renderer; models with
             // fewer materials throw here.
             _glowMaterial = _meshRends[0].materials[1];
@@ -255,10 +255,10 @@ public partial class Creep : NetworkBehaviour
         // 10 and rarely 11. Spreading the periods keeps creeps from all re-pathing on the same
         // frame.
         _pathFindCtrl._navigatorFramePeriod = (int)Random.Range(9f, 11f);
-        _pathFindCtrl._velocity = _scriptCreep._velocity;
+        _pathFindCtrl._velocity = _scriptCreep._pathfindParams._velocity;
         // Acceleration is a third of max velocity and deceleration 1.5 times that. For example, a
         // max velocity of 6 gives acceleration 2 and deceleration 3.
-        _pathFindCtrl._acceleration = (_scriptCreep._maxVelocity / 3);
+        _pathFindCtrl._acceleration = (_scriptCreep._pathfindParams._maxVelocity / 3);
         _pathFindCtrl._deceleration = (_pathFindCtrl._acceleration * 1.5f);
 
         _pathFindCtrl._moveState = MoveState.Idle;
@@ -267,7 +267,7 @@ public partial class Creep : NetworkBehaviour
 
     public void Spawn_CreepObject()
     {
-        Instantiate(_scriptCreep.i_model, gameObject.transform);
+        Instantiate(_scriptCreep._generalCreepVisual.i_model, gameObject.transform);
         _creepPushCollider.enabled = true;
 
         if (PlayerPrefs.GetInt("CreepVision") == 0)
@@ -554,7 +554,7 @@ public partial class Creep : NetworkBehaviour
         // status.
         _glowMaterialIndexes.Clear();
 
-        _creepTagPos.position = _playerTagged._tag.transform.position;
+        _creepTagPos.position = _playerTagged.transform.position;
 
         StartCoroutine(_playerTagged.PlayerThreatReset());
 
@@ -614,6 +614,7 @@ public partial class Creep : NetworkBehaviour
         _statusEntity.isJumpingHeight = false;
 
         _rendModify.DestroyTransitionClone();
+        if (_creepBehavior != null) _creepBehavior.Reset_Behavior();
     }
 
     public void BaseCreep_OnSpawn()
@@ -622,7 +623,7 @@ public partial class Creep : NetworkBehaviour
         // below, the synced stats are left as they are.
         if (_creepLevel > 0)
         {
-            this._statStruct._atk = _scriptCreep._creepStats._atk * _creepLevel;
+            this._statStruct._atk = _scriptCreep._creepStatStruct._atk * _creepLevel;
         }
 
 
@@ -645,7 +646,7 @@ public partial class Creep : NetworkBehaviour
 
         if (_wanderBehavior != null)
         {
-            _wanderBehavior._maxWanderRange = _scriptCreep._wanderRadius;
+            _wanderBehavior._wanderingRadius = _scriptCreep._pathfindParams._wanderRadius;
         }
 
         EventActions.Invoke_CreepSpawn(_creepNameID);
@@ -691,7 +692,7 @@ public partial class Creep : NetworkBehaviour
         if (PlayerPrefs.GetInt("AuraModules") == 0)
         {
             ParticleSystem.MainModule _spawnMain = _spawnInEffect.main;
-            _spawnMain.startColor = GetColorGivenIndex((int)_scriptCreep._combatElement);
+            _spawnMain.startColor = _scriptCreep._combatElement._elementColor;
             _spawnInEffect.Play();
         }
 
@@ -719,6 +720,7 @@ public partial class Creep : NetworkBehaviour
     [ServerCallback]
     public void Server_BaseCreep_OnHurt()
     {
+        if (_creepBehavior != null) _creepBehavior.Behavior_OnHurt();
         Rpc_PlayCreepHurtEffect();
     }
 
@@ -733,9 +735,9 @@ public partial class Creep : NetworkBehaviour
     {
         _aggroIconAnim.gameObject.SetActive(false);
 
-        if (_scriptCreep._lootTable.Count > 0)
+        if (_scriptCreep._itemDrops.Length > 0)
         {
-            _itemDropEntity.Server_DropLoots();
+            _itemDropEntity.Interactable_DropItems();
         }
 
         EventActions.Invoke_CreepDeath(_creepNameID);
@@ -752,8 +754,8 @@ public partial class Creep : NetworkBehaviour
             return;
         }
 
-        _parentCreepSpawner._aliveCreeps.Remove(this);
-        if (!_parentCreepSpawner._neverRespawn)
+        _parentCreepSpawner._spawnedCreeps.Remove(this);
+        if (!_parentCreepSpawner._preventRespawning)
         {
             _parentCreepSpawner._deadCreeps.Add(this);
         }
@@ -771,7 +773,7 @@ public partial class Creep : NetworkBehaviour
                 bool _isGibbed = _statusEntity._decayEntity._isGibbed;
                 // Volume falls 0.02 per client connection from 0.5 and is clamped at 0. At 10
                 // connections it is 0.3, and from 25 on it is silent.
-                SoundFXRef.ins.PlayOneShotSoundFXAtPoint(_scriptCreep._deathSound, transform.position, Mathf.Clamp(.5f - (0.02f * ref_ManagerNetwork.clientConnection.Count), 0, Mathf.Infinity));
+                AudioSource.PlayClipAtPoint(_scriptCreep._generalCreepAudio._deathSound, transform.position, Mathf.Clamp(.5f - (0.02f * NetworkServer.connections.Count), 0, Mathf.Infinity));
 
                 _creepPushCollider.gameObject.SetActive(false);
 
@@ -822,14 +824,14 @@ public partial class Creep : NetworkBehaviour
     public void Update_CreepObject()
     {
         // Hidden creeps keep their scale unless their spawner never respawns them.
-        if (_meshRends[0].enabled == false && !_parentCreepSpawner._neverRespawn)
+        if (_meshRends[0].enabled == false && !_parentCreepSpawner._preventRespawning)
         {
             return;
         }
 
         // Eases the scale toward the data's scale at a rate of 10 per second, roughly frame-rate
         // independent.
-        transform.localScale = Vector3.Lerp(transform.localScale, _scriptCreep._creepScale, 10f * Time.deltaTime);
+        transform.localScale = Vector3.Lerp(transform.localScale, _scriptCreep._generalCreepVisual._creepScale, 10f * Time.deltaTime);
     }
 
     [ClientRpc]

@@ -189,7 +189,7 @@ public partial class CreepArena : NetworkBehaviour
         // carry them; the end of the session reattaches them.
         for (int i = 0; i < _arenaJoinTeleports.Length; i++)
         {
-            _arenaJoinTeleports[i]._pointTransform.parent = null;
+            _arenaJoinTeleports[i]._teleportPoint.parent = null;
         }
 
         // OnTriggerStay stops starting sessions once this is true.
@@ -289,8 +289,8 @@ public partial class CreepArena : NetworkBehaviour
         //Set all arena teleports to initial transform heirarchy.
         for (int i = 0; i < _arenaJoinTeleports.Length; i++)
         {
-            _arenaJoinTeleports[i]._pointTransform.parent = _arenaJoinTeleports[i]._pointTransformDefParent;
-            _arenaJoinTeleports[i]._pointTransform.localPosition = Vector3.zero;
+            _arenaJoinTeleports[i]._teleportPoint.parent = _arenaJoinTeleports[i]._pointTransformDefParent;
+            _arenaJoinTeleports[i]._teleportPoint.localPosition = Vector3.zero;
         }
 
         //Conclusive arena solution.

@@ -57,7 +57,7 @@ public partial class CreepAwareness : MonoBehaviour
 
     public void Handle_InterestCondition()
     {
-        if (_baseCreep._currentCreepBehaviorState != CreepBehavior.CreepBehaviorState.engage)
+        if (_baseCreep._creepBehavior._currentCreepBehaviorState != CreepBehavior.CreepBehaviorState.engage)
         {
             // Outside combat, interest builds for two seconds; the awareness sphere then moves to
             // the point of interest.
@@ -71,7 +71,7 @@ public partial class CreepAwareness : MonoBehaviour
 
                 // While responding, the timer resets, so the sphere is moved again every two
                 // seconds instead of every frame.
-                if (_baseCreep._currentCreepBehaviorState == CreepBehavior.CreepBehaviorState.respond)
+                if (_baseCreep._creepBehavior._currentCreepBehaviorState == CreepBehavior.CreepBehaviorState.respond)
                 {
                     _generalInterestBuffer = 0.0f;
                 }
@@ -87,7 +87,7 @@ public partial class CreepAwareness : MonoBehaviour
         {
             Player _p = other.GetComponent<Player>();
 
-            if (_p._currentPlayerState == Player.PlayerState.dead) return;
+            if (_p._currentPlayerCondition == PlayerCondition.Dead) return;
 
             Init_Interest_OnPlayer(_p);
         }

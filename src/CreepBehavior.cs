@@ -1,8 +1,16 @@
 using Mirror;
 using UnityEngine;
 
+/// <summary>How a creep's behaviour responds to players it detects.</summary>
+public enum CreepReaction { Neutral, Defensive, Aggressive }
+
 public abstract class CreepBehavior : MonoBehaviour
 {
+    /// <summary>Idle, drawn to a point of interest, fighting a target, or dead.</summary>
+    public enum CreepBehaviorState { idle, respond, engage, dead }
+
+    public CreepBehaviorState _currentCreepBehaviorState;
+    public CreepReaction _reaction = CreepReaction.Aggressive;
     [HideInInspector] public Creep _baseCreep;
     [HideInInspector] public StatusEntity _statusEntity;
     [HideInInspector] public ScriptableCreep _scriptCreep;
@@ -70,10 +78,11 @@ public abstract class CreepBehavior : MonoBehaviour
     //TIMED BEHAVIOR STATE STUFF
     /// </summary>
 
-    public abstract void Behavior_OnHurt();
-    public abstract void Behavior_OnFixedUpdate();
-    public abstract void Behavior_OnUpdate();
-    public abstract void Reset_Behavior();
+    // Hooks the creep kinds override (and may chain to with base.X()); the base does nothing.
+    public virtual void Behavior_OnHurt() { }
+    public virtual void Behavior_OnFixedUpdate() { }
+    public virtual void Behavior_OnUpdate() { }
+    public virtual void Reset_Behavior() { }
 
     #region Non Abstract Behavior Functions
 

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Mirror;
 
 /// <summary>
 /// Mekboar creep. Charge ability.
@@ -32,7 +33,7 @@ public class CreepBehavior_Mekboar : CreepBehavior
     public override void Behavior_OnHurt()
     {
         // Velocity is cleared before the base hurt logic, so a hit stops any charge momentum.
-        _rb.velocity = Vector3.zero;
+        _baseCreep._creepRB.velocity = Vector3.zero;
 
         base.Behavior_OnHurt();
     }
@@ -51,19 +52,19 @@ public class CreepBehavior_Mekboar : CreepBehavior
 
     public override void Behavior_OnUpdate()
     {
-        if (_isDead) return;
+        if (_baseCreep._isDead) return;
 
-        switch (_myEntity._entityState)
+        switch (_currentCreepBehaviorState)
         {
-            case EntityState.ATTACK:
+            case CreepBehaviorState.engage:
                 // While charging, the destination and the dash command are sent again every frame,
                 // and the cooldown stays full until the charge stops.
                 if (_isChargeAttacking)
                 {
-                    _agent.isStopped = false;
-                    _agent.SetDestination(_myAggroTarget.transform.position);
+                    _baseCreep._pathFindCtrl._disablePathing = false;
+                    _baseCreep._pathFindCtrl._target = _baseCreep._aggroedNetObj.transform;
 
-                    CmdForceDash_ChargeAttack(_myAggroTarget);
+                    CmdForceDash_ChargeAttack(_baseCreep._aggroedNetObj);
                     _currentChargeCooldown = _chargeCooldown;
                 }
                 break;
@@ -72,7 +73,7 @@ public class CreepBehavior_Mekboar : CreepBehavior
 
     public override void Behavior_OnFixedUpdate()
     {
-        if (_isDead) return;
+        if (_baseCreep._isDead) return;
 
         // The cooldown counts down in physics time and may end slightly below zero.
         if (_currentChargeCooldown > 0)
@@ -92,15 +93,26 @@ public class CreepBehavior_Mekboar : CreepBehavior
     {
         // The boar stops completely during the rev-up, then the charge flag starts the chase in
         // Behavior_OnUpdate.
-        _agent.velocity = Vector3.zero;
-        _agent.isStopped = true;
+        _baseCreep._creepRB.velocity = Vector3.zero;
+        _baseCreep._pathFindCtrl._disablePathing = true;
 
-        _animator.SetTrigger("Charge_revUp");
+        _baseCreep._creepAnim.SetTrigger("Charge_revUp");
 
         yield return new WaitForSeconds(_chargeRevUpTime);
         _chargeDustEffect.Play();
 
         _isChargeAttacking = true;
+    }
+
+    /// <summary>
+    /// Drives the charge: the pathfinder follows the target with the dash speed (_distanceToDash)
+    /// added on top of its own, until the charge flag is cleared.
+    /// </summary>
+    public void CmdForceDash_ChargeAttack(NetworkIdentity _target)
+    {
+        if (_target == null) return;
+        _baseCreep._pathFindCtrl._target = _target.transform;
+        _baseCreep._pathFindCtrl.VelocityDash_Forward(_distanceToDash);
     }
 
     public void Play_DustEffect()

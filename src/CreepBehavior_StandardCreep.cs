@@ -27,6 +27,9 @@ public class CreepBehavior_StandardCreep : CreepBehavior
     [SerializeField][Range(0, 1)] public float _chanceToDistanceAttack;
     [SerializeField] public float _distanceAttackTimeBeforeFreeze;
     public bool _initDistanceAttack;
+    [Tooltip("Attack animation playing now, and the distance attack it must still be for the shot to go off.")]
+    public string _distanceHelperString;
+    public string _chosenDistanceAttackString;
     public float _distanceAttackChanceBuffer;
     [Header("Projectiles")]
     [SerializeField] public Transform _projectileAimer;
@@ -68,33 +71,39 @@ public class CreepBehavior_StandardCreep : CreepBehavior
         {
             // The mesh is snapped to the root rotation first, so the tween starts from the body's
             // facing and not from a leftover angle.
-            _meshTransform.rotation = transform.rotation;
-            LeanTween.rotateLocal(_meshTransform.gameObject, transform.forward, _freezeRotationTimer).setEaseLinear().setOnComplete(() => {
-                if(_combatScript._currentState != CreepStates.Staggered && _combatScript._currentState != CreepStates.Dead)
+            _baseCreep._creepObject.transform.rotation = transform.rotation;
+            LeanTween.rotateLocal(_baseCreep._creepObject.transform.gameObject, transform.forward, _freezeRotationTimer).setEaseLinear().setOnComplete(() => {
+                if(_baseCreep._combatScript._currentState != CreepStates.Staggered && _baseCreep._combatScript._currentState != CreepStates.Dead)
                 {
-                    _combatScript._currentState = CreepStates.Idle;
-                    _combatScript._currentCreepPosState = CreepPosStates.IdlePosition;
+                    _baseCreep._combatScript._currentState = CreepStates.Idle;
+                    _baseCreep._combatScript._currentCreepPosState = CreepPosStates.IdlePosition;
                 }
             });
         }
 
         if(_stopMovementWhileAttacking)
         {
-            _navAgent.speed = 0;
+            _baseCreep._pathFindCtrl._navigator._maxVelocity = 0;
             // Turning off position updates as well as zeroing speed and velocity stops the agent
             // from sliding on momentum while the swing plays.
-            _navAgent.updatePosition = false;
-            _navAgent.velocity = Vector3.zero;
+            _baseCreep._pathFindCtrl._moveBreak = true;
+            _baseCreep._creepRB.velocity = Vector3.zero;
             LeanTween.delayedCall(gameObject, _freezeMovementTimer, () => {
-                if(_combatScript._currentState != CreepStates.Staggered && _combatScript._currentState != CreepStates.Dead)
+                if(_baseCreep._combatScript._currentState != CreepStates.Staggered && _baseCreep._combatScript._currentState != CreepStates.Dead)
                 {
                     // Speed comes back as the jog speed, not any speed the agent had before the
                     // freeze.
-                    _navAgent.speed = _jogSpeed;
-                    _navAgent.updatePosition = true;
+                    _baseCreep._pathFindCtrl._navigator._maxVelocity = _baseCreep._pathFindCtrl._velocity;
+                    _baseCreep._pathFindCtrl._moveBreak = false;
                 }
             });
         }
+    }
+
+    /// <summary>Cancels a shot's attack animation: the creep crossfades back to idle.</summary>
+    public void Reset_AttackAnim()
+    {
+        _baseCreep.Server_CrossFadeAnim("Idle", 0.15f, 0);
     }
 
     public override void Behavior_OnHurt()
@@ -130,13 +139,13 @@ public class CreepBehavior_StandardCreep : CreepBehavior
         _initDistanceAttack = true;
         
         LeanTween.delayedCall(0.25f, () => {
-            if(_distanceHelperString == _chosenDistanceAttackString && _combatTarget != null)
+            if(_distanceHelperString == _chosenDistanceAttackString && _baseCreep._combatScript._combatTarget != null)
             {
                 // The target point is flattened to the weapon's height, so the ray runs level and
                 // does not hit the ground in front of a lower or higher target.
-                Vector3 targetPositionHeight = new Vector3(_combatTarget.transform.position.x, _combatScript._creepWeapon.transform.position.y, _combatTarget.transform.position.z);
-                Vector3 directionTowardsTarget = (targetPositionHeight - _combatScript._creepWeapon.transform.position).normalized;
-                Ray rayDirection = new Ray(_combatScript._creepWeapon.transform.position, directionTowardsTarget);
+                Vector3 targetPositionHeight = new Vector3(_baseCreep._combatScript._combatTarget.transform.position.x, _baseCreep._combatScript._creepWeapon.transform.position.y, _baseCreep._combatScript._combatTarget.transform.position.z);
+                Vector3 directionTowardsTarget = (targetPositionHeight - _baseCreep._combatScript._creepWeapon.transform.position).normalized;
+                Ray rayDirection = new Ray(_baseCreep._combatScript._creepWeapon.transform.position, directionTowardsTarget);
                 RaycastHit hit;
                 // With no raycast hit the shot is dropped. The ray has no layer mask, so the first
                 // collider in line, whatever it is, decides the aim point.
@@ -145,10 +154,10 @@ public class CreepBehavior_StandardCreep : CreepBehavior
                     _projectileAimer.position = hit.point;
                     // The aimer is then lifted to the target's own height, so this projectile can
                     // still travel up or down toward it.
-                    _projectileAimer.position = new Vector3(_projectileAimer.position.x, _combatScript._combatTarget.transform.position.y, _projectileAimer.position.z);
+                    _projectileAimer.position = new Vector3(_projectileAimer.position.x, _baseCreep._combatScript._combatTarget.transform.position.y, _projectileAimer.position.z);
 
                     LeanTween.delayedCall(0.25f, () => {
-                        if(_distanceHelperString == _chosenDistanceAttackString && _combatTarget != null)
+                        if(_distanceHelperString == _chosenDistanceAttackString && _baseCreep._combatScript._combatTarget != null)
                         {
                             if(_distanceHelperString == _chosenDistanceAttackString)
                             {
@@ -168,7 +177,7 @@ public class CreepBehavior_StandardCreep : CreepBehavior
                                         // A lerp factor of 1.0 returns the offset rotation
                                         // unchanged, so this line is a plain assignment.
                                         _projectileHelpTransform.localRotation = Quaternion.Lerp(_projectileHelpTransform.localRotation, _offsetRotation, 1.0f);
-                                        _projectileHelpTransform.position = _combatScript._creepWeapon.transform.position;
+                                        _projectileHelpTransform.position = _baseCreep._combatScript._creepWeapon.transform.position;
                                         // Setting the right axis to the hit point overrides the
                                         // rotation just set, so the projectile's local X ends up
                                         // facing that world position taken as a direction.
@@ -219,21 +228,21 @@ public class CreepBehavior_StandardCreep : CreepBehavior
         _initDistanceAttack = true;
         
         LeanTween.delayedCall(0.25f, () => {
-            if(_distanceHelperString == _chosenDistanceAttackString && _combatTarget != null)
+            if(_distanceHelperString == _chosenDistanceAttackString && _baseCreep._combatScript._combatTarget != null)
             {
-                Vector3 targetPositionHeight = new Vector3(_combatTarget.transform.position.x, _combatScript._creepWeapon.transform.position.y, _combatTarget.transform.position.z);
-                Vector3 directionTowardsTarget = (targetPositionHeight - _combatScript._creepWeapon.transform.position).normalized;
-                Ray rayDirection = new Ray(_combatScript._creepWeapon.transform.position, directionTowardsTarget);
+                Vector3 targetPositionHeight = new Vector3(_baseCreep._combatScript._combatTarget.transform.position.x, _baseCreep._combatScript._creepWeapon.transform.position.y, _baseCreep._combatScript._combatTarget.transform.position.z);
+                Vector3 directionTowardsTarget = (targetPositionHeight - _baseCreep._combatScript._creepWeapon.transform.position).normalized;
+                Ray rayDirection = new Ray(_baseCreep._combatScript._creepWeapon.transform.position, directionTowardsTarget);
                 RaycastHit hit;
                 if (Physics.Raycast(rayDirection, out hit, Mathf.Infinity))
                 {
                     _projectileAimer.position = hit.point;
                     // The aim point is kept at weapon height, so the shot stays level, unlike the
                     // version above that aims at the target's height.
-                    _projectileAimer.position = new Vector3(_projectileAimer.position.x, _combatScript._creepWeapon.transform.position.y, _projectileAimer.position.z);
+                    _projectileAimer.position = new Vector3(_projectileAimer.position.x, _baseCreep._combatScript._creepWeapon.transform.position.y, _projectileAimer.position.z);
 
                     LeanTween.delayedCall(0.25f, () => {
-                        if(_distanceHelperString == _chosenDistanceAttackString && _combatTarget != null)
+                        if(_distanceHelperString == _chosenDistanceAttackString && _baseCreep._combatScript._combatTarget != null)
                         {
                             if(_distanceHelperString == _chosenDistanceAttackString)
                             {
@@ -247,7 +256,7 @@ public class CreepBehavior_StandardCreep : CreepBehavior
                                         Quaternion _offsetRotation = _projectileAimer.localRotation;
                                         _offsetRotation = Quaternion.Euler(_projectileAimer.localRotation.x, _projectileAimer.localRotation.y + 25, _projectileAimer.localRotation.z);
                                         _projectileHelpTransform.localRotation = Quaternion.Lerp(_projectileHelpTransform.localRotation, _offsetRotation, 1.0f);
-                                        _projectileHelpTransform.position = _combatScript._creepWeapon.transform.position;
+                                        _projectileHelpTransform.position = _baseCreep._combatScript._creepWeapon.transform.position;
                                         _projectileHelpTransform.right = hit.point;
                                         Init_CreepProjectile(_index, true);
                                     break;
@@ -257,7 +266,7 @@ public class CreepBehavior_StandardCreep : CreepBehavior
                                         Quaternion _offsetRotationTwo = _projectileAimer.localRotation;
                                         _offsetRotationTwo = Quaternion.Euler(_projectileAimer.localRotation.x, _projectileAimer.localRotation.y - 25, _projectileAimer.localRotation.z);
                                         _projectileHelpTransformTwo.localRotation = Quaternion.Lerp(_projectileHelpTransformTwo.localRotation, _offsetRotationTwo, 1.0f);
-                                        _projectileHelpTransformTwo.position = _combatScript._creepWeapon.transform.position;
+                                        _projectileHelpTransformTwo.position = _baseCreep._combatScript._creepWeapon.transform.position;
                                         _projectileHelpTransformTwo.right = hit.point;
                                         Init_CreepProjectile(_index, true);
                                     break;
@@ -303,7 +312,7 @@ public class CreepBehavior_StandardCreep : CreepBehavior
     public void Init_CreepProjectile(int _index, bool _ignoreYAxis)
     {
         ProjectileObject _projObj = _projectiles[_index].GetComponent<ProjectileObject>();
-        _projObj.Initialize_Projectile(null, transform.position, _projectileAimer.position, _combatScript._creepWeapon.transform.rotation, transform.position, _combatScript._combatTarget, _combatScript._statStruct._level, gameObject, _ignoreYAxis);
+        _projObj.Initialize_Projectile(null, transform.position, _projectileAimer.position, _baseCreep._combatScript._creepWeapon.transform.rotation, transform.position, _baseCreep._combatScript._combatTarget, _baseCreep._combatScript._statStruct._level, gameObject, _ignoreYAxis);
 
         _projObj.ActivateColliders();
         _projObj._activateLight = true;

@@ -28,6 +28,11 @@ public class CreepBehavior_kingGolem : CreepBehavior
     [SerializeField] public float _timeBeforeRotationFreeze;
     [SerializeField] public float _timeBEforeRotationUnlock;
 
+    [Header("Boss Music")]
+    [SerializeField] public string _bossIntroSound = "BossIntro";
+    [SerializeField] public string _bossLoopSound = "BossLoop";
+    [SerializeField] public float _bossIntroLength = 4f;
+
     [Header("Dash Clap Attack")]
     [SerializeField] public float _timeBeforeDash_highHealth;
     [SerializeField] public float _timeBeforeDash_lowHealth;
@@ -68,7 +73,7 @@ public class CreepBehavior_kingGolem : CreepBehavior
             case KingGolemState.WAKING_UP:
                 break;
             case KingGolemState.IDLE:
-                if(_aggroTarget != null) _currentDistanceToTarget = Vector3.Distance(_aggroTarget.transform.position, transform.position);
+                if(_baseCreep._aggroedNetObj != null) _currentDistanceToTarget = Vector3.Distance(_baseCreep._aggroedNetObj.transform.position, transform.position);
                 break;
             case KingGolemState.SHOCKWAVE:
                 break;
@@ -105,11 +110,11 @@ public class CreepBehavior_kingGolem : CreepBehavior
         {
             // The 40% mark is truncated to an int before comparing, so with 105 max HP it is 42
             // and the message fires at 42 HP or less.
-            float minionHealth = (float)_myEntity._maxHP * 0.40f;
+            float minionHealth = (float)_baseCreep._statStruct._maxHealth * 0.40f;
 
-            if (_myEntity._currentHP <= (int)minionHealth)
+            if (_statusEntity._currentHealth <= (int)minionHealth)
             {
-                _myEntity.GetComponent<VFXEntity>().CmdAnnounce("MINIONS SUMMONED", 3);
+                foreach (ChatBehaviour _cb in FindObjectsOfType<ChatBehaviour>()) _cb.Target_RecieveTriggerMessage("MINIONS SUMMONED");
 
                 _minionSummonMsg = true;
             }
@@ -127,11 +132,11 @@ public class CreepBehavior_kingGolem : CreepBehavior
         switch (_setstate)
         {
             case KingGolemState.ASLEEP:             
-                _myEntity._canAttack = false;
-                _myEntity._isBlockActive = true;
-                _myEntity._hasHealthBar = false;               
+                _baseCreep._disableAggro = true;
+                _statusEntity._isGuarding = true;
+                _baseCreep._isTargetable = false;               
 
-                _myEntity.Init_EntityState(EntityState.DISABLED);
+                _currentCreepBehaviorState = CreepBehaviorState.idle;
 
                 _wakeupCollider.enabled = true;
                 break;
@@ -139,22 +144,22 @@ public class CreepBehavior_kingGolem : CreepBehavior
             case KingGolemState.WAKING_UP:             
                 Debug.Log(gameObject.name + " woke up.");
 
-                _animator.SetTrigger("Wakeup");
+                _baseCreep._creepAnim.SetTrigger("Wakeup");
 
                 _wakeupCollider.enabled = false;
-                SharingIsCaring_CombatText.DisplaySingular(ScriptableEffectMaterial.GetEffectMaterial(effectMatMaterial.SLEEP), Vector3.zero, 15f, 1f, gameObject);
+                _baseCreep.Server_AggroIcon(0);
                 break;
 
             case KingGolemState.IDLE:
-                _myEntity._canAttack = true;
-                _myEntity._isBlockActive = true;
-                _myEntity._hasHealthBar = true;
+                _baseCreep._disableAggro = false;
+                _statusEntity._isGuarding = true;
+                _baseCreep._isTargetable = true;
 
-                _myEntity.Init_EntityState(EntityState.IDLE);
+                _currentCreepBehaviorState = CreepBehaviorState.idle;
 
                 // Only the server starts the boss music intro, so it runs once instead of once per
                 // client.
-                if (_myEntity.isServer) StartCoroutine(Init_BossMusicIntro());
+                if (_baseCreep.isServer) StartCoroutine(Init_BossMusicIntro());
                 break;
 
             case KingGolemState.SHOCKWAVE:
@@ -170,11 +175,11 @@ public class CreepBehavior_kingGolem : CreepBehavior
                 break;
 
             case KingGolemState.DEAD:
-                _myEntity._canAttack = false;
-                _myEntity._isBlockActive = false;
-                _myEntity._hasHealthBar = false;
+                _baseCreep._disableAggro = true;
+                _statusEntity._isGuarding = false;
+                _baseCreep._isTargetable = false;
                
-                _myEntity.Init_EntityState(EntityState.DISABLED);                
+                _currentCreepBehaviorState = CreepBehaviorState.idle;                
                 break;
         }
 
@@ -188,20 +193,20 @@ public class CreepBehavior_kingGolem : CreepBehavior
     /// </summary>
     public IEnumerator Init_Shockwave()
     {
-        _animator.SetTrigger("Shockwave_Init");
+        _baseCreep._creepAnim.SetTrigger("Shockwave_Init");
 
         // The agent may close fully on the aimer during the windup; the stopping distance of 3 is
         // put back before returning to IDLE.
         Turn_TowardsSpecificTarget(_shockwaveAimerPos);
-        _agent.stoppingDistance = 0f;
+        _baseCreep._pathFindCtrl._navigator._stopDistance = 0f;
         yield return new WaitForSeconds(1f);
 
         //SPAWN SHOCKWAVES 
-        if(_myEntity.isServer) Spawn_Shockwave();
+        if(_baseCreep.isServer) Spawn_Shockwave();
 
         yield return new WaitForSeconds(2f);
 
-        _agent.stoppingDistance = 3f;
+        _baseCreep._pathFindCtrl._navigator._stopDistance = 3f;
         Init_KingGolemState(KingGolemState.IDLE);
         yield return null;
     }
@@ -211,10 +216,10 @@ public class CreepBehavior_kingGolem : CreepBehavior
     /// </summary>
     public IEnumerator Init_Rail()
     {
-        _animator.SetTrigger("Rail_Init");
+        _baseCreep._creepAnim.SetTrigger("Rail_Init");
 
         //player push backward
-        if (_myEntity.isServer) _myEntity.GetComponent<PlayerEntity>().TargetForceDash((_myEntity._myAggroTarget.GetComponent<PlayerEntity>()), _backForceBeforeRail);
+        if (_baseCreep.isServer) TargetForceDash((_baseCreep._aggroedNetObj.GetComponent<Player>()), _backForceBeforeRail);
         yield return new WaitForFixedUpdate();
 
         //shoot eye rail
@@ -224,26 +229,26 @@ public class CreepBehavior_kingGolem : CreepBehavior
         _eyeGlowEffect.Play();
 
         Turn_TowardsSpecificTarget(_focusedRailTarget);
-        _agent.stoppingDistance = 0f;
+        _baseCreep._pathFindCtrl._navigator._stopDistance = 0f;
 
         // Rotation keeps tracking the rail target for this long, then locks so the beam keeps its
         // last facing.
         yield return new WaitForSeconds(_timeBeforeRotationFreeze);
-        _canRotate = false;
+        _baseCreep._pathFindCtrl._dontLookAtTarget = true;
 
         //wait until eye rail attack pull finishes
         yield return new WaitForSeconds(_timeBeforeRail);
 
         // This pull hits the closest player to the golem, which need not be the player pushed back
         // earlier.
-        if (_myEntity.isServer) _myEntity.GetComponent<PlayerEntity>().TargetForceDash((TargetingManager.ReturnClosestPlayer(transform.position)).GetComponent<PlayerEntity>(), 20f);
+        if (_baseCreep.isServer) TargetForceDash((ReturnClosestPlayer(transform.position)).GetComponent<Player>(), 20f);
         yield return new WaitForFixedUpdate();
 
         // Rotation stays locked until this delay ends, and then the golem goes back to IDLE.
         yield return new WaitForSeconds(_timeBEforeRotationUnlock);
-        _agent.stoppingDistance = 3f;
+        _baseCreep._pathFindCtrl._navigator._stopDistance = 3f;
 
-        _canRotate = true;
+        _baseCreep._pathFindCtrl._dontLookAtTarget = false;
 
         Init_KingGolemState(KingGolemState.IDLE);
         yield return null;
@@ -256,38 +261,38 @@ public class CreepBehavior_kingGolem : CreepBehavior
     {
         // Below or at half HP the faster windup and double animation speed are used; e.g. 200 max
         // HP switches at 100 HP.
-        float currentHPRangeNeeded = (float)_myEntity._maxHP * 0.5f;
+        float currentHPRangeNeeded = (float)_baseCreep._statStruct._maxHealth * 0.5f;
 
-        if (_myEntity._currentHP > (int)currentHPRangeNeeded)
+        if (_statusEntity._currentHealth > (int)currentHPRangeNeeded)
         {
-            _animator.SetTrigger("Dashclap_Init");
+            _baseCreep._creepAnim.SetTrigger("Dashclap_Init");
             yield return new WaitForSeconds(_timeBeforeDash_highHealth);
         }
         else
         {
-            _animator.SetTrigger("Dashclap_Init_Fast");
-            _animator.SetFloat("Dashclap_Speed", 2f);
+            _baseCreep._creepAnim.SetTrigger("Dashclap_Init_Fast");
+            _baseCreep._creepAnim.SetFloat("Dashclap_Speed", 2f);
 
             yield return new WaitForSeconds(_timeBeforeDash_lowHealth);
         }
 
         // Zero angular speed keeps the dash straight at the target position taken when the dash
         // begins.
-        _agent.angularSpeed = 0f;
-        _agent.isStopped = false;
-        _agent.SetDestination(_myAggroTarget.transform.position);
+        _baseCreep._pathFindCtrl._navigator._orientationSpeed = 0f;
+        _baseCreep._pathFindCtrl._moveBreak = false;
+        _baseCreep._pathFindCtrl._navigator.SetDestination(_baseCreep._aggroedNetObj.transform.position);
 
         // The loop ends when within clap range; a distance of exactly zero also ends it, as it is
         // the field's starting value.
         while ( (_currentDistanceToTarget >= _distanceToClapAttack) && (_currentDistanceToTarget != 0f))
         {
-            _currentDistanceToTarget = Vector3.Distance(_agent.nextPosition, _myAggroTarget.transform.position);
+            _currentDistanceToTarget = Vector3.Distance(transform.position, _baseCreep._aggroedNetObj.transform.position);
             yield return null;
         }
 
         //dash animation - lower stoppingdistance so the clap hits
 
-        _agent.SetDestination(_myAggroTarget.transform.position);
+        _baseCreep._pathFindCtrl._navigator.SetDestination(_baseCreep._aggroedNetObj.transform.position);
         yield return new WaitForFixedUpdate();
 
         //hit target with attack
@@ -296,14 +301,14 @@ public class CreepBehavior_kingGolem : CreepBehavior
 
         // Animation speed, turning and movement speed are put back to normal values after the
         // clap.
-        _animator.SetFloat("Dashclap_Speed", 1f);
-        _agent.angularSpeed = 120f;
-        _agent.speed = 7f;
+        _baseCreep._creepAnim.SetFloat("Dashclap_Speed", 1f);
+        _baseCreep._pathFindCtrl._navigator._orientationSpeed = 120f;
+        _baseCreep._pathFindCtrl._navigator._maxVelocity = 7f;
         yield return new WaitForFixedUpdate();
 
         // Setting the destination to the current position makes the agent stop moving before it
         // returns to IDLE.
-        _agent.SetDestination(transform.position);
+        _baseCreep._pathFindCtrl._navigator.SetDestination(transform.position);
 
         Init_KingGolemState(KingGolemState.IDLE);
         yield return null;
@@ -315,7 +320,7 @@ public class CreepBehavior_kingGolem : CreepBehavior
     public void Spawn_Shockwave()
     {
         // A dead golem never spawns a shockwave even if the windup coroutine is still running.
-        if (_isDead) return;
+        if (_baseCreep._isDead) return;
 
         GetComponent<ServerParameters>().ServerCurrentSetState(KingGolemState.SHOCKWAVE);
     }
@@ -349,7 +354,7 @@ public class CreepBehavior_kingGolem : CreepBehavior
 
             case KingGolemState.DEAD:
                 // Reaching DEAD marks the boss as defeated for the exit logic.
-                ExitGame._bossDefeated = true;
+                if (_baseCreep._parentCreepSpawner._creepArena) _baseCreep._parentCreepSpawner._creepArena._arenaCompleted = true;
                 break;
         }
     }
@@ -373,7 +378,7 @@ public class CreepBehavior_kingGolem : CreepBehavior
     public void OnTriggerEnter(Collider other)
     {
         // Wake-up is driven only by the server.
-        if (!_myEntity.isServer) return;
+        if (!_baseCreep.isServer) return;
 
         switch (other.gameObject.tag)
         {
@@ -391,8 +396,8 @@ public class CreepBehavior_kingGolem : CreepBehavior
     public IEnumerator Init_WakeUp()
     {
         // The aggro target is whichever player owns the wake-up collider in its parents.
-        PlayerEntity myTarget = _wakeupCollider.GetComponentInParent<PlayerEntity>();
-        _myAggroTarget = myTarget;
+        Player myTarget = _wakeupCollider.GetComponentInParent<Player>();
+        _baseCreep._aggroedNetObj = myTarget != null ? myTarget.netIdentity : null;
 
         // Every parent of the wake-up collider is hidden except the triggering player's transform.
         foreach (Transform child in _wakeupCollider.GetComponentsInParent<Transform>())
@@ -407,7 +412,7 @@ public class CreepBehavior_kingGolem : CreepBehavior
             }
         }
 
-        _animator.enabled = true;
+        _baseCreep._creepAnim.enabled = true;
         Turn_TowardsSpecificTarget(_triggerPlayerTransform);
         yield return new WaitForSeconds(1.5f);
 
@@ -417,5 +422,50 @@ public class CreepBehavior_kingGolem : CreepBehavior
         // The collider object is turned off one frame after WAKING_UP begins, so the trigger can't
         // fire again.
         _wakeupCollider.gameObject.SetActive(false);
+    }
+
+    //==========================================================
+    //                          HELPERS
+    //==========================================================
+
+    /// <summary>Turns the golem (flat, around Y) to face a point and makes it the pathfinder's target.</summary>
+    public void Turn_TowardsSpecificTarget(Transform _target)
+    {
+        if (_target == null) return;
+        Vector3 _dir = Vector3.Scale(_target.position - transform.position, RaycastPathFinder.XZ);
+        if (_dir != Vector3.zero) transform.rotation = Quaternion.LookRotation(_dir);
+        _baseCreep._pathFindCtrl._target = _target;
+    }
+
+    /// <summary>The living player nearest a point (null when there is none).</summary>
+    public Player ReturnClosestPlayer(Vector3 _position)
+    {
+        Player _closest = null;
+        float _closestDist = float.MaxValue;
+        foreach (Player _p in FindObjectsOfType<Player>())
+        {
+            if (_p._statusEntity != null && _p._statusEntity._syncIsDead) continue;
+            float _dist = Vector3.Distance(_position, _p.transform.position);
+            if (_dist < _closestDist) { _closest = _p; _closestDist = _dist; }
+        }
+        return _closest;
+    }
+
+    /// <summary>Throws a player away from the golem with the given force (a jump along that direction).</summary>
+    public void TargetForceDash(Player _target, float _force)
+    {
+        if (_target == null || _target._pMove == null) return;
+        Vector3 _dir = Vector3.Scale(_target.transform.position - transform.position, RaycastPathFinder.XZ);
+        if (_dir != Vector3.zero) _target.transform.forward = _dir.normalized;
+        _target._pMove.Init_Jump(_force * 0.25f, _force, 1f);
+    }
+
+    /// <summary>Plays the boss music intro, then its loop.</summary>
+    public IEnumerator Init_BossMusicIntro()
+    {
+        if (AudioManager.instance == null) yield break;
+        AudioManager.instance.Play(_bossIntroSound);
+        yield return new WaitForSeconds(_bossIntroLength);
+        if (!_baseCreep._isDead) AudioManager.instance.Play(_bossLoopSound);
     }
 }

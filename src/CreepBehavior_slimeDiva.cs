@@ -37,17 +37,17 @@ public class CreepBehavior_slimeDiva : CreepBehavior
 
     public override void Behavior_OnFixedUpdate()
     {
-        if (_isDead) return;
+        if (_baseCreep._isDead) return;
 
-        if (_myEntity != null)
+        if (_baseCreep != null)
         {
-            if (_myEntity._entityState == EntityState.ENGAGE)
+            if (_currentCreepBehaviorState == CreepBehaviorState.engage)
             {
                 // Outside the boss phase the diva moves to the marker nearest its target; during
                 // the boss phase it stays still.
-                if (GameManager._currentProgressState != ProgressState.BOSS)
+                if (!(_baseCreep._parentCreepSpawner._creepArena && _baseCreep._parentCreepSpawner._creepArena._arenaEnabled))
                 {
-                    if (_myAggroTarget != null)
+                    if (_baseCreep._aggroedNetObj != null)
                     {
                         Vector3 vectorPos = Vector3.zero;
                         // 999 is the starting best distance, so markers farther than that from the
@@ -58,24 +58,24 @@ public class CreepBehavior_slimeDiva : CreepBehavior
                         // the agent is sent there.
                         foreach (SlimeDivaPosition glob in FindObjectsOfType<SlimeDivaPosition>())
                         {
-                            if (Vector3.Distance(glob.transform.position, _myAggroTarget.transform.position) < snDist)
+                            if (Vector3.Distance(glob.transform.position, _baseCreep._aggroedNetObj.transform.position) < snDist)
                             {
                                 vectorPos = glob.transform.position;
-                                snDist = Vector3.Distance(glob.transform.position, _myAggroTarget.transform.position);
+                                snDist = Vector3.Distance(glob.transform.position, _baseCreep._aggroedNetObj.transform.position);
                             }
 
                             Debug.DrawLine(transform.position, vectorPos, Color.magenta);
                         }
-                        _agent.SetDestination(vectorPos);                        
+                        _baseCreep._pathFindCtrl._navigator.SetDestination(vectorPos);                        
                     }
                     else
                     {
-                        _agent.SetDestination(transform.position);
+                        _baseCreep._pathFindCtrl._navigator.SetDestination(transform.position);
                     }
                 }
                 else
                 {
-                    _agent.velocity = Vector3.zero;
+                    _baseCreep._creepRB.velocity = Vector3.zero;
                 }
             }
         }
@@ -110,11 +110,11 @@ public class CreepBehavior_slimeDiva : CreepBehavior
     {
         // The startup only takes effect in the boss phase, then waits 3 seconds before setting the
         // flag.
-        if (GameManager._currentProgressState != ProgressState.BOSS) yield break;
+        if (!(_baseCreep._parentCreepSpawner._creepArena && _baseCreep._parentCreepSpawner._creepArena._arenaEnabled)) yield break;
 
         yield return new WaitForSeconds(3f);
         _initBehavior = true;
-        _animator.speed = 1;
+        _baseCreep._creepAnim.speed = 1;
 
     }
 
@@ -127,7 +127,7 @@ public class CreepBehavior_slimeDiva : CreepBehavior
     /// </summary>
     public void Init_AoeAttackSwing()
     {
-        _animator.SetTrigger("Attack_AOE");
+        _baseCreep._creepAnim.SetTrigger("Attack_AOE");
     }
 
     /// <summary>
@@ -137,8 +137,8 @@ public class CreepBehavior_slimeDiva : CreepBehavior
     {
         // The spike is placed at the target's current position and does not follow it, so this
         // needs a non-null aggro target.
-        Instantiate(_aoeAttackObject, _myAggroTarget.transform.position, Quaternion.identity, null);
-        SoundManager.Play3DSoundAtPoint(_aoeAttackClip, transform.position, 0.75f, 2f, true, false);
+        Instantiate(_aoeAttackObject, _baseCreep._aggroedNetObj.transform.position, Quaternion.identity, null);
+        AudioSource.PlayClipAtPoint(_aoeAttackClip, transform.position, 0.75f);
     }
 
     /// <summary>
@@ -146,13 +146,13 @@ public class CreepBehavior_slimeDiva : CreepBehavior
     /// </summary>
     public void SlimeDiva_OrbAttack()
     {
-        if (_slimeOrbPrefab && _myAggroTarget)
+        if (_slimeOrbPrefab && _baseCreep._aggroedNetObj)
         {
             GameObject orb = Instantiate(_slimeOrbPrefab, _slimeOrbSpawnpoint.transform.position, Quaternion.identity, null);
 
             // The emitter fields are filled so that hits from the orb are credited to this diva.
-            if (orb.GetComponentInChildren<ProjectileEmitter>()) orb.GetComponentInChildren<ProjectileEmitter>().emitter = this.gameObject;
-            if (orb.GetComponentInChildren<ProjectileEmitter>()) orb.GetComponentInChildren<ProjectileEmitter>()._emitterEntity = _myEntity;
+            if (orb.GetComponentInChildren<ProjectileObject>()) orb.GetComponentInChildren<ProjectileObject>()._creatorObject = this.gameObject;
+            if (orb.GetComponentInChildren<ProjectileObject>()) orb.GetComponentInChildren<ProjectileObject>()._creatorLevel = _baseCreep._creepLevel;
         }
     }
 
@@ -171,7 +171,7 @@ public class CreepBehavior_slimeDiva : CreepBehavior
     {
         // The looping laugh on the 3D source runs for the whole volley and stops 2 seconds after
         // the last shot.
-        SoundManager.Play2DSound(_laughClip, 0.25f, 2f, true);
+        AudioSource.PlayClipAtPoint(_laughClip, transform.position, 0.25f);
 
         _tittyBulletAsrc.clip = _laughClip;
         _tittyBulletAsrc.loop = true;
@@ -190,8 +190,8 @@ public class CreepBehavior_slimeDiva : CreepBehavior
             {
                 GameObject bullet = Instantiate(_titBulletPrefab, _titBulletShooter_L.transform.position, _titBulletShooter_L.transform.rotation);
 
-                if (bullet.GetComponentInChildren<ProjectileEmitter>()) bullet.GetComponentInChildren<ProjectileEmitter>().emitter = this.gameObject;
-                if (bullet.GetComponentInChildren<ProjectileEmitter>()) bullet.GetComponentInChildren<ProjectileEmitter>()._emitterEntity = _myEntity;
+                if (bullet.GetComponentInChildren<ProjectileObject>()) bullet.GetComponentInChildren<ProjectileObject>()._creatorObject = this.gameObject;
+                if (bullet.GetComponentInChildren<ProjectileObject>()) bullet.GetComponentInChildren<ProjectileObject>()._creatorLevel = _baseCreep._creepLevel;
 
                 // Each bullet is registered with ServerParameters after its emitter fields are
                 // set.
@@ -204,8 +204,8 @@ public class CreepBehavior_slimeDiva : CreepBehavior
             {
                 GameObject bullet = Instantiate(_titBulletPrefab, _titBulletShooter_R.transform.position, _titBulletShooter_R.transform.rotation);
 
-                if (bullet.GetComponentInChildren<ProjectileEmitter>()) bullet.GetComponentInChildren<ProjectileEmitter>().emitter = this.gameObject;
-                if (bullet.GetComponentInChildren<ProjectileEmitter>()) bullet.GetComponentInChildren<ProjectileEmitter>()._emitterEntity = _myEntity;
+                if (bullet.GetComponentInChildren<ProjectileObject>()) bullet.GetComponentInChildren<ProjectileObject>()._creatorObject = this.gameObject;
+                if (bullet.GetComponentInChildren<ProjectileObject>()) bullet.GetComponentInChildren<ProjectileObject>()._creatorLevel = _baseCreep._creepLevel;
 
                 ServerParameters.SetAttackBullets(bullet);
             }
@@ -216,6 +216,6 @@ public class CreepBehavior_slimeDiva : CreepBehavior
         yield return new WaitForSeconds(2f);
 
         _tittyBulletAsrc.Stop();
-        SoundManager.Play2DSound(_laughClip, 0.25f, 2f, false);    
+        AudioSource.PlayClipAtPoint(_laughClip, transform.position, 0.25f);    
     }
 }

@@ -21,7 +21,7 @@ public class CreepLineOfSight : MonoBehaviour
     {
         // The aggro capsule is on only while the creep is aggroed; the checks avoid setting
         // enabled every frame.
-        if (_baseCreep._creepAggroState == Creep.CreepAggroState.aggroed)
+        if (_baseCreep._aggroedNetObj != null)
         {
             if (!_aggroCapsule.enabled)
             {
@@ -65,7 +65,7 @@ public class CreepLineOfSight : MonoBehaviour
         {
             Player _pTest = _objectTransform.GetComponent<Player>();
 
-            if (_pTest != null && _pTest._currentPlayerState == Player.PlayerState.dead) return;
+            if (_pTest != null && _pTest._currentPlayerCondition == PlayerCondition.Dead) return;
         }
 
         if (_objectTransform.CompareTag("Creep"))
@@ -82,18 +82,18 @@ public class CreepLineOfSight : MonoBehaviour
             // gives 60, and 40 is restored afterwards.
             float _initBias = _baseCreep._aggroBias;
 
-            if (_baseCreep._cTypeUpgradeSet.CardStatCode[8].StatInit_MainPremium > 0)
+            if (_baseCreep._aggroBiasPremium > 0)
             {
-                int _setPremiumMain = _baseCreep._cTypeUpgradeSet.CardStatCode[8].StatInit_MainPremium;
+                int _setPremiumMain = _baseCreep._aggroBiasPremium;
 
                 _baseCreep._aggroBias = ((_setPremiumMain / 100f) * _baseCreep._aggroBias) + _baseCreep._aggroBias;
             }
 
             // A target is taken only when the awareness chance is at or above the (boosted) bias
             // and the player is visible.
-            if (_creepAwareness._awarenessChance >= _baseCreep._aggroBias && !_pObj.isInvis)
+            if (_creepAwareness._awarenessChance >= _baseCreep._aggroBias && !_pObj._isHidden)
             {
-                _baseCreep._aggroTarget = _pObj.GetComponent<Mirror.NetworkIdentity>();
+                _baseCreep._aggroedNetObj = _pObj.GetComponent<Mirror.NetworkIdentity>();
             }
 
             _baseCreep._aggroBias = _initBias;
@@ -109,28 +109,28 @@ public class CreepLineOfSight : MonoBehaviour
                 _creepAwareness._assistAggroBuffer < 2.0f) || 
                 _cB._currentCreepBehaviorState == CreepBehavior.CreepBehaviorState.idle))
             {
-                if (_baseCreep._homeCreepSpawner._spawnedCreeps.Contains(_cB._creep))
+                if (_baseCreep._parentCreepSpawner._spawnedCreeps.Contains(_cB._baseCreep))
                 {
-                    _baseCreep._aggroTarget = _cB._creep._aggroTarget;
+                    _baseCreep._aggroedNetObj = _cB._baseCreep._aggroedNetObj;
                 }
             }
         }
         else if (_objectTransform.CompareTag("ClonedObject"))
         {
-            PlayerClone _playerClone = _objectTransform.GetComponent<PlayerClone>();
+            Player _playerClone = _objectTransform.GetComponent<Player>();
 
             float _initBias = _baseCreep._aggroBias;
 
-            if (_baseCreep._cTypeUpgradeSet.CardStatCode[8].StatInit_MainPremium > 0)
+            if (_baseCreep._aggroBiasPremium > 0)
             {
-                int _setPremiumMain = _baseCreep._cTypeUpgradeSet.CardStatCode[8].StatInit_MainPremium;
+                int _setPremiumMain = _baseCreep._aggroBiasPremium;
 
                 _baseCreep._aggroBias = ((_setPremiumMain / 100f) * _baseCreep._aggroBias) + _baseCreep._aggroBias;
             }
 
-            if (_creepAwareness._awarenessChance >= _baseCreep._aggroBias && !_playerClone.isInvis)
+            if (_creepAwareness._awarenessChance >= _baseCreep._aggroBias && !_playerClone._isHidden)
             {
-                _baseCreep._aggroTarget = _playerClone._localNetIdentity;
+                _baseCreep._aggroedNetObj = _playerClone.netIdentity;
             }
 
             _baseCreep._aggroBias = _initBias;
@@ -138,17 +138,17 @@ public class CreepLineOfSight : MonoBehaviour
         else if (_objectTransform.CompareTag("ProjectileObject"))
         {
             ProjectileObject _projObj = _objectTransform.GetComponent<ProjectileObject>();
-            ProjectileBehavior _pB = _objectTransform.GetComponent<ProjectileBehavior>();
+            ProjectileObject _pB = _projObj;
 
-            if (_creepAwareness._awarenessChance >= _baseCreep._aggroBias && !_pB._passiveState)
+            if (_creepAwareness._awarenessChance >= _baseCreep._aggroBias && !_pB._isStopped)
             {
-                _baseCreep._aggroTarget = _projObj._creatorObject.GetComponent<Mirror.NetworkIdentity>();
+                _baseCreep._aggroedNetObj = _projObj._creatorObject.GetComponent<Mirror.NetworkIdentity>();
 
                 // Projectiles whose creator has no NetworkIdentity make the creep aggro onto a
                 // random player from its spawner.
-                if (_baseCreep._aggroTarget == null)
+                if (_baseCreep._aggroedNetObj == null)
                 {
-                    _baseCreep._aggroTarget = _baseCreep._homeCreepSpawner.Select_RandomPlayer().gameObject.GetComponent<Mirror.NetworkIdentity>();
+                    _baseCreep._aggroedNetObj = _baseCreep._parentCreepSpawner.Select_RandomPlayer().gameObject.GetComponent<Mirror.NetworkIdentity>();
                 }
             }
         }

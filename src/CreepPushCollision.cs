@@ -39,9 +39,9 @@ public class CreepPushCollision : MonoBehaviour
             //Some Nullchecks
             if (_creep == null) return;
             // A creep never pushes off its own colliders.
-            if (_creep._localNetIdentity == _parentCreep._localNetIdentity) return;
+            if (_creep.netIdentity == _parentCreep.netIdentity) return;
 
-            GameObject _spawnObject = _creep._homeCreepSpawner._dropPointObject;
+            GameObject _spawnObject = _creep._parentCreepSpawner._dropPointObject;
 
             // The spawner drop point is moved by 0, 1 or 2 times the offset, in either direction,
             // and the force is then taken from its negated position, so a multiplier of 0 pushes

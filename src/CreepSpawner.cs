@@ -9,6 +9,9 @@ public class CreepSpawner : NetworkBehaviour
 
     public MapInstance _mapInstance;
     public CreepArena _creepArena;
+    /// <summary>Quest this spawner's creeps count for; an arena takes the spawners named after it.</summary>
+    public ScriptableQuest _creepQuest;
+    public QuestPrefabGroup _questPrefabGroup;
 
     [Header("Creep Spawn General Params")]
     [SerializeField] public WorldTime _spawnerWorldTime;
@@ -60,6 +63,13 @@ public class CreepSpawner : NetworkBehaviour
     public List<Creep> _creepsWithinSpawnerRadius;
     public bool _isSpawningCreeps;
     public bool _isDestroyingCreeps;
+    [Space]
+    /// <summary>Creeps of this spawner that have aggroed recently; each drops out 10 s after.</summary>
+    public List<GameObject> _aggroEntries = new List<GameObject>();
+    /// <summary>Dead creeps waiting for their respawn.</summary>
+    public List<Creep> _deadCreeps = new List<Creep>();
+    /// <summary>Shared point creeps push off from when crowding each other.</summary>
+    public GameObject _dropPointObject;
     #endregion
 
     #region Spawn Generator
@@ -91,6 +101,14 @@ public class CreepSpawner : NetworkBehaviour
     public override void OnValidate()
     {
         
+    }
+
+    /// <summary>A random player of the spawner's map instance (null when it has none).</summary>
+    public Player Select_RandomPlayer()
+    {
+        if (_mapInstance == null || _mapInstance._peersInInstance.Count == 0) return null;
+        NetworkIdentity _peer = _mapInstance._peersInInstance[Random.Range(0, _mapInstance._peersInInstance.Count)];
+        return _peer != null ? _peer.GetComponent<Player>() : null;
     }
 
     [ContextMenu("Generate Spawn Locations")]
@@ -137,6 +155,12 @@ public class CreepSpawner : NetworkBehaviour
     {
         _originChanceToRespawn = _chanceToRespawn;
 
+        if (_dropPointObject == null)
+        {
+            _dropPointObject = new GameObject("_dropPoint");
+            _dropPointObject.transform.SetParent(transform, false);
+        }
+
 #if UNITY_SERVER
         if (_allocateOnStart)
         {
@@ -158,7 +182,7 @@ public class CreepSpawner : NetworkBehaviour
     [ServerCallback]
     public void Start_EnemySpawns()
     {
-        if (!Map_Controller.Server_IsPlayerCurrent(_mapInstance))
+        if (_mapInstance._peersInInstance.Count == 0)
         {
             return;
         }
@@ -226,7 +250,7 @@ public class CreepSpawner : NetworkBehaviour
     {
         StopCoroutine(Init_SpawnedCreeps(_spawnInitializeTime));
 
-        if (_mapInstance.ArenaEventProcessed)
+        if ((_creepArena && _creepArena._arenaCompleted))
         {
             _isSpawningCreeps = false;
 
@@ -358,21 +382,21 @@ public class CreepSpawner : NetworkBehaviour
         // Since we already know the server holds the authority over a rigidbody, we can allow them to return back to normal.
         void Revert_Kinematic()
         {
-            _baseCreepObj._rigidBody.isKinematic = _baseCreepObj._allowKinematics;
-            _baseCreepObj._agent.enabled = true;
+            _baseCreepObj._creepRB.isKinematic = _baseCreepObj._scriptCreep._alwaysKinematic;
+            _baseCreepObj._pathFindCtrl.enabled = true;
         }
 
-        if (_baseCreepObj._rigidBody && !_baseCreepObj._allowKinematics)
+        if (_baseCreepObj._creepRB && !_baseCreepObj._scriptCreep._alwaysKinematic)
         {
-            _baseCreepObj._rigidBody.isKinematic = true;
-            _baseCreepObj._agent.enabled = false;
+            _baseCreepObj._creepRB.isKinematic = true;
+            _baseCreepObj._pathFindCtrl.enabled = false;
 
             _baseCreepObj.OnApply_Death += (OnKilledBase _kb) => Revert_Kinematic();
         }
         #endregion
 
         // Apply bonus stats to the creep if scalable.
-        if (_baseCreepObj._playerInteractionDeterminate != PlayerInteractionDeterminate.Neutral)
+        if (_baseCreepObj._creepBehavior._reaction != CreepReaction.Neutral)
         {
             _baseCreepObj.Apply_LevelScalingValues(new OnLocalApplyBase());
         }
@@ -440,7 +464,7 @@ public class CreepSpawner : NetworkBehaviour
             {
                 for (int j = 0; j < _spawnedCreeps.Count; j++)
                 {
-                    if (_spawnedCreeps[j]._currentCreepState == CreepState.Aggro)
+                    if (_spawnedCreeps[j]._aggroedNetObj != null)
                     {
                         if (_forceDeleteAggroedCreeps)
                         {
@@ -462,7 +486,7 @@ public class CreepSpawner : NetworkBehaviour
 
                     if (!_spawningReference.hasAuthority)
                     {
-                        _spawningReference.connectionToClient.playerController.Command_DestroyGameObject(_spawningReference.gameObject);
+                        _spawningReference.connectionToClient.identity.GetComponent<Player>().Command_DestroyGameObject(_spawningReference.gameObject);
                     }
                     else
                     {
@@ -478,7 +502,7 @@ public class CreepSpawner : NetworkBehaviour
 
                         if (!_spawningValidateReference.hasAuthority)
                         {
-                            _spawningValidateReference.connectionToClient.playerController.Command_DestroyGameObject(_spawningValidateReference.gameObject);
+                            _spawningValidateReference.connectionToClient.identity.GetComponent<Player>().Command_DestroyGameObject(_spawningValidateReference.gameObject);
                         }
                         else
                         {
@@ -496,7 +520,7 @@ public class CreepSpawner : NetworkBehaviour
 
     public void OnTriggerStay(Collider other)
     {
-        if (!Map_Controller.Server_IsPlayerCurrent(_mapInstance))
+        if (_mapInstance._peersInInstance.Count == 0)
         {
             Init_DestroyAllSpawnedCreeps();
 

@@ -69,7 +69,7 @@ public class DeathPromptManager : MonoBehaviour {
 
 			// The recall request goes out before the prompt closes; the prompt is hidden even if
 			// the request does nothing.
-			PlayerStats.current.RequestRecallPlayer ();
+			Player._mainPlayer.Cmd_Respawn ();
 			this._deathPromptElement.EnableElement (false);
 		});
 	}
@@ -78,7 +78,7 @@ public class DeathPromptManager : MonoBehaviour {
 
 		this._useTearButton.onClick.AddListener (delegate {
 
-			PlayerInventory._currentMainInstance.Online_UseTearItem ();
+			Player._mainPlayer._pInventory.Online_UseTearItem ();
 		});
 	}
 }

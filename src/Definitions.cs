@@ -12,6 +12,13 @@ public static class Definitions
     //slot key -> index into the equip sync arrays
     public static readonly Dictionary<string, int> GetEquipSlotsList = Build_EquipSlotsList();
 
+    public const string anim_isAttacking = "isAttacking"; // animator bool of the attack pose
+
+    // vanity items checked by name (the soul pearl lets its wearer be revived)
+    public enum VanityItemName { SOUL_PEARL }
+    public static readonly string[] VanityItemNames = { "Soul Pearl" };
+    public static string GetItemByVanity_Name(VanityItemName _item) => VanityItemNames[(int)_item];
+
     public enum ItemSubCategory { NONE, TRANSMOG }
     public static readonly string[] ItemSubCategories = { "None", "Transmog" };
 

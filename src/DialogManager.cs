@@ -82,6 +82,12 @@ public class DialogManager : MonoBehaviour
     [SerializeField]
     public Vector2 _noFacePicDialogTextSize;
 
+    [Header("Dialog Audio")]
+    [SerializeField]
+    public AudioClip _voxBabbleSound;
+    // face sprite of the current line, kept for the portrait shown to others.
+    public Sprite _syncSprite;
+
     [Header("Dialog Introduction Runtime Tags")]
     public List<string> _dialogIntroductionTags;
 
@@ -124,8 +130,8 @@ public class DialogManager : MonoBehaviour
         bool _nextPress = false;
 
         if (
-                _mainPlayer._playerInput.PL_INTERACT_PRESS ||
-                _mainPlayer._playerInput.PL_B_PRESS
+                Input.GetKeyDown(InputControlManager.current._interact) ||
+                Input.GetKeyDown(KeyCode.Return)
             )
             _nextPress = true;
 
@@ -169,7 +175,7 @@ public class DialogManager : MonoBehaviour
         dialogCanvasGroup.blocksRaycasts = true;
 
         _isDialogEnabled = true;
-        _mainPlayer._isTalking = true;
+        _mainPlayer._inUI = true;
 
         // A null trigger keeps the previous _currentDialogTrigger, so End_Dialog may act on the
         // DialogToQuest of an earlier trigger.
@@ -192,7 +198,7 @@ public class DialogManager : MonoBehaviour
 
         // Cuts off any voice clip still playing from an earlier conversation before the new one
         // starts.
-        AudioManager._current.StopVox();
+        StopVox();
 
         _dialogCanvasAnim.Play("Show", 0);
 
@@ -227,7 +233,7 @@ public class DialogManager : MonoBehaviour
         _dialogSentences.Enqueue(_dialogReference);
 
         _characterNameText.text = "[ WORLD MESSAGE ]";
-        _characterNameCaption.GetComponent<MenuElement>().Disable_Element();
+        _characterNameCaption.GetComponent<MenuElement>().EnableElement(false);
         _facePicObject.SetActive(false);
         _dialogTextField.GetComponent<RectTransform>().sizeDelta = _noFacePicDialogTextSize;
 
@@ -241,7 +247,7 @@ public class DialogManager : MonoBehaviour
     public void Display_NextSentence()
     {
         if (_selectionButtons.Count > 0) Clear_DialogSelectionButtons();
-        _dialogSelectionElement.Deactivate_Element();
+        _dialogSelectionElement.EnableElement(false);
 
         // An end dialog that has already been shown once closes the conversation on the next
         // advance instead of being shown again.
@@ -249,6 +255,15 @@ public class DialogManager : MonoBehaviour
         {
             End_Dialog();
             return;
+        }
+
+        // Loads the entry at _dialogIndex once the queued sentence has been used (a quick sentence
+        // stays queued and is shown as is).
+        if (_dialogSentences.Count == 0 && _dialogIndex < _currentDialogBranch.Length)
+        {
+            _currentDialog = _currentDialogBranch[_dialogIndex];
+            _dialogReference = _currentDialog._dialogText;
+            if (!_currentDialog._isSelectionDialog) _dialogSentences.Enqueue(_dialogReference);
         }
 
         if (!_currentDialog._isSelectionDialog)
@@ -267,7 +282,7 @@ public class DialogManager : MonoBehaviour
                 _dialogTextField.GetComponent<RectTransform>().sizeDelta = _facePicDialogTextSize;
 
                 string _overridePath = "Image_Actor_Headpics/" + _currentDialog._overrideHeadpicPath;
-                Sprite _overrideSprite = ItemDatabase.LocateSprite(_overridePath);
+                Sprite _overrideSprite = Resources.Load(_overridePath) as Sprite;
                 this._facePicImage.sprite = _overrideSprite;
             }
             else
@@ -276,7 +291,7 @@ public class DialogManager : MonoBehaviour
                 _facePicObject.SetActive(true);
                 _dialogTextField.GetComponent<RectTransform>().sizeDelta = _facePicDialogTextSize;
 
-                NetNPC _currentNpc = NPCManager._current.Find_NPCByID(_currentDialog._npcId);
+                NetNPC _currentNpc = NetNPC.Find_NPCByID(_currentDialog._npcId);
                 if (_currentNpc != null)
                 {
                     this._facePicImage.sprite = _currentNpc._entityImageHeadpic;
@@ -287,7 +302,7 @@ public class DialogManager : MonoBehaviour
             if (_currentDialog._isNarration)
             {
                 _characterNameText.text = "";
-                _characterNameCaption.GetComponent<MenuElement>().Disable_Element();
+                _characterNameCaption.GetComponent<MenuElement>().EnableElement(false);
 
                 _facePicObject.SetActive(false);
                 _dialogTextField.GetComponent<RectTransform>().sizeDelta = _noFacePicDialogTextSize;
@@ -299,7 +314,7 @@ public class DialogManager : MonoBehaviour
                 else
                     _characterNameText.text = _currentDialog._npcId;
 
-                _characterNameCaption.GetComponent<MenuElement>().Enable_Element();
+                _characterNameCaption.GetComponent<MenuElement>().EnableElement(true);
             }
         }
 
@@ -308,7 +323,7 @@ public class DialogManager : MonoBehaviour
         if (_currentDialog._speakerIsNarrator)
         {
             _characterNameText.text = "";
-            _characterNameCaption.GetComponent<MenuElement>().Disable_Element();
+            _characterNameCaption.GetComponent<MenuElement>().EnableElement(false);
 
             _facePicObject.SetActive(false);
             _dialogTextField.GetComponent<RectTransform>().sizeDelta = _noFacePicDialogTextSize;
@@ -319,22 +334,23 @@ public class DialogManager : MonoBehaviour
                 _characterNameText.text = _currentDialog._overrideSpeakerName;
             else if (_currentDialog._npcId != null)
             {
-                NetNPC _currentNpc = NPCManager._current.Find_NPCByID(_currentDialog._npcId);
-                if (_currentNpc != null) _characterNameText.text = _currentNpc._entityNameReference;
+                NetNPC _currentNpc = NetNPC.Find_NPCByID(_currentDialog._npcId);
+                if (_currentNpc != null) _characterNameText.text = _currentNpc._npcName;
                 else _characterNameText.text = "[UNKNOWN]";
             }
 
-            _characterNameCaption.GetComponent<MenuElement>().Enable_Element();
+            _characterNameCaption.GetComponent<MenuElement>().EnableElement(true);
         }
 
         // Selection dialogs show their text at once instead of typing it, and open the choice
-        // panel. Nothing creates buttons here; Create_DialogSelectionButton has to be called for
-        // each choice.
+        // panel with one button per choice.
         if (_currentDialog._isSelectionDialog)
         {
             _dialogTextField.text = _currentDialog._dialogText;
 
-            _dialogSelectionElement.Activate_Element();
+            _dialogSelectionElement.EnableElement(true);
+            for (int i = 0; i < _currentDialog._dialogSelections.Length; i++)
+                Create_DialogSelectionButton(i, _currentDialog._dialogSelections[i]);
         }
 
         // Dequeue throws if the queue is empty. That happens when a selection cleared it and the
@@ -348,16 +364,16 @@ public class DialogManager : MonoBehaviour
             string _sfxPath = "Audio/Voice/" + _currentDialog._setVoxSfx;
             AudioClip _audioClip = Resources.Load(_sfxPath) as AudioClip;
 
-            AudioManager._current.PlayVox(_audioClip);
+            PlayVox(_audioClip);
         }
 
-        // The face sprite is also written to SyncVars._current._syncSprite; a blank face is
+        // The face sprite is also written to _syncSprite; a blank face is
         // written when there is no override. The sprite is loaded twice from the same path.
         if (_currentDialog._overrideFacePicASync)
         {
             string _spritePath = "Image_Actor_Faces/" + _currentDialog._overrideFacePicPath;
 
-            SyncVars._current._syncSprite = Resources.Load(_spritePath) as Sprite;
+            _syncSprite = Resources.Load(_spritePath) as Sprite;
 
             this._facePicImage.sprite = Resources.Load(_spritePath) as Sprite;
             this._facePicObject.SetActive(true);
@@ -365,7 +381,7 @@ public class DialogManager : MonoBehaviour
         }
         else
         {
-            SyncVars._current._syncSprite = Resources.Load("Image_Actor_Faces/FacePic_Blank") as Sprite;
+            _syncSprite = Resources.Load("Image_Actor_Faces/FacePic_Blank") as Sprite;
         }
 
         // Advanced after rendering, so _dialogIndex points one past the entry on screen;
@@ -413,7 +429,7 @@ public class DialogManager : MonoBehaviour
         if (_currentDialog._dialogSelections[_buttonIndex]._attuner)
         {
             this.End_Dialog();
-            _mainPlayer._menuManager.Menu_Activate(_mainPlayer._menuManager._attunerMenu);
+            AttunerManager._current._attunerMenuElement.EnableElement(true);
             AttunerManager._current.Handle_AttunerSetup();
         }
 
@@ -421,40 +437,40 @@ public class DialogManager : MonoBehaviour
         if (_currentDialog._dialogSelections[_buttonIndex]._enchanter)
         {
             this.End_Dialog();
-            _mainPlayer._menuManager.Menu_Activate(_mainPlayer._menuManager._enchanterMenu);
+            EnchanterManager._current._enchanterMenuElement.EnableElement(true);
         }
 
         else
         if (_currentDialog._dialogSelections[_buttonIndex]._selectableQuest != null)
         {
             this.End_Dialog();
-            QuestManager._current.Open_QuestBoard();
+            QuestSelectionManager._current.Open_QuestBoard();
 
             // Quest_00: Find a ScriptableQuest matching this one by its Title.
-            ScriptableQuest _foundQuest = ScriptableQuest._current.Find_QuestByTitle(_currentDialog._dialogSelections[_buttonIndex]._selectableQuest.name);
+            ScriptableQuest _foundQuest = GameManager._current.LocateQuest(_currentDialog._dialogSelections[_buttonIndex]._selectableQuest._questName);
             // Quest_01: Display the quest listing from the database.
-            QuestManager._current.Select_QuestEntry(_foundQuest);
+            QuestSelectionManager._current.Select_QuestEntry(_foundQuest);
         }
 
         else
         if (_currentDialog._dialogSelections[_buttonIndex]._returnToQuests)
         {
             this.End_Dialog();
-            QuestManager._current.Open_QuestBoard();
+            QuestSelectionManager._current.Open_QuestBoard();
         }
 
         else
         if (_currentDialog._dialogSelections[_buttonIndex]._returnToPartyQuests)
         {
             this.End_Dialog();
-            PartyManager._current.Open_PartyQuestBoard();
+            QuestSelectionManager._current.Open_QuestBoard();
         }
 
         else
         if (_currentDialog._dialogSelections[_buttonIndex]._startPartyQuest)
         {
             this.End_Dialog();
-            PartyManager._current.Init_PartyQuestMenu();
+            QuestSelectionManager._current.Open_QuestBoard();
         }
 
         else
@@ -511,7 +527,7 @@ public class DialogManager : MonoBehaviour
     /// </summary>
     public IEnumerator PlayVoxSound()
     {
-        AudioSource _asrc = AudioManager._current.PlayVox(_mainPlayer._voxBabbleSound);
+        AudioSource _asrc = PlayVox(_voxBabbleSound);
 
         for (int i = 0; i < 5; i++)
             yield return null;
@@ -545,18 +561,38 @@ public class DialogManager : MonoBehaviour
     public void End_Dialog()
     {
         _isDialogEnabled = false;
-        _mainPlayer._isTalking = false;
+        _mainPlayer._inUI = false;
 
         dialogCanvasGroup._Deactivate_GracefulCanvas();
 
         // Next, check if there was a DialogToQuest given to this DialogTrigger.
         if (_currentDialogTrigger != null)
         {
+            _currentDialogTrigger.End_OpenDialog();
             DialogToQuest _currentDialogToQuest = _currentDialogTrigger.GetComponent<DialogToQuest>();
 
             // Is there dialogToQuest?
             if (_currentDialogToQuest != null)
+            {
+                _currentDialogToQuest.Grant_Quest(_mainPlayer);
                 Destroy(_currentDialogToQuest);
+            }
         }
+    }
+
+    // Voice clips play on the current trigger's audio source (the NPC speaking).
+    public AudioSource PlayVox(AudioClip _clip)
+    {
+        AudioSource _asrc = _currentDialogTrigger != null ? _currentDialogTrigger._voxAsrc : null;
+        if (_asrc == null || _clip == null) return _asrc;
+        _asrc.clip = _clip;
+        _asrc.Play();
+        return _asrc;
+    }
+
+    public void StopVox()
+    {
+        if (_currentDialogTrigger != null && _currentDialogTrigger._voxAsrc != null)
+            _currentDialogTrigger._voxAsrc.Stop();
     }
 }

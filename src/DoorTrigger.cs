@@ -25,9 +25,9 @@ public class DoorTrigger : NetworkBehaviour
         if (!_isOpen)
         {
             _isOpen = true;
-            // Only the starting index is set here; the door moves when CurrentIndex is changed
-            // elsewhere.
+            // The door heads for its open point; the starting index keeps it open on a reload.
             _doorLerpPosition._startingIndex = 1;
+            _doorLerpPosition.CurrentIndex = 1;
         }
     }
 
@@ -38,6 +38,7 @@ public class DoorTrigger : NetworkBehaviour
         {
             _isOpen = false;
             _doorLerpPosition._startingIndex = 0;
+            _doorLerpPosition.CurrentIndex = 0;
         }
     }
 

@@ -41,7 +41,7 @@ public class DungeonKey : NetworkBehaviour
         if (gameObject != null)
         {
             _isPickedUp = true;
-            _dungeonInstance._hasBeenUnlocked = true;
+            _dungeonInstance._dungeonKeysAquired++;
 
             if (_interactTrigger != null)
             {

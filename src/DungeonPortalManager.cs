@@ -40,14 +40,14 @@ public class DungeonPortalManager : MonoBehaviour
 
     public void OnPress_EnterDungeon(ZoneDifficulty _setDifficulty)
     {
-        // Needs both _setPortal and _scenePortal to be assigned; they are not set in this class.
-        ZoneManager._current.Begin_DungeonZone(this._setPortal._portalTo, _scenePortal._targetScene, _setDifficulty);
+        // Needs _setPortal to be assigned; the portal sets it (with _scenePortal) when it opens the menu or is hovered.
+        Player._mainPlayer.GetComponent<PlayerInteract>().Cmd_InteractWithPortal(this._setPortal, _setDifficulty);
     }
 
     public void OnPress_EnterPartyDungeon()
     {
         Debug.Log("ATTEMPTING TO OPEN PARTY MENU...");
-        PartyManager._current.Init_PartyQuestMenu();
+        QuestSelectionManager._current.Open_QuestBoard();
     }
 
     /// <summary>
@@ -73,6 +73,19 @@ public class DungeonPortalManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The quest whose objective lies in the given scene (compared by scene name), or null.
+    /// </summary>
+    public ScriptableQuest Find_PartyQuestBySceneReference(string _sceneName)
+    {
+        foreach (ScriptableQuest _quest in GameManager._current._cachedScriptableQuests.Values)
+        {
+            if (!string.IsNullOrEmpty(_quest._scenePath) && System.IO.Path.GetFileNameWithoutExtension(_quest._scenePath) == _sceneName)
+                return _quest;
+        }
+        return null;
+    }
+
     // Update when we open/close the menu.
     public void Handle_MenuState()
     {
@@ -84,7 +97,7 @@ public class DungeonPortalManager : MonoBehaviour
 
             // Enable/disable interaction buttons depending on quest party queue state.
             // Scriptable party quest (for determining whether a player can only reenter the dungeon, or combination of party quest + instanced dungeon).
-            ScriptablePartyQuest _foundScriptablePartyQuest = ScriptablePartyQuest._current.Find_PartyQuestBySceneReference(this._scenePortal._targetScene);
+            ScriptableQuest _foundScriptablePartyQuest = Find_PartyQuestBySceneReference(this._scenePortal._targetScene);
 
             // A party quest tied to the scene disables the party button while already in a party,
             // and the easy button is enabled only inside a party. The normal and hard buttons keep

@@ -102,8 +102,8 @@ public class EnchanterManager : MonoBehaviour
     public void Handle_LocateScriptEquipment()
     {
         // An empty _itemId means an empty slot, so no equipment is looked up.
-        if (_setItemData != null && _setItemData._itemId != "")
-            _scriptEquipment = Inventory.Locate_ScriptEquipment(_setItemData);
+        if (_setItemData != null && _setItemData._itemName != "")
+            _scriptEquipment = _setItemData._eData;
         else
             _scriptEquipment = null;
     }
@@ -132,7 +132,7 @@ public class EnchanterManager : MonoBehaviour
                 // white.
                 _enchantSlotBackdrop.color = new Color(255, 255, 255);
                 _enchantSlotOverlay.color = new Color(255, 255, 255);
-                _enchantSlotOverlay.sprite = ItemDatabase.LocateItemRarityBackdrop_Typeface(_setItemData._itemRarity);
+                _enchantSlotOverlay.sprite = ScriptableEnchanter.LocateItemRarityBackdrop_Typeface(_setItemData._itemRarity);
 
                 _enchantResultBackdrop.enabled = false;
                 _enchantResultOverlay.enabled = false;
@@ -174,11 +174,11 @@ public class EnchanterManager : MonoBehaviour
                 _enchantSlotHighlight.SetActive(false);
                 _enchantSlotBackdrop.color = new Color(255, 255, 255);
                 _enchantSlotOverlay.color = new Color(255, 255, 255);
-                _enchantSlotOverlay.sprite = ItemDatabase.LocateItemRarityBackdrop_Typeface(_setItemData._itemRarity);
+                _enchantSlotOverlay.sprite = ScriptableEnchanter.LocateItemRarityBackdrop_Typeface(_setItemData._itemRarity);
 
                 _enchantResultOverlay.color = new Color(255, 255, 255);
                 _enchantResultBackdrop.color = new Color(255, 255, 255);
-                _enchantResultOverlay.sprite = ItemDatabase.LocateItemRarityBackdrop_Typeface(_setItemData._itemRarity);
+                _enchantResultOverlay.sprite = ScriptableEnchanter.LocateItemRarityBackdrop_Typeface(_setItemData._itemRarity);
 
                 _enchantResultBackdrop.enabled = true;
                 _enchantResultOverlay.enabled = true;
@@ -198,7 +198,7 @@ public class EnchanterManager : MonoBehaviour
 
                 _enchantResultOverlay.color = new Color(255, 255, 255);
                 _enchantResultBackdrop.color = new Color(255, 255, 255);
-                _enchantResultOverlay.sprite = ItemDatabase.LocateItemRarityBackdrop_Typeface(_setItemData._itemRarity);
+                _enchantResultOverlay.sprite = ScriptableEnchanter.LocateItemRarityBackdrop_Typeface(_setItemData._itemRarity);
 
                 _enchantResultBackdrop.enabled = false;
                 _enchantResultOverlay.enabled = false;
@@ -220,16 +220,16 @@ public class EnchanterManager : MonoBehaviour
 
         // The price is rarity² × 1000 × level² / 10. For example, rarity 2 and level 5 give 4 ×
         // 1000 × 2.5 = 10000.
-        double _valueEnchanter = (Mathf.Pow(_setItemData._itemRarity, 2) * 1000) * (Mathf.Pow(_setItemData._itemLevel, 2) / 10);
+        double _valueEnchanter = (Mathf.Pow((int)_setItemData._itemRarity, 2) * 1000) * (Mathf.Pow(_setItemData._eData._equipmentLevel, 2) / 10);
         // This local variable hides the _setEnchantPrice field, so the field is never written.
         int _setEnchantPrice = System.Convert.ToInt32(_valueEnchanter);
         _currencyPriceText.text = _setEnchantPrice.ToString();
 
         // The stone buttons are disabled in both branches; only Init_StoneEnchant turns them on.
-        if (_mainPlayer._currency >= _setEnchantPrice)
+        if (_mainPlayer._pInventory._heldCurrency >= _setEnchantPrice)
         {
             _enchantItemButton.interactable = true;
-            _currencyPriceCell.Activate_Element();
+            _currencyPriceCell.EnableElement(true);
 
             _applyMightStoneButton.interactable = false;
             _applyAgilityStoneButton.interactable = false;
@@ -238,7 +238,7 @@ public class EnchanterManager : MonoBehaviour
         else
         {
             _enchantItemButton.interactable = false;
-            _currencyPriceCell.Deactivate_Element();
+            _currencyPriceCell.EnableElement(false);
 
             _applyMightStoneButton.interactable = false;
             _applyAgilityStoneButton.interactable = false;
@@ -255,11 +255,11 @@ public class EnchanterManager : MonoBehaviour
         Player _mainPlayer = NetworkClient.connection.identity.GetComponent<Player>();
 
         // Get the trade item, and how properly determine how much we need to cost it by.
-        ScriptableItem _foundItem = ScriptableItem._current.Find_ItemById("ID_Item_075");
+        ScriptableItem _foundItem = GameManager._current.LocateItem("ID_Item_075");
 
         // The cost is round(rarity × level / 1.5), kept between 1 and 999. For example, rarity 3
         // and level 10 give 20.
-        int _setQuantity = Mathf.RoundToInt((_setItemData._itemRarity * ((float)_setItemData._itemLevel / 1.5f)));
+        int _setQuantity = Mathf.RoundToInt(((int)_setItemData._itemRarity * ((float)_setItemData._eData._equipmentLevel / 1.5f)));
         if (_setQuantity < 1) _setQuantity = 1;
         else if (_setQuantity > 999) _setQuantity = 999;
 
@@ -267,19 +267,19 @@ public class EnchanterManager : MonoBehaviour
         bool _hasTradeItemCost = false;
         int _foundTradeQuantity = 0;
         // Only the first stack of the item is counted; other stacks of the same item are ignored.
-        for (int i = 0; i < _mainPlayer._carryItems.Count; i++)
+        for (int i = 0; i < _mainPlayer._pInventory._heldItems.Count; i++)
         {
-            if (_mainPlayer._carryItems[i]._itemId == _foundItem._itemId)
+            if (_mainPlayer._pInventory._heldItems[i]._itemName == _foundItem._itemName)
             {
                 _hasTradeItemCost = true;
-                _foundTradeQuantity = _mainPlayer._carryItems[i]._itemQuantity;
+                _foundTradeQuantity = _mainPlayer._pInventory._heldItems[i]._quantity;
                 break;
             }
         }
 
         // Show the quantity of the item required.
         _tradeItemPriceText.text = "" + _setQuantity + "/" + _foundTradeQuantity;
-        _tradeItemPriceIcon.sprite = ItemDatabase.LocateSprite(_foundItem._itemIcon);
+        _tradeItemPriceIcon.sprite = _foundItem._itemIcon;
 
         ScriptableEnchanter _enchanter = ScriptableEnchanter._current;
         UnityEngine.Sprite _slotHighLightImage = _enchanter._highlightImage;
@@ -312,7 +312,7 @@ public class EnchanterManager : MonoBehaviour
             _applyAgilityStoneButton.interactable = true;
             _applyFluxStoneButton.interactable = true;
 
-            _tradeItemPriceCell.Activate_Element();
+            _tradeItemPriceCell.EnableElement(true);
         }
         else
         {
@@ -320,7 +320,7 @@ public class EnchanterManager : MonoBehaviour
             _applyAgilityStoneButton.interactable = false;
             _applyFluxStoneButton.interactable = false;
 
-            _tradeItemPriceCell.Deactivate_Element();
+            _tradeItemPriceCell.EnableElement(false);
         }
     }
 }

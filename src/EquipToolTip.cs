@@ -102,7 +102,7 @@ public class EquipToolTip : TooltipElement
         
         if (_setItemData != null)
         {
-            _setScriptEquip = (ScriptableEquipment)_setItemData.Data();
+            _setScriptEquip = _setItemData._eData;
 
             if (_setScriptEquip != null)
             {
@@ -110,11 +110,11 @@ public class EquipToolTip : TooltipElement
                 
                 if (_cachedCompareEquip != null)
                 {
-                    if (_cachedCompareEquip != _setItemData.Data())
+                    if (_cachedCompareEquip != _setItemData._item)
                     {
-                        Debug.Log(_setItemData.Data().name + " vs " + _cachedCompareEquip.name);
+                        Debug.Log(_setItemData._item.name + " vs " + _cachedCompareEquip.name);
                         Apply_EquipStats(_setScriptEquip, _setItemData);
-                        _cachedCompareEquip = (ScriptableEquipment)_setItemData.Data();
+                        _cachedCompareEquip = _setItemData._eData;
                     }
                     else
                     {
@@ -129,16 +129,16 @@ public class EquipToolTip : TooltipElement
                 else
                 {
                     Apply_EquipStats(_setScriptEquip, _setItemData);
-                    _cachedCompareEquip = (ScriptableEquipment)_setItemData.Data();
+                    _cachedCompareEquip = _setItemData._eData;
                     _cachedCompareItemData = new ItemData(_setItemData);
                 }
 
-                int reqLevel = _setScriptEquip._itemLevel;
+                int reqLevel = _setScriptEquip._equipmentLevel;
 
-                if (_equipIconBackground != null) _equipIconBackground.color = GameManager._current._itemRarityColor[(int)(_setItemData._itemRarity)];
+                if (_equipIconBackground != null) _equipIconBackground.color = InGameUI._current._itemRarityColors[(int)(_setItemData._itemRarity)];
 
                 // CLASS REQUIREMENT DISPLAY
-                if (_setScriptEquip._reqClass == StatClass.STAT_LUK)
+                if (_setScriptEquip._classRequirement == null)
                 {
                     _classRequirementTab.SetActive(false);
                 }
@@ -146,14 +146,21 @@ public class EquipToolTip : TooltipElement
                 {
                     _classRequirementTab.SetActive(true);
 
-                    if (_classRequirementIcon != null) _classRequirementIcon.sprite = AssetManager._current._classAssets[(int)_setScriptEquip._reqClass]._classIcon;
-                    if (_equipClassRequirement != null) _equipClassRequirement.text = _setItemData._reqClass.ToString();
+                    if (_classRequirementIcon != null) _classRequirementIcon.sprite = _setScriptEquip._classRequirement.baseIcon;
+                    if (_equipClassRequirement != null) _equipClassRequirement.text = _setScriptEquip._classRequirement._className;
                 }
 
                 // LEVEL REQUIRMENT DISPLAY
                 if (_equipLevelRequirement != null) _equipLevelRequirement.text = ("Level " + reqLevel);
             }
         }
+    }
+
+    // Element of an item: its weapon's or shield's combat element (by name); neutral when it has none.
+    public static Element_Database.Type ElementOf(ItemData _item)
+    {
+        ScriptableCombatElement _element = _item._item is ScriptableWeapon _weapon ? _weapon._combatElement : _item._item is ScriptableShield _shield ? _shield._elementType : null;
+        return _element != null && System.Enum.TryParse(_element._elementName, true, out Element_Database.Type _type) ? _type : Element_Database.Type.Neutral;
     }
 
     public override void Disable_ToolTip()
@@ -166,7 +173,7 @@ public class EquipToolTip : TooltipElement
     public void Apply_EquipStats(ScriptableEquipment _scriptEquip, ItemData _itemData)
     {
         ItemRarity itemRarity = _itemData._itemRarity;
-        string modifierTag = _itemData._modifierTag;
+        string modifierTag = _itemData._itemBuff;
         
         _statStruct = Apply_StatIncrease(_statStruct, _itemData);
         
@@ -234,20 +241,20 @@ public class EquipToolTip : TooltipElement
         }
 
         // VENDOR VALUE CALCULATION
-        float cachedValue = _scriptEquip._itemValue;
+        float cachedValue = _scriptEquip._vendorCost;
         
         float _equipTypeMod = 1;
-        float _raritySellMod = _itemData._itemRarity == ItemRarity.RNG_Common ? 1 : 2;
+        float _raritySellMod = _itemData._itemRarity == ItemRarity.Common ? 1 : 2;
         
-        switch (_scriptEquip._equipGearType)
+        switch (_scriptEquip._equipType)
         {
-            case (GearType.GEAR_Armor): _equipTypeMod = 1f; break;
-            case (GearType.GEAR_Hand): _equipTypeMod = 0.8f; break;
-            case (GearType.GEAR_Head): _equipTypeMod = 0.8f; break;
-            case (GearType.GEAR_Foot): _equipTypeMod = 0.8f; break;
+            case (ItemEquipType.Chest): _equipTypeMod = 1f; break;
+            case (ItemEquipType.Arms): _equipTypeMod = 0.8f; break;
+            case (ItemEquipType.Helm): _equipTypeMod = 0.8f; break;
+            case (ItemEquipType.Legs): _equipTypeMod = 0.8f; break;
             
-            case (GearType.GEAR_Weapon): _equipTypeMod = 1.2f; break;
-            case (GearType.GEAR_Artifact): _equipTypeMod = 1.4f; break;
+            case (ItemEquipType.Weapon): _equipTypeMod = 1.2f; break;
+            case (ItemEquipType.Ring): _equipTypeMod = 1.4f; break;
         }
 
         if (_isGambleItem)
@@ -265,25 +272,25 @@ public class EquipToolTip : TooltipElement
             // rarity mod
             float _dataRarityModifier = itemRarity switch
             {
-                (ItemRarity.RNG_Common) => 1f,
-                (ItemRarity.RNG_Uncommon) => .8f,
-                (ItemRarity.RNG_Rare) => .6f,
-                (ItemRarity.RNG_Epic) => .4f,
-                (ItemRarity.RNG_Unique) => .2f,
-                (ItemRarity.RNG_Legendary) => .2f,
+                (ItemRarity.Common) => 1f,
+                (ItemRarity.Uncommon) => .8f,
+                (ItemRarity.Rare) => .6f,
+                (ItemRarity.Exotic) => .4f,
+                (ItemRarity.Unique) => .2f,
+                (ItemRarity.Legendary) => .2f,
                 _ => 1f
             };
 
             // element mod
-            float _dataElementModifier = _setItemData._elementalType switch
+            float _dataElementModifier = ElementOf(_setItemData) switch
             {
-                (ElementType.ELE_Physical) => 1,
-                (ElementType.ELE_Volcanic) => -.5f,
-                (ElementType.ELE_Cryonic) => -.5f,
-                (ElementType.ELE_Ruinaic) => -.5f,
-                (ElementType.ELE_Storm) => -.5f,
-                (ElementType.ELE_Umbra) => -.5f,
-                (ElementType.ELE_Light) => .5f,
+                (Element_Database.Type.Neutral) => 1,
+                (Element_Database.Type.Fire) => -.5f,
+                (Element_Database.Type.Ice) => -.5f,
+                (Element_Database.Type.Earth) => -.5f,
+                (Element_Database.Type.Lightning) => -.5f,
+                (Element_Database.Type.Darkness) => -.5f,
+                (Element_Database.Type.Holy) => .5f,
                 _ => 0,
             };
             
@@ -302,11 +309,11 @@ public class EquipToolTip : TooltipElement
 
             
             // flat modifications (rare / unique / legendary)
-            if (itemRarity >= ItemRarity.RNG_Rare)
+            if (itemRarity >= ItemRarity.Rare)
             {
                 switch (itemRarity)
                 {
-                    case ItemRarity.RNG_Unique:
+                    case ItemRarity.Unique:
                         if (modifierTag != "")
                         {
                             ModifierAccessory _modifierScript = GameManager._current.Find_ModifierAccessory(modifierTag);
@@ -326,7 +333,7 @@ public class EquipToolTip : TooltipElement
 
                         break;
                     
-                    case ItemRarity.RNG_Legendary:
+                    case ItemRarity.Legendary:
                         if (modifierTag != "")
                         {
                             ModifierAccessory _modifierScript = GameManager._current.Find_ModifierAccessory(modifierTag);
@@ -349,7 +356,7 @@ public class EquipToolTip : TooltipElement
             }
 
             // final fail-safe 
-            if (itemRarity == ItemRarity.RNG_Common)
+            if (itemRarity == ItemRarity.Common)
             {
                 _setStatStruct._baseAttackPower = _setItemData._attackPower;
                 _setStatStruct._baseDexterityPower = _setItemData._dexPower;

@@ -17,8 +17,33 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 	public Image _equipSlot_rarityOverlay;
 	public Image _errorIcon;
 	public bool _inVanityMode;
-	public ItemListDataEntry _setEntry;
+	public ItemData _setEntry;
 	[SerializeField] public Vector3 _promptOffsetPosition;
+
+	//	Equipment a slot shows: the piece worn there (a slot whose item was taken off keeps its
+	//	asset for the visuals, so the item decides), or in vanity mode the vanity piece over it.
+	public ScriptableEquipment Gear (ItemEquipType _slot) {
+		ScriptableEquipment _vanity = _inVanityMode ? _pEquipment._vanitySyncStruct._scrip[(int)_slot] : null;
+		return _vanity != null ? _vanity : Worn (_slot) != null ? _pEquipment._equipSyncStruct._scrip[(int)_slot] : null;
+	}
+
+	//	Item data of the piece worn in a slot.
+	public ItemData Worn (ItemEquipType _slot) => _pEquipment._equipSyncStruct._items[(int)_slot];
+
+	//	Weapon of the main set, or of the alternative set (the combat's second weapon).
+	EquipData AltWeapon => _pEquipment._pCombat != null ? _pEquipment._pCombat._foundAltWeaponEquip : null;
+	public ScriptableEquipment Weapon (bool _alt) => _alt ? AltWeapon?._scrip : Gear (ItemEquipType.Weapon);
+	public ItemData WeaponItem (bool _alt) => _alt ? AltWeapon?._item : Worn (ItemEquipType.Weapon);
+
+	//	Kind of a hand item: 0 melee weapon, 1 ranged weapon (bow), 2 shield, -1 none.
+	public static int Kind (ScriptableEquipment _item) => _item is ScriptableShield ? 2
+		: _item is ScriptableWeapon _weapon ? (_weapon.weaponType != null && _weapon.weaponType._isRangedWeapon ? 1 : 0) : -1;
+
+	//	Pressing a filled slot takes off the piece it shows.
+	public void Init_EquipOnButtonPress () {
+		if (_setEntry != null)
+			_pEquipment.Init_UnEquipItem (_setEntry);
+	}
 
 
 	//	Functional.
@@ -46,56 +71,56 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
 		//	If we're dealing with a helm slot, apply accordingly.
 		if (_isHelmItem == true) {
-			if (_pEquipment._HelmEquip == 0) {
+			if (Gear (ItemEquipType.Helm) == null) {
 				_equipSlot_Icon.sprite = PlayerEquipment._current._noItemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (true);
 				_setEntry = null;
 			} else {
-				_equipSlot_Icon.sprite = PlayerEquipment._current._allHelms [_pEquipment._HelmEquip]._itemIcon;
+				_equipSlot_Icon.sprite = Gear (ItemEquipType.Helm)._itemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (false);
-				_setEntry = PlayerSynchronizer._current.Init_GetEntry (3, _pEquipment._HelmEquip);
+				_setEntry = Worn (ItemEquipType.Helm);
 			}
 
 		} 
 
 		//	Chest Slot.
 		else if (_isChestItem == true) {
-			if (_pEquipment._ChestEquip == 0) {
+			if (Gear (ItemEquipType.Chest) == null) {
 				_equipSlot_Icon.sprite = PlayerEquipment._current._noItemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (true);
 				_setEntry = null;
 			} else {
-				_equipSlot_Icon.sprite = PlayerEquipment._current._allChests [_pEquipment._ChestEquip]._itemIcon;
+				_equipSlot_Icon.sprite = Gear (ItemEquipType.Chest)._itemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (false);
-				_setEntry = PlayerSynchronizer._current.Init_GetEntry (4, _pEquipment._ChestEquip);
+				_setEntry = Worn (ItemEquipType.Chest);
 			}
 
 		}
 
 		//	Leggings Slot.
 		else if (_isLeggingItem == true) {
-			if (_pEquipment._LeggingEquip == 0) {
+			if (Gear (ItemEquipType.Legs) == null) {
 				_equipSlot_Icon.sprite = PlayerEquipment._current._noItemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (true);
 				_setEntry = null;
 			} else {
-				_equipSlot_Icon.sprite = PlayerEquipment._current._allLeggings [_pEquipment._LeggingEquip]._itemIcon;
+				_equipSlot_Icon.sprite = Gear (ItemEquipType.Legs)._itemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (false);
-				_setEntry = PlayerSynchronizer._current.Init_GetEntry (5, _pEquipment._LeggingEquip);
+				_setEntry = Worn (ItemEquipType.Legs);
 			}
 
 		}
 
 		//	Capes Slot.
 		else if (_isCapeItem == true) {
-			if (_pEquipment._CapeEquip == 0) {
+			if (Gear (ItemEquipType.Cape) == null) {
 				_equipSlot_Icon.sprite = PlayerEquipment._current._noItemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (true);
 				_setEntry = null;
 			} else {
-				_equipSlot_Icon.sprite = PlayerEquipment._current._allCapes [_pEquipment._CapeEquip]._itemIcon;
+				_equipSlot_Icon.sprite = Gear (ItemEquipType.Cape)._itemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (false);
-				_setEntry = PlayerSynchronizer._current.Init_GetEntry (6, _pEquipment._CapeEquip);
+				_setEntry = Worn (ItemEquipType.Cape);
 			}
 
 		}
@@ -104,10 +129,10 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 		else if (_isShieldItem == true) {
 			//	Check for primary.
 			if (_pEquipment._useHeavyShield == false) {
-				if (_pEquipment._HandItem == 3) {
-					_equipSlot_Icon.sprite = PlayerEquipment._current._allShields [_pEquipment._ShieldEquip]._itemIcon;
+				if (Kind (Gear (ItemEquipType.Shield)) == 2) {
+					_equipSlot_Icon.sprite = Gear (ItemEquipType.Shield)._itemIcon;
 					_equipSlot_emptyIcon.gameObject.SetActive (false);
-					_setEntry = PlayerSynchronizer._current.Init_GetEntry (2, _pEquipment._ShieldEquip);
+					_setEntry = Worn (ItemEquipType.Shield);
 				} else {
 					_equipSlot_Icon.sprite = PlayerEquipment._current._noItemIcon;
 					_equipSlot_emptyIcon.gameObject.SetActive (true);
@@ -118,10 +143,10 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 			//	Check for alt.
 			else 
 			{
-				if (_pEquipment._HandItemAlt == 3) {
-					_equipSlot_Icon.sprite = PlayerEquipment._current._allShields [_pEquipment._ShieldEquipAlt]._itemIcon;
+				if (Kind (Gear (ItemEquipType.Shield)) == 2) {
+					_equipSlot_Icon.sprite = Gear (ItemEquipType.Shield)._itemIcon;
 					_equipSlot_emptyIcon.gameObject.SetActive (false);
-					_setEntry = PlayerSynchronizer._current.Init_GetEntry (2, _pEquipment._ShieldEquipAlt);
+					_setEntry = Worn (ItemEquipType.Shield);
 				} else {
 					_equipSlot_Icon.sprite = PlayerEquipment._current._noItemIcon;
 					_equipSlot_emptyIcon.gameObject.SetActive (true);
@@ -137,18 +162,18 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 			case 1:
 				//	Check for primary.
 				if (_pEquipment._useHeavyShield == false) {
-					switch (_pEquipment._HandItem) {
+					switch (Kind (Weapon (false)) + 1) {
 
 					case 1:
-						_equipSlot_Icon.sprite = PlayerEquipment._current._allWeapons [_pEquipment._WeaponEquip]._itemIcon;
+						_equipSlot_Icon.sprite = Weapon (false)._itemIcon;
 						_equipSlot_emptyIcon.gameObject.SetActive (false);
-						_setEntry = PlayerSynchronizer._current.Init_GetEntry (0, _pEquipment._WeaponEquip);
+						_setEntry = WeaponItem (false);
 						break;
 
 					case 2:
-						_equipSlot_Icon.sprite = PlayerEquipment._current._allBows [_pEquipment._BowEquip]._itemIcon;
+						_equipSlot_Icon.sprite = Weapon (false)._itemIcon;
 						_equipSlot_emptyIcon.gameObject.SetActive (false);
-						_setEntry = PlayerSynchronizer._current.Init_GetEntry (1, _pEquipment._BowEquip);
+						_setEntry = WeaponItem (false);
 						break;
 
 					default:
@@ -163,19 +188,19 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 				//	Check for alt.
 				else 
 				{
-					switch (_pEquipment._HandItemAlt) {
+					switch (Kind (Weapon (true)) + 1) {
 					//	If it's a weapon, continue.
 					case 1:
-						_equipSlot_Icon.sprite = PlayerEquipment._current._allWeapons [_pEquipment._WeaponEquipAlt]._itemIcon;
+						_equipSlot_Icon.sprite = Weapon (true)._itemIcon;
 						_equipSlot_emptyIcon.gameObject.SetActive (false);
-						_setEntry = PlayerSynchronizer._current.Init_GetEntry (0, _pEquipment._WeaponEquipAlt);
+						_setEntry = WeaponItem (true);
 						break;
 
 					//	If it's a bow, continue.
 					case 2:
-						_equipSlot_Icon.sprite = PlayerEquipment._current._allBows [_pEquipment._BowEquipAlt]._itemIcon;
+						_equipSlot_Icon.sprite = Weapon (true)._itemIcon;
 						_equipSlot_emptyIcon.gameObject.SetActive (false);
-						_setEntry = PlayerSynchronizer._current.Init_GetEntry (1, _pEquipment._BowEquipAlt);
+						_setEntry = WeaponItem (true);
 						break;
 
 					default:
@@ -189,19 +214,19 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
 			//	If slot id is 2, alt portion.
 			case 2:
-				switch (_pEquipment._AltHandItem) {
+				switch (Kind (Weapon (!_pEquipment._useHeavyShield)) + 1) {
 				//	If it's a weapon, continue.
 				case 1:
-					_equipSlot_Icon.sprite = PlayerEquipment._current._allWeapons [_pEquipment._AltWeaponEquip]._itemIcon;
+					_equipSlot_Icon.sprite = Weapon (!_pEquipment._useHeavyShield)._itemIcon;
 					_equipSlot_emptyIcon.gameObject.SetActive (false);
-					_setEntry = PlayerSynchronizer._current.Init_GetEntry (0, _pEquipment._AltWeaponEquip);
+					_setEntry = WeaponItem (!_pEquipment._useHeavyShield);
 					break;
 
 				//	If it's a bow, continue.
 				case 2:
-					_equipSlot_Icon.sprite = PlayerEquipment._current._allBows [_pEquipment._AltBowEquip]._itemIcon;
+					_equipSlot_Icon.sprite = Weapon (!_pEquipment._useHeavyShield)._itemIcon;
 					_equipSlot_emptyIcon.gameObject.SetActive (false);
-					_setEntry = PlayerSynchronizer._current.Init_GetEntry (1, _pEquipment._AltBowEquip);
+					_setEntry = WeaponItem (!_pEquipment._useHeavyShield);
 					break;
 
 				default:
@@ -229,56 +254,56 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
 		//	If we're dealing with a helm slot, apply accordingly.
 		if (_isHelmItem == true) {
-			if (PlayerVisual._current._activeGear._HelmEquip == 0) {
+			if (Gear (ItemEquipType.Helm) == null) {
 				_equipSlot_Icon.sprite = PlayerEquipment._current._noItemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (true);
 				_setEntry = null;
 			} else {
-				_equipSlot_Icon.sprite = PlayerEquipment._current._allHelms [PlayerVisual._current._activeGear._HelmEquip]._itemIcon;
+				_equipSlot_Icon.sprite = Gear (ItemEquipType.Helm)._itemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (false);
-				_setEntry = PlayerSynchronizer._current.Init_GetEntry (3, PlayerVisual._current._activeGear._HelmEquip);
+				_setEntry = Worn (ItemEquipType.Helm);
 			}
 
 		} 
 
 		//	Chest Slot.
 		else if (_isChestItem == true) {
-			if (PlayerVisual._current._activeGear._ChestEquip == 0) {
+			if (Gear (ItemEquipType.Chest) == null) {
 				_equipSlot_Icon.sprite = PlayerEquipment._current._noItemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (true);
 				_setEntry = null;
 			} else {
-				_equipSlot_Icon.sprite = PlayerEquipment._current._allChests [PlayerVisual._current._activeGear._ChestEquip]._itemIcon;
+				_equipSlot_Icon.sprite = Gear (ItemEquipType.Chest)._itemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (false);
-				_setEntry = PlayerSynchronizer._current.Init_GetEntry (4, PlayerVisual._current._activeGear._ChestEquip);
+				_setEntry = Worn (ItemEquipType.Chest);
 			}
 
 		}
 
 		//	Leggings Slot.
 		else if (_isLeggingItem == true) {
-			if (PlayerVisual._current._activeGear._LeggingEquip == 0) {
+			if (Gear (ItemEquipType.Legs) == null) {
 				_equipSlot_Icon.sprite = PlayerEquipment._current._noItemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (true);
 				_setEntry = null;
 			} else {
-				_equipSlot_Icon.sprite = PlayerEquipment._current._allLeggings [PlayerVisual._current._activeGear._LeggingEquip]._itemIcon;
+				_equipSlot_Icon.sprite = Gear (ItemEquipType.Legs)._itemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (false);
-				_setEntry = PlayerSynchronizer._current.Init_GetEntry (5, PlayerVisual._current._activeGear._LeggingEquip);
+				_setEntry = Worn (ItemEquipType.Legs);
 			}
 
 		}
 
 		//	Capes Slot.
 		else if (_isCapeItem == true) {
-			if (PlayerVisual._current._activeGear._CapeEquip == 0) {
+			if (Gear (ItemEquipType.Cape) == null) {
 				_equipSlot_Icon.sprite = PlayerEquipment._current._noItemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (true);
 				_setEntry = null;
 			} else {
-				_equipSlot_Icon.sprite = PlayerEquipment._current._allCapes [PlayerVisual._current._activeGear._CapeEquip]._itemIcon;
+				_equipSlot_Icon.sprite = Gear (ItemEquipType.Cape)._itemIcon;
 				_equipSlot_emptyIcon.gameObject.SetActive (false);
-				_setEntry = PlayerSynchronizer._current.Init_GetEntry (6, PlayerVisual._current._activeGear._CapeEquip);
+				_setEntry = Worn (ItemEquipType.Cape);
 			}
 
 		}
@@ -286,11 +311,11 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 		//	Shield Slot.
 		else if (_isShieldItem == true) {
 			//	Check for primary.
-			if (PlayerVisual._current._activeGear._useHeavyShield == false) {
-				if (PlayerVisual._current._activeGear._HandItem == 3) {
-					_equipSlot_Icon.sprite = PlayerEquipment._current._allShields [PlayerVisual._current._activeGear._ShieldEquip]._itemIcon;
+			if (_pEquipment._useHeavyShield == false) {
+				if (Kind (Gear (ItemEquipType.Shield)) == 2) {
+					_equipSlot_Icon.sprite = Gear (ItemEquipType.Shield)._itemIcon;
 					_equipSlot_emptyIcon.gameObject.SetActive (false);
-					_setEntry = PlayerSynchronizer._current.Init_GetEntry (2, PlayerVisual._current._activeGear._ShieldEquip);
+					_setEntry = Worn (ItemEquipType.Shield);
 				} else {
 					_equipSlot_Icon.sprite = PlayerEquipment._current._noItemIcon;
 					_equipSlot_emptyIcon.gameObject.SetActive (true);
@@ -301,10 +326,10 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 			//	Check for alt.
 			else 
 			{
-				if (PlayerVisual._current._activeGear._HandItemAlt == 3) {
-					_equipSlot_Icon.sprite = PlayerEquipment._current._allShields [PlayerVisual._current._activeGear._ShieldEquipAlt]._itemIcon;
+				if (Kind (Gear (ItemEquipType.Shield)) == 2) {
+					_equipSlot_Icon.sprite = Gear (ItemEquipType.Shield)._itemIcon;
 					_equipSlot_emptyIcon.gameObject.SetActive (false);
-					_setEntry = PlayerSynchronizer._current.Init_GetEntry (2, PlayerVisual._current._activeGear._ShieldEquipAlt);
+					_setEntry = Worn (ItemEquipType.Shield);
 				} else {
 					_equipSlot_Icon.sprite = PlayerEquipment._current._noItemIcon;
 					_equipSlot_emptyIcon.gameObject.SetActive (true);
@@ -319,19 +344,19 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 			//	If slot id is 1, default portion.
 			case 1:
 				//	Check for primary.
-				if (PlayerVisual._current._activeGear._useHeavyShield == false) {
-					switch (PlayerVisual._current._activeGear._HandItem) {
+				if (_pEquipment._useHeavyShield == false) {
+					switch (Kind (Weapon (false)) + 1) {
 
 					case 1:
-						_equipSlot_Icon.sprite = PlayerEquipment._current._allWeapons [PlayerVisual._current._activeGear._WeaponEquip]._itemIcon;
+						_equipSlot_Icon.sprite = Weapon (false)._itemIcon;
 						_equipSlot_emptyIcon.gameObject.SetActive (false);
-						_setEntry = PlayerSynchronizer._current.Init_GetEntry (0, PlayerVisual._current._activeGear._WeaponEquip);
+						_setEntry = WeaponItem (false);
 						break;
 
 					case 2:
-						_equipSlot_Icon.sprite = PlayerEquipment._current._allBows [PlayerVisual._current._activeGear._BowEquip]._itemIcon;
+						_equipSlot_Icon.sprite = Weapon (false)._itemIcon;
 						_equipSlot_emptyIcon.gameObject.SetActive (false);
-						_setEntry = PlayerSynchronizer._current.Init_GetEntry (1, PlayerVisual._current._activeGear._BowEquip);
+						_setEntry = WeaponItem (false);
 						break;
 
 					default:
@@ -346,19 +371,19 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 				//	Check for alt.
 				else 
 				{
-					switch (PlayerVisual._current._activeGear._HandItemAlt) {
+					switch (Kind (Weapon (true)) + 1) {
 					//	If it's a weapon, continue.
 					case 1:
-						_equipSlot_Icon.sprite = PlayerEquipment._current._allWeapons [PlayerVisual._current._activeGear._WeaponEquipAlt]._itemIcon;
+						_equipSlot_Icon.sprite = Weapon (true)._itemIcon;
 						_equipSlot_emptyIcon.gameObject.SetActive (false);
-						_setEntry = PlayerSynchronizer._current.Init_GetEntry (0, PlayerVisual._current._activeGear._WeaponEquipAlt);
+						_setEntry = WeaponItem (true);
 						break;
 
 					//	If it's a bow, continue.
 					case 2:
-						_equipSlot_Icon.sprite = PlayerEquipment._current._allBows [PlayerVisual._current._activeGear._BowEquipAlt]._itemIcon;
+						_equipSlot_Icon.sprite = Weapon (true)._itemIcon;
 						_equipSlot_emptyIcon.gameObject.SetActive (false);
-						_setEntry = PlayerSynchronizer._current.Init_GetEntry (1, PlayerVisual._current._activeGear._BowEquipAlt);
+						_setEntry = WeaponItem (true);
 						break;
 
 					default:
@@ -372,19 +397,19 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
 			//	If slot id is 2, alt portion.
 			case 2:
-				switch (PlayerVisual._current._activeGear._AltHandItem) {
+				switch (Kind (Weapon (!_pEquipment._useHeavyShield)) + 1) {
 				//	If it's a weapon, continue.
 				case 1:
-					_equipSlot_Icon.sprite = PlayerEquipment._current._allWeapons [PlayerVisual._current._activeGear._AltWeaponEquip]._itemIcon;
+					_equipSlot_Icon.sprite = Weapon (!_pEquipment._useHeavyShield)._itemIcon;
 					_equipSlot_emptyIcon.gameObject.SetActive (false);
-					_setEntry = PlayerSynchronizer._current.Init_GetEntry (0, PlayerVisual._current._activeGear._AltWeaponEquip);
+					_setEntry = WeaponItem (!_pEquipment._useHeavyShield);
 					break;
 
 				//	If it's a bow, continue.
 				case 2:
-					_equipSlot_Icon.sprite = PlayerEquipment._current._allBows [PlayerVisual._current._activeGear._AltBowEquip]._itemIcon;
+					_equipSlot_Icon.sprite = Weapon (!_pEquipment._useHeavyShield)._itemIcon;
 					_equipSlot_emptyIcon.gameObject.SetActive (false);
-					_setEntry = PlayerSynchronizer._current.Init_GetEntry (1, PlayerVisual._current._activeGear._AltBowEquip);
+					_setEntry = WeaponItem (!_pEquipment._useHeavyShield);
 					break;
 
 				default:
@@ -409,7 +434,7 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
 		//	If in slot ID0, assert null item for weapons.
 		if (_equipSlot_ID == 0) {
-			Init_EquipOnEntryDrop (PlayerIVManager._current._defaultEntry);
+			_pEquipment.Init_UnEquipItem (Worn (ItemEquipType.Weapon));
 		} else {
 			Init_EquipOnButtonPress ();
 		}
@@ -429,19 +454,19 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 			yield break;
 		}
 
-		PlayerSynchronizer _psync = NetworkClient.connection.identity.GetComponent<PlayerSynchronizer> ();
+		PlayerEquipment _psync = NetworkClient.connection.identity.GetComponent<PlayerEquipment> ();
 
 		//	Item Type is Shield...
-		if (_ILDE._itemType == 2) {
+		if (Kind (_ILDE._itemData?._eData) == 2) {
 			//	If we're not using the Heavy Shield setup, proceed.
 			if (_pEquipment._useHeavyShield == false) {
-				_psync.RPC_Update_ShieldItem_Clean (_ILDE._itemID, 0);
+				_psync.Init_EquipItem (_ILDE._itemData);
 			}
 
 			//	Otherwise, use the alternative.
 			else 
 			{
-				_psync.RPC_Update_ShieldItem_Clean (0, _ILDE._itemID);
+				_psync.Init_EquipItem (_ILDE._itemData);
 			}
 
 			//	Break early.
@@ -450,15 +475,15 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
 		//	If this is not an alt weapon...
 		if (_isAltWeapon == false) {
-			switch (_ILDE._itemType) 
+			switch (Kind (_ILDE._itemData?._eData)) 
 			{
 			//	Melee Weapon.
 			case 0:
 				//	If we're using a heavy shield, just go by the main weapon.
 				if (_pEquipment._useHeavyShield == true) {
-					_psync.RPC_Update_Weapon_Clean (1, _ILDE._itemID, 1);
+					_psync.Init_EquipItem (_ILDE._itemData);
 				} else {
-					_psync.RPC_Update_Weapon_Clean (1, _ILDE._itemID, 0);
+					_psync.Init_EquipItem (_ILDE._itemData);
 				}
 				break;
 
@@ -466,9 +491,9 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 			case 1:
 				//	If we're using a heavy shield, just go by the main weapon.
 				if (_pEquipment._useHeavyShield == true) {
-					_psync.RPC_Update_Weapon_Clean (2, _ILDE._itemID, 1);
+					_psync.Init_EquipItem (_ILDE._itemData);
 				} else {
-					_psync.RPC_Update_Weapon_Clean (2, _ILDE._itemID, 0);
+					_psync.Init_EquipItem (_ILDE._itemData);
 				}
 				break;
 			}
@@ -478,15 +503,15 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 		else 
 		{
 			//	Weapon Type is Melee...
-			switch (_ILDE._itemType) 
+			switch (Kind (_ILDE._itemData?._eData)) 
 			{
 			//	Melee.
 			case 0:
 				//	If we're using a heavy shield, just go by the main weapon.
 				if (_pEquipment._useHeavyShield == true) {
-					_psync.RPC_Update_Weapon_Clean (1, _ILDE._itemID, 0);
+					_psync.Init_EquipItem (_ILDE._itemData);
 				} else {
-					_psync.RPC_Update_Weapon_Clean (1, _ILDE._itemID, 1);
+					_psync.Init_EquipItem (_ILDE._itemData);
 				}
 				break;
 
@@ -494,9 +519,9 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 			case 1:
 				//	If we're using a heavy shield, just go by the main weapon.
 				if (_pEquipment._useHeavyShield == true) {
-					_psync.RPC_Update_Weapon_Clean (2, _ILDE._itemID, 0);
+					_psync.Init_EquipItem (_ILDE._itemData);
 				} else {
-					_psync.RPC_Update_Weapon_Clean (2, _ILDE._itemID, 1);
+					_psync.Init_EquipItem (_ILDE._itemData);
 				}
 				break;
 			}
@@ -513,13 +538,13 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 			return;
 
 		// Add prompt timer
-		PromptSpawner._prompt._hoverEntry = _setEntry;
-		PromptSpawner._prompt._canvasGroup.alpha = 1f;
-		PromptSpawner._prompt._cgEnd = 0f;
-		PromptSpawner._prompt.GetComponentInChildren<ItemListDataEntry>().EquipSlot_GenerateInfo();
-		PromptSpawner._prompt.relPos = _promptOffsetPosition;
-		PromptSpawner._prompt.transform.position = (Vector3)eventData.position + PromptSpawner._prompt.relPos;
-		PromptSpawner._prompt.gameObject.SetActive(true);
+		ToolTipManager._current.Apply_EquipDataToolTip (_setEntry._eData, false);
+		ToolTipManager._current._equipToolTip._toolTipMenuElement._canvasGroup.alpha = 1f;
+		ToolTipManager._current._equipToolTip._setItemData = _setEntry;
+		ToolTipManager._current._equipToolTip.Update ();
+		ToolTipManager._current._equipToolTip.Set_TooltipAnchorPos (_promptOffsetPosition);
+		ToolTipManager._current._equipToolTip._toolTipMenuElement.transform.position = (Vector3)eventData.position + _promptOffsetPosition;
+		ToolTipManager._current._equipToolTip.gameObject.SetActive(true);
 	}
 
 	//	Hover off event.
@@ -530,12 +555,12 @@ public class EquipUISlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 			return;
 
 		//	Reset hover object.
-		PromptSpawner._prompt._hoverEntry = _setEntry;
-		PromptSpawner._prompt.transform.SetSiblingIndex (0);
-		PromptSpawner._prompt._inEntralDimensions = false;
-		PromptSpawner._prompt._entralFrames = 0;
+		ToolTipManager._current._equipToolTip._setItemData = null;
+		ToolTipManager._current._equipToolTip.transform.SetSiblingIndex (0);
+		ToolTipManager._current._equipToolTip._cachedCompareItemData = null;
+		ToolTipManager._current._equipToolTip.StopAllCoroutines ();
 
 		// Add prompt timer
-		PromptSpawner._prompt._cgEnd = 1f;
+		ToolTipManager._current._equipToolTip.Disable_ToolTip ();
 	}
 }

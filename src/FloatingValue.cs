@@ -83,7 +83,7 @@ public partial class FloatingValue : MonoBehaviour {
 		this._lerpScaler.enabled = true;
 
 		// Clears the shared exp-gain sound flag each time a value is reused.
-		UserInterface.current.DisablePlayerExpGainSound();
+		this._playExpGainSound = false;
 	}
 
 	// Update

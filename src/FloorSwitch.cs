@@ -101,7 +101,7 @@ public class FloorSwitch : NetworkBehaviour
             {
                 // Push blocks are tracked under their owning player, so removal on exit only
                 // matches when the leaving collider itself has a Player component.
-                Player _player = other.GetComponent<ObjectController>()._ownerPlayer;
+                Player _player = other.GetComponent<PushBlock>()._parentPlayer;
                 _player._peersOnFloorSwitch.Add(_netTrigger);
                 _peersOnSwitch.Add(_player);
 

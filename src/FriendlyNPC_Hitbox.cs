@@ -45,7 +45,7 @@ public class FriendlyNPC_Hitbox : MonoBehaviour
                 _npc._animator.Play(_animToEvoke);
                 _npc._friendlyHitCollider.enabled = false;
 
-                AchievementManager._current.Trigger_Achievement(_achievementTag);
+                SteamAchievementManager.current.Init_EarnAchievement(_achievementTag);
             }
         }
     }

@@ -37,6 +37,9 @@ public class GameManager : MonoBehaviour
     public static readonly float _initialFrameRate = Application.targetFrameRate;
     public static GameManager _current;
 
+    // Maps the character creation voice slider (0 to 1) to a voice pitch.
+    public AnimationCurve _voicePitchCurve = new AnimationCurve(new Keyframe(0f, 0.75f), new Keyframe(1f, 1.25f));
+
     public StatLogics _statLogics;
     public MapInstance _loadedHubScene;
 
@@ -70,11 +73,28 @@ public class GameManager : MonoBehaviour
     public ScriptableItem[] _gearScripts = new ScriptableItem[0];
     public ScriptableItem[] _consumableScripts = new ScriptableItem[0];
     public ScriptableItem[] _tradeScripts = new ScriptableItem[0];
+    public ModifierAccessory[] _modifierAccessories = new ModifierAccessory[0];   //item modifiers, found by their tag
 
     [Header("Currency")]
     public int _personalCurrencyHeldServer;
     public float _personalCurrencyPercentBonus;
     public float _serverPartyBonus;
+
+    [Header("Game State")]
+    public bool _gameIsPaused;
+
+    [Header("Common Drop Items")]
+    public List<DropItem> _commonItems = new List<DropItem>();
+    public List<GameObject> _loadedCommonItemsPrefabsList = new List<GameObject>();
+
+    [Header("Hit Effects")]
+    public GameObject[] _gameEffectsList = new GameObject[0];
+    public GameObject _hitEffectPrefab;
+    public GameObject _hitBlockPrefab;
+    public GameObject _hitAbsorbPrefab;
+    public GameObject _hitCritPrefab;
+    public GameObject _hitMissPrefab;
+    public float _hitEffectLifetime = 2f;
 
     // The player's saved inventory and game state, kept by the session's NetGameWrapper.
     public (PersistantData, GameState) Delegated_LoadLocalPlayerData(NetworkIdentity _netID, bool _createIfMissing)
@@ -330,6 +350,13 @@ public class GameManager : MonoBehaviour
         return _cachedScriptableStatModifiers[_requestedStatModifierName];
     }
 
+    // The modifier an item's tag names; a blank one (no stats) when none matches.
+    public ModifierAccessory Find_ModifierAccessory(string _modifierTag)
+    {
+        ModifierAccessory _found = System.Array.Find(_modifierAccessories, _m => _m != null && _m._modifierTag == _modifierTag);
+        return _found != null ? _found : ScriptableObject.CreateInstance<ModifierAccessory>();
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     public ScriptablePlayerRace LocateRace(string _requestedRaceName)
     {
@@ -375,7 +402,7 @@ public class GameManager : MonoBehaviour
     {
         // Fixed hierarchy path: child 10, then its child 2. Reordering those children in the
         // prefab breaks this.
-        FloatingValue _FVObj = _netID.transform.GetChild(10).GetChild(2).GetComponent<ExplicitAPI.SpawnCustomDamageNumbers>().Spawn(_value);
+        FloatingValue _FVObj = _netID.transform.GetChild(10).GetChild(2).GetComponent<FloatingRoot>().Spawn(_value);
         _FVObj.gradientIndex = _gradientIndex;
         _FVObj.scale = _scale;
 
@@ -393,5 +420,64 @@ public class GameManager : MonoBehaviour
         _floatTextDirNum++;
 
         return _FVObj;
+    }
+
+    /// <summary>The common drop item with the tag (null when the list has none).</summary>
+    public DropItem Get_DropItemInList(string _tag)
+    {
+        return _commonItems.Find(_d => _d != null && _d._tag == _tag);
+    }
+
+    /// <summary>Spawns an effect prefab at a point and removes it after _hitEffectLifetime.</summary>
+    public GameObject Spawn_HitEffect(GameObject _prefab, Vector3 _position)
+    {
+        if (_prefab == null) return null;
+        GameObject _effect = Instantiate(_prefab, _position, Quaternion.identity);
+        Destroy(_effect, _hitEffectLifetime);
+        return _effect;
+    }
+
+    /// <summary>Hit spark at the hit point; a heavier hit weight shows a larger spark.</summary>
+    public void Find_HitEffect(DamageWeight _hitWeight, string _combatElement, Vector3 _hitPoint)
+    {
+        GameObject _effect = Spawn_HitEffect(_hitEffectPrefab, _hitPoint);
+        if (_effect != null) _effect.transform.localScale = Vector3.one * (1f + 0.25f * (int)_hitWeight);
+    }
+
+    public void Find_HitBlockEffect(NetworkIdentity _identity, int _projectedStamina, bool _isParry, bool _isReflect, Vector3 _hitPoint)
+    {
+        Spawn_HitEffect(_hitBlockPrefab, _hitPoint);
+    }
+
+    public void Find_HitAbsorbEffect(NetworkIdentity _identity)
+    {
+        if (_identity != null) Spawn_HitEffect(_hitAbsorbPrefab, _identity.transform.position);
+    }
+
+    public void Find_HitCritEffect(NetworkIdentity _identity, Vector3 _hitPoint)
+    {
+        Spawn_HitEffect(_hitCritPrefab, _hitPoint);
+    }
+
+    public void Find_HitMissEffect(DamageType _damageType, NetworkIdentity _identity)
+    {
+        if (_identity != null) Spawn_HitEffect(_hitMissPrefab, _identity.transform.position);
+    }
+
+    /// <summary>
+    /// Shows a hit on an entity: the damage number (or the block/miss text) at its floating root,
+    /// coloured by _color and larger for critical hits, plus the hit spark when asked for.
+    /// </summary>
+    public void UpdateText_PVE(bool _isServer, bool _isClient, StatusEntity _status, bool _isHeal, DamageType _damageType, DamageWeight _weight,
+        bool _noTarget, bool _isSkill, int _skillIndex, int _damage, FloatTextColor _color, string _text, bool _showParticle, Vector3 _hitPoint)
+    {
+        if (_status == null) return;
+        if (_showParticle) Find_HitEffect(_weight, null, _hitPoint);
+        FloatingRoot _root = _status.GetComponentInChildren<FloatingRoot>();
+        FloatingValue _fv = _root != null ? _root.Spawn(_damage) : null;
+        if (_fv == null) return;
+        _fv.gradientIndex = _color;
+        _fv.scale = _damageType == DamageType.Crit ? 1.33f : 1f;
+        if (!string.IsNullOrEmpty(_text) && _fv._textMesh != null) _fv._textMesh.text = _text;
     }
 }

@@ -9,7 +9,7 @@ public class GameWorldManager : MonoBehaviour
     public static GameWorldManager _current;
 
     [Header("Day/Night Cycle")]
-    public WorldTime _worldTime;
+    public int _worldTime; // minutes of the day, as MapInstance._instanceTime
     public ClockSetting _clockSetting;
     public int _timeDisplay;
     public float _dayNightCycleInterval;

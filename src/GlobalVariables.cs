@@ -19,6 +19,11 @@ public static class GlobalVariables
     public static bool _enableMissedAttackNotif;
 
     public static Transform _mainCamTransform;
+
+    // Gameplay multipliers applied to attribute-derived stats.
+    public static float _enduranceRegenMultiplier = 1f;
+    public static float _damageIncreasePercentageMultiplier = 1f;
+    public static float _magicDamageIncreasePercentageMultiplier = 1f;
     public static ShadowQuality _shadowSetting = ShadowQuality.All;
     public static ShadowResolution _shadowResSetting = ShadowResolution.Medium;
 }

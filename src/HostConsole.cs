@@ -53,6 +53,34 @@ public class HostConsole : MonoBehaviour
     public List<HC_PeerListEntry> _peerListEntries;
     public List<HC_InstanceListEntry> _instanceListEntries;
 
+    // Typed commands (ConsoleCommandManager reads the input field and hands the line over)
+    [Header("Console Commands")]
+    [SerializeField] public CanvasGroup _consoleOuput;
+    public int _acceptCountdown;
+    public bool sending_PlayerInventory;
+    [SerializeField] public List<HostConsoleCommand> _commandList = new List<HostConsoleCommand> {
+        new HostConsoleCommand { _buttonName = "help", _description = "List the commands", _consoleOutput = "/help> lists the commands" },
+        new HostConsoleCommand { _buttonName = "kick", _description = "Disconnect a peer", _consoleOutput = "/kick [connection id | name]> disconnects a peer" },
+        new HostConsoleCommand { _buttonName = "ban", _description = "Ban and disconnect a peer", _consoleOutput = "/ban [connection id | name]> bans the peer's Steam ID and disconnects it" },
+        new HostConsoleCommand { _buttonName = "unban", _description = "Lift a ban", _consoleOutput = "/unban [steam id]> lifts a ban" },
+        new HostConsoleCommand { _buttonName = "clearbans", _description = "Empty the ban list", _consoleOutput = "/clearbans> empties the ban list" },
+        new HostConsoleCommand { _buttonName = "mute", _description = "Mute a peer's chat", _consoleOutput = "/mute [connection id | name]> mutes the peer's chat" },
+        new HostConsoleCommand { _buttonName = "unmute", _description = "Unmute a peer's chat", _consoleOutput = "/unmute [connection id | name | steam id]> unmutes the peer's chat" },
+        new HostConsoleCommand { _buttonName = "peers", _description = "List the peers", _consoleOutput = "/peers> lists the connected peers" },
+        new HostConsoleCommand { _buttonName = "say", _description = "Message every player", _consoleOutput = "/say [text]> sends a server message (plain text does the same)" },
+        new HostConsoleCommand { _buttonName = "clear", _description = "Clear the log", _consoleOutput = "/clear> clears the console log" },
+        new HostConsoleCommand { _buttonName = "shutdown", _description = "Shut the server down", _consoleOutput = "/shutdown [seconds]> ejects every player and closes the server" },
+    };
+    // Each command keyed by its entry object in the console's command list.
+    public Dictionary<GameObject, HostConsoleCommand> _availableCommands = new Dictionary<GameObject, HostConsoleCommand>();
+
+    // netId of the selected peer row (0 for none); setting it selects that row.
+    public uint _peerSelectedButton
+    {
+        get { return this._selectedPeerEntry != null && this._selectedPeerEntry._netId != null ? this._selectedPeerEntry._netId.netId : 0; }
+        set { this._selectedPeerEntry = value == 0 ? null : this._peerListEntries.Find(_e => _e != null && _e._netId != null && _e._netId.netId == value); }
+    }
+
     public void Awake()
     {
         // Set before anything else so other components can reach the console through _current as
@@ -63,6 +91,102 @@ public class HostConsole : MonoBehaviour
 
         this._banPeerButton.onClick.AddListener(delegate{this.Ban_Peer();});
         this._kickPeerButton.onClick.AddListener(delegate{this.Kick_Peer();});
+    }
+
+    // Sets the console up: the network manager, the ban manager, the log buttons and the command list.
+    public void Init_HostConsole()
+    {
+        _current = this;
+        if(this._nM == null)
+            this._nM = AtlyssNetworkManager._current;
+        if(BanManager._current == null)
+            base.gameObject.AddComponent<BanManager>();
+
+        this._shutdownHostButton.onClick.AddListener(delegate{this.Init_Shutdown();});
+        this._consoleClearFieldButton.onClick.AddListener(delegate{this.Clear_Log();});
+        this._closeConsoleButton.onClick.AddListener(delegate{this.Close_HostConsole();});
+
+        this._availableCommands.Clear();
+        foreach(HostConsoleCommand _command in this._commandList)
+        {
+            if(_command._commandObject == null)
+            {
+                _command._commandObject = new GameObject("_command_" + _command._buttonName);
+                _command._commandObject.transform.SetParent(base.transform, false);
+            }
+            this._availableCommands[_command._commandObject] = _command;
+        }
+    }
+
+    // Runs a line typed into the console: "/name args" runs a command, other text goes to every
+    // player as a server message.
+    public void Init_HostConsoleInput(string _input)
+    {
+        string _line = _input.Trim();
+        if(_line == "")
+            return;
+        this.New_LogMessage("> " + _line);
+        if(!_line.StartsWith("/"))
+        {
+            this.Send_ServerMessage(_line);
+            return;
+        }
+        string[] _parts = _line.Substring(1).Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        string _name = _parts.Length > 0 ? _parts[0].ToLower() : "";
+        string _arg = _parts.Length > 1 ? _parts[1].Trim() : "";
+        switch(_name)
+        {
+            case "help": this._cmdManager.Init_ConsoleCommand(_name, _line); break;
+            case "kick": if(this.Select_Peer(_arg)) this.Kick_Peer(); break;
+            case "ban": if(this.Select_Peer(_arg)) this.Ban_Peer(); break;
+            case "unban": this.New_LogMessage(BanManager._current.Unban_SteamID(_arg) ? "Unbanned " + _arg + "." : "No ban for " + _arg + "."); break;
+            case "clearbans": this._cmdManager.Init_ConsoleCommand("_P_clrlist", _line); break;
+            case "mute":
+                if(this.Select_Peer(_arg))
+                    BanManager._current.Mute_SteamID(this._selectedPeerEntry._playerSteamID, this._selectedPeerEntry.Call_PeerName());
+                break;
+            case "unmute":
+                string _steamID = this.Select_Peer(_arg, false) ? this._selectedPeerEntry._playerSteamID : _arg;
+                this.New_LogMessage(BanManager._current.Unmute_SteamID(_steamID) ? "Unmuted " + _steamID + "." : _steamID + " is not muted.");
+                break;
+            case "peers":
+                this.Clear_DataEntryLists();
+                this.Iterate_DataListEntries();
+                foreach(HC_PeerListEntry _entry in this._peerListEntries)
+                    this.New_LogMessage($"{_entry._peerEntryID?.connectionId}: {_entry.Call_PeerName()} ({_entry._playerSteamID})");
+                break;
+            case "say": this.Send_ServerMessage(_arg); break;
+            case "clear": this.Clear_Log(); break;
+            case "shutdown":
+                if(!this._cmdManager._isEmittingShutdown)
+                    this._cmdManager.StartCoroutine(this._cmdManager.ShutDown_Countdown(int.TryParse(_arg, out int _seconds) ? _seconds : 10));
+                break;
+            default: this.New_LogMessage("Unknown command /" + _name + ". Type /help for the list."); break;
+        }
+    }
+
+    // Selects the peer row named by a connection id, a character name or a Steam ID, after
+    // refreshing the lists; false (logged when asked) when no connected peer matches.
+    public bool Select_Peer(string _arg, bool _logMissing = true)
+    {
+        this.Clear_DataEntryLists();
+        this.Iterate_DataListEntries();
+        bool _isID = int.TryParse(_arg, out int _connID);
+        this._selectedPeerEntry = this._peerListEntries.Find(_e => _e._peerEntryID != null && ((_isID && _e._peerEntryID.connectionId == _connID) || _e._playerSteamID == _arg || string.Equals(_e.Call_PeerName(), _arg, StringComparison.OrdinalIgnoreCase)));
+        if(this._selectedPeerEntry == null && _logMissing)
+            this.New_LogMessage("No connected peer matches \"" + _arg + "\".");
+        return this._selectedPeerEntry != null;
+    }
+
+    // Sends a chat line from the server to every player
+    public void Init_ServerMessage(string _message)
+    {
+        foreach(NetworkConnectionToClient _conn in NetworkServer.connections.Values)
+        {
+            Player _p = _conn.identity != null ? _conn.identity.GetComponent<Player>() : null;
+            if(_p != null && _p._cB != null)
+                _p._cB.Target_RecieveMessage("<color=yellow>[SERVER]</color> " + _message);
+        }
     }
 
     // Scroll the console log to its newest line
@@ -180,7 +304,7 @@ public class HostConsole : MonoBehaviour
     {
         if(this._isOpen)
         {
-            this._hostConsoleElement.SetState(MenuState.Minimized, true);
+            this._hostConsoleElement.EnableElement(false);
             this._isOpen = false;
         }
         else
@@ -189,7 +313,7 @@ public class HostConsole : MonoBehaviour
             // get no console.
             if(NetworkServer.active)
             {
-                this._hostConsoleElement.SetState(MenuState.Focused, true);
+                this._hostConsoleElement.EnableElement(true);
                 this._isOpen = true; 
                 this.Handle_ServerInfo();   
             }
@@ -199,10 +323,10 @@ public class HostConsole : MonoBehaviour
     // Get serverinfo for host console launch
     public void Handle_ServerInfo()
     {
-        this._serverNameText.text = AtlyssNetworkManager._server._name;
+        this._serverNameText.text = AtlyssNetworkManager._current._serverName;
         this._serverPortText.text = this._nM.networkPort.ToString();
         // The password itself is never shown; only whether one is required.
-        if(!AtlyssNetworkManager._server._requirePassword)
+        if(string.IsNullOrEmpty(AtlyssNetworkManager._current._serverPassword))
         {
             this._serverPasswordText.text = "None";
         }
@@ -239,7 +363,7 @@ public class HostConsole : MonoBehaviour
         this._consoleTextField.text = "";
         // The first assignment is overwritten at once, so the log restarts with only the welcome
         // line.
-        this._consoleTextField.text = "Welcome to " + this._nM.networkAddress + ", " + Player._mainPlayer._username + "\n";
+        this._consoleTextField.text = "Welcome to " + this._nM.networkAddress + ", " + Player._mainPlayer._nickname + "\n";
 
         // Automatically Clears any null data entries
         this.Clear_DataEntryLists();
@@ -251,7 +375,7 @@ public class HostConsole : MonoBehaviour
     // Initalize server message for new host + new message
     public void New_InitalizeServerMessage()
     {
-        this._consoleTextField.text = "Welcome to " + this._nM.networkAddress + ", " + Player._mainPlayer._username + "\n";
+        this._consoleTextField.text = "Welcome to " + this._nM.networkAddress + ", " + Player._mainPlayer._nickname + "\n";
     }
 
     // Append a message to the console log
@@ -264,7 +388,7 @@ public class HostConsole : MonoBehaviour
     // Close host console
     public void Close_HostConsole()
     {
-        this._hostConsoleElement.SetState(MenuState.Minimized, true);
+        this._hostConsoleElement.EnableElement(false);
         this._isOpen = false;
     }
 
@@ -310,10 +434,10 @@ public class HostConsole : MonoBehaviour
         // Init atlyss connection list ids ordering.
         Dictionary<int, Player> _playerList = new Dictionary<int, Player>(); // Setting structure for connionId/player table
         
-        if(AtlyssNetworkManager.singleton != null && AtlyssNetworkManager.singleton._playerTable != null)
+        if(AtlyssNetworkManager._current != null && AtlyssNetworkManager._current._playerTable != null)
         {
             // Binding Structures so its easier to work with server data
-            _playerList = AtlyssNetworkManager.singleton._playerTable.ToDictionary(((KeyValuePair<Player, int> _kvp) => _kvp.Value), ((KeyValuePair<Player, int> _kvp) => _kvp.Key));
+            _playerList = AtlyssNetworkManager._current._playerTable.ToDictionary(((KeyValuePair<Player, int> _kvp) => _kvp.Value), ((KeyValuePair<Player, int> _kvp) => _kvp.Key));
 
             foreach(KeyValuePair<int, Player> _entry in _playerList)
             {
@@ -329,7 +453,7 @@ public class HostConsole : MonoBehaviour
         int _entryCount = 0;
 
         // Cycles through every network instance
-        foreach(NetworkIdentity _instanceID in NetworkUtilityManager._current._instanceIDs)
+        foreach(NetworkIdentity _instanceID in MapInstancingManager._current._instanceIDs)
         {
             try 
             {
@@ -388,4 +512,17 @@ public class HostConsole : MonoBehaviour
             this._instanceListEntries.Add(_instanceEntry); 
         }
     }
+}
+
+/// <summary>
+/// One command of the host console: its name, what it does, and the usage line /help prints
+/// (the '>' splits usage from meaning); _commandObject is its entry in the console's list.
+/// </summary>
+[Serializable]
+public class HostConsoleCommand
+{
+    public string _buttonName;
+    public string _description;
+    public string _consoleOutput;
+    public GameObject _commandObject;
 }

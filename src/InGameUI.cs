@@ -250,23 +250,22 @@ public partial class InGameUI : MonoBehaviour {
 
 			// The lobby title gets the character nickname before the Steam invite overlay opens on
 			// that lobby.
-			SteamLobby.current._steamLobbyTitle.text = CharacterSelector._current._characterNickname;
-			SteamFriends.ActivateGameOverlayInviteDialog( new CSteamID( SteamLobby.current._lobbyId ) );
+			SteamLobby._current._steamLobbyTitle.text = Player._mainPlayer._nickname;
+			SteamFriends.ActivateGameOverlayInviteDialog( new CSteamID( SteamLobby._current._currentLobbyID ) );
 
-			SteamLobby.current.Init_SteamLobbyFaceIcon();
+			SteamLobby._current.Init_SteamLobbyFaceIcon();
 			// Only a ready client re-registers its race and class; the lobby controller is looked
 			// up by the main inventory's index in gamePlayers.
 			if ( NetworkClient.active == true ) {
 				if ( NetworkClient.ready == true ) {
-					GameNetworkManager system = GameNetworkManager.singleton as GameNetworkManager;
-					RegisterCharacterMessage msg = new RegisterCharacterMessage();
-					LobbyController lobbyController = system.gamePlayers [ PlayerInventory._currentMainInstance._myIndex ] as LobbyController;
+					ProfileDataSender system = FindObjectOfType<ProfileDataSender> ();
+					PlayerVisual msg = Player._mainPlayer._pVisual;
+					SteamLobby lobbyController = SteamLobby._current;
 
-					msg._selectedRace 		= lobbyController.myRace;
-					msg._selectedClass 		= lobbyController.myClass;
+					msg.Cmd_SendNew_PlayerAppearanceStruct ( msg._playerAppearanceStruct );
 
-					lobbyController.HostLobby ();
-					NetworkClient.Send( msg );
+					lobbyController.Init_SteamLobby ();
+					if ( system != null ) system.OnSend_CharacterFileData ();
 				}
 			}	
 		});
@@ -277,7 +276,7 @@ public partial class InGameUI : MonoBehaviour {
 		_hostConsoleButton.onClick.AddListener ( delegate {
 
 			this._escapeMenuElement.EnableElement ( false );
-			DeveloperConsole.current._consoleMenuElement.EnableElement ( true );
+			HostConsole._current._hostConsoleElement.EnableElement ( true );
 		});
 	}
 
@@ -299,7 +298,7 @@ public partial class InGameUI : MonoBehaviour {
 
 			// FPS is taken from one frame's deltaTime, and ping is converted from seconds to
 			// milliseconds and clamped to 0-999.
-			this.fpsCounter.text = System.Math.Round ( ( 1 / Time.deltaTime ), 0 ) + " FPS   " + Mathf.RoundToInt ( Mathf.Clamp ( ( SteamNetworkingManager._instance._setPingLocation * 1000 ), 0, 999 ) ) + " PING ";
+			this.fpsCounter.text = System.Math.Round ( ( 1 / Time.deltaTime ), 0 ) + " FPS   " + Mathf.RoundToInt ( Mathf.Clamp ( ( ( float ) NetworkTime.rtt * 1000 ), 0, 999 ) ) + " PING ";
 
 			this._updateFpsCounterTime = 1.5f;
 		}
@@ -309,18 +308,18 @@ public partial class InGameUI : MonoBehaviour {
 
 		// These GameObject.Find calls run every frame while the escape menu is closed, and a
 		// missing object throws.
-		this._pPvp			= GameObject.Find ("PVP_Main").GetComponent<PlayerPvp> ();
-		this._pInventory 	= GameObject.Find ("PlayerInventory_Main").GetComponent<PlayerInventory> ();
-		this._pStats		= GameObject.Find ("PlayerStats").GetComponent<PlayerStats> ();
+		this._pPvp			= Player._mainPlayer._pPvp;
+		this._pInventory 	= Player._mainPlayer._pInventory;
+		this._pStats		= Player._mainPlayer._pStats;
 
-		PlayerCondition[] playerConditions;
-		playerConditions = FindObjectsOfType(typeof(PlayerCondition)) as PlayerCondition[];
+		Player[] playerConditions;
+		playerConditions = FindObjectsOfType(typeof(Player)) as Player[];
 
-		foreach ( PlayerCondition playerCondition in playerConditions ) {
+		foreach ( Player playerCondition in playerConditions ) {
 
 			// Only the locally owned PlayerCondition is used; it is re-initialized each call so
 			// equipment buffs are fetched again.
-			if ( playerCondition._netIdentity.hasAuthority == true ) {
+			if ( playerCondition.netIdentity.hasAuthority == true ) {
 
 				this._playerStatus = playerCondition.gameObject.GetComponent<StatusEntity> ();
 
@@ -366,7 +365,7 @@ public partial class InGameUI : MonoBehaviour {
 	public void Init_SettingsMenu () {
 
 		this._escapeMenuElement.EnableElement ( false );
-		UserInterface.current._settingsMenu.EnableElement ( true );
+		SettingsManager._current._settingsMenuElement.EnableElement ( true );
 	}
 
 	// Handle various param fetchs for In-Game UI
@@ -382,7 +381,7 @@ public partial class InGameUI : MonoBehaviour {
 
 				if (NetworkClient.ready == true) {
 
-					if (PlayerInventory._currentMainInstance != null && PlayerInventory._currentMainInstance._isReady == true) {
+					if (Player._mainPlayer != null && Player._mainPlayer._pInventory != null && Player._mainPlayer._bufferingStatus == false) {
 
 						// An open escape menu disables the invite button, and every later check
 						// only runs while the button is still interactable.
@@ -394,33 +393,33 @@ public partial class InGameUI : MonoBehaviour {
 						// Disable interactivity if Party is in a Shrine, Boss Room, Dungeon, or Arena
 						if ( this._inviteToLobbyButton.interactable == true ) {
 
-							if ( _pPvp != null && MapNetworkingManager._current._mapInstance != null ) {
+							if ( _pPvp != null && Player._mainPlayer._playerMapInstance != null ) {
 
 								// Players in an active attacker or defender PvP state cannot
 								// invite.
-								if ( _pPvp._myInstance._pvpState == ( int ) PlayerPvp.PVP_STATE.ATTACKER || _pPvp._myInstance._pvpState == ( int ) PlayerPvp.PVP_STATE.DEFENDER ) {
+								if ( _pPvp._currentVersusCondition == VersusCondition.Full_PvP_Ready || _pPvp._currentVersusCondition == VersusCondition.Arena_PvP_Ready ) {
 
 									this._inviteToLobbyButton.interactable = false;
 
 								} else {
 
-									if ( MapNetworkingManager._current._mapInstance._isLobby == false ) {
+									if ( Player._mainPlayer._playerMapInstance._isHubMap == false ) {
 										
-										if ( MapNetworkingManager._current._mapInstance._isShrine == true ) {
+										if ( Player._mainPlayer._playerMapInstance._zoneType == ZoneType.Arena ) {
 
 											this._inviteToLobbyButton.interactable = false;
 
 										} else {
 
-											if ( PartyUI._current != null ) {
+											if ( PartyUIManager._current != null ) {
 
-												if ( PartyUI._current._hasCheckedParty == true ) {
+												if ( PartyUIManager._current._hasCheckedParty == true ) {
 
-													if ( PlayerParty._current._isPartied == true ) {
+													if ( Player._mainPlayer._partyObject != null ) {
 
 														// In a party the invite is blocked until the dungeon
 														// player count reaches the party size.
-														if ( MapManager.current._dungeonPlayerCount < PlayerParty._current._partyMembers.Count ) {
+														if ( Player._mainPlayer._playerMapInstance._playersInInstance < Player._mainPlayer._partyObject._syncPartyPeers.Count ) {
 
 															this._inviteToLobbyButton.interactable = false;
 
@@ -454,7 +453,7 @@ public partial class InGameUI : MonoBehaviour {
 							{
 								// The crosshair grows from 48 to 64 while aiming; the tweens are
 								// restarted every frame.
-								if ( Player._mainPlayer._isAiming == true ) {
+								if ( Player._mainPlayer._pCombat._isChargingWeapon == true ) {
 
 								 	_crosshairImage.LeanSizeX ( 64f, 0.333f ).setEase ( LeanTweenType.easeInOutCubic );
 								 	_crosshairImage.LeanSizeY ( 64f, 0.333f ).setEase ( LeanTweenType.easeInOutCubic );
@@ -472,7 +471,7 @@ public partial class InGameUI : MonoBehaviour {
 								// status index times 5; this needs a map instance with an arena
 								// controller.
 								this._autoPVPFlagCounter.text = System.Math.Ceiling ( this._autoPVPFlagElement._pWorldTimer * 5 )
-									+ " / " + ( MapNetworkingManager._current._mapInstance._pvpArenaController._playerPvpStatusIndex * 5 );
+									+ " / " + ( this._pPvp._arena_setAutoFlagTimer );
 							}
 
 							// Status Fill Bars
@@ -482,19 +481,19 @@ public partial class InGameUI : MonoBehaviour {
 								this.Handle_PointNoticeBars ();
 
 								// Update Condition List Entries
-								for ( int i = this._playerStatus._conditionObjArray.Length - 1; i >= 0; --i ) {
+								for ( int i = this._playerStatus._appliedConditions.Count - 1; i >= 0; --i ) {
 									
-									StatusEntity.ConditionEffectObj _instanceObj 	= this._playerStatus._conditionObjArray [ i ];
-									StatusEntity.ConditionEffect _instance 			= this._playerStatus._conditionArray [ i ];
+									ConditionData _instanceObj 	= this._playerStatus._appliedConditions [ i ];
+									ConditionData _instance 			= this._playerStatus._appliedConditions [ i ];
 
 									// Start Tracking Timer
-									if ( _instance._isActive == true && _instanceObj._considerAsPassive == false ) {	
+									if ( _instance._scriptableCondition != null && _instanceObj._scriptableCondition._displayConditionOnUI == true ) {	
 										
 										// Entries are matched to conditions by index, so a new
 										// icon is added only when the list is shorter than i.
 										if ( i >= this._conditionDataEntries.Count ) {
 
-											this.Add_ConditionListEntry ( _instance._conditionData );
+											this.Add_ConditionListEntry ( _instance );
 										}
 
 									} else {
@@ -510,25 +509,25 @@ public partial class InGameUI : MonoBehaviour {
 							} else {
 
 								// Init Health
-								if ( ( int ) this._text_currentHealthCounter.GetComponent<MenuLerpText>()._value != this._pStats._currentHealth ) {
-									this._text_currentHealthCounter.GetComponent<MenuLerpText>().Handle_StatsDataInit ( (int)  this._pStats._currentHealth );
+								if ( ( int ) this._text_currentHealthCounter.GetComponent<MenuLerpText>()._value != this._playerStatus._currentHealth ) {
+									this._text_currentHealthCounter.GetComponent<MenuLerpText>().Handle_StatsDataInit ( (int)  this._playerStatus._currentHealth );
 								}
 
 								// Init Mana
-								if ( ( int ) this._text_currentManaCounter.GetComponent<MenuLerpText>()._value != this._pStats._currentMana ) {
-									this._text_currentManaCounter.GetComponent<MenuLerpText>().Handle_StatsDataInit ( (int)  this._pStats._currentMana );
+								if ( ( int ) this._text_currentManaCounter.GetComponent<MenuLerpText>()._value != this._playerStatus._currentMana ) {
+									this._text_currentManaCounter.GetComponent<MenuLerpText>().Handle_StatsDataInit ( (int)  this._playerStatus._currentMana );
 								}
 							}
 
 							// World Server Time Display
 							if ( NetworkClient.isConnected == true ) {
-								if ( ServerTimeManager._current != null ) {
+								if ( Player._mainPlayer._playerMapInstance != null ) {
 								
 									this.Handle_DayNightIconDisplay ();
 
 									// The counter is re-seeded only when its shown value differs
 									// from the server world time.
-									if ( ( int ) this._worldTimeCounterText.GetComponent<LerpTextNumber>()._value != ServerTimeManager._current._worldTime ) {
+									if ( ( int ) this._worldTimeCounterText.GetComponent<LerpTextNumber>()._value != Player._mainPlayer._playerMapInstance._instanceTime ) {
 										
 										this._worldTimeCounterText.GetComponent<LerpTextNumber>().Handle_WorldTimeInit ();
 									}
@@ -543,37 +542,37 @@ public partial class InGameUI : MonoBehaviour {
 							}
 
 							// Main Player Character LVL
-							if ( ( int ) this._text_mainPlayerLevel.GetComponent<MenuLerpText>()._value != PlayerInventory._currentMainInstance._charData._statData.Level ) {
-								this._text_mainPlayerLevel.GetComponent<MenuLerpText> ().Handle_StatsDataInit ( PlayerInventory._currentMainInstance._charData._statData.Level );
+							if ( ( int ) this._text_mainPlayerLevel.GetComponent<MenuLerpText>()._value != Player._mainPlayer._pStats._currentLevel ) {
+								this._text_mainPlayerLevel.GetComponent<MenuLerpText> ().Handle_StatsDataInit ( Player._mainPlayer._pStats._currentLevel );
 							}
 
 							// Exp Update
-							if ( this._text_experienceCounter.text != this._pStats.currentExp + "/" + this._pStats.maxExp ) {
+							if ( this._text_experienceCounter.text != this._pStats._currentExp + "/" + this._pStats._statStruct.currentEXPToNextLevel ) {
 
-								this._text_experienceCounter.text = this._pStats.currentExp + "/" + this._pStats.maxExp;
+								this._text_experienceCounter.text = this._pStats._currentExp + "/" + this._pStats._statStruct.currentEXPToNextLevel;
 							}
 
 							// PVP Flag Icon
 							if ( this._pvpFlagIcon != null ) {
 								if ( this._playerStatus._isInitialized == true ) {
 									
-									if ( StatusEntity.GetEntityCondition ( this._playerStatus, ConditionData._current.pvp_sinner ) == true ) {
+									if ( this._pPvp._currentVersusCondition != VersusCondition.PvE_Locked ) {
 
 										// PvP state 1 shows the flag sprite and state 2 the hollow
 										// sprite; toggling the icon restarts its enable.
-										if ( this._pPvp._myInstance._pvpState == 1 ) {
+										if ( this._pPvp._currentVersusCondition == VersusCondition.Full_PvP_Ready ) {
 
 											this._pvpFlagIcon.SetActive ( false );
 											this._pvpFlagIcon.SetActive ( true );
 
-											this._pvpFlagIcon.GetComponent<Image>().sprite = ConditionData._current._pvpFlagIconSprite;
+											this._pvpFlagIcon.GetComponent<Image>().sprite = this._pPvp._pvpSprites [ 1 ];
 										
-										} else if ( this._pPvp._myInstance._pvpState == 2 ) {
+										} else if ( this._pPvp._currentVersusCondition == VersusCondition.Arena_PvP_Ready ) {
 
 											this._pvpFlagIcon.SetActive ( false );
 											this._pvpFlagIcon.SetActive ( true );
 
-											this._pvpFlagIcon.GetComponent<Image>().sprite = ConditionData._current._hollowIconSprite;
+											this._pvpFlagIcon.GetComponent<Image>().sprite = this._pPvp._pvpSprites [ 2 ];
 
 										} else {
 
@@ -592,27 +591,27 @@ public partial class InGameUI : MonoBehaviour {
 							}
 
 							// Available Stat / Skill Points
-							if ( PlayerStats.current.availableStatPoints > 0 ) {
+							if ( Player._mainPlayer._pStats._currentAttributePoints > 0 ) {
 
 								if ( this._statPointNoticeElement.isEnabled == false ) {
 
 									this._statPointNoticeElement.EnableElement ( true );
 								}
 
-								this._statPointNoticeCounter.text = PlayerStats.current.availableStatPoints.ToString ();
+								this._statPointNoticeCounter.text = Player._mainPlayer._pStats._currentAttributePoints.ToString ();
 
 							} else if ( this._statPointNoticeElement.isEnabled == true ) {
 								this._statPointNoticeElement.EnableElement ( false );
 							}
 
-							if ( PlayerStats.current.availableSkillPoints > 0 ) {
+							if ( Player._mainPlayer._pStats._currentSkillPoints > 0 ) {
 
 								if ( this._skillPointNoticeElement.isEnabled == false ) {
 									
 									this._skillPointNoticeElement.EnableElement ( true );
 								}
 
-								this._skillPointNoticeCounter.text = PlayerStats.current.availableSkillPoints.ToString ();
+								this._skillPointNoticeCounter.text = Player._mainPlayer._pStats._currentSkillPoints.ToString ();
 
 							} else if ( this._skillPointNoticeElement.isEnabled == true ) {
 								this._skillPointNoticeElement.EnableElement ( false );
@@ -684,7 +683,7 @@ public partial class InGameUI : MonoBehaviour {
 
 								this.Handle_CurrencyDisplay ();
 
-								if (ItemDatabase.globalItem != null) {
+								if (Player._mainPlayer._pInventory._heldItems != null) {
 
 									if (_text_consumableItemCounter != null && _text_gearItemCounter != null && _text_tradeItemCounter != null) {
 
@@ -695,17 +694,17 @@ public partial class InGameUI : MonoBehaviour {
 										// Only obtained, enabled items with a game object count;
 										// anything that is neither consumable nor gear is counted
 										// as trade.
-										foreach (Item _item in ItemDatabase.globalItem._itemDatabase) {
+										foreach (ItemData _item in Player._mainPlayer._pInventory._heldItems) {
 
-											if (_item != null && _item._itemGameObject != null && _item._isObtained > 0 && _item._isDisabled == false) {
-												if (_item._itemMainType == Item.ItemMainType.Concumable) {
-													consumableCounter = consumableCounter + _item._isObtained;
+											if (_item != null && _item._item != null && _item._quantity > 0) {
+												if (_item._itemType == ItemType.Consumable) {
+													consumableCounter = consumableCounter + _item._quantity;
 
-												} else if (_item._itemMainType == Item.ItemMainType.Gear) {
-													gearCounter = gearCounter + _item._isObtained;
+												} else if (_item._isGear == true) {
+													gearCounter = gearCounter + _item._quantity;
 
 												} else {
-													tradeCounter = tradeCounter + _item._isObtained;
+													tradeCounter = tradeCounter + _item._quantity;
 												}
 											}
 										}
@@ -731,7 +730,7 @@ public partial class InGameUI : MonoBehaviour {
 
 								// In the demo, level 10 or higher opens the end-demo panel, and
 								// the sound starts only while the panel is closed.
-								if ( UserInterface.current._mainPlayer._charLevel >= 10 ) {
+								if ( InGameUI._current._mainPlayer._pStats._currentLevel >= 10 ) {
 
 									if ( this._endDemoMenuElement.isEnabled == false && _endDemoASrc.isPlaying == false ) {
 
@@ -793,10 +792,10 @@ public partial class InGameUI : MonoBehaviour {
 	public void Handle_StatusFillBars () {
 
 		// UNDERSHOT AND OVERSHOT ROUNDING ERROR WITH VALUE (BEING RECASTED AS ROUNDING ERROR GETS STUCK)
-		if ( this._pStats._currentHealth >= 0 ) {
+		if ( this._playerStatus._currentHealth >= 0 ) {
 			// The bar eases toward health divided by vitality at rate 3; negative health leaves
 			// the bar where it is.
-			this._healthFillAmount = Mathf.Lerp ( this._healthFillAmount, ( ( float ) this._pStats._currentHealth / ( float ) this._pStats._playerVitality ), ( Time.deltaTime * 3 ) );
+			this._healthFillAmount = Mathf.Lerp ( this._healthFillAmount, ( ( float ) this._playerStatus._currentHealth / ( float ) this._pStats.Stat_Health ), ( Time.deltaTime * 3 ) );
 		}
 		// Assign Alt To Fill Amt
 		if ( this._barFill_health.fillAmount != this._healthFillAmount ) {
@@ -805,7 +804,7 @@ public partial class InGameUI : MonoBehaviour {
 		}
 
 		// Handle Absorb Bar Presence
-		if ( this._playerStatus._baseStatuses._absorbDazedAmount > 0 ) {
+		if ( this._playerStatus._damageAbsorbtion > 0 ) {
 
 			if ( this._absorbtionCell.activeInHierarchy == false ) {
 
@@ -821,10 +820,10 @@ public partial class InGameUI : MonoBehaviour {
 		}
 
 		// UNDERSHOT AND OVERSHOT ROUNDING ERROR WITH VALUE (BEING RECASTED AS ROUNDING ERROR GETS STUCK)
-		if ( this._pStats._currentMana >= 0 ) {
+		if ( this._playerStatus._currentMana >= 0 ) {
 
 			// Mana is filled against _playerDexterity as its maximum.
-			this._manaFillAmount = Mathf.Lerp ( this._manaFillAmount, ( ( float ) this._pStats._currentMana / ( float ) this._pStats._playerDexterity ), ( Time.deltaTime * 3 ) );
+			this._manaFillAmount = Mathf.Lerp ( this._manaFillAmount, ( ( float ) this._playerStatus._currentMana / ( float ) this._pStats.Stat_Mana ), ( Time.deltaTime * 3 ) );
 		}
 		// Assign Alt To Fill Amt
 		if ( this._barFill_mana.fillAmount != this._manaFillAmount ) {
@@ -833,7 +832,7 @@ public partial class InGameUI : MonoBehaviour {
 		}
 
 		// If maxExp is 0, this divides by zero.
-		this._expFillAmount = Mathf.Lerp ( this._expFillAmount, ( ( float ) this._pStats.currentExp / ( float ) this._pStats.maxExp ), ( Time.deltaTime * 3 ) );
+		this._expFillAmount = Mathf.Lerp ( this._expFillAmount, ( ( float ) this._pStats._currentExp / ( float ) this._pStats._statStruct.currentEXPToNextLevel ), ( Time.deltaTime * 3 ) );
 		// Assign Alt To Fill Amt
 		if ( this._barFill_experience.fillAmount != this._expFillAmount ) {
 
@@ -900,14 +899,14 @@ public partial class InGameUI : MonoBehaviour {
     public void Add_ConditionListEntry ( ConditionData _conditionData ) {
 
     	GameObject _statusConditionObject 		= Instantiate ( this._conditionIconPrefab, Vector3.zero, Quaternion.identity, this._conditionIconContent );
-		_statusConditionObject.name 			= _conditionData._iconSprite.name;
+		_statusConditionObject.name 			= _conditionData._scriptableCondition._conditionIcon.name;
 
 		Image _statusConditionIcon 				= _statusConditionObject.GetComponent<Image> ();
-		_statusConditionIcon.sprite 			= _conditionData._iconSprite;
+		_statusConditionIcon.sprite 			= _conditionData._scriptableCondition._conditionIcon;
 		
 		_statusConditionObject.transform.localScale = this._conditionIconPrefab.transform.localScale;
 
-		MenuTooltip_Status _tooltip				= _statusConditionObject.GetComponent<MenuTooltip_Status> ();
+		ConditionListDataEntry _tooltip				= _statusConditionObject.GetComponent<ConditionListDataEntry> ();
 		// The tooltip index is the entry's position in the list, which lines up with the condition
 		// array index used in Handle_InGameUI.
 		_tooltip._conditionIndex 				= this._conditionDataEntries.Count;
@@ -944,13 +943,13 @@ public partial class InGameUI : MonoBehaviour {
     		return;
     	}
 
-    	if ( this._dayNightCycleIcon.sprite != _nightIcon &&  ServerTimeManager._current._timeIs == 
-    		ServerTimeManager.TIME_DURATION.NIGHT ) {
+    	if ( this._dayNightCycleIcon.sprite != _nightIcon &&  Player._mainPlayer._playerMapInstance._instanceClockSetting == 
+    		ClockSetting.PM ) {
 
 				SpinDayNightIcon ( this._nightIcon, "Spin_Night" );
 
-    	} else if ( this._dayNightCycleIcon.sprite != _dayIcon && ServerTimeManager._current._timeIs == 
-    		ServerTimeManager.TIME_DURATION.DAY ) {
+    	} else if ( this._dayNightCycleIcon.sprite != _dayIcon && Player._mainPlayer._playerMapInstance._instanceClockSetting == 
+    		ClockSetting.AM ) {
 
 				SpinDayNightIcon ( this._dayIcon, "Spin_Day" );
     	}
@@ -958,11 +957,7 @@ public partial class InGameUI : MonoBehaviour {
 		void SpinDayNightIcon ( Sprite _setIcon, string _spinTrigger ) {
 
 			// Each day/night switch plays one random high-octave note on the solo track.
-			TSPianoNote _midiNote 		= TSMidiController._current._pianoController.Get_RandomNote ( ( int ) TSPianoController.TARGET_OCTAVE.HIGH );
-
-			TSMidiController._current._soloTrackDataInput 		= new List<int> ();
-			TSMidiController._current._soloTrackDataInput 		= new List<int> { _midiNote._noteNumber };
-			TSMidiController._current._streamSolo 				= true;
+			if ( AudioManager.instance != null ) AudioManager.instance.Play ( _spinTrigger );
 
 			// The icon is squashed to zero width first, and only then is the sprite swapped and
 			// scaled back with an elastic ease.
@@ -978,23 +973,23 @@ public partial class InGameUI : MonoBehaviour {
 
     public void Handle_CurrencyDisplay () {
 
-		if ( PlayerInventory._currentMainInstance != null && PlayerInventory._currentMainInstance._charData != null ) {
+		if ( Player._mainPlayer != null && Player._mainPlayer._pInventory != null ) {
 			
 			// A new tally starts only after the previous tally sound has finished.
-			if ( _currencyTallySrc.isPlaying == false && this._text_currencyCounter.text != PlayerInventory._currentMainInstance._charData._statData.RES_Coin.ToString() ) {
+			if ( _currencyTallySrc.isPlaying == false && this._text_currencyCounter.text != Player._mainPlayer._pInventory._heldCurrency.ToString() ) {
 				
 				// _currencyTally starts at 0, so the whole coin total is the gap on the first pass
 				// and the counter jumps straight to the total.
-				int _tallyToCurrentAmt = PlayerInventory._currentMainInstance._charData._statData.RES_Coin - this._currencyTally;
+				int _tallyToCurrentAmt = Player._mainPlayer._pInventory._heldCurrency - this._currencyTally;
 
 				if ( _tallyToCurrentAmt > 0 ) {
 
-					this._text_currencyCounter.text = _text_currencyCounter.text = ( PlayerInventory._currentMainInstance._charData._statData.RES_Coin - _tallyToCurrentAmt ).ToString ();
+					this._text_currencyCounter.text = _text_currencyCounter.text = ( Player._mainPlayer._pInventory._heldCurrency - _tallyToCurrentAmt ).ToString ();
 					this.CurrencyTally ();
 				
 				} else {
 					
-					this._text_currencyCounter.text = PlayerInventory._currentMainInstance._charData._statData.RES_Coin.ToString ();
+					this._text_currencyCounter.text = Player._mainPlayer._pInventory._heldCurrency.ToString ();
 				}
 			}
 
@@ -1006,7 +1001,7 @@ public partial class InGameUI : MonoBehaviour {
 
 	public void CurrencyTally () {
 
-		int _tallyToCurrentAmt = PlayerInventory._currentMainInstance._charData._statData.RES_Coin - this._currencyTally;
+		int _tallyToCurrentAmt = Player._mainPlayer._pInventory._heldCurrency - this._currencyTally;
 
 		// Gaps at or below 0.5 divided by the speed, e.g. 5 at speed 0.1, finish at once.
 		if ( _tallyToCurrentAmt > ( int ) ( 0.5f / this._currencyTallySpeed ) ) {
@@ -1026,15 +1021,15 @@ public partial class InGameUI : MonoBehaviour {
 
 		// Slot children without an active _dragColor are skipped, so an empty equipment panel
 		// counts as all broken.
-		foreach ( Transform child in PlayerEquipment._current._playerEquipmentPanel.transform ) {
-			if ( child.GetChild ( 0 ).GetComponent<MenuSlot._dragColor> () != null && child.GetChild ( 0 ).GetComponent<MenuSlot._dragColor> ()._isActive == true ) {
+		foreach ( EquipData child in Player._mainPlayer._pEquipment._equips.Values ) {
+			if ( child != null && child._item != null ) {
 
-				if ( child.GetChild ( 0 ).GetComponent<MenuSlot._dragColor> ()._item._isIdentified == 1 && child.GetChild ( 0 ).GetComponent<MenuSlot._dragColor> ()._item._itemEquipmentStruct._isDungeonKeySet == true ) {
+				if ( child._item._itemType == ItemType.KeyItem ) {
 
 					_dungeonKeyCount++;
 				}
 
-				if ( child.GetChild ( 0 ).GetComponent<MenuSlot._dragColor> ()._item._itemDurabilityStruct._integrity > 0 ) {
+				if ( child._item._quantity > 0 ) {
 
 					_allEquipmentBroken 	= false;
 				}
@@ -1043,13 +1038,13 @@ public partial class InGameUI : MonoBehaviour {
 
 		// Inside a dungeon, fully broken equipment teleports the player out, but only while the
 		// key slot is shown, so it fires once.
-		if ( _allEquipmentBroken == true && MapNetworkingManager._current != null && MapNetworkingManager._current._mapInstance != null ) {
+		if ( _allEquipmentBroken == true && Player._mainPlayer != null && Player._mainPlayer._playerMapInstance != null ) {
 
-			if ( MapNetworkingManager._current._mapInstance._isDungeon == true ) {
+			if ( Player._mainPlayer._playerMapInstance._zoneType == ZoneType.Dungeon ) {
 
 				if ( this._dungeonKeySlotElement.isEnabled == true ) {
 
-					DungeonKey.current.Online_Request_TeleportOutOfMap ();
+					Player._mainPlayer.Cmd_ReturnToRecalledInstance ();
 					this._dungeonKeySlotElement.EnableElement ( false );
 				} 
 			}
@@ -1090,19 +1085,19 @@ public partial class InGameUI : MonoBehaviour {
 	public IEnumerator MapTitleDisplay () {
 
 		// Missed INIT Interval (Player is entering a spawnpoint or in-progress)
-		if ( GameManager.current._mainRoundManager._init_mapOnTime == 0.2f ) {
+		if ( _setInstance != null ) {
 
 			// Declare the current color gradient
-			_text_sceneCardName.colorGradientPreset = _zoneTypeGradients[ _setInstance._zType ];
+			_text_sceneCardName.colorGradientPreset = _zoneTypeGradients[ ( int ) _setInstance._zoneType ];
 
 			// Stop any previous act lerp coroutines
-			StopCoroutine( "UserInterface.current.Handle_ActTextScaleAnimation" );
+			StopCoroutine( "InGameUI._current.Handle_ActTextScaleAnimation" );
 
 			// If part of a dungeon an instance - display DUNGEON
-			if ( _setInstance._isDungeon == true ) {
+			if ( _setInstance._zoneType == ZoneType.Dungeon ) {
 
-				UserInterface.current._actLevelText.text = MapData._current._dungeonString;
-				UserInterface.current.Handle_ActTextScaleAnimation ();
+				InGameUI._current._actLevelText.text = _setInstance._zoneType.ToString ().ToUpper ();
+				InGameUI._current.Handle_ActTextScaleAnimation ();
 			}
 
 			// Toggle the map title display
@@ -1112,7 +1107,7 @@ public partial class InGameUI : MonoBehaviour {
 		}
 
 		// Standard wait-cycle for all other spawnpoint entrances (for matching)
-		yield return new WaitUntil ( () => GameManager.current._mainRoundManager._init_mapOnTime == -1 );
+		yield return new WaitUntil ( () => Player._mainPlayer != null && Player._mainPlayer._playerMapInstance == _setInstance );
 
 		this._mapInstanceTitleGroup.LeanAlpha ( 0.0F, 0.75F ).setEase ( LeanTweenType.easeInOutCubic ).setIgnoreTimeScale( true );
 	}

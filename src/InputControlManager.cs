@@ -69,6 +69,15 @@ public class InputControlManager : MonoBehaviour
     public KeyCode _whoMenuHotkey;
     public KeyCode _hideUI;
     public KeyCode _hostConsole;
+    public KeyCode _targetDisplay;
+    public KeyCode _partnerDisplay;
+    public KeyCode _chatScreenToggle;
+
+    [Header("Camera Inputs")]
+    public KeyCode _rotateLeft;
+    public KeyCode _rotateRight;
+    // Mouse buttons by number, for saved bindings named "Mouse" + number.
+    public readonly KeyCode[] _mbuttonRegister = { KeyCode.Mouse0, KeyCode.Mouse1, KeyCode.Mouse2, KeyCode.Mouse3, KeyCode.Mouse4, KeyCode.Mouse5, KeyCode.Mouse6 };
     
     [Header("Input Axis")]
     public float horiz_input;
@@ -230,9 +239,26 @@ public class InputControlManager : MonoBehaviour
         if (_invert_VertInput) vert_input *= -1;
     }
 
+    /// The saved text of a binding: "Mouse" + button number for mouse buttons, else "Key" + key name.
+    public string ProcessKeyCode(KeyCode _keyCode)
+    {
+        int _mouse = System.Array.IndexOf(_mbuttonRegister, _keyCode);
+        return _mouse >= 0 ? "Mouse" + _mouse : "Key" + _keyCode;
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     public string Convert_KeyCodeName(string _string)
     {
         return null;
     }
+}
+
+public enum GamepadType : byte { Xbox }
+
+/// The gamepad in use: its kind and the name the system reports for it.
+[System.Serializable]
+public class GamepadInfo
+{
+    public GamepadType _gamepadType;
+    public string _gamepadName;
 }

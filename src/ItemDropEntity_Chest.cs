@@ -109,6 +109,18 @@ public class ItemDropEntity_Chest : ItemDropEntity
         _chestOpenToResetTimer = 0;
     }
 
+    public bool _isInteracted => _isChestOpen || _isChestHidden;
+
+    //a player opens the chest, if it is still closed
+    public void Event_TriggerInteraction(Player _player)
+    {
+        if (_player != null && !_isInteracted)
+            CmdOn_ToggleChestStatus(true);
+    }
+
+    //plays the opening visuals locally
+    public void Event_InitiateInteraction() => On_ChestOpen(false, true);
+
     [Header("Golden Chest")]
     [SerializeField] [Range(0, 100f)] public float _goldenChestChance = 10f;
     public bool _isGoldenChest;

@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 /// Inventory, storage, shop, trade and compendium cell; _entryType decides which tooltip opens on
 /// hover and what each mouse button does on press.
 /// </summary>
-public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler {
+public partial class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler {
 	public RectTransform _dataEntryTransform;
 	public Color _setItemRarityColor;
 	public int _originSlotNumber = 0;
@@ -30,6 +30,8 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 	[Space]
 	public ItemSlotUI _parentItemSlotUI;
 	public ItemSlotUI _originItemSlotUI;
+	public Image _personalCursorImage;   // drag cursor of this entry; the slot under the pointer takes it while hovered
+	public bool _canMoveDataEntry;       // set while the pointer is over a slot the entry may be dragged from
 
 	// Item Cell Components
 	[Space]
@@ -52,23 +54,23 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 		if (_scriptableItem == null) { return; }
 
 		// Display Quantity if Item is Stackable, Cell stays empty when slot is empty
-		if (_itemData._itemQuantity >= 1) {
+		if (_itemData._quantity >= 1) {
 			if (_quantityCounter.text.Length != 0) {
 				_quantityCounter.enabled = true;
-				_quantityCounter.text = _itemData._itemQuantity + "";
+				_quantityCounter.text = _itemData._quantity + "";
 			} else {
 				// This assignment also writes zero into the item's quantity, so a stackable item
 				// whose counter text starts empty loses its count here.
-				_quantityCounter.text = (_itemData._itemQuantity = 0) + "";
+				_quantityCounter.text = (_itemData._quantity = 0) + "";
 				_quantityCounter.enabled = false;
 			}
 		}
 
 		// Falls back to the template's icon and colour only when the item carries no icon of its
 		// own.
-		if (_itemData._itemIcon == null) {
-			_itemData._itemIcon = _scriptableItem._itemData._itemIcon;
-			_itemData._iconColour = _scriptableItem._itemData._iconColour;
+		if (_itemData._item._itemIcon == null) {
+			_itemData._item._itemIcon = _scriptableItem._itemIcon;
+			_itemData._iconColour = Color.white;
 		}
 
 		// Highlight Filled Icon Slot
@@ -77,7 +79,7 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 			// Rarity colour is applied 0.05 seconds later and overrides the icon colour set above;
 			// the rarity value indexes _itemRarityColors, so each rarity needs a matching colour.
 			yield return new WaitForSeconds (0.05f);
-			_setItemRarityColor = UIManager._current._itemRarityColors[(int)_itemData._itemRarity];
+			_setItemRarityColor = InGameUI._current._itemRarityColors[(int)_itemData._itemRarity];
 			_itemData._iconColour = _setItemRarityColor;
 			_itemIcon.color = _setItemRarityColor;
 		}
@@ -91,7 +93,7 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 		// Entry Is In Storage Box
 		if (_entryType == ItemListEntryType.Invent_StorageEntry) {
 			// Storage entries read the item type from the template, not from _itemData.
-			if (_scriptableItem._itemData._itemType == ItemType.Gear) {
+			if (_scriptableItem is ScriptableEquipment) {
 				Init_EquipTooltip ();		
 			} else {
 				Init_ItemTooltip ();
@@ -103,7 +105,7 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 			// Vanity takes priority over gear, so a vanity gear piece gets the vanity tooltip.
 			if (_itemData._isVanityItem == true) {
 				Init_VanityTooltip ();
-			} else if (_scriptableItem._itemData._itemType == ItemType.Gear) {
+			} else if (_scriptableItem is ScriptableEquipment) {
 				Init_EquipTooltip ();		
 			} else {
 				Init_ItemTooltip ();
@@ -158,33 +160,33 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 		// Gear tooltip placement: storage slots sit beside the storage panel when it is open, or
 		// at the centre when it is closed; inventory slots sit at x 595.
 		if (_parentItemSlotUI._isStorageSlot == true) {
-			if (UIManager._current._wepInventAnchor.activeSelf == true) {
-				UIManager._current._gearTooltip._tooltipGForce = -1200f;
-				UIManager._current._gearTooltip._tooltipPosition = new Vector3 (-265f + UIManager._current._wepInventionTransform.localPosition.x, 0f + UIManager._current._gearTooltip._toolTipLowerBounds, 0f);
-				UIManager._current.Init_Tooltip (UIManager._current._gearTooltip, this);
+			if (ItemStorageManager._current != null && ItemStorageManager._current._isOpen == true) {
+				ToolTipManager._current.Apply_EquipDataToolTip (_itemData._eData, false);
+				ToolTipManager._current._equipToolTip.Set_TooltipAnchorPos (new Vector3 (-265f + ItemStorageManager._current.transform.localPosition.x, 0f, 0f));
+				ToolTipManager._current._equipToolTip.Enable_ToolTip ();
 			} else {
-				UIManager._current._gearTooltip._tooltipGForce = -1200f;
-				UIManager._current._gearTooltip._tooltipPosition = new Vector3 (0f, 0f + UIManager._current._gearTooltip._toolTipLowerBounds, 0f);
-				UIManager._current.Init_Tooltip (UIManager._current._gearTooltip, this);
+				ToolTipManager._current.Apply_EquipDataToolTip (_itemData._eData, false);
+				ToolTipManager._current._equipToolTip.Set_TooltipAnchorPos (new Vector3 (0f, 0f, 0f));
+				ToolTipManager._current._equipToolTip.Enable_ToolTip ();
 			}
 		} else {
-			UIManager._current._gearTooltip._tooltipGForce = -1200f;
-			UIManager._current._gearTooltip._tooltipPosition = new Vector3 (595f, 0f + UIManager._current._gearTooltip._toolTipLowerBounds, 0f);
-			UIManager._current.Init_Tooltip (UIManager._current._gearTooltip, this);
+			ToolTipManager._current.Apply_EquipDataToolTip (_itemData._eData, false);
+			ToolTipManager._current._equipToolTip.Set_TooltipAnchorPos (new Vector3 (595f, 0f, 0f));
+			ToolTipManager._current._equipToolTip.Enable_ToolTip ();
 		}
 	}
 
 	public void Init_ItemTooltip () {
-		UIManager._current._itemTooltip._tooltipGForce = -1200f;
-		UIManager._current.Init_Tooltip (UIManager._current._itemTooltip, this);
+		ToolTipManager._current.Apply_ItemDataToolTip (_scriptableItem, false);
+		ToolTipManager._current._itemToolTip.Enable_ToolTip ();
 	}
 
 	public void Disable_Tooltips () {
 		// Only a UI_Tooltip on this same object is closed; tooltips opened through UIManager are
 		// not reached here.
-		UI_Tooltip _current = GetComponent<UI_Tooltip> ();
+		TooltipElement _current = GetComponent<TooltipElement> ();
 		if (_current) {
-			_current.Deinit_Tooltip ();
+			_current.Disable_ToolTip ();
 		} 
 	}
 
@@ -203,9 +205,9 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 
 			if (_entryType != ItemListEntryType.Invent_StorageEntry) {
 				if (_isStimPadGrab == true) { 
-					Gravestone _graveCurrent = Registry._current._tangibleObjects[_gravestoneIndex].GetComponent<Gravestone> ();
+					PlayerStats _graveCurrent = Player._mainPlayer._pStats;
 
-					if (_graveCurrent._currentInventIllusionStones <= 0) {
+					if (_graveCurrent._currentIllusionStones <= 0) {
 						Debug.Log ("No more Illusion Stones within gravestone objects, take the rest of items!");
 					} else {
 						Debug.Log ("Still have quite a few illusion stones!");
@@ -228,11 +230,11 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 					if (_parentItemSlotUI._isStorageSlot == true) {
 
 						if (_itemData._isGear == true) {
-							_scriptableItem._itemData._originalInventSlot = _originSlotNumber;
-							Registry._current._tangibleObjects[_gravestoneIndex].GetComponent<Gravestone> ().Init_GiveGravestoneIllusionStone ();
-							UIManager._current._personalChat.Init_ChatOutput ("New Origin Slot Set");
+							_itemData._originalInventSlot = _originSlotNumber;
+							Player._mainPlayer._pStats._currentIllusionStones++;
+							Player._mainPlayer._cB.Event_ClientNotification ("New Origin Slot Set");
 						} else {
-							UIManager._current._personalChat.Init_ChatOutput ("Only Gear May Be Illusioned");
+							Player._mainPlayer._cB.Event_ClientNotification ("Only Gear May Be Illusioned");
 						}
 
 					}
@@ -245,8 +247,8 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 
 				if (_isStimPadGrab == true) {
 
-					Gravestone _graveCurrent = Registry._current._tangibleObjects[_gravestoneIndex].GetComponent<Gravestone> ();
-					if (_graveCurrent._currentInventIllusionStones <= 0) {
+					PlayerStats _graveCurrent = Player._mainPlayer._pStats;
+					if (_graveCurrent._currentIllusionStones <= 0) {
 						Debug.Log ("No more Illusion Stones within gravestone objects, take the rest of items!");
 					} else {
 						Debug.Log ("Still have quite a few illusion stones!");
@@ -268,7 +270,7 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 						if (_itemData._itemType == ItemType.Gear) {
 							// Passes the storage slot count as the search limit, so any free
 							// storage slot qualifies.
-							Init_PutItemIntoStorage (UIManager._current._wepInventorySlotsUI._filledSlotTab.Length);
+							Init_PutItemIntoStorage (_storageSlotsUI._filledSlotTab.Length);
 							Init_HotbarUpdate ();
 
 							return;
@@ -286,15 +288,15 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 
 					// The origin slot is recorded before the gear check, so non-gear items get it
 					// too.
-					_scriptableItem._itemData._originalInventSlot = _originSlotNumber;
+					_itemData._originalInventSlot = _originSlotNumber;
 
 					if (_itemData._isGear == true) {
-						Gravestone _grave = Registry._current._tangibleObjects[_gravestoneIndex].GetComponent<Gravestone> ();
-						_grave.Init_GiveGravestoneIllusionStone ();
+						PlayerStats _grave = Player._mainPlayer._pStats;
+						_grave._currentIllusionStones++;
 
-						UIManager._current._personalChat.Init_ChatOutput ("Gear Illusioned");
+						Player._mainPlayer._cB.Event_ClientNotification ("Gear Illusioned");
 					} else {
-						UIManager._current._personalChat.Init_ChatOutput ("Only Weapon / Armour Gear May Be Illusioned");
+						Player._mainPlayer._cB.Event_ClientNotification ("Only Weapon / Armour Gear May Be Illusioned");
 					}
 
 
@@ -320,38 +322,38 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 	public void Init_TakeItemFromStorage () {
 		// Takes the first free inventory slot; only gear items send an equip request to the
 		// server.
-		for (int i = 0; i < UIManager._current._inventorySlotsUI._filledSlotTab.Length; i++) {
-			if (UIManager._current._inventorySlotsUI._filledSlotTab[i] != true) {
-				if (_isEquipItem == true && NetClient._current._tradeActive != true) {
-					if (UIManager._current._dynamicTooltip._currentTooltip) {
-						UIManager._current._dynamicTooltip._currentTooltip.Deinit_Tooltip ();
+		for (int i = 0; i < _inventorySlotsUI._filledSlotTab.Length; i++) {
+			if (_inventorySlotsUI._filledSlotTab[i] != true) {
+				if (_isEquipItem == true && (ShopkeepManager._current == null || ShopkeepManager._current._isOpen != true)) {
+					if (ToolTipManager._current != null) {
+						ToolTipManager._current.Disable_AllTooltips ();
 					}
 				}
 
 				if (_isGearItem == true) {
 					if (_itemData._isVanityItem == true) {
-						NetClient._current.Init_EquipVanity (_gravestoneIndex, _entryGravestoneSlotIndex, i, NetClient._current._localPlayer.netId);
+						ItemStorageManager._current.Take_Item (_itemData);
 					} else {
-						NetClient._current.Init_EquipGear (_gravestoneIndex, _entryGravestoneSlotIndex, i, NetClient._current._localPlayer.netId);
+						ItemStorageManager._current.Take_Item (_itemData);
 					}
 				}
 				break;
-			} else if (i == UIManager._current._inventorySlotsUI._filledSlotTab.Length - 1) {
-				if (_scriptableItem._itemData._itemType == ItemType.Gear && NetworkLock._current._unlimitedInventory == true) {
-					int _iterateAdditionalSlots = UIManager._current._inventorySlotsUI._filledSlotTab.Length - 1;
+			} else if (i == _inventorySlotsUI._filledSlotTab.Length - 1) {
+				if (_scriptableItem is ScriptableEquipment && _playerInventory._maxInventoryStruct._equipmentInventorySlotMax > _inventorySlotsUI._filledSlotTab.Length) {
+					int _iterateAdditionalSlots = _inventorySlotsUI._filledSlotTab.Length - 1;
 					// Post-increment: _inventAmount gets the count minus one, and the local count
 					// then equals the old length.
 					_playerInventory._inventAmount = _iterateAdditionalSlots++;
 
-					UIManager._current._inventorySlotsUI._filledSlotTab = new bool[_iterateAdditionalSlots];
-					ItemSlotUI[] arrayResize = UIManager._current._inventorySlotsUI._itemSlotUI;
+					_inventorySlotsUI._filledSlotTab = new bool[_iterateAdditionalSlots];
+					ItemSlotUI[] arrayResize = _inventorySlotsUI._itemSlotUI;
 					System.Array.Resize (ref arrayResize, arrayResize.Length + 1);
-					Destroy (UIManager._current._inventorySlotsUI._itemSlotUI[0].gameObject);
+					Destroy (_inventorySlotsUI._itemSlotUI[0].gameObject);
 
 					return;
 				} else {
 					// Turns the no-space icon red to show the take failed.
-					UIManager._current._noSpaceIcon.color = new Vector4 (1f, 0f, 0f, 1f);
+					Player._mainPlayer._cB.Event_ClientNotification ("No inventory space");
 					_holdEntryBuffer = 0.0f;
 				}
 			}
@@ -363,11 +365,11 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 		// Checks slots from 0 to _setItemSlot - 1; a limit of zero or less does nothing and shows
 		// no error.
 		for (int i = 0; i < _setItemSlot; ++i) {
-			if (i < UIManager._current._wepInventorySlotsUI._filledSlotTab.Length && UIManager._current._wepInventorySlotsUI._filledSlotTab[i] != true) {
-				NetClient._current.Init_StoreGear (_gravestoneIndex, _entryGravestoneSlotIndex, i);
+			if (i < _storageSlotsUI._filledSlotTab.Length && _storageSlotsUI._filledSlotTab[i] != true) {
+				ItemStorageManager._current.Store_Item (_itemData);
 				break;
 			} else if (i == _setItemSlot - 1) {
-				UIManager._current._noSpaceIcon.color = new Vector4 (1f, 0f, 0f, 1f);
+				Player._mainPlayer._cB.Event_ClientNotification ("No storage space");
 				_holdEntryBuffer = 0.0f;
 			}
 		}
@@ -409,19 +411,19 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 
 	public void Init_SaveProfiles () {
 		NetworkIdentity networkIdentity = NetworkClient.connection.identity;
-		UIManager._current._localPlayer.GetComponent<PlayerPresence> ().CmdSaveProfileToDatabase (networkIdentity);
+		ProfileDataManager._current.Save_ProfileData ();
 	}
 
 	public void StackOn_Entry (ItemListDataEntry _otherEntry) {
 		// Stacks fill up to this entry's stack limit; the rest stays on the other entry. Example:
 		// 7 + 8 with a limit of 10 gives 10 here and 5 there.
-		if (_otherEntry._itemData._itemQuantity + _itemData._itemQuantity >= _itemData._stackLimit) {
-			int _overlap = _otherEntry._itemData._itemQuantity + _itemData._itemQuantity - _itemData._stackLimit;
-			_itemData._itemQuantity = _otherEntry._itemData._stackLimit;
-			_otherEntry._itemData._itemQuantity = _overlap;
+		if (_otherEntry._itemData._quantity + _itemData._quantity >= _itemData._item._maxStackAmount) {
+			int _overlap = _otherEntry._itemData._quantity + _itemData._quantity - _itemData._item._maxStackAmount;
+			_itemData._quantity = _otherEntry._itemData._item._maxStackAmount;
+			_otherEntry._itemData._quantity = _overlap;
 
 		} else {
-			_itemData._itemQuantity += _otherEntry._itemData._itemQuantity;
+			_itemData._quantity += _otherEntry._itemData._quantity;
 			_otherEntry.Disable_ItemData ();
 		}
 		Update_QuantityCount ();
@@ -439,12 +441,12 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 		_originItemSlotUI._filledSlotTab[_originSlotNumber] = true;
 		_parentItemSlotUI._filledSlotTab[_originSlotNumber] = false;
 
-		ItemSlotUI[] _localStorageSlots = UIManager._current._wepInventorySlotsUI._itemSlotUI;
-		_scriptableItem._itemData._originalInventSlot = _originItemSlotUI._itemSlotUI[_originSlotNumber]._parentSlotIndex;
-		NetClient._current.Init_RelocateToSlot (_localStorageSlots[_originSlotNumber]._parentSlotIndex, _scriptableItem);
+		ItemSlotUI[] _localStorageSlots = _storageSlotsUI._itemSlotUI;
+		_itemData._originalInventSlot = _originItemSlotUI._itemSlotUI[_originSlotNumber]._parentSlotIndex;
+		_localStorageSlots[_originSlotNumber]._childDataEntry = this;
 
 		// The server-side cache is updated with the origin slot just written into the template.
-		NetClient._current.Init_UpdateInventDataCache (_scriptableItem._itemData, _scriptableItem._itemData._originalInventSlot, UIManager._current._localPlayer, this);
+		Init_SaveProfiles ();
 	}
 
 	public void Relocate_DataEntryToEmptySlot () {
@@ -467,7 +469,7 @@ public class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 
 			if (_listEntry._entrySlotIndex == _getAvailableNumber && _entryInAvailableSlot._originItemSlotUI._isStorageSlot == true) {
 				_entryInAvailableSlot.Disable_ItemData ();
-				_entryInOriginSlot._scriptableItem._itemData._originalInventSlot = _originSlotNumber;
+				_entryInOriginSlot._itemData._originalInventSlot = _originSlotNumber;
 				_entryInAvailableSlot._originItemSlotUI._filledSlotTab[_getAvailableNumber] = true;
 				_entryInOriginSlot._originItemSlotUI._filledSlotTab[_originSlotNumber] = false;
 				_avOccupied = true;

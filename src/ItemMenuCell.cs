@@ -8,7 +8,7 @@ using Mirror;
 
 
 // Item Menu Cell - Runtime Building Class, Function Driver
-public class ItemMenuCell : TabMenuCell
+public partial class ItemMenuCell : TabMenuCell
 {
 	// Item Cell Vars
 	[Header("Item Cell")]
@@ -144,14 +144,14 @@ public class ItemMenuCell : TabMenuCell
 	/// </summary>
 	public void Init_ItemPromptWindow(ItemListDataEntry _listEntry)
 	{
-    if(_itemPromptWindowElement._isOpen)
+    if(_itemPromptWindowElement.isEnabled)
     {
-      _itemPromptWindowElement.Close_Element();
+      _itemPromptWindowElement.EnableElement(false);
     } else {
       _itemPromptWindowElement.Toggle_Element();
 		  _selectedItemListDataEntry = _listEntry;
     }
-		ItemData _itemData = _listEntry._scriptItem._itemData;
+		ItemData _itemData = _listEntry._itemData;
 
     // The cancel button is not cleared here, so each call adds another Cancel_ItemPromptWindow
     // listener to it.
@@ -163,13 +163,13 @@ public class ItemMenuCell : TabMenuCell
 
 		// Equip, transmog and remove are only ever hidden here, never shown again, so one
 		// non-equippable item leaves them hidden for later items.
-		if(!_itemData.equippable || _itemData.gearSlot == GearSlot.Illusion || _itemData.gearSlot == GearSlot.Parachute)
+		if(!_itemData._isGear || _itemData._isVanityItem)
 		{
 			_equipButton.gameObject.SetActive(false);
       _transmogButton.gameObject.SetActive(false);
 			_removeButton.gameObject.SetActive(false);
 		}
-		if(_itemData.useable)
+		if(_itemData._item is ScriptableConsumable)
 		{
 			_useButton.gameObject.SetActive(true);
 		} else { _useButton.gameObject.SetActive(false); }
@@ -213,17 +213,17 @@ public class ItemMenuCell : TabMenuCell
 
 	public void PromptCmd_EquipItem(ItemListDataEntry _listEntry)
 	{
-		_pEquip.Cmd_RequestEquip(_listEntry._equipSlot, _listEntry._itemSlotID);
+		_pEquip.Init_EquipItem(_listEntry._itemData);
 	}
 
 	public void PromptCmd_RemoveEquip(ItemListDataEntry _listEntry)
 	{
-		_pEquip.Cmd_RemoveEquip(_listEntry._scriptItem._itemData.gearSlot);
+		_pEquip.Init_UnEquipItem(_listEntry._itemData);
 	}
 
   public void PromptCmd_TransmogEquip(ItemListDataEntry _listEntry)
 	{
-    MenuView._current.Init_TransmogWindow(_listEntry);
+    _pEquip.Init_TransmogItem(_listEntry._itemData);
 	}
 
 
@@ -246,11 +246,11 @@ public class ItemMenuCell : TabMenuCell
 		int _quantity = _itemCell_quantityDropInputField.text == "" ? 1 : int.Parse(_itemCell_quantityDropInputField.text);
 
     _aSrc_itemPlace.Play();
-		if(_listEntry._scriptItem._itemData.quantity < _quantity)
+		if(_listEntry._itemData._quantity < _quantity)
 		{
-			_quantity = _listEntry._scriptItem._itemData.quantity;
+			_quantity = _listEntry._itemData._quantity;
 		}
-		this.PromptCmd_DropItem(_quantity, _listEntry._scriptItem._itemData);
+		this.PromptCmd_DropItem(_quantity, _listEntry._itemData);
 	}
 	
 	public void Enable_QuantityPrompt()
@@ -331,13 +331,13 @@ public class ItemMenuCell : TabMenuCell
 		}
 
     this.Cancel_ItemPromptWindow();
-		this.PromptCmd_DropItem(_quantity, _listEntry._scriptItem._itemData);
+		this.PromptCmd_DropItem(_quantity, _listEntry._itemData);
 
 	}
 
 	public void PromptCmd_DropItem(int _quantity, ItemData _itemData)
 	{
-		_pInventory.Cmd_RequestDropItem(_itemData, _quantity);
+		_pInventory.Cmd_DropItem(_itemData, _quantity);
 	}
 
 	/// <summary>
@@ -355,7 +355,7 @@ public class ItemMenuCell : TabMenuCell
 	public void Cancel_ItemPromptWindow()
 	{
 		_itemCell_quantityDropInputField.text = "";
-		_itemPromptWindowElement.Close_Element();
+		_itemPromptWindowElement.EnableElement(false);
 	}
 
 	/// <summary>
@@ -364,7 +364,7 @@ public class ItemMenuCell : TabMenuCell
 	/// </summary>
 	public override void Handle_CellUpdate()
 	{
-		_equipTabHeader.text = _pTag._name;
+		_equipTabHeader.text = Player._mainPlayer._nickname;
 
     _itemCell_quantityDropInputField.text = "";
 
@@ -374,7 +374,7 @@ public class ItemMenuCell : TabMenuCell
 	  {
 		  _currentIllusionStones = _pStats._currentIllusionStones;
 
-		  if(_illusionStoneCounterElement._isOpen == false) { _illusionStoneCounterElement.Toggle_Element(); }
+		  if(_illusionStoneCounterElement.isEnabled == false) { _illusionStoneCounterElement.Toggle_Element(); }
 
 		  _illusionStoneCounter.text = _currentIllusionStones.ToString();
 	  }
@@ -400,26 +400,26 @@ public class ItemMenuCell : TabMenuCell
 	/// </summary>
 	public void Handle_ItemCellData()
 	{
-		if(_equipSlots == null || _pInventory._itemDatasInAllSlots == null)
+		if(_equipSlots == null || _pInventory._heldItems == null)
 		{
 			return;
 		}
 
-		int _loopCount = _pInventory._itemDatasInAllSlots.Length;
+		int _loopCount = _pInventory._heldItems.Count;
 		for(int i = 0; i < _loopCount; ++i)
 		{
-			ItemData _itemData = _pInventory._itemDatasInAllSlots[i];
+			ItemData _itemData = _pInventory._heldItems[i];
 
 			foreach(ScriptableItem _scriptItem in _itemScriptDatabase)
 			{
-				if(_itemData.itemID != "" && _itemData.itemID == _scriptItem._itemData.itemID)
+				if(_itemData._itemName != "" && _itemData._itemName == _scriptItem._itemName)
 				{
-					_itemData.quantity = _itemData.stackable ? _itemData.quantity : 1;
-					_itemData.seed = _itemData.seed == 0 ?_itemData.seed : _itemData.seed;
-					Debug.Log("> Binding Itemdata: " + _itemData.itemName + ", To Available Item Cell Slot: " + i.ToString());				
+					_itemData._quantity = _itemData._item._maxStackAmount > 1 ? _itemData._quantity : 1;
+					_itemData._refItem = _itemData._refItem == 0 ?_itemData._refItem : _itemData._refItem;
+					Debug.Log("> Binding Itemdata: " + _itemData._itemName + ", To Available Item Cell Slot: " + i.ToString());				
 
 					// Apply Scriptable Item Data to Slot.
-					_scriptItem._itemData = _itemData;
+					_itemData._item = _scriptItem;
 
 					// Check if Equipment or Consumable or Trade Cell - Apply to relative designated panel(s)
 					_itemSlots[i]._scriptItem = _scriptItem;
@@ -427,11 +427,11 @@ public class ItemMenuCell : TabMenuCell
 
           // Weapons in the main or alt slot get a blue name; equipped non-weapons are green and
           // others black.
-          bool _isWeapon = (_scriptItem._itemData.gearSlot == GearSlot.MainWeapon || _scriptItem._itemData.gearSlot == GearSlot.AltWeapon);
+          bool _isWeapon = _scriptItem is ScriptableWeapon;
 					
 					if(_itemSlots[i].Check_ItemTypeAndSlot(_scriptItem))
 					{
-						_itemSlots[i]._itemImage.sprite = _scriptItem._itemData.itemSprite;
+						_itemSlots[i]._itemImage.sprite = _scriptItem._itemIcon;
 						bool _isItemEquipped = _itemSlots[i].Check_IsItemEquipped();
 
 						if(_isItemEquipped == true)
@@ -440,12 +440,12 @@ public class ItemMenuCell : TabMenuCell
 
 							// Selection is matched by item name, so two items with the same name
 							// both get the red highlight.
-							if(_selectedItemListDataEntry != null && _selectedItemListDataEntry._scriptItem._itemData.itemName == _itemSlots[i]._itemName.text)
+							if(_selectedItemListDataEntry != null && _selectedItemListDataEntry._itemData._itemName == _itemSlots[i]._itemName.text)
 							{
-								if(!_pEquip._isEquipped)
+								if(!_pEquip.isWeaponEquipped)
 								{
-                  if(_selectedItemListDataEntry._scriptItem._itemData.gearSlot == GearSlot.MainWeapon
-									|| _selectedItemListDataEntry._scriptItem._itemData.gearSlot == GearSlot.AltWeapon)
+                  if(_selectedItemListDataEntry._itemData._item is ScriptableWeapon
+									|| _selectedItemListDataEntry._itemData._eSlots == ItemEquipType.Weapon)
                   {
                     _itemSlots[i]._itemName.color = Color.blue;
                     // Slot indices 10 and 30 are the main and alt weapon offsets that
@@ -463,8 +463,8 @@ public class ItemMenuCell : TabMenuCell
 
               if(_heldItemListDataEntry != null)
               {
-                if(_heldItemListDataEntry._equipSlot == GearSlot.MainWeapon
-				        || _heldItemListDataEntry._equipSlot == GearSlot.AltWeapon) 
+                if(_heldItemListDataEntry._itemData._item is ScriptableWeapon
+				        || _heldItemListDataEntry._itemData._eSlots == ItemEquipType.Weapon) 
                   { _itemSlots[i]._itemName.color = Color.blue;}
                 } else { _itemSlots[i]._itemName.color = Color.green; }
 
@@ -478,12 +478,12 @@ public class ItemMenuCell : TabMenuCell
                 _itemSlots[i]._itemName.color = Color.blue;
               } else { _itemSlots[i]._itemName.color = Color.black; }
 
-							if(_selectedItemListDataEntry != null && _selectedItemListDataEntry._scriptItem._itemData.itemName == _itemSlots[i]._itemName.text)
+							if(_selectedItemListDataEntry != null && _selectedItemListDataEntry._itemData._itemName == _itemSlots[i]._itemName.text)
 							{	
-								if(!_pEquip._isEquipped)
+								if(!_pEquip.isWeaponEquipped)
 								{
-                  if(_selectedItemListDataEntry._scriptItem._itemData.gearSlot == GearSlot.MainWeapon
-									|| _selectedItemListDataEntry._scriptItem._itemData.gearSlot == GearSlot.AltWeapon)
+                  if(_selectedItemListDataEntry._itemData._item is ScriptableWeapon
+									|| _selectedItemListDataEntry._itemData._eSlots == ItemEquipType.Weapon)
                   {
                     _itemSlots[i]._itemName.color = Color.blue;
                   } else { _itemSlots[i]._itemName.color = Color.black; }
@@ -496,7 +496,7 @@ public class ItemMenuCell : TabMenuCell
 
               if(_heldItemListDataEntry != null)
               {
-							  if(_heldItemListDataEntry._equipSlot == GearSlot.MainWeapon || _heldItemListDataEntry._equipSlot == GearSlot.AltWeapon) 
+							  if(_heldItemListDataEntry._itemData._item is ScriptableWeapon) 
                 { _itemSlots[i]._itemName.color = Color.blue; } else { _itemSlots[i]._itemName.color = Color.black; }
                   
               }
@@ -508,13 +508,13 @@ public class ItemMenuCell : TabMenuCell
 
 					// The examiner is attached only when the examine list reaches index i and its
 					// item type matches. Consumables always count as whitelisted.
-					if(_pScene._examineList.Length - 1 >= i)
+					if(_examineList.Length - 1 >= i)
 					{
-						if(_pScene._examineList[i]._itemType == _scriptItem._itemData.itemType)
+						if(_examineList[i]._itemType == _scriptItem._itemType)
 						{
-							_itemSlots[i]._examiner = _pScene._examineList[i];
+							_itemSlots[i]._examiner = _examineList[i];
 							
-							if(_pScene._examineList[i]._isWhiteListed == true || _scriptItem._itemData.itemType == ItemType.Consumable)
+							if(_examineList[i]._isWhiteListed == true || _scriptItem._itemType == ItemType.Consumable)
 							{
 								_itemSlots[i]._isWhiteListed = true;
 								continue;
@@ -529,9 +529,9 @@ public class ItemMenuCell : TabMenuCell
 
   public bool AbleToTransmogEquip(ItemListDataEntry _listEntry)
 	{
-		if(_listEntry._equipSlot == GearSlot.Illusion
-      || _listEntry._equipSlot == GearSlot.Food
-      || _listEntry._equipSlot == GearSlot.Parachute)
+		if(_listEntry._itemData._isVanityItem
+      || !_listEntry._itemData._isGear
+      || _listEntry._itemData._item is ScriptableConsumable)
 		{
 			return false;
 		}
@@ -592,8 +592,8 @@ public class ItemMenuCell : TabMenuCell
 
     // The remove effect shows only while the preview model no longer matches the player's race and
     // gender.
-    if(_setRaceModel._playerRace == _pStats._playerRace
-      && _setRaceModel._playerGender == _pStats._playerGender)
+    if(_setRaceModel._scriptablePlayerRace == _pAppearance._playerRaceModel._scriptablePlayerRace
+      && _setRaceModel._displayBoobs == _pAppearance._playerRaceModel._displayBoobs)
     {
       _vanityRemoveEffect.SetActive(false);
       return;
@@ -637,43 +637,43 @@ public class ItemMenuCell : TabMenuCell
 	/// </summary>
 	public void Apply_RaceModelDisplayParams()
 	{
-    if((_setRaceModel._playerRace == _pStats._playerRace)
-      && (_setRaceModel._playerGender == _pStats._playerGender))
+    if((_setRaceModel._scriptablePlayerRace == _pAppearance._playerRaceModel._scriptablePlayerRace)
+      && (_setRaceModel._displayBoobs == _pAppearance._playerRaceModel._displayBoobs))
 		{
 			return;
 		}
 		
 		for(int i = 0; i < _equipSlots.Length; ++i)
 		{
-      if((int)_equipSlots[i]._equipType == 0) { return; }
+      if(string.IsNullOrEmpty(_equipSlots[i]._equipSlot_tag)) { return; }
 
-			if(_equipSlots[i].Examine_EquipUISlot() == false)
+			if(_equipSlots[i]._setEntry == null)
 			{	
-        if(_equipSlots[i]._container.childCount > 0) { _equipSlots[i]._container.GetChild(0).gameObject.SetActive(false); }
+        if(_equipSlots[i]._slot_image.transform.childCount > 0) { _equipSlots[i]._slot_image.transform.GetChild(0).gameObject.SetActive(false); }
 
-        for(int j = 0; j < _setRaceModel._playerEquipModelInfo.Length; ++j)
+        for(int j = 0; j < _setRaceModel._equipDisplay._armorDisplays.Length; ++j)
 				{
-          if(!_setRaceModel._playerEquipModelInfo[j]._model) { continue; }
+          if(!_setRaceModel._equipDisplay._armorDisplays[j]) { continue; }
 
-          if(((int)_equipSlots[i]._equipType == (int)_setRaceModel._playerEquipModelInfo[j]._modelType))
+          if((int)Get_EquipSlotType(_equipSlots[i]) == j)
 					{
 						
             // Assumes the container has a child; a slot with an empty container throws here.
-            Transform _parent = _equipSlots[i]._container.GetChild(0);
+            Transform _parent = _equipSlots[i]._slot_image.transform.GetChild(0);
             _parent.gameObject.SetActive(true);
-            Transform _model = _setRaceModel._playerEquipModelInfo[j]._model.transform;
+            Transform _model = _setRaceModel._equipDisplay._armorDisplays[j].transform;
 						_model.SetParent(_parent);
 
             _model.localPosition = Vector3.zero;
 						_model.localRotation = Quaternion.Euler(0, 0, 0);
-						_model.localScale = _setRaceModel._playerEquipModelInfo[j]._scale;
+						_model.localScale = Vector3.one;
 
 						// The model is reparented into the UI container, then its info reference
 						// and PlayerModelDisplay are removed so the source model no longer drives
 						// it. Its layer is set to the backdrop's layer so the viewport camera
 						// renders it.
-						_setRaceModel._playerEquipModelInfo[j].Reset_Model(); // Kill Ref.
-            Destroy(_model.GetComponent<PlayerModelDisplay>());
+						_setRaceModel._equipDisplay._armorDisplays[j] = null; // Kill Ref.
+            Destroy(_model.GetComponent<RaceModelEquipDisplay>());
             _parent.GetChild(0).gameObject.layer = _equipViewportBackdrop.layer;
             _parent.GetChild(0).GetChild(0).gameObject.layer = _equipViewportBackdrop.layer;
 						break;
@@ -682,8 +682,8 @@ public class ItemMenuCell : TabMenuCell
 			}
 		}
 		
-    _setRaceModel._playerRace = _pStats._playerRace;
-		_setRaceModel._playerGender = _pStats._playerGender;
+    _setRaceModel._scriptablePlayerRace = _pAppearance._playerRaceModel._scriptablePlayerRace;
+		_setRaceModel._displayBoobs = _pAppearance._playerRaceModel._displayBoobs;
 	}
 
 	/// <summary>
@@ -716,75 +716,75 @@ public class ItemMenuCell : TabMenuCell
 	/// </summary>
 	public void Refresh_EquipCells()
 	{	
-		if(_pStats._playerInventory._itemList == null)
+		if(_pEquip._equipSyncStruct == null)
 		{
 			Debug.LogWarning("> Item List empty. Unpacking from Sync File.");
-			_pStats._playerInventory._itemList = _pStats._playerInventory.Sync_ServerItemSlotDataToLocalItemDataImport();
+			_pEquip._equipSyncStruct = new EquipSyncStruct();
 		}
 
 		for(int i = 0; i < _equipSlots.Length; ++i)
 		{
       // check against player appearance, adjust equip slots
-      if((int)_equipSlots[i]._equipType == 0) { return; }
+      if(string.IsNullOrEmpty(_equipSlots[i]._equipSlot_tag)) { return; }
 
-			for(int j = 0; j < _pStats._playerAppearance._currentEquipSetup.Length; ++j)
+			for(int j = 0; j < _pEquip._equipSyncStruct._scrip.Length; ++j)
 			{
-				if((int)_equipSlots[i]._equipType == (int)_pStats._playerAppearance._currentEquipSetup[j]._gearModelType)
+				if((int)Get_EquipSlotType(_equipSlots[i]) == j)
 				{
-          _equipSlots[i]._checkForEquip = _pStats._playerAppearance._currentEquipSetup[j];
+          _equipSlots[i]._pEquipment = _pEquip;
 
           // Main, off-hand and alt weapon slots are cleared when the prerequisite requirements are
           // not met.
-          bool _prerequisiteRequirements = (_equipSlots[i]._equipType == GearSlot.MainWeapon || _equipSlots[i]._equipType == GearSlot.OffHand
-            || _equipSlots[i]._equipType == GearSlot.AltWeapon) ? _pStats.HAS_PREREQUISITE_REQUIREMENTS_MET() : true;
+          bool _prerequisiteRequirements = (Get_EquipSlotType(_equipSlots[i]) == ItemEquipType.Weapon || Get_EquipSlotType(_equipSlots[i]) == ItemEquipType.Shield
+            || Is_AltWeaponSlot(_equipSlots[i])) ? _pStats.HAS_PREREQUISITE_REQUIREMENTS_MET() : true;
 
 					if(!_prerequisiteRequirements)
 					{
-						_equipSlots[i].Clear_EquipSlotImage();
-						_equipSlots[i].Refresh_EquipUISlot();
+						_equipSlots[i]._equipSlot_Icon.sprite = null;
+						_equipSlots[i].Update();
 						break;
 					}
-					if(_pStats._playerAppearance._currentEquipSetup[j].spriteID != "")
+					if(_pEquip._equipSyncStruct._scrip[j] != null)
 					{
-						for(int k = 0; k < _pStats._playerInventory._itemList.Length; ++k)
+						for(int k = 0; k < _pInventory._heldItems.Count; ++k)
 						{
-							if(_pStats._playerInventory._itemList[k].itemID == _pStats._playerAppearance._currentEquipSetup[j].spriteID)
+							if(_pInventory._heldItems[k]._item == _pEquip._equipSyncStruct._scrip[j])
 							{
-								bool _isIllusion = _equipSlots[i]._equipType == GearSlot.Illusion;
-								_equipSlots[i]._espriteImage.sprite = _pStats._playerInventory._itemList[k].itemSprite;
+								bool _isIllusion = _pInventory._heldItems[k]._isVanityItem;
+								_equipSlots[i]._equipSlot_Icon.sprite = _pInventory._heldItems[k]._item._itemIcon;
 
 								// The offsets 10, 20, 30 and 40 map each gear slot to its item
 								// slot index. Alt off-hand is only bound when the shield
 								// requirement is unmet; otherwise it falls through to -1.
-								if(_equipSlots[i]._equipType == GearSlot.MainWeapon)
+								if(Get_EquipSlotType(_equipSlots[i]) == ItemEquipType.Weapon && !Is_AltWeaponSlot(_equipSlots[i]))
 								{
-									_equipSlots[i].Apply_EquipSlotData(this, 10, _isIllusion); // 10 == mainhand offset
-									_equipSlots[i].Refresh_EquipUISlot();
+									_equipSlots[i]._inVanityMode = _isIllusion; // 10 == mainhand offset
+									_equipSlots[i].Update();
 									break;
 								}
 
-                if(_equipSlots[i]._equipType == GearSlot.OffHand)
+                if(Get_EquipSlotType(_equipSlots[i]) == ItemEquipType.Shield)
 								{
-									_equipSlots[i].Apply_EquipSlotData(this, 20, _isIllusion); // 20 == offhand offset
-									_equipSlots[i].Refresh_EquipUISlot();
+									_equipSlots[i]._inVanityMode = _isIllusion; // 20 == offhand offset
+									_equipSlots[i].Update();
 									break;
 								}
 								
-                if(_equipSlots[i]._equipType == GearSlot.AltWeapon)
+                if(Is_AltWeaponSlot(_equipSlots[i]))
 								{
-									_equipSlots[i].Apply_EquipSlotData(this, 30, _isIllusion); // 30 == alt. weapon offset
-									_equipSlots[i].Refresh_EquipUISlot();
+									_equipSlots[i]._inVanityMode = _isIllusion; // 30 == alt. weapon offset
+									_equipSlots[i].Update();
 									break;
 								}
 								
-                if(_equipSlots[i]._equipType == GearSlot.AltOffHand && _pStats.HAS_SHIELD_REQUIREMENT_UNMET() == true)
+                if(Get_EquipSlotType(_equipSlots[i]) == ItemEquipType.Shield && _pStats.HAS_SHIELD_REQUIREMENT_UNMET() == true)
 								{
-									_equipSlots[i].Apply_EquipSlotData(this, 40, _isIllusion); // 40 == alt. offhand offset
-									_equipSlots[i].Refresh_EquipUISlot();
+									_equipSlots[i]._inVanityMode = _isIllusion; // 40 == alt. offhand offset
+									_equipSlots[i].Update();
 									break;
 								}
-								_equipSlots[i].Apply_EquipSlotData(this, -1, _isIllusion);
-                _equipSlots[i].Refresh_EquipUISlot();
+								_equipSlots[i]._inVanityMode = _isIllusion;
+                _equipSlots[i].Update();
 							}
 						}
 					}
@@ -794,9 +794,9 @@ public class ItemMenuCell : TabMenuCell
 
       // Off-hand, alt off-hand and alt weapon slots are made invisible unless the two-hand or
       // shield requirement is unmet, and their preview child is hidden to match.
-      if((int)_equipSlots[i]._equipType == (int)GearSlot.OffHand
-        || (int)_equipSlots[i]._equipType == (int)GearSlot.AltOffHand
-        || (int)_equipSlots[i]._equipType == (int)GearSlot.AltWeapon)
+      if(Get_EquipSlotType(_equipSlots[i]) == ItemEquipType.Shield
+        || _equipSlots[i]._equipSlot_tag == "Shield"
+        || Is_AltWeaponSlot(_equipSlots[i]))
       {
 			  // OffHand && AltWeapon && AltOffhand
 			  if(!_pStats.HAS_TWO_HAND_REQUIREMENT_UNMET() 
@@ -804,31 +804,31 @@ public class ItemMenuCell : TabMenuCell
 			  {
 				  Color _invisible = Color.black;
 				  _invisible.a = 0f;
-				  _equipSlots[i]._highlightImage.color = _invisible;
-          _equipSlots[i]._esprite.color = _invisible;
-          if(_equipSlots[i]._equipType == GearSlot.OffHand || _equipSlots[i]._equipType == GearSlot.AltWeapon)
+				  _equipSlots[i]._equipSlot_rarityOverlay.color = _invisible;
+          _equipSlots[i]._equipSlot_Icon.color = _invisible;
+          if(Get_EquipSlotType(_equipSlots[i]) == ItemEquipType.Shield || Is_AltWeaponSlot(_equipSlots[i]))
           {
-            if(_equipSlots[i]._container.childCount < 1 || _equipSlots[i]._container.childCount > 0 
-              && _equipSlots[i]._container.GetChild(0).gameObject == null)
+            if(_equipSlots[i]._slot_image.transform.childCount < 1 || _equipSlots[i]._slot_image.transform.childCount > 0 
+              && _equipSlots[i]._slot_image.transform.GetChild(0).gameObject == null)
             {
               continue;
             }
-              _equipSlots[i]._container.GetChild(0).gameObject.SetActive(false);
+              _equipSlots[i]._slot_image.transform.GetChild(0).gameObject.SetActive(false);
           }
           continue;
 				  }
 				Color _active = Color.white;
 				_active.a = 1f;
-				_equipSlots[i]._highlightImage.color = _active;
-				_equipSlots[i]._esprite.color = _active;
-        if(_equipSlots[i]._equipType == GearSlot.OffHand || _equipSlots[i]._equipType == GearSlot.AltWeapon)
+				_equipSlots[i]._equipSlot_rarityOverlay.color = _active;
+				_equipSlots[i]._equipSlot_Icon.color = _active;
+        if(Get_EquipSlotType(_equipSlots[i]) == ItemEquipType.Shield || Is_AltWeaponSlot(_equipSlots[i]))
         {
-          if(_equipSlots[i]._container.childCount < 1 || _equipSlots[i]._container.childCount > 0 
-            && _equipSlots[i]._container.GetChild(0).gameObject == null)
+          if(_equipSlots[i]._slot_image.transform.childCount < 1 || _equipSlots[i]._slot_image.transform.childCount > 0 
+            && _equipSlots[i]._slot_image.transform.GetChild(0).gameObject == null)
           {
             continue;
           }
-          _equipSlots[i]._container.GetChild(0).gameObject.SetActive(true);
+          _equipSlots[i]._slot_image.transform.GetChild(0).gameObject.SetActive(true);
         }
       }
 		}
@@ -869,51 +869,51 @@ public class ItemMenuCell : TabMenuCell
   /// </summary>
   public void PromptCmd_HideHelm()
 	{
-    if(_pStats._playerLevel < 7)
+    if(_pStats._currentLevel < 7)
     {
       Toggle _toggle = _hideHelmToggle;
       _toggle.isOn = !_toggle.isOn;
       return;
     }
-    _pAppearance.Cmd_HideHelm(_hideHelmToggle.isOn);
+    _pAppearance._hideHelm = _hideHelmToggle.isOn; _pAppearance.Cmd_HideArmorRender((int)PlayerVisual.HideRenderType.HELM, _hideHelmToggle.isOn);
 	}
 
   public void PromptCmd_HideCape()
 	{
-    if(_pStats._playerLevel < 7)
+    if(_pStats._currentLevel < 7)
     {
       Toggle _toggle = _hideCapeToggle;
       _toggle.isOn = !_toggle.isOn;
       return;
     }
-    _pAppearance.Cmd_HideCape(_hideCapeToggle.isOn);
+    _pAppearance._hideCape = _hideCapeToggle.isOn; _pAppearance.Cmd_HideArmorRender((int)PlayerVisual.HideRenderType.CAPE, _hideCapeToggle.isOn);
 	}
 
   public void PromptCmd_HideChest()
 	{
-    if(_pStats._playerLevel < 7)
+    if(_pStats._currentLevel < 7)
     {
       Toggle _toggle = _hideChestToggle;
       _toggle.isOn = !_toggle.isOn;
       return;
     }
-    _pAppearance.Cmd_HideChest(_hideChestToggle.isOn);
+    _pAppearance._hideChest = _hideChestToggle.isOn; _pAppearance.Cmd_HideArmorRender((int)PlayerVisual.HideRenderType.CHEST, _hideChestToggle.isOn);
 	}
 
   public void PromptCmd_HideLeggings()
 	{
-    if(_pStats._playerLevel < 7)
+    if(_pStats._currentLevel < 7)
     {
       Toggle _toggle = _hideLeggingsToggle;
       _toggle.isOn = !_toggle.isOn;
       return;
     }
-    _pAppearance.Cmd_HideLeggings(_hideLeggingsToggle.isOn);
+    _pAppearance._hideLeggings = _hideLeggingsToggle.isOn; _pAppearance.Cmd_HideArmorRender((int)PlayerVisual.HideRenderType.LEGGINGS, _hideLeggingsToggle.isOn);
 	}
 
 	public void Create_AllItemListDataEntries()
 	{
-		ItemData[] _inventoryItemDataArray = _pInventory.Get_ItemData();
+		ItemData[] _inventoryItemDataArray = _pInventory?._heldItems?.ToArray();
 		if (_inventoryItemDataArray == null)
 		{	
 			return;
@@ -933,9 +933,11 @@ public class ItemMenuCell : TabMenuCell
 	/// </summary>
 	public void Create_ItemListData(ItemData _itemData)
 	{
-		if (_inventoryItemDatasRunTime.ListHasOpenSlots(1))
+		if (_inventoryItemDatasRunTime.childCount < _itemSlots.Length)
     	{
-		    ItemListDataEntry _listEntry = Instantiate(_itemData._itemListDataEntry, _inventoryItemDatasRunTime);
+		    ItemListDataEntry _listEntry = Instantiate(_listDataObject_prefab, _inventoryItemDatasRunTime).GetComponent<ItemListDataEntry>();
+		    _listEntry._itemData = _itemData;
+		    _listEntry._scriptableItem = _itemData._item;
 
 		    _listEntry._parentOwner = this;
 		    _listEntry._parentInventory = _pInventory;
@@ -945,8 +947,8 @@ public class ItemMenuCell : TabMenuCell
 		    	for(int j = 0; j < _listEntry._raceArmors.Length; ++j)
 		    	{
 		    		_listEntry._raceArmors[j].gameObject.SetActive(false);
-		    		_listEntry._raceArmors[j]._playerRace = 0;
-		    		_listEntry._raceArmors[j]._armorSetDataEntry._itemID = "";
+		    		_listEntry._raceArmors[j]._scriptablePlayerRace = null;
+		    		_listEntry._raceArmors[j]._equipDisplay = null;
 		    	} 
 		    } else {
 		    	Debug.Log("No Race Armor Model Assigned");
@@ -955,9 +957,9 @@ public class ItemMenuCell : TabMenuCell
 		    for(int j = 0; j < _listEntry._classTypeIcons.Length; ++j)
 		    {
 		    	// The last class icon that passes the filter wins.
-		    	if(ClassProgressionUIHelper.SkillFilterGauntlet(_itemData.requiredClass.ToString(), _listEntry._classTypeIcons[j]._classType))
+		    	if(_itemData._eData != null && _itemData._eData._classRequirement == _listEntry._classTypeIcons[j])
 		    	{
-		    		_listEntry._ic_Class.sprite = _listEntry._classTypeIcons[j]._iconSprite;
+		    		_listEntry._ic_Class.sprite = _listEntry._classTypeIcons[j].baseIcon;
 		    	}
 		    }
 		}
@@ -975,7 +977,7 @@ public class ItemMenuCell : TabMenuCell
 			if(_listDataTransform == null) { continue; }
 			
 			ItemListDataEntry _listEntry = _listDataTransform.GetComponent<ItemListDataEntry>();
-			if(_listEntry._scriptItem._itemData == _itemData)
+			if(_listEntry._itemData == _itemData)
 			{
 				Destroy(_listDataTransform.gameObject);
 			}
@@ -1004,12 +1006,12 @@ public class ItemMenuCell : TabMenuCell
 
 	public void Init_ItemTabToolTip(int _tabValue)
 	{	
-		_inventoryTooltipWindow.Open_TabTooltipWindow();
+		ToolTipManager._current.Apply_GenericToolTip(_toolTipKey);
 	}
 	
 	public void Disable_ItemTabToolTip()
 	{
-		_inventoryTooltipWindow.Close_TooltipWindow();
+		ToolTipManager._current.Disable_AllTooltips();
 	}
 
 }

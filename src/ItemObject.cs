@@ -236,7 +236,7 @@ public class ItemObject : MonoBehaviour, IInteractable
         RaycastHit hit1;
         // Only hits on the player layer count; the start 0.15 above the pivot lets a player
         // standing on or over the item register.
-        if (Physics.Raycast(transform.position + new Vector3(0, 0.15f, 0), -transform.up, out hit1, 0.65f, LayerManager._bInstance._playerLayerMask)) //if raycast down towards player layer mask
+        if (Physics.Raycast(transform.position + new Vector3(0, 0.15f, 0), -transform.up, out hit1, 0.65f, LayerMask.GetMask("Player"))) //if raycast down towards player layer mask
         {
             if (hit1.collider.gameObject.TryGetComponent<NetworkIdentity>(out NetworkIdentity _netObj))
                 if (_netObj.isLocalPlayer == true)

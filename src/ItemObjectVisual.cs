@@ -97,7 +97,7 @@ public class ItemObjectVisual : MonoBehaviour
             {
                 // The rarity enum value is used as the index into _itemRarityColors, so that array
                 // needs an entry for every rarity above Common.
-                _setItemRarityColor = GameCanvasUI._bInstance._itemRarityColors[(int)_itemObject._foundItem._itemRarity];
+                _setItemRarityColor = InGameUI._current._itemRarityColors[(int)_itemObject._foundItem._itemRarity];
             }
     }
 
@@ -225,7 +225,7 @@ public class ItemObjectVisual : MonoBehaviour
                     #region Meshes
                     // Builds the helm mesh for the local client player's name, so each viewer sees
                     // the mesh built from their own player.
-                    TPManager._bInstance._tpClientPlayer.Fetch_PlayerVisual.Handle_ArmorModSkinnedMeshDisplay(GetComponent<MeshFilter>(), _equipMeshVisualContainer.GetComponent<SkinnedMeshRenderer>(), (ScriptableHelm)_itemObject._local_itemData._item, TPManager._bInstance._tpClientPlayer.Fetch_PlayerStatus._localPlayerStatsRef._playerName);
+                    Player._mainPlayer._pVisual.Handle_ArmorModSkinnedMeshDisplay(GetComponent<MeshFilter>(), _equipMeshVisualContainer.GetComponent<SkinnedMeshRenderer>(), (ScriptableHelm)_itemObject._local_itemData._item, Player._mainPlayer._nickname);
                     Color _altCol = Vector4.one;            //set to white material for shader - shader handles transparency
                     // _blendHelmValue is in the 0 to 100 range, so dividing by 100 gives an alpha
                     // of 0 to 1; for example, 40 becomes 0.4.
@@ -283,7 +283,7 @@ public class ItemObjectVisual : MonoBehaviour
                 if(_equipItem._equipType == ItemEquipType.Cape)
                 {
                     #region Meshes
-                    TPManager._bInstance._tpClientPlayer.Fetch_PlayerVisual.Handle_ArmorModSkinnedMeshDisplay(GetComponent<MeshFilter>(), _equipMeshVisualContainer.GetComponent<SkinnedMeshRenderer>(), (ScriptableCape)_itemObject._local_itemData._item, TPManager._bInstance._tpClientPlayer.Fetch_PlayerStatus._localPlayerStatsRef._playerName);
+                    Player._mainPlayer._pVisual.Handle_ArmorModSkinnedMeshDisplay(GetComponent<MeshFilter>(), _equipMeshVisualContainer.GetComponent<SkinnedMeshRenderer>(), (ScriptableCape)_itemObject._local_itemData._item, Player._mainPlayer._nickname);
                     Color _altCol = Vector4.one;            //set to white material for shader - shader handles transparency
                     _equipMeshVisualContainer.GetComponent<Renderer>().material.SetColor("_BaseColor", _altCol);
                     _equipMeshVisualContainer.GetComponent<SkinnedMeshRenderer>().sharedMesh = GetComponent<MeshFilter>().sharedMesh;
@@ -300,7 +300,7 @@ public class ItemObjectVisual : MonoBehaviour
                 if (_equipItem._equipType == ItemEquipType.Chest)
                 {
                     #region Meshes
-                    TPManager._bInstance._tpClientPlayer.Fetch_PlayerVisual.Handle_ArmorModSkinnedMeshDisplay(GetComponent<MeshFilter>(), _equipMeshVisualContainer.GetComponent<SkinnedMeshRenderer>(), (ScriptableChestpiece)_itemObject._local_itemData._item, TPManager._bInstance._tpClientPlayer.Fetch_PlayerStatus._localPlayerStatsRef._playerName);
+                    Player._mainPlayer._pVisual.Handle_ArmorModSkinnedMeshDisplay(GetComponent<MeshFilter>(), _equipMeshVisualContainer.GetComponent<SkinnedMeshRenderer>(), (ScriptableChestpiece)_itemObject._local_itemData._item, Player._mainPlayer._nickname);
                     Color _altCol = Vector4.one;            //set to white material for shader - shader handles transparency
                     _equipMeshVisualContainer.GetComponent<Renderer>().material.SetColor("_BaseColor", _altCol);
                     _equipMeshVisualContainer.GetComponent<SkinnedMeshRenderer>().sharedMesh = GetComponent<MeshFilter>().sharedMesh;

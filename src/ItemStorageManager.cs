@@ -100,7 +100,7 @@ public class ItemStorageManager : MonoBehaviour
     // Changes the item tab to gear.
     public void SetTab_Gear()
     {
-        _currentItemTab = ItemType.GEAR;
+        _currentItemTab = ItemType.Gear;
         _itemTabHeaderText.text = "GEAR";
         _tabButtonHighlight.position = this._gearTabButton.GetComponent<RectTransform>().position;
         Init_InventoryTooltip((int)_currentItemTab);
@@ -109,7 +109,7 @@ public class ItemStorageManager : MonoBehaviour
     // Changes the item tab to consumables.
     public void SetTab_Consumable()
     {
-        _currentItemTab = ItemType.CONSUMABLE;
+        _currentItemTab = ItemType.Consumable;
         _itemTabHeaderText.text = "CONSUMABLES";
         _tabButtonHighlight.position = this._consumableTabButton.GetComponent<RectTransform>().position;
         Init_InventoryTooltip((int)_currentItemTab);
@@ -118,7 +118,7 @@ public class ItemStorageManager : MonoBehaviour
     // Changes the item tab to trade items.
     public void SetTab_Trade()
     {
-        _currentItemTab = ItemType.TRADE;
+        _currentItemTab = ItemType.Trade;
         _itemTabHeaderText.text = "TRADE ITEMS";
         _tabButtonHighlight.position = this._tradeItemTabButton.GetComponent<RectTransform>().position;
         Init_InventoryTooltip((int)_currentItemTab);
@@ -205,26 +205,26 @@ public class ItemStorageManager : MonoBehaviour
 
         for (int i = 0; i < _itemDatas.Count; i++)
         {
-            if (_mainPlayer._storageItems[i]._itemId != "" && _mainPlayer._storageItems[i]._itemId != null)
+            if (_itemDatas[i]._itemName != "" && _itemDatas[i]._itemName != null)
                 this.Create_StorageEntry
-                (_mainPlayer._storageItems[i],
-                ScriptableItem._current.Find_ItemById(_mainPlayer._storageItems[i]._itemId), i, 0);
+                (_itemDatas[i],
+                GameManager._current.LocateItem(_itemDatas[i]._itemName), i, 0);
         }
 
         for (int i = 0; i < _itemDatas_01.Count; i++)
         {
-            if (_mainPlayer._storageItems_01[i]._itemId != "" && _mainPlayer._storageItems_01[i]._itemId != null)
+            if (_itemDatas_01[i]._itemName != "" && _itemDatas_01[i]._itemName != null)
                 this.Create_StorageEntry
-                (_mainPlayer._storageItems_01[i],
-                ScriptableItem._current.Find_ItemById(_mainPlayer._storageItems_01[i]._itemId), i, 1);
+                (_itemDatas_01[i],
+                GameManager._current.LocateItem(_itemDatas_01[i]._itemName), i, 1);
         }
 
         for (int i = 0; i < _itemDatas_02.Count; i++)
         {
-            if (_mainPlayer._storageItems_02[i]._itemId != "" && _mainPlayer._storageItems_02[i]._itemId != null)
+            if (_itemDatas_02[i]._itemName != "" && _itemDatas_02[i]._itemName != null)
                 this.Create_StorageEntry
-                (_mainPlayer._storageItems_02[i],
-                ScriptableItem._current.Find_ItemById(_mainPlayer._storageItems_02[i]._itemId), i, 2);
+                (_itemDatas_02[i],
+                GameManager._current.LocateItem(_itemDatas_02[i]._itemName), i, 2);
         }
     }
 
@@ -239,9 +239,9 @@ public class ItemStorageManager : MonoBehaviour
         // Return the itemslot instance script.
         ItemListDataEntry _listEntry = _listEntryObject.GetComponent<ItemListDataEntry>();
         // Assign the index.
-        _listEntry._entryIndex = _index;
+        _listEntry._originSlotNumber = _index;
 
-        _listEntry._scriptItem = _scriptItem;
+        _listEntry._scriptableItem = _scriptItem;
         _listEntry._itemData = _itemData;
 
         // Add this itemslot to the list record.
@@ -293,12 +293,13 @@ public class ItemStorageManager : MonoBehaviour
         // Runs every frame and needs a local player identity, or it throws.
         Player _mainPlayer = NetworkClient.connection.identity.GetComponent<Player>();
 
+        if (_commandBuffer > 0f) _commandBuffer -= Time.deltaTime;
         this.Handle_TabVisibility();
 
         // Adjust the counters for the item sizes.
-        _counter_gearItemSize.text = "" + _mainPlayer._currentStorageSize + "/" + _mainPlayer._maxStorageSize;
-        _counter_consumableItemSize.text = "" + _mainPlayer._currentStorageSize_01 + "/" + _mainPlayer._maxStorageSize_01;
-        _counter_tradeItemSize.text = "" + _mainPlayer._currentStorageSize_02 + "/" + _mainPlayer._maxStorageSize_02;
+        _counter_gearItemSize.text = "" + _itemDatas.Count + "/" + _storageSizes.Length;
+        _counter_consumableItemSize.text = "" + _itemDatas_01.Count + "/" + _storageSizes_01.Length;
+        _counter_tradeItemSize.text = "" + _itemDatas_02.Count + "/" + _storageSizes_02.Length;
     }
 
     // Handle the behavior of the item tabs.
@@ -306,19 +307,19 @@ public class ItemStorageManager : MonoBehaviour
     {
         switch (_currentItemTab)
         {
-            case ItemType.GEAR:
+            case ItemType.Gear:
                 _gearTabGroup._Activate_GracefulCanvas();
                 _consumableTabGroup._Deactivate_GracefulCanvas();
                 _tradeItemGroup._Deactivate_GracefulCanvas();
                 break;
 
-            case ItemType.CONSUMABLE:
+            case ItemType.Consumable:
                 _gearTabGroup._Deactivate_GracefulCanvas();
                 _consumableTabGroup._Activate_GracefulCanvas();
                 _tradeItemGroup._Deactivate_GracefulCanvas();
                 break;
 
-            case ItemType.TRADE:
+            case ItemType.Trade:
                 _gearTabGroup._Deactivate_GracefulCanvas();
                 _consumableTabGroup._Deactivate_GracefulCanvas();
                 _tradeItemGroup._Activate_GracefulCanvas();
@@ -351,5 +352,69 @@ public class ItemStorageManager : MonoBehaviour
         _gearTabGroup.GetComponent<ItemStorageTab>()._itemSlotUI = null;
         _gearTabGroup.GetComponent<ItemStorageTab>().Update();
         _gearTabGroup.GetComponent<ItemStorageTab>().Update();
+    }
+
+    // The storage list an item goes to: gear in tab 0, consumables in tab 1, everything else in tab 2.
+    public List<ItemData> Get_StorageList(ItemType _type, out int _maxSize)
+    {
+        switch (_type)
+        {
+            case ItemType.Consumable: _maxSize = _storageSizes_01.Length; return _itemDatas_01;
+            case ItemType.Gear: case ItemType.Weapon: case ItemType.Armor: case ItemType.Trinket:
+                _maxSize = _storageSizes.Length; return _itemDatas;
+            default: _maxSize = _storageSizes_02.Length; return _itemDatas_02;
+        }
+    }
+
+    public void Open_StorageWindow()
+    {
+        _isOpen = true;
+        _storageWindowElement.EnableElement(true);
+        Init_StorageListing();
+        Begin_StorageListing();
+    }
+
+    public void Close_StorageWindow()
+    {
+        _isOpen = false;
+        _storageWindowElement.EnableElement(false);
+        _promptWindowElement.EnableElement(false);
+        Clear_StorageEntries();
+    }
+
+    /// <summary>
+    /// Moves a held item of the local player into storage; false when that storage tab is full.
+    /// </summary>
+    public bool Store_Item(ItemData _itemData)
+    {
+        PlayerInventory _pInventory = NetworkClient.connection.identity.GetComponent<PlayerInventory>();
+        if (_itemData == null || _commandBuffer > 0f || !_pInventory._heldItems.Contains(_itemData)) return false;
+
+        List<ItemData> _storage = Get_StorageList(_itemData._itemType, out int _maxSize);
+        if (_storage.Count >= _maxSize) return false;
+
+        _commandBuffer = 0.15f;
+        _pInventory.Remove_Item(_itemData, _itemData._quantity);
+        _storage.Add(_itemData);
+        Create_StorageEntry(_itemData, _itemData._item, _storage.IndexOf(_itemData),
+            _storage == _itemDatas ? 0 : _storage == _itemDatas_01 ? 1 : 2);
+        return true;
+    }
+
+    /// <summary>
+    /// Moves a stored item back into the local player's inventory.
+    /// </summary>
+    public bool Take_Item(ItemData _itemData)
+    {
+        PlayerInventory _pInventory = NetworkClient.connection.identity.GetComponent<PlayerInventory>();
+        if (_itemData == null || _commandBuffer > 0f) return false;
+
+        List<ItemData> _storage = Get_StorageList(_itemData._itemType, out int _maxSize);
+        if (!_storage.Remove(_itemData)) return false;
+
+        _commandBuffer = 0.15f;
+        _pInventory.Add_Item(_itemData);
+        Delete_StorageEntry(_itemData);
+        return true;
     }
 }

@@ -36,22 +36,22 @@ public class ItemToolTip : TooltipElement
         
         if (_scriptItem != null)
         {
-            ItemRarity itemRarity = ItemRarity.RNG_Common;
+            ItemRarity itemRarity = ItemRarity.Common;
 
             if (_isGambleItem)
             {
                 switch (_scriptItem._itemType)
                 {
-                    case ItemType.ITEM_Consumable: _itemIconBackground.sprite = _gambleIco_Consumable; break;
-                    case ItemType.ITEM_Trade: _itemIconBackground.sprite = _gambleIco_Trade; break;
+                    case ItemType.Consumable: _itemIconBackground.sprite = _gambleIco_Consumable; break;
+                    case ItemType.Trade: _itemIconBackground.sprite = _gambleIco_Trade; break;
                     default: break;
                 }
                 
-                _itemIconBackground.color = GameManager._current._itemRarityColor[(int)(itemRarity = ItemRarity.RNG_Rare)];
+                _itemIconBackground.color = InGameUI._current._itemRarityColors[(int)(itemRarity = ItemRarity.Rare)];
             }
             else
             {
-                _itemIconBackground.color = GameManager._current._itemRarityColor[(int)itemRarity];
+                _itemIconBackground.color = InGameUI._current._itemRarityColors[(int)itemRarity];
             }
             
             Apply_ItemStats();
@@ -71,21 +71,21 @@ public class ItemToolTip : TooltipElement
         _toolTipName.text = _scriptItem._itemName;
         _toolTipDescription.text = _scriptItem._itemDescription;
 
-        if (_scriptItem._itemType == ItemType.ITEM_Consumable)
+        if (_scriptItem._itemType == ItemType.Consumable)
         {
             _consumableUseTab.SetActive(true);
 
             ScriptableConsumable _consumableItem = (ScriptableConsumable)_scriptItem;
-            _consumableDescription.text = _consumableItem._consumptionDescription;
+            _consumableDescription.text = _consumableItem._itemDescription;
         }
         else
         {
             _consumableUseTab.SetActive(false);
         }
 
-        if (_scriptItem._itemType == ItemType.ITEM_Trade)
+        if (_scriptItem._itemType == ItemType.Trade)
         {
-            _vendorValue = (int)_scriptItem._itemValue;
+            _vendorValue = (int)_scriptItem._vendorCost;
             _vendorValueTab.SetActive(true);
 
             _vendorValueCounter.text = _vendorValue.ToString();

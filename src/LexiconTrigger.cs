@@ -45,7 +45,7 @@ public class LexiconTrigger : MonoBehaviour
                 {
                     if (_currentBuffer == 0)
                     {
-                        GameManager._current.Lexicon_ObtainEntry(this.gameObject, _lexiconInfo);
+                        other.GetComponent<PlayerLexicon>().Apply_LexiconInfo(_lexiconInfo);
                         // Starts a 10 second cooldown before the same entry can be granted again.
                         _currentBuffer += _triggerBuffer;
                         _wasTriggered = true;
@@ -59,7 +59,7 @@ public class LexiconTrigger : MonoBehaviour
             {
                 if (_currentBuffer == 0)
                 {
-                    GameManager._current.Lexicon_ObtainEntry(this.gameObject, _lexiconInfo);
+                    other.GetComponent<PlayerLexicon>().Apply_LexiconInfo(_lexiconInfo);
                     _currentBuffer += _triggerBuffer;
                 }
             }

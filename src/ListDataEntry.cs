@@ -1,3 +1,4 @@
+using TMPro;
 using UnityEngine;
 
 /// <summary>
@@ -8,4 +9,16 @@ public class ListDataEntry : MonoBehaviour
 {
     [Header("List Data Entry")]
     public int _entrySlotIndex;
+
+    // The entry's text lines (host console lists): its name, a number, an extra line and a tag.
+    public TextMeshProUGUI _entryLiteral;
+    public TextMeshProUGUI _entryIntegerValue;
+    public TextMeshProUGUI _entryExtra;
+    public string _entryMetaTag;
+
+    public void Apply_EntryExtra(string _extra)
+    {
+        if (_entryExtra != null)
+            _entryExtra.text = _extra;
+    }
 }

@@ -103,8 +103,8 @@ public partial class LoadSceneManager : MonoBehaviour
 
     public void Handle_FadeEffect()
     {
-        Toggle _inventoryToggle = UISquadManager._current._inventoryToggle;
-        Toggle _messageToggle = UISquadManager._current._messageToggle;
+        Toggle _inventoryToggle = InGameUI._current._inventoryToggle;
+        Toggle _messageToggle = InGameUI._current._messageToggle;
         
         if (_fadeIn)
         {
@@ -120,7 +120,7 @@ public partial class LoadSceneManager : MonoBehaviour
             if (_fadeGroup.alpha == 1)
             {
                 // Transport the Player Squad to the new dungeon
-                NetworkControlNode._current.Network_DungeonChange();
+                __PlayerNetworkPeerSetup._current.Network_DungeonChange();
             }
             else
             {
@@ -177,9 +177,9 @@ public partial class LoadSceneManager : MonoBehaviour
         // spawned yet.
         if (!_isLoadingScreen)
         {
-            if (!NetworkControlNode._current._hasSpawned_peer)
+            if (!__PlayerNetworkPeerSetup._current._hasSpawned_peer)
             {
-                SteamVoiceChatNodeManager._current._popSoundEffect.Play();
+                Player._mainPlayer._pSound.Play_WorldAuxSound(Player._mainPlayer._pSound._menuPopSfx);
                 _newCharacterMessageGroup.gameObject.SetActive(true);
 
                 _aSrc_introNoise.Stop();

@@ -66,8 +66,8 @@ public class LobbyDataEntry : MonoBehaviour
         if(this.passwordLobby == true)
         {
             LobbyListManager._current._heldCSteamID = this.lobbyID;
-            LobbyListManager._current.lobbyListWindow_element.SetState(MenuState.Enabled, true);
-            LobbyListManager._current.passwordWindow_element.SetState(MenuState.Focused, true);
+            LobbyListManager._current.lobbyListWindow_element.EnableElement(true);
+            LobbyListManager._current.passwordWindow_element.EnableElement(true);
             LobbyListManager._current._isPasswordInput = true;
         }
         else

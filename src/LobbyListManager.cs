@@ -156,18 +156,18 @@ public class LobbyListManager : MonoBehaviour
     // Close Lobby List Window Function
     public void Disable_LobbyListFinder()
     {
-        _current.lobbyListWindow_element.SetState(MenuState.Minimized, true);
+        _current.lobbyListWindow_element.EnableElement(false);
     }
 
     // Open Lobby Host Window
     public void Enable_LobbyHostWindow()
     {
-        this._lobbyHostWindow_element.SetState(MenuState.Focused, true);
+        this._lobbyHostWindow_element.EnableElement(true);
     }
 
     public void Disable_LobbyHostWindow()
     {
-        this._lobbyHostWindow_element.SetState(MenuState.Minimized, true);
+        this._lobbyHostWindow_element.EnableElement(false);
     }
 
     public void Init_HostSteamLobby()
@@ -192,7 +192,7 @@ public class LobbyListManager : MonoBehaviour
 
     public void Cancel_JoinPasswordLobby()
     {
-        this.passwordWindow_element.SetState(MenuState.Minimized, true);
+        this.passwordWindow_element.EnableElement(false);
 
         // Clearing the flag makes a later join click do nothing until a lobby is picked again.
         this._isPasswordInput = false;

@@ -73,9 +73,9 @@ public class MainMenuManager : MonoBehaviour
     public void Awake()
     {
         // Set Target UI Objects
-        _inGameUIObject             = Interface_GameManager._current._screenInterface;
-        _inGameMenuUIObject         = Interface_GameManager._current._GameMenu;
-        _characterMenuParentObject  = Interface_GameManager._current._character;
+        _inGameUIObject             = InGameUI._current.gameObject;
+        _inGameMenuUIObject         = InGameUI._current._escapeMenuElement.gameObject;
+        _characterMenuParentObject  = InGameUI._current._character;
         _characterSelectUIObject    = _characterMenuParentObject.transform.GetChild(2).gameObject;
         _characterCreationUIObject  = null;
     }
@@ -104,7 +104,7 @@ public class MainMenuManager : MonoBehaviour
         _mainMenuParentObject.GetComponent<Crt_GlitchThree>().enabled = true;
 
         // Cache will be needed to load the player into client enviorment!
-        GameObject _NetworkGameDisplayCacheObject = GameObject.Find(Network_GameManager._current._networkDisplayName);
+        GameObject _NetworkGameDisplayCacheObject = GameObject.Find(AtlyssNetworkManager._current._networkDisplayName);
 
         if(_NetworkGameDisplayCacheObject != null)
             DestroyImmediate(_NetworkGameDisplayCacheObject.gameObject);
@@ -218,11 +218,11 @@ public class MainMenuManager : MonoBehaviour
         _networkInitCondition = NetworkInitCondition.Host;
 
         // Set Mode
-        Network_GameManager._current._multiplayerRole = MultiplayerRoles.HostServer;
-        Network_GameManager._current._multiplayerMode = MultiplayerMode.Singleplayer;
+        AtlyssNetworkManager._current._multiplayerRole = MultiplayerRoles.HostServer;
+        AtlyssNetworkManager._current._multiplayerMode = MultiplayerMode.Singleplayer;
 
         // Cache ServerName
-        NetworkManager_Main._network._gameName = _serverNameInput.text;
+        AtlyssNetworkManager._current._serverName = _serverNameInput.text;
 
         // Set Steam Lobby State
         if(SteamLobby._current != null)
@@ -240,15 +240,15 @@ public class MainMenuManager : MonoBehaviour
         _networkInitCondition = NetworkInitCondition.Host;
 
         // Set Mode
-        Network_GameManager._current._multiplayerRole = MultiplayerRoles.HostServer;
-        Network_GameManager._current._multiplayerMode = MultiplayerMode.Multiplayer;
+        AtlyssNetworkManager._current._multiplayerRole = MultiplayerRoles.HostServer;
+        AtlyssNetworkManager._current._multiplayerMode = MultiplayerMode.Multiplayer;
     }
 
     // Init Multiplayer Setup
     public void Init_MultiplayerServer()
     {
-        Network_GameManager._current._multiplayerRole = MultiplayerRoles.DedicatedServer;
-        Network_GameManager._current._multiplayerMode = MultiplayerMode.Multiplayer;
+        AtlyssNetworkManager._current._multiplayerRole = MultiplayerRoles.DedicatedServer;
+        AtlyssNetworkManager._current._multiplayerMode = MultiplayerMode.Multiplayer;
     }
 
     public void Connect_ToServer()
@@ -261,8 +261,8 @@ public class MainMenuManager : MonoBehaviour
             _networkInitCondition = NetworkInitCondition.Client;
 
             // Refresh Server Connection
-            NetworkManager_Main._network._cachedServerConnectionIP  = _ipAddressField.text;
-            NetworkManager_Main._network._cachedServerConnectionPWD = _passwordField.text;
+            AtlyssNetworkManager._current.networkAddress  = _ipAddressField.text;
+            AtlyssNetworkManager._current._sentPassword = _passwordField.text;
 
             // Chached Server Input Params
             NetworkManager.singleton.networkAddress = _ipAddressField.text;
@@ -299,8 +299,8 @@ public class MainMenuManager : MonoBehaviour
             _inputPassword = "VOIDCLIENT";
         }
 
-        NetworkManager_Main._network._cachedServerConnectionIP  = _ipAddressField.text;
-        NetworkManager_Main._network._cachedServerConnectionPWD = _passwordField.text;
+        AtlyssNetworkManager._current.networkAddress  = _ipAddressField.text;
+        AtlyssNetworkManager._current._sentPassword = _passwordField.text;
 
         // Ip
         NetworkManager.singleton.networkAddress = _ipAddressField.text;
@@ -312,3 +312,13 @@ public class MainMenuManager : MonoBehaviour
         NetworkManager.singleton.StartClient();
     }
 }
+
+/// Screen the main menu shows; Set_MenuCondition takes these by index from the menu buttons.
+public enum MainMenuCondition : byte { NO_STATE, HostGame, CharacterSelect, Spectate }
+
+/// How this instance joins the network once a character is chosen.
+public enum NetworkInitCondition : byte { NO_STATE, Host, Client }
+
+public enum MultiplayerMode : byte { Singleplayer, Multiplayer }
+
+public enum MultiplayerRoles : byte { HostServer, DedicatedServer, Client }

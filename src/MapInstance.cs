@@ -233,6 +233,14 @@ public class MapInstance : NetworkBehaviour {
         }
     }
 
+    // Sends a trigger's message, in its colour, to every peer in this instance.
+    [Server]
+    public void Server_TriggerMessage(string _message, Color _color) {
+        foreach (NetworkIdentity _peer in _peersInInstance)
+            if (_peer != null && _peer.TryGetComponent(out ChatBehaviour _cb))
+                _cb.Target_RecieveTriggerMessage($"<color=#{ColorUtility.ToHtmlStringRGB(_color)}>{_message}</color>");
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     [ServerCallback]
     public void Server_BroadcastPeerOnEnter(PeerEnterType _peerEnterType, Player _p) {
@@ -250,9 +258,9 @@ public class MapInstance : NetworkBehaviour {
                     // A dedicated server sends its own hub flag and object; a host sends each
                     // peer's local instance. The world time is this map's only when weather is
                     // enabled.
-                    _identity.connectionToClient.identity.GetComponent<Player>().Local_LoadMap(isServerOnly ? _isHubMap : _identity.connectionToClient.identity.GetComponent<Player>().localMapInstance._isHubMap,
-                    _isWeatherEnabled ? _instanceWorldTime : _identity.connectionToClient.identity.GetComponent<Player>().localMapInstance._instanceWorldTime, PeerEnterType.OnMapFinishLoad,
-                    isServerOnly ? gameObject : _identity.connectionToClient.identity.GetComponent<Player>().localMapInstance.gameObject, isServerOnly ? null : _p.netIdentity);
+                    _identity.connectionToClient.identity.GetComponent<Player>().Local_LoadMap(isServerOnly ? _isHubMap : _identity.connectionToClient.identity.GetComponent<Player>()._playerMapInstance._isHubMap,
+                    _isWeatherEnabled ? _instanceWorldTime : _identity.connectionToClient.identity.GetComponent<Player>()._playerMapInstance._instanceWorldTime, PeerEnterType.OnMapFinishLoad,
+                    isServerOnly ? gameObject : _identity.connectionToClient.identity.GetComponent<Player>()._playerMapInstance.gameObject, isServerOnly ? null : _p.netIdentity);
                 }
                 break;
 
@@ -264,8 +272,8 @@ public class MapInstance : NetworkBehaviour {
         foreach (NetworkIdentity _identity in _peersInInstance.ToArray()) {
             // Only the first peer with a party manager triggers a party update, then the loop
             // stops.
-            if (_identity.connectionToClient.identity != null && _identity.connectionToClient.identity.GetComponent<Player>()._partyManager != null) {
-                _identity.connectionToClient.identity.GetComponent<Player>()._partyManager.Server_UpdatePartyMapInstance();
+            if (_identity.connectionToClient.identity != null && _identity.connectionToClient.identity.GetComponent<Player>()._partyObject != null) {
+                _identity.connectionToClient.identity.GetComponent<Player>()._partyObject.Server_UpdatePartyMapInstance();
                 break;
             }
         }
@@ -504,14 +512,14 @@ public class MapInstance : NetworkBehaviour {
         for (int i = 0; i < _environmentRenders.Length; ++i) {
             // Without an override, only the active map's renderers draw. With an override, the
             // active map's cycling flag decides for every instance.
-            _environmentRenders[i].enabled = !_useOverrideVisuals ? MapManager._activeMapInstance == this : MapManager._activeMapInstance._setOverrideVisuals._useEnvironmentCycling;
+            _environmentRenders[i].enabled = !_useOverrideVisuals ? Player._mainPlayer._playerMapInstance == this : Player._mainPlayer._playerMapInstance._setOverrideVisuals._useEnvironmentCycling;
         }
 
         // ENVIRONMENTAL LIGHT CYCLE
         for (int i = 0; i < _environmentLights.Length; ++i) {
             // Directional lights are skipped so the sun stays on under the cycling.
             if (!_environmentLights[i].name.Contains("Directional")) {
-                _environmentLights[i].enabled = !_useOverrideVisuals ? MapManager._activeMapInstance == this : MapManager._activeMapInstance._setOverrideVisuals._useEnvironmentCycling;
+                _environmentLights[i].enabled = !_useOverrideVisuals ? Player._mainPlayer._playerMapInstance == this : Player._mainPlayer._playerMapInstance._setOverrideVisuals._useEnvironmentCycling;
             }
         }
     }

@@ -16,6 +16,18 @@ public class MapInstancingManager : MonoBehaviour
     public string _hubMainSpawnPointTag;
     public string _hubRespawnPointTag;
     public List<MapInstance> _loadedInstances = new List<MapInstance>();
+    // Network identities of the loaded map instances and of their pattern instances (the host console's instance list).
+    public List<NetworkIdentity> _instanceIDs {
+        get {
+            List<NetworkIdentity> _ids = new List<NetworkIdentity>();
+            foreach (MapInstance _m in _loadedInstances) {
+                if (_m == null) continue;
+                _ids.Add(_m.netIdentity);
+                if (_m._patternInstance != null && _m._patternInstance.netIdentity != _m.netIdentity) _ids.Add(_m._patternInstance.netIdentity);
+            }
+            return _ids;
+        }
+    }
     public List<string> _instanceQueue = new List<string>();
 
 
@@ -225,7 +237,7 @@ public class MapInstancingManager : MonoBehaviour
 
         // -- Assigning the respective instance --
         _p._playerMapInstance = _loadedInstance;
-        _p._pStats._zoneDifficultyData = (int)_difficultyValue;
+        _p._pStats._zoneDifficulty = _difficultyValue;
         _loadedInstance._playersInInstance++;
 
         _loadedInstance.Init_IteratePlayerList(true);

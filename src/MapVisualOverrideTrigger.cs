@@ -16,7 +16,20 @@ public class MapVisualOverrideTrigger : MonoBehaviour
         if (other.tag != "Player")
             return;
 
-        other.GetComponent<Player>().mySynq.Net_OverrideMapInstanceVisuals(_setMapInstance, _overrideVisuals);
+        Net_OverrideMapInstanceVisuals(other.GetComponent<Player>(), _setMapInstance, _overrideVisuals);
+    }
+
+    /// <summary>
+    /// Visuals are each client's own view, so the override applies only when the local player is
+    /// the one that entered.
+    /// </summary>
+    public void Net_OverrideMapInstanceVisuals(Player _p, MapInstance _instance, MapInstanceVisuals _visuals)
+    {
+        if (_p == null || _p != Player._mainPlayer || _instance == null || _visuals == null)
+            return;
+
+        _instance._setOverrideVisuals = _visuals;
+        _instance._useOverrideVisuals = true;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

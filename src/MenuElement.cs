@@ -22,6 +22,12 @@ public class MenuElement : MonoBehaviour {
 	[SerializeField]
 	public bool _startDisabledOnEnable 			= false;
 
+	// A tab whose last panel sorts above the base canvas while the tab is active.
+	public bool _baseCanvasBoost;
+
+	// Fade timer of notice elements: set to 1 when the element opens, eased back to 0 by its owner.
+	public float _pWorldTimer;
+
 	public enum LerpType {
 		Positional,
 		Scale,
@@ -47,6 +53,10 @@ public class MenuElement : MonoBehaviour {
 
 		} else if ( isTrue == true ) {
 
+			if ( this.isEnabled == false ) {
+				this._pWorldTimer = 1;
+			}
+
 			this.isEnabled = true;
 
 			if ( this._canvasGroup != null ) {
@@ -55,6 +65,10 @@ public class MenuElement : MonoBehaviour {
 
 			menuRect.SetAsLastSibling ();
 		}
+	}
+
+	public void Toggle_Element () {
+		this.EnableElement ( !this.isEnabled );
 	}
 
 	public void Start () {

@@ -28,7 +28,7 @@ public class MouseWorldPosition : MonoBehaviour {
         // The && binds tighter than ||. With no visible indicator and no render effect, the
         // component disables itself and stays off until something enables it again.
         if (_displayObj != null && _displayObj.gameObject.activeInHierarchy || _IP != null && _IP._renderFX != null) {
-            if (Player.localPlayer != null) {
+            if (Player._mainPlayer != null) {
                 // The 0.25 drop sinks the indicator slightly under the surface it sits on.
                 transform.position = new Vector3 (worldPosition.x, worldPosition.y - 0.25f, worldPosition.z);
                 transform.rotation = Quaternion.FromToRotation(Vector3.up, _normal);
@@ -36,7 +36,7 @@ public class MouseWorldPosition : MonoBehaviour {
                 // Once confirmed, the last hit is frozen and the marker stops following the
                 // cursor.
                 if (!_isConfirm) {
-                    ray = CameraController.localCam.ScreenPointToRay(Input.mousePosition);
+                    ray = CameraFunction._current._mainCamera.ScreenPointToRay(Input.mousePosition);
                     // The mask 1<<10 hits only layer 10. On a miss hitData keeps its default, so
                     // the point and normal become zero.
                     Physics.Raycast(ray, out hitData, Mathf.Infinity, 1 << 10);

@@ -30,20 +30,20 @@ public class NameTagElement : MonoBehaviour {
 
 		// A map that overrides the display distance leaves the tag alone unless _enableNameTag is
 		// false, and then it is hidden.
-		if ( MapManager.current == null || ( MapManager.current != null && MapManager.current._overrideNameTagDisplayDistance == false ) ) {
+		if ( Player._mainPlayer._playerMapInstance == null || ( Player._mainPlayer._playerMapInstance != null && Player._mainPlayer._playerMapInstance._useOverrideVisuals == false ) ) {
 
 			if (this._distanceDisableNameTag == false) {
 
 				// The range is the base distance plus a tenth of the level, so a level 20 player
 				// sees 2 units further.
 				if ( Vector3.Distance ( Player._mainPlayer.transform.position, transform.position ) < 
-					( ( float ) _distanceToShowTag + ( float ) UserInterface.current._mainPlayer._charLevel / 10 ) ) {
+					( ( float ) _distanceToShowTag + ( float ) Player._mainPlayer._pStats._currentLevel / 10 ) ) {
 
-					if ( MapManager.current == null || ( MapManager.current != null && MapManager.current._clipViewOverride != true ) ) {
+					if ( Player._mainPlayer._playerMapInstance == null || ( Player._mainPlayer._playerMapInstance != null && Player._mainPlayer._playerMapInstance._useOverrideVisuals != true ) ) {
 
 						// In a dungeon with more than one player, the tags on Player objects stay
 						// unchanged.
-						if ( MapManager.current == null || MapManager.current._dungeonPlayerCount == 1 || ( MapManager.current._dungeonPlayerCount > 1 && 
+						if ( Player._mainPlayer._playerMapInstance == null || Player._mainPlayer._playerMapInstance._peersInInstance.Count == 1 || ( Player._mainPlayer._playerMapInstance._peersInInstance.Count > 1 && 
 							transform.GetComponent<Player> () == null ) ) {
 							
 							if ( this._enableNameTag == true && this._nameTagObject.activeInHierarchy == false ) {

@@ -15,6 +15,8 @@ public class NetNPC : NetworkBehaviour {
     [SerializeField] public MapInstance _setMapInstance;
     [Header("Friendly NPC Behavior")]
     [SerializeField] public string _npcName;
+    [SerializeField] public Sprite _entityImageHeadpic;
+    [SerializeField] public Collider _friendlyHitCollider;
     [SerializeField] public NameTagElement _nameTagElement;
     [Space] [SerializeField] DynamicBone[] _jiggleBones;
     public Animator _animator;
@@ -77,7 +79,7 @@ public class NetNPC : NetworkBehaviour {
     public void Handle_LookAtPeers() {
         if (_lookAtInteractedPeer) {
             if (_localPlayerInteraction != null) {
-                transform.LookAt(_localPlayerInteraction._camPivot);
+                transform.LookAt(_localPlayerInteraction.transform);
 
                 _peerLookBuffer += Time.deltaTime;
 
@@ -154,27 +156,27 @@ public class NetNPC : NetworkBehaviour {
             return;
         }
 
-        List<ScriptableItemDrops> _availableGear = new List<ScriptableItemDrops>();
-        List<ScriptableItemDrops> _availableCons = new List<ScriptableItemDrops>();
-        List<ScriptableItemDrops> _availableTrade = new List<ScriptableItemDrops>();
+        List<ShopkeepItemTable> _availableGear = new List<ShopkeepItemTable>();
+        List<ShopkeepItemTable> _availableCons = new List<ShopkeepItemTable>();
+        List<ShopkeepItemTable> _availableTrade = new List<ShopkeepItemTable>();
 
-        for (int g = 0; g < _scriptShopkeep._itemDrops.Length; ++g) {
-            ScriptableItemDrops i = _scriptShopkeep._itemDrops[g];
+        for (int g = 0; g < _scriptShopkeep._shopkeepItemTables.Length; ++g) {
+            ShopkeepItemTable i = _scriptShopkeep._shopkeepItemTables[g];
             // Items are filtered by the local player's quest progress, so this must run where
-            // Player.localPlayer exists.
+            // Player._mainPlayer exists.
             if  (!_gearItems.Equals(_scriptShopkeep._maxGear) &&
-            _scriptShopkeep._itemDrops[g]._isSpecial && 
-            (Player.localPlayer._dialogueStation._questEventIndex >= i._requireEventID)) {
+            _scriptShopkeep._shopkeepItemTables[g]._isSpecial && 
+            (Player._mainPlayer.GetComponent<PlayerQuesting>()._questsCompletedIDs.Length >= i._requireEventID)) {
                 _availableGear.Add (i);
             } else if  (!_consumableItems.Equals(_scriptShopkeep._maxConsumables) &&
-            (Player.localPlayer._dialogueStation._questEventIndex >= i._requireEventID &&
-            _scriptShopkeep._itemDrops[g]._alwaysAvailable &&
-            _scriptShopkeep._itemDrops[g]._item._itemType.Equals(ItemType.Consumable))) {
+            (Player._mainPlayer.GetComponent<PlayerQuesting>()._questsCompletedIDs.Length >= i._requireEventID &&
+            _scriptShopkeep._shopkeepItemTables[g]._alwaysAvailable &&
+            _scriptShopkeep._shopkeepItemTables[g]._item._itemType.Equals(ItemType.Consumable))) {
                 _availableCons.Add (i);
             } else if (!_tradeItems.Equals(_scriptShopkeep._maxTradeGoods) &&
-            (Player.localPlayer._dialogueStation._questEventIndex >= i._requireEventID &&
-            _scriptShopkeep._itemDrops[g]._alwaysAvailable &&
-            !_scriptShopkeep._itemDrops[g]._item._itemType.Equals(ItemType.Consumable))) {
+            (Player._mainPlayer.GetComponent<PlayerQuesting>()._questsCompletedIDs.Length >= i._requireEventID &&
+            _scriptShopkeep._shopkeepItemTables[g]._alwaysAvailable &&
+            !_scriptShopkeep._shopkeepItemTables[g]._item._itemType.Equals(ItemType.Consumable))) {
                 _availableTrade.Add (i);
             }
         }
@@ -187,22 +189,22 @@ public class NetNPC : NetworkBehaviour {
                     break;
                 }
 
-                ScriptableItemDrops _newGear = _availableGear[Random.Range(0, _availableGear.Count)];
+                ShopkeepItemTable _newGear = _availableGear[Random.Range(0, _availableGear.Count)];
                 ShopkeepItemStruct _shopStruct = new ShopkeepItemStruct() {
                     _dataIndex = (_vendorItems.Count + 1),
-                    _itemPrice = _newGear._item._cost
+                    _itemPrice = _newGear._item._vendorCost
                 };
                 // Dictionary.Add throws if the random pick repeats an item name.
-                _vendorItems.Add(_newGear._item._name, _shopStruct);
+                _vendorItems.Add(_newGear._item._itemName, _shopStruct);
             }
         } else {
             // With no gear available, a placeholder item keeps the gear slot filled.
-            ScriptableItemDrops _placeholder = _scriptShopkeep._placeholder;
+            ShopkeepItemTable _placeholder = _scriptShopkeep._placeholder;
             ShopkeepItemStruct _placeholderStruct = new ShopkeepItemStruct() {
                 _dataIndex = (_vendorItems.Count + 1),
-                _itemPrice = _placeholder._item._cost
+                _itemPrice = _placeholder._item._vendorCost
             };
-            _vendorItems.Add(_placeholder._item._name, _placeholderStruct);
+            _vendorItems.Add(_placeholder._item._itemName, _placeholderStruct);
         }
 
         if (_availableCons.Count > 0) {
@@ -211,12 +213,12 @@ public class NetNPC : NetworkBehaviour {
                     break;
                 }
 
-                ScriptableItemDrops _newCons = _availableCons[Random.Range(0, _availableCons.Count)];
+                ShopkeepItemTable _newCons = _availableCons[Random.Range(0, _availableCons.Count)];
                 ShopkeepItemStruct _shopStruct = new ShopkeepItemStruct() {
                     _dataIndex = (_vendorItems.Count + 1),
-                    _itemPrice = _newCons._item._cost
+                    _itemPrice = _newCons._item._vendorCost
                 };
-                _vendorItems.Add(_newCons._item._name, _shopStruct);
+                _vendorItems.Add(_newCons._item._itemName, _shopStruct);
             }
         }
 
@@ -226,12 +228,12 @@ public class NetNPC : NetworkBehaviour {
                     break;
                 }
 
-                ScriptableItemDrops _newTrade = _availableTrade[Random.Range(0, _availableTrade.Count)];
+                ShopkeepItemTable _newTrade = _availableTrade[Random.Range(0, _availableTrade.Count)];
                 ShopkeepItemStruct _shopStruct = new ShopkeepItemStruct() {
                     _dataIndex = (_vendorItems.Count + 1),
-                    _itemPrice = _newTrade._item._cost
+                    _itemPrice = _newTrade._item._vendorCost
                 };
-                _vendorItems.Add(_newTrade._item._name, _shopStruct);
+                _vendorItems.Add(_newTrade._item._itemName, _shopStruct);
             }
         }
 
@@ -298,5 +300,13 @@ public class NetNPC : NetworkBehaviour {
                 Rpc_CrossFade_Anim("MaleWalk", 0.05f, 0);
             }
         }
+    }
+
+    // The NPC whose _npcName is the given id (dialog lines name their speaker this way), or null.
+    public static NetNPC Find_NPCByID(string _npcId)
+    {
+        foreach (NetNPC _npc in FindObjectsOfType<NetNPC>())
+            if (_npc._npcName == _npcId) return _npc;
+        return null;
     }
 }

@@ -221,11 +221,11 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
                 if (other.gameObject.GetComponent<Player>())
                 {
                     // Find the Key in Parties Mapzone Manager
-                    if (other.gameObject.GetComponent<Player>()._zoneManager.IsInMapInstance() == true)
+                    if (other.gameObject.GetComponent<Player>()._playerMapInstance != null)
                     {
                         // Relies on the active map zone instance being set whenever
                         // IsInMapInstance is true.
-                        PatternInstanceManager instanceManager = other.gameObject.GetComponent<Player>()._zoneManager._activeMapZoneInstance._patternInstanceManager;
+                        PatternInstanceManager instanceManager = other.gameObject.GetComponent<Player>()._playerMapInstance._patternInstance;
 
                         // Enable a key
                         if (instanceManager != null)
@@ -242,7 +242,7 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
                                 // after, so staying inside spends no more keys.
                                 iloveBloat._player = other.GetComponent<Player>();
                                 iloveBloat._overrideName = this.name;
-                                iloveBloat._noticeToLoad = SoundManager._manStatic._sound_list[49];
+                                iloveBloat._noticeToLoad = AudioManager.instance.sounds[49];
                                 iloveBloat.Run_Notice();
 
                                 // Run Event
@@ -323,10 +323,10 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
                     if (_resetInvokeOnExit == true && other.gameObject.GetComponent<Player>())
                     {
                         // if player is nearby then activate trigger
-                        if (Player._playerInstance != null)
+                        if (Player._mainPlayer != null)
                         {
                             // Find Distance
-                            if (Vector3.Distance(Player._playerInstance.transform.position, transform.position) <= _triggerCollider.transform.localScale.x * 0.6f)
+                            if (Vector3.Distance(Player._mainPlayer.transform.position, transform.position) <= _triggerCollider.transform.localScale.x * 0.6f)
                             {
                                 // initiialize on trigger event
                                 Init_OnTriggerEvent();
@@ -335,7 +335,7 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
                                 if (_oneTimeOnly == false)
                                 {
                                     // The reach check above uses 0.6 of the collider's x scale: a
-                                    // scale of 10 allows 6 units. Player._playerInstance is the
+                                    // scale of 10 allows 6 units. Player._mainPlayer is the
                                     // local player, so it is absent on a headless server.
                                     _triggerBuffer = _resetTimer;
                                 }
@@ -480,10 +480,10 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
         if (_resetInvokeOnExit == true)
         {
             // Check if player is nearby
-            if (Player._playerInstance != null)
+            if (Player._mainPlayer != null)
             {
                 // Find Distance
-                if (Vector3.Distance(Player._playerInstance.transform.position, transform.position) <= _triggerCollider.transform.localScale.x * 0.6f)
+                if (Vector3.Distance(Player._mainPlayer.transform.position, transform.position) <= _triggerCollider.transform.localScale.x * 0.6f)
                 {
                     // initiialize on trigger event
                     Init_OnTriggerEvent();
@@ -531,7 +531,7 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
                         if (playerObject != null)
                         {
                             // Check if Local Player
-                            if (playerObject == Player._playerInstance)
+                            if (playerObject == Player._mainPlayer)
                             {
                                 // Send only if local player
                                 nearbyPlayers.Add(playerObject);

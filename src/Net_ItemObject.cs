@@ -22,6 +22,10 @@ public class Net_ItemObject : NetworkBehaviour
     [SyncVar] public ItemData _syncItemData;
     #endregion
 
+    //server - takes a world-dropped item out of the world once it is picked up
+    [ServerCallback]
+    public void Init_RemovedSpawn() => NetworkServer.Destroy(gameObject);
+
     public void Awake()
     {
         if (_netTransform == null)

@@ -34,6 +34,52 @@ public class PartyObjectBehavior : NetworkBehaviour
         }
     }
 
+    // Joins a player to this party (up to the party limit); the first member leads it.
+    [Command(requiresAuthority = false)]
+    public void Cmd_AddPlayerToParty(Player _player)
+    {
+        if (_player == null || _syncPartyPeers.Contains(_player))
+            return;
+        if (_maxPartyLimit > 0 && _syncPartyPeers.Count >= _maxPartyLimit)
+            return;
+
+        _syncPartyPeers.Add(_player);
+        _player._partyObject = this;
+        if (_partyLeaderPlayer == null)
+            _partyLeaderPlayer = _player;
+    }
+
+    // Takes a player out of this party; the next member leads, and an empty party is removed.
+    [Command(requiresAuthority = false)]
+    public void Cmd_RemovePlayerFromParty(Player _player)
+    {
+        if (_player == null)
+            return;
+
+        _syncPartyPeers.Remove(_player);
+        if (_player._partyObject == this)
+            _player._partyObject = null;
+        if (_partyLeaderPlayer == _player)
+            _partyLeaderPlayer = _syncPartyPeers.Count > 0 ? _syncPartyPeers[0] : null;
+
+        if (_syncPartyPeers.Count == 0)
+            NetworkServer.Destroy(gameObject);
+    }
+
+    /// <summary>
+    /// Marks whether the party's leader stands in a pattern instance, and hands that instance's
+    /// pattern manager this party when it has none yet.
+    /// </summary>
+    [ServerCallback]
+    public void Server_UpdatePartyMapInstance()
+    {
+        MapInstance _map = _partyLeaderPlayer != null ? _partyLeaderPlayer._playerMapInstance : null;
+        PatternInstanceManager _pattern = _map != null ? _map._patternInstance : null;
+        _inPatternInstance = _pattern != null;
+        if (_pattern != null && _pattern._instanceParty == null)
+            _pattern._instanceParty = this;
+    }
+
     [ServerCallback]
     public void Iterate_PartyPeerList()
     {
@@ -48,7 +94,7 @@ public class PartyObjectBehavior : NetworkBehaviour
                 if (_syncPartyPeers[i] != null)
                 {
                     // Only peers whose object is active in the hierarchy are moved.
-                    if (_syncPartyPeers[i]._playerNetID.isClient == true && _syncPartyPeers[i]._playerNetID != null && _syncPartyPeers[i].gameObject.activeInHierarchy == true)
+                    if (_syncPartyPeers[i].netIdentity.isClient == true && _syncPartyPeers[i].netIdentity != null && _syncPartyPeers[i].gameObject.activeInHierarchy == true)
                     {
                         // Get and Setup AI on Character Classes
                         if (_syncPartyPeers[i]._charClassForm != null)
@@ -58,25 +104,25 @@ public class PartyObjectBehavior : NetworkBehaviour
                         }
 
                         // Warp the player to followPartyLeader box
-                        Vector3 newForwardPos = _syncPartyPeers[i]._zoneManager.transform.position + (_syncPartyPeers[i]._zoneManager.transform.forward * (12 - i));
+                        Vector3 newForwardPos = _syncPartyPeers[i]._playerMapInstance.transform.position + (_syncPartyPeers[i]._playerMapInstance.transform.forward * (12 - i));
                         // Peer i is placed 12 - i units ahead along the zone manager's forward:
                         // index 0 at 12, index 3 at 9. Height is flattened to the manager's y.
-                        newForwardPos.y = _syncPartyPeers[i]._zoneManager.transform.position.y;
+                        newForwardPos.y = _syncPartyPeers[i]._playerMapInstance.transform.position.y;
                         // Uses _charClassForm even when the AI setup check above found it null.
                         _syncPartyPeers[i]._charClassForm.transform.position = newForwardPos;
-                        _syncPartyPeers[i]._charClassForm.transform.rotation = _syncPartyPeers[i]._zoneManager.transform.rotation;
+                        _syncPartyPeers[i]._charClassForm.transform.rotation = _syncPartyPeers[i]._playerMapInstance.transform.rotation;
 
                         // Clear Broadcast
-                        if (_syncPartyPeers[i]._zoneManager._broadcastText != null)
+                        if (_syncPartyPeers[i]._cB != null)
                         {
-                            _syncPartyPeers[i]._zoneManager._broadcastText.text = null;
+                            _syncPartyPeers[i]._cB.Rpc_DisplayChatBubble(false);
                         }
 
                         // Enabled party status
-                        _syncPartyPeers[i].Set_PartyStatus(PartyStatus.Party);
+                        _syncPartyPeers[i]._partyInviteStatus = PartyInviteStatus.AcceptedInvite;
 
                         // fire client RPC 
-                        _syncPartyPeers[i].RpcPartyNoticeMessage();
+                        _syncPartyPeers[i]._cB.Target_GameLogicMessage("You joined the party.");
                     }
                 }
             }

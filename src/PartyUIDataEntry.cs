@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Mirror;
@@ -39,18 +40,30 @@ public class PartyUIDataEntry : MonoBehaviour {
 	public Image _classIcon;
 
 	// Update
+	[Header("Member Conditions")]
+	public Text _conditionInfoSection;            // names of the conditions on the member
+	public Transform _conditionIconContent;       // icons of those conditions
+	public List<string> _hadConditionList = new List<string>();   // condition tags already shown for the member
+	public bool _memberHasBuff, _memberHasDebuff;
+
+	// Forgets which kinds of condition the member was shown with.
+	public void ResetMemberHasConditionFlags () {
+		_memberHasBuff = false;
+		_memberHasDebuff = false;
+	}
+
 	public void Update () {
 
 		// Update LVL
-		if ( ( int ) this._playerLevelCounterText.GetComponent<MenuLerpText>()._value != this._player._charLevel ) {
+		if ( ( int ) this._playerLevelCounterText.GetComponent<MenuLerpText>()._value != this._player._pStats._currentLevel ) {
 
-			this._playerLevelCounterText.GetComponent<MenuLerpText>().Handle_StatsDataInit ( this._player._charLevel );
+			this._playerLevelCounterText.GetComponent<MenuLerpText>().Handle_StatsDataInit ( this._player._pStats._currentLevel );
 		}
 
 		// Update Map Location
-		if ( this._player._instanceNamePublic != null && this._playerMapLocationText.text != this._player._instanceNamePublic ) {
+		if ( this._player._mapName != null && this._playerMapLocationText.text != this._player._mapName ) {
 			
-			this._playerMapLocationText.text = this._player._instanceNamePublic;
+			this._playerMapLocationText.text = this._player._mapName;
 			this._playerMapLocationText.gameObject.SetActive ( false );
 			this._playerMapLocationText.gameObject.SetActive ( true );
 		}
@@ -60,7 +73,7 @@ public class PartyUIDataEntry : MonoBehaviour {
 
 		// Update Health Bar
 		float _healthbarSetFill = Mathf.Lerp ( this._healthbarFill.fillAmount,
-			( ( float ) this._player._currentHealth / ( float ) this._player._maxHealth ), ( Time.deltaTime * 5 ) );
+			( ( float ) this._player._statusEntity._currentHealth / ( float ) this._player._pStats.Stat_Health ), ( Time.deltaTime * 5 ) );
 			
 		if ( this._healthbarFill.fillAmount != _healthbarSetFill ) {
 			this._healthbarFill.fillAmount = _healthbarSetFill;
@@ -68,7 +81,7 @@ public class PartyUIDataEntry : MonoBehaviour {
 
 		// Update Mana Bar
 		float _manabarSetFill = Mathf.Lerp ( this._manabarFill.fillAmount,
-			( ( float ) this._player._currentMana / ( float ) this._player._maxMana ), ( Time.deltaTime * 5 ) );
+			( ( float ) this._player._statusEntity._currentMana / ( float ) this._player._pStats.Stat_Mana ), ( Time.deltaTime * 5 ) );
 		
 		if ( this._manabarFill.fillAmount != _manabarSetFill ) {
 			this._manabarFill.fillAmount = _manabarSetFill;

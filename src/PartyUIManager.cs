@@ -20,6 +20,7 @@ public class PartyUIManager : MonoBehaviour
     [Space]
     public PartyObjectBehavior _partyObject;
     public PartyUIDataEntry[] _partyDataEntries;
+    public bool _hasCheckedParty;   // set once the party entries have been refreshed for the main player
 
     [Space]
     public Transform        _partyDataEntryContainer;
@@ -46,27 +47,23 @@ public class PartyUIManager : MonoBehaviour
     public void AcceptPartyInvite(){
 
         // Initialize member's party object
-        var _objectClientScene = GetComponent<Player>().GetComponent<NetworkIdentity>().connectionToClient;
-        var _setPartyObjectInstance = Instantiate(GetComponent<MainGUI>()._partyObjectPrefab);
-        Helper.ClientAddNetIdentity(_setPartyObjectInstance, _objectClientScene);
-        _setPartyObjectInstance.GetComponent<PartyObjectBehavior>().Server_SetPartyObject(GetComponent<Player>().GetComponent<PlayerNetworking>()._playerUsername, GetComponent<PlayerParty>().transferPartyOrId);
-        _setPartyObjectInstance.GetComponent<PartyObjectBehavior>().Server_AddPartyMember_Extension(GetComponent<Player>().GetComponent<PlayerNetworking>()._playerUsername);
-        _setPartyObjectInstance.GetComponent<PartyObjectBehavior>().Server_SetPartyObject_LocalID(this.name);
-        _setPartyObjectInstance.GetComponent<PartyObjectBehavior>().Server_RefreshPartyMemberPackage();
-        // Whispers the accept code so the party learns this member joined.
-        _setPartyObjectInstance.GetComponent<PartyObjectBehavior>().Server_WhisperMessage(this.name, "PartyInviteAcceptCode", "<AcceptPartyMessage>", _setPartyObjectInstance.GetComponent<PartyObjectBehavior>().Get_LocalPlayerID());
+        var _objectClientScene = Player._mainPlayer;
+        var _setPartyObjectInstance = _objectClientScene._invitedByPlayer;
+        _objectClientScene.Cmd_SetPartyInviteCondition(PartyInviteStatus.AcceptedInvite);
+        // Tells the inviter's chat that this member joined.
+        if (_setPartyObjectInstance != null && _setPartyObjectInstance._cB != null) _setPartyObjectInstance._cB.New_ChatMessage(_objectClientScene._nickname + " joined the party.");
 
-        GetComponent<PlayerParty>().Cmd_Relay_SetPartyObject(_setPartyObjectInstance, name);
+        _partyInviteElement.EnableElement(false);
 
         PartyUIManager._current._aSrc.PlayOneShot(PartyUIManager._current._partyJoinSfx);
     }
 
     public void DeclinePartyInvite(){
 
-        GetComponent<PlayerParty>().Init_PartyStateMessage(GetComponent<PlayerParty>()._playerInfo.playerID, GetComponent<Player>()._username, GetComponent<Player>()._username, ">> "+GetComponent<PlayerParty>().transferPartyForm.partyInfo.partyName+" Party invitation declined.");
+        Player._mainPlayer.Cmd_SetPartyInviteCondition(PartyInviteStatus.DeclinedInvite);
         // Resets the pending party form after the decline message so a stale invite cannot be
         // accepted.
-        GetComponent<PlayerParty>().transferPartyForm = new Party();
+        _partyInviteElement.EnableElement(false);
 
         #region Audio
         SoundEffect_Data soundEffect_Data = new SoundEffect_Data{
@@ -90,11 +87,11 @@ public class PartyUIManager : MonoBehaviour
 
     public void Init_PartyInviteWindow(){
 
-        var _setPartyPlayerGUIList = GetComponent<NetworkIdentity>().connectionToClient.identity.GetComponent<PlayerParty>()._playerPartyGUIList;
+        var _setPartyPlayerGUIList = new Player[] { Player._mainPlayer._invitedByPlayer };
 
         // The inviter is taken from the first entry of the party GUI list; an empty list throws
         // here.
-        _invitedByPrompt.text = "<color=#4df2be>"+_setPartyPlayerGUIList[0].GetComponent<Player>()._username+"</color>\ninvited you to join his group.";
+        _invitedByPrompt.text = "<color=#4df2be>"+_setPartyPlayerGUIList[0].GetComponent<Player>()._nickname+"</color>\ninvited you to join his group.";
 
         // Listeners are cleared first so repeated invites don't stack multiple accept or decline
         // handlers.
@@ -133,35 +130,35 @@ public class PartyUIManager : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.U) && GetComponent<MainGUI>().GetSelectUIVal() == 2 && GetComponent<MainGUI>()._tabCanvasGroup.alpha > 0f) {
 
             if(GetComponent<TargetInfoDisplayManager>()._setStatusEntityTarget == null){
-                GetComponent<Player>().GetComponent<PlayerMessaging>().Global_SystemMessageMaker("Prerequisite", "Requires to have a target in order to invite player into party.", 60);
+                Player._mainPlayer._cB.New_ChatMessage("Requires to have a target in order to invite player into party.");
                 return;
             }
 
-            var _setPartyPlayerGUIList = GetComponent<NetworkIdentity>().connectionToClient.identity.GetComponent<PlayerParty>()._playerPartyGUIList;
+            var _setPartyPlayerGUIList = Player._mainPlayer._partyObject != null ? new System.Collections.Generic.List<Player>(Player._mainPlayer._partyObject._syncPartyPeers) : new System.Collections.Generic.List<Player> { Player._mainPlayer };
 
             // A non-null party name means this player already has a party form; only its leader
             // may invite.
-            if(GetComponent<PlayerParty>().transferPartyForm.partyInfo.partyName != null){
+            if(Player._mainPlayer._partyObject != null){
 
                 // Detect if target is within the leader's group, he/she can do the invite.
-                if(_setPartyPlayerGUIList[0].GetComponent<Player>().GetComponent<PlayerParty>().transferPartyForm.partyInfo.partyName == GetComponent<PlayerParty>().transferPartyForm.partyInfo.partyName){
+                if(_setPartyPlayerGUIList.Count > 0 && _setPartyPlayerGUIList[0]._partyObject == Player._mainPlayer._partyObject){
 
                     // Get Alpha Group Status
                     var _getTarPartyGroup = _setPartyPlayerGUIList[0].GetComponent<Player>();
-                    if(_getTarPartyGroup.GetComponent<PlayerParty>().ConverterUtility_GetGroupStatus(_getTarPartyGroup.GetComponent<PlayerParty>()) != GroupStatus.Leader){
+                    if(_getTarPartyGroup._partyObject._partyLeaderPlayer != null && _getTarPartyGroup._partyObject._partyLeaderPlayer != Player._mainPlayer){
                         
-                        GetComponent<Player>().GetComponent<PlayerMessaging>().Global_SystemMessageMaker("Prerequisite", "Requires Leader status to be able to invite other players.", 30);
+                        Player._mainPlayer._cB.New_ChatMessage("Requires Leader status to be able to invite other players.");
                         return;
                     }
 
-                    GetComponent<PlayerParty>().Server_SendPartyPacket(GetComponent<TargetInfoDisplayManager>()._setStatusEntityTarget.GetComponent<Player>(), GetComponent<PlayerParty>().transferPartyForm, "Server");
+                    Player._mainPlayer.Cmd_InviteToParty(GetComponent<TargetInfoDisplayManager>()._setStatusEntityTarget.GetComponent<Player>());
                 }else{
                     
-                    var tempPL = "" + GetComponent<TargetInfoDisplayManager>()._setStatusEntityTarget.GetComponent<Player>()._username;
-                    GetComponent<Player>().GetComponent<PlayerMessaging>().Continues_GlobalMessage("Party", tempPL + " is not in the same group with you.", GetComponent<PlayerMessaging>()._sysBroadcastingTag);
+                    var tempPL = "" + GetComponent<TargetInfoDisplayManager>()._setStatusEntityTarget.GetComponent<Player>()._nickname;
+                    Player._mainPlayer._cB.New_ChatMessage(tempPL + " is not in the same group with you.");
                 }
                 
-            }else if(GetComponent<PlayerParty>().transferPartyForm.partyInfo.partyName == null){
+            }else if(Player._mainPlayer._partyObject == null){
 
                 // Form a Group
                 if(_setPartyPlayerGUIList != null){
@@ -169,20 +166,20 @@ public class PartyUIManager : MonoBehaviour
                     // With one listed entry a new party is formed; with more, only the first entry
                     // may invite.
                     if(_setPartyPlayerGUIList.Count == 1){
-                        GetComponent<PlayerParty>().Server_SendPartyPacket(GetComponent<TargetInfoDisplayManager>()._setStatusEntityTarget.GetComponent<Player>(), new Party(), "Server");
+                        Player._mainPlayer.Cmd_InviteToParty(GetComponent<TargetInfoDisplayManager>()._setStatusEntityTarget.GetComponent<Player>());
                     }else{
-                        if(_setPartyPlayerGUIList[0] != this.gameObject){
+                        if(_setPartyPlayerGUIList[0] != Player._mainPlayer){
                             
-                            GetComponent<Player>().GetComponent<PlayerMessaging>().Global_SystemMessageMaker("Prerequisite", "Requires Leader status to be able to invite other players.", 30);
+                            Player._mainPlayer._cB.New_ChatMessage("Requires Leader status to be able to invite other players.");
                             return;   
                         }else{
-                            GetComponent<PlayerParty>().Server_SendPartyPacket(GetComponent<TargetInfoDisplayManager>()._setStatusEntityTarget.GetComponent<Player>(), new Party(), "Server");
+                            Player._mainPlayer.Cmd_InviteToParty(GetComponent<TargetInfoDisplayManager>()._setStatusEntityTarget.GetComponent<Player>());
                         }
                     }
 
                 }else{
                     // A null list is reset through a command instead of inviting.
-                    GetComponent<PlayerParty>().Cmd_Clear_PartyGUIList();
+                    _partyObject = null;
                 }
 
             }

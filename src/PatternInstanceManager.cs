@@ -52,9 +52,37 @@ public class PatternInstanceManager : NetworkBehaviour
     public bool _canLevelUpInstance; // raised when an arena is won, held down while the boss room is shut
     [SerializeField] public InstanceTraitObject _traitObject; // the instance's trait editor
 
+    [Header("Instance Quest")]
+    public QuestTrigger _instanceFinishQuest; // quest trigger completed once the instance's missions are done
+    public PatternInstanceManager _zone => this; // key of this instance in a player's pattern progression
+    public int maxMissionCount => _setInstanceCreepArenas != null ? _setInstanceCreepArenas.Count : 0; // missions: the set pattern's arenas
+
     [Header("Terrain Render Range")]
     public bool _boostTerrainRenderRange; // draw terrain detail far while the party is in the instance
     [SerializeField] public InstanceTerrainParams _pManager = new InstanceTerrainParams();
+
+    // Creeps to spawn when the encounters are populated; _enemyRando, when set, picks them from random databases instead.
+    [System.Serializable] public class EncounterTable { public ScriptableCreep[] _creeps = new ScriptableCreep[0]; public int _creepCount = 1; public float _spawnRadius = 4f; }
+    [Header("Encounters")] public EncounterTable[] _encounterTable = new EncounterTable[0];
+    public AtlyssEnemyDatabase[] _enemyRando = new AtlyssEnemyDatabase[0];
+    public bool _positionRand = true; // scatter the creeps around this object, else spawn them on it
+
+    [ServerCallback]
+    public void On_PopulateEncounters()
+    {
+        foreach (EncounterTable _table in _encounterTable)
+        {
+            for (int i = 0; i < _table._creepCount; i++)
+            {
+                ScriptableCreep[] _pool = _enemyRando.Length > 0 ? _enemyRando[Random.Range(0, _enemyRando.Length)]._creeps : _table._creeps;
+                if (_pool == null || _pool.Length == 0) break;
+                ScriptableCreep _creep = _pool[Random.Range(0, _pool.Length)];
+                float _r = _positionRand ? _table._spawnRadius : 0f;
+                GameObject _obj = ServerObjectManager.Spawn(_creep._creepObject, transform.position + new Vector3(Random.Range(-_r, _r), 0f, Random.Range(-_r, _r)));
+                if (_obj != null && _obj.TryGetComponent(out Creep _c)) _c._attachedMapInstance = _mapInstance;
+            }
+        }
+    }
 
     // 0 on normal difficulties, 1 on the hard ones (Advance, Expert).
     public int _patternDifficulty => _setDungeonDifficulty == ZoneDifficulty.Advance || _setDungeonDifficulty == ZoneDifficulty.Expert ? 1 : 0;
@@ -283,7 +311,7 @@ public class PatternInstanceManager : NetworkBehaviour
                             {
                                 // Spawners join an arena when their quest ID equals the arena's
                                 // name. The scene-wide search includes inactive objects.
-                                if (_spawner._creepQuest._questID == _indArena.name)
+                                if (_spawner._creepQuest._questName == _indArena.name)
                                 {
                                     // add the finished spawner
                                     _indArena._setSpawners.Add(_spawner);

@@ -22,6 +22,7 @@ public class Player : NetworkBehaviour
     [HideInInspector] public PlayerSound _pSound;
     [HideInInspector] public StatusEntity _statusEntity;
     [HideInInspector] public PlayerWater _pWater;
+    [HideInInspector] public bool _initComponents;  // set once the component references above are gathered
 
     [HideInInspector] public ChatBehaviour _cB;
     public NetworkTransformUnreliable _netTransform;
@@ -115,6 +116,12 @@ public class Player : NetworkBehaviour
 
     [SyncVar(hook = nameof(OnPartyObjectChange))] public PartyObjectBehavior _partyObject;
     [SyncVar] public Player _invitedByPlayer;
+    // outline colour this player is drawn with for party members, and the colour it is reset to.
+    public Color _memberOutlineColor = Color.white, _resetOutlineColor = Color.white;
+    // AI-driven class body that follows the party leader (none unless one is assigned).
+    public GameObject _charClassForm;
+    // set on the player shown in the loadout / character screen (its camera is offset).
+    public bool isLoadOut;
 
     [SerializeField] public SpriteRenderer _partyIndicatorIcon;
     public Player _cachedInvitedPlayer;
@@ -125,7 +132,45 @@ public class Player : NetworkBehaviour
 
     [SyncVar] public ZoneType _playerZoneType;
     [SyncVar (hook = nameof(OnPlayerMapInstanceChange))] public MapInstance _playerMapInstance;
+    [SyncVar] public ZoneDifficulty _zoneDifficulty;
+
+    // Senses the interior the player stands in, added on first use where the prefab lacks it.
+    public InteractionSensor _interactionSensor
+    {
+        get
+        {
+            InteractionSensor _sensor = GetComponent<InteractionSensor>();
+            return _sensor != null ? _sensor : gameObject.AddComponent<InteractionSensor>();
+        }
+    }
+
+    /// <summary>
+    /// Tells this peer's client about the map it stands in once a peer has entered it: the map
+    /// takes the hub flag and, on a client that is not the server, the world time the server sent.
+    /// </summary>
+    [TargetRpc]
+    public void Local_LoadMap(bool _isHubMap, WorldTime _worldTime, PeerEnterType _enterType, GameObject _mapObject, NetworkIdentity _enteringPeer)
+    {
+        if (_mapObject == null || !_mapObject.TryGetComponent(out MapInstance _map))
+            return;
+
+        _map._isHubMap = _isHubMap;
+        if (!_map.isServer)
+            _map._instanceWorldTime = _worldTime;
+    }
+
+    // The Steam name part of the name tag, added on first use where the prefab lacks it.
+    public PlayerSteamName _playerSteamName
+    {
+        get
+        {
+            PlayerSteamName _steamName = GetComponent<PlayerSteamName>();
+            return _steamName != null ? _steamName : gameObject.AddComponent<PlayerSteamName>();
+        }
+    }
     [SyncVar] public string _mapName;
+    // name of the active map and of the instance expected for it while the host transports itself.
+    public string _localMapName, _potentialMapInstanceName;
 
     [SerializeField] public Transform _minimapIcon;
 
@@ -134,6 +179,8 @@ public class Player : NetworkBehaviour
     // TELEPORT PARAMS
     [Space]
     public List<string> _waypointAttunements;
+    public Portal _interactingPortal; // the portal the server is sending this player through
+    public readonly List<NetTrigger> _peersOnFloorSwitch = new List<NetTrigger>(); // triggers of the floor switches this player holds down
 
     // RECALL PARAMS
     [Header("Recall Data")]
@@ -166,6 +213,25 @@ public class Player : NetworkBehaviour
         }
     }
 
+    // Movement state set from outside the controller (emotes such as /spin); every client plays it.
+    [SyncVar] public PlayerMovement.MovementState _movementState;
+
+    [Command]
+    public void Cmd_SetPlayer_Movement(PlayerMovement.MovementState _state)
+    {
+        _movementState = _state;
+        Rpc_SetPlayer_Movement(_state);
+    }
+
+    [ClientRpc]
+    public void Rpc_SetPlayer_Movement(PlayerMovement.MovementState _state)
+    {
+        if (_state != PlayerMovement.MovementState.NONE && _pVisual != null && _pVisual._visualAnimator != null)
+        {
+            _pVisual._visualAnimator.SetTrigger(_state.ToString().ToLower());
+        }
+    }
+
     public void OnPartyObjectChange(PartyObjectBehavior _old, PartyObjectBehavior _new)
     {
     }
@@ -186,6 +252,7 @@ public class Player : NetworkBehaviour
         _pWater = GetComponentInChildren<PlayerWater>();
 
         _cB = GetComponentInChildren<ChatBehaviour>(true);
+        _initComponents = true;
     }
 
     public void Start()
@@ -208,8 +275,8 @@ public class Player : NetworkBehaviour
 
             // tell the main player about the connected player. Without this, OnUserConnected wont pick up
             // the players connected before the main player.
-            UIManager._current._connectedPlayers.Add(this);
-            UIManager._current.Update_PlayerListContents();
+            InGameUI._current._connectedPlayers.Add(this);
+            InGameUI._current.Update_PlayerListContents();
         }
     }
 
@@ -329,12 +396,12 @@ public class Player : NetworkBehaviour
         // reset the camera positioning either through the stat command camera or MPG camera
         if(_playerMapInstance != null)
         {
-            GameObject _spawn = _playerMapInstance._spawnPoints[0].gameObject;
+            GameObject _spawn = _playerMapInstance._instanceSpawnPoints[0].gameObject;
             if(!string.IsNullOrEmpty(_cachedSpawnPointTag))
             {
-                foreach (SpawnPoint _s in _playerMapInstance._spawnPoints)
+                foreach (SpawnPoint _s in _playerMapInstance._instanceSpawnPoints)
                 {
-                    if (_s._tag == _cachedSpawnPointTag)
+                    if (_s._spawnPointTag == _cachedSpawnPointTag)
                     {
                         _spawn = _s.gameObject;
                     }
@@ -353,7 +420,7 @@ public class Player : NetworkBehaviour
     {
         Debug.Log("camera reset params");
         CameraFunction._current._currentProfile = CameraFunction._current._debugProfile;
-        _pTargeting.LockTargetSelf();
+        _pTargeting.ForcedOverride_Tab();
     }
 
     // DEBUG FUNCTIONS
@@ -371,14 +438,14 @@ public class Player : NetworkBehaviour
         // Reset camera for this player on the client who owns this player instance
         Target_ResetCameraPositioning();
 
-        GameObject _spawn = _playerMapInstance._spawnPoints[0].gameObject;
+        GameObject _spawn = _playerMapInstance._instanceSpawnPoints[0].gameObject;
 
         // Basically grabbing the respawn location if it exists (we always store the whole object, so grab the object's tag from within the object storage in-case this is already cached)
         if(!string.IsNullOrEmpty(_cachedSpawnPointTag))
         {
-            foreach(SpawnPoint _s in _playerMapInstance._spawnPoints)
+            foreach(SpawnPoint _s in _playerMapInstance._instanceSpawnPoints)
             {
-                if(_s._tag == _cachedSpawnPointTag)
+                if(_s._spawnPointTag == _cachedSpawnPointTag)
                 {
                     _spawn = _s.gameObject;
                 }
@@ -420,14 +487,14 @@ public class Player : NetworkBehaviour
     public void Server_SceneTransport(string _subScene, string _spawnTag, ZoneDifficulty _difficultyValue)
     {
         // transports the player to a new scene with optional data handling.
-        transform.position = NetworkRoomManager._singleton.startPositions[0].gameObject.transform.position;
-        GameObject _new = NetworkRoomManager._singleton.GetStartPosition().gameObject;
+        transform.position = NetworkManager.startPositions[0].gameObject.transform.position;
+        GameObject _new = NetworkManager.singleton.GetStartPosition().gameObject;
         if (!string.IsNullOrEmpty(_spawnTag))
         {
             // search for one that matches the tag
-            foreach (Transform _pos in NetworkRoomManager._singleton.startPositions)
+            foreach (Transform _pos in NetworkManager.startPositions)
             {
-                if (_pos.gameObject.GetComponent<SpawnPoint>()._tag == _spawnTag)
+                if (_pos.gameObject.GetComponent<SpawnPoint>()._spawnPointTag == _spawnTag)
                 {
                     _new = _pos.gameObject;
                 }
@@ -438,29 +505,29 @@ public class Player : NetworkBehaviour
 
         if(_isInSaveLoop)
         {
-            MapHandler._current._localSubScene = _subScene;
-            MapHandler._current._localDifficulty = _difficultyValue;
+            _mapName = _subScene;
+            _zoneDifficulty = _difficultyValue;
 
             // Local host version of the scene testing, load the actual scene from the dedicated server that was connected
             SceneManager.LoadSceneAsync(_subScene, LoadSceneMode.Single);
 
-            Debug.Log("this was the debug map name from GetActiveScene().name: " + MapHandler._current._localMapName);
-            MapHandler._current._localMapName = MapHandler._current.Return_ActiveMapName();
-            MapHandler._current._potentialMapInstanceName = MapHandler._current.Return_ActiveMapName() + "Zone";
+            Debug.Log("this was the debug map name from GetActiveScene().name: " + _localMapName);
+            _localMapName = SceneManager.GetActiveScene().name;
+            _potentialMapInstanceName = SceneManager.GetActiveScene().name + "Zone";
 
-            MapHandler._current.ServerChangeScene(_subScene + "-" + _difficultyValue);
+            MapInstancingManager._current.Init_LoadSubScene(_subScene + "-" + _difficultyValue);
 
-            MapInstance _inst = MapHandler._current._activeInstances[0];
-            transform.position = _inst._spawnPoints[0].gameObject.transform.position;
+            MapInstance _inst = MapInstancingManager._current._loadedInstances[0];
+            transform.position = _inst._instanceSpawnPoints[0].gameObject.transform.position;
         }
         else
         {
-            MapHandler._current.ServerChangeScene(_subScene + "-" + _difficultyValue);
+            MapInstancingManager._current.Init_LoadSubScene(_subScene + "-" + _difficultyValue);
             
             
-            MapInstance _inst = MapHandler._current.Return_MapInstance();
-            transform.position = _inst._spawnPoints[0].gameObject.transform.position;
-            GameObject _spawn = _inst._spawnPoints[0].gameObject;
+            MapInstance _inst = MapInstancingManager._current.Find_LoadedInstance(_subScene, this);
+            transform.position = _inst._instanceSpawnPoints[0].gameObject.transform.position;
+            GameObject _spawn = _inst._instanceSpawnPoints[0].gameObject;
 
             if (!string.IsNullOrEmpty(_spawnTag))
             {
@@ -470,14 +537,14 @@ public class Player : NetworkBehaviour
                 Debug.Log("THIS IS OUR PATH!!!!!!!!!!" + _mainP._recalledMapInstance);
                 _mainP._recalledMapInstanceName = _inst.gameObject.scene.name;
 
-                transform.position = _inst._spawnPoints[0].gameObject.transform.position;
-                _spawn = _inst._spawnPoints[0].gameObject;
+                transform.position = _inst._instanceSpawnPoints[0].gameObject.transform.position;
+                _spawn = _inst._instanceSpawnPoints[0].gameObject;
                 _recalledSpawnPointTag = _spawnTag;
 
                 // search for one that matches the tag
-                foreach (SpawnPoint _pos in _inst._spawnPoints)
+                foreach (SpawnPoint _pos in _inst._instanceSpawnPoints)
                 {
-                    if (_pos._tag == _spawnTag)
+                    if (_pos._spawnPointTag == _spawnTag)
                     {
                         _spawn = _pos.gameObject;
                         transform.position = _pos.gameObject.transform.position;
@@ -491,7 +558,7 @@ public class Player : NetworkBehaviour
 
         _pMove.RestoreSync(transform.position);
 
-        foreach(GameObject _go in _playerMapInstance._spawnPoints[0]._transport)
+        foreach(GameObject _go in _playerMapInstance._instanceSpawnPoints[0]._transport)
         {
             _go.SetActive(true);
             _go.GetComponent<PortalBehavior>().Rpc_InitTransportZones();
@@ -513,7 +580,7 @@ public class Player : NetworkBehaviour
         if (_partyObject == null)
         {
             PartyObjectBehavior _po = Instantiate(NetworkManager.singleton.spawnPrefabs.Find(prefab => prefab.name == "NPO_PartyObject")).GetComponent<PartyObjectBehavior>();
-            _po._partyMembers.Add(this);
+            _po._syncPartyPeers.Add(this);
 
             NetworkServer.Spawn(_po.gameObject);
 
@@ -599,7 +666,7 @@ public class Player : NetworkBehaviour
 
                 if(_partyInviteStatus == PartyInviteStatus.DeclinedInvite)
                 {
-                    UIManager._current._partyInviteMenu.SetActive(false);
+                    PartyUIManager._current._partyInviteElement.EnableElement(false);
                 }
             }
         }
@@ -613,7 +680,25 @@ public class Player : NetworkBehaviour
     public void Pend_PartyInvite()
     {
         _cachedInvitedPlayer = _invitedByPlayer;
-        UIManager._current.RpcReveal_PendingPartyInvite();
+        PartyUIManager._current.Init_PartyInviteWindow();
+    }
+
+    /// <summary>Cast speed of the hearth (recall) skill: twice as fast while the player stands in a safe zone.</summary>
+    public float Calculate_HearthCastTimeReduction() => _pStats._skillCastSpeed * (_playerZoneType == ZoneType.Safe ? 2f : 1f);
+
+    /// <summary>Deals plain damage of the given kind to this player (e.g. the pvp flag's self damage).</summary>
+    [Command]
+    public void Cmd_DealDamageSimple(int _attackerId, int _level, float _damage, DamageType _damageType)
+    {
+        _statusEntity.Cmd_TakeDamage(Mathf.CeilToInt(_damage), 0, DamageWeight.Punchable, transform.position, Vector3.zero);
+    }
+
+    /// <summary>Tints the owner's pvp flag icon with the colour of the new flag state.</summary>
+    [TargetRpc]
+    public void Target_FlagIndicator(NetworkConnection _conn, Color _color)
+    {
+        if (_pPvp != null && _pPvp._pvpIcon != null)
+            _pPvp._pvpIcon.color = _color;
     }
 
     /// <summary>Turns the player to face the direction of the attack it is making (flattened).</summary>
@@ -622,6 +707,25 @@ public class Player : NetworkBehaviour
     {
         _direction.y = 0;
         if (_direction.sqrMagnitude > 0.0001f) transform.rotation = Quaternion.LookRotation(_direction.normalized);
+    }
+
+    /// <summary>Asks the server to remove a networked object this player's client owns.</summary>
+    [Command]
+    public void Command_DestroyGameObject(GameObject _object)
+    {
+        if (_object != null) NetworkServer.Destroy(_object);
+    }
+
+    /// <summary>Seconds a player stays marked as threatened after a creep has tagged it.</summary>
+    public float _threatResetTime = 10f;
+    public bool _isThreatened;
+
+    /// <summary>Marks the player as threatened by a creep, cleared after _threatResetTime.</summary>
+    public System.Collections.IEnumerator PlayerThreatReset()
+    {
+        _isThreatened = true;
+        yield return new WaitForSeconds(_threatResetTime);
+        _isThreatened = false;
     }
 }
 

@@ -15,17 +15,20 @@ public class PlayerAppearance_Profile : ScriptableObject
     public bool _hairMeshIsModified;
     public Mesh _hairMesh;
 
-    [Header("Colours (hue, saturation, brightness)")]
+    [Header("Part variations (indices into the race's displays and texture groups)")]
+    public byte _textureVariation, _earVariation, _eyeVariation, _mouthVariation, _miscVariation, _tailVariation;
+
+    [Header("Colours (hue, saturation, brightness, contrast)")]
     public bool _bodyColorIsModified;
-    public float _bodyHue, _bodySaturation, _bodyBrightness;
+    public float _bodyHue, _bodySaturation, _bodyBrightness, _bodyContrast;
     public Vector3 _bodyColor;
     [Space]
     public bool _hairColorIsModified;
-    public float _hairHue, _hairSaturation, _hairBrightness;
+    public float _hairHue, _hairSaturation, _hairBrightness, _hairContrast;
     public Vector3 _hairColor;
     [Space]
     public bool _miscColorIsModified;
-    public float _miscHue, _miscSaturation, _miscBrightness;
+    public float _miscHue, _miscSaturation, _miscBrightness, _miscContrast;
     public Vector3 _miscColor;
 
     [Header("Height / Width")]

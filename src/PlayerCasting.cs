@@ -18,6 +18,26 @@ public class PlayerCasting : NetworkBehaviour {
     public List<SkillLibrarySlot> _skillLibrary;
     public List<SkillStruct> _playerSkillStructs;
     public List<string> _bonusSkillTags;
+    // Skills learned from skill scrolls (ScriptableSkillScroll); their names join _bonusSkillTags.
+    public List<SkillParams> _skillSlots = new List<SkillParams>();
+    public SkillStruct _readySkill => new SkillStruct(_isCasting && _currentCastSkill != null ? _currentCastSkill._skillName : null, _currentCastRank);
+    public bool Skill_NameExist(string _name) => (_bonusSkillTags != null && _bonusSkillTags.Contains(_name)) || (_skillLibrary != null && _skillLibrary.Exists(_s => _s._scriptSkill != null && _s._scriptSkill.name == _name));
+    public void Net_UpdateSkillSlots(List<SkillParams> _slots)
+    {
+        if (_bonusSkillTags == null) _bonusSkillTags = new List<string>();
+        foreach (SkillParams _slot in _slots) if (!_bonusSkillTags.Contains(_slot._skillName)) _bonusSkillTags.Add(_slot._skillName);
+        if (isLocalPlayer) Init_QuerySkillStructs();
+    }
+    // Server: the learned skill of slot _slotNumber (1-based) takes the first loadout entry that is empty or holds _freeTag.
+    [Command]
+    public void Cmd_AllocateSkillToHotkey(string _keyHandle, int _slotNumber, string _freeTag)
+    {
+        if (_slotNumber < 1 || _slotNumber > _skillSlots.Count) return;
+        int _free = System.Array.FindIndex(sync_eq, _e => string.IsNullOrEmpty(_e) || _e == _freeTag);
+        if (_free >= 0) sync_eq[_free] = _skillSlots[_slotNumber - 1]._skillName;
+    }
+    /// <summary>Skills every player's library holds, whatever the race and class.</summary>
+    public List<ScriptableSkill> _genericSkills = new List<ScriptableSkill>();
     public SkillLoadOutSlot[] _skillLoadoutSlots;
 
     [Header("Recall Skill")]
@@ -57,6 +77,38 @@ public class PlayerCasting : NetworkBehaviour {
     public bool _underGlobalCooldown;
     public float[] _skillCoolDowns;
 
+    [Header("Cast Movement")]
+    public bool _isChargeCasting;
+    /// <summary>The attack force comes from a dodge, which keeps the player's own input direction.</summary>
+    public bool _isDodgeAttack;
+    /// <summary>Rev-up a slowed cast movement needs to reach full speed.</summary>
+    public float _slowRevUpSpeed = 100f;
+    /// <summary>Direction of a skill's forward jump (ForwardJump).</summary>
+    public Vector3 _castObjectForward;
+    /// <summary>A cast with its timer still running.</summary>
+    public bool _isChanneling => _isCasting && _castTimer > 0f;
+
+    [Header("Skill Block Charges")]
+    public int _currentBlockCount;
+    public int _maxBlockCount;
+
+    /// <summary>Where level-up and cast-opening effects spawn.</summary>
+    [System.Serializable]
+    public class CastOpening
+    {
+        public GameObject _spawnvfxPos;
+        public Vector3 _rotationOffset;
+        public GameObject _vfxLevelUp;
+    }
+    public CastOpening _castOpening = new CastOpening();
+
+    [Header("Skills Profile (server)")]
+    public readonly SyncList<string> SyncList_hotbarSkills = new SyncList<string>();
+    /// <summary>Skill names, bar layout and ranks of the four loadout slots, as loaded from the profile.</summary>
+    public string[] sync_eq = new string[4];
+    public int[] _skillLayout = new int[4];
+    public int[] _skillProgression = new int[4];
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Awake() { if (isLocalPlayer) Init_QuerySkillStructs(); }
 
@@ -77,7 +129,7 @@ public class PlayerCasting : NetworkBehaviour {
 	public void Init_QuerySkillStructs() {
 		List<SkillStruct> _skillStructs = new List<SkillStruct>();
 		SkillStruct _tempSkillStruct;
-		if (!_pStatus._isDead) {
+		if (!_pStatus._syncIsDead) {
 			foreach (SkillLoadOutSlot _slot in _skillLoadoutSlots) {
                 if (_slot._scriptSkill != null && _slot._scriptSkill._requireRankOne && _slot._currentRank >= 0) {
 					_tempSkillStruct = new SkillStruct(_slot._scriptSkill.name, Mathf.Clamp(_slot._currentRank, 0, _slot._scriptSkill._maxRank));
@@ -154,7 +206,7 @@ public class PlayerCasting : NetworkBehaviour {
             SkillLibrarySlot _classSkillLibrarySlot = new SkillLibrarySlot(_classSkill, _classSkill._minSkillTierRequired, _classSkill._maxRank);
             _skillLibrary.Add(_classSkillLibrarySlot);
         }
-        foreach (ScriptableSkill _genericSkill in ProjectileMaster.Instance._genericSkills) {
+        foreach (ScriptableSkill _genericSkill in _genericSkills) {
             SkillLibrarySlot _genericSkillLibrarySlot = new SkillLibrarySlot(_genericSkill, _genericSkill._minSkillTierRequired, _genericSkill._maxRank);
             _skillLibrary.Add(_genericSkillLibrarySlot);
         }
@@ -198,8 +250,8 @@ public class PlayerCasting : NetworkBehaviour {
     [MethodImpl(MethodImplOptions.NoInlining)]
     [ClientCallback]
 	public void Client_SkillControl() {
-		if (UIManager.Instance == null) return;
-		if (!UIManager.Instance._ignoreInput.activeInHierarchy) {
+		if (InGameUI._current == null) return;
+		if (!InGameUI._current._ignoreInput.activeInHierarchy) {
 			if (Input.GetKeyDown(KeyCode.Alpha1) || Input.GetKeyDown(KeyCode.Keypad1)) Client_SelectSkill(1);
 			if (Input.GetKeyDown(KeyCode.Alpha2) || Input.GetKeyDown(KeyCode.Keypad2)) Client_SelectSkill(2);
 			if (Input.GetKeyDown(KeyCode.Alpha3) || Input.GetKeyDown(KeyCode.Keypad3)) Client_SelectSkill(3);
@@ -218,7 +270,7 @@ public class PlayerCasting : NetworkBehaviour {
     public void Client_SelectSkill(int _index) {  
         if (isLocalPlayer && _index <= -1) return;
         int _modIndex = _index - 1;
-        if (UIManager.Instance != null && (UIManager.Instance._ignoreInput.activeInHierarchy || !_pMove._playerController.enabled) || !_pMove._playerController.enabled) {
+        if (InGameUI._current != null && (InGameUI._current._ignoreInput.activeInHierarchy || !_pMove._playerController.enabled) || !_pMove._playerController.enabled) {
             _cachedInput = KeyCode.None;
             return;
         }
@@ -239,8 +291,8 @@ public class PlayerCasting : NetworkBehaviour {
 			StartCoroutine(Queue_SkillCast_Local(_index, _foundSkillStruct, false));
 			_cachedInput = KeyCode.None;
 			_cachedSlot._cachedInput = KeyCode.None;
-		} else if (Input.anyKeyDown && _pCombat._weaponSwapQueued) { _pCombat.Client_CancelWeaponSwap(); PlayerEffectMaster.Instance.Play_AudioLocal(_player, "Clash"); } 
-		else if (Input.anyKeyDown && _player._statusEntity._isSilenced) PlayerEffectMaster.Instance.Play_AudioLocal(_player, "Error2");
+		} else if (Input.anyKeyDown && _pCombat._weaponSwapQueued) { _pCombat.Client_CancelWeaponSwap(); _player._pSound.Play_InterfaceCancel(); } 
+		else if (Input.anyKeyDown && _player._statusEntity._isSilenced) _player._pSound.Play_InterfaceCancel();
 	}
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -278,7 +330,7 @@ public class PlayerCasting : NetworkBehaviour {
     [ClientCallback]
     public bool Check_ConditionToCast() {
         bool _isSilenced = _pStatus._isSilenced;
-        bool _isNotMovingClassfy = Time.time > _player._pMovementCheck._lastMovedTime + _player._pMovementCheck._modMovedBuffer;
+        bool _isNotMovingClassfy = Time.time > _player._pMove._lastMovedTime + _player._pMove._modMovedBuffer;
         bool _isNoCooldown = _skillCoolDowns[_currentCoolDownIndex] <= 0f;
         bool _isNotInHoldProcess = _recallCurrentCooldown <= 0f 
             && !_pCombat._isAttacking 
@@ -345,8 +397,8 @@ public class PlayerCasting : NetworkBehaviour {
     [ClientRpc]
     public void Rpc_SpawnEarlySkillObj(int _castRank) {
         _currentCastRank = _castRank;
-        _isCasting = _player._isMatchStarted ? _currentCastSkill._isCasting : false;
-        if (_isCasting && _currentCastSkill._spawnPreEffect && _pTargeting != null) PlayerEffectMaster.Instance.Handle_PerformSkill(_player._targetFaceTransform.position, _player, _pVisual._weaponIndex, _currentCastSkill, _castRank);
+        _isCasting = _player._playerMapInstance != null ? _currentCastSkill._isCasting : false;
+        if (_isCasting && _currentCastSkill._spawnPreEffect && _pTargeting != null) _playerCastEffect?.Play_ChannelEffect(_currentCastSkill);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -360,10 +412,10 @@ public class PlayerCasting : NetworkBehaviour {
             _pMove.Reset_MoveSpeed();
             if (_playerCastEffect != null && (_currentCastSkill.name.Contains("Hearth") || _currentCastSkill.name.Contains("Blink"))) { _playerCastEffect.Stop_ChannelEffect(); _playerCastEffect = null; }
             if (!_pVisual._isDissolving) { 
-                if (_pMove._playerController.isGrounded) _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._gestureName));
-                else _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._airCastGestureName));
+                if (_pMove._playerController.isGrounded) _player._pVisual.Rpc_CrossFadeAnim(_currentCastSkill._gestureName, 0.1f, 0);
+                else _player._pVisual.Rpc_CrossFadeAnim(_currentCastSkill._airCastGestureName, 0.1f, 0);
             }
-            _pMove.CastControl(false);
+            _pMove.Reset_CastStrafeLock();
         } else if (_castTimer <= 0.5f) _player._pVisual.Cmd_CanCancelActionGesture(_currentCastSkill._gestureName);
         else _player._pVisual.Cmd_CantCancelActionGesture(_currentCastSkill._gestureName);
     }
@@ -403,10 +455,10 @@ public class PlayerCasting : NetworkBehaviour {
 	[ClientRpc]
 	public void Rpc_CastSkill(string _skillName, int _rankValue, int _cooldownIndex) {
 		_castInput = false;
-        _player._pParty._memberOutlineColor = _player._pParty._resetOutlineColor;
-		if (!isLocalPlayer) _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._gestureName));
-		else if (_pMove._playerController.isGrounded) _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._gestureName));
-		else _player._pVisual.Rpc_PerformActionAndGesture(PlayerMaster.Instance.Find_GestureByName(_currentCastSkill._airCastGestureName));
+        _player._memberOutlineColor = _player._resetOutlineColor;
+		if (!isLocalPlayer) _player._pVisual.Rpc_CrossFadeAnim(_currentCastSkill._gestureName, 0.1f, 0);
+		else if (_pMove._playerController.isGrounded) _player._pVisual.Rpc_CrossFadeAnim(_currentCastSkill._gestureName, 0.1f, 0);
+		else _player._pVisual.Rpc_CrossFadeAnim(_currentCastSkill._airCastGestureName, 0.1f, 0);
 	}
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -418,4 +470,34 @@ public class PlayerCasting : NetworkBehaviour {
     }
 	#endregion
 
+    /// <summary>The player's skill library (race, class and generic skills).</summary>
+    public List<SkillLibrarySlot> GetCurrentSkillBundle() => _skillLibrary;
+
+    /// <summary>The skills of a library, each once and in order; null when it holds none.</summary>
+    public ScriptableSkill[] ConstructCustomSkillBundle(List<SkillLibrarySlot> _bundle) {
+        List<ScriptableSkill> _skills = new List<ScriptableSkill>();
+        if (_bundle != null) foreach (SkillLibrarySlot _slot in _bundle)
+            if (_slot != null && _slot._scriptSkill != null && !_skills.Contains(_slot._scriptSkill)) _skills.Add(_slot._scriptSkill);
+        return _skills.Count > 0 ? _skills.ToArray() : null;
+    }
+
+    /// <summary>Ends the cast in progress (charge and channel included) without a cooldown.</summary>
+    public void EndCast() {
+        _isCasting = _isChargeCasting = _castInput = false;
+        _castTimer = 0f;
+    }
+
+    /// <summary>A skill's jump along _castObjectForward (backwards: away from it).</summary>
+    public void ForwardJump(float _forwardForce, float _upForce, float _gravityMod, bool _backwards) {
+        if (_castObjectForward != Vector3.zero) transform.forward = _castObjectForward.normalized;
+        _pMove.Init_Jump(_upForce, _backwards ? -_forwardForce : _forwardForce, _gravityMod);
+    }
+
+    /// <summary>Spawns an effect object on the server at a position, turned by the offset.</summary>
+    [Command]
+    public void CmdSpawnProjectile(Vector3 _position, Quaternion _rotation, Vector3 _rotationOffset, GameObject _prefab) {
+        if (_prefab == null) return;
+        GameObject _obj = Instantiate(_prefab, _position, _rotation * Quaternion.Euler(_rotationOffset));
+        if (_obj.GetComponent<NetworkIdentity>() != null) NetworkServer.Spawn(_obj);
+    }
 }

@@ -63,14 +63,14 @@ public class PlayerClimbing : NetworkBehaviour {
 			Init_JumpOffLedgeGrab(_jumpUpForce, _jumpForwardForce, 2f); 
 		}
 		else if (_onLedge && Input.GetKeyDown(KeyCode.W)) {
-			_player._pLockDriver.Cancel_LockDrivers();
+			_pMove.Apply_MovementLockCondition(MovementLockType.Normal, 0);
 		}
 		else if (_onLedge && Input.GetKeyDown(KeyCode.Space)) {
-			float _jumpUpForce = _player._cachedMoveSlot._isDashAttackAction ? _ledgeJumpUpForce * 0.8f : _ledgeJumpUpForce;
-			float _jumpForwardForce = _player._cachedMoveSlot._isDashAttackAction ? 20f : _ledgeJumpForwardForce;
+			float _jumpUpForce = _player._statusEntity.isDash ? _ledgeJumpUpForce * 0.8f : _ledgeJumpUpForce;
+			float _jumpForwardForce = _player._statusEntity.isDash ? 20f : _ledgeJumpForwardForce;
 			Init_JumpOffLedgeGrab(_jumpUpForce, _jumpForwardForce); 
 		}
-		else if (_onLedge && Input.GetKey(KeyCode.Space) && _pCombat._isAttacking && _pCombat._isChargingAttack && _pCombat._currentAttackStateName == AttackStage._CHARGING) {
+		else if (_onLedge && Input.GetKey(KeyCode.Space) && _pCombat._isAttacking && _pCombat._isChargingWeapon && _pCombat._attackState == AttackStage._CHARGING) {
 			Init_JumpOffLedgeGrab(_ledgeJumpUpForce * 0.5f, _ledgeJumpForwardForce); 
 		}
 	}
@@ -78,12 +78,12 @@ public class PlayerClimbing : NetworkBehaviour {
     [MethodImpl(MethodImplOptions.NoInlining)]
     [ClientCallback]
     public void Init_JumpOffLedgeGrab(float _force, float _fowardForce, float _altGravity = 0) {
-        _player._pParty._memberOutlineColor = _player._pParty._resetOutlineColor;
+        _player._memberOutlineColor = _player._resetOutlineColor;
         _onLedge = false;
         _ledgeGrabBuffer = 0f;
         if (_airTimeNeededToLedgeClimb > 0f && _player._pMove._airTime < _airTimeNeededToLedgeClimb && _player._nickname != "") { 
-            PlayerEffectMaster.Instance.Create_CombatStompFX_Bundle(_player, "fx46", Quaternion.identity, _player._pMove._playerController.transform.position);
-            PlayerEffectMaster.Instance.Play_AudioGlobalAttached(_player._pMove._playerController.transform, "FallDamage", 0.5f);
+            _player._pMove._runCloudEffect.Play();
+            _player._pSound.Send_NeutralSound(NeutralPlayerSoundAction.HardImpact);
 		}
         _pMove.Init_JumpOffLedgeGrab(_force, _fowardForce, _altGravity);
     }
@@ -95,7 +95,7 @@ public class PlayerClimbing : NetworkBehaviour {
             _climbInitBuffer = Mathf.Clamp(_climbInitBuffer + Time.deltaTime, 0, 10f);
             return;
         }
-        _player._pParty._memberOutlineColor = _player._pParty._resetOutlineColor;
+        _player._memberOutlineColor = _player._resetOutlineColor;
         if (Input.GetKeyDown(KeyCode.Space)) {
             float _force = 15f;
             float _fowardForce = 22f;
@@ -108,11 +108,11 @@ public class PlayerClimbing : NetworkBehaviour {
         if (_climbInitBuffer < 0.15f) return;
         if (_yInput <= -0.01f) {
             _isMovingOnRope = true;
-            if (_player._statusEntity.Check_IsAlive() && _pCombat._isAttacking) _isClimbing = false;
+            if (_player._statusEntity.Networkhealth > 0 && _pCombat._isAttacking) _isClimbing = false;
             else _isClimbing = true;
         } else if (_yInput >= 0.7f) {
             _isMovingOnRope = true;
-            if (_player._statusEntity.Check_IsAlive() && _pCombat._isAttacking) _isClimbing = false;
+            if (_player._statusEntity.Networkhealth > 0 && _pCombat._isAttacking) _isClimbing = false;
             else _isClimbing = true;
         } else {
             _isMovingOnRope = false;

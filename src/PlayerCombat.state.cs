@@ -54,13 +54,26 @@ public partial class PlayerCombat
     public bool _canAttack, _canMove, _canJump, _canComboAttack, _canCastWep;
     public bool _isAttacking, _ceaseAttack, _inAttackQueue, _localAttackInput, _meleeAndSwitching, _isHeavySwing;
     public bool _isGrounded, _isGroundOrSlope, _isJumping, _jumpAndAttackTypeLayer;
-    public bool _isDead, _isWounded, _isKnockedDown, _isStaggered, _isStaggerDamaged, _isStunned, _isHoldingObject;
+    /// <summary>Dead while the player's status entity says so (synced by the server).</summary>
+    public bool _isDead => _statusEntity != null && _statusEntity._syncIsDead;
+    public bool _isWounded, _isKnockedDown, _isStaggered, _isStaggerDamaged, _isStunned, _isHoldingObject;
     public bool _isSheathingWeapon, _isUnSheathingWeapon, _weaponCastingCondition, _spellCastingCondition;
     public float _selfControlDisableTimer, _weaponChargeTTLBuffer;
     /// <summary>Set while a supporting skill keeps the player from flinching.</summary>
     public bool _supportingSkillFlinch;
     /// <summary>Skill hooks run when a dash is cancelled into a jump (each returns its routine).</summary>
     public static event System.Func<IEnumerator> _updateSkill_dashCancel;
+    /// <summary>Attack move state: a slide along the ground after a lunge, and facing along the forced input.</summary>
+    public bool isAttackSliding, _isFacingInput;
+    public Vector3 slideDirection;
+    /// <summary>Set by the swing's animation event; scales the weapon type's attack move force.</summary>
+    public int _weaponForceMultiplier = 1;
+    public float attack_forwardForceMultiplier => _currentScriptableWeaponType != null ? _currentScriptableWeaponType._attackMoveForce * _weaponForceMultiplier : 0f;
+    [Header("Revive")]
+    public float _reviveCooldown = 3f;
+
+    /// <summary>Stage of the attack in progress, as the animator and the climbing checks read it.</summary>
+    public AttackStage _attackState => _isChargingWeapon ? AttackStage._CHARGING : _isAttacking ? AttackStage._ATTACKING : AttackStage._IDLE;
 
     public Coroutine _meleeAttackRoutine, _meleeSetRoutine, _comboSequenceRoutine, _sheatheConditionRoutine;
     public Coroutine _blockStateRoutine, _blockStateRoutineTTL, _blockingRoutine;
@@ -155,6 +168,11 @@ public partial class PlayerCombat
             if (_currentComboResetBuffer == 0) _currentSwingState = 0;
         }
         if (_isChargingWeapon) _weaponChargeTTLBuffer += _dt;
+
+        // A jump pressed during a dash cancels it: the skills hooked on the dash cancel run their routines.
+        if (_updateSkill_dashCancel != null && _statusEntity != null && _statusEntity.isDash && _pMove != null && _pMove._isJumpInput)
+            foreach (System.Func<IEnumerator> _routine in _updateSkill_dashCancel.GetInvocationList())
+                StartCoroutine(_routine());
     }
 
     /// <summary>
@@ -204,5 +222,98 @@ public partial class PlayerCombat
     {
         _weaponSwapQueued = false;
     }
+
+    /// <summary>Attack snapshot handed to the entity this player hits (the direction the blow came from).</summary>
+    public CombatStruct Return_CombatStruct(Quaternion _rotation) => new CombatStruct(_rotation);
+
+    /// <summary>Server: picks up the loaded equipment and starts sheathed with a weapon, unarmed without.</summary>
+    [ServerCallback]
+    public void Init_SetWeaponStance(Player _p)
+    {
+        _player = _p;
+        Handle_EquippedWeaponry();
+        _isUsingAltWeapon = false;
+        _currentSheathCondition = _equippedWeapon != null ? WeaponSheatheCondition.SHEATHED : WeaponSheatheCondition.UNARMED;
+    }
+
+    /// <summary>Server: a player brought back to life loses its knock-down and hurt states and any attack in progress.</summary>
+    [ServerCallback]
+    public void Revive_Player()
+    {
+        _isKnockedDown = _isWounded = _isStunned = _isStaggered = _isStaggerDamaged = false;
+        isAttackSliding = false;
+        Server_InterruptCombat(true);
+    }
+
+    /// <summary>
+    /// Server: after a respawn (cooldown type 0) attacks stay locked for the cooldown; other types
+    /// (revived in place) also put the skills under the global cooldown for that time.
+    /// </summary>
+    [ServerCallback]
+    public void Start_ServerCooldown(int _cooldownType, float _cooldown) => Target_StartCooldown(_cooldownType, _cooldown);
+
+    [TargetRpc]
+    public void Target_StartCooldown(int _cooldownType, float _cooldown)
+    {
+        if (_cooldownType != 0 && _pCasting != null) _pCasting.Set_Cooldown(0, _cooldown);
+        StartCoroutine(Lock_AttacksFor(_cooldown));
+    }
+
+    public IEnumerator Lock_AttacksFor(float _time)
+    {
+        _canAttack = false;
+        yield return new WaitForSeconds(_time);
+        _canAttack = true;
+    }
+
+    /// <summary>Invulnerability for _time seconds, starting after _delay (an animation event's lead-in).</summary>
+    public void Set_IFrameCondition(float _time, float _delay) => StartCoroutine(Init_IFrameCondition(_time, _delay));
+
+    public IEnumerator Init_IFrameCondition(float _time, float _delay)
+    {
+        yield return new WaitForSeconds(_delay);
+        _player.Set_IFrame(_time);
+    }
+
+    /// <summary>Ranged weapons: fires the projectile of the current swing from the bullet position along the look direction.</summary>
+    public IEnumerator Init_StartSpawn()
+    {
+        yield return new WaitForEndOfFrame();
+        ScriptableWeaponProjectileSet _set = _equippedWeapon != null ? _equippedWeapon._weaponProjectileSet : null;
+        if (_set == null || _set._projectiles.Length == 0) yield break;
+        GameObject _prefab = _set._projectiles[Mathf.Clamp(_currentSwingState, 0, _set._projectiles.Length - 1)];
+        Transform _from = _rangeWeaponBulletPos != null ? _rangeWeaponBulletPos : transform;
+        GameObject _obj = Instantiate(_prefab, _from.position, Quaternion.LookRotation(_lookDir != Vector3.zero ? _lookDir : transform.forward));
+        if (_obj.TryGetComponent(out ProjectileObject _proj)) _proj._parentTransform = transform;
+    }
+
+    /// <summary>
+    /// Colour of the attribute (element) effects on the melee hitboxes: the equipped weapon's element
+    /// colour when _useElement is set and it has one, else _color.
+    /// </summary>
+    public void Iterate_AttributeColors(bool _useElement, Color _color)
+    {
+        Color _attributeColor = _useElement && _equippedWeapon != null && _equippedWeapon._combatElement != null ? _equippedWeapon._combatElement._elementColor : _color;
+        foreach (CombatCollider _col in new[] { _meleeDamageCollider, _meleeJumpDamageCollider, _meleeJumpLandDamageCollider, _meleeChargeCollider })
+        {
+            if (_col == null) continue;
+            foreach (ParticleSystem _ps in _col.GetComponentsInChildren<ParticleSystem>(true)) { ParticleSystem.MainModule _main = _ps.main; _main.startColor = _attributeColor; }
+        }
+    }
+
+    /// <summary>
+    /// On landing: looks straight down for ground; on a slope (over about 5 degrees) an attack slide
+    /// heads downhill, on flat ground it stops.
+    /// </summary>
+    public void Handle_MoveDownRaycast()
+    {
+        _isGroundOrSlope = Physics.Raycast(transform.position, Vector3.down, out RaycastHit _hit, 1.5f);
+        if (_isGroundOrSlope && _hit.normal.y < 0.996f)
+            slideDirection = new Vector3(_hit.normal.x, 0, _hit.normal.z).normalized;
+        else isAttackSliding = false;
+    }
     #endregion
 }
+
+/// <summary>Stage of a player's attack (the animator's "attackState" value).</summary>
+public enum AttackStage { _IDLE, _ATTACKING, _CHARGING }

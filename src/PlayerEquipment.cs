@@ -45,6 +45,40 @@ public class PlayerEquipment : NetworkBehaviour
     {
         _defendingItem = null;
     }
+
+    public bool isWeaponEquipped => _attackingItem != null;
+
+    // The alternative weapon set is in hand (the equipment menu shows that set's weapon).
+    public bool _useHeavyShield => _pCombat != null && _pCombat._isUsingAltWeapon;
+
+    // The local player's equipment, and the icon its menu shows for an empty slot.
+    public static PlayerEquipment _current => Player._mainPlayer != null ? Player._mainPlayer._pEquipment : null;
+    public Sprite _noItemIcon;
+
+    // Shows or hides the renderers of the held weapon and shield.
+    public void Toggle_AllHotbarWeapons(bool _show)
+    {
+        foreach (GameObject _held in new[] { _attackingItem, _defendingItem })
+        {
+            if (_held == null)
+                continue;
+            foreach (Renderer _render in _held.GetComponentsInChildren<Renderer>(true))
+                _render.enabled = _show;
+        }
+    }
+
+    // Hides the held weapon for a while (e.g. during an emote or a skill).
+    public void Toggle_WeaponRendererForTime(float _time)
+    {
+        StartCoroutine(HideWeapon_ForTime(_time));
+    }
+
+    public IEnumerator HideWeapon_ForTime(float _time)
+    {
+        Toggle_AllHotbarWeapons(false);
+        yield return new WaitForSeconds(_time);
+        Toggle_AllHotbarWeapons(true);
+    }
     #endregion
 
     #region SERVER PROCESS

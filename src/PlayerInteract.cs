@@ -16,6 +16,7 @@ public class PlayerInteract : NetworkBehaviour
     public PlayerSound _pSound;
     public PlayerTargeting _pTargeting;
     public PlayerQuesting _pQuest;
+    public QuestPlayerController _pQuestCtrl;
 
     public float _currentCommandBuffer;
     public bool _bufferCommandRequest;
@@ -32,12 +33,12 @@ public class PlayerInteract : NetworkBehaviour
     #region GETTER SETTER
     public bool UnableToInteract {
         get { 
-            if (!this._player.CheckIfPlayerLoaded() || this._player.IsPlayerDead() ||
-                this._pMove._uisActive || this._pInventory._inventoryOpenState ||
-                !this._pMove._isGrounded || this._pMove._isSkillAttackType || _pMove._isOpenDialog ||
-                _pCombat._isCombat || _pCasting._isCasting || _pCombat._weaponCooldown > 0f || 
-                PlayerControlDirection.isOpenDialog || _pCasting._isChanneling || PassiveCommand._isOpenDialog ||
-                this._pInventory.GetConsummableItem || PassiveCommand._isConsumingItem || PlayerSitting._isSitting
+            if (!this._player._initComponents || this._player._pCombat._isDead ||
+                this._player._inUI || (TabMenu._current != null && TabMenu._current._isOpen) ||
+                !this._pMove._playerController.isGrounded || this._pMove._isSkillAttackType || _player._inChat ||
+                _pCombat._isAttacking || _pCasting._isCasting || _pCombat._commandBufferTimer > 0f || 
+                (DialogManager._current != null && DialogManager._current._isDialogEnabled) || _pCasting._isChanneling || (ShopkeepManager._current != null && ShopkeepManager._current._isOpen) ||
+                this._pInventory.GetConsummableItem || _pInventory._consumableUseBuffer > 0f || _player._movementState != PlayerMovement.MovementState.NONE
             )
                 return true;
 
@@ -47,7 +48,7 @@ public class PlayerInteract : NetworkBehaviour
 
     public bool IsInteractionInput {
 		get { 
-			if (_currentCommandBuffer >= PlayerConstantBuffer._intervalPlayerCommandTime)
+			if (_currentCommandBuffer >= 1f)
 				return true;
 
 			return false; 
@@ -55,16 +56,29 @@ public class PlayerInteract : NetworkBehaviour
 	}
     #endregion
 
-    public void Awake() { }
+    public void Awake()
+    {
+        _player = GetComponent<Player>(); _pMove = GetComponent<PlayerMove>(); _pCombat = GetComponent<PlayerCombat>();
+        _pCasting = GetComponent<PlayerCasting>(); _pInventory = GetComponent<PlayerInventory>(); _pVisual = GetComponent<PlayerVisual>();
+        _pSound = GetComponent<PlayerSound>(); _pTargeting = GetComponent<PlayerTargeting>(); _pQuest = GetComponent<PlayerQuesting>();
+        _pQuestCtrl = GetComponent<QuestPlayerController>() ?? gameObject.AddComponent<QuestPlayerController>();
+    }
 
-    public void Update() { }
+    // The local player interacts with what stands in front of it on the interact key.
+    public void Update()
+    {
+        if (!isLocalPlayer || _player == null || _pMove == null) return;
+        Handle_CommandBufferParams();
+        if (InputControlManager.current != null && Input.GetKeyDown(InputControlManager.current._interact))
+            Handle_InteractControl();
+    }
 
     #region Character Interactions
     [ClientCallback] public bool Check_HasSoulPearl()
     {
         if (this._player._pEquipment._equips.ContainsKey(Definitions.GetEquipSlotsDictionary[(int)Definitions.EquipEnums.VANITY]))
         {
-            if (this._player._pEquipment._equips[Definitions.GetEquipSlotsDictionary[(int)Definitions.EquipEnums.VANITY]]._item._nme == Definitions.GetItemByVanity_Name(Definitions.VanityItemName.SOUL_PEARL))
+            if (this._player._pEquipment._equips[Definitions.GetEquipSlotsDictionary[(int)Definitions.EquipEnums.VANITY]]._item._itemName == Definitions.GetItemByVanity_Name(Definitions.VanityItemName.SOUL_PEARL))
                 return true;
         }
 
@@ -105,7 +119,7 @@ public class PlayerInteract : NetworkBehaviour
 
     [ClientCallback] public void Handle_InteractControl()
     {
-        if (!_pMove._isGrounded || UnableToInteract || IsInteractionInput)
+        if (!_pMove._playerController.isGrounded || UnableToInteract || IsInteractionInput)
             return;
 
         // [INITIALIZE THE CAST DISTANCE, ABLE TO HANDLE DIFFERENT COMMANDS]
@@ -114,7 +128,7 @@ public class PlayerInteract : NetworkBehaviour
 		_pMove.Event_AttackForwardDash();
 
         RaycastHit interactHit;
-        bool hasInteraction = Physics.SphereCast(transform.position, 0.75f, transform.forward, out interactHit, (_player._pTargeting._targetRange * 2));
+        bool hasInteraction = Physics.SphereCast(transform.position, 0.75f, transform.forward, out interactHit, (_player._pTargeting._targeterCastLength * 2));
         if (hasInteraction)
         {
             // [Reticle Control]
@@ -123,7 +137,7 @@ public class PlayerInteract : NetworkBehaviour
             Handle_InteractReticleDisplay();
 
             // [INTERACT COMMANDS QUEUE]
-            bool HasInteractObject = interactHit.transform.GetComponent<BaseSelectWorld>();
+            bool HasInteractObject = interactHit.transform.GetComponent<Creep>();
             if (!HasInteractObject){
                 // Is this Players
                 Player _foundPlayer = interactHit.transform.GetComponent<Player>();
@@ -178,7 +192,7 @@ public class PlayerInteract : NetworkBehaviour
         }
 			
         _bufferCommandRequest = false;
-        _pMove._animator.SetBool(Definitions.anim_isAttacking, false);
+        _pMove._pVisual._visualAnimator.SetBool(Definitions.anim_isAttacking, false);
         _pMove._isSkillAttackType = false;
     }
 
@@ -186,24 +200,24 @@ public class PlayerInteract : NetworkBehaviour
     // * DESTINATIONS * Character Function
     [ClientCallback] public void InteractQueue_RevivePlayer(Player _foundPlayer)
     {
-        if (!_foundPlayer._isLocalPlayer){
-            if (_foundPlayer._isDead){
-                _foundPlayer._pTargeting.Cmd_SetEnemyTarget(NetworkClient.connection.identity);
+        if (!_foundPlayer.isLocalPlayer){
+            if (_foundPlayer._pCombat._isDead){
+                _foundPlayer._pTargeting.Cmd_TargetSyncCreep(NetworkClient.connection.identity);
 
-                if (_foundPlayer._pStats._teamID != this._player._pStats._teamID)
+                if (_foundPlayer._partyObject != this._player._partyObject)
                     return;
 
                 if (this._player._pCombat != null){
-                    if (this._player._pCombat.GetClass() == Definitions.ClassID.WARRIOR){
+                    if (this._player._pStats._class != null && this._player._pStats._class._className == "Warrior"){
                         Vector3 _targetPos = _interactableObj.position;
 
                         transform.LookAt(_targetPos);
-                        this._player._pCombat.Len_SkillDestination(null, null, _targetPos, "S003", "SKILL");
+                        this._player._pCasting.Client_InitCastParams("S003");
 
-                        _foundPlayer._pInteract._interactableObj = this.transform;
+                        _foundPlayer.GetComponent<PlayerInteract>()._interactableObj = this.transform;
 
                         // Player Target
-                        this._player._pTargeting.Cmd_RequestNetTarget(_foundPlayer.netIdentity);
+                        this._player._pTargeting.Cmd_TargetSyncCreep(_foundPlayer.netIdentity);
                         this._player._pTargeting.Event_SetPlayerTargetOnly(_foundPlayer);
                     }
                 }
@@ -221,7 +235,7 @@ public class PlayerInteract : NetworkBehaviour
 	{
 		if (_foundQuestTrigger){
             // Initiate Quest Here, we should check who is using this by _QuestTrigger by NetState_Identity
-            _pQuest.Init_ServerRequest_QuestArguments(_foundQuestTrigger.GetComponentInParent<NetworkIdentity>(), _foundQuestTrigger, _foundQuestTrigger._receiveQuest);
+            _pQuestCtrl.Init_ServerRequest_QuestArguments(_foundQuestTrigger.GetComponentInParent<NetworkIdentity>(), _foundQuestTrigger, _foundQuestTrigger._receiveQuest);
 		}
 	}
 	
@@ -336,12 +350,12 @@ public class PlayerInteract : NetworkBehaviour
     // Consumables
     [ClientCallback] public void InteractQueue_ItemObject(ItemObject _foundItemObj)
     {
-        if (_foundItemObj._isWorldDrop){
-            if (_foundItemObj._isDespawning || _foundItemObj._isItemLocked)
+        if (_foundItemObj._isItemObjectPickUpable){
+            if (_foundItemObj._beginDestroy || _foundItemObj._isPickedUp)
                 return;
 
-            if (!_pInventory.Init_CheckItemHasAvailableSpace(_foundItemObj._itemReference.ItemData)){
-                _player._cBehaviour.Event_ClientNotification("Inventory is full");
+            if (!_pInventory.Init_CheckItemHasAvailableSpace(_foundItemObj._local_itemData)){
+                _player._cB.Event_ClientNotification("Inventory is full");
             }else{
                 this.Cmd_InteractNetItemObject(_foundItemObj.GetComponent<Net_ItemObject>(), this.GetComponent<NetworkIdentity>());
             }
@@ -353,10 +367,10 @@ public class PlayerInteract : NetworkBehaviour
     [Command] public void Cmd_InteractNetItemObject(Net_ItemObject _netItemObj, NetworkIdentity _netID)
     {
         Debug.Log("I'm Temporary");
-        _netID.GetComponent<PlayerInventory>().Cmd_AddInventoryItem(_netItemObj._itemObject._itemReference.ItemData, false);
+        _netID.GetComponent<PlayerInventory>().Cmd_AddInventoryItem(_netItemObj._itemObj._local_itemData, false);
 
         // This is used to destroy a world dropped item
-        if (_netItemObj._isWorldDrop)
+        if (_netItemObj._canPickUp)
             _netItemObj.Init_RemovedSpawn();
     }
 	#endregion

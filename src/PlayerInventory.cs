@@ -23,6 +23,9 @@ public class PlayerInventory : NetworkBehaviour
     public int _usedTradeItemSlots; // used trade item slot amount
     [SyncVar]
     public MaxInventorySlotStruct _maxInventoryStruct; // max inventory struct
+    // slots the inventory menu shows: the three slot maxima together, until the menu sets its own count
+    int _setInventAmount = -1;
+    public int _inventAmount { get => _setInventAmount >= 0 ? _setInventAmount : _maxInventoryStruct._equipmentInventorySlotMax + _maxInventoryStruct._consumableInventorySlotMax + _maxInventoryStruct._tradeInventorySlotMax; set => _setInventAmount = value; }
 
     [Header("Consumable Conditions")]
     public float _consumableUseBuffer; // consumable use buffer
@@ -205,15 +208,15 @@ public class PlayerInventory : NetworkBehaviour
     // local - purchase buyback item via shop
     public void Local_PurchaseItem(NetworkIdentity _shopkeepNPC, int _quantity, string _key)
     {
-        for (int i = 0; i < _player._playerShops.Count; i++)
+        for (int i = 0; i < _pQuesting._playerShops.Count; i++)
         {
-            if (_player._playerShops[i]._shopkeepNPC == _shopkeepNPC)
+            if (_pQuesting._playerShops[i]._shopkeepNPC == _shopkeepNPC)
             {
-                for (int j = 0; j < _player._playerShops[i]._storedShopInfoList.Count; j++)
+                for (int j = 0; j < _pQuesting._playerShops[i]._storedShopInfoList.Count; j++)
                 {
-                    if (_player._playerShops[i]._storedShopInfoList[j]._partName == _key)
+                    if (_pQuesting._playerShops[i]._storedShopInfoList[j]._partName == _key)
                     {
-                        Init_PurchaseItem(_shopkeepNPC, _player._playerShops[i]._storedShopInfoList[j], _quantity, _key);
+                        Init_PurchaseItem(_shopkeepNPC, _pQuesting._playerShops[i]._storedShopInfoList[j], _quantity, _key);
                     }
                 }
             }
@@ -246,7 +249,7 @@ public class PlayerInventory : NetworkBehaviour
                 _player._pInventory.Subtract_Currency(_finalCost);
 
                 _shopItemStruct._itemStatus = "Purchased " + _quantity + " times...";
-                _player._playerShops[0].Apply_StatusMessage(_shopItemStruct._itemName, _shopItemStruct._itemStatus, _shopItemStruct._partName);
+                _pQuesting._playerShops[0].Apply_StatusMessage(_shopItemStruct._itemName, _shopItemStruct._itemStatus, _shopItemStruct._partName);
 
                 Cmd_InitBuyEffect();
             }
@@ -275,11 +278,11 @@ public class PlayerInventory : NetworkBehaviour
 
                 Add_Currency(_itemData._itemValue * _quantity);
 
-                for (int i = 0; i < _player._playerShops.Count; i++)
+                for (int i = 0; i < _pQuesting._playerShops.Count; i++)
                 {
-                    if (_player._playerShops[i]._shopkeepNPC == _shopkeepNPC)
+                    if (_pQuesting._playerShops[i]._shopkeepNPC == _shopkeepNPC)
                     {
-                        _player._playerShops[i].Apply_StorageInfo(_itemData, _quantity);
+                        _pQuesting._playerShops[i].Apply_StorageInfo(_itemData, _quantity);
                         Cmd_InitBuyEffect();
                     }
                 }
@@ -300,7 +303,7 @@ public class PlayerInventory : NetworkBehaviour
     {
         if (_player.isLocalPlayer)
         {
-            _player._pVisual._heldAnimator.SetTrigger("Attack");
+            _player._pVisual._visualAnimator.SetTrigger("Attack");
             _player._pVisual.Play_CombatAudio("Gain");
         }
     }
@@ -310,7 +313,7 @@ public class PlayerInventory : NetworkBehaviour
     {
         if (_player.isLocalPlayer)
         {
-            _player._pVisual._heldAnimator.SetTrigger("Attack");
+            _player._pVisual._visualAnimator.SetTrigger("Attack");
             _player._pVisual.Play_CombatAudio("Sell");
         }
     }
@@ -620,6 +623,17 @@ public class PlayerInventory : NetworkBehaviour
         }
     }
 
+    // death prompt - uses one held tear (a consumable whose name holds "Tear") to revive the dead player where it fell
+    [ClientCallback]
+    public void Online_UseTearItem()
+    {
+        ItemData _tear = _heldItems?.Find(_i => _i != null && _i._quantity > 0 && _i._item is ScriptableConsumable && _i._item._itemName.Contains("Tear"));
+        if (_tear == null || _statusEntity == null || !_statusEntity._syncIsDead)
+            return;
+        Cmd_UseConsumable(_tear);
+        _statusEntity.Cmd_RevivePlayer(_player);
+    }
+
     // command - upon using a consumable item
     [Command]
     public void Cmd_UseConsumable(ItemData _itemData)
@@ -689,11 +703,214 @@ public class PlayerInventory : NetworkBehaviour
                 _setEntity._targetPosition = _setEntity._attackPosition + (_setEntity._attackVelocity * 150.0f);
 
                 _setEntity._objectSpawnOwner = _setPlayer.netIdentity.gameObject;
-                _setEntity._orientation = _setPlayer._pVisual._heldAnimator.gameObject;
+                _setEntity._orientation = _setPlayer._pVisual._visualAnimator.gameObject;
                 _setEntity._character = _setPlayer.gameObject;
 
                 _setEntity.Launch_Behaviour();
             }
+        }
+    }
+    #endregion
+
+    #region Pick Up
+    // true when the item would fit: a stack of it is held, or its tab has a free slot
+    public bool Init_CheckItemHasAvailableSpace(ItemData _itemData)
+    {
+        if (_itemData == null)
+            return false;
+
+        switch (_itemData._itemType)
+        {
+            case ItemType.Consumable:
+                return _heldItems.Exists(x => x._itemName == _itemData._itemName) || _usedConsumableItemSlots < _maxInventoryStruct._consumableInventorySlotMax;
+            case ItemType.Trade:
+                return _usedTradeItemSlots < _maxInventoryStruct._tradeInventorySlotMax;
+            default:
+                return _usedEquipmentSlots < _maxInventoryStruct._equipmentInventorySlotMax;
+        }
+    }
+
+    // command - puts a picked up item into the inventory
+    [Command]
+    public void Cmd_AddInventoryItem(ItemData _itemData, bool _notify)
+    {
+        if (_itemData == null)
+            return;
+        if (_notify)
+            _player._statusEntity.Server_SendStatusMessage(_itemData._itemName + " [x" + _itemData._quantity + "]", "grey", _cb);
+        Target_AddItem(_itemData);
+    }
+
+    // difficulty of the world the player is in, offered by portals
+    public ZoneDifficulty GetWorldLevel() => _player._zoneDifficulty;
+    #endregion
+
+    #region Quest Rewards
+    // coin denominations of the held currency, each worth 100 of the one before
+    public static readonly string[] _coinTypes = { "copper", "silver", "gold", "platinum" };
+    public int[] _coinLog = new int[4]; // held currency split into the denominations
+    public List<ItemData> _pendingEquips = new List<ItemData>(); // gear gained, equipped by Equip_GainEquipment
+
+    // splits the held currency into the coin log
+    public void Refresh_MoneyLog()
+    {
+        int _rest = _heldCurrency;
+        for (int i = 0; i < _coinLog.Length; i++)
+        {
+            _coinLog[i] = i < _coinLog.Length - 1 ? _rest % 100 : _rest;
+            _rest /= 100;
+        }
+    }
+
+    // gains coins of one denomination; _heldCount is how many of that coin were held before
+    public void Gain_MoneyLog(string _coinType, int _amount, int _heldCount)
+    {
+        int _index = System.Array.IndexOf(_coinTypes, _coinType);
+        if (_index < 0 || _amount <= 0)
+            return;
+
+        int _value = _amount;
+        for (int i = 0; i < _index; i++)
+            _value *= 100;
+
+        _coinLog[_index] = _heldCount + _amount;
+        Cmd_AddCurrency(_value);
+    }
+
+    // a new stack of the item named _itemTag, or null when no such item is known
+    public ItemData Create_ItemData(string _itemTag, int _quantity)
+    {
+        if (string.IsNullOrEmpty(_itemTag) || !GameManager._current._cachedScriptableItems.TryGetValue(_itemTag, out ScriptableItem _scriptItem))
+            return null;
+
+        ItemData _data = new ItemData
+        {
+            _item = _scriptItem,
+            _itemNameIndex = _scriptItem.name,
+            _itemType = _scriptItem._itemType,
+            _itemRarity = _scriptItem._itemRarity,
+            _quantity = Mathf.Max(1, _quantity),
+            _itemValue = _scriptItem._vendorCost,
+            _itemName = _scriptItem._itemName,
+            _itemDescription = _scriptItem._itemDescription
+        };
+        if (_scriptItem is ScriptableEquipment)
+            _data._itemObject = ItemObject.Create(_data);
+        return _data;
+    }
+
+    // server - hands the player an item; the remaining roll parameters are not used by this inventory
+    [ServerCallback]
+    public void ServerAdd_Item(string _itemTag, string _sourceName, int _quantity, params object[] _rollParams)
+    {
+        ItemData _data = Create_ItemData(_itemTag, _quantity);
+        if (_data != null)
+            Target_AddItem(_data);
+    }
+
+    // gains a quest reward item; true when it is equipment, which Equip_GainEquipment then puts on
+    public bool Gain_ItemLog(string _itemTag, int _quantity, int[] _rolls, int _slotIndex, string[] _modifierTags, string[] _modifierNames, bool _notify)
+    {
+        ItemData _data = Create_ItemData(_itemTag, _quantity);
+        if (_data == null)
+            return false;
+
+        if (_notify && _player && _player._statusEntity)
+            _player._statusEntity.Server_SendStatusMessage(_data._itemName + " [x" + _data._quantity + "]", "grey", _cb);
+
+        if (_data._eData == null)
+        {
+            Add_Item(_data);
+            return false;
+        }
+        _pendingEquips.Add(_data);
+        return true;
+    }
+
+    // puts on the equipment gained by Gain_ItemLog
+    public void Equip_GainEquipment()
+    {
+        if (_pEquipment == null)
+            return;
+
+        foreach (ItemData _data in _pendingEquips)
+        {
+            _heldItems.Add(_data);
+            if (_data._itemObject == null)
+                continue;
+
+            if (_data._eSlots == ItemEquipType.Weapon)
+                _pEquipment.Cmd_EquipAttackingItem(_data._itemObject.gameObject);
+            else
+                _pEquipment.Cmd_EquipDefendingItem(_data._itemObject.gameObject);
+        }
+        if (_pendingEquips.Count > 0)
+            _pEquipment.Init_EquipSfx(PlayerEquipment.EquipSfx.EQUIP);
+        _pendingEquips.Clear();
+    }
+
+    // hands in the held item a quest asked to be gathered
+    public void Equip_ItemProgressionKey(string _itemTag, ScriptableQuest _scriptQuest, int _index)
+    {
+        for (int i = 0; i < _heldItems.Count; i++)
+        {
+            if (_heldItems[i]._itemName == _itemTag)
+            {
+                Remove_Item(_heldItems[i], _scriptQuest._questItemProgression[_index]._quantityForCompletion);
+                return;
+            }
+        }
+    }
+    #endregion
+
+    #region Saved Profile
+    // the inventory as saved in a character profile: table indices (GameManager gear/consumable/trade tables) and counts
+    [Header("Saved Profile")]
+    public int[] _gearIDs = new int[(int)ItemEquipType.Ring + 1];     // gear table index + 1 per equip slot, 0 = none
+    public int[] _currentGear = new int[(int)ItemEquipType.Ring + 1]; // gear actually put on by Init_InventoryEquip
+    public int[] _inventoryIDs = new int[6];                           // consumable table index + 1 of the six shown slots
+    public int[] _itemQuantity = new int[6];
+    public int[] _itemDurabilityValues = new int[6];
+    public int[] _quickSlotIDs = new int[4];
+    public string _visuals;                                            // visual index of the character
+    public List<GameObject> _armorVisualPrefabs = new List<GameObject>(); // world objects of the gear put on
+
+    // held currency as saved text
+    public string _coin
+    {
+        get => _heldCurrency.ToString();
+        set => _heldCurrency = int.TryParse(value, out int _amount) ? _amount : 0;
+    }
+
+    // server - gears the player from the saved profile ids and fills the shown item slots
+    [ServerCallback]
+    public void Init_InventoryEquip()
+    {
+        ItemData _Create(ScriptableItem[] _table, int _id, int _quantity)
+        {
+            if (_id <= 0 || _id > _table.Length || _table[_id - 1] == null)
+                return null;
+            return Create_ItemData(_table[_id - 1]._itemName, _quantity);
+        }
+
+        for (int i = 0; i < _gearIDs.Length; i++)
+        {
+            ItemData _gear = _Create(GameManager._current._gearScripts, _gearIDs[i], 1);
+            if (_gear == null)
+                continue;
+
+            _currentGear[i] = _gearIDs[i];
+            _pendingEquips.Add(_gear);
+            if (_gear._itemObject != null)
+                _armorVisualPrefabs.Add(_gear._itemObject.gameObject);
+        }
+        Equip_GainEquipment();
+
+        for (int i = 0; i < _inventoryIDs.Length; i++)
+        {
+            ItemData _item = _Create(GameManager._current._consumableScripts, _inventoryIDs[i], _itemQuantity[i]);
+            if (_item != null)
+                Target_AddItem(_item);
         }
     }
     #endregion

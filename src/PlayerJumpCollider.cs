@@ -40,7 +40,7 @@ public class PlayerJumpCollider : MonoBehaviour
             Player _localPlayer = other.gameObject.GetComponent<Player>();
 
             // add force upwards
-            _localPlayer._charControl.Set_AirVelocity(new Vector3(_forwardForce * _localPlayer.transform.forward.x, _upwardsForce, _forwardForce * _localPlayer.transform.forward.z));
+            _localPlayer._pMove.Init_Jump(_upwardsForce, _forwardForce, 1f);
 
             // modify player gravity
             Physics.gravity *= _gravityMod;

@@ -34,9 +34,9 @@ public class PlayerLexicon : NetworkBehaviour
             return;
         }
 
-        if (_mainPlayer._isLocalPlayer)
+        if (_mainPlayer.isLocalPlayer)
         {
-            if (_mainPlayer._isChatting == false)
+            if (_mainPlayer._inChat == false)
             {
                 if (Input.GetKeyDown(KeyCode.L))
                 {

@@ -119,7 +119,7 @@ public class PlayerModelAnimManager : MonoBehaviour
         for (int i = 0; i < _weaponChargeEffects.Length; i++)
         {
             ParticleSystem.MainModule main = _weaponChargeEffects[i].main;
-            main.startColor = _player._pCombat._activeWeapon._weaponChargeColor;
+            main.startColor = _player._pCombat._equippedWeapon.trailColors[0];
         }
     }
 
@@ -127,7 +127,7 @@ public class PlayerModelAnimManager : MonoBehaviour
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void Set_AttackControlLockBuffer(float _value)
     {
-        _player._pAnimator.Set_InputLockAttackBuffer(_value);
+        _pCombat._attackControlBuffer = _value;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -180,9 +180,9 @@ public class PlayerModelAnimManager : MonoBehaviour
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void Init_RangedWeaponAttack(int _swingState)
     {
-        if (_player._pCombat._activeWeapon._isWeaponRanged)
+        if (_player._pCombat._equippedWeapon.weaponType._isRangedWeapon)
         {
-            _player._pCombat._wSwingState = _swingState;
+            _player._pCombat._currentSwingState = _swingState;
 
             _player.StartCoroutine(_player._pCombat.Init_StartSpawn());
 
@@ -231,8 +231,8 @@ public class PlayerModelAnimManager : MonoBehaviour
     public void Init_IFrameTime()
     {
         // Invulnerability frames are granted only while the vital state is active.
-        if (_player._pVital._cur_isVitalActive)
-            _pCombat.Set_IFrameCondition(0.75f, 0.05f);
+        if (_player._statusEntity.Networkhealth > 0)
+            _player.Set_IFrame(0.75f);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -372,7 +372,7 @@ public class PlayerModelAnimManager : MonoBehaviour
     public void PlayKnockbackCloudEffect()
     {
         // Knockback dust plays only when the vital flag is off.
-        if (!_player._pVital._isVitalActive)
+        if (_player._statusEntity.Networkhealth <= 0)
             _pVisual._knockbackCloudEffect.Play();
     }
 

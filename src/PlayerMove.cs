@@ -35,6 +35,7 @@ public class PlayerMove : NetworkBehaviour
     [Header("General Movement")]
     public CharacterController _playerController;
     public Rigidbody _rigidBody;
+    [SerializeField] public LayerMask _environmentMask, _wallMask;  // what ledge probes and the wall check hit
     public BoxCollider _legCollider;
     [Tooltip("How fast the player turns toward an aim point, per second.")]
     public float _turnRate = 10f;
@@ -45,6 +46,23 @@ public class PlayerMove : NetworkBehaviour
 
     public bool _strafeToggle;
     public bool _strafeToggleWasOn;
+    public bool _isPushblock; // holding a push block (set by the interaction, released by the block)
+    public GameObject _pushBlockObj;
+    public bool _isSkillAttackType; // in the short attack-pose lunge of an interaction (PlayerInteract), reset once it is queued
+    public bool _canTrainingDummy = true; // cleared while a blink carries the player (SkillBehavior_Blink)
+    public string[] _inputList = { "Horizontal", "Jump", "Sprint", "Attack", "Block", "Vertical", "Interact", "Target" }; // input axes the skills read by index (5: forward/back, 7: aim)
+
+    // The interaction's lunge: the attack pose and a short push along the facing.
+    public void Event_AttackForwardDash()
+    {
+        _isSkillAttackType = true;
+        if (_pVisual != null && _pVisual._visualAnimator != null) _pVisual._visualAnimator.SetBool(Definitions.anim_isAttacking, true);
+        _attackForceInput = transform.forward;
+        Init_AttackForceApply(1f, 4f, 0f);
+    }
+
+    // Faces the heading given in degrees clockwise from +z (toward a push block).
+    public void Event_DirectionMove(float _heading) => transform.rotation = Quaternion.Euler(0f, _heading, 0f);
 
     [Space]
     
@@ -77,6 +95,7 @@ public class PlayerMove : NetworkBehaviour
 
     [SerializeField] public float defaultGravScale;
     [SerializeField] public float defaultStepOffset;
+    public bool _isStep;   // the profile loader clears it before it gears a fresh character
     [SerializeField] public float defaultSlopeOffset;
 
     public float _underwaterGravityScaleMod;
@@ -188,6 +207,143 @@ public class PlayerMove : NetworkBehaviour
 
         Client_LocalPlayerMoveLockControl();
         Client_LocalPlayerControl();
+        Handle_MoveState();
+    }
+
+    // MOVE STATE (read by the model's animation events)
+    [Header("Move State")]
+    public PlayerMoveState playerState;
+    public float _lastMovedTime;            // Time.time of the last frame the player moved
+    public float _modMovedBuffer = 0.25f;   // how long the player must stand still to count as not moving
+    public bool _isMoving, _isPlayerRunning, _isPlaying = true, _isAirLocked;
+    public Vector2 _movementDirectionFixed;
+    public GroundMaterial _groundMaterial;
+    public ParticleSystem _runCloudEffect;
+    public float _jumpForceMultiplier = 1f, _forwardForceMultiplier = 1f, _forwardMoveDecayMultiplier = 1f;
+    public float _speedBuff;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Handle_MoveState()
+    {
+        // moving means on the ground; off it, rising counts as jumping and sinking as falling.
+        Vector3 _velocity = _playerController ? _playerController.velocity : Vector3.zero;
+        if (_playerController && _playerController.isGrounded)
+        {
+            playerState = PlayerMoveState.MOVING;
+            _isAirLocked = false;
+        }
+        else
+            playerState = _velocity.y > 0f ? PlayerMoveState.JUMPING : PlayerMoveState.FALLING;
+
+        _movementDirectionFixed = new Vector2(_worldSpaceInput.x, _worldSpaceInput.z);
+        _isMoving = _movementDirectionFixed.sqrMagnitude > 0.0001f;
+        if (_isMoving)
+            _lastMovedTime = Time.time;
+        _isPlayerRunning = _isMoving && _movSpeed > 0f && playerState == PlayerMoveState.MOVING;
+
+        // the ground under the player tells the footsteps which sound to play.
+        if (_playerController && _playerController.isGrounded && Physics.Raycast(transform.position + Vector3.up * 0.1f, Vector3.down, out RaycastHit _hit, 1f) && _hit.collider.TryGetComponent(out GroundType _ground))
+            _groundMaterial = _ground.groundMaterial;
+    }
+
+    // CLIMBING (driven by PlayerClimbing)
+    [Header("Climbing")]
+    public Transform _climbCheckPosition;
+    public Transform _climbingCheckPositionLadder;
+    public Transform _climbingCheckPositionRope;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Init_ClimbVertical_LadderAttach(float _climbSpeed, float _turnSpeed)
+    {
+        // climbs along the rope/ladder with the vertical input and turns to face it.
+        float _yInput = Input.GetAxis("Vertical");
+        _gravity = Vector3.zero;
+        _airTime = 0f;
+        if (_playerController)
+            _playerController.Move(Vector3.up * _yInput * _climbSpeed * Time.deltaTime);
+
+        Transform _rope = _pClimb ? _pClimb._ropeParent : null;
+        if (_rope != null)
+        {
+            Vector3 _toRope = _rope.position - transform.position;
+            _toRope.y = 0f;
+            if (_toRope.sqrMagnitude > 0.0001f)
+                transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(_toRope), _turnSpeed * Time.deltaTime);
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Init_JumpOffLedgeGrab(float _force, float _forwardForce, float _altGravity = 0)
+    {
+        // a given alternative gravity replaces the normal multiplier for this jump.
+        Init_Jump(_force, _forwardForce, _altGravity > 0 ? _altGravity : 1);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Init_JumpOffRope(float _upwardsJumpForce, float _forwardsForce)
+    {
+        _climbCheckPosition = null;
+        Init_Jump(_upwardsJumpForce, _forwardsForce, 1);
+    }
+
+    // RESYNC after a teleport/respawn
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [ServerCallback]
+    public void RestoreSync(Vector3 _position)
+    {
+        transform.position = _position;
+        _gravity = Vector3.zero;
+        _airTime = 0f;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    [TargetRpc]
+    public void RestoreSync(NetworkConnection _conn)
+    {
+        // ends any knockback/lock on the owner so it moves again from where the server put it.
+        _lockControl = false;
+        _lockControlBuffer = 0f;
+        _freezeMovementBuffer = 0f;
+        _movementLockType = MovementLockType.Normal;
+        _gravity = Vector3.zero;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void StateToAir()
+    {
+        playerState = PlayerMoveState.JUMPING;
+        _airTime = 0f;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Init_AirLockCondition()
+    {
+        // holds the player in the air until an attack animation releases it with a jump.
+        _isAirLocked = true;
+        _lockControlMidair = true;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Init_Jump()
+    {
+        _isAirLocked = false;
+        _lockControlMidair = false;
+        Init_Jump(_jumpForce * _jumpForceMultiplier, _jumpForwardForce * _forwardForceMultiplier, _forwardMoveDecayMultiplier);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void ClearSpeedBuff()
+    {
+        _speedBuff = 0f;
+        _attackMovementSpeedModifier = 0f;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Shake_TopCamera(float _time, float _distance, float _decay)
+    {
+        // only the owner's camera shakes, and only for a noticeable distance.
+        if (isLocalPlayer && _distance > 0f && CameraFunction._current && _time > 0f)
+            MilkShake.Shaker.ShakeAll(CameraFunction._current._verticalShakePreset ? CameraFunction._current._verticalShakePreset : CameraFunction._current.ShakePreset);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -221,7 +377,7 @@ public class PlayerMove : NetworkBehaviour
 
         // Basic attacks lock movement unless the character is charging; casts, channels and charge
         // casts always lock it. The cast strafe lock flag picks whether direction is locked too.
-        if (_pCasting._casting || _pCasting._channelling || _pCasting._chargeCasting || (_pCasting._isAttacking && !_player.isCharCharging))
+        if (_pCasting._isCasting || _pCasting._isChanneling || _pCasting._isChargeCasting || (_pCombat._isAttacking && !_pCombat._isChargingWeapon))
         {
             // The lock time passed in is the current buffer, so this only sets the lock type and
             // never extends the timer.
@@ -280,9 +436,9 @@ public class PlayerMove : NetworkBehaviour
         _hitPointNormal = Vector3.zero;
         _isSlidingOnSlope = false;
         _pCasting._isChargeCasting = false;
-        _player._pBuild._showBlueprint = false;
+        _pVisual._showBlueprint = false;
 
-        _pCombat._knockDownFlag = false;
+        _pCombat._isKnockedDown = false;
         _lockControlBuffer = 0;
         _lockControl = false;
         _lockControlMidair = false;
@@ -295,10 +451,10 @@ public class PlayerMove : NetworkBehaviour
         _disableDoubleJumpAnim = false;
 
         if (_statusEntity._isBlinking)
-            _statusEntity.CmdApplyElementStatus((byte)Element.Physical, 1);
+            _statusEntity.CmdApplyElementStatus((byte)DamageType.PhysicalDamage, 1);
 
         if (_statusEntity._isGuarding)
-            _statusEntity.CmdApplyElementStatus((byte)Element.Physical, 1);
+            _statusEntity.CmdApplyElementStatus((byte)DamageType.PhysicalDamage, 1);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -309,17 +465,17 @@ public class PlayerMove : NetworkBehaviour
         // between give strafe animations only while strafe is toggled on.
         if (_statusEntity.isDash)
         {
-            _player._visualInitEquip.ChangeAnim(MoveAnimType.Dash);
+            _pVisual.ChangeAnim(MoveAnimType.Dash);
             return;
         }
         else if (_statusEntity.isSprint)
         {
-            _player._visualInitEquip.ChangeAnim(MoveAnimType.Sprint);
+            _pVisual.ChangeAnim(MoveAnimType.Sprint);
             return;
         }
         else if (_netTransform.ClientMoveAngleDifference() < -.75f)
         {
-            _player._visualInitEquip.ChangeAnim(MoveAnimType.Run_Backwards);
+            _pVisual.ChangeAnim(MoveAnimType.Run_Backwards);
             return;
         }
         else if (_netTransform.ClientMoveAngleDifference() < -.25f)
@@ -327,34 +483,34 @@ public class PlayerMove : NetworkBehaviour
             // The band from -0.75 to -0.25 has no return, unlike the others, but it is the last
             // branch taken so behaviour is the same.
             if (!_strafeToggle)
-                _player._visualInitEquip.ChangeAnim(MoveAnimType.Run_Backwards);
+                _pVisual.ChangeAnim(MoveAnimType.Run_Backwards);
 
             else
-                _player._visualInitEquip.ChangeAnim(MoveAnimType.Run_Right);
+                _pVisual.ChangeAnim(MoveAnimType.Run_Right);
 
         }
         else if (_netTransform.ClientMoveAngleDifference() > .75f)
         {
-            _player._visualInitEquip.ChangeAnim(MoveAnimType.Run_Forward);
+            _pVisual.ChangeAnim(MoveAnimType.Run_Forward);
             return;
         }
 
         else if (_netTransform.ClientMoveAngleDifference() > .25f)
         {
             if (!_strafeToggle)
-                _player._visualInitEquip.ChangeAnim(MoveAnimType.Run_Forward);
+                _pVisual.ChangeAnim(MoveAnimType.Run_Forward);
 
             else
-                _player._visualInitEquip.ChangeAnim(MoveAnimType.Run_Left);
+                _pVisual.ChangeAnim(MoveAnimType.Run_Left);
         }
 
         else if (_netTransform.ClientMoveAngleDifference() > -.25f)
         {
             if (!_strafeToggle)
-                _player._visualInitEquip.ChangeAnim(MoveAnimType.Run_Forward);
+                _pVisual.ChangeAnim(MoveAnimType.Run_Forward);
 
             else
-                _player._visualInitEquip.ChangeAnim(MoveAnimType.Run_Left);
+                _pVisual.ChangeAnim(MoveAnimType.Run_Left);
         }
     }
 
@@ -435,7 +591,7 @@ public class PlayerMove : NetworkBehaviour
         //ADVANCED
         if (!_pCasting._isChargeCasting)
         {
-            Handle_JumpParams();
+            Handle_JumpControl();
             Handle_AttackForceControl();
         }
 
@@ -477,7 +633,7 @@ public class PlayerMove : NetworkBehaviour
         }
 
         _pSound._moveSpeedParam = _speedParam;
-        _pVisual._anim.SetInteger("WalkRunState", _speedParam);
+        _pVisual._visualAnimator.SetInteger("WalkRunState", _speedParam);
 
         _worldSpaceInput = new Vector3(Input.GetAxis("Horizontal"), 0f, Input.GetAxis("Vertical"));
         // Clamping keeps diagonal input from being faster: (1,0,1) of length about 1.414 becomes
@@ -512,6 +668,9 @@ public class PlayerMove : NetworkBehaviour
                 _strafeToggleWasOn = true;
             }
         }
+        // Hold strafe mode (settings): strafing lasts while the key is held (or a weapon is out, if set).
+        if (Player_AnimationProfileHandler._inputStrafeMode == StrafeMode.Hold && !_disableStrafeBuffer.IsGreaterThanZero())
+            _strafeToggle = Player_AnimationProfileHandler.Hold_Strafe(Input.GetButton("StrafeMode"), _pCombat._equippedWeapon != null && _pCombat._currentSheathCondition != WeaponSheatheCondition.UNARMED);
 
 
         // Rev-up slows movement while attacking. Input released and no cast active ends it. Charge
@@ -519,7 +678,7 @@ public class PlayerMove : NetworkBehaviour
         // full speed, climbing 175 per second. Example: a rev-up of 100 takes about 0.57 s.
         if (_currentMovementAction == MovementAction.SlowRevUp)
         {
-            if (!_pCasting.castInput && !_pCasting._casting && !_pCasting._channelling && !_pCasting._isChargeCasting)
+            if (!_pCasting._castInput && !_pCasting._isCasting && !_pCasting._isChanneling && !_pCasting._isChargeCasting)
             {
                 _currentRevUpSpeed = 0;
                 _attackMovementSpeedModifier = 0;
@@ -581,11 +740,11 @@ public class PlayerMove : NetworkBehaviour
         {
             // Forward and pure sideways input is turned into world space by the visual holder's
             // yaw.
-            _worldSpaceInput = Quaternion.AngleAxis(_pVisual._visualHolder.eulerAngles.y, Vector3.up) * _worldSpaceInput;
+            _worldSpaceInput = Quaternion.AngleAxis(_pVisual._raceModelContainer.eulerAngles.y, Vector3.up) * _worldSpaceInput;
         }
         else
         {
-            _worldSpaceInput = Quaternion.AngleAxis(_pVisual._visualHolder.eulerAngles.y, Vector3.up) * _worldSpaceInput;
+            _worldSpaceInput = Quaternion.AngleAxis(_pVisual._raceModelContainer.eulerAngles.y, Vector3.up) * _worldSpaceInput;
         }
 
         // Keeps the final input so later code can reuse last frame's direction.
@@ -853,7 +1012,7 @@ public class PlayerMove : NetworkBehaviour
             RaycastHit playerHit;
             // The first probe whose environment hit is within the detect distance wins and stores
             // its normal.
-            if (Physics.Raycast(ray, out playerHit, distance, Reflex.Instance._environment) && Vector3.Distance(localSpot, playerHit.point) < detectDis)
+            if (Physics.Raycast(ray, out playerHit, distance, _environmentMask) && Vector3.Distance(localSpot, playerHit.point) < detectDis)
                 {
                     _hitPointNormal = playerHit.normal;
                     return true;
@@ -947,7 +1106,7 @@ public class PlayerMove : NetworkBehaviour
                 _disableDoubleJumpAnim = false;
                 _jumpToLandBuffer = false;
 
-                _pCombat._knockDownFlag = false;
+                _pCombat._isKnockedDown = false;
                 _jumpForwardForce = 0;
                 _jumpForce = 0;
 
@@ -1111,8 +1270,8 @@ public class PlayerMove : NetworkBehaviour
                 if (_disableDoubleJumpAnim && !_jumpToLandBuffer)
                 {
                     _jumpToLandBuffer = true;
-                    _player._pSpell.Request_VisualSpellAction(0, false);
-                    StartCoroutine(_player._pSpell.RevertVisualEquip(2));
+                    _pVisual.Request_VisualSpellAction(0, false);
+                    StartCoroutine(_pVisual.RevertVisualEquip(2));
                 }
 
                 _currentJumps++;
@@ -1144,7 +1303,7 @@ public class PlayerMove : NetworkBehaviour
 
         // A knocked-down player can't jump. Only the gravity multiplier applies and both forces
         // are zeroed.
-        if (_pCombat._knockDownFlag)
+        if (_pCombat._isKnockedDown)
         {
             _jumpForce = 0;
             _jumpForwardForce = 0;
@@ -1208,7 +1367,7 @@ public class PlayerMove : NetworkBehaviour
         _attackForceDampen = _forceDampen;
 
         // A negative force reverses the stored input direction, except while charging.
-        if(_applyForce < 0 && !_player.isCharCharging)
+        if(_applyForce < 0 && !_pCombat._isChargingWeapon)
         {
             _attackForceInput *= -1;
         }
@@ -1225,7 +1384,7 @@ public class PlayerMove : NetworkBehaviour
         {
             _player._pMove._inputDirectionAttackForce = false;
 
-            if (_player.isCharCharging)
+            if (_pCombat._isChargingWeapon)
             {
                 _player._pTargeting.CmdSetTargetPosition(transform.position + transform.forward * 10, _player.transform.eulerAngles);
             }
@@ -1308,7 +1467,7 @@ public class PlayerMove : NetworkBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Init_DashAnim()
     {
-        _player._visualInitEquip.ChangeAnim(MoveAnimType.Dash);
+        _pVisual.ChangeAnim(MoveAnimType.Dash);
        StartCoroutine(DashEvent());
     }
 
@@ -1396,7 +1555,7 @@ public class PlayerMove : NetworkBehaviour
     {
         if (this._playerController.isGrounded)
         {
-            if (!_strafeToggle && !_pCasting._casting && !_pCasting._channelling)
+            if (!_strafeToggle && !_pCasting._isCasting && !_pCasting._isChanneling)
             {
                 float signedAngle = Vector3.SignedAngle(transform.forward, _worldSpaceInput.normalized, Vector3.up);
 
@@ -1428,7 +1587,7 @@ public class PlayerMove : NetworkBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Hold_JumpEquipAnim()
     {
-        if (_player._visualManager._visualEquipmentPacks[2] == null)
+        if (_pVisual._heldAnimator == null)
         {
             _holdJumpBuffer = 0;
             return;
@@ -1438,50 +1597,50 @@ public class PlayerMove : NetworkBehaviour
         if (_holdJumpBuffer < 0)
             return;
 
-        _player._visualManager._visualEquipmentPacks[2]._animator.SetBool("Released", false);
+        _pVisual._heldAnimator.SetBool("Released", false);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Release_JumpEquipAnim()
     {
-        if (_player._visualManager._visualEquipmentPacks[2] == null)
+        if (_pVisual._heldAnimator == null)
             return;
 
-        _player._visualManager._visualEquipmentPacks[2]._animator.SetBool("Released", true);
+        _pVisual._heldAnimator.SetBool("Released", true);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Reset_JumpEquipAnim()
     {
-        if (_player._visualManager._visualEquipmentPacks[2] == null)
+        if (_pVisual._heldAnimator == null)
             return;
 
-        _player._visualManager._visualEquipmentPacks[2]._animator.SetBool("Released", false);
+        _pVisual._heldAnimator.SetBool("Released", false);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public bool Is_FacingWall()
     {
         // Wall check reaches 5 units ahead of the facing.
-        return Physics.Raycast(_player.transform.position, transform.forward, 5, Reflex.Instance._wall);
+        return Physics.Raycast(_player.transform.position, transform.forward, 5, _wallMask);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Set_RunForwardAnim()
     {
-        _player._visualInitEquip.ChangeAnim(MoveAnimType.Run_Forward);
+        _pVisual.ChangeAnim(MoveAnimType.Run_Forward);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Set_RunLeftAnim()
     {
-        _player._visualInitEquip.ChangeAnim(MoveAnimType.Run_Left);
+        _pVisual.ChangeAnim(MoveAnimType.Run_Left);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Set_FallTransitionAnim()
     {
-        _player._visualInitEquip.ChangeAnim(MoveAnimType.Transition_Fall);
+        _pVisual.ChangeAnim(MoveAnimType.Transition_Fall);
     }
 
 }
@@ -1489,3 +1648,5 @@ public class PlayerMove : NetworkBehaviour
 public enum MovementAction { Normal, SlowRevUp, CastStrafeRestrictMovement }
 
 public enum MovementLockType { Normal, MoveLocked, MoveLocked_DirectionLocked, Full_Locked }
+
+public enum PlayerMoveState { MOVING, JUMPING, FALLING }

@@ -18,6 +18,10 @@ public class PlayerPvp : NetworkBehaviour
 
 
     [SerializeField] public SpriteRenderer _pvpIcon;
+    [SerializeField] public Sprite[] _pvpSprites = new Sprite[3]; // PvE, full PvP, arena
+    [SerializeField] public Color[] _flagColors = { Color.white, Color.yellow, Color.red };
+    // while set, this player's party may claim hostility (cleared when going back to PvE).
+    public bool _isClaimingHostility;
     [SerializeField] public float _maxPvpToggleBuffer;
     public float _pvpToggleBuffer;
 
@@ -37,17 +41,17 @@ public class PlayerPvp : NetworkBehaviour
         //For Pvp Icon Indicator
         if (_newCondition == VersusCondition.Full_PvP_Ready)
         {
-            _pvpIcon.sprite = AssetHolder.Instance._hudReferences._pvpSprites[1];
+            _pvpIcon.sprite = _pvpSprites[1];
             _pvpIcon.transform.eulerAngles = new Vector3(0, 20, 0);
         }
         else if (_newCondition == VersusCondition.Arena_PvP_Ready)
         {
-            _pvpIcon.sprite = AssetHolder.Instance._hudReferences._pvpSprites[2];
+            _pvpIcon.sprite = _pvpSprites[2];
             _pvpIcon.transform.eulerAngles = new Vector3(0, 20, 0);
         }
         else
         {
-            _pvpIcon.sprite = AssetHolder.Instance._hudReferences._pvpSprites[0];
+            _pvpIcon.sprite = _pvpSprites[0];
             _pvpIcon.transform.eulerAngles = new Vector3(0, 0, 0);
         }
 
@@ -55,7 +59,7 @@ public class PlayerPvp : NetworkBehaviour
         if (_newCondition == VersusCondition.PvE_Locked)
         {
             // Going to PvE always drops party claiming, so hostility cannot carry over.
-            _player._playerPartyManager.isClaiming = false;
+            _isClaimingHostility = false;
         }
     }
 
@@ -86,8 +90,8 @@ public class PlayerPvp : NetworkBehaviour
         int _arenaPlayerCount = 0;
         // Uses the arena tree's sub-node count. If that is zero or missing, it counts
         // Player-tagged objects.
-        if (GameManagers.Instance._arenaManager._root)
-            _arenaPlayerCount = GameManagers.Instance._arenaManager._root._subNodes.Count;
+        if (_player._playerMapInstance)
+            _arenaPlayerCount = _player._playerMapInstance._peersInInstance.Count;
 
         if (_arenaPlayerCount == 0)
         {
@@ -125,7 +129,7 @@ public class PlayerPvp : NetworkBehaviour
     [Command]
     public void Cmd_FlagPvp(bool _isTrue)
     {
-        Color _newColor = AssetHolder.Instance._systemColorsSet.systemColorsSets[2];
+        Color _newColor = _flagColors[2];
 
         // Full PvP always steps down one value. The wrap below PvE can't fire from here.
         if (_currentVersusCondition == VersusCondition.Full_PvP_Ready)
@@ -139,7 +143,7 @@ public class PlayerPvp : NetworkBehaviour
 
             }
 
-            _newColor = AssetHolder.Instance._systemColorsSet.systemColorsSets[1];
+            _newColor = _flagColors[1];
         }
         else if (_currentVersusCondition == VersusCondition.Arena_PvP_Ready)
         {
@@ -156,13 +160,13 @@ public class PlayerPvp : NetworkBehaviour
 
                 }
 
-                _newColor = AssetHolder.Instance._systemColorsSet.systemColorsSets[1];
+                _newColor = _flagColors[1];
             }
             else
             {
                 _currentVersusCondition++;
 
-                _newColor = AssetHolder.Instance._systemColorsSet.systemColorsSets[0];
+                _newColor = _flagColors[0];
             }
         }
         else if (_currentVersusCondition == VersusCondition.PvE_Locked)
@@ -176,13 +180,13 @@ public class PlayerPvp : NetworkBehaviour
                 _currentVersusCondition = VersusCondition.PvE_Locked;
             }
 
-            _newColor = AssetHolder.Instance._systemColorsSet.systemColorsSets[0];
+            _newColor = _flagColors[0];
             
         }
 
         if(_currentVersusCondition == VersusCondition.Full_PvP_Ready)
         {
-            _pSound._musicPipline.Play_SingleSong(_pSound._pitchDividers[9], 0);
+            _pSound.Init_VibraSound(_pSound._pitchDividers[9], 0);
 
         }
         else if(_currentVersusCondition == VersusCondition.Arena_PvP_Ready)
@@ -209,7 +213,7 @@ public class PlayerPvp : NetworkBehaviour
 
         // The axis must pass 0.05 to count and is ignored while chat has focus. The buffer
         // rate-limits toggles to one per max-buffer seconds.
-        if (Input.GetAxisRaw("PvP") > 0.05f && !_player._playerChat._chatFieldBar.isFocused)
+        if (Input.GetAxisRaw("PvP") > 0.05f && !_cB._chatInput.isFocused)
         {
             if(!_pvpToggleBuffer.IsGreaterThanZero())
             {
@@ -236,13 +240,13 @@ public class PlayerPvp : NetworkBehaviour
         {
             // Arena flag plus a nonzero guild id equal to the inviter id doubles the self damage
             // from 9.99 to 19.99.
-            if(_currentVersusCondition == VersusCondition.Arena_PvP_Ready && _player._playerPartyManager._guildID != 0 && _player._playerPartyManager._guildID == _player._playerPartyManager._invitedByID)
+            if(_currentVersusCondition == VersusCondition.Arena_PvP_Ready && _player._partyObject != null && _player._invitedByPlayer != null && _player._partyObject == _player._invitedByPlayer._partyObject)
             {
-                _player.Cmd_DealDamageSimple(1399, 0, 19.99f, Element.Lightning);
+                _player.Cmd_DealDamageSimple(1399, 0, 19.99f, DamageType.MagicalDamage);
             }
             else
             {
-                _player.Cmd_DealDamageSimple(1399, 0, 9.99f, Element.Lightning);
+                _player.Cmd_DealDamageSimple(1399, 0, 9.99f, DamageType.MagicalDamage);
             }
            
         }

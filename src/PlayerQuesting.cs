@@ -26,6 +26,31 @@ public class PlayerQuesting : NetworkBehaviour
 
 	public bool _isAutoCompletingQuest;
 
+	public AccountClient _account = new AccountClient(); // this player's record on the account service
+
+	[HeaderAttribute("Saved Profile")]
+	[SyncVar] public int[] _questsCompletedIDs = new int[0];        // quest table indices (GameManager) of finished quests
+	[SyncVar] public int[] _questsInProgressIDs = new int[0];       // ... of quests held
+	[SyncVar] public int[] _monstersCompletedIDs = new int[0];      // creep bounties finished
+	[SyncVar] public int[] _monsterBountyProgressIDs = new int[0];  // kills counted per bounty held
+
+	// weaver-style setters of the synced id lists
+	public int[] Network_questsCompletedIDs { get => _questsCompletedIDs; set => _questsCompletedIDs = value; }
+	public int[] Network_questsInProgressIDs { get => _questsInProgressIDs; set => _questsInProgressIDs = value; }
+	public int[] Network_monstersCompletedIDs { get => _monstersCompletedIDs; set => _monstersCompletedIDs = value; }
+	public int[] Network_monsterBountyProgressIDs { get => _monsterBountyProgressIDs; set => _monsterBountyProgressIDs = value; }
+
+	[HeaderAttribute("Objectives")]
+	public ScriptableObjective _scriptObjective;             // objective the player is working on
+	public List<HeldObjective> _activelyHeldObjectives = new List<HeldObjective>();
+	public int _questLootBonus;                              // percent added to quest loot (cooking objectives raise it)
+	public string _spillText;                                // last objective note
+
+	[HeaderAttribute("Shops")]
+	public List<PlayerShopInfo> _playerShops = new List<PlayerShopInfo>(); // what this player sold to each shopkeeper
+
+	public bool _isParty => _player && _player._partyObject; // quests are shared with a party
+
     /// <summary>
     /// When Player is initialized, a QuestProgress profile is loaded to instantiate Player's quests for progression.
     /// </summary>
@@ -54,7 +79,7 @@ public class PlayerQuesting : NetworkBehaviour
 
 		for (int i = 0; i < _scriptableQuests.Count; i++)
         {
-			_acquiredQuestTagArray[i] = _scriptableQuests[i]._questTag;
+			_acquiredQuestTagArray[i] = _scriptableQuests[i]._questName;
 		}
 
 		int j = 0;
@@ -63,7 +88,7 @@ public class PlayerQuesting : NetworkBehaviour
         {
 			if (questScript != null)
 			{
-				_completedQuestArray[j] = questScript._questTag;
+				_completedQuestArray[j] = questScript._questName;
 			}
 			j++;
 		}
@@ -77,8 +102,8 @@ public class PlayerQuesting : NetworkBehaviour
 	[Command]
 	public void Cmd_QueryServerQuestData(string[] _aquiredQuestTags, string[] _completedQuests)
 	{
-		_player._account.Account.QuestInstance = string.Empty;
-		_player._account.Account.FinishedQuests.repeatedField.Clear();
+		_account.Account.QuestInstance = string.Empty;
+		_account.Account.FinishedQuests.repeatedField.Clear();
 
 		for (int i = 0; i < _aquiredQuestTags.Length; i++)
         {
@@ -86,7 +111,7 @@ public class PlayerQuesting : NetworkBehaviour
             {
 				QuestInstance _questInstance = new QuestInstance();
 				_questInstance.QuestTag = _aquiredQuestTags[i];
-				_player._account.Account.QuestInstance = _player._account.Account.QuestInstance + _questInstance;
+				_account.Account.QuestInstance = _account.Account.QuestInstance + _questInstance;
 			}
 		}
 
@@ -96,7 +121,7 @@ public class PlayerQuesting : NetworkBehaviour
             {
 				QuestInstance _finQuest = new QuestInstance();
 				_finQuest.QuestTag = _completedQuests[i];
-				_player._account.Account.FinishedQuests.Add(_finQuest);
+				_account.Account.FinishedQuests.Add(_finQuest);
 
 			}
 		}
@@ -113,7 +138,7 @@ public class PlayerQuesting : NetworkBehaviour
 		_pStats.ServerAdd_Aura(_auraTag, _scriptQuest.name, 1, 0, false, null, 0, 1, null, false);
 
 		//Request that the Player obtain the item
-		_pInventory.ServerAdd_Item(_scriptItem._itemTag, _scriptItem.name, _scriptQuest._questItemProgression[_index]._quantityForCompletion, 0, 0, false, new int[0], new string[0], null, 0, null, null, false, 0, 0, 0, 0, 0, 1, new float[0], new string[0] , new string[0], new int[0]);
+		_pInventory.ServerAdd_Item(_scriptItem._itemName, _scriptItem.name, _scriptQuest._questItemProgression[_index]._quantityForCompletion, 0, 0, false, new int[0], new string[0], null, 0, null, null, false, 0, 0, 0, 0, 0, 1, new float[0], new string[0] , new string[0], new int[0]);
 	}
 
     /// <summary>
@@ -124,7 +149,7 @@ public class PlayerQuesting : NetworkBehaviour
 	{
 		QuestProgressStruct _progress = new QuestProgressStruct()
 		{
-			_questTag = _newQuest._questTag,
+			_questTag = _newQuest._questName,
 
 			_creepKillProgression = new int[_newQuest._creepKillProgression.Length],
 			_triggerQueryProgression = new string[_newQuest._triggerQueryProgression.Length],
@@ -139,10 +164,10 @@ public class PlayerQuesting : NetworkBehaviour
 		_scriptableQuests.Add(_newQuest);
 		_questProgressData.Add(_progress);
 
-		Cmd_InitServersideQuestRewards(_newQuest._questTag);
+		Cmd_InitServersideQuestRewards(_newQuest._questName);
 
 
-		_cB.Send_QuestNoteToClient(_newQuest._questTag, 0, 0, _newQuest._coinTitle, _newQuest._questRequirementReport);
+		_cB.Send_QuestNoteToClient(_newQuest._questName, 0, 0, _newQuest._questName, _newQuest._questDescription);
 	}
 
 	/// <summary>
@@ -168,7 +193,7 @@ public class PlayerQuesting : NetworkBehaviour
 				{
 					for (int k = 0; k < _questProgressData[i]._itemProgression.Length; k++)
 					{
-						if (_questProgressData[i]._itemProgression[k] == _scriptItem._itemTag)
+						if (_questProgressData[i]._itemProgression[k] == _scriptItem._itemName)
 						{
 							return;
 						}
@@ -177,7 +202,7 @@ public class PlayerQuesting : NetworkBehaviour
 						{
 							if (string.IsNullOrEmpty(_questProgressData[i]._itemProgression[k]))
 							{
-								_questProgressData[i]._itemProgression[k] = _scriptItem._itemTag;
+								_questProgressData[i]._itemProgression[k] = _scriptItem._itemName;
 
 								Apply_QuestProgressNote(_scriptableQuests[i]._questItemProgression[j]._itemProgressionMessage);
 								break;
@@ -201,7 +226,7 @@ public class PlayerQuesting : NetworkBehaviour
 		{
 			for (int j = 0; j < _scriptableQuests[i]._creepKillProgression.Length; j++)
 			{
-				if (_scriptableQuests[i]._creepKillProgression[j]._creepBase._creepTag == _creepTag)
+				if (_scriptableQuests[i]._creepKillProgression[j]._creepBase._creepName == _creepTag)
 				{
 					if (_questProgressData[i]._creepKillProgression[j] < _scriptableQuests[i]._creepKillProgression[j]._quantityForCompletion)
 					{
@@ -338,14 +363,14 @@ public class PlayerQuesting : NetworkBehaviour
     [ClientCallback]
 	public void Client_CompleteQuest (int _index)
 	{
-		var acc = _player._account.Account;
+		var acc = _account.Account;
 
 		if (acc.QuestRewardItems == null)
         {
 			return;
         }
 
-		if (!_pInventory._inventory || !_scriptableQuests[_index])
+		if (!_pInventory || !_scriptableQuests[_index])
 		{
 			return;
 		}
@@ -364,10 +389,10 @@ public class PlayerQuesting : NetworkBehaviour
 
 		_player._pStats.Refresh_PlayerData();
 
-		_pInventory.Gain_MoneyLog("copper", _newMoneyRewards[0], _player._account.Account.CoinIndex[0]);
-		_pInventory.Gain_MoneyLog("silver", _newMoneyRewards[1], _player._account.Account.CoinIndex[1]);
-		_pInventory.Gain_MoneyLog("gold", _newMoneyRewards[2], _player._account.Account.CoinIndex[2]);
-		_pInventory.Gain_MoneyLog("platinum", _newMoneyRewards[3], _player._account.Account.CoinIndex[3]);
+		_pInventory.Gain_MoneyLog("copper", _newMoneyRewards[0], _account.Account.CoinIndex[0]);
+		_pInventory.Gain_MoneyLog("silver", _newMoneyRewards[1], _account.Account.CoinIndex[1]);
+		_pInventory.Gain_MoneyLog("gold", _newMoneyRewards[2], _account.Account.CoinIndex[2]);
+		_pInventory.Gain_MoneyLog("platinum", _newMoneyRewards[3], _account.Account.CoinIndex[3]);
 
 
 		//Give items in itemProgression to Keys
@@ -375,7 +400,7 @@ public class PlayerQuesting : NetworkBehaviour
         {
 			for (int j = 0; j < _scriptableQuests[_index]._questItemProgression.Length; j++)
             {
-				if (_questProgressData[_index]._itemProgression[j] == _scriptableQuests[_index]._questItemProgression[j]._itemGained._itemTag)
+				if (_questProgressData[_index]._itemProgression[j] == _scriptableQuests[_index]._questItemProgression[j]._itemGained._itemName)
                 {
 					_pInventory.Equip_ItemProgressionKey(_questProgressData[_index]._itemProgression[j], _scriptableQuests[_index], i);
 				}
@@ -391,11 +416,11 @@ public class PlayerQuesting : NetworkBehaviour
 
 		for (int i = 0; i < acc.ItemInstances.ItemClasses.Count; i++)
         {
-			for (int j = 0; j < _scriptableQuests[_index]._itemRewards.Length; j++)
+			for (int j = 0; j < _scriptableQuests[_index]._questItemRewards.Length; j++)
             {
-				if (_scriptableQuests[_index]._itemRewards[j]._itemGained._itemTag == _scriptableQuests[_index]._itemRewards[j]._itemTag)
+				if (_scriptableQuests[_index]._questItemRewards[j]._itemGained._itemName == _scriptableQuests[_index]._questItemRewards[j]._itemTag)
                 {
-					if (_pInventory.Gain_ItemLog(_scriptableQuests[_index]._itemRewards[j]._itemTag, _scriptableQuests[_index]._itemRewards[j]._quantity, new int[0], i, new string[0], new string[0], true))
+					if (_pInventory.Gain_ItemLog(_scriptableQuests[_index]._questItemRewards[j]._itemTag, _scriptableQuests[_index]._questItemRewards[j]._quantity, new int[0], i, new string[0], new string[0], true))
 					{
 						_newEquip = true;
 					}
@@ -419,7 +444,7 @@ public class PlayerQuesting : NetworkBehaviour
     [Command]
     public void Cmd_InitServersideQuestRewards (string _questTag)
 	{
-		_player._account.Account.QuestInstance = _questTag;
+		_account.Account.QuestInstance = _questTag;
 
 		for (int i = 0; i < ProtoMmo_Schema.Quests_Schema._ScriptableQuests.Count; i++)
         {
@@ -444,13 +469,13 @@ public class PlayerQuesting : NetworkBehaviour
 						_newItem.Enchant = 0;
 						_newItem.Exalt = 0;
 
-						_player._account.Account.QuestRewardItems.Add(_newItem);
+						_account.Account.QuestRewardItems.Add(_newItem);
 					}
 
 				}
 			}
 
-            if (_player._account.Account.QuestRewardItems == null)
+            if (_account.Account.QuestRewardItems == null)
             {
 				Debug.Log("Failed to add Quest Rewards. ");
 			}
@@ -504,4 +529,13 @@ public struct QuestProgressStruct
 	public bool _timesKilled;
 	public bool _timesQueried;
 	public bool _gainedItems;
+}
+
+//an objective the player holds, with what is left to do
+[System.Serializable]
+public class HeldObjective
+{
+	public ScriptableObjective _scriptableObjective;
+	public int _quantity;
+	public string _spillText;
 }

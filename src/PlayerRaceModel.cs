@@ -37,14 +37,20 @@ public class PlayerRaceModel : MonoBehaviour
 	public bool _canAltIdleAnim;
 	public int _setTextureIndex; // May be redundant:
 	public ColorAdjustShader_Profile _setSkinColorProfile;
+	public PlayerRaceSpecies _raceSpecies;
+	public GameObject _underClothesDisplay;	// worn under the outfit where the under clothes setting is on (humans)
+	public bool _createUnderClothes { get => _underClothesDisplay != null && _underClothesDisplay.activeSelf; set { if (_underClothesDisplay != null) _underClothesDisplay.SetActive(value); } }
 
 	//Movement modification, to be in Constantly revised movement animator profile
 	[HeaderAttribute("Animator Params")]
 	public float _baseMovementMultiplier;
+	public TwoHandedOutfit _twoHandedOutfit = new TwoHandedOutfit();
 	public float _ledgeClimbOffset;
 
 	public Animator _raceAnimator;
 	public bool _hasAltMovementAnim;
+	public Renderer[] _myRenderer = new Renderer[0];	// renderers of the model, [0] is the body
+	public AnimBool[] _animBools = { new AnimBool { _param = "Race_AltMovement" } };
 
 	[HeaderAttribute("Hands")]
 	public Transform _leftHandBone;
@@ -136,7 +142,7 @@ public class PlayerRaceModel : MonoBehaviour
 	public void Handle_CharacterExpression ()
 	{
 		//EyeCondition is edited only by server-purposed applications.
-		if (_faceMesh && _player.isLocalPlayer && !_player.isDead)
+		if (_faceMesh && _player.isLocalPlayer && !_player._pCombat._isDead)
 		{
 			if (_eyeConditionBuffer > 0f)
 			{
@@ -347,6 +353,34 @@ public class PlayerRaceModel : MonoBehaviour
 		_isIdleAnim = false;
     }
 
+	/// <summary>Culled models stop animating; visible ones apply their animation bools (alt movement only where the race has it).</summary>
+	public void Iterate_AltAnimation(bool _isCulled)
+	{
+		if (!_raceAnimator)
+			return;
+		_raceAnimator.enabled = !_isCulled;
+		if (!_isCulled)
+			foreach (AnimBool _bool in _animBools)
+				_bool.Apply(_raceAnimator, _hasAltMovementAnim);
+	}
+
+	/// <summary>Keeps the race model's animator in step with the player's: moving speed is scaled by the movement modifier.</summary>
+	public void Iterate_AnimationCondition(float _animSpeed, float _movementSpeedMod, bool _isMoving)
+	{
+		if (!_raceAnimator)
+			return;
+		_raceAnimator.speed = _isMoving ? _animSpeed * _movementSpeedMod * (_baseMovementMultiplier > 0 ? _baseMovementMultiplier : 1) : _animSpeed;
+		_raceAnimator.SetBool("Race_Moving", _isMoving);
+	}
+
+	/// <summary>Mirrors an animation the player's animator fades into onto the race model; idle animations mark the idle state.</summary>
+	public void Iterate_AnimationCallback(Animator _source, string _animName, int _animLayer)
+	{
+		_isIdleAnim = _animName.Contains("Idle");
+		if (_raceAnimator && _raceAnimator != _source)
+			_raceAnimator.CrossFadeInFixedTime(_animName, 0.1f, _animLayer);
+	}
+
     /// <summary>
     /// Handle Idle Alt of character. Resets the ResetIdleAlt coroutine.
     /// </summary>
@@ -513,8 +547,152 @@ public class PlayerRaceModel : MonoBehaviour
 			_bellyDynamicBone[i]._Damping = _boobWeight;
 		}
 	}
+
+	//// VANITY MODE (VanityMirrorManager; PlayerVisual.Rpc_UpdateCharacterAppearance): the model's own look values shown on its meshes
+	void Apply_ColorProfile(ColorAdjustShader_Profile _profile, params Renderer[] _renderers)
+	{
+		if (_profile != null && _renderers != null)
+			foreach (Renderer _r in _renderers)
+				if (_r) _profile.ApplyToRenderer(this, _HUE, _SATURATION, _BRIGHTNESS, _CONTRAST, _TINT, _r);
+	}
+
+	/// Shows only display `_index` of a set of part variations (none when `_show` is false).
+	static void Show_Variation(Renderer[] _displays, int _index, bool _show)
+	{
+		if (_displays != null)
+			for (int i = 0; i < _displays.Length; i++)
+				if (_displays[i]) _displays[i].enabled = _show && i == _index;
+	}
+
+	static Texture First(Texture[] _textures) => _textures != null && _textures.Length > 0 ? _textures[0] : null;
+
+	/// Skin colour on the body meshes, the ears and the parts that take the body colour.
+	public void PlayerVanityMode_SetBodyModelVariables()
+	{
+		Apply_ColorProfile(_setSkinColorProfile, _baseBodyMesh, _baseArmMesh, _baseFeetMesh, _baseBoobMesh, _faceMesh);
+		Apply_ColorProfile(_setSkinColorProfile, _earDisplays);
+		if (_tailIsBodyColor) Apply_ColorProfile(_setSkinColorProfile, _tailDisplays);
+		if (_copyBodyColorProfile) PlayerVanityMode_SetMiscModelVariables();
+		if (_hairHueIsBodyHue) PlayerVanityMode_SetHMVariables();
+	}
+
+	/// Hair colour on the hair mesh (the body colour where the race ties them).
+	public void PlayerVanityMode_SetHMVariables() => Apply_ColorProfile(_hairHueIsBodyHue ? _setSkinColorProfile : _setHairColorProfile, _hairStyleMeshRenderer);
+
+	/// Misc colour on the misc pieces, and on the tail where it does not take the body colour.
+	public void PlayerVanityMode_SetMiscModelVariables()
+	{
+		ColorAdjustShader_Profile _misc = _copyBodyColorProfile ? _setSkinColorProfile : _setMiscColorProfile;
+		Apply_ColorProfile(_misc, _miscDisplays);
+		Apply_ColorProfile(_misc, _miscSkinnedDisplays);
+		if (!_tailIsBodyColor) Apply_ColorProfile(_setMiscColorProfile, _tailDisplays);
+	}
+
+	/// Shows the chosen misc piece only, then colours it.
+	public void PlayerVanityMode_SetMiscModel()
+	{
+		SetMiscIndex = _setMiscIndex;
+		Show_Variation(_miscDisplays, _setMiscIndex, true);
+		Show_Variation(_miscSkinnedDisplays, _setMiscIndex, true);
+		PlayerVanityMode_SetMiscModelVariables();
+	}
+
+	public void PlayerVanityMode_SetTailVariation(int _index)
+	{
+		_setTailIndex = SetTailIndex = _index;
+		Show_Variation(_tailDisplays, _index, true);
+	}
+
+	/// Ears, hair style, eye and mouth textures (face materials 0 and 1) and head shape (width across, muzzle forward).
+	public void PlayerVanityMode_SetHeadModelVariables()
+	{
+		SetEarIndex = _setEarIndex; SetHairIndex = _setHairIndex; SetEyeIndex = _setEyeIndex; SetMouthIndex = _setMouthIndex;
+		Show_Variation(_earDisplays, _setEarIndex, !_hideEars && !_useHelmHair);
+		ScriptablePlayerRace _race = _scriptablePlayerRace;
+		if (_race && _hairStyleMeshFilter)
+			_hairStyleMeshFilter.sharedMesh = _useHelmHair ? _race._helmHairMesh : _race._hairStyleMeshes != null && _setHairIndex < _race._hairStyleMeshes.Length ? _race._hairStyleMeshes[_setHairIndex] : null;
+		if (_race && _faceMesh)
+		{
+			Material[] _faceMaterials = _faceMesh.materials;
+			if (_faceMaterials.Length > 0 && _race._eyeTextures != null && _setEyeIndex < _race._eyeTextures.Length)
+				_faceMaterials[0].mainTexture = First(_race._eyeTextures[_setEyeIndex]._textures);
+			if (_faceMaterials.Length > 1 && _race._mouthTextures != null && _setMouthIndex < _race._mouthTextures.Length)
+				_faceMaterials[1].mainTexture = First(_race._mouthTextures[_setMouthIndex]._textures);
+		}
+		if (_muzzleWeightIsHead)
+			_muzzleWeight = _headWidth;
+		if (_headBoneTransform)
+			_headBoneTransform.localScale = new Vector3(_headWidth, 1f, _muzzleWeight);
+	}
+
+	/// Height and width scale the armature; torso, arms, chest, belly and bottom drive the body blend shapes 0-4 (weight 50 at 1).
+	public void PlayerVanityMode_SetBodySliders()
+	{
+		if (_armatureTransform)
+			_armatureTransform.localScale = new Vector3(_widthWeight, _heightWeight, _widthWeight);
+		float[] _weights = { _torsoWeight, _armWeight, _boobWeight, _bellyWeight, _bottomWeight };
+		for (int i = 0; i < _weights.Length && _baseBodyMesh; i++)
+			_baseBodyMesh.SetBlendShapeWeight(i, _weights[i] * 50f);
+		if (_baseArmMesh) _baseArmMesh.SetBlendShapeWeight(0, _armWeight * 50f);
+		if (_baseBoobMesh) _baseBoobMesh.SetBlendShapeWeight(0, _boobWeight * 50f);
+		if (_boobDynamicBones != null && _assDynamicBones != null && _bellyDynamicBone != null)
+			Set_DynamicBoneParams();
+	}
+
+	/// The mirror's chest toggle: the breast mesh shows where the race allows it.
+	public void PlayerVanityMode_SetBreasts()
+	{
+		_displayBoobs = VanityMirrorManager._current ? VanityMirrorManager._current._displayBoobs : !_displayBoobs;
+		if (_scriptablePlayerRace && !_scriptablePlayerRace._allowBoobs)
+			_displayBoobs = false;
+		if (_baseBoobMesh)
+			_baseBoobMesh.enabled = _displayBoobs;
+	}
+
+	/// Puts a skin texture on the body meshes (the face keeps its own).
+	public void Apply_TextureParameter(Texture _texture)
+	{
+		SetTextureIndex = _setTextureIndex;
+		foreach (Renderer _r in new Renderer[] { _baseBodyMesh, _baseArmMesh, _baseFeetMesh, _baseBoobMesh })
+			if (_r) _r.material.mainTexture = _texture;
+	}
+
+	/// Takes the values of a look profile (sent by the vanity mirror) and shows them.
+	public void Apply_AppearanceProfile(PlayerAppearance_Profile _aP)
+	{
+		if (_aP == null)
+			return;
+		_headWidth = _aP._headWidthWeight; _muzzleWeight = _aP._muzzleWeight; _heightWeight = _aP._heightWeight; _widthWeight = _aP._widthWeight;
+		_armWeight = _aP._armWeight; _boobWeight = _aP._boobWeight; _bellyWeight = _aP._bellyWeight; _bottomWeight = _aP._bottomWeight;
+		_setSkinColorProfile = new ColorAdjustShader_Profile { _hue = _aP._bodyHue, _saturation = _aP._bodySaturation, _brightness = _aP._bodyBrightness, _contrast = _aP._bodyContrast };
+		_setHairColorProfile = new ColorAdjustShader_Profile { _hue = _aP._hairHue, _saturation = _aP._hairSaturation, _brightness = _aP._hairBrightness, _contrast = _aP._hairContrast };
+		_setMiscColorProfile = new ColorAdjustShader_Profile { _hue = _aP._miscHue, _saturation = _aP._miscSaturation, _brightness = _aP._miscBrightness, _contrast = _aP._miscContrast };
+		_setTextureIndex = _aP._textureVariation; _setEarIndex = _aP._earVariation; _setEyeIndex = _aP._eyeVariation; _setMouthIndex = _aP._mouthVariation; _setMiscIndex = _aP._miscVariation;
+		ScriptablePlayerRace _race = _scriptablePlayerRace;
+		if (_race && _aP._hairMesh && _race._hairStyleMeshes != null)
+			_setHairIndex = Mathf.Max(0, System.Array.IndexOf(_race._hairStyleMeshes, _aP._hairMesh));
+		if (_race && _race._skinTextureGroups != null && _setTextureIndex < _race._skinTextureGroups.Length)
+			Apply_TextureParameter(First(_race._skinTextureGroups[_setTextureIndex]._textures));
+		PlayerVanityMode_SetHeadModelVariables();
+		PlayerVanityMode_SetMiscModel();
+		PlayerVanityMode_SetTailVariation(_aP._tailVariation);
+		PlayerVanityMode_SetBodySliders();
+		PlayerVanityMode_SetBodyModelVariables();
+		PlayerVanityMode_SetHMVariables();
+	}
 }
 
 public enum EyeCondition { none, open, half, closed, sad, mad, SunglassesHalf }
 
 public enum MouthCondition { none, smile, frown, opened, SpeechBubble }
+
+/// <summary>An animator bool that eases to its target: set the target, apply it each frame.</summary>
+[System.Serializable]
+public class AnimBool
+{
+	public string _param;
+	public bool _target;
+
+	public void SetTarget(bool _value) => _target = _value;
+	public void Apply(Animator _animator, bool _allowed) => _animator.SetBool(_param, _target && _allowed);
+}

@@ -153,7 +153,7 @@ public partial class PlayerStats : NetworkBehaviour
             {
                 // Reads _syncClass while it already holds "finish", so the class lookup receives
                 // that value and not the requested tag.
-                _class = Player_Database.Instance.Get_PlayerClass(_syncClass);
+                _class = GameManager._current.LocateClass(_syncClass);
                 Init_AttributeListing();
             }
         }
@@ -191,16 +191,16 @@ public partial class PlayerStats : NetworkBehaviour
         if (hasAuthority)
         {
             //Pass Player Reference back into Profile for HUD Use.
-            _playerStatsProfile = Central_Reference.Instance._playerStatsProfile;
+            _playerStatsProfile = PlayerStats_Profile._current;
             _playerStatsProfile._playerStats = this;
 
             _playerStatsProfile._statusLV.text = _playerStatus._statStruct.level.ToString();
 
             //Display HP
-            Hud_Manager.Instance.OnHPChange(_playerStatus._statStruct.currentHP, _playerStatus._statStruct.maxHP);
+            _playerStatsProfile.OnHPChange(_playerStatus._statStruct.currentHP, _playerStatus._statStruct.maxHP);
 
             //Display MP
-            Hud_Manager.Instance.OnMPChange(_playerStatus._statStruct.currentMP, _playerStatus._statStruct.maxMP);
+            _playerStatsProfile.OnMPChange(_playerStatus._statStruct.currentMP, _playerStatus._statStruct.maxMP);
         }
     }
 
@@ -371,7 +371,7 @@ public partial class PlayerStats : NetworkBehaviour
             {
                 // Each local entry is rebuilt from the synced slot with the class icon and tag
                 // added.
-                AttributeStruct _temp = new AttributeStruct { attribIcon = _player._playerClass.baseIcon, _attributeName = _player._playerClass.tag, attribTier = _syncAttributes[i].attribTier, _attributeValue = _syncAttributes[i]._attributeValue };
+                AttributeStruct _temp = new AttributeStruct { attribIcon = _class.baseIcon, _attributeName = _class.tag, attribTier = _syncAttributes[i].attribTier, _attributeValue = _syncAttributes[i]._attributeValue };
                 _playerAttributes[i] = _temp;
             }
 
@@ -434,8 +434,8 @@ public partial class PlayerStats : NetworkBehaviour
         {
             AttributeStruct _temp = new AttributeStruct
             {
-                attribIcon = _player._playerClass.baseIcon,
-                _attributeName = _player._playerClass.tag,
+                attribIcon = _class.baseIcon,
+                _attributeName = _class.tag,
                 attribTier = _pointsSpent[i],
                 _attributeValue = _attributeValues[i]
             };
@@ -449,7 +449,7 @@ public partial class PlayerStats : NetworkBehaviour
     {
         // Class defaults set how many attribute slots are added; the reads below assume the synced
         // list already holds that many.
-        List<AttributeStruct> _attrito = _player._playerClass._defaultAttributes;
+        List<AttributeStruct> _attrito = _class._defaultAttributes;
 
         //Init _playerAttributes
         int _attribSpread;
@@ -473,7 +473,7 @@ public partial class PlayerStats : NetworkBehaviour
             GameEvents.AttributeValues _gA = new GameEvents.AttributeValues(i, _attrito[i]._attributeName, _attrito[i].attribIcon, _attribSpread);
             // Tags the event with the owner's network id so receivers can tell which player it is
             // for.
-            _gA.nId = _player._playerSync._networkId;
+            _gA.nId = netId;
             Game_EventHandler.Get(this).Queue_Event(_gA);
         }
 
@@ -499,7 +499,7 @@ public partial class PlayerStats : NetworkBehaviour
         }
 
         //Adjust Stat Panel
-        _playerStatsProfile._profileClassPortrait.sprite = Player_Database.Instance.Get_PlayerClass(_syncClass).baseIcon;
+        _playerStatsProfile._profileClassPortrait.sprite = GameManager._current.LocateClass(_syncClass).baseIcon;
         _playerStatsProfile.Display_AttributeStat();
     }
 
@@ -521,9 +521,9 @@ public partial class PlayerStats : NetworkBehaviour
             if (_currentLevel > 1)
             {
                 //Base Stats for Server
-                _baseStatStruct = Player_Database.Instance.Get_PlayerClass(_statStruct.classTag)._baseStats;
+                _baseStatStruct = GameManager._current.LocateClass(_statStruct.classTag)._baseStats;
 
-                List<int> _attrList = _player._playerClass._levelUpAttribute;
+                List<int> _attrList = _class._levelUpAttribute;
 
                 //Adjust Level.
                 _statStruct.level = _currentLevel;
@@ -582,7 +582,7 @@ public partial class PlayerStats : NetworkBehaviour
         //SFX 9
         if (isClient || isServer)
         {
-            _pSound.SoundFX(9);
+            _pSound.Set_PlaySound(_pSound._aSrcGeneral, 9);
         }
 
         //Spawn _vfxParent Level UP
@@ -611,7 +611,7 @@ public partial class PlayerStats : NetworkBehaviour
 
         // HUD exp change is delayed 0.25 seconds and uses the struct's exp fields, not
         // _currentExp.
-        Game_EventHandler.Get(this).Queue_Event(new GameEvents.FunctionCall(0.25f, Hud_Manager.Instance.OnEXPChange, _statStruct.currentEXP, _statStruct.currentEXPToNextLevel));
+        Game_EventHandler.Get(this).Queue_Event(new GameEvents.FunctionCall(0.25f, _playerStatsProfile.OnEXPChange, _statStruct.currentEXP, _statStruct.currentEXPToNextLevel));
 
         if (_playerStatsProfile._expBar != null)
         {
@@ -630,13 +630,13 @@ public partial class PlayerStats : NetworkBehaviour
         if (_classTag != "NULL")
         {
             // Class must be set and the level must meet the class level for that tier.
-            if (_statStruct.level >= Player_Database.Instance.Get_ClassLevelRequest(_classTag, _classTier))
+            if (_statStruct.level >= Get_ClassLevelRequest(_classTag, _classTier))
             {
                 //Button Prompt Override
                 if (_isButtonPrompt)
                 {
                     //Pass Task Event
-                    ProgressionManager.Instance.SendEvent_TaskHelper(Task_SO.Task_EventProgression.Class_Evolve, _classTag, _classTier);
+                    GetComponent<PlayerQuesting>().Apply_QuestTriggerProgress(_classTag);
                 }
 
                 // Returns true even without a button prompt; the task event fires only for
@@ -668,8 +668,8 @@ public partial class PlayerStats : NetworkBehaviour
             // Tier is written as a SyncVar before the "finish" marker, so clients have it when the
             // hook runs.
             this._classTier = _classTier;
-            _player._playerClass = Player_Database.Instance.Get_PlayerClass(_classTag);
-            _baseStatStruct = Player_Database.Instance.Get_PlayerClass(_classTag)._baseStats;
+            _class = GameManager._current.LocateClass(_classTag);
+            _baseStatStruct = GameManager._current.LocateClass(_classTag)._baseStats;
 
             // Set after the real tag so the hook sees a value change and runs its "finish" branch.
             _syncClass = "finish";
@@ -743,19 +743,19 @@ public partial class PlayerStats : NetworkBehaviour
             {
                 ItemData _Idata = _item.item;
                 // The cast throws if the looked-up item is not ScriptableEquipment.
-                ScriptableEquipment _scriptEquip = (ScriptableEquipment)Item_Database.Instance.Get_ItemID(_Idata.itemIndexName);
+                ScriptableEquipment _scriptEquip = (ScriptableEquipment)_Idata._item;
 
                 // Attribute bonuses add onto the copy each time, so the steps must run in order or
                 // bonuses stack twice.
-                _newStatStruct.intellect += _Idata.upIntellect;
-                _newStatStruct.strength += _Idata.upStrength;
-                _newStatStruct.dexterity += _Idata.upDexterity;
+                _newStatStruct.intellect += _scriptEquip._statArray.intellect;
+                _newStatStruct.strength += _scriptEquip._statArray.strength;
+                _newStatStruct.dexterity += _scriptEquip._statArray.dexterity;
 
                 // Only the hand slot item sets the attack and magic element.
-                if (_item.index == (int)Item_Database.Slots.hand)
+                if (_item.index == (int)ItemEquipType.Weapon)
                 {
-                    _newStatStruct.attackElement = _scriptEquip._attackElement;
-                    _newStatStruct.attackMagic = _scriptEquip._attackMagic;
+                    _newStatStruct.attackElement = _scriptEquip._statArray.attackElement;
+                    _newStatStruct.attackMagic = _scriptEquip._statArray.attackMagic;
                 }
             }
         }
@@ -771,7 +771,7 @@ public partial class PlayerStats : NetworkBehaviour
             if (_item.item != null)
             {
                 ItemData _Idata = _item.item;
-                ScriptableEquipment _scriptEquip = (ScriptableEquipment)Item_Database.Instance.Get_ItemID(_Idata.itemIndexName);
+                ScriptableEquipment _scriptEquip = (ScriptableEquipment)_Idata._item;
                 // The profile is updated once per equipped item in slot order.
                 _playerStatsProfile.Update_Profile_Equipment(_Idata, _scriptEquip);
             }

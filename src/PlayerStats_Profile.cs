@@ -7,7 +7,14 @@ using UnityEngine.UI;
 /// </summary>
 public class PlayerStats_Profile : MonoBehaviour
 {
+    public static PlayerStats_Profile _current;
     public PlayerStats _playerStats;
+
+    [Header("Vitals")]
+    public Image _hpBar;
+    public TextMeshProUGUI _hpAmountText;
+    public Image _mpBar;
+    public TextMeshProUGUI _mpAmountText;
 
     [Header("Panel")]
     public GameObject _playerStatsContainer;
@@ -24,6 +31,22 @@ public class PlayerStats_Profile : MonoBehaviour
 
     [Header("Equipment")]
     public TextMeshProUGUI _equipmentText;
+
+    public void Awake()
+    {
+        _current = this;
+    }
+
+    public void OnHPChange(int _value, int _max) { Set_Bar(_hpBar, _hpAmountText, _value, _max); }
+    public void OnMPChange(int _value, int _max) { Set_Bar(_mpBar, _mpAmountText, _value, _max); }
+    public void OnEXPChange(int _value, int _max) { Set_Bar(_expBar, _expAmountText, _value, _max); }
+
+    /// <summary>Fills a bar to value/max and writes "value/max" into its text.</summary>
+    private void Set_Bar(Image _bar, TextMeshProUGUI _text, int _value, int _max)
+    {
+        if (_bar != null) _bar.fillAmount = _max > 0 ? Mathf.Clamp01((float)_value / _max) : 0f;
+        if (_text != null) _text.text = _value + "/" + _max;
+    }
 
     public void Adjust_SkillPoints(int _points)
     {

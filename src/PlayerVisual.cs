@@ -39,6 +39,7 @@ public class PlayerVisual : NetworkBehaviour
     public PlayerRaceModel _playerRaceModel;
     public RaceModelEquipDisplay _raceModelED;
     public RenderModify _raceModelRenderMod;
+    public GameObject _polymorphModelContainer; // model a polymorph condition puts in the race model container
     //
     public Vector3 _headPos;
     public bool _isCulledDisplay;
@@ -106,7 +107,7 @@ public class PlayerVisual : NetworkBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]  //// CHECK FOR RACE NAME TO INCLUDE FROM SPECIFIC MODEL
     public void Init_CheckRaceTag()
     {
-        if (_player.CalculateRace(_playerAppearanceStruct._raceName).TryGetComponent(out Rigidbody rb))
+        if (GameManager._current.LocateRace(_playerAppearanceStruct._raceName)._raceModel.TryGetComponent(out Rigidbody rb))
         {
             rb.isKinematic = true;
             rb.useGravity = false;
@@ -119,9 +120,9 @@ public class PlayerVisual : NetworkBehaviour
         yield return new WaitForEndOfFrame();
         _raceModelContainer.DestroyChildrens();
 
-        if (_player.CalculateRace(_playerAppearanceStruct._raceName))
+        if (GameManager._current.LocateRace(_playerAppearanceStruct._raceName)._raceModel)
         {
-            _raceModelObject = Instantiate(_player.CalculateRace(_playerAppearanceStruct._raceName), _raceModelContainer);
+            _raceModelObject = Instantiate(GameManager._current.LocateRace(_playerAppearanceStruct._raceName)._raceModel, _raceModelContainer);
             _raceModelObject.transform.ResetLocal();
 
             // get the mesh object
@@ -156,10 +157,10 @@ public class PlayerVisual : NetworkBehaviour
         Cmd_CrossFadeAnim(_animName, _animFadeTime, _animLayer);
 
         // send "send new anim" to owner, but with the latency delay
-        DelayedExecution.Instance.Emit_Delay(_latencyCheck._latencyExecuteTime, () =>
+        LeanTween.delayedCall(_latencyCheck._latencyExecuteTime, () =>
         {
             // then we then "time it" with the alloted delay to wait before sending the anim back to the owner
-            DelayedExecution.Instance.Emit_Delay(_latencyCheck._totalLatencyTime, () =>
+            LeanTween.delayedCall(_latencyCheck._totalLatencyTime, () =>
             {
                 IncludeRpc_Crossfade(_animName, _animFadeTime, _animLayer);
             });
@@ -232,13 +233,13 @@ public class PlayerVisual : NetworkBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public IEnumerator Init_FlattenEffect(float _time)
     {
-        _visualContainerLerpScale._targetScale = new Vector3(1, 0, 1);
+        _visualContainerLerpScale.setScale = new Vector3(1, 0, 1);
 
         yield return new WaitForSeconds(_time);
-        _visualContainerLerpScale._targetScale = new Vector3(1, 1.2f, 1);
+        _visualContainerLerpScale.setScale = new Vector3(1, 1.2f, 1);
 
         yield return new WaitForSeconds(_time);
-        _visualContainerLerpScale._targetScale = Vector3.one;
+        _visualContainerLerpScale.setScale = Vector3.one;
     }
 
     //
@@ -284,6 +285,7 @@ public class PlayerVisual : NetworkBehaviour
 
     //
     public enum HideRenderType : byte { HELM, CAPE, CHEST, LEGGINGS }
+    public bool _hideHelm, _hideCape, _hideChest, _hideLeggings;   // armour pieces the owner chose to hide (inventory toggles)
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     [Command] // CLIENT -> SERVER
@@ -396,11 +398,11 @@ public class PlayerVisual : NetworkBehaviour
             }
 
             // equiping appearances
-            _pEquip.Apequip_NetworkedAppearance();
+            _pEquip.Set_EquipParams_BySyncStructs();
             _pCombat.Iterate_AttributeColors(false, new Color(1, 0, 1));
 
             // Hide Unnessary elements
-            ITween.Scale(_player._cc.transform.parent.GetChild(0).gameObject, Vector3.one, 0f);
+            LeanTweenExt.LeanScale(_pMove._playerController.transform.parent.GetChild(0).gameObject, Vector3.one, 0f);
             foreach (var obj in _objectsToHideOnSeperateScene) { obj.SetActive(_player._pVisual._playerAppearanceStruct._inPlayerObjectMode); }
         }
     }
@@ -416,21 +418,21 @@ public class PlayerVisual : NetworkBehaviour
         // block orb effect / kill
         if (_pCasting._currentBlockCount <= 0 && _pCasting._maxBlockCount == 0)
         {
-            _blockOrbEffect._targetScale = Vector3.zero;
+            _blockOrbEffect.setScale = Vector3.zero;
             _blockOrbMat.SetColor("_BaseColor", new Color(0, 0, 0, 0));
         }
 
         // block orb effect / block
         else if (_pCasting._currentBlockCount > 0 && _pCasting._maxBlockCount > 0 && _pCasting._currentBlockCount <= _pCasting._maxBlockCount)
         {
-            _blockOrbEffect._targetScale = Vector3.one;
+            _blockOrbEffect.setScale = Vector3.one;
             _blockOrbMat.SetColor("_BaseColor", new Color(1, 1, 1, 0.5f));
         }
 
         // block orb effect / overblock
         else if (_pCasting._currentBlockCount >= _pCasting._maxBlockCount && _pCasting._maxBlockCount > 0)
         {
-            _blockOrbEffect._targetScale = Vector3.one;
+            _blockOrbEffect.setScale = Vector3.one;
             _blockOrbMat.SetColor("_BaseColor", new Color(1, 0.4f, 0, 0.5f));
         }
     }
@@ -494,10 +496,10 @@ public class PlayerVisual : NetworkBehaviour
     [ClientRpc] // SERVER -> CLIENT
     public void Rpc_VanitySparkleEffect()
     {
-        _visualContainerLerpScale._targetScale = Vector3.zero;
+        _visualContainerLerpScale.setScale = Vector3.zero;
 
-        Stop_VanitySparkleEffect(false, 3f, () => { if (_visualContainerLerpScale) { _visualContainerLerpScale._targetScale = Vector3.zero; } });
-        Stop_VanitySparkleEffect(true, 3.2f, () => { if (_pEquip.allPermissionToInvokeTransition) { _pEquip.StartCoroutine(_pEquip.TransitionApply(_pEquip.equReg.GetItem(_pEquip.equPerm.GetStack_String(0, 0)), 0)); } });
+        Stop_VanitySparkleEffect(false, 3f, () => { if (_visualContainerLerpScale) { _visualContainerLerpScale.setScale = Vector3.zero; } });
+        Stop_VanitySparkleEffect(true, 3.2f, () => { if (equipVisual._vanityEquip) { Init_SetEquip_Vis_ByScriptable(equipVisual._vanityEquip); } });
 
         void Stop_VanitySparkleEffect(bool _destroyWeapons, float _timeDelay, Action _action)
         {
@@ -507,13 +509,13 @@ public class PlayerVisual : NetworkBehaviour
                 GameObject _removeEffect = Instantiate(_vanity_removeEffectObject, transform.position, Quaternion.identity);
 
                 _pSound.Stop_AudioFadeTime(0.1f, true);
-                _pSound.Play_ClipAtPointUnder(_pSound._center, ClientSync_Sounds.SoundType.SFX, ClientSync_Sounds.ServerSFX.ANTI_SPAWN_LIGHT, transform.position, 0.8f, 1, 30f, 1, 3f, 2, _parent: _initEffect.transform);
-                _pSound.Play_ClipAtPointUnder(_pSound._center, ClientSync_Sounds.SoundType.SFX, ClientSync_Sounds.ServerSFX.INCENSE_EFFECT, transform.position, 1f, 1, 30f, 1, 3f, 2, _parent: _removeEffect.transform);
+                AudioSource.PlayClipAtPoint(_pSound._warp, transform.position, 0.8f);
+                AudioSource.PlayClipAtPoint(_pSound._teleport, transform.position, 1f);
 
                 if (!isLocalPlayer)
                 {
-                    _pSound.Play_ClipAtPointUnder(_pSound._center, ClientSync_Sounds.SoundType.SFX, ClientSync_Sounds.ServerSFX.ANTI_SPAWN_LIGHT, transform.position, 0.8f, 1, 15f, 1, 3f, 2, _parent: _initEffect.transform);
-                    _pSound.Play_ClipAtPointUnder(_pSound._center, ClientSync_Sounds.SoundType.SFX, ClientSync_Sounds.ServerSFX.INCENSE_EFFECT, transform.position, 1f, 1, 15f, 1, 3f, 2, _parent: _removeEffect.transform);
+                    AudioSource.PlayClipAtPoint(_pSound._warp, transform.position, 0.8f);
+                    AudioSource.PlayClipAtPoint(_pSound._teleport, transform.position, 1f);
                 }
 
                 if (_destroyWeapons)
@@ -538,6 +540,186 @@ public class PlayerVisual : NetworkBehaviour
         }
     }
 
+    //// MOVEMENT / JUMP VISUALS
+    [Header("Movement Visuals")]
+    public Animator _heldAnimator;      // animator of the held (jump) equipment, if any
+    public bool _showBlueprint;         // a placement blueprint is shown in front of the player
+    [SyncVar] public bool _canCancelGesture;
+    public bool _isPerformingSkill;                 // a skill gesture is playing (set by PlayerCasting)
+    public bool _isDissolving => _forceHidden;      // the model is faded out (respawn / transport)
+
+    [MethodImpl(MethodImplOptions.NoInlining)]  // PlayerMove: which locomotion clip the model plays
+    public void ChangeAnim(MoveAnimType _type) => _visualAnimator.SetInteger("Move Anim Type", (int)_type);
+
+    //// SKILL ANIMATION (skill behaviours)
+    /// <summary>A skill gesture's variation (e.g. a blink's direction, 0 none): the skill's gesture replays on the layer for everyone.</summary>
+    public void Send_AnimationVariation(int _variation, int _animLayer, SkillObjectBehavior _skill)
+    {
+        _visualAnimator.SetInteger("Animation Variation", _variation);
+        ScriptableSkill _s = _skill != null && _skill._skillObject != null ? _skill._skillObject._scriptSkill : null;
+        if (_s != null) Rpc_CrossFadeAnim(_s._gestureName, 0.1f, _animLayer);
+    }
+
+    /// <summary>True once the base layer's current state has played to the normalized time (1 = its end).</summary>
+    public bool CheckAnimation(float _normalizedTime) => _visualAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime >= _normalizedTime;
+
+    /// <summary>Speeds the skill states up by the skill speed factor (the animator's "_animSpeed" multiplier).</summary>
+    public void ModifierAnimSpeed() => _visualAnimator.SetFloat("_animSpeed", _animSpeedModify * _movementAnimSpeedMod);
+
+    /// <summary>Turns an object (a skill's effect) to face the player's fixed movement direction, when there is one.</summary>
+    public void GetDirectionFixed(GameObject _object)
+    {
+        Vector2 _dir = _pMove._movementDirectionFixed;
+        if (_dir != Vector2.zero) _object.transform.forward = new Vector3(_dir.x, 0f, _dir.y);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Request_DoubleJumpVisual() { Init_DoubleJumpVisual(); Cmd_DoubleJumpVisual(); }
+
+    [Command] public void Cmd_DoubleJumpVisual() { Rpc_DoubleJumpVisual(); }
+    [ClientRpc(includeOwner = false)] public void Rpc_DoubleJumpVisual() { Init_DoubleJumpVisual(); }
+
+    public void Init_DoubleJumpVisual()
+    {
+        if (_doubleJumpRingEffect) _doubleJumpRingEffect.Play();
+        if (_spinJumpEffect) _spinJumpEffect.Play();
+    }
+
+    /// <summary>Shows or hides the worn gear model of equip slot `_slot` (hidden while a spin jump plays).</summary>
+    public void Request_VisualSpellAction(int _slot, bool _show)
+    {
+        if (_slot >= 0 && _slot < _equipArmor.Length && _equipArmor[_slot])
+            _equipArmor[_slot].SetActive(_show);
+    }
+
+    /// <summary>Shows the gear of `_slot` again once the player is back on the ground.</summary>
+    public IEnumerator RevertVisualEquip(int _slot)
+    {
+        yield return new WaitUntil(() => _pMove._playerController.isGrounded);
+        Request_VisualSpellAction(_slot, true);
+    }
+
+    /// <summary>Landing after a double jump: the land effect plays and hidden gear comes back.</summary>
+    public void Send_LandSpellEquip()
+    {
+        if (_landEffect) _landEffect.Play();
+        for (int i = 0; i < _equipArmor.Length; i++)
+            Request_VisualSpellAction(i, true);
+    }
+
+    //// SKILL GESTURES
+    [Command] public void Cmd_CanCancelActionGesture(string _gestureName) { _canCancelGesture = true; }
+    [Command] public void Cmd_CantCancelActionGesture(string _gestureName) { _canCancelGesture = false; }
+
+    //// VISIBILITY (respawn / transport)
+    /// <summary>Server: hides or shows the model for everyone; the owner's client is told directly as well.</summary>
+    public void Rpc_SetModelVisibility(bool _visible, NetworkConnection _conn)
+    {
+        _forceHidden = !_visible;
+        if (_conn != null) Target_SetModelVisibility(_conn, _visible);
+    }
+
+    [TargetRpc] public void Target_SetModelVisibility(NetworkConnection _conn, bool _visible) { RenderPlayerModel(_visible); }
+
+    [ClientRpc]
+    public void RpcFadeToShow()
+    {
+        if (isServer) _forceHidden = false;
+        if (_visualContainerLerpScale)
+        {
+            _visualContainerLerpScale.transform.localScale = Vector3.zero;
+            _visualContainerLerpScale.setScale = Vector3.one;
+        }
+        RenderPlayerModel(true);
+    }
+
+    //// CARRIED FLAG (a slow flag keeps its carrier from using the hearth skill)
+    [Header("Carried Flag")]
+    public bool _isCarryingFlag;
+    public CarriedFlag _carriedFlagParent = new CarriedFlag();
+
+    [Serializable]
+    public class CarriedFlag { public Transform _flagParent; public FlagMovementType _movementType; }
+
+    //// SAVED LOOK (kept in the character profile by ProfileDataSender)
+    [Header("Saved Look")]
+    public Color _colorHairOne = Color.white, _colorHairTwo = Color.white, _colorEyeOne = Color.white, _colorScleraOne = Color.white;
+    public int _hairIndex, _eyeIndex, _beardIndex;
+
+    //// LOOK PROFILE (the vanity mirror sends the edited look; every client shows it on the race model)
+    public PlayerAppearance_Profile _pProfile;
+    public string _gender = "Male";
+
+    public void RPC_Update_CharacterAppearance() => Cmd_UpdateCharacterAppearance(_pProfile);
+    [Command] public void Cmd_UpdateCharacterAppearance(PlayerAppearance_Profile _profile) { Rpc_UpdateCharacterAppearance(_profile); }
+
+    [ClientRpc]
+    public void Rpc_UpdateCharacterAppearance(PlayerAppearance_Profile _profile)
+    {
+        _pProfile = _profile;
+        if (_playerRaceModel) _playerRaceModel.Apply_AppearanceProfile(_profile);
+        if (isLocalPlayer && ProfileDataManager._current && ProfileDataManager._current._characterFile != null)
+            ProfileDataManager._current._characterFile._appearanceProfile = _profile;   // kept with the character when it is saved
+    }
+
+    //// EQUIPMENT VISUALS (worn gear models, one slot per ItemEquipType)
+    [Header("Equipment Visuals")]
+    public GameObject[] _equipArmor = new GameObject[EquipSyncStruct._slotCount];
+    public EquipVisualState equipVisual = new EquipVisualState();
+
+    [Serializable]
+    public class EquipVisualState { public ScriptableEquipment _vanityEquip; }
+
+    /// <summary>Puts the equipment's item model on the race model in its slot, replacing what was there.</summary>
+    public void Init_SetEquipVisual_ByScriptable(ScriptableEquipment _equip)
+    {
+        if (_equip == null)
+            return;
+        int _slot = (int)_equip._equipType;
+        Remove_SlotVisual(_slot);
+        if (_equip._itemPrefab)
+        {
+            _equipArmor[_slot] = Instantiate(_equip._itemPrefab, _raceModelContainer);
+            _equipArmor[_slot].transform.ResetLocal();
+        }
+    }
+
+    public void Init_SetEquipVisual_ByScriptable(ItemData _item) { if (_item != null) Init_SetEquipVisual_ByScriptable(_item._eData); }
+    public void Init_SetEquip_Vis_ByScriptable(ScriptableEquipment _equip) => Init_SetEquipVisual_ByScriptable(_equip);
+    public void Init_SetEquip_TransmogByScriptable(ScriptableEquipment _equip) { equipVisual._vanityEquip = _equip; Init_SetEquipVisual_ByScriptable(_equip); }
+    public void Init_RemoveIndividualVisual(ItemData _item) { if (_item != null && _item._eData != null) Remove_SlotVisual((int)_item._eSlots); }
+
+    [Command] public void Cmd_HandleEquipVisual(ScriptableEquipment _equip) { Rpc_HandleEquipVisual(_equip); }
+    [ClientRpc] public void Rpc_HandleEquipVisual(ScriptableEquipment _equip) { Init_SetEquipVisual_ByScriptable(_equip); }
+    [Command] public void Cmd_RemoveEquipsVisual(ScriptableEquipment _equip) { Rpc_RemoveEquipsVisual(_equip); }
+    [ClientRpc] public void Rpc_RemoveEquipsVisual(ScriptableEquipment _equip) { if (_equip != null) Remove_SlotVisual((int)_equip._equipType); }
+
+    public void Remove_SlotVisual(int _slot)
+    {
+        if (_slot < 0 || _slot >= _equipArmor.Length || _equipArmor[_slot] == null)
+            return;
+        Destroy(_equipArmor[_slot]);
+        _equipArmor[_slot] = null;
+    }
+
+    /// <summary>Puts an armour piece's mesh on an item display: the mesh the piece brings (helm override, cape, chest collar),
+    /// else the item's own mesh. `_viewerName` is the client player the display is built for.</summary>
+    public void Handle_ArmorModSkinnedMeshDisplay(MeshFilter _itemMesh, SkinnedMeshRenderer _display, ScriptableArmor _armor, string _viewerName)
+    {
+        if (_display == null)
+            return;
+        Mesh _mesh = _armor is ScriptableHelm _helm ? _helm._helmOverrideMesh : _armor is ScriptableCape _cape ? _cape._capeMesh : _armor is ScriptableChestpiece _chest ? _chest._neckCollarMesh : null;
+        _display.sharedMesh = _mesh != null ? _mesh : _itemMesh != null ? _itemMesh.sharedMesh : null;
+        _display.gameObject.name = _viewerName + "_" + (_armor != null ? _armor.name : "armor") + "_display";
+    }
+
+    /// <summary>Coin sound for shop actions; selling also bursts the coin effect.</summary>
+    public void Play_CombatAudio(string _action)
+    {
+        if (_action == "Sell" && _coinSellEffect) _coinSellEffect.Play();
+        if (_pSound && _pSound._aSrcGeneral) _pSound._aSrcGeneral.PlayOneShot(_pSound._purchaseItemSound);
+    }
+
     //// POOF SMOKE EFFECT
     [MethodImpl(MethodImplOptions.NoInlining)]
     [Command]   // CLIENT -> SERVER
@@ -547,10 +729,10 @@ public class PlayerVisual : NetworkBehaviour
     [ClientRpc] // SERVER -> CLIENT
     public void Rpc_PoofSmokeEffect()
     {
-        _visualContainerLerpScale._targetScale = Vector3.zero;
+        _visualContainerLerpScale.setScale = Vector3.zero;
 
-        Emit_PoofSmoke(false, 3f, () => { if (_visualContainerLerpScale) { _visualContainerLerpScale._targetScale = Vector3.zero; } });
-        Emit_PoofSmoke(true, 3.2f, () => { if (_pEquip.allPermissionToInvokeTransition) { _pEquip.StartCoroutine(_pEquip.TransitionApply(_pEquip.equReg.GetItem(_pEquip.equPerm.GetStack_String(0, 0)), 0)); } });
+        Emit_PoofSmoke(false, 3f, () => { if (_visualContainerLerpScale) { _visualContainerLerpScale.setScale = Vector3.zero; } });
+        Emit_PoofSmoke(true, 3.2f, () => { if (equipVisual._vanityEquip) { Init_SetEquip_Vis_ByScriptable(equipVisual._vanityEquip); } });
 
         void Emit_PoofSmoke(bool _destroyWeapons, float _timeDelay, Action _action)
         {
@@ -560,11 +742,11 @@ public class PlayerVisual : NetworkBehaviour
 
                 if (_pSound)
                 {
-                    _pSound.Stop_AudioFadeTime(0.1f);
-                    _pSound.Play_ClipAtPointUnder(_pSound._center, ClientSync_Sounds.SoundType.SFX, ClientSync_Sounds.ServerSFX.SMOKE_POOF, transform.position, 0.8f, 1, 30f, 1, 3f, 2, _parent: _removeEffect.transform);
+                    _pSound.Stop_AudioFadeTime(0.1f, false);
+                    AudioSource.PlayClipAtPoint(_pSound._warp, transform.position, 0.8f);
 
                     if (!isLocalPlayer)
-                        _pSound.Play_ClipAtPointUnder(_pSound._center, ClientSync_Sounds.SoundType.SFX, ClientSync_Sounds.ServerSFX.SMOKE_POOF, transform.position, 0.8f, 1, 15f, 1, 3f, 2, _parent: _removeEffect.transform);
+                        AudioSource.PlayClipAtPoint(_pSound._warp, transform.position, 0.8f);
                 }
 
                 if (_destroyWeapons)
@@ -609,3 +791,9 @@ public struct LatencyCheck
     public float _latencyExecuteTime;
     public float _totalLatencyTime;
 }
+
+/// Locomotion clips PlayerMove picks for the model (the animator's "Move Anim Type").
+public enum MoveAnimType { Run_Forward, Run_Backwards, Run_Left, Run_Right, Sprint, Dash, Transition_Fall }
+
+/// How a carried flag slows its carrier.
+public enum FlagMovementType { NORMAL, SLOW }

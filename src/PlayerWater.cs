@@ -14,6 +14,8 @@ public class PlayerWater : MonoBehaviour
     [SerializeField] public float _headHeight = 1.6f;
     public PlayerWaterSphere _wBall;
     public PlayerWaterSphere _waterFootCheck;
+    // the splash effect played when the player jumps or moves in the water.
+    public ParticleSystem _settings;
 
     [Header("Water State")]
     public bool _isOnWater;
@@ -39,13 +41,28 @@ public class PlayerWater : MonoBehaviour
             return;
 
         _currentWater = other;
-        _waterSurfaceHeight = other.bounds.max.y;
+        _waterSurfaceHeight = other.bounds.center.y + other.bounds.size.y * 0.5f;
     }
 
     public void OnTriggerExit(Collider other)
     {
         if (other == _currentWater)
             _currentWater = null;
+    }
+
+    /// Plays a water effect `_count` times over (a burst); `_atSurface` places it on the water surface under the player.
+    public void Request_Emit(ParticleSystem _effect, int _count, bool _atSurface)
+    {
+        if (_effect == null || _count <= 0)
+            return;
+
+        if (_atSurface && _isOnWater)
+            _effect.transform.position = new Vector3(transform.position.x, _waterSurfaceHeight, transform.position.z);
+        else
+            _effect.transform.position = transform.position;
+
+        _effect.Stop();
+        _effect.Play();
     }
 
     public void Update()

@@ -36,8 +36,8 @@ public class PoolManager : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Start()
     {
-        // Called in Start so SceneManager._current is already set by its own Awake.
-        SceneManager._current.AssignPersistence(gameObject);
+        // Kept across scene loads, like the other managers.
+        DontDestroyOnLoad(gameObject);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -97,6 +97,7 @@ public class PoolManager : MonoBehaviour
 
             //___generates objects and children them to containers
             var _newlyCreatedObjects = GenerateObjects(pool.AmountToPool, pool);
+            pool.CurrentObjectList.AddRange(_newlyCreatedObjects);
 
             foreach (var _gameObj in _newlyCreatedObjects)
             {

@@ -98,7 +98,7 @@ public class Portal : NetworkBehaviour
         if(_portalVisualContainer.active == true && _isPortalOpen == true && _disableIfSoloMode == true) // only when configurable
         {
             // See if there are more than 1 player on map
-            if(ZoneManager._singleton.allPlayersInMap.Count >= 2)
+            if(_playersInMap >= 2)
             {
                 // Toggle netDisabler
                 Toggle_NetDisabler(false);
@@ -112,7 +112,7 @@ public class Portal : NetworkBehaviour
         else if(_portalVisualContainer.active == false && _isPortalOpen == false && _disableIfSoloMode == true) // only when configurable
         {
             // See if there is at most 1 player on map
-            if (ZoneManager._singleton.allPlayersInMap.Count <= 1 && ZoneManager._singleton.SampleRNG_03(50) == 3 && PlayerSession._singleton._playerAccountFlags._masterResetStones >= 3) // only when limited
+            if (_playersInMap <= 1 && Random.Range(0, 50) == 3 && AtlyssNetworkManager._current._soloMode) // only when limited
             {
                 // Toggle netDisabler
                 Toggle_NetDisabler(false);
@@ -124,7 +124,7 @@ public class Portal : NetworkBehaviour
     public void Client_PortalRuntime()
 	{
         // Run Quest Override Conditions
-        Handle_QuestOverrideConditions(Player._playerInstance);
+        Handle_QuestOverrideConditions(Player._mainPlayer);
 
         // Enable all Audiosource
         foreach (AudioSource _aSrc in _aSrcCache)
@@ -144,13 +144,13 @@ public class Portal : NetworkBehaviour
             for (int i = 0; i < _collide.Length; i++)
             {
                 // find the local player
-                if (Player._playerInstance != null && _collide[i].gameObject.GetComponent<Player>() == Player._playerInstance)
+                if (Player._mainPlayer != null && _collide[i].gameObject.GetComponent<Player>() == Player._mainPlayer)
                 {
                     // Search for network identity
                     if (_collide[i].gameObject.GetComponent<NetworkIdentity>())
                     {
                         // Init network
-                        Server._singleton.Server_ReceivePlayerPortalInteraction(_collide[i].gameObject.GetComponent<NetworkIdentity>(),_scenePortal);
+                        AtlyssNetworkManager._current.Server_ReceivePlayerPortalInteraction(_collide[i].gameObject.GetComponent<NetworkIdentity>(),_scenePortal);
                     }
 
                     // Create a zone event update field
@@ -172,7 +172,7 @@ public class Portal : NetworkBehaviour
         // No player given: check all connected players while the portal is hidden
         if(_p == null && _portalVisualContainer.active == false)
         {
-            foreach (Player _player in PlayerSession._playerSessionStatic.connectedPlayers)
+            foreach (Player _player in AtlyssNetworkManager._current._playerTable.Keys)
             {
                 if (_player != null)
                 {
@@ -180,7 +180,7 @@ public class Portal : NetworkBehaviour
                     if (_openPortalIfQuestComplete == true && _scriptQuestOverride != null)
                     {
                         // Check to see if the player has already completed this quest before
-                        if (!_player._lifeTimeData._playerQuestCleared.Contains(_scriptQuestOverride))
+                        if (!_player.GetComponent<PlayerQuesting>()._finishedQuests.ContainsValue(_scriptQuestOverride))
                         {
                             // Disable the portal if its not open
                             _portalVisualContainer.SetActive(_isPortalOpen);
@@ -202,7 +202,7 @@ public class Portal : NetworkBehaviour
         if (_openPortalIfQuestComplete == true && _scriptQuestOverride != null)
         {
             // Check to see if the player has already completed this quest before
-            if (!_p._lifeTimeData._playerQuestCleared.Contains(_scriptQuestOverride))
+            if (!_p.GetComponent<PlayerQuesting>()._finishedQuests.ContainsValue(_scriptQuestOverride))
             {
                 // Disable the portal if its not open
                 _portalVisualContainer.SetActive(_isPortalOpen);
@@ -219,7 +219,7 @@ public class Portal : NetworkBehaviour
         if (_openPortalIfOnQuest == true && _scriptQuestOverride != null)
         {
             // Check to see if the player is currently on dquest
-            if (!_p._questStatus.questsCurrentlyEngaging.Contains(_scriptQuestOverride))
+            if (!_p.GetComponent<PlayerQuesting>()._scriptableQuests.Contains(_scriptQuestOverride))
             {
                 // Disable the portal if its not open
                 _portalVisualContainer.SetActive(_isPortalOpen);
@@ -243,8 +243,84 @@ public class Portal : NetworkBehaviour
             // Set player to this portal to allow teleport on the target destination
             _netID.GetComponent<Player>()._interactingPortal = this;
 
-            Server._singleton.Server_ReceivePlayerPortalInteraction(_netID.GetComponent<NetworkIdentity>(),_scenePortal);
+            AtlyssNetworkManager._current.Server_ReceivePlayerPortalInteraction(_netID.GetComponent<NetworkIdentity>(),_scenePortal, _setDifficulty);
         }
+    }
+
+    // Players in the map instance this portal stands in (0 while that map is not an instance).
+    public int _playersInMap
+    {
+        get
+        {
+            MapInstance _map = MapInstancingManager._current != null ? MapInstancingManager._current._loadedInstances.Find(_m => _m != null && _m._sceneName == gameObject.scene.name) : null;
+            return _map != null ? _map._playersInInstance : 0;
+        }
+    }
+
+    // The local player stands within the portal's 5-unit reach.
+    public bool isNearby => _scenePortal != null && Player._mainPlayer != null && Vector3.Distance(Player._mainPlayer.transform.position, transform.position) <= 5f;
+    public bool _isHovered;
+
+    /// <summary>
+    /// The local player came near: the dungeon portal menu takes this portal and the caption shows
+    /// where it leads (once, until the player leaves).
+    /// </summary>
+    public void OnHoverIn()
+    {
+        if (_isHovered)
+            return;
+        _isHovered = true;
+
+        DungeonPortalManager._current._setPortal = this;
+        DungeonPortalManager._current._scenePortal = _scenePortal;
+        if (InGameUI._current != null)
+            InGameUI._current.PortalCaptionPrompt(_scenePortal._targetScene);
+    }
+
+    public void OnHoverOut()
+    {
+        if (!_isHovered)
+            return;
+        _isHovered = false;
+
+        if (InGameUI._current != null)
+            InGameUI._current.DisablePortalCaption();
+    }
+
+    /// <summary>
+    /// Interacting with the portal opens the dungeon portal menu on it; where the scene has no such
+    /// menu the player goes through at once, at the given difficulty.
+    /// </summary>
+    [ClientCallback]
+    public void Init_OpenMenu(Player _p, ZoneDifficulty _worldLevel)
+    {
+        if (_p == null)
+            _p = Player._mainPlayer;
+        if (_p == null || _scenePortal == null || _netDisablePortal)
+            return;
+
+        DungeonPortalManager _menu = DungeonPortalManager._current;
+        if (_menu == null)
+        {
+            _p.GetComponent<PlayerInteract>().Cmd_InteractWithPortal(this, _worldLevel);
+            return;
+        }
+
+        _menu._setPortal = this;
+        _menu._scenePortal = _scenePortal;
+        _menu._isOpen = true;
+        _menu._menuElement.EnableElement(true);
+        _menu.Handle_MenuState();
+    }
+
+    /// <summary>
+    /// Server side of the interact command: sends the player through the given portal.
+    /// </summary>
+    [ServerCallback]
+    public void Init_Port(Portal _portal, Player _p, ZoneDifficulty _setDifficulty)
+    {
+        if (_portal != null && _p != null && !_portal._netDisablePortal)
+            _portal.Server_InteractPortal(_p.netIdentity, _setDifficulty);
     }
 
     /// <summary>

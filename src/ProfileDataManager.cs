@@ -66,6 +66,7 @@ public class ProfileDataManager : MonoBehaviour
 
     public void Start()
     {
+        Load_CharacterDataList(SteamUser.GetSteamID().ToString());
         Init_SaveRoutine();
     }
 
@@ -73,6 +74,39 @@ public class ProfileDataManager : MonoBehaviour
     public void Cache_CharacterFiles()
     {
         _characterFiles = new CharacterFile[8];
+    }
+
+    //Saved character list: [0] the number of saved characters, then the slot of each.
+    public List<int> _SlctdPrfDtLst = new List<int> { 0 };
+
+    //Read every character slot from disk, list the saved ones and show them on the select screen.
+    public void Load_CharacterDataList(string _ownerKey)
+    {
+        _SlctdPrfDtLst = new List<int> { 0 };
+        for (int i = 0; i < _characterFiles.Length; i++)
+        {
+            _characterFiles[i] = SaveSystem.Load_CharacterData(i);
+            if (_characterFiles[i] != null && !_characterFiles[i]._isEmptySlot)
+                _SlctdPrfDtLst.Add(i);
+        }
+        _SlctdPrfDtLst[0] = _SlctdPrfDtLst.Count - 1;
+        Debug.Log($"Loaded {_SlctdPrfDtLst[0]} character files of {_ownerKey}");
+        Refresh_CharacterSelectList();
+    }
+
+    //Save the set character into its slot, then list the saved characters again.
+    public void Save_CharacterDataList(string _ownerKey)
+    {
+        Save_ProfileData();
+        Load_CharacterDataList(_ownerKey);
+    }
+
+    public void Refresh_CharacterSelectList()
+    {
+        if (_charSelectManager == null)
+            return;
+        _charSelectManager.Clear_SelectEntries();
+        _charSelectManager.Initalize_CharacterFiles(System.Array.FindAll(_characterFiles, _f => _f != null && !_f._isEmptySlot));
     }
 
     //Set character selection.
@@ -108,7 +142,7 @@ public class ProfileDataManager : MonoBehaviour
         {
             //Generic Save Data for character files that are new.
             SaveSystem.Save_CharacterData(_characterFile, _characterFiles);
-            Debug.Log($"Saving character file: {_characterFile._playerName}");
+            Debug.Log($"Saving character file: {_characterFile?._nickName}");
 
             //Set to false here since our data has been reset.
             _charSelectManager._newCharacter = false;
@@ -118,7 +152,7 @@ public class ProfileDataManager : MonoBehaviour
 
             //Save Character Data
             SaveSystem.Save_CharacterData(_characterFile, _characterFiles);
-            Debug.Log($"Saving character file: {_characterFile._playerName}");
+            Debug.Log($"Saving character file: {_characterFile?._nickName}");
 
 
         }

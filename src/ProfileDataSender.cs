@@ -49,10 +49,10 @@ public class ProfileDataSender : MonoBehaviour
         SteamManager _manager = SteamManager.Instance;
 
         if (_manager._isReady && (int)_manager._steamId != 0) {
-            PlayerPrefs.SetString("LastCharacterPlayed", _p._inventory._currentCharacter);
+            PlayerPrefs.SetString("LastCharacterPlayed", ProfileDataManager._current._characterFile._nickName);
             Client_SendCharacterFileData();
         } else {
-            PlayerPrefs.SetString("LastCharacterPlayed", _p._playerName + _p._playerIdentification);
+            PlayerPrefs.SetString("LastCharacterPlayed", _p._nickname + _p._steamID);
         }
     }
 
@@ -70,78 +70,78 @@ public class ProfileDataSender : MonoBehaviour
                 PlayerProfileDataMessage _data = new PlayerProfileDataMessage { 
                     // Player
                     statsMessage = new PlayerStatsMessage() {
-                        _stamina = _p._stamina,
-                        _maxStamina = _p._maxStamina,
-                        _health = _p._health,
-                        _maxHealth = _p._maxHealth,
-                        _mana = _p._mana,
-                        _maxMana = _p._maxMana,
-                        _vigor = _p._vigor,
-                        _might = _p._might,
-                        _charisma = _p._charisma,
-                        _guile = _p._guile,
-                        _scholastic = _p._scholastic,
-                        _dysphoria = _p._dysphoria,
-                        _block = _p._block,
-                        _healthRegenRate = _p._healthRegenRate,
-                        _manaRegenRate = _p._manaRegenRate,
-                        _critRatio = _p._critMultiplier,
+                        _stamina = _p._pStats._stamina,
+                        _maxStamina = _p._pStats._maxStamina,
+                        _health = _p._pStats._health,
+                        _maxHealth = _p._pStats._maxHealth,
+                        _mana = _p._pStats._mana,
+                        _maxMana = _p._pStats._maxMana,
+                        _vigor = _p._pStats._vigor,
+                        _might = _p._pStats._might,
+                        _charisma = _p._pStats._charisma,
+                        _guile = _p._pStats._guile,
+                        _scholastic = _p._pStats._scholastic,
+                        _dysphoria = _p._pStats._dysphoria,
+                        _block = _p._pStats._block,
+                        _healthRegenRate = _p._pStats._healthRegenRate,
+                        _manaRegenRate = _p._pStats._manaRegenRate,
+                        _critRatio = _p._pStats._critRatio,
 
-                        _damageNeutral = _p._damageNeutral,
-                        _damageFire = _p._damageFire,
-                        _damageIce = _p._damageIce,
-                        _damageWind = _p._damageWind,
-                        _damageLightning = _p._damageLightning,
-                        _damageEarth = _p._damageEarth,
-                        _damageHoly = _p._damageHoly,
-                        _damageDarkness = _p._damageDarkness,
-                        _damageSilver = _p._damageSilver,
+                        _damageNeutral = _p._pStats._damageNeutral,
+                        _damageFire = _p._pStats._damageFire,
+                        _damageIce = _p._pStats._damageIce,
+                        _damageWind = _p._pStats._damageWind,
+                        _damageLightning = _p._pStats._damageLightning,
+                        _damageEarth = _p._pStats._damageEarth,
+                        _damageHoly = _p._pStats._damageHoly,
+                        _damageDarkness = _p._pStats._damageDarkness,
+                        _damageSilver = _p._pStats._damageSilver,
 
-                        _statPoints = _p._statPoints,
+                        _statPoints = _p._pStats._statPoints,
 
-                        _zoneDifficulty = _p._stats._zoneDifficultyData,
-                        _recallPosition = (int)_p._stats._recallPosition,
-                        _recallDungeon = _p._stats._isDungeonRecall,
-                        _recallFrontier = _p._stats._isFrontierRecall
+                        _zoneDifficulty = (int)_p._pStats._zoneDifficulty,
+                        _recallPosition = (int)_p._pStats._recallPosition,
+                        _recallDungeon = _p._pStats._isDungeonRecall,
+                        _recallFrontier = _p._pStats._isFrontierRecall
                     },
 
                     castMessage = new PlayerCastingMessage() {
-                        _equippedSkillString = _p._casting._equippedSkillString,
-                        _skillLayout = _p._casting._skillLayout,
-                        _skillProgression = _p._casting._skillProgression
+                        _equippedSkillString = _p._pCasting.sync_eq,
+                        _skillLayout = _p._pCasting._skillLayout,
+                        _skillProgression = _p._pCasting._skillProgression
                     },
 
                     inventoryMessage = new PlayerInventoryMessage() {
-                        _coinString = _p._coin,
-                        _gearIDs = _p._inventory._gearIDs,
-                        _itemKeyID = _p._inventory._itemDurabilityValues,
-                        _itemQuantity = _p._inventory._itemQuantity,
-                        _quickSlotIDs = _p._inventory._quickSlotIDs,
+                        _coinString = _p._pInventory._coin,
+                        _gearIDs = _p._pInventory._gearIDs,
+                        _itemKeyID = _p._pInventory._itemDurabilityValues,
+                        _itemQuantity = _p._pInventory._itemQuantity,
+                        _quickSlotIDs = _p._pInventory._quickSlotIDs,
 
                         _inventoryIDs = new int[] { // The last 6 visually showcased container slots on a players inventory.
-                            _p._inventory._inventoryIDs[0],
-                            _p._inventory._inventoryIDs[1],
-                            _p._inventory._inventoryIDs[2],
-                            _p._inventory._inventoryIDs[3],
-                            _p._inventory._inventoryIDs[4],
-                            _p._inventory._inventoryIDs[5]
+                            _p._pInventory._inventoryIDs[0],
+                            _p._pInventory._inventoryIDs[1],
+                            _p._pInventory._inventoryIDs[2],
+                            _p._pInventory._inventoryIDs[3],
+                            _p._pInventory._inventoryIDs[4],
+                            _p._pInventory._inventoryIDs[5]
                         }
                     },
 
                     visualMessage = new PlayerVisualMessage() {
-                        _hairColor = LobbyMenuManager._lobbyPlayerVisual._playerColor._playerHairColor,
-                        _armColor = LobbyMenuManager._lobbyPlayerVisual._playerColor._playerArmColor,
-                        _eyeColor = LobbyMenuManager._lobbyPlayerVisual._playerColor._playerEyeColor,
-                        _hairIndex = LobbyMenuManager._lobbyPlayerVisual._playerCosmetic._playerFace,
-                        _scleraColor = LobbyMenuManager._lobbyPlayerVisual._playerColor._playerSkinColor,
-                        _visualIndex = _p.Network_visualIndex
+                        _hairColor = _p._pVisual._colorHairOne,
+                        _armColor = _p._pVisual._colorHairTwo,
+                        _eyeColor = _p._pVisual._colorEyeOne,
+                        _hairIndex = _p._pVisual._hairIndex,
+                        _scleraColor = _p._pVisual._colorScleraOne,
+                        _visualIndex = _p._pVisual._eyeIndex
                     },
 
                     questMessage = new PlayerQuestingMessage() {
-                        _questsCompletedIDs = _p._quests._questsCompletedIDs,
-                        _questsInProgressIDs = _p._quests._questsInProgressIDs,
-                        _monstersCompletedIDs = _p._quests._monstersCompletedIDs,
-                        _monsterBountyProgressIDs = _p._quests._monsterBountyProgressIDs
+                        _questsCompletedIDs = _p._pInventory._pQuesting._questsCompletedIDs,
+                        _questsInProgressIDs = _p._pInventory._pQuesting._questsInProgressIDs,
+                        _monstersCompletedIDs = _p._pInventory._pQuesting._monstersCompletedIDs,
+                        _monsterBountyProgressIDs = _p._pInventory._pQuesting._monsterBountyProgressIDs
                     }
                 };
                 NetworkClient.Send(_data);
@@ -180,12 +180,12 @@ public class ProfileDataSender : MonoBehaviour
 
         #region Data Retrieval
         Player _player = _conn.identity.GetComponent<Player>();
-        PlayerStats _pStats = _player._stats;
-        PlayerCombat _pCombat = _player._combat;
-        PlayerInventory _pInventory = _player._inventory;
-        PlayerVisual _pVisual = _player._visual;
-        PlayerCasting _pCast = _player._casting;
-        PlayerQuesting _pQuest = _player._quests;
+        PlayerStats _pStats = _player._pStats;
+        PlayerCombat _pCombat = _player._pCombat;
+        PlayerInventory _pInventory = _player._pInventory;
+        PlayerVisual _pVisual = _player._pVisual;
+        PlayerCasting _pCast = _player._pCasting;
+        PlayerQuesting _pQuest = _player._pInventory._pQuesting;
         #endregion
 
         if (_nM == null)
@@ -200,9 +200,9 @@ public class ProfileDataSender : MonoBehaviour
 
         // Gearing the player (if their gear ID is at 0 aka None).
         if (_pInventory._currentGear[0] == 0 || _pInventory._armorVisualPrefabs.Count == 0 || _pInventory._currentGear[3] == 0) {
-            Player._mainPlayer._playerStepController._isStep = false;
+            Player._mainPlayer._pMove._isStep = false;
             _pInventory.Init_InventoryEquip();
-            _pInventory._gearStat.enabled = true;
+            _pInventory._pStats.enabled = true;
 
             if (_player._zoneDifficulty > 0) {
                 Debug.Log("(!!!) Player removed from main-lobby after data fetch, returning to default scene.");
@@ -211,8 +211,8 @@ public class ProfileDataSender : MonoBehaviour
                 _player._zoneDifficulty = ZoneDifficulty.Normal;
             }
         }
-        _player._combat.Init_SetWeaponStance(_player);
-        _pInventory._gearStat.enabled = true;
+        _player._pCombat.Init_SetWeaponStance(_player);
+        _pInventory._pStats.enabled = true;
         _nM.OnServerReadied(_conn);
         yield break;
     }

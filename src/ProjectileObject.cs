@@ -17,8 +17,17 @@ public class ProjectileObject : MonoBehaviour
         public int _projObjBaseAttack;
     }
 
+    /// <summary>Shape the projectile was made with: a single body or an area of effect.</summary>
+    [System.Serializable]
+    public struct ProjectileStructSeed
+    {
+        public enum ProjForm { Single, AoE }
+        public ProjForm ProjectileElement_form;
+    }
+
     public Rigidbody _rb;
     public ProjectileObjectData _projObjData;
+    public ProjectileStructSeed _structSeed;
 
     public CombatCollider[] _dmgColliders;
 
@@ -170,6 +179,45 @@ public class ProjectileObject : MonoBehaviour
 
 
     public float _returnToParentTimer;
+
+    [Header("Projectile Owner")]
+    public GameObject _creatorObject;
+    public Player _creatorPlayer;
+    public int _creatorLevel;
+
+    /// <summary>Turns the lights of the projectile's visual on or off.</summary>
+    public bool _activateLight
+    {
+        get { foreach (Light _light in GetComponentsInChildren<Light>(true)) if (_light.enabled) return true; return false; }
+        set { foreach (Light _light in GetComponentsInChildren<Light>(true)) _light.enabled = value; }
+    }
+
+    /// <summary>
+    /// Fires a (pooled) projectile for its creator: placed at the spawn point, aimed from the origin
+    /// at the aim point (flat when the Y axis is ignored), homing on the target if any, then
+    /// (re)started as on enable.
+    /// </summary>
+    public void Initialize_Projectile(Player _player, Vector3 _spawnPos, Vector3 _aimPos, Quaternion _rotation, Vector3 _originPos, GameObject _target, int _level, GameObject _creator, bool _ignoreYAxis)
+    {
+        _creatorPlayer = _player;
+        _creatorObject = _creator;
+        _creatorLevel = _level;
+        _targetTransform = _target != null ? _target.transform : null;
+        _ignoreYAxisRotation = _ignoreYAxis;
+        transform.position = _spawnPos;
+        Vector3 _dir = _aimPos - _originPos;
+        if (_ignoreYAxis) _dir.y = 0;
+        transform.rotation = _dir != Vector3.zero ? Quaternion.LookRotation(_dir) : _rotation;
+        if (gameObject.activeSelf) Init_OnEnableFunction();
+        else gameObject.SetActive(true);
+    }
+
+    /// <summary>Turns the hit boxes of the damage colliders on.</summary>
+    public void ActivateColliders()
+    {
+        foreach (CombatCollider _dmgCollider in _dmgColliders)
+            if (_dmgCollider != null && _dmgCollider._dmgColliderType == DmgColliderType.HitBox && _dmgCollider.TryGetComponent(out Collider _col)) _col.enabled = true;
+    }
 
     public void OnValidate()
     {

@@ -101,7 +101,7 @@ public class PushBlock : NetworkBehaviour
             }
 
 
-            if (_parentPlayer.Network_isPushing | _parentPlayer.Network_isPulling)
+            if (_parentPlayer._pMove._isPushblock)
             {
 
                 if (pushCommandBuffer <= 0)
@@ -194,7 +194,7 @@ public class PushBlock : NetworkBehaviour
             return;
         }
 
-        if (_parentPlayer.playerStatCtrl.HasResourceAmount(ResourceNodeType.Energy, 3) == true)
+        if (_parentPlayer._statusEntity._currentStamina >= 3)
         {
             if (_pushBuffer <= 0)
             {
@@ -219,7 +219,7 @@ public class PushBlock : NetworkBehaviour
                             _pushDestinationPosition = new Vector3(_pushDestinationPosition.x, transform.position.y, _pushDestinationPosition.z);
 
                         }
-                        _parentPlayer.playerStatCtrl.TryDeductResource(ResourceNodeType.Energy, 3);
+                        _parentPlayer._statusEntity.Change_Stamina(3);
                         _pushBuffer = 0;
 
                     }
@@ -240,7 +240,7 @@ public class PushBlock : NetworkBehaviour
                             _pushDestinationPosition = new Vector3(_pushDestinationPosition.x, transform.position.y, _pushDestinationPosition.z);
                         }
 
-                        _parentPlayer.playerStatCtrl.TryDeductResource(ResourceNodeType.Energy, 3);
+                        _parentPlayer._statusEntity.Change_Stamina(3);
                         _pushBuffer = 0;
                     }
 

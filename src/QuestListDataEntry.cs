@@ -30,8 +30,8 @@ public class QuestListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerE
         // refused.
         if (Status_Accepted())
         {
-            QuestManager._current.Open_FinalQuestWindow();
-            QuestManager._current.ShowQuestListing(this._scriptableQuest);
+            QuestSelectionManager._current.Open_FinalQuestWindow();
+            QuestSelectionManager._current.ShowQuestListing(this._scriptableQuest);
         }
     }
 
@@ -74,7 +74,7 @@ public class QuestListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerE
     /// </summary>
     public bool Status_Accepted()
     {
-        PlayerStats _pStats = NetworkClient.connection.identity.GetComponent<Player>()._playerStats;
+        PlayerStats _pStats = NetworkClient.connection.identity.GetComponent<Player>()._pStats;
 
         if (_pStats == null)
         {
@@ -83,12 +83,12 @@ public class QuestListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerE
         }
 
         // First, check if the dependencies are met...
-        if (_scriptableQuest._questDependencies.Count > 0)
+        if (_scriptableQuest._preQuestRequirements.Length > 0)
         {
             for (int i = 0; i < _pStats._completedQuests.Count; i++)
             {
                 // Return out of it, if it matches.
-                if (_scriptableQuest._questDependencies.Contains(_pStats._completedQuests[i]))
+                if (System.Array.Exists(_scriptableQuest._preQuestRequirements, _q => _q != null && _q.name == _pStats._completedQuests[i]))
                 {
                     _questIconImage.sprite = this._questIco_undergoing;
                     return true;
@@ -119,7 +119,7 @@ public class QuestListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerE
             for (int i = 0; i < _pStats._inProgressQuests.Count; i++)
             {
                 // Return out of it, if it matches.
-                if (_pStats._inProgressQuests[i]._questTitle == _scriptableQuest.name)
+                if (_pStats._inProgressQuests[i].name == _scriptableQuest.name)
                 {
                     _questIconImage.sprite = this._questIco_undergoing;
                     return false;

@@ -11,8 +11,26 @@ public class QuestMenuCell : TabMenuCell
 	/// </summary>
 	public static QuestMenuCell _current;
 
+	[SerializeField] public Color highlightColor = Color.white;   // fill colour of the highlighted quest slot
+
 	public PlayerQuesting _pQuest;
 	public PlayerSound _pSound;
+
+	[SerializeField] public string _abandonQuestTooltip = "Abandon Quest";   // abandon button caption
+	[SerializeField] public string _questObjectiveTooltip = "Objectives";    // objective header caption
+
+	// Whether every kill count, trigger and item of the quest is met by the progress (as PlayerQuesting.Check_QuestCompletion counts them).
+	public bool Is_QuestProgressComplete(QuestProgressStruct _progress, ScriptableQuest _quest)
+	{
+		if (_quest == null) return false;
+		for (int i = 0; _progress._creepKillProgression != null && i < _progress._creepKillProgression.Length && i < _quest._creepKillProgression.Length; i++)
+			if (_progress._creepKillProgression[i] < _quest._creepKillProgression[i]._quantityForCompletion) return false;
+		for (int i = 0; _progress._triggerQueryProgression != null && i < _progress._triggerQueryProgression.Length; i++)
+			if (string.IsNullOrEmpty(_progress._triggerQueryProgression[i])) return false;
+		for (int i = 0; _progress._itemProgression != null && i < _progress._itemProgression.Length; i++)
+			if (string.IsNullOrEmpty(_progress._itemProgression[i])) return false;
+		return true;
+	}
 	public ScriptableQuest _selectedQuest;
 
 	// Quest Menu Vars 
@@ -68,11 +86,11 @@ public class QuestMenuCell : TabMenuCell
 		_questObjectiveHeaderText.text = _questObjectiveTooltip;
 
 		// Runtime objective i fills slot i, so the slots array must be as long as the objectives.
-		for(int i = 0; i < _pQuest._runtimeQuestObjectives.Length; ++i)
+		for(int i = 0; i < _pQuest._scriptableQuests.Count && i < _questMenuCellSlots.Length; ++i)
 		{
-			if(_pQuest._runtimeQuestObjectives[i]._checkProgress == QuestProgressType.InProgress)
+			if(_pQuest._scriptableQuests[i] != null)
 			{
-				_questMenuCellSlots[i]._scriptQuest = _pQuest._runtimeQuestObjectives[i];
+				_questMenuCellSlots[i]._scriptQuest = _pQuest._scriptableQuests[i];
 				_questMenuCellSlots[i].Handle_Update();
 			}
 		}
@@ -85,13 +103,13 @@ public class QuestMenuCell : TabMenuCell
 		_selectedQuest = _scriptQuest;
 
 		// Index is -1 when no runtime objective has this quest's ID.
-		_selectedQuestSlotIndex = Array.FindIndex(_pQuest._runtimeQuestObjectives, 
-		String => String._questID == _scriptQuest._questID);
+		_selectedQuestSlotIndex = _pQuest._scriptableQuests.FindIndex(
+		String => String == _scriptQuest);
 
-		int _buffer = _pQuest._runtimeQuestProgress.Length;
+		int _buffer = _pQuest._questProgressData.Count;
 		for(int i = 0; i < _buffer; ++i)
 		{
-			if(_pQuest._runtimeQuestProgress[i]._questID == _scriptQuest._questID)
+			if(_pQuest._questProgressData[i]._questTag == _scriptQuest._questName)
 			{
 				// Highlights the slot whose index equals the matching progress index i, which
 				// assumes progress and slots share the same order.
@@ -102,10 +120,10 @@ public class QuestMenuCell : TabMenuCell
 					_questMenuCellSlots[i]._isHighlighted = true;
 				}
 			
-				if(_pQuest._runtimeQuestProgress[i]._questProgress == QuestProgressType.Completed)
+				if(Is_QuestProgressComplete(_pQuest._questProgressData[i], _scriptQuest))
 				{
-					_pSound.SFX_AOS.Play();
-					if(_scriptQuest._itemRewards.Length > 0)
+					_pSound._aSrcPlayerUI.Play();
+					if(_scriptQuest._questItemRewards != null && _scriptQuest._questItemRewards.Length > 0)
 					{
 						_itemRewardsListObject.SetActive(true);
 					}
@@ -114,22 +132,21 @@ public class QuestMenuCell : TabMenuCell
 						_objectiveItemPanel.SetActive(false);
 					}
 					
-					_questSummaryText.text = _scriptQuest._questSummary;
-					_questErrandsText.text = _scriptQuest._questErrands;
+					_questSummaryText.text = _scriptQuest._questDescription;
+					_questErrandsText.text = _scriptQuest._questCompleteReturnMessage;
 					continue;
 				}
 
 				// The status text picks index 0 while in progress and 1 for any other state, so
 				// _questObjectiveStatus needs two entries.
-				_questSummaryText.text = _scriptQuest._questObjectiveStatus[ 
-				_pQuest._runtimeQuestProgress[i]._questProgress == QuestProgressType.InProgress ? 0 : 1];
+				_questSummaryText.text = _scriptQuest._questDescription;
 			}
 		}	
 	}
 
 	public void Button_onClick_AbandonQuest()
 	{
-		if(_pQuest._runtimeQuestProgress == null) { return; }
+		if(_pQuest._questProgressData == null) { return; }
 
 		// A second click within 3 seconds of the first confirms the abandon; a click after that
 		// only re-arms the timer.
@@ -147,7 +164,7 @@ public class QuestMenuCell : TabMenuCell
 
 	public void Abandon_Quest()
 	{
-		if(_pQuest._runtimeQuestProgress == null) { return; }
+		if(_pQuest._questProgressData == null) { return; }
 	}
 
 	public void Clear_DisplayQuestData()

@@ -34,6 +34,21 @@ public class QuestMenuCellSlot : MonoBehaviour
 		_slotFillImage.color = QuestMenuCell._current.highlightColor;
 	}
 
+	// Shows the held quest this slot stands for: its name, and the in-progress / completed status icon.
+	public void Handle_Update()
+	{
+		if (_scriptQuest == null) return;
+		if (_slotTag != null) _slotTag.text = _scriptQuest._questName;
+		PlayerQuesting _pQuest = QuestMenuCell._current != null ? QuestMenuCell._current._pQuest : null;
+		if (_pQuest == null || _questStatusIcon == null || _pQuest._questProgressData == null) return;
+		int _i = _pQuest._questProgressData.FindIndex(_p => _p._questTag == _scriptQuest._questName);
+		if (_i >= 0)
+		{
+			_questProgressStruct = _pQuest._questProgressData[_i];
+			_questStatusIcon.sprite = QuestMenuCell._current.Is_QuestProgressComplete(_questProgressStruct, _scriptQuest) ? _questStatusSprite_completed : _questStatusSprite_inProgress;
+		}
+	}
+
 	public void OnPointerClick()
 	{
 		QuestMenuCell._current.Select_QuestSlot(_scriptQuest);

@@ -96,4 +96,95 @@ public class QuestSelectionManager : MonoBehaviour{
     /// edit cannot change it.
     /// </summary>
     float _bufferToOpenWindow = 0.15f;                   // value of time in seconds before this menu element can be opened again, avoiding frame rate opening/close bugs
+
+    public void Awake()
+    {
+        _current = this;
+    }
+
+    public void Update()
+    {
+        if (_commandBuffer > 0f) _commandBuffer -= Time.deltaTime;
+        if (_bufferToOpenWindow > 0f) _bufferToOpenWindow -= Time.deltaTime;
+    }
+
+    /// <summary>
+    /// Opens the quest board with the quests of the NPC being talked to (its dialog data), for the
+    /// local player.
+    /// </summary>
+    public void Open_QuestBoard()
+    {
+        _mainPlayer = Player._mainPlayer;
+        if (_mainPlayer == null) return;
+        _pQuest = _mainPlayer.GetComponent<PlayerQuesting>();
+        _pStats = _mainPlayer._pStats;
+
+        ScriptableDialogData _dialogData = DialogManager._current != null ? DialogManager._current._scriptableDialog : null;
+        _scriptableQuests = _dialogData != null && _dialogData._scriptableQuests != null ? _dialogData._scriptableQuests : new ScriptableQuest[0];
+
+        Clear_QuestEntries();
+        for (int i = 0; i < _scriptableQuests.Length; i++)
+        {
+            QuestListDataEntry _entry = Instantiate(_questSelectionPrefab, _questSelectionContainer).GetComponent<QuestListDataEntry>();
+            _entry._player = _mainPlayer;
+            _entry._pQuest = _pQuest;
+            _entry._pStats = _pStats;
+            _entry._scriptableQuest = _scriptableQuests[i];
+            _entry._entrySlotIndex = i;
+            _entry._cannotAcceptQuest = !Can_AcceptQuest(_scriptableQuests[i]);
+            _questEntries.Add(_entry);
+        }
+
+        _questSelectionElement.EnableElement(true);
+        Select_QuestEntry(_scriptableQuests.Length > 0 ? _scriptableQuests[0] : null);
+    }
+
+    public void Close_QuestBoard()
+    {
+        _questSelectionElement.EnableElement(false);
+        Clear_QuestEntries();
+        _scriptableQuest = null;
+    }
+
+    public void Clear_QuestEntries()
+    {
+        foreach (QuestListDataEntry _entry in _questEntries)
+            if (_entry != null) Destroy(_entry.gameObject);
+        _questEntries.Clear();
+    }
+
+    // A quest can be taken when the player does not hold it, has not finished it and meets its level.
+    public bool Can_AcceptQuest(ScriptableQuest _quest)
+    {
+        return _quest != null && _pQuest != null && !_pQuest._scriptableQuests.Contains(_quest)
+            && (_pQuest._finishedQuests == null || !_pQuest._finishedQuests.ContainsKey(_quest._questName))
+            && (_pStats == null || _pStats._currentLevel >= _quest._questLevel);
+    }
+
+    public void Select_QuestEntry(ScriptableQuest _quest)
+    {
+        _scriptableQuest = _quest;
+        _selectedIndex = System.Array.IndexOf(_scriptableQuests, _quest);
+        bool _canAccept = Can_AcceptQuest(_quest);
+
+        if (_questAcceptButton != null) _questAcceptButton.interactable = _canAccept;
+        if (_questAcceptButtonText != null)
+            _questAcceptButtonText.text = _quest == null ? "" : _canAccept ? "ACCEPT" : _pQuest._scriptableQuests.Contains(_quest) ? "IN PROGRESS" : "UNAVAILABLE";
+    }
+
+    /// <summary>
+    /// The accept button: the selected quest is taken on by the player.
+    /// </summary>
+    public void Accept_SelectedQuest()
+    {
+        if (_commandBuffer > 0f || !Can_AcceptQuest(_scriptableQuest)) return;
+        _commandBuffer = 0.25f;
+
+        _pQuest.Accept_Quest(_scriptableQuest);
+        Select_QuestEntry(_scriptableQuest);
+    }
+
+    // Callers that name the quest board QuestManager: the final window is the board's accept part.
+    public void Open_FinalQuestWindow() => _questSelectionElement.EnableElement(true);
+    public void ShowQuestListing(ScriptableQuest _quest) => Select_QuestEntry(_quest);
 }

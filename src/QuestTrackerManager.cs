@@ -75,7 +75,7 @@ public class QuestTrackerManager : MonoBehaviour
     // Use: Assigns tracker's visibility value
     public void Handle_TrackerVisibility () {
         // Input | Toggle Tracker
-        if (_mainPlayer._isClientItemWindowOpen == false && _mainPlayer._isClientKeyboardActive == false && GetComponent<PlayerMoving>().CanMove() && Input.GetKeyDown(KeyCode.Tab) && !GetComponent<MainGUI>()._isSwitched) {
+        if (Player._mainPlayer != null && Player._mainPlayer._inUI == false && Player._mainPlayer._inChat == false && Player._mainPlayer._pCombat._canMove && Input.GetKeyDown(KeyCode.Tab) && !(TabMenu._current != null && TabMenu._current._isOpen)) {
             _hideTracker = !_hideTracker;
             GetComponent<PlayerSound>().Play_2DSound(GetComponent<PlayerSound>()._systemMenuGlideIn);
         }
@@ -91,21 +91,21 @@ public class QuestTrackerManager : MonoBehaviour
     public IEnumerator Create_Elements () {
 
         // Fetch new package and clear last cache
-        if(_pQuest.GetScriptableQuestDataList().Count > 0){
+        if(_pQuest._scriptableQuests.Count > 0){
             // Existing elements are cleared before rebuilding so entries are not duplicated.
             ClearAll_QuestTrackElements();
 
-            for (int i = 0; i < _pQuest.GetScriptableQuestDataList().Count; i++){
+            for (int i = 0; i < _pQuest._scriptableQuests.Count; i++){
                 
-                var _scriptableQuest = _pQuest.GetScriptableQuestDataList()[i];
+                var _scriptableQuest = _pQuest._scriptableQuests[i];
 
                 var _instance = Instantiate(_questTrackPrefab);
                 _instance.transform.SetParent(_questTrackContainer);
 
                 // Quest Name
-                _instance.GetComponent<QuestTrackElement>()._questIndex = _pQuest.GetScriptableQuestDataList()[i].questIndex;
+                _instance.GetComponent<QuestTrackElement>()._questIndex = i;
                 _instance.GetComponent<QuestTrackElement>()._scriptQuest = _scriptableQuest;
-                _instance.GetComponent<QuestTrackElement>()._trackQuestNameText.text = _scriptableQuest.questName;
+                _instance.GetComponent<QuestTrackElement>()._trackQuestNameText.text = _scriptableQuest._questName;
                 // Waits one frame per element, spreading instantiation across frames.
                 yield return new WaitForEndOfFrame();
             }

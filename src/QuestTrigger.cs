@@ -60,6 +60,9 @@ public class QuestTrigger : NetworkBehaviour, IInteractable
     [SerializeField]
     public bool _disableVisualIfNotOnQuest;
 
+    // The tag an interacting player is sent under: the quest's reward tag for an interact trigger, else its objective tag.
+    public string _receiveQuest => _scriptQuest == null ? _questTriggerTag : _interactTrigger ? _scriptQuest._rewardTriggerTag : _scriptQuest._objectiveTriggerTag;
+
     public override void OnValidate()
     {
         base.OnValidate();
@@ -132,7 +135,7 @@ public class QuestTrigger : NetworkBehaviour, IInteractable
 
             gameObject.tag = _scriptQuest._questTriggerTag;
 
-            foreach (var _quest in _scriptQuest._scriptableQuests)
+            foreach (var _quest in _scriptQuest._triggerQueryProgression)
             {
                 if (_quest != null)
                 {
@@ -177,7 +180,7 @@ public class QuestTrigger : NetworkBehaviour, IInteractable
 
         if (_netID.TryGetComponent(out QuestPlayerController _questCtrl))
         {
-            foreach (var _scriptableQuest in _scriptQuest._scriptableQuests)
+            foreach (var _scriptableQuest in _scriptQuest._triggerQueryProgression)
             {
                 if (_scriptableQuest != null)
                 {

@@ -29,7 +29,7 @@ public partial class QuickItemActionBarGUI : MonoBehaviour
 				GetComponent<PlayerInvSys>().Refresh_InventoryContents();
 				// Refreshes once per queued slot each frame in UI mode 0, so cost grows with the
 				// queue.
-				GetComponent<PlayerInvSys>().Refresh_StatsContents(GetComponent<PlayerNetworking>()._uiSelectedCharacter.origCharID);
+				GetComponent<PlayerInvSys>().Refresh_StatsContents(ProfileDataManager._current != null ? ProfileDataManager._current._selectedFileIndex : 0);
 
 			}
 		}
@@ -90,9 +90,9 @@ public partial class QuickItemActionBarGUI : MonoBehaviour
     public void Load_SavedQuickSlotItems(){ // On Deployment
 
 		// Loads character's item from its quickslots to the item packagae quickslot handle.
-		PlayerNetworking.CharacterData data = GetComponent<PlayerNetworking>().ConvertCharDataV2(GetComponent<PlayerNetworking>().GetCharsPackage(GetComponent<PlayerNetworking>()._playerUsername)._characterDataEntries[GetComponent<PlayerNetworking>()._characterIndex]);
+		CharacterFile data = ProfileDataManager._current != null ? ProfileDataManager._current._characterFile : null;
 		
-		if(data.characterQuickSlotEntries != null){
+		if(data != null && data._quickItemSlotProfile != null){
 			// Iterator: Clears first all quick items from quick slot
 			Client_Clear_QuickItemSlots();
 		}
@@ -102,8 +102,8 @@ public partial class QuickItemActionBarGUI : MonoBehaviour
 		Client_Clear_QuickItemSlots();
 
 		// Instantiate Injector
-		for (int i = 0; i < data.characterQuickSlotEntries.Count; i++) {
-			GetComponent<PlayerInvSys>().Cmd_Add_Event_QuickSlotItem(data.characterQuickSlotEntries[i]);
+		for (int i = 0; data != null && data._quickItemSlotProfile != null && i < data._quickItemSlotProfile.Length; i++) {
+			GetComponent<PlayerInvSys>().Cmd_Add_Event_QuickSlotItem(data._quickItemSlotProfile[i]);
 		}
     }
 

@@ -20,7 +20,7 @@ public class QuickItemSlot : MonoBehaviour, IPointerDownHandler
     public ScriptableItem _setScriptItem;
 
     // IDLE Info
-    public ItemListDataEntry _originParentIDLE;
+    public ItemData _originParentIDLE;
 
     public void Update () {
         // Only a null name resets the slot; an empty string still runs the lookup.
@@ -44,10 +44,10 @@ public class QuickItemSlot : MonoBehaviour, IPointerDownHandler
     // Function: Iterates item info package to check order id and on display based on matching target
     public void Iterate_ItemHandleInfo () {
 
-        var _findMatchInIDLE = GetComponent<PlayerInventory>().Get_MatchingOrderInIDLE(_setItemName);
+        var _findMatchInIDLE = _pInventory._heldItems.Find(_i => _i != null && _i._item != null && _i._item._itemName == _setItemName);
 
         // null execution [CHG]
-        if(_findMatchInIDLE == null || GetComponent<PlayerInventory>()._itemDataList.Count == 0 || _setItemName == null){
+        if(_findMatchInIDLE == null || _pInventory._heldItems.Count == 0 || _setItemName == null){
 
             _setScriptItem = null;
             _originParentIDLE = null;
@@ -62,20 +62,20 @@ public class QuickItemSlot : MonoBehaviour, IPointerDownHandler
         }
 
         // Repeats the lookup already done above; the earlier return makes it non-null here.
-        if(GetComponent<PlayerInventory>().Get_MatchingOrderInIDLE(_setItemName) != null){
+        if(_pInventory._heldItems.Contains(_findMatchInIDLE)){
 
-            _setScriptItem = _findMatchInIDLE.scriptableItem;
+            _setScriptItem = _findMatchInIDLE._item;
             // This shared IDLE reference keeps counts consistent across quick slots holding the
             // same item.
             _originParentIDLE = _findMatchInIDLE; // Inject this value in any other item clone with the same or_id. For maintaining valid quantity display value on other quick items
 
-            _quantityFound = _findMatchInIDLE.itemCount;
+            _quantityFound = _findMatchInIDLE._quantity;
 
-            _itemIcon.sprite = _findMatchInIDLE.scriptableItem.itemIcon;
+            _itemIcon.sprite = _findMatchInIDLE._item._itemIcon;
             _itemIcon.preserveAspect = true;
             _itemIcon.color = Color.white;
 
-            _quantityCounter.text = "<color=#4df2be>" + _findMatchInIDLE.itemCount + "</color>";
+            _quantityCounter.text = "<color=#4df2be>" + _findMatchInIDLE._quantity + "</color>";
         }
     }
 
@@ -84,8 +84,8 @@ public class QuickItemSlot : MonoBehaviour, IPointerDownHandler
         if(_setItemName != null){
 
             // The item handle is relayed before the server confirms use.
-            GetComponent<PlayerInventory>().Client_RelayItemHandle(GetComponent<Player>().GetComponent<NetworkIdentity>().connectionToClient, _originParentIDLE, false, 0, 0, 0);
-            GetComponent<PlayerInventory>().Server_ConfirmUseItem(this, _originParentIDLE);
+            if (_setScriptItem is ScriptableConsumable _consumable) _pInventory.Init_UseConsumable(_consumable, _originParentIDLE);
+            else if (_originParentIDLE != null && _originParentIDLE._isGear) _pInventory._pEquipment.Init_EquipItem(_originParentIDLE);
         }
     }
 
@@ -93,17 +93,17 @@ public class QuickItemSlot : MonoBehaviour, IPointerDownHandler
     public void OnPointerDown(PointerEventData eventData){
         // Right-click removes the slot only while the quick action bar is hovered; weapons are
         // equipped first.
-        if(eventData.button == PointerEventData.InputButton.Right && GetComponent<PlayerInvSys>()._isQuickActionElementHover){
+        if(eventData.button == PointerEventData.InputButton.Right && QuickItemActionBarGUI._current._isQuickActionElementHover){
 
             // Check for Weapon Type
-            if(GetComponent<PlayerInventory>().Server_ConditionalCheckItemType(_setItemName)){
+            if(_originParentIDLE != null && _originParentIDLE._itemType == ItemType.Weapon){
                 // Equip Current Weapon
-                GetComponent<PlayerInventory>().Server_ConfirmUseItem(this, _originParentIDLE);
+                _pInventory._pEquipment.Init_EquipItem(_originParentIDLE);
             }
                 
             // Remove item
-            GetComponent<PlayerInvSys>().Server_RemoveQuickSlotItem(GetComponent<PlayerInventory>().Get_MatchingOrderInQuickSlotBelt(_setItemName));
-            GetComponent<PlayerInvSys>().Server_Refresh_QuickItemSlotTable();
+            _setItemName = null;
+            Iterate_ItemHandleInfo();
         }
     }
 }

@@ -29,7 +29,7 @@ public class QuickSwapWeaponGUI : MonoBehaviour
 	public void Handle_WeaponQuickSwapDisplay() {
 		// F12 asks the server to swap weapons; this component only sends the command.
 		if (Input.GetKeyDown(KeyCode.F12)) {
-			GetComponent<PlayerStats>().Cmd_QuickSwap_Weapon();
+			GetComponent<PlayerCombat>().Cmd_QuickSwapWeapon();
 		}
 	}
 }

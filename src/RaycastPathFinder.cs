@@ -87,7 +87,7 @@ public partial class RaycastPathFinder : NetworkBehaviour
         _rb.constraints = RigidbodyConstraints.FreezeRotation;
         // Every creep targets the single player character held by GameManager, which must exist
         // before this Awake runs.
-        _target = GameManager.singleton._playerChar.transform;
+        _target = Player._mainPlayer.transform;
 
         _currentMovSpeed = _baseMovSpeed;
         _disablePathing = true;

@@ -24,27 +24,29 @@ public class RecallPortal : MonoBehaviour, IInteractable
     {
         if (_isPortalOpen)
         {
-            if (PlayerManager.singleton._localPlayer)
+            if (Player._mainPlayer)
             {
                 // The connection is marked ready before the scene check, so it stays ready even
                 // when the player is already in the target scene.
-                ClientScene.Ready(PlayerManager.singleton._localPlayer._conn);
+                ClientScene.Ready(NetworkClient.connection);
 
                 // Being already in the portal's scene returns early, so deregistration and the
                 // save update are skipped.
-                if ((int)PlayerManager.singleton._localPlayer.NetworkmatchChange == (int)_scenePortal._gameScene)
+                if (Player._mainPlayer._playerMapInstance != null && Player._mainPlayer._playerMapInstance._sceneName == _scenePortal._targetScene)
                 {
                     return;
                 }
                 else
                 {
-                    PlayerManager.singleton._localPlayer.TargetLoadPreviousScene(PlayerManager.singleton._localPlayer._conn, _scenePortal);
-                    ClientScene.AddPlayer(PlayerManager.singleton._localPlayer._conn);
+                    Player._mainPlayer.Cmd_SceneTransport(_scenePortal._targetScene, _scenePortal._spawnPointTag, ZoneDifficulty.Normal);
+                    ClientScene.AddPlayer(NetworkClient.connection);
                 }
 
-                PlayerManager.singleton._localPlayer.DeregisterFromGame(_scenePortal);
-                PlayerManager.singleton._localPlayer.Portal_DeregisterFromGame(_scenePortal);
-                SaveManager.singleton._lastSavedScene = _scenePortal;
+                // The left instance is no longer the one to return to; the portal's scene and spawn
+                // become the recall point (the save's last scene).
+                Player._mainPlayer._recalledMapInstance = _scenePortal._targetScene;
+                Player._mainPlayer._recalledMapInstanceName = _scenePortal._targetScene;
+                Player._mainPlayer._cachedSpawnPointTag = _scenePortal._spawnPointTag;
             }
         }
     }
@@ -54,6 +56,17 @@ public class RecallPortal : MonoBehaviour, IInteractable
     /// </summary>
     public void Init_PickupItem(NetworkIdentity _netID)
     {
+        Handle_RecallPortal();
+    }
+
+    /// <summary>
+    /// Interacting with the portal uses it at once (no menu), within its command buffer.
+    /// </summary>
+    public void Init_OpenMenu(Player _p)
+    {
+        if (_p == null || _commandBuffer < 0.5f)
+            return;
+        _commandBuffer = 0;
         Handle_RecallPortal();
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -34,6 +35,65 @@ public class RenderModify : MonoBehaviour
     public static readonly int _TINT = Shader.PropertyToID("_TintColor");
     public static readonly int _SHINE = Shader.PropertyToID("_ShineAmount");
     public Color _defaultColor = new Color(0, 0, 0, 0);
+
+    [Header("Culling / Transitions")]
+    /// <summary>Root objects of the rendered model, switched on and off as a whole.</summary>
+    public GameObject[] _rendererObject = new GameObject[0];
+    public bool _isCulled;
+    public bool _isTransitioning;
+    /// <summary>Copy of the model that fades out while the real one takes the new tint.</summary>
+    public GameObject _transitionClone;
+    /// <summary>Colour sliders of the character creation screen, read while the shader refreshes.</summary>
+    public CharacterCreationManager _creationManager;
+
+    /// <summary>
+    /// Hides the model from the local view (the "creep vision" setting): its renderer objects go off
+    /// and the model counts as culled.
+    /// </summary>
+    public void OnInvokedFunction()
+    {
+        _isCulled = true;
+        foreach (GameObject _obj in _rendererObject)
+        {
+            if (_obj != null) _obj.SetActive(false);
+        }
+    }
+
+    /// <summary>
+    /// Eases the model's tint to the colour over _smoothTintTime seconds, then back to the default;
+    /// _isTransitioning is held while it runs.
+    /// </summary>
+    public IEnumerator IETransition(Color _colorTint)
+    {
+        _isTransitioning = true;
+        if (_transitionClone == null && _objModel != null)
+        {
+            _transitionClone = Instantiate(_objModel, _objModel.transform.parent);
+            _transitionClone.SetActive(false);
+        }
+
+        float _time = Mathf.Max(_smoothTintTime, 0.01f);
+        for (float t = 0f; t < _time; t += Time.deltaTime)
+        {
+            Tint_Shader(Color.Lerp(_defaultColor, _colorTint, t / _time));
+            yield return null;
+        }
+        for (float t = 0f; t < _time; t += Time.deltaTime)
+        {
+            Tint_Shader(Color.Lerp(_colorTint, _defaultColor, t / _time));
+            yield return null;
+        }
+        Tint_Shader(_defaultColor);
+        _isTransitioning = false;
+    }
+
+    /// <summary>Removes the transition copy of the model and ends any transition.</summary>
+    public void DestroyTransitionClone()
+    {
+        if (_transitionClone != null) Destroy(_transitionClone);
+        _transitionClone = null;
+        _isTransitioning = false;
+    }
 
     public void Start()
     {
@@ -101,52 +161,52 @@ public class RenderModify : MonoBehaviour
         }
 
         // Hue
-        float _hueCleanValue = PlayerCanvas._singleton._characterColorAdjust._hue.value;
+        float _hueCleanValue = _creationManager._hueSlider.value;
        // The slider value is scaled to 0-360, e.g. 0.25 becomes 90.
        _hueCleanValue *= 360;
         // Hue Base
-        if (PlayerManager.singleton._localPlayer && !PlayerCanvas._singleton._characterCreationScreen.isActiveAndEnabled)
+        if (Player._mainPlayer && !_creationManager.isActiveAndEnabled)
         {
             // Outside character creation the saved inventory values replace the slider values; hue
             // is halved then, for a positive output, reduced by the same half again, which gives
             // 0.
-            _hueCleanValue = PlayerManager.singleton._localPlayer._playerInventory._baseColorAdjust._outputHue / 2;
+            _hueCleanValue = Player._mainPlayer._pVisual._playerAppearanceStruct._raceColor._hue / 2;
 
-            if (PlayerManager.singleton._localPlayer._playerInventory._baseColorAdjust._outputHue > 0)
+            if (Player._mainPlayer._pVisual._playerAppearanceStruct._raceColor._hue > 0)
             {
-                _hueCleanValue -= PlayerManager.singleton._localPlayer._playerInventory._baseColorAdjust._outputHue / 2;
+                _hueCleanValue -= Player._mainPlayer._pVisual._playerAppearanceStruct._raceColor._hue / 2;
             }
         }
 
         // Brightness
-        float _brightnessCleanValue = PlayerCanvas._singleton._characterColorAdjust._brightness.value;
+        float _brightnessCleanValue = _creationManager._brightnessSlider.value;
 
         // Brightness Base
-        if (PlayerManager.singleton._localPlayer && !PlayerCanvas._singleton._characterCreationScreen.isActiveAndEnabled)
+        if (Player._mainPlayer && !_creationManager.isActiveAndEnabled)
         {
-            _brightnessCleanValue = PlayerManager.singleton._localPlayer._playerInventory._baseColorAdjust._outputBrightness;
+            _brightnessCleanValue = Player._mainPlayer._pVisual._playerAppearanceStruct._raceColor._brightness;
         }
 
 
         // Contrast
-        float _contrastCleanValue = PlayerCanvas._singleton._characterColorAdjust._contrast.value;
+        float _contrastCleanValue = _creationManager._contrastSlider.value;
 
         // Contrast Base
-        if (PlayerManager.singleton._localPlayer && !PlayerCanvas._singleton._characterCreationScreen.isActiveAndEnabled)
+        if (Player._mainPlayer && !_creationManager.isActiveAndEnabled)
         {
-            _contrastCleanValue = PlayerManager.singleton._localPlayer._playerInventory._baseColorAdjust._outputContrast;
+            _contrastCleanValue = Player._mainPlayer._pVisual._playerAppearanceStruct._raceColor._contrast;
         }
 
         // Saturation
-        float _saturationCleanValue = PlayerCanvas._singleton._characterColorAdjust._saturation.value;
+        float _saturationCleanValue = _creationManager._saturationSlider.value;
         // The saturation slider is scaled by 100, e.g. 0.4 becomes 40; the saved value is used as
         // stored.
         _saturationCleanValue *= 100;
 
         // Saturation Base
-        if (PlayerManager.singleton._localPlayer && !PlayerCanvas._singleton._characterCreationScreen.isActiveAndEnabled)
+        if (Player._mainPlayer && !_creationManager.isActiveAndEnabled)
         {
-            _saturationCleanValue = PlayerManager.singleton._localPlayer._playerInventory._baseColorAdjust._outputSaturation;
+            _saturationCleanValue = Player._mainPlayer._pVisual._playerAppearanceStruct._raceColor._saturation;
         }
 
         Apply_ColorAdjustShaderParams(_hueCleanValue, _saturationCleanValue, _brightnessCleanValue, _contrastCleanValue);

@@ -14,6 +14,23 @@ public class RotateObject : MonoBehaviour
     public float startRotX, startRotY, startRotZ;
     public float endRotX, endRotY, endRotZ;
 
+    [Header("Facing Follow")]
+    public float _rotationLerpSpeed = 10f;  // how fast Iterate_Rotation turns the object after its parent's facing
+    public bool _inTeleport;                // while set, the parent's facing is taken over at once
+    Quaternion _followRotation;
+    bool _isFollowing;
+
+    // Called each frame by the owner (the player's model): the object lags behind its parent's turns and eases after them;
+    // a scaled model turns slower in proportion to its size.
+    public void Iterate_Rotation(bool _isScaledModel)
+    {
+        Quaternion _target = transform.parent ? transform.parent.rotation : transform.rotation;
+        float _speed = _isScaledModel && transform.localScale.y > 0 ? _rotationLerpSpeed / transform.localScale.y : _rotationLerpSpeed;
+        _followRotation = !_isFollowing || _inTeleport ? _target : Quaternion.Lerp(_followRotation, _target, _speed * Time.deltaTime);
+        _isFollowing = true;
+        transform.rotation = _followRotation;
+    }
+
     public void OnEnable()
     {
         if (_lerpRotation)

@@ -5,6 +5,7 @@ public class ScriptableArmorDye : ScriptableConsumable
 {
     [Header("Scriptable Armor Dye")]
     public ColorAdjustShader_Profile _dyeParams;
+    public byte[] _atChoice = new byte[25];    // outfit template choices that go with this dye (indices as CustomTemplate._atChoice; 9: ear)
 
     #region Override Methods
     /// <summary>
@@ -20,7 +21,7 @@ public class ScriptableArmorDye : ScriptableConsumable
     public override void Use_Consumable(StatusEntity _statusEntity)
     {
         // Has an effect only for PlayerStats; any other StatusEntity is ignored.
-        PlayerStats _pStats = _statusEntity as PlayerStats;
+        PlayerStats _pStats = _statusEntity.GetComponent<PlayerStats>();
 
         if (_pStats != null)
         {

@@ -20,7 +20,7 @@ public class ScriptableClassTome : ScriptableConsumable
     /// </summary>
     public override void Use_Consumable(StatusEntity _statusEntity)
     {
-        PlayerStats _pStats = _statusEntity as PlayerStats;
+        PlayerStats _pStats = _statusEntity.GetComponent<PlayerStats>();
 
         if (_pStats != null)
         {
@@ -32,8 +32,8 @@ public class ScriptableClassTome : ScriptableConsumable
     {
         // The tier is written to the shared class asset, so every holder of that asset sees the
         // new tier.
-        _pStats._playerBaseClassSOPair = _scriptableClass;
-        _pStats._playerBaseClassSOPair._currentTier = _classTierApply;
+        _pStats._class = _scriptableClass;
+        _pStats._class._currentTier = _classTierApply;
     }
     #endregion
 }

@@ -77,14 +77,6 @@ public abstract class ScriptableCondition : ScriptableObject
     public abstract void End_ConditionEffect(StatusEntity _targetEntity);
 
     /// <summary>
-    /// A condition asset has no components: it stands for itself (its own item data included).
-    /// </summary>
-    public T GetComponent<T>() where T : class
-    {
-        return this as T;
-    }
-
-    /// <summary>
     /// Called when the condition runs out on an entity; a one-shot tidy-up of the effect objects.
     /// </summary>
     public virtual void OnConditionEnd()

@@ -12,6 +12,7 @@ public abstract class ScriptableConsumable : ScriptableItem
 
     [Space]
     public float _consumableCooldown;
+    [TextArea(1, 5)] public string _consumptionDescription;   //what using the item does, shown on its tooltip
     public bool _useOnlyInTown;                 //used for vendor conjured items
     public ItemConsumableType _itemConsumableType;
     #endregion
@@ -24,12 +25,24 @@ public abstract class ScriptableConsumable : ScriptableItem
     #endregion
 
     #region Abstract
-    public abstract bool CanUseConsumable(StatusEntity _statusEntity, bool _isButtonPrompt);
-    public abstract void Use_Consumable(StatusEntity _statusEntity);
+    // Base rules: the user's level and base class meet the requirements; town-only items only in a safe zone.
+    public virtual bool CanUseConsumable(StatusEntity _statusEntity, bool _isButtonPrompt)
+    {
+        PlayerStats _pStats = _statusEntity != null ? _statusEntity._pStats : null;
+        if (_pStats == null) return _statusEntity != null;
+        if (_pStats._currentLevel < _levelRequirement) return false;
+        if (_baseClassRequirement != null && _pStats._class != _baseClassRequirement) return false;
+        return !_useOnlyInTown || (_statusEntity._isPlayer != null && _statusEntity._isPlayer._playerZoneType == ZoneType.Safe);
+    }
+    // Base use: the item's quest tag counts as reached.
+    public virtual void Use_Consumable(StatusEntity _statusEntity)
+    {
+        if (!string.IsNullOrEmpty(_questTriggerTag) && Player._mainPlayer != null) QuestTrigger_OnUse();
+    }
 
     public void QuestTrigger_OnUse()
     {
-        QuestManager._bInstance.Trigger_QuestTag(_questTriggerTag);
+        Player._mainPlayer._pInventory._pQuesting.Apply_QuestTriggerProgress(_questTriggerTag);
     }
     #endregion
 

@@ -14,6 +14,8 @@ public class ScriptableCreep : ScriptableObject
     [Header("Creep Stats")]
     public int _creepLevel;
     public bool _unkillable;
+    /// <summary>Behaviour component (on the creep prefab) that drives this creep.</summary>
+    public CreepBehavior _creepBehavior;
     [Space]
     public StatStruct _creepStatStruct;
 
@@ -32,6 +34,7 @@ public class ScriptableCreep : ScriptableObject
     [Range(0, 256)] public int _basePainStateChance;
     public float _hitStunBuffer;
     public float _parryStunMod;
+    public float _parryStaggerDuration = 2f;
     public bool _faceTargetWhenHurt;
     public bool _immuneToKnockback;
 
@@ -40,6 +43,7 @@ public class ScriptableCreep : ScriptableObject
     public bool _canAggro;
     public bool _dontFollowAggroTarget;
     public bool _playMapInstanceActionMusic;
+    public float _detectionRadius = 15f;
     [Space]
     public int _levelDifferenceToIgnore;
     /// <summary>
@@ -50,6 +54,12 @@ public class ScriptableCreep : ScriptableObject
     [Header("Item Drops")]
     public int _currencyDropBonus;
     public ItemDrop[] _itemDrops;
+
+    [Header("Spawning / Death")]
+    public CreepCondition _condition;
+    public DeathCondition _deathCondition = DeathCondition.Default;
+    public float _setRespawnBuffer;
+    public float _respawnBuffer;
 
     [Header("Movement / Pathfinding")]
     public bool _makeKinematicOnDeath;

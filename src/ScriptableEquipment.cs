@@ -31,18 +31,18 @@ public abstract class ScriptableEquipment : ScriptableItem
     public bool CanEquipItem(bool _isClickPrompt)
     {
         // Always checks the local player's equipment, never any other entity's.
-        PlayerStats _pStats = PlayerManager._bInstance._localPlayer.Fetch_PlayerStats();
+        PlayerStats _pStats = Player._mainPlayer._pStats;
 
-        if (_isClickPrompt == true && _pStats._equipArray[(int)_equipType] == null)
+        if (_isClickPrompt == true && _pStats._pEquipment._equipSyncStruct._scrip[(int)_equipType] == null)
             return false;
 
-        else if (_isClickPrompt == true && _pStats._equipArray[(int)_equipType] != null)
+        else if (_isClickPrompt == true && _pStats._pEquipment._equipSyncStruct._scrip[(int)_equipType] != null)
             return true;
 
-        if (_isClickPrompt == false && _pStats._equipArray[(int)_equipType] == null)
+        if (_isClickPrompt == false && _pStats._pEquipment._equipSyncStruct._scrip[(int)_equipType] == null)
             return true;
 
-        else if (_isClickPrompt == false && _pStats._equipArray[(int)_equipType] != null)
+        else if (_isClickPrompt == false && _pStats._pEquipment._equipSyncStruct._scrip[(int)_equipType] != null)
             return false;
 
         return false;

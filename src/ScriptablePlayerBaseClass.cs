@@ -12,6 +12,7 @@ public class ScriptablePlayerBaseClass : ScriptableObject
     public string _className;
     public string tag;
     public Sprite baseIcon;
+    public int _currentTier;                    // class tier reached, set by a class tome
 
     [Header("Class Skills")]
     public ScriptableSkill[] _classSkills = new ScriptableSkill[0];
@@ -19,4 +20,5 @@ public class ScriptablePlayerBaseClass : ScriptableObject
     [Header("Class Attributes")]
     public List<AttributeStruct> _defaultAttributes = new List<AttributeStruct>();
     public List<int> _levelUpAttribute = new List<int>();
+    public StatStruct _baseStats;                                  //stats a character of this class starts from
 }

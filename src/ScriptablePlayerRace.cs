@@ -19,6 +19,11 @@ public class ScriptablePlayerRace : ScriptableObject
     [Header("Starting Skills")]
     public ScriptableSkill[] _racialSkills;
 
+    [Header("Character Creation")]
+    public int _raceID;
+    public bool _allowBoobs;
+    public int _strengthBoost, _mindBoost, _dexterityBoost, _vitalityBoost;
+
     [Header("Material")]
     public int _headMaterialIndex;
     public int _bodyMaterialIndex;

@@ -12,8 +12,8 @@ public class ScriptablePolymorphCondition : ScriptableCondition
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override void Init_ConditionEffect(StatusEntity _targetEntity, StatStruct _parentStatStruct)
     {
-        CreatureEntity _creature = _targetEntity.GetComponent<CreatureEntity>();
-        _creature._polymorphModelContainer = Instantiate(_polymorphModel, _creature._polymorphModelSlot);
+        PlayerVisual _creature = _targetEntity.GetComponent<PlayerVisual>();
+        _creature._polymorphModelContainer = Instantiate(_polymorphModel, _creature._raceModelContainer);
         _creature._polymorphModelContainer.gameObject.SetActive(true);
         // Owned entities get the model through the RPC. Unowned ones are colored directly here on
         // the server.
@@ -31,12 +31,12 @@ public class ScriptablePolymorphCondition : ScriptableCondition
             _tempModel.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial = _polymorphModelColor._material;
             _tempModel.GetComponentInChildren<MeshRenderer>().sharedMaterial = _polymorphModelColor._material;
 
-            if (_tempModel.GetComponentInChildren<ColorAdjustShader>() != null)
+            if (_tempModel.GetComponentInChildren<RenderModify>() != null)
             {
                 // This stores the shader on the shared profile asset, so it points at the most
                 // recent polymorph model.
-                _polymorphModelColor._colorAdjustShader = _tempModel.GetComponentInChildren<ColorAdjustShader>();
-                _tempModel.GetComponentInChildren<ColorAdjustShader>().SetProfileColor(_polymorphModelColor);
+                _polymorphModelColor._colorAdjustShader = _tempModel.GetComponentInChildren<RenderModify>();
+                _tempModel.GetComponentInChildren<RenderModify>().Apply_ColorAdjustShaderParams(_polymorphModelColor._hue, _polymorphModelColor._saturation, _polymorphModelColor._brightness, _polymorphModelColor._contrast);
                 _targetEntity._serverCustomGraphicsSpawnList.Remove(_polymorphModelColor);
             }
             else
@@ -44,7 +44,7 @@ public class ScriptablePolymorphCondition : ScriptableCondition
                 if (_polymorphModelColor._model != _tempModel)
                     Debug.LogWarning("Custom Graphic model is missing animator: " + _polymorphModelColor._profileName + ", " + _polymorphModelColor._model + ", " + _tempModel);
 
-                _polymorphModelColor._colorAdjustShader = _tempModel.GetComponentInChildren<ColorAdjustShader>();
+                _polymorphModelColor._colorAdjustShader = _tempModel.GetComponentInChildren<RenderModify>();
             }
         }
     }
@@ -58,9 +58,9 @@ public class ScriptablePolymorphCondition : ScriptableCondition
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override void End_ConditionEffect(StatusEntity _targetEntity)
     {
-        CreatureEntity _creature = _targetEntity.GetComponent<CreatureEntity>();
+        PlayerVisual _creature = _targetEntity.GetComponent<PlayerVisual>();
         // Stops any cast that was in progress before the model is removed.
-        _creature._playerCastingCtrl.Disable_CastingImmediately();
+        _creature._pCasting.Server_InterruptCast();
         Destroy(_creature._polymorphModelContainer.gameObject);
 
         if (_targetEntity.connectionToClient != null)

@@ -8,6 +8,9 @@ public class ScriptableQuest : ScriptableObject
     public string _questName;
     public QuestType _questType;
     public QuestSubType _questSubType;
+    public string _questTriggerTag;                     //tag a quest trigger of this quest carries
+    public string _rewardTriggerTag, _objectiveTriggerTag; //tags under which an interact trigger hands the quest in / a trigger advances it
+    public bool _isRepeatable => _questType == QuestType.Repeatable;
     public Sprite _questIco;
     [TextArea(25, 25)] public string _questDescription;
     public string _questCompleteReturnMessage;
@@ -31,11 +34,21 @@ public class ScriptableQuest : ScriptableObject
     [Space, Scene]
     public string _scenePath;
     public QuestObjective _questObjective;
+    public QuestObjective[] _creepKillProgression = new QuestObjective[0];      //creeps to slay, one entry each
+    public QuestObjective[] _triggerQueryProgression = new QuestObjective[0];   //quest triggers to reach, one entry each
+    public QuestItemReward[] _questItemProgression = new QuestItemReward[0];    //items to gather, handed in on completion
+    public QuestAura _questAura;                                               //aura held while the quest is active
+
+    public int _questCreepKillCount => _creepKillProgression.Length;
+    public int _questTriggerQueryCount => _triggerQueryProgression.Length;
 
     [Header("Quest Rewards")]
     [Range(0f, 9.9f)] public float _questExperiencePercentage;
     public int _questCurrencyReward;
     public QuestItemReward[] _questItemRewards;
+
+    // the currency reward split into copper, silver, gold and platinum (100 of one make one of the next)
+    public int[] _moneyRewards => new int[] { _questCurrencyReward % 100, _questCurrencyReward / 100 % 100, _questCurrencyReward / 10000 % 100, _questCurrencyReward / 1000000 };
 
     [Header("Misc Params")]
     public bool _displayEndDemoPrompt;
@@ -71,4 +84,14 @@ public class QuestObjective
     [Space]
     public QuestTrigger _questTrigger;
     public string _queryProgressionMessage;
+    [HideInInspector] public MapInstance _mapInstance;  //set at run time by the quest trigger serving this objective
+    [HideInInspector] public string _questIdentifier;
+}
+
+//aura granted while a quest is held; _auraRemoveType[0]: removed when the quest is abandoned
+[System.Serializable]
+public class QuestAura
+{
+    public string _auraTag;
+    public bool[] _auraRemoveType = new bool[1];
 }

@@ -9,9 +9,9 @@ public class ScriptableRing : ScriptableArmor
 	/// </summary>
 	public override void OnValidate()
 	{
-		if (_armorType != ArmorType.Ring)
+		if (_equipType != ItemEquipType.Ring)
 		{
-			_armorType = ArmorType.Ring;
+			_equipType = ItemEquipType.Ring;
 		}
 		base.OnValidate();
 	}

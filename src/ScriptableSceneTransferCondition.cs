@@ -36,31 +36,31 @@ public class ScriptableSceneTransferCondition : ScriptableCondition
             Player _player = _targetEntity.gameObject.GetComponent<Player>();
 
             // A negative RepID is taken to mean there is no valid network id.
-            if (_player._playerMisc.RepID >= 0)
+            if (_player.netId >= 0)
             {
                 // The coroutine runs on the network manager so it keeps going after this entity
                 // leaves the scene.
-                CustomNetworkManager._current.StartCoroutine(_player._playerMisc.TransferRoutine(_sceneToTransfer, _spawnTag, _player._playerMisc.RepID, _spawnRecallPortal));
-                Debug.Log($"Player {_player._playerMisc.RepName} moving scene to {_sceneToTransfer}.");
+                AtlyssNetworkManager._current.Server_ReceivePlayerPortalInteraction(_player.netIdentity, new ScenePortalData { _targetScene = _sceneToTransfer, _spawnPointTag = _spawnTag }, _player._zoneDifficulty);
+                Debug.Log($"Player {_player._nickname} moving scene to {_sceneToTransfer}.");
             }
             else
             {
-                Debug.LogWarning($"Player {_player._playerMisc.RepName} tried to move but their network id is invalid at {_player._playerMisc.RepID}");
+                Debug.LogWarning($"Player {_player._nickname} tried to move but their network id is invalid at {_player.netId}");
             }
         }
         else if (_targetEntity.tag == "NPC")
         {
-            CreatureEntity _creature = _targetEntity.GetComponent<CreatureEntity>();
+            Creep _creature = _targetEntity.GetComponent<Creep>();
 
             // netId is unsigned, so this check always passes.
-            if (_creature._conn.identity.netId >= 0)
+            if (_creature.netId >= 0)
             {
-                CustomNetworkManager._current.StartCoroutine(_creature._creatureMisc.TransferRoutine(_sceneToTransfer, _spawnTag, _creature._conn, _spawnRecallPortal));
-                Debug.Log($"Creature entity {_creature._entityName} moving scene to {_sceneToTransfer}.");
+                MapInstancingManager._current.Init_SendPeer_ToScene(_creature.connectionToClient, _creature.gameObject.scene.name, _sceneToTransfer, _spawnTag, ZoneDifficulty.Normal);
+                Debug.Log($"Creature entity {_creature._creepDisplayName} moving scene to {_sceneToTransfer}.");
             }
             else
             {
-                Debug.LogWarning($"Creature entity {_creature._entityName} tried to move but their network id is invalid at {_creature._creatureMisc.RepID}");
+                Debug.LogWarning($"Creature entity {_creature._creepDisplayName} tried to move but their network id is invalid at {_creature.netId}");
             }
         }
 

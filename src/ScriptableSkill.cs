@@ -21,6 +21,7 @@ public class ScriptableSkill : ScriptableObject
     public KeyCode _keyHandle;
     [HideInInspector] public bool _skillAssigned;
     public SkillStruct _skillStruct;
+    public SkillListDataEntry _skillListDataEntry;
 
     [Header("Ranks")]
     public SkillTier _minSkillTierRequired;

@@ -120,8 +120,8 @@ public partial class ScriptableStatAttribute : ScriptableObject
         {
             // Value is base plus multiplier times attribute, e.g. base 2, multiplier 0.5,
             // attribute 10 gives 7.
-            _step._calculatedStat = ((float)_statStructs[_step.i]._baseValue + (_statStructs[_step.i]._multiplier * _context._atbValue));
-            _step._multiplier = GlobalGameplaySettings.singleton._enduranceRegenMultiplier;
+            _step._calculatedStat = ((float)_statStructs[_step.i]._statStruct._currentStatAmount + (_statStructs[_step.i]._statBaseMultiplier * _context._atbValue));
+            _step._multiplier = GlobalVariables._enduranceRegenMultiplier;
             return;
         }
         else
@@ -130,20 +130,20 @@ public partial class ScriptableStatAttribute : ScriptableObject
             // slots; entry i itself is never used here.
             if (_step.i + 1 < _context._currentLevel)
             {
-                _step._calculatedStat = ((float)_statStructs[_step.i + 1]._baseValue + (_statStructs[_step.i + 1]._multiplier * _context._atbValue));
-                _step._multiplier = GlobalGameplaySettings.singleton._enduranceRegenMultiplier;
+                _step._calculatedStat = ((float)_statStructs[_step.i + 1]._statStruct._currentStatAmount + (_statStructs[_step.i + 1]._statBaseMultiplier * _context._atbValue));
+                _step._multiplier = GlobalVariables._enduranceRegenMultiplier;
                 return;
             }
             if (_step.i + 2 < _context._currentLevel)
             {
-                _step._calculatedStat = ((float)_statStructs[_step.i + 2]._baseValue + (_statStructs[_step.i + 2]._multiplier * _context._atbValue));
-                _step._multiplier = GlobalGameplaySettings.singleton._enduranceRegenMultiplier;
+                _step._calculatedStat = ((float)_statStructs[_step.i + 2]._statStruct._currentStatAmount + (_statStructs[_step.i + 2]._statBaseMultiplier * _context._atbValue));
+                _step._multiplier = GlobalVariables._enduranceRegenMultiplier;
                 return;
             }
             if (_step.i + 3 < _context._currentLevel)
             {
-                _step._calculatedStat = ((float)_statStructs[_step.i + 3]._baseValue + (_statStructs[_step.i + 3]._multiplier * _context._atbValue));
-                _step._multiplier = GlobalGameplaySettings.singleton._enduranceRegenMultiplier;
+                _step._calculatedStat = ((float)_statStructs[_step.i + 3]._statStruct._currentStatAmount + (_statStructs[_step.i + 3]._statBaseMultiplier * _context._atbValue));
+                _step._multiplier = GlobalVariables._enduranceRegenMultiplier;
                 return;
             }
             // No lookahead fits, so the step keeps zero.
@@ -155,7 +155,7 @@ public partial class ScriptableStatAttribute : ScriptableObject
     {
         if (_step.i >= _context._currentLevel)
         {
-            _step._calculatedStat = ((float)_statStructs[_step.i]._baseValue + (_statStructs[_step.i]._multiplier * _context._atbValue));
+            _step._calculatedStat = ((float)_statStructs[_step.i]._statStruct._currentStatAmount + (_statStructs[_step.i]._statBaseMultiplier * _context._atbValue));
             // Attributes are told apart by asset name, so renaming an Arcana or Endurance asset
             // changes the result.
             if (!_context._attribute.name.Contains("Arcana"))
@@ -178,7 +178,7 @@ public partial class ScriptableStatAttribute : ScriptableObject
         {
             if (_step.i + 1 < _context._currentLevel)
             {
-                _step._calculatedStat = ((float)_statStructs[_step.i + 1]._baseValue + (_statStructs[_step.i + 1]._multiplier * _context._atbValue));
+                _step._calculatedStat = ((float)_statStructs[_step.i + 1]._statStruct._currentStatAmount + (_statStructs[_step.i + 1]._statBaseMultiplier * _context._atbValue));
                 if (!_context._attribute.name.Contains("Arcana"))
                 {
                     if (!_context._attribute.name.Contains("Endurance"))
@@ -200,7 +200,7 @@ public partial class ScriptableStatAttribute : ScriptableObject
             {
                 if (_step.i + 2 < _context._currentLevel)
                 {
-                    _step._calculatedStat = ((float)_statStructs[_step.i + 2]._baseValue + (_statStructs[_step.i + 2]._multiplier * _context._atbValue));
+                    _step._calculatedStat = ((float)_statStructs[_step.i + 2]._statStruct._currentStatAmount + (_statStructs[_step.i + 2]._statBaseMultiplier * _context._atbValue));
                     if (!_context._attribute.name.Contains("Arcana"))
                     {
                         if (!_context._attribute.name.Contains("Endurance"))
@@ -220,7 +220,7 @@ public partial class ScriptableStatAttribute : ScriptableObject
                 {
                     if (_step.i + 3 < _context._currentLevel)
                     {
-                        _step._calculatedStat = ((float)_statStructs[_step.i + 3]._baseValue + (_statStructs[_step.i + 3]._multiplier * _context._atbValue));
+                        _step._calculatedStat = ((float)_statStructs[_step.i + 3]._statStruct._currentStatAmount + (_statStructs[_step.i + 3]._statBaseMultiplier * _context._atbValue));
                         if (!_context._attribute.name.Contains("Arcana"))
                         {
                             if (!_context._attribute.name.Contains("Endurance"))
@@ -232,7 +232,7 @@ public partial class ScriptableStatAttribute : ScriptableObject
                         }
                         else
                         {
-                            _step._calculatedStat = ((float)_statStructs[_step.i + 3]._baseValue + (_statStructs[_step.i + 3]._multiplier * _context._atbValue)) * 3.65f;
+                            _step._calculatedStat = ((float)_statStructs[_step.i + 3]._statStruct._currentStatAmount + (_statStructs[_step.i + 3]._statBaseMultiplier * _context._atbValue)) * 3.65f;
                             return;
                         }
                     }
@@ -246,7 +246,7 @@ public partial class ScriptableStatAttribute : ScriptableObject
     {
         if (_step.i >= _context._currentLevel)
         {
-            _step._calculatedStat = _statStructs[_step.i]._baseValue + (_statStructs[_step.i]._multiplier * _context._atbValue);
+            _step._calculatedStat = _statStructs[_step.i]._statStruct._currentStatAmount + (_statStructs[_step.i]._statBaseMultiplier * _context._atbValue);
             if (!_context._attribute.name.Contains("Arcana"))
             {
                 if (!_context._attribute.name.Contains("Endurance"))
@@ -266,7 +266,7 @@ public partial class ScriptableStatAttribute : ScriptableObject
         {
             if (_step.i + 1 < _context._currentLevel)
             {
-                _step._calculatedStat = _statStructs[_step.i + 1]._baseValue + (_statStructs[_step.i + 1]._multiplier * _context._atbValue);
+                _step._calculatedStat = _statStructs[_step.i + 1]._statStruct._currentStatAmount + (_statStructs[_step.i + 1]._statBaseMultiplier * _context._atbValue);
                 if (!_context._attribute.name.Contains("Arcana"))
                 {
                     if (!_context._attribute.name.Contains("Endurance"))
@@ -286,7 +286,7 @@ public partial class ScriptableStatAttribute : ScriptableObject
             {
                 if (_step.i + 2 < _context._currentLevel)
                 {
-                    _step._calculatedStat = _statStructs[_step.i + 2]._baseValue + (_statStructs[_step.i + 2]._multiplier * _context._atbValue);
+                    _step._calculatedStat = _statStructs[_step.i + 2]._statStruct._currentStatAmount + (_statStructs[_step.i + 2]._statBaseMultiplier * _context._atbValue);
                     if (!_context._attribute.name.Contains("Arcana"))
                     {
                         if (!_context._attribute.name.Contains("Endurance"))
@@ -306,7 +306,7 @@ public partial class ScriptableStatAttribute : ScriptableObject
                 {
                     if (_step.i + 3 < _context._currentLevel)
                     {
-                        _step._calculatedStat = _statStructs[_step.i + 3]._baseValue + (_statStructs[_step.i + 3]._multiplier * _context._atbValue);
+                        _step._calculatedStat = _statStructs[_step.i + 3]._statStruct._currentStatAmount + (_statStructs[_step.i + 3]._statBaseMultiplier * _context._atbValue);
                         if (!_context._attribute.name.Contains("Arcana"))
                         {
                             if (!_context._attribute.name.Contains("Endurance"))
@@ -318,7 +318,7 @@ public partial class ScriptableStatAttribute : ScriptableObject
                         }
                         else
                         {
-                            _step._calculatedStat = (_statStructs[_step.i + 3]._baseValue + (_statStructs[_step.i + 3]._multiplier * _context._atbValue)) * 3.65f;
+                            _step._calculatedStat = (_statStructs[_step.i + 3]._statStruct._currentStatAmount + (_statStructs[_step.i + 3]._statBaseMultiplier * _context._atbValue)) * 3.65f;
                             return;
                         }
                     }
@@ -332,7 +332,7 @@ public partial class ScriptableStatAttribute : ScriptableObject
     {
         if (_step.i >= _context._currentLevel)
         {
-            _step._calculatedStat = (float)_statStructs[_step.i]._baseValue + (_statStructs[_step.i]._multiplier * _context._atbValue);
+            _step._calculatedStat = (float)_statStructs[_step.i]._statStruct._currentStatAmount + (_statStructs[_step.i]._statBaseMultiplier * _context._atbValue);
             if (!_context._attribute.name.Contains("Endurance"))
             {
                 return;
@@ -345,7 +345,7 @@ public partial class ScriptableStatAttribute : ScriptableObject
         {
             if (_step.i + 1 < _context._currentLevel)
             {
-                _step._calculatedStat = (float)_statStructs[_step.i + 1]._baseValue + (_statStructs[_step.i + 1]._multiplier * _context._atbValue);
+                _step._calculatedStat = (float)_statStructs[_step.i + 1]._statStruct._currentStatAmount + (_statStructs[_step.i + 1]._statBaseMultiplier * _context._atbValue);
                 if (!_context._attribute.name.Contains("Endurance"))
                 {
                     return;
@@ -357,7 +357,7 @@ public partial class ScriptableStatAttribute : ScriptableObject
             {
                 if (_step.i + 2 < _context._currentLevel)
                 {
-                    _step._calculatedStat = (float)_statStructs[_step.i + 2]._baseValue + (_statStructs[_step.i + 2]._multiplier * _context._atbValue);
+                    _step._calculatedStat = (float)_statStructs[_step.i + 2]._statStruct._currentStatAmount + (_statStructs[_step.i + 2]._statBaseMultiplier * _context._atbValue);
                     if (!_context._attribute.name.Contains("Endurance"))
                     {
                         return;
@@ -369,7 +369,7 @@ public partial class ScriptableStatAttribute : ScriptableObject
                 {
                     if (_step.i + 3 < _context._currentLevel)
                     {
-                        _step._calculatedStat = (float)_statStructs[_step.i + 3]._baseValue + (_statStructs[_step.i + 3]._multiplier * _context._atbValue);
+                        _step._calculatedStat = (float)_statStructs[_step.i + 3]._statStruct._currentStatAmount + (_statStructs[_step.i + 3]._statBaseMultiplier * _context._atbValue);
                         if (!_context._attribute.name.Contains("Endurance"))
                         {
                             return;
@@ -388,24 +388,24 @@ public partial class ScriptableStatAttribute : ScriptableObject
         if (_step.i >= _context._currentLevel)
         {
             // The attribute is halved in integer division, so 11 counts as 5.
-            _step._calculatedStat = (float)_statStructs[_step.i]._baseValue + (_statStructs[_step.i]._multiplier * (_context._atbValue / 2));
+            _step._calculatedStat = (float)_statStructs[_step.i]._statStruct._currentStatAmount + (_statStructs[_step.i]._statBaseMultiplier * (_context._atbValue / 2));
             return;
         }
         else
         {
             if (_step.i + 1 < _context._currentLevel)
             {
-                _step._calculatedStat = (float)_statStructs[_step.i + 1]._baseValue + (_statStructs[_step.i + 1]._multiplier * (_context._atbValue / 2));
+                _step._calculatedStat = (float)_statStructs[_step.i + 1]._statStruct._currentStatAmount + (_statStructs[_step.i + 1]._statBaseMultiplier * (_context._atbValue / 2));
                 return;
             }
             if (_step.i + 2 < _context._currentLevel)
             {
-                _step._calculatedStat = (float)_statStructs[_step.i + 2]._baseValue + (_statStructs[_step.i + 2]._multiplier * (_context._atbValue / 2));
+                _step._calculatedStat = (float)_statStructs[_step.i + 2]._statStruct._currentStatAmount + (_statStructs[_step.i + 2]._statBaseMultiplier * (_context._atbValue / 2));
                 return;
             }
             if (_step.i + 3 < _context._currentLevel)
             {
-                _step._calculatedStat = (float)_statStructs[_step.i + 3]._baseValue + (_statStructs[_step.i + 3]._multiplier * (_context._atbValue / 2));
+                _step._calculatedStat = (float)_statStructs[_step.i + 3]._statStruct._currentStatAmount + (_statStructs[_step.i + 3]._statBaseMultiplier * (_context._atbValue / 2));
                 return;
             }
             return;
@@ -418,24 +418,24 @@ public partial class ScriptableStatAttribute : ScriptableObject
         {
             // Armor multiplies the base by the scaled attribute instead of adding them, so a base
             // of 0 or an attribute of 1 gives 0.
-            _step._calculatedStat = (float)_statStructs[_step.i]._baseValue * (_statStructs[_step.i]._multiplier * (_context._atbValue / 2));
+            _step._calculatedStat = (float)_statStructs[_step.i]._statStruct._currentStatAmount * (_statStructs[_step.i]._statBaseMultiplier * (_context._atbValue / 2));
             return;
         }
         else
         {
             if (_step.i + 1 < _context._currentLevel)
             {
-                _step._calculatedStat = (float)_statStructs[_step.i + 1]._baseValue * (_statStructs[_step.i + 1]._multiplier * (_context._atbValue / 2));
+                _step._calculatedStat = (float)_statStructs[_step.i + 1]._statStruct._currentStatAmount * (_statStructs[_step.i + 1]._statBaseMultiplier * (_context._atbValue / 2));
                 return;
             }
             if (_step.i + 2 < _context._currentLevel)
             {
-                _step._calculatedStat = (float)_statStructs[_step.i + 2]._baseValue * (_statStructs[_step.i + 2]._multiplier * (_context._atbValue / 2));
+                _step._calculatedStat = (float)_statStructs[_step.i + 2]._statStruct._currentStatAmount * (_statStructs[_step.i + 2]._statBaseMultiplier * (_context._atbValue / 2));
                 return;
             }
             if (_step.i + 3 < _context._currentLevel)
             {
-                _step._calculatedStat = (float)_statStructs[_step.i + 3]._baseValue * (_statStructs[_step.i + 3]._multiplier * (_context._atbValue / 2));
+                _step._calculatedStat = (float)_statStructs[_step.i + 3]._statStruct._currentStatAmount * (_statStructs[_step.i + 3]._statBaseMultiplier * (_context._atbValue / 2));
                 return;
             }
             return;
@@ -446,24 +446,24 @@ public partial class ScriptableStatAttribute : ScriptableObject
     {
         if (_step.i >= _context._currentLevel)
         {
-            _step._calculatedStat = (float)_statStructs[_step.i]._baseValue + (_statStructs[_step.i]._multiplier * (_context._atbValue / 2));
+            _step._calculatedStat = (float)_statStructs[_step.i]._statStruct._currentStatAmount + (_statStructs[_step.i]._statBaseMultiplier * (_context._atbValue / 2));
             return;
         }
         else
         {
             if (_step.i + 1 < _context._currentLevel)
             {
-                _step._calculatedStat = (float)_statStructs[_step.i + 1]._baseValue + (_statStructs[_step.i + 1]._multiplier * (_context._atbValue / 2));
+                _step._calculatedStat = (float)_statStructs[_step.i + 1]._statStruct._currentStatAmount + (_statStructs[_step.i + 1]._statBaseMultiplier * (_context._atbValue / 2));
                 return;
             }
             if (_step.i + 2 < _context._currentLevel)
             {
-                _step._calculatedStat = (float)_statStructs[_step.i + 2]._baseValue + (_statStructs[_step.i + 2]._multiplier * (_context._atbValue / 2));
+                _step._calculatedStat = (float)_statStructs[_step.i + 2]._statStruct._currentStatAmount + (_statStructs[_step.i + 2]._statBaseMultiplier * (_context._atbValue / 2));
                 return;
             }
             if (_step.i + 3 < _context._currentLevel)
             {
-                _step._calculatedStat = (float)_statStructs[_step.i + 3]._baseValue + (_statStructs[_step.i + 3]._multiplier * (_context._atbValue / 2));
+                _step._calculatedStat = (float)_statStructs[_step.i + 3]._statStruct._currentStatAmount + (_statStructs[_step.i + 3]._statBaseMultiplier * (_context._atbValue / 2));
                 return;
             }
             return;
@@ -474,24 +474,24 @@ public partial class ScriptableStatAttribute : ScriptableObject
     {
         if (_step.i >= _context._currentLevel)
         {
-            _step._calculatedStat = (float)_statStructs[_step.i]._baseValue + (_statStructs[_step.i]._multiplier * (_context._atbValue / 2));
+            _step._calculatedStat = (float)_statStructs[_step.i]._statStruct._currentStatAmount + (_statStructs[_step.i]._statBaseMultiplier * (_context._atbValue / 2));
             return;
         }
         else
         {
             if (_step.i + 1 < _context._currentLevel)
             {
-                _step._calculatedStat = (float)_statStructs[_step.i + 1]._baseValue + (_statStructs[_step.i + 1]._multiplier * (_context._atbValue / 2));
+                _step._calculatedStat = (float)_statStructs[_step.i + 1]._statStruct._currentStatAmount + (_statStructs[_step.i + 1]._statBaseMultiplier * (_context._atbValue / 2));
                 return;
             }
             if (_step.i + 2 < _context._currentLevel)
             {
-                _step._calculatedStat = (float)_statStructs[_step.i + 2]._baseValue + (_statStructs[_step.i + 2]._multiplier * (_context._atbValue / 2));
+                _step._calculatedStat = (float)_statStructs[_step.i + 2]._statStruct._currentStatAmount + (_statStructs[_step.i + 2]._statBaseMultiplier * (_context._atbValue / 2));
                 return;
             }
             if (_step.i + 3 < _context._currentLevel)
             {
-                _step._calculatedStat = (float)_statStructs[_step.i + 3]._baseValue + (_statStructs[_step.i + 3]._multiplier * (_context._atbValue / 2));
+                _step._calculatedStat = (float)_statStructs[_step.i + 3]._statStruct._currentStatAmount + (_statStructs[_step.i + 3]._statBaseMultiplier * (_context._atbValue / 2));
                 return;
             }
             return;
@@ -502,24 +502,24 @@ public partial class ScriptableStatAttribute : ScriptableObject
     {
         if (_step.i >= _context._currentLevel)
         {
-            _step._calculatedStat = _statStructs[_step.i]._baseValue + (_statStructs[_step.i]._multiplier * (_context._atbValue / 2));
+            _step._calculatedStat = _statStructs[_step.i]._statStruct._currentStatAmount + (_statStructs[_step.i]._statBaseMultiplier * (_context._atbValue / 2));
             return;
         }
         else
         {
             if (_step.i + 1 < _context._currentLevel)
             {
-                _step._calculatedStat = _statStructs[_step.i + 1]._baseValue + (_statStructs[_step.i + 1]._multiplier * (_context._atbValue / 2));
+                _step._calculatedStat = _statStructs[_step.i + 1]._statStruct._currentStatAmount + (_statStructs[_step.i + 1]._statBaseMultiplier * (_context._atbValue / 2));
                 return;
             }
             if (_step.i + 2 < _context._currentLevel)
             {
-                _step._calculatedStat = _statStructs[_step.i + 2]._baseValue + (_statStructs[_step.i + 2]._multiplier * (_context._atbValue / 2));
+                _step._calculatedStat = _statStructs[_step.i + 2]._statStruct._currentStatAmount + (_statStructs[_step.i + 2]._statBaseMultiplier * (_context._atbValue / 2));
                 return;
             }
             if (_step.i + 3 < _context._currentLevel)
             {
-                _step._calculatedStat = _statStructs[_step.i + 3]._baseValue + (_statStructs[_step.i + 3]._multiplier * (_context._atbValue / 2));
+                _step._calculatedStat = _statStructs[_step.i + 3]._statStruct._currentStatAmount + (_statStructs[_step.i + 3]._statBaseMultiplier * (_context._atbValue / 2));
                 return;
             }
             return;
@@ -532,28 +532,28 @@ public partial class ScriptableStatAttribute : ScriptableObject
         {
             // The sum is scaled by 0.025, e.g. base 4 plus multiplier 2 times 10/2 gives 14, then
             // 0.35.
-            _step._calculatedStat = ((float)_statStructs[_step.i]._baseValue + (_statStructs[_step.i]._multiplier * (_context._atbValue / 2))) * 0.025f;
-            _step._multiplier = GlobalGameplaySettings.singleton._damageIncreasePercentageMultiplier;
+            _step._calculatedStat = ((float)_statStructs[_step.i]._statStruct._currentStatAmount + (_statStructs[_step.i]._statBaseMultiplier * (_context._atbValue / 2))) * 0.025f;
+            _step._multiplier = GlobalVariables._damageIncreasePercentageMultiplier;
             return;
         }
         else
         {
             if (_step.i + 1 < _context._currentLevel)
             {
-                _step._calculatedStat = ((float)_statStructs[_step.i + 1]._baseValue + (_statStructs[_step.i + 1]._multiplier * (_context._atbValue / 2))) * 0.025f;
-                _step._multiplier = GlobalGameplaySettings.singleton._damageIncreasePercentageMultiplier;
+                _step._calculatedStat = ((float)_statStructs[_step.i + 1]._statStruct._currentStatAmount + (_statStructs[_step.i + 1]._statBaseMultiplier * (_context._atbValue / 2))) * 0.025f;
+                _step._multiplier = GlobalVariables._damageIncreasePercentageMultiplier;
                 return;
             }
             if (_step.i + 2 < _context._currentLevel)
             {
-                _step._calculatedStat = ((float)_statStructs[_step.i + 2]._baseValue + (_statStructs[_step.i + 2]._multiplier * (_context._atbValue / 2))) * 0.025f;
-                _step._multiplier = GlobalGameplaySettings.singleton._damageIncreasePercentageMultiplier;
+                _step._calculatedStat = ((float)_statStructs[_step.i + 2]._statStruct._currentStatAmount + (_statStructs[_step.i + 2]._statBaseMultiplier * (_context._atbValue / 2))) * 0.025f;
+                _step._multiplier = GlobalVariables._damageIncreasePercentageMultiplier;
                 return;
             }
             if (_step.i + 3 < _context._currentLevel)
             {
-                _step._calculatedStat = ((float)_statStructs[_step.i + 3]._baseValue + (_statStructs[_step.i + 3]._multiplier * (_context._atbValue / 2))) * 0.025f;
-                _step._multiplier = GlobalGameplaySettings.singleton._damageIncreasePercentageMultiplier;
+                _step._calculatedStat = ((float)_statStructs[_step.i + 3]._statStruct._currentStatAmount + (_statStructs[_step.i + 3]._statBaseMultiplier * (_context._atbValue / 2))) * 0.025f;
+                _step._multiplier = GlobalVariables._damageIncreasePercentageMultiplier;
                 return;
             }
             return;
@@ -565,28 +565,28 @@ public partial class ScriptableStatAttribute : ScriptableObject
         if (_step.i >= _context._currentLevel)
         {
             // Magic damage uses 0.01 instead, e.g. 14 becomes 0.14.
-            _step._calculatedStat = ((float)_statStructs[_step.i]._baseValue + (_statStructs[_step.i]._multiplier * (_context._atbValue / 2))) * 0.01f;
-            _step._multiplier = GlobalGameplaySettings.singleton._magicDamageIncreasePercentageMultiplier;
+            _step._calculatedStat = ((float)_statStructs[_step.i]._statStruct._currentStatAmount + (_statStructs[_step.i]._statBaseMultiplier * (_context._atbValue / 2))) * 0.01f;
+            _step._multiplier = GlobalVariables._magicDamageIncreasePercentageMultiplier;
             return;
         }
         else
         {
             if (_step.i + 1 < _context._currentLevel)
             {
-                _step._calculatedStat = ((float)_statStructs[_step.i + 1]._baseValue + (_statStructs[_step.i + 1]._multiplier * (_context._atbValue / 2))) * 0.01f;
-                _step._multiplier = GlobalGameplaySettings.singleton._magicDamageIncreasePercentageMultiplier;
+                _step._calculatedStat = ((float)_statStructs[_step.i + 1]._statStruct._currentStatAmount + (_statStructs[_step.i + 1]._statBaseMultiplier * (_context._atbValue / 2))) * 0.01f;
+                _step._multiplier = GlobalVariables._magicDamageIncreasePercentageMultiplier;
                 return;
             }
             if (_step.i + 2 < _context._currentLevel)
             {
-                _step._calculatedStat = ((float)_statStructs[_step.i + 2]._baseValue + (_statStructs[_step.i + 2]._multiplier * (_context._atbValue / 2))) * 0.01f;
-                _step._multiplier = GlobalGameplaySettings.singleton._magicDamageIncreasePercentageMultiplier;
+                _step._calculatedStat = ((float)_statStructs[_step.i + 2]._statStruct._currentStatAmount + (_statStructs[_step.i + 2]._statBaseMultiplier * (_context._atbValue / 2))) * 0.01f;
+                _step._multiplier = GlobalVariables._magicDamageIncreasePercentageMultiplier;
                 return;
             }
             if (_step.i + 3 < _context._currentLevel)
             {
-                _step._calculatedStat = ((float)_statStructs[_step.i + 3]._baseValue + (_statStructs[_step.i + 3]._multiplier * (_context._atbValue / 2))) * 0.01f;
-                _step._multiplier = GlobalGameplaySettings.singleton._magicDamageIncreasePercentageMultiplier;
+                _step._calculatedStat = ((float)_statStructs[_step.i + 3]._statStruct._currentStatAmount + (_statStructs[_step.i + 3]._statBaseMultiplier * (_context._atbValue / 2))) * 0.01f;
+                _step._multiplier = GlobalVariables._magicDamageIncreasePercentageMultiplier;
                 return;
             }
             return;

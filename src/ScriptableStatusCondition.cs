@@ -128,7 +128,7 @@ public class ScriptableStatusCondition : ScriptableCondition
 
         // Amount per tick is _statStruct._mana scaled by repeat rate. For example, mana 4 at a
         // rate of 2 transfers 8.
-        _transferMana = (_statStruct._mana) * _conDat._condition._repeatRate;
+        _transferMana = (_statStruct._mana) * _conDat._scriptableCondition._repeatRate;
 
         _targetEntity._entityStats.TransferMana((int)_transferMana);
     }
@@ -141,7 +141,7 @@ public class ScriptableStatusCondition : ScriptableCondition
             // Undoes one stack, matching the increment in Init, and never goes below zero.
             if (_targetEntity._stackableCondiitonCount > 0)
             {
-                _targetEntity._entityStats.Recieve_StatModification(StatModificationTarget.TargetStatOnly, _statStruct, _targetEntity._entityStats._unmodifedStats, true);
+                _targetEntity._entityStats.Recieve_StatModification(StatModificationTarget.TargetStatOnly, _statStruct, _targetEntity._entityStats._baseStatStruct, true);
                 _targetEntity._stackableCondiitonCount--;
             }
         }
@@ -149,7 +149,7 @@ public class ScriptableStatusCondition : ScriptableCondition
         {
             // Passing true reverses the earlier modification, using the unmodified stats as
             // reference.
-            _targetEntity._entityStats.Recieve_StatModification(StatModificationTarget.TargetStatOnly, _statStruct, _targetEntity._entityStats._unmodifedStats, true); _targetEntity._entityStats.UpdateMiscStats();
+            _targetEntity._entityStats.Recieve_StatModification(StatModificationTarget.TargetStatOnly, _statStruct, _targetEntity._entityStats._baseStatStruct, true); _targetEntity._entityStats.UpdateMiscStats();
         }
 
 
@@ -175,12 +175,12 @@ public class ScriptableStatusCondition : ScriptableCondition
             if (_siphonHealth == true)
             {
                 // Both siphons require CreatureEntity and SpellCastScriptObject on the target.
-                _targetEntity.GetComponent<CreatureEntity>().SiphonPercentileHealthToAttacker(1f, _targetEntity.GetComponent<SpellCastScriptObject>());
+                _targetEntity.GetComponent<StatusEntity>().SiphonPercentileHealthToAttacker(1f, _targetEntity.GetComponent<PlayerCasting>());
             }
 
             if (_transferHealthToMana == true)
             {
-                _targetEntity.GetComponent<CreatureEntity>().SiphonPercentileHealthToAttackerMana(1f, _targetEntity.GetComponent<SpellCastScriptObject>());
+                _targetEntity.GetComponent<StatusEntity>().SiphonPercentileHealthToAttackerMana(1f, _targetEntity.GetComponent<PlayerCasting>());
             }
 
             if (_replenishAll == true)

@@ -40,7 +40,7 @@ public class ScriptableStatusConsumable : ScriptableConsumable
 
 	public void Apply_ConsumableCalculation(StatusEntity _statusEntity)
 	{
-		StatusModifier component = _statusEntity.GetComponent<StatusModifier>();
+		StatusEntity component = _statusEntity;
 		PlayerStats component2 = _statusEntity.GetComponent<PlayerStats>();
 		// Each amount is applied only when nonzero, so negative values drain the stat and still
 		// show a combat number.
@@ -61,7 +61,7 @@ public class ScriptableStatusConsumable : ScriptableConsumable
 		}
 		if (_expGain != 0)
 		{
-			_statusEntity._Stats._currentExp += _expGain;
+			_statusEntity._pStats._currentExp += _expGain;
 			CombatText._current.New_ChatText(_statusEntity._pInfo._connID, $"+{_expGain} XP.", CombatText.CombatTextType.COMBAT_DEFAULT);
 		}
 		if (_resetSkillPoints)

@@ -79,3 +79,10 @@ public class ScriptableWeaponType : ScriptableObject
 
     }
 }
+
+/// <summary>
+/// How a weapon type's mesh is shown; set per weapon type in the inspector.
+/// </summary>
+public enum WeaponRenderDisplaymode
+{
+}

@@ -180,11 +180,11 @@ public class SettingsManager : MonoBehaviour
         if(_hideDungeonMinimap.isOn)
         {
             // Hide Map
-            Interface_GameManager._current._screenInterface_Map.SetActive(false);
+            InGameUI._current._minimapImage.SetActive(false);
         }
         else
         {
-            Interface_GameManager._current._screenInterface_Map.SetActive(true);
+            InGameUI._current._minimapImage.SetActive(true);
 
         }
 
@@ -216,35 +216,35 @@ public class SettingsManager : MonoBehaviour
         foreach(KeyBindButton kb in keyBindButtons)
         {
             // Define Key String Format Closure
-            string _buttonString = InputManager._current.ProcessKeyCode(kb._cachedKeyCode);
+            string _buttonString = InputControlManager.current.ProcessKeyCode(kb._cachedKeyCode);
 
             // Process Input Identifiers
             kb._referenceButtonKey = _buttonString;
         }
 
         // Process Key
-        _settingsProfile._inputForward   = InputManager._current._forward;
-        _settingsProfile._inputRotateLeft   = InputManager._current._rotateLeft;
-        _settingsProfile._inputRotateRight = InputManager._current._rotateRight;
-        _settingsProfile._inputStrafeLeft   = InputManager._current._leftStrafe;
-        _settingsProfile._inputStrafeRight = InputManager._current._rightStrafe;
-        _settingsProfile._inputBackward  = InputManager._current._reverse;
-        _settingsProfile._inputRun       = InputManager._current._left_shift;
-        _settingsProfile._inputJump      = InputManager._current._jump;
-        _settingsProfile._inputAction1   = InputManager._current._action1;
-        _settingsProfile._inputAction2   = InputManager._current._action2;
-        _settingsProfile._inputFocus     = InputManager._current._focus;
-        _settingsProfile._inputFlagPvP   = InputManager._current._flagPvP;
-        _settingsProfile._inputCrouch    = InputManager._current._crouch;
-        _settingsProfile._inputInteract  = InputManager._current._interact;
-        _settingsProfile._inputMenu      = InputManager._current._gameMenu;
-        _settingsProfile._inputMap       = InputManager._current._targetDisplay;
-        _settingsProfile._inputPersona   = InputManager._current._personaDisplay;
-        _settingsProfile._inputParty     = InputManager._current._partyDisplay;
-        _settingsProfile._inputInventory = InputManager._current._inventoryDisplay;
-        _settingsProfile._inputSkills    = InputManager._current._skillDisplay;
-        _settingsProfile._inputPartner   = InputManager._current._partnerDisplay;
-        _settingsProfile._inputChat      = InputManager._current._chatScreenToggle;
+        _settingsProfile._inputForward   = InputControlManager.current.ProcessKeyCode(InputControlManager.current._up);
+        _settingsProfile._inputRotateLeft   = InputControlManager.current.ProcessKeyCode(InputControlManager.current._rotateLeft);
+        _settingsProfile._inputRotateRight = InputControlManager.current.ProcessKeyCode(InputControlManager.current._rotateRight);
+        _settingsProfile._inputStrafeLeft   = InputControlManager.current.ProcessKeyCode(InputControlManager.current._left);
+        _settingsProfile._inputStrafeRight = InputControlManager.current.ProcessKeyCode(InputControlManager.current._right);
+        _settingsProfile._inputBackward  = InputControlManager.current.ProcessKeyCode(InputControlManager.current._down);
+        _settingsProfile._inputRun       = InputControlManager.current.ProcessKeyCode(InputControlManager.current._dash);
+        _settingsProfile._inputJump      = InputControlManager.current.ProcessKeyCode(InputControlManager.current._jump);
+        _settingsProfile._inputAction1   = InputControlManager.current.ProcessKeyCode(InputControlManager.current._attack);
+        _settingsProfile._inputAction2   = InputControlManager.current.ProcessKeyCode(InputControlManager.current._chargeAttack);
+        _settingsProfile._inputFocus     = InputControlManager.current.ProcessKeyCode(InputControlManager.current._target);
+        _settingsProfile._inputFlagPvP   = InputControlManager.current.ProcessKeyCode(InputControlManager.current._flagPvp);
+        _settingsProfile._inputCrouch    = InputControlManager.current.ProcessKeyCode(InputControlManager.current._sit);
+        _settingsProfile._inputInteract  = InputControlManager.current.ProcessKeyCode(InputControlManager.current._interact);
+        _settingsProfile._inputMenu      = InputControlManager.current.ProcessKeyCode(InputControlManager.current._tabMenu);
+        _settingsProfile._inputMap       = InputControlManager.current.ProcessKeyCode(InputControlManager.current._targetDisplay);
+        _settingsProfile._inputPersona   = InputControlManager.current.ProcessKeyCode(InputControlManager.current._statMenuHotkey);
+        _settingsProfile._inputParty     = InputControlManager.current.ProcessKeyCode(InputControlManager.current._whoMenuHotkey);
+        _settingsProfile._inputInventory = InputControlManager.current.ProcessKeyCode(InputControlManager.current._itemMenuHotkey);
+        _settingsProfile._inputSkills    = InputControlManager.current.ProcessKeyCode(InputControlManager.current._skillMenuHotkey);
+        _settingsProfile._inputPartner   = InputControlManager.current.ProcessKeyCode(InputControlManager.current._partnerDisplay);
+        _settingsProfile._inputChat      = InputControlManager.current.ProcessKeyCode(InputControlManager.current._chatScreenToggle);
 
         // Bind Style Control
         _settingsProfile._inputAxisTypeIndex = _inputAxisTypeDropdown.value;
@@ -263,7 +263,7 @@ public class SettingsManager : MonoBehaviour
     public void Open_SettingsMenu()
     {
         // Open Main Menu UI
-        if(Interface_GameManager._current._globalCameraController.GetComponent<PlayerCamera>()._playerWorldObject == null)
+        if(Player._mainPlayer == null)
         {
              _mainMenuManager._mainMenuCondition = MainMenuCondition.HostGame;
 
@@ -492,7 +492,7 @@ public class SettingsManager : MonoBehaviour
         // Apply Depth Effects
         if(_cameraRenderDistanceDropdown.value == 0)
         {
-            foreach(Camera _camComponent in Interface_GameManager._current._cameraPropeties._camRenderComponents)
+            foreach(Camera _camComponent in FindObjectsOfType<Camera>())
             {
                 _camComponent.farClipPlane = 280.0f;
             }
@@ -500,7 +500,7 @@ public class SettingsManager : MonoBehaviour
 
         if(_cameraRenderDistanceDropdown.value == 1)
         {
-            foreach(Camera _camComponent in Interface_GameManager._current._cameraPropeties._camRenderComponents)
+            foreach(Camera _camComponent in FindObjectsOfType<Camera>())
             {
                 _camComponent.farClipPlane = 320.0f;
             }
@@ -508,7 +508,7 @@ public class SettingsManager : MonoBehaviour
 
         if(_cameraRenderDistanceDropdown.value == 2)
         {
-            foreach(Camera _camComponent in Interface_GameManager._current._cameraPropeties._camRenderComponents)
+            foreach(Camera _camComponent in FindObjectsOfType<Camera>())
             {
                 _camComponent.farClipPlane = 400.0f;
             }
@@ -516,7 +516,7 @@ public class SettingsManager : MonoBehaviour
 
         if(_cameraRenderDistanceDropdown.value == 3)
         {
-            foreach(Camera _camComponent in Interface_GameManager._current._cameraPropeties._camRenderComponents)
+            foreach(Camera _camComponent in FindObjectsOfType<Camera>())
             {
                 _camComponent.farClipPlane = 600.0f;
             }
@@ -547,19 +547,19 @@ public class SettingsManager : MonoBehaviour
         foreach(GameObject _go in _gameObjects)
         {
             // Cache Component
-            Network_Player _fPlayer = _go.GetComponent<Network_Player>();
+            Player _fPlayer = _go.GetComponent<Player>();
 
             // if species is Human, Check for Clear Under Clothes
-            if(_fPlayer._playerData._playerRaceModel._raceSpecies == PlayerRaceSpecies.Human)
+            if(_fPlayer._pVisual._playerRaceModel._raceSpecies == PlayerRaceSpecies.Human)
             {
                 _settingsProfile._createUnderClothes = _clearUnderClothesToggle.isOn;
-                _fPlayer._playerData._playerRaceModel._createUnderClothes = _clearUnderClothesToggle.isOn;
+                _fPlayer._pVisual._playerRaceModel._createUnderClothes = _clearUnderClothesToggle.isOn;
             }
 
             // Refresh
-            if(_fPlayer._renderComponentHandler != null)
+            if(_fPlayer._pVisual != null)
             {
-                _fPlayer._renderComponentHandler.Process_RenderComponents();
+                _fPlayer._pVisual.Apply_NetworkedCharacterDisplay();
             }
         }
     }
@@ -589,10 +589,10 @@ public class SettingsManager : MonoBehaviour
     public void Handle_InputParameters()
     {
         // ====== Camera Sensitivity Parameters ======
-        InputManager._current._cameraSensitivity = _cameraSensitivitySlider.value;
+        InputControlManager.current.altAxis_Sensitivity = _cameraSensitivitySlider.value;
 
         // Update Settings File
-        _cameraSensitivityText.text           = InputManager._current._cameraSensitivity.ToString();
+        _cameraSensitivityText.text           = InputControlManager.current.altAxis_Sensitivity.ToString();
         // Sensitivity is also truncated when saved, while the live value and the label keep the
         // fraction.
         _settingsProfile._cameraSensitivity  = (int)_cameraSensitivitySlider.value;
@@ -666,7 +666,7 @@ public class SettingsManager : MonoBehaviour
         }
         else if(_inputRef.Contains("Mouse"))
         {
-            _keybindButton._cachedKeyCode = InputManager._current._mbuttonRegister[Convert.ToInt32(_keybindButton._referenceButtonKey.Substring(5))];
+            _keybindButton._cachedKeyCode = InputControlManager.current._mbuttonRegister[Convert.ToInt32(_keybindButton._referenceButtonKey.Substring(5))];
         }
         else
         {
@@ -681,112 +681,112 @@ public class SettingsManager : MonoBehaviour
         {
             case "MoveForward_KeyBind":
                 _settingsProfile._inputForward  = _inputRef;
-                InputManager._current._forward = _keybindButton._cachedKeyCode;
+                InputControlManager.current._up = _keybindButton._cachedKeyCode;
                 break;
             
             case "MoveBackward_KeyBind":
                 _settingsProfile._inputBackward  = _inputRef;
-                InputManager._current._reverse = _keybindButton._cachedKeyCode;
+                InputControlManager.current._down = _keybindButton._cachedKeyCode;
                 break;
 
             case "MoveStrafeLeft_KeyBind":
                 _settingsProfile._inputStrafeLeft  = _inputRef;
-                InputManager._current._leftStrafe = _keybindButton._cachedKeyCode;
+                InputControlManager.current._left = _keybindButton._cachedKeyCode;
                 break;
 
             case "MoveStrafeRight_KeyBind":
                 _settingsProfile._inputStrafeRight  = _inputRef;
-                InputManager._current._rightStrafe = _keybindButton._cachedKeyCode;
+                InputControlManager.current._right = _keybindButton._cachedKeyCode;
                 break;
 
             case "CameraRotateLeft_KeyBind":
                 _settingsProfile._inputRotateLeft  = _inputRef;
-                InputManager._current._rotateLeft = _keybindButton._cachedKeyCode;
+                InputControlManager.current._rotateLeft = _keybindButton._cachedKeyCode;
                 break;
 
             case "CameraRotateRight_KeyBind":
                 _settingsProfile._inputRotateRight  = _inputRef;
-                InputManager._current._rotateRight = _keybindButton._cachedKeyCode;
+                InputControlManager.current._rotateRight = _keybindButton._cachedKeyCode;
                 break;
 
             case "Jump_KeyBind":
                 _settingsProfile._inputJump  = _inputRef;
-                InputManager._current._jump = _keybindButton._cachedKeyCode;
+                InputControlManager.current._jump = _keybindButton._cachedKeyCode;
                 break;
 
             case "Crouch_KeyBind":
                 _settingsProfile._inputCrouch  = _inputRef;
-                InputManager._current._crouch = _keybindButton._cachedKeyCode;
+                InputControlManager.current._sit = _keybindButton._cachedKeyCode;
                 break;
 
             case "Run_KeyBind":
                 _settingsProfile._inputRun  = _inputRef;
-                InputManager._current._left_shift = _keybindButton._cachedKeyCode;
+                InputControlManager.current._dash = _keybindButton._cachedKeyCode;
                 break;
 
             case "RightAction_KeyBind":
                 _settingsProfile._inputAction1  = _inputRef;
-                InputManager._current._action1 = _keybindButton._cachedKeyCode;
+                InputControlManager.current._attack = _keybindButton._cachedKeyCode;
                 break;
 
              case "LeftAction_KeyBind":
                 _settingsProfile._inputAction2  = _inputRef;
-                InputManager._current._action2 = _keybindButton._cachedKeyCode;
+                InputControlManager.current._chargeAttack = _keybindButton._cachedKeyCode;
                 break;
 
             case "Focus_KeyBind":
                 _settingsProfile._inputFocus  = _inputRef;
-                InputManager._current._focus = _keybindButton._cachedKeyCode;
+                InputControlManager.current._target = _keybindButton._cachedKeyCode;
                 break;
 
             case "TogglePvP_KeyBind":
                 _settingsProfile._inputFlagPvP  = _inputRef;
-                InputManager._current._flagPvP = _keybindButton._cachedKeyCode;
+                InputControlManager.current._flagPvp = _keybindButton._cachedKeyCode;
                 break;
 
             case "Interact_KeyBind":
                 _settingsProfile._inputInteract  = _inputRef;
-                InputManager._current._interact = _keybindButton._cachedKeyCode;
+                InputControlManager.current._interact = _keybindButton._cachedKeyCode;
                 break;
 
             case "Menu_KeyBind":
                 _settingsProfile._inputMenu  = _inputRef;
-                InputManager._current._gameMenu = _keybindButton._cachedKeyCode;
+                InputControlManager.current._tabMenu = _keybindButton._cachedKeyCode;
                 break;
 
             case "Map_KeyBind":
                 _settingsProfile._inputMap  = _inputRef;
-                InputManager._current._targetDisplay = _keybindButton._cachedKeyCode;
+                InputControlManager.current._targetDisplay = _keybindButton._cachedKeyCode;
                 break;
 
             case "Persona_KeyBind":
                 _settingsProfile._inputPersona  = _inputRef;
-                InputManager._current._personaDisplay = _keybindButton._cachedKeyCode;
+                InputControlManager.current._statMenuHotkey = _keybindButton._cachedKeyCode;
                 break;
 
             case "Party_KeyBind":
                 _settingsProfile._inputParty  = _inputRef;
-                InputManager._current._partyDisplay = _keybindButton._cachedKeyCode;
+                InputControlManager.current._whoMenuHotkey = _keybindButton._cachedKeyCode;
                 break;
 
             case "Inventory_KeyBind":
                 _settingsProfile._inputInventory  = _inputRef;
-                InputManager._current._inventoryDisplay = _keybindButton._cachedKeyCode;
+                InputControlManager.current._itemMenuHotkey = _keybindButton._cachedKeyCode;
                 break;
 
             case "Skills_KeyBind":
                 _settingsProfile._inputSkills  = _inputRef;
-                InputManager._current._skillDisplay = _keybindButton._cachedKeyCode;
+                InputControlManager.current._skillMenuHotkey = _keybindButton._cachedKeyCode;
                 break;
 
             case "Partner_KeyBind":
                 _settingsProfile._inputPartner  = _inputRef;
-                InputManager._current._partnerDisplay = _keybindButton._cachedKeyCode;
+                InputControlManager.current._partnerDisplay = _keybindButton._cachedKeyCode;
                 break;
 
             case "Chat_KeyBind":
                 _settingsProfile._inputChat  = _inputRef;
-                InputManager._current._chatScreenToggle = _keybindButton._cachedKeyCode;
+                InputControlManager.current._chatScreenToggle = _keybindButton._cachedKeyCode;
                 break;
         }
 

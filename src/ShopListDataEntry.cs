@@ -12,6 +12,8 @@ public class ShopListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 	public float _commandBuffer;
 	public string _keyID;
 	public bool _isbuybackItem;
+	public bool _functionBusy;
+	public Sprite _missingIcon;
 
 	[Space]
 	public Image _itemCellBackdrop;
@@ -35,20 +37,20 @@ public class ShopListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 		if (_itemCellBackdrop == null) { return; }
 		_itemCellBackdrop.enabled = true;
 
-		if (_parentShopUI._currentActiveTab == ShopTabs.Buyback) {
-			if (UIManager._current._shopPersonalListTooltip == null) { return; }
-			UIManager._current._shopPersonalListTooltip.Init_TooltipInfo (this);
+		if (ShopkeepManager._current._currentShopTab == ShopTab.Buyback) {
+			if (ToolTipManager._current == null) { return; }
+			ToolTipManager._current.Apply_ItemDataToolTip (_scriptableItem, _isGambleItem);
 		} else {
-			if (_itemData._isVanityItem == true) {
-				if (UIManager._current._shopVanityTooltip == null) { return; }
+			if (_scriptableItem is ScriptableArmorDye) {
+				if (ToolTipManager._current == null) { return; }
 
-				UIManager._current._shopVanityTooltip._keyID = _keyID;
-				UIManager._current._shopVanityTooltip.Init_TooltipInfo (this);
+				ShopkeepManager._current._keyID_cache = _keyID;
+				ToolTipManager._current.Apply_ItemDataToolTip (_scriptableItem, _isGambleItem);
 			} else {
-				if (UIManager._current._shopGearTooltip == null) { return; }
+				if (ToolTipManager._current == null) { return; }
 
-				UIManager._current.Init_Shopkeeping (this, _keyID);
-				UIManager._current._shopGearTooltip.Init_TooltipInfo (this);
+				ShopkeepManager._current.Init_Shopkeeping (this, _keyID);
+				ToolTipManager._current.Apply_ItemDataToolTip (_scriptableItem, _isGambleItem);
 			}
 		}
 	}
@@ -57,13 +59,13 @@ public class ShopListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 		if (_itemCellBackdrop == null) { return; }
 		_itemCellBackdrop.enabled = false;
 
-		if (_parentShopUI._currentActiveTab == ShopTabs.Buyback) {
-			UIManager._current._shopPersonalListTooltip.Deinit_Tooltip ();
+		if (ShopkeepManager._current._currentShopTab == ShopTab.Buyback) {
+			ToolTipManager._current.Disable_AllTooltips ();
 		} else {
-			if (_itemData._isVanityItem == true) {
-				UIManager._current._shopVanityTooltip.Deinit_Tooltip ();
+			if (_scriptableItem is ScriptableArmorDye) {
+				ToolTipManager._current.Disable_AllTooltips ();
 			} else {
-				UIManager._current._shopGearTooltip.Deinit_Tooltip ();
+				ToolTipManager._current.Disable_AllTooltips ();
 			}
 		}
 	}
@@ -79,21 +81,21 @@ public class ShopListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 			return;
 		} else {
 			// A closed shop nameplate shuts the shop menu instead of buying.
-			if (UIManager._current._playerNameplate._holderShopNameplate.activeSelf == false) {
-				UIManager._current.Init_CloseShopMenuUI ();
+			if (ShopkeepManager._current._isOpen == false) {
+				ShopkeepManager._current.Init_CloseShop ();
 				_functionBusy = false;
 				return;
 			}
 		}
 
 		// Match key iDs, initiate purchase command
-		if (_keyID == UIManager._current._keyID_cache) {
-			_localPlayer.GetComponent<PlayerCommands> ().Purchase_ItemFromShop (_keyID, _shopkeepNPC.netIdentity);
+		if (_keyID == ShopkeepManager._current._keyID_cache) {
+			ShopkeepManager._current.Purchase_ItemFromShop (_keyID, _shopkeepNPC.netIdentity);
 		} else {
 			// Both sides of this comparison are the same sprite, so currency icon 0 is always
 			// used.
-			UIManager._current._shopListErrorImage.sprite = UIManager._current._currencyIcons[UIManager._current._shopPriceIcon.sprite == UIManager._current._shopPriceIcon.sprite ? 0 : 1];
-			UIManager._current.Init_Shopkeeping (this, _keyID);
+			ShopkeepManager._current._shopListErrorImage.sprite = ShopkeepManager._current._currencyIcons[ShopkeepManager._current._shopPriceIcon.sprite == ShopkeepManager._current._shopPriceIcon.sprite ? 0 : 1];
+			ShopkeepManager._current.Init_Shopkeeping (this, _keyID);
 		}
 	}
 
@@ -102,12 +104,12 @@ public class ShopListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 		if (_itemCellBackdrop == null) { return; }
 
 		// Update Stock Quantity Text
-		if (_parentShopUI._currentActiveTab == ShopTabs.Buyback || _isGambleItem == true) { return; }
-		_stockQuantityText.text = _itemData._stockAmount + "";
+		if (ShopkeepManager._current._currentShopTab == ShopTab.Buyback || _isGambleItem == true) { return; }
+		_stockQuantityText.text = _itemData._quantity + "";
 
 		// Out Of Stock Visual
-		if (_itemData._isOutofStock == true) {
-			if (_parentShopUI._currentActiveTab != ShopTabs.Buyback) {
+		if (_itemData._quantity <= 0) {
+			if (ShopkeepManager._current._currentShopTab != ShopTab.Buyback) {
 				_priceText.text = "SOLD OUT";
 			}
 			_itemIcon.sprite = _missingIcon;
@@ -117,8 +119,8 @@ public class ShopListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 
 		// In Stock Visual
 		} else {
-			if (_parentShopUI._currentActiveTab != ShopTabs.Buyback) {
-				_priceText.text = "" + _itemData._itemCost;
+			if (ShopkeepManager._current._currentShopTab != ShopTab.Buyback) {
+				_priceText.text = "" + _itemData._itemValue;
 			}
 
 			// Clean Up Entry For Buyback
@@ -126,9 +128,9 @@ public class ShopListDataEntry : ListDataEntry, IPointerEnterHandler, IPointerEx
 				_stockQuantityText.text = "";
 				_stockQuantityText.enabled = false;
 			}
-			_itemIcon.sprite = _itemData._itemIcon;
+			_itemIcon.sprite = _scriptableItem._itemIcon;
 			_itemIcon.preserveAspect = true;
-			_itemIcon.color = _itemData._iconColour;
+			_itemIcon.color = Color.white;
 			_stockQuantityText.color = _itemCellBackdrop.color;
 		}
 	}

@@ -44,7 +44,7 @@ public class ShopkeepManager : MonoBehaviour{
     [SerializeField] MenuElement _cleanupCounterElement;         // menu element ui containing the rejuvenations counter (child of merchant dialog window, cutting off tab bar.
 
     [Space]
-    [SerializeField] ShopTab _currentShopTab;                    // the current tab selected for viewing
+    [SerializeField] public ShopTab _currentShopTab;                    // the current tab selected for viewing
     [SerializeField] GameObject _tabSelectionToolbar;            // toolbar holding each dialog tab selection
     [SerializeField] Button _gearTabButton;                      // the button component associatted with the gear shop tab selection
     [SerializeField] Button _consumableTabButton;                // the button component associatted with the consumable shop tab selection
@@ -85,6 +85,10 @@ public class ShopkeepManager : MonoBehaviour{
     /// top of the entry.
     /// </summary>
     [SerializeField] Vector3 _promptOffsetPosition;                              // the distance from the chosen shoplist item data entry from which the purchase prompt must be moved
+    public string _keyID_cache;                                  // key of the entry selected for purchase (a second click on it buys)
+    [SerializeField] public Image _shopListErrorImage;           // price icon of the selected entry
+    [SerializeField] public Image _shopPriceIcon;
+    [SerializeField] public Sprite[] _currencyIcons;
 #endregion
 
 #region SellPromptElements
@@ -152,4 +156,177 @@ public class ShopkeepManager : MonoBehaviour{
     [SerializeField] AudioClip _openShopSound;                   // the sound when the shop is opened.
     [SerializeField] AudioClip _closeShopSound;                  // the close shop sounds
 #endregion
+
+    public void Awake()
+    {
+        _current = this;
+    }
+
+    public void Update()
+    {
+        if (_dialogResponseBuffer > 0f) _dialogResponseBuffer -= Time.deltaTime;
+        if (_sellPromptBuffer > 0f) _sellPromptBuffer -= Time.deltaTime;
+    }
+
+    /// <summary>
+    /// Opens the shop window of a shopkeep NPC for the local player, on the gear tab.
+    /// </summary>
+    public void Init_OpenShop(NetNPC _npc, ScriptableShopkeep _shopkeep)
+    {
+        _player = Player._mainPlayer;
+        _pInventory = _player != null ? _player._pInventory : null;
+        _shopKeepNPC = _npc;
+        _scriptShopkeep = _shopkeep;
+        _isOpen = true;
+
+        if (_shopkeepHeaderText != null) _shopkeepHeaderText.text = _npc != null ? _npc._npcName : _shopkeep._shopName;
+        _shopKeepWindowElement.EnableElement(true);
+        if (_aSrc != null && _openShopSound != null) _aSrc.PlayOneShot(_openShopSound);
+
+        Set_ShopTab(ShopTab.Gear);
+    }
+
+    public void Init_CloseShop()
+    {
+        if (!_isOpen) return;
+        _isOpen = false;
+        _selectedPurchaseListEntry = null;
+        _keyID_cache = "";
+        _shopKeepWindowElement.EnableElement(false);
+        if (_promptWindowElement != null) _promptWindowElement.EnableElement(false);
+        if (_aSrc != null && _closeShopSound != null) _aSrc.PlayOneShot(_closeShopSound);
+        Clear_ShopListings();
+    }
+
+    public void SetTab_Gear() => Set_ShopTab(ShopTab.Gear);
+    public void SetTab_Consumable() => Set_ShopTab(ShopTab.Consumable);
+    public void SetTab_Trade() => Set_ShopTab(ShopTab.Trade);
+    public void SetTab_Buyback() => Set_ShopTab(ShopTab.Buyback);
+
+    public void Set_ShopTab(ShopTab _tab)
+    {
+        _currentShopTab = _tab;
+        if (_shopkeepTabHeaderText != null) _shopkeepTabHeaderText.text = _tab.ToString().ToUpper();
+        Init_ShopListings();
+    }
+
+    // Which tab an item is listed on.
+    public ShopTab Get_ItemTab(ScriptableItem _item)
+    {
+        if (_item._itemType == ItemType.Consumable) return ShopTab.Consumable;
+        if (_item._itemType == ItemType.Trade || _item._itemType == ItemType.KeyItem || _item._itemType == ItemType.Currency) return ShopTab.Trade;
+        return ShopTab.Gear;
+    }
+
+    public Transform Get_TabContent(ShopTab _tab)
+    {
+        switch (_tab)
+        {
+            case ShopTab.Consumable: return _shopkeep_consumableContent;
+            case ShopTab.Trade: return _shopkeep_tradeContent;
+            case ShopTab.Buyback: return _shopkeep_buybackContent;
+            default: return _shopkeep_gearContent;
+        }
+    }
+
+    public void Clear_ShopListings()
+    {
+        foreach (ShopListDataEntry _entry in _listDataEntries)
+            if (_entry != null) Destroy(_entry.gameObject);
+        _listDataEntries.Clear();
+    }
+
+    /// <summary>
+    /// Lists the items of the current tab: the shopkeep's stock (gear when special, the rest when
+    /// always available, each once the player's finished quests reach its event id), or on the
+    /// buyback tab what the player sold to this NPC.
+    /// </summary>
+    public void Init_ShopListings()
+    {
+        Clear_ShopListings();
+        if (_scriptShopkeep == null) return;
+
+        if (_currentShopTab == ShopTab.Buyback)
+        {
+            if (_shopKeepNPC == null) return;
+            foreach (KeyValuePair<string, ShopkeepItemStruct> _pair in _shopKeepNPC._syncBuybackItems)
+            {
+                ScriptableItem _item = GameManager._current.LocateItem(_pair.Key);
+                ShopListDataEntry _entry = Create_ShopListEntry(_item, _pair.Value._itemPrice, _pair.Key);
+                _entry._isbuybackItem = true;
+            }
+            return;
+        }
+
+        PlayerQuesting _pQuest = _player != null ? _player.GetComponent<PlayerQuesting>() : null;
+        int _progress = _pQuest != null ? _pQuest._questsCompletedIDs.Length : 0;
+        foreach (ShopkeepItemTable _table in _scriptShopkeep._shopkeepItemTables)
+        {
+            if (_table == null || _table._item == null || _progress < _table._requireEventID) continue;
+            if (Get_ItemTab(_table._item) != _currentShopTab) continue;
+            if (_currentShopTab == ShopTab.Gear ? !(_table._isSpecial || _table._alwaysAvailable) : !_table._alwaysAvailable) continue;
+
+            Create_ShopListEntry(_table._item, _table._item._vendorCost, _table._item._itemName);
+        }
+    }
+
+    public ShopListDataEntry Create_ShopListEntry(ScriptableItem _item, int _price, string _keyID)
+    {
+        GameObject _entryObject = Instantiate(_listDataPrefab, Get_TabContent(_currentShopTab));
+        ShopListDataEntry _entry = _entryObject.GetComponent<ShopListDataEntry>();
+        _entry._shopkeepNPC = _shopKeepNPC;
+        _entry._scriptableItem = _item;
+        _entry._keyID = _keyID;
+        _entry._itemData = new ItemData { _item = _item, _itemName = _item._itemName, _itemType = _item._itemType, _itemRarity = _item._itemRarity, _itemValue = _price, _quantity = Mathf.Max(1, _item._maxStackAmount) };
+        _entry._entrySlotIndex = _listDataEntries.Count;
+        _listDataEntries.Add(_entry);
+        return _entry;
+    }
+
+    /// <summary>
+    /// First click on an entry: selects it (a second click buys) and shows the purchase prompt.
+    /// </summary>
+    public void Init_Shopkeeping(ShopListDataEntry _entry, string _keyID)
+    {
+        _selectedPurchaseListEntry = _entry;
+        _keyID_cache = _keyID;
+        _entry._functionBusy = false;
+        if (_promptWindowElement != null)
+        {
+            _promptWindowElement.EnableElement(true);
+            _promptWindowElement.transform.position = _entry.transform.position + _promptOffsetPosition;
+        }
+    }
+
+    public void Purchase_SelectedItem()
+    {
+        if (_selectedPurchaseListEntry != null && _shopKeepNPC != null)
+            Purchase_ItemFromShop(_selectedPurchaseListEntry._keyID, _shopKeepNPC.netIdentity);
+    }
+
+    /// <summary>
+    /// Buys one of the listed item with the given key: the price is taken from the player's
+    /// currency and the item is added to the inventory; too little currency buys nothing.
+    /// </summary>
+    public bool Purchase_ItemFromShop(string _keyID, Mirror.NetworkIdentity _shopkeepID)
+    {
+        ShopListDataEntry _entry = _listDataEntries.Find(e => e != null && e._keyID == _keyID);
+        if (_entry == null || _pInventory == null) return false;
+        _entry._functionBusy = false;
+        _keyID_cache = "";
+        if (_promptWindowElement != null) _promptWindowElement.EnableElement(false);
+
+        int _price = _entry._itemData._itemValue;
+        if (_pInventory._heldCurrency < _price)
+        {
+            if (_player._cB != null) _player._cB.Event_ClientNotification("Not enough currency");
+            return false;
+        }
+
+        _pInventory.Cmd_SubtractCurrency(_price);
+        _pInventory.Add_Item(_pInventory.Create_ItemData(_entry._scriptableItem._itemName, 1));
+        if (_entry._isbuybackItem && _shopKeepNPC != null) _shopKeepNPC._syncBuybackItems.Remove(_keyID);
+        if (_aSrc != null && _openShopSound != null) _aSrc.PlayOneShot(_openShopSound);
+        return true;
+    }
 }

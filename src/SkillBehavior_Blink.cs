@@ -26,12 +26,12 @@ public class SkillBehavior_Blink : SkillObjectBehavior
     public override void Init_SkillBehavior()
     {
         _dashPresses = 0;
-        var playerMove = _pVisual._pEntity.GetComponent<PlayerMove>();
+        var playerMove = _pVisual._player.GetComponent<PlayerMove>();
         // Disabled for the blink's duration; End_SkillBehavior turns it back on.
         playerMove._canTrainingDummy = false;
 
-        if (playerMove._skillInitInputs != Vector3.zero)
-            _directionalInput = playerMove._skillInitInputs;
+        if (playerMove._worldSpaceInput != Vector3.zero)
+            _directionalInput = playerMove._worldSpaceInput;
         else
             _directionalInput = Vector3.zero;
 
@@ -43,8 +43,8 @@ public class SkillBehavior_Blink : SkillObjectBehavior
     public override void End_SkillBehavior()
     {
         _executeMovement = false;
-        var playerMove = _pVisual._pEntity.GetComponent<PlayerMove>();
-        playerMove._skillInitInputs = Vector3.zero;
+        var playerMove = _pVisual._player.GetComponent<PlayerMove>();
+        playerMove._worldSpaceInput = Vector3.zero;
         playerMove._canTrainingDummy = true;
         _dashPresses = 0;
     }
@@ -53,7 +53,7 @@ public class SkillBehavior_Blink : SkillObjectBehavior
     public void BlinkAction(Player _p)
     {
         var pMove = _p.GetComponent<PlayerMove>();
-        pMove._isBlinking = true;
+        pMove._statusEntity._isBlinking = true;
         Vector3 nextPos = Vector3.zero;
         RaycastHit nextPosRay;
         int _cachedLayerMask = GlobalConversion.AddMaskToLayerMask(LayerMask.GetMask("Terrain"));
@@ -101,7 +101,7 @@ public class SkillBehavior_Blink : SkillObjectBehavior
         }
 
         // The server moves the transform, then pushes the new position to the client.
-        _p.SendPositionToClient(_p.transform.position);
+        _p._pMove.RestoreSync(_p.transform.position);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -119,18 +119,18 @@ public class SkillBehavior_Blink : SkillObjectBehavior
         else if (_directionalInput.z < 0)
             dir = 1;
 
-        if (_dashPresses == 0 && !_pVisual._pEntity._disableAnimations)
+        if (_dashPresses == 0 && _pVisual._visualAnimator.enabled)
             _pVisual.Send_AnimationVariation(dir, 12, this);
 
         _dashPresses++;
         // The wait is 0.1 s per press counted so far, so the first blink waits 0.1 s.
         yield return new WaitForSeconds(0.1f * _dashPresses);
         // The move needs at least _manaCost of current mana.
-        if(_manaCost <= _pVisual._pEntity.GetComponent<StatusEntity>().AdjustedStat(ResourceType.Mana).value)
-            BlinkAction(_pVisual._pEntity.GetComponent<Player>());
+        if(_manaCost <= _pVisual._player.GetComponent<StatusEntity>()._currentMana)
+            BlinkAction(_pVisual._player.GetComponent<Player>());
 
-        _pVisual._pEntity.GetComponent<PlayerMove>()._isBlinking = false;
-        _pVisual._pEntity.GetComponent<StatusEntity>().ChangeStatus(ResourceType.Mana, -_manaCost);
+        _pVisual._player.GetComponent<PlayerMove>()._statusEntity._isBlinking = false;
+        _pVisual._player.GetComponent<StatusEntity>().Change_Mana(_manaCost);
         Destroy_CastObject(gameObject);
     }
 

@@ -7,8 +7,7 @@ using UnityEngine;
 /// </summary>
 public class SkillBehavior_manaflow : SkillObjectBehavior
 {
-    public StatusEntity _statusEntity;
-
+    // _statusEntity (the caster's) comes from SkillObjectBehavior.
     [Header("Manaflow Skill Object")]
     [SerializeField]
     [Range(0f, 0.8f)]

@@ -4,9 +4,8 @@ using UnityEngine;
 
 public class SkillBehavior_agileTechnique : SkillObjectBehavior
 {
-    public StatusEntity _statusEntity;
+    // The caster's StatusEntity and PlayerVisual come from SkillObjectBehavior.
     public PlayerMove _pMove;
-    public PlayerVisual _pVisual;
     public PlayerTargeting _pTargeting;
 
     [Header("Agile Technique Skill")]
@@ -44,6 +43,9 @@ public class SkillBehavior_agileTechnique : SkillObjectBehavior
 
     public override void Init_SkillBehavior()
     {
+        _pMove = _myPlayer._pMove;
+        _pTargeting = _myPlayer._pTargeting;
+
         //CAN JUMP FUNCTION
         if (_enableWallKick) InvokeRepeating(nameof(Init_WallKick), 0f, 0.1f);
 
@@ -53,10 +55,10 @@ public class SkillBehavior_agileTechnique : SkillObjectBehavior
             //PlayerMove
             PlayerCombat._updateSkill_dashCancel += Init_DashLongJump;
             // A high max jump count lets the dash long jump replace the double jump.
-            _pMove._maxJumpCount = _maxJumpModifier;
+            _pMove._maxJumps = _maxJumpModifier;
 
             //PlayerVisual            
-            _pVisual.WasJumping = true;
+            _pMove._disableDoubleJumpAnim = true;
         }
     }
 
@@ -80,13 +82,13 @@ public class SkillBehavior_agileTechnique : SkillObjectBehavior
 
     public override void Update_SkillBehavior()
     {
-        if (_isOwner)
+        if (isOwned)
         {
             // Control is locked while kicking once no wall kicks are left, or whenever the lock
             // option is on.
             if (_isKicking && _currentWallKicks <=0 || _lockControlWhileWallKick && _isKicking)
             {
-                _pMove.LockPlayerControlFor(_timeBeforeWallkick, 0.5f);
+                _pMove.Apply_MovementLockCondition(MovementLockType.MoveLocked, _timeBeforeWallkick);
             }
         }
     }
@@ -102,10 +104,10 @@ public class SkillBehavior_agileTechnique : SkillObjectBehavior
     public IEnumerator Init_WallKick()
     {
         // A one-jump setup never wall-kicks, and the skill needs an aggro target.
-        if (_pMove._maxJumpCount == 1) yield break;
+        if (_pMove._maxJumps == 1) yield break;
         if (_isKicking) yield break;
 
-        if (_myPlayer._myAggroTarget == null) yield break;
+        if (_myPlayer._pTargeting._targetedEntity == null) yield break;
 
         while (!Input.GetButtonDown("Jump"))
         {
@@ -113,7 +115,7 @@ public class SkillBehavior_agileTechnique : SkillObjectBehavior
         }
 
         //While jumping / Jump Button pressed twice
-        bool fl_isInYAxis = _myPlayer._rb.velocity.y != 0 && !_myPlayer._groundCheck._isGrounded;
+        bool fl_isInYAxis = _myPlayer._pMove._rigidBody.velocity.y != 0 && !_myPlayer._pMove._playerController.isGrounded;
         // An airborne press with no press time left reloads the press time and leaves without
         // kicking.
         if (fl_isInYAxis && _jumpPresses <= 0)
@@ -132,7 +134,7 @@ public class SkillBehavior_agileTechnique : SkillObjectBehavior
         bool fl_canWallKick = !Physics.Raycast(ray, _wallKickDetection, layerMask);
 
         //Turns around to see wall
-        _myPlayer._rb.velocity = Vector3.zero;
+        _myPlayer._pMove._rigidBody.velocity = Vector3.zero;
 
         float startTime = 0; float length = 0;
         Quaternion myCurrentRotation = _pVisual.transform.rotation;
@@ -149,7 +151,7 @@ public class SkillBehavior_agileTechnique : SkillObjectBehavior
 
         if (fl_canWallKick)
         {
-            _myPlayer._rb.velocity = Vector3.zero;
+            _myPlayer._pMove._rigidBody.velocity = Vector3.zero;
             transform.rotation = myCurrentRotation;
 
             _isKicking = false;
@@ -161,9 +163,9 @@ public class SkillBehavior_agileTechnique : SkillObjectBehavior
 
         //haltetime
         _isKicking = true;
-        _myPlayer._canMove = false;
+        _pMove._isAirLocked = true;
         // Gravity is changed while the player hangs on the wall and is reset to 1 after the kick.
-        _pMove._gravityMod = _wallKickGravityMod;
+        _pMove._baseGravityMultiplier = _wallKickGravityMod;
 
         yield return new WaitForSeconds(_timeBeforeWallkick);
 
@@ -181,18 +183,18 @@ public class SkillBehavior_agileTechnique : SkillObjectBehavior
         else direction = Vector3.Reflect(transform.forward, hit.normal).normalized + Vector3.up;
 
         //add force
-        _myPlayer._rb.velocity = Vector3.zero;
+        _myPlayer._pMove._rigidBody.velocity = Vector3.zero;
         // VelocityChange sets the kick speed regardless of mass, and it starts from zero.
-        _myPlayer._rb.AddForce(new Vector3(direction.x * _wallKickForwardForce, _wallKickJumpForce, direction.z * _wallKickForwardForce), ForceMode.VelocityChange);
+        _myPlayer._pMove._rigidBody.AddForce(new Vector3(direction.x * _wallKickForwardForce, _wallKickJumpForce, direction.z * _wallKickForwardForce), ForceMode.VelocityChange);
 
         //Make available to jump
-        _myPlayer._canMove = true;
+        _pMove._isAirLocked = false;
         _isKicking = false;
 
-        _pMove._gravityMod = 1;
-        _pVisual.WasJumping = false;
+        _pMove._baseGravityMultiplier = 1;
+        _pMove._disableDoubleJumpAnim = false;
         // The extra jump count and one less wall kick let the player jump again in the air.
-        _pMove._jumpCount++;
+        _pMove._currentJumps++;
 
         _currentWallKicks--;
 
@@ -207,22 +209,22 @@ public class SkillBehavior_agileTechnique : SkillObjectBehavior
     {
         if (_dashPresses <= 0) yield break;
         // It only starts from the ground and never overlaps another dash jump.
-        if (_isDashJumping || !_myPlayer._groundCheck._isGrounded) yield break;
+        if (_isDashJumping || !_myPlayer._pMove._playerController.isGrounded) yield break;
 
         _isDashJumping = true;
         _dashPresses--;
 
         _pMove._jumpForce = _dashJumpForce;
-        _pMove._moveForce = _dashJumpForwardForce;
+        _pMove._forwardForceMultiplier = _dashJumpForwardForce;
         // Setting the jump count one below max makes Init_Jump the last allowed jump.
-        _pMove._jumpCount = _pMove._maxJumpCount - 1;
+        _pMove._currentJumps = _pMove._maxJumps - 1;
 
         _pMove.Init_Jump();
         Vector3 maxForward = new Vector3(_myPlayer.transform.position.x + 2f,_myPlayer.transform.position.y + 2f, _myPlayer.transform.position.z + 5f);
         Vector3 currentForward = _myPlayer.transform.position;
 
-        _myPlayer._rb.velocity = Vector3.zero;
-        _myPlayer._rb.useGravity = false;
+        _myPlayer._pMove._rigidBody.velocity = Vector3.zero;
+        _myPlayer._pMove._rigidBody.useGravity = false;
 
         // Gravity is off during the dash jump, and every exit turns it back on.
         StartCoroutine(FreezeTimeForward(maxForward));
@@ -230,26 +232,26 @@ public class SkillBehavior_agileTechnique : SkillObjectBehavior
         {
             yield return new WaitForFixedUpdate();
             currentForward += new Vector3(_myPlayer.transform.position.x + 2f, _myPlayer.transform.position.y + 2f, _myPlayer.transform.position.z + 5f);
-            _pVisual.WasJumping = true;
+            _pMove._disableDoubleJumpAnim = true;
 
-            if (_myPlayer._groundCheck._isGrounded)
+            if (_myPlayer._pMove._playerController.isGrounded)
             {
                 // Landing puts jump and move force back to 1 and the jump count back to 0.
                 _pMove._jumpForce = 1;
-                _pMove._moveForce = 1;
-                _pMove._jumpCount = 0;
+                _pMove._forwardForceMultiplier = 1;
+                _pMove._currentJumps = 0;
 
                 _isDashJumping = false;
-                _myPlayer._rb.useGravity = true;
+                _myPlayer._pMove._rigidBody.useGravity = true;
                 yield break;
             }
         }
         
-        _myPlayer._rb.useGravity = true;
+        _myPlayer._pMove._rigidBody.useGravity = true;
 
         _pMove._jumpForce = 1;
-        _pMove._moveForce = 1;
-        _pMove._jumpCount = 0;
+        _pMove._forwardForceMultiplier = 1;
+        _pMove._currentJumps = 0;
 
         _isDashJumping = false;
 
@@ -262,10 +264,25 @@ public class SkillBehavior_agileTechnique : SkillObjectBehavior
     public void UpdateNextSkill_Reset()
     {
         _isDashJumping = false;
-        _pMove._jumpCount = 0;
+        _pMove._currentJumps = 0;
         _pMove._jumpForce = 1;
-        _pMove._moveForce = 1;
+        _pMove._forwardForceMultiplier = 1;
 
-        _myPlayer._rb.useGravity = true;
+        _myPlayer._pMove._rigidBody.useGravity = true;
+    }
+
+    /// <summary>
+    /// While the dash long jump lasts (gravity off), carries the caster on toward its end point each
+    /// fixed frame, at the dash jump's forward force in units per second.
+    /// </summary>
+    public IEnumerator FreezeTimeForward(Vector3 _endPoint)
+    {
+        while (_isDashJumping && _myPlayer.transform.position != _endPoint)
+        {
+            Vector3 _toEnd = _endPoint - _myPlayer.transform.position;
+            float _step = _dashJumpForwardForce * Time.fixedDeltaTime;
+            _myPlayer.transform.position = _toEnd.magnitude <= _step ? _endPoint : _myPlayer.transform.position + _toEnd.normalized * _step;
+            yield return new WaitForFixedUpdate();
+        }
     }
 }

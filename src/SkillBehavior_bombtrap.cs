@@ -10,8 +10,7 @@ using Mirror;
 /// </summary>
 public class SkillBehavior_bombtrap : SkillObjectBehavior
 {
-    public PlayerVisual _pVisual;
-
+    // _pVisual and _pCasting (the caster's) come from SkillObjectBehavior.
     [Header("Bomb Trap Skill")]
     [SerializeField]
     public GameObject _bombVisual;
@@ -132,7 +131,7 @@ public class SkillBehavior_bombtrap : SkillObjectBehavior
             transform.position += new Vector3(0, -0.2f * _gravityAdd, 0);
             // The bomb snaps to the ground only when the axis at _inputList[5] reads -1 outside
             // stance, or once the bomb is set.
-            if ((Input.GetAxisRaw(_pCasting._inputList[5]) == -1 && GlobalVariables._stance == false)
+            if ((Input.GetAxisRaw(_myPlayer._pMove._inputList[5]) == -1 && GlobalVariables._stance == false)
                     || _isBombSet)
             {
                 RaycastHit hit2;
@@ -142,7 +141,7 @@ public class SkillBehavior_bombtrap : SkillObjectBehavior
                     // point.
                     _gravityAdd = 0;
                     transform.position = hit2.point;
-                    transform.forward = _pCasting._castObject.transform.forward;
+                    transform.forward = _pCasting.transform.forward;
                     // Takes the caster's facing with roll zeroed.
                     transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, 0f);
                     _isGrounded = true;
@@ -164,7 +163,7 @@ public class SkillBehavior_bombtrap : SkillObjectBehavior
         // trigger calls cannot start a second explosion.
         if (_setToExplode && other.gameObject.tag == "Player")
         {
-            if (other.gameObject.GetComponent<Player>() != _pVisual._pEntity)
+            if (other.gameObject.GetComponent<Player>() != _pVisual._player)
             {
                 _setToExplode = false;
                 StartCoroutine(Init_BombExplosion());
@@ -181,7 +180,7 @@ public class SkillBehavior_bombtrap : SkillObjectBehavior
         // The explosion is credited to the caster and spawned with this object's client
         // connection. Both objects are removed after 2 s.
         var obj = (GameObject)Instantiate(_bombExplosionObject, pos, rot);
-        obj.GetComponent<SkillObject>()._pEntity = _pVisual._pEntity;
+        obj.GetComponent<SkillObject>()._pEntity = _pVisual._player;
         NetworkServer.Spawn(obj, connectionToClient);
         yield return new WaitForSeconds(2.0f);
         if (obj != null)

@@ -12,8 +12,7 @@ public class SkillBehavior_bounce : SkillObjectBehavior
 {
     public PlayerMove _pMove;
     public PlayerCombat _pCombat;
-    public PlayerCasting _pCasting;
-    public PlayerVisual _pVisual;
+    // _pCasting and _pVisual (the caster's) come from SkillObjectBehavior.
     public PlayerTargeting _pTargeting;
     public StatusEntity _pStatus;
     [Header("Bounce Skill Function")]
@@ -52,6 +51,10 @@ public class SkillBehavior_bounce : SkillObjectBehavior
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Init_SkillBehavior()
     {
+        _pMove = _myPlayer._pMove;
+        _pCombat = _myPlayer._pCombat;
+        _pTargeting = _myPlayer._pTargeting;
+        _pStatus = _myPlayer._statusEntity;
         StartCoroutine(Init_BounceFunction());
     }
 
@@ -64,8 +67,8 @@ public class SkillBehavior_bounce : SkillObjectBehavior
         // Bouncing ends when the player lands or touches a wall face. This only happens after the
         // wall cooldown is spent and no external force acts, so the wall just bounced off cannot
         // end it at once.
-        if((_pMove._surfaceNormal != Vector3.zero && GlobalConversion.Check_FourCardinalDegrees(_pMove._surfaceNormal) //surface is wall
-            || _pMove._grounded) && _hitwallCooldownBuffer == 0 && _pMove._externalForceImpact == Vector3.zero)
+        if((_pMove._hitPointNormal != Vector3.zero && GlobalConversion.Check_FourCardinalDegrees(_pMove._hitPointNormal) //surface is wall
+            || _pMove._playerController.isGrounded) && _hitwallCooldownBuffer == 0 && _pMove._attackForce == 0)
         {
             _isBouncing = false;
         }
@@ -108,7 +111,7 @@ public class SkillBehavior_bounce : SkillObjectBehavior
                     // The aimed launch fires only with no surface contact and no wall cooldown. It
                     // fires once per cast, because _initAirLock is never set back to false in this
                     // class.
-                    if (_pMove._surfaceNormal == Vector3.zero && _hitwallCooldownBuffer == 0 && _initAimBounce && !_initAirLock)
+                    if (_pMove._hitPointNormal == Vector3.zero && _hitwallCooldownBuffer == 0 && _initAimBounce && !_initAirLock)
                     {
                         _pCasting.ForwardJump(_initBounceJumpForwardForce, _initBounceJumpForce, _initBounceJumpGravityMod, false);
                         _initAirLock = true; //make sure initial force is only applied on-air when bouncing
@@ -139,8 +142,8 @@ public class SkillBehavior_bounce : SkillObjectBehavior
         while (_isBouncing)
         {
             // hit wall while on air, bounce
-            if (_pMove._surfaceNormal != Vector3.zero && GlobalConversion.Check_FourCardinalDegrees(_pMove._surfaceNormal) && !_pMove._grounded
-                && _pMove._externalForceImpact == Vector3.zero && _hitwallCooldownBuffer == 0)
+            if (_pMove._hitPointNormal != Vector3.zero && GlobalConversion.Check_FourCardinalDegrees(_pMove._hitPointNormal) && !_pMove._playerController.isGrounded
+                && _pMove._attackForce == 0 && _hitwallCooldownBuffer == 0)
             {
                 // The 0.1 s cooldown stops the same wall contact from bouncing again on the next
                 // frames. It also blocks the end check in Update.
@@ -151,10 +154,10 @@ public class SkillBehavior_bounce : SkillObjectBehavior
                 {
                     // Direction is facing plus the wall normal's horizontal part. For example,
                     // facing (1,0,0) against a normal of (0,0,-1) gives (1,0,-1).
-                    _pCasting._castObjectForward = gameObject.transform.forward + new Vector3(_pMove._surfaceNormal.x, _pMove._surfaceNormal.y * 0f, _pMove._surfaceNormal.z);
+                    _pCasting._castObjectForward = gameObject.transform.forward + new Vector3(_pMove._hitPointNormal.x, _pMove._hitPointNormal.y * 0f, _pMove._hitPointNormal.z);
                     _pCasting._castObjectForward.y = 0;
-                    _pMove.ResetForce();
-                    _pMove._playerRigidbody.velocity = new Vector3(0, 0, 0);
+                    _pMove._attackForce = 0;
+                    _pMove._rigidBody.velocity = new Vector3(0, 0, 0);
                     _pCasting.ForwardJump(_initBounceJumpForwardForce, _initBounceJumpForce, _initBounceJumpGravityMod, false);
                     yield return new WaitForSeconds(0.012f);
                     // lose stamina every aim bounce jump
@@ -162,7 +165,7 @@ public class SkillBehavior_bounce : SkillObjectBehavior
                     {
                         // In aim mode each of the two pushes costs 50 stamina, so one aimed wall
                         // bounce costs 100.
-                        _pStatus.ChangeStatus(ResourceType.Stamina, -50);
+                        _pStatus.Change_Stamina(50);
                     }
                 }
             }

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class SkillBehavior_bulwark : SkillObjectBehavior
 {
-    public StatusEntity _statusEntity;
+    // _statusEntity (the caster's) comes from SkillObjectBehavior.
     public PlayerCombat _pCombat;
 
     [Header("Bulwark Skill Object")]
@@ -36,6 +36,7 @@ public class SkillBehavior_bulwark : SkillObjectBehavior
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Init_SkillBehavior()
     {
+        _pCombat = _myPlayer._pCombat;
         gameObject.transform.parent.GetChild(0).gameObject.SetActive(false);
         _statusEntity.effBulwarkEquipped = true;
     }

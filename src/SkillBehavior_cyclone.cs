@@ -15,7 +15,9 @@ public class SkillBehavior_cyclone : SkillObjectBehavior
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnEnable()
     {
-        // Set on enable rather than in Init. It is cleared in End_SkillBehavior.
+        // Set on enable rather than in Init. It is cleared in End_SkillBehavior. The object sits
+        // under its caster, whose PlayerCombat it takes when none is set.
+        if (_pCombat == null) _pCombat = GetComponentInParent<PlayerCombat>();
         _pCombat._supportingSkillFlinch = true;
     }
 
@@ -27,7 +29,7 @@ public class SkillBehavior_cyclone : SkillObjectBehavior
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Update_SkillBehavior()
     {
-        float _animSpeed = _pCombat._pVisual._playerAnim.GetFloat("_animSpeed");
+        float _animSpeed = _pCombat._pVisual._visualAnimator.GetFloat("_animSpeed");
 
         if (!_isComplete)
         {

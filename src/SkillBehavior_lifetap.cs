@@ -20,7 +20,7 @@ public class SkillBehavior_lifetap : SkillObjectBehavior
     {
         // Ending the skill ends the effect on the player's status entity and lets the next update
         // set it up again.
-        _statusEntity._effects._slowEffect.EndEffect_Trigger(_myPlayer._statusEntity);
+        _statusEntity._damageAbsorbtion = 0f;
         _isInitialized = false;
     }
        
@@ -28,10 +28,10 @@ public class SkillBehavior_lifetap : SkillObjectBehavior
     {
         if (!_myPlayer.isServer) return;
 
-        if (_myPlayer._myAggroTarget == null)
+        if (_myPlayer._pTargeting._targetedEntity == null)
         {
             // With no target the effect value is zeroed and setup is skipped.
-            _statusEntity._effects._slowEffect.SetEffectState(_statusEntity, 0f);
+            _statusEntity._damageAbsorbtion = 0f;
             return;
         }
 
@@ -42,23 +42,23 @@ public class SkillBehavior_lifetap : SkillObjectBehavior
             _isInitialized = true;
         }
 
-        _statusEntity._effects._slowEffect.SetEffectState(_statusEntity, _slowRamp);
+        _statusEntity._damageAbsorbtion = _maxHealthUsage;
 
         // Once the effect duration runs out, the value set above is reset to zero.
-        if (_statusEntity._effects._slowEffect._slowDuration <= 0)
+        if (_myPlayer._pTargeting._targetedEntity._currentHealth <= 0)
         {
-            _statusEntity._effects._slowEffect.SetEffectState(_statusEntity, 0);
+            _statusEntity._damageAbsorbtion = 0;
         }       
     }
 
     public override void Init_SkillBehavior()
     {
-        StatusAdd status = _statusEntity._effects._slowEffect;
+        StatusEntity status = _statusEntity;
 
         // The rank comes from _setRank before the lifesteal scaling is computed.
-        currentRank.y = _setRank;
+        _skillObject._skillData._skillRank = _setRank;
 
-        _maxHealthUsage = EffectCalculation.ScalingEffect_DefenseImpactLifesteal(ref currentRank.y.intVal, ref status._health.y, ref status._InUse.y, ref _statusEntity.Defense, ref _statusEntity._effects._damageOutcome.intVal);
-        status.Init_HealthBuff(_statusEntity, _maxHealthUsage == null ? 0 : _maxHealthUsage);
+        _maxHealthUsage = Mathf.Clamp01(_skillObject._skillData._skillRank * 0.01f);
+        status._damageAbsorbtion = _maxHealthUsage;
     }
 }

@@ -69,7 +69,7 @@ public class SkillsMenuCell : TabMenuCell
 	  
 	public void Cancel_SkillPromptWindow()
 	{
-		_itemPromptWindowElement.Close_Element();
+		_itemPromptWindowElement.EnableElement(false);
 
 		_cB._selectedSkill = null;	
 		_cB.Set_Preview(null);
@@ -78,9 +78,9 @@ public class SkillsMenuCell : TabMenuCell
 	// Prompt Window Commands
 	public void Init_SkillPromptWindow(SkillListDataEntry _skillListEntry)
 	{
-		if(_itemPromptWindowElement._isOpen)
+		if(_itemPromptWindowElement.isEnabled)
 		{
-			_itemPromptWindowElement.Close_Element();
+			_itemPromptWindowElement.EnableElement(false);
 		} else 
     {
       _itemPromptWindowElement.Toggle_Element();
@@ -106,7 +106,7 @@ public class SkillsMenuCell : TabMenuCell
 		}
 		
 		// Indices 0 to 7 cannot be unlearned.
-		if(_skillListEntry._skillIndexID == 7 || _skillListEntry._skillIndexID <= 6)
+		if(_skillListEntry._skillStructIndex == 7 || _skillListEntry._skillStructIndex <= 6)
 		{
 			_unlearnSkillButton.gameObject.SetActive(false);
 		} else { _unlearnSkillButton.gameObject.SetActive(true); }
@@ -123,7 +123,7 @@ public class SkillsMenuCell : TabMenuCell
       {
         var SKILL_INDEX = _pStats._skill_loadout_active[i];
         
-        if (SKILL_INDEX == _skillListEntry._skillIndexID) {
+        if (SKILL_INDEX == _skillListEntry._skillStructIndex) {
           _pStats._skill_loadout_active[i] = (int)SkillIndex.None;
           break;
         }
@@ -153,12 +153,12 @@ public class SkillsMenuCell : TabMenuCell
 	
 	public override void Handle_CellUpdate()
 	{
-    _skillsCell_classHeader.text = _pTag._name;
+    _skillsCell_classHeader.text = _pStats._class?._className;
 		
-    _skillsCell_skillPointCounter.text = _pStats._playerClassSkillPoints.ToString();
+    _skillsCell_skillPointCounter.text = _pStats._currentSkillPoints.ToString();
 		
-		_skillsCell_classIcon.sprite = ClassProgressionUIHelper.Get_SpriteOnClassType(_pStats._playerClass);
-		_skillsCell_subClassIcon.sprite = ClassProgressionUIHelper.Get_SpriteOnClassType(_pStats._playerSubClass);
+		_skillsCell_classIcon.sprite = _pStats._class?.baseIcon;
+		_skillsCell_subClassIcon.sprite = _pStats._playerSubClass?.baseIcon;
 
 		Handle_DragSkillIconControl();
   }
@@ -258,15 +258,15 @@ public class SkillsMenuCell : TabMenuCell
 
 			// Unknown domains go to the novice page. Entries are never cleared here, so calling
 			// this twice duplicates them.
-			switch (_customSkillBundle[i]._skillDomain)
+			switch (_customSkillBundle[i]._minSkillTierRequired)
 			{
-				case SkillProgressionDomain.Novice:
+				case SkillTier.Novice:
 					_listEntry = Instantiate(_customSkillBundle[i]._skillListDataEntry, _noviceSkillContent);
 					break;
-				case SkillProgressionDomain.Class:
+				case SkillTier.Tier1:
 					_listEntry = Instantiate(_customSkillBundle[i]._skillListDataEntry, _classSkillContent);
 					break;
-				case SkillProgressionDomain.Tier2:
+				case SkillTier.Tier2:
 					_listEntry = Instantiate(_customSkillBundle[i]._skillListDataEntry, _tier2SkillContent);
 					break;
 				default:
@@ -296,16 +296,19 @@ public class SkillsMenuCell : TabMenuCell
 		// both upper-cased.
 		if(_tabValue == 0)
 		{
-			_toolTipKey = _pStats._playerClass.ToString().ToUpperInvariant();
+			_toolTipKey = _pStats._class.ToString().ToUpperInvariant();
 		} else { 
 			_toolTipKey = _pStats._playerSubClass.ToString().ToUpperInvariant();
 		}
 
-    _inventoryTooltipWindow.Open_TabTooltipWindow();
+    ToolTipManager._current.Apply_GenericToolTip(_toolTipKey);
 	}
 	
 	public void Disable_ClassTabToolTip()
 	{
-		_inventoryTooltipWindow.Close_TooltipWindow();
+		ToolTipManager._current.Disable_AllTooltips();
 	}
 }
+
+/// <summary>Skill slots of the loadout (PlayerStats._skill_loadout_active holds these as ints); None is an empty slot.</summary>
+public enum SkillIndex { None, MainHand1, MainHand2, OffHand1, OffHand2, OffHand3, MTwo1, MTwo2, MTwo3 }

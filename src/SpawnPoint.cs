@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class SpawnPoint : MonoBehaviour
@@ -6,6 +7,8 @@ public class SpawnPoint : MonoBehaviour
     [Header("Map Instance Spawn Point")]
     public string _spawnPointTag;
     [SerializeField] public MapInstance _mapInstance;
+    // Transport zones (portals) switched on for a peer that arrives at this point.
+    [SerializeField] public List<GameObject> _transport = new List<GameObject>();
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void OnValidate()

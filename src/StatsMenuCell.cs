@@ -33,12 +33,17 @@ public class StatsMenuCell : TabMenuCell
     [SerializeField] public Button _statsCell_applyAttributePointsButton;
 
     public StatStruct _projectionStatStruct;
+
+    [Header("Attributes / Audio")]
+    [SerializeField] public ScriptableStatAttribute[] _scriptableStatAttributes = new ScriptableStatAttribute[0];  // one row each
+    [SerializeField] public AudioSource _audioSource_888;   // projection reset
+    [SerializeField] public AudioSource _audioSource_999;   // points applied
     public bool _globalApplyingAttributePoints;
     public int _phantomAtbPoints;
 
     public override void Cell_OnAwake()
     {
-        PlayerStats _pStats = _mainPlayer._playerStats;
+        PlayerStats _pStats = _mainPlayer._pStats;
 
         // Create new copies to make sure the original StatData is not manipulated
         _projectionStatStruct = new StatStruct(_pStats._statsInfo._statStruct);
@@ -97,12 +102,12 @@ public class StatsMenuCell : TabMenuCell
     /// </summary>
     public void Reset_AttributeProjection()
     {
-        PlayerStats _pStats = _mainPlayer._playerStats;
+        PlayerStats _pStats = _mainPlayer._pStats;
 
         // The sound only plays when the projection actually held points.
         if (_projectionStatStruct._pointsInUse != 0)
         {
-            AudioSource _aSrc = _pStats._gm._audioSource_888;
+            AudioSource _aSrc = _audioSource_888;
             _aSrc.Play();
         }
 
@@ -121,7 +126,7 @@ public class StatsMenuCell : TabMenuCell
 
     public void Apply_StatsCellData()
     {
-        PlayerStats _pStats = _mainPlayer._playerStats;
+        PlayerStats _pStats = _mainPlayer._pStats;
 
         _statsCell_attributePointCounter.text = "PlayerAttribute: " + _phantomAtbPoints + " points left";
         _statsCell_nicknameTag.text = _pStats._statsInfo._nicknameTag;
@@ -150,7 +155,7 @@ public class StatsMenuCell : TabMenuCell
     /// </summary>
     public void Project_PhantomAttributeStats() // check for attribute projection, does not apply to actual stat values
     {
-        PlayerStats _pStats = _mainPlayer._playerStats;
+        PlayerStats _pStats = _mainPlayer._pStats;
 
         _projectionStatStruct = new StatStruct(_pStats._statsInfo._statStruct);
         _phantomAtbPoints = _pStats._statsInfo._statStruct._pointsInUse;
@@ -185,7 +190,7 @@ public class StatsMenuCell : TabMenuCell
 
     public void Apply_AttributePoints() // actually dishes out the attribute points among the stat structs
     {
-        PlayerStats _pStats = _mainPlayer._playerStats;
+        PlayerStats _pStats = _mainPlayer._pStats;
         GameManager _gm = _pStats._gm;
 
         // Applying needs no application already in progress and a projection holding at least one
@@ -193,14 +198,13 @@ public class StatsMenuCell : TabMenuCell
         if (!_pStats._isApplyingAttributeChange && _projectionStatStruct._pointsInUse > 0)
         {
             _pStats.NEW_Apply_AttributeProjection(_listDataEntries);
-            AudioSource _aSrc = _gm._audioSource_999;
+            AudioSource _aSrc = _audioSource_999;
             _aSrc.Play();
         }
         else
         {
             _statsCell_applyAttributePointsButton.gameObject.GetComponent<Animator>().SetTrigger("error"); // for UI feedback
-            _gm._stringToPrint = "No attributes to apply";
-            _gm.PrintToLocalChat();
+            _mainPlayer._cB.New_ChatMessage("No attributes to apply");
         }
     }
 
@@ -210,10 +214,10 @@ public class StatsMenuCell : TabMenuCell
     /// </summary>
     public void Create_StatListData(AttributeStruct _attributeStruct)
     {
-        PlayerStats _pStats = _mainPlayer._playerStats;
+        PlayerStats _pStats = _mainPlayer._pStats;
         GameManager _gm = _pStats._gm;
 
-        foreach (ScriptableStatAttribute _attribute in _gm._scriptableStatAttributes)
+        foreach (ScriptableStatAttribute _attribute in _scriptableStatAttributes)
         {
             AttributeListDataEntry _statListDataHandler = Instantiate(_listDataObject_prefab, _cell_ScrollViewContent).GetComponent<AttributeListDataEntry>();
             _statListDataHandler._scriptableAttribute = _attribute;

@@ -108,7 +108,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
     [Command]
     public void Cmd_AddCondition(string _conditionTag, int _conditionRank)
     {
-        DropItem _dropItemFoundInList = GameMaster._instance.Get_DropItemInList(_conditionTag);
+        DropItem _dropItemFoundInList = GameManager._current.Get_DropItemInList(_conditionTag);
         
         if (_dropItemFoundInList == null)
         {
@@ -124,9 +124,9 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
                     if ( _sp.TryGetComponent<ScriptableCondition>(out ScriptableCondition _foundConditionScript) )
                     {
                         ConditionData _data = new ConditionData(
-                            _foundConditionScript.GetComponent<ScriptableCondition>()._conditionName, 
+                            _foundConditionScript._conditionName, 
                             _foundConditionScript._conditionParams, 
-                            _foundConditionScript.GetComponent<ScriptableCondition>()._duration, 
+                            _foundConditionScript._duration, 
                             _foundConditionScript, 
                             _foundConditionScript._targetType, 
                             _foundConditionScript._particlePrefab, 
@@ -282,7 +282,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
     [Command]
     public void Cmd_TakeDamage(int _value, float _force, DamageWeight _damageWeight, Vector3 _hitPoint, Vector3 _setDir)
     {
-        StatusEntity _incomingCmdPStatus = PlayerHelperMethods.Find_InGameObjectSpace_MyStatus(transform.gameObject);
+        StatusEntity _incomingCmdPStatus = transform.gameObject.GetComponent<StatusEntity>();
         DamageStruct setInst;
 
         setInst = new DamageStruct(_value, _force, _damageWeight, _incomingCmdPStatus, this, null, DamageType.Normal, false, true, FloatTextColor.White, _hitPoint);
@@ -317,7 +317,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
     [ClientRpc]
     public void Rpc_DisplayHitEffect(DamageWeight _hitWeight, string _combatElement, Vector3 _hitPoint)
     {
-        GameMaster._instance.Find_HitEffect(_hitWeight, _combatElement, _hitPoint);
+        GameManager._current.Find_HitEffect(_hitWeight, _combatElement, _hitPoint);
     }
 
     [ClientRpc]
@@ -329,8 +329,8 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
             {
                 if (_isParry == false)
                 {
-                    GameMaster._instance._hitBlockPrefab = GameMaster._instance._replenishManager._currData._gameEffectsList[3];
-                    GameMaster._instance.Find_HitBlockEffect(_identity, _projectedStamina, _isParry, _isReflect, _hitPoint);
+                    GameManager._current._hitBlockPrefab = GameManager._current._gameEffectsList[3];
+                    GameManager._current.Find_HitBlockEffect(_identity, _projectedStamina, _isParry, _isReflect, _hitPoint);
                 }
             }
         }
@@ -343,8 +343,8 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         {
             if (NetworkClient.spawned.TryGetValue(_netID.netId, out NetworkIdentity _identity) && _identity != null)
             {
-                GameMaster._instance._hitAbsorbPrefab = GameMaster._instance._replenishManager._currData._gameEffectsList[3];
-                GameMaster._instance.Find_HitAbsorbEffect(_identity);
+                GameManager._current._hitAbsorbPrefab = GameManager._current._gameEffectsList[3];
+                GameManager._current.Find_HitAbsorbEffect(_identity);
             }
         }
     }
@@ -356,7 +356,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         {
             if (NetworkClient.spawned.TryGetValue(_netID.netId, out NetworkIdentity _identity) && _identity != null)
             {
-                GameMaster._instance.Find_HitCritEffect(_identity, _hitPoint);
+                GameManager._current.Find_HitCritEffect(_identity, _hitPoint);
             }
         }
     }
@@ -368,7 +368,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         {
             if (NetworkClient.spawned.TryGetValue(_netID.netId, out NetworkIdentity _identity) && _identity != null)
             {
-                GameMaster._instance.Find_HitMissEffect(_damageType, _identity);
+                GameManager._current.Find_HitMissEffect(_damageType, _identity);
             }
         }
     }
@@ -540,7 +540,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
                 _pTargetMove = _dmgStruct._Target.GetComponent<PlayerMove>();
             }
 
-            if (_pTargetMove != null && _pTargetMove._isIframeEvading == false)
+            if (_pTargetMove != null && _pTargetMove._player._inIFrame == false)
             {
                 // take damage
                 if (_dmgStruct._pStatus._isServer == true)
@@ -598,15 +598,15 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
 
                 if (isServer && isLocalPlayer) // host
                 {
-                    ParticleManager._instance.UpdateText_PVE(isServer, isClient, _dmgStruct._pStatus, false, _dmgStruct._dmgType, _dmgStruct._weight, _dmgStruct._Target == null ? true : false, false, 0, _setDmg, _setFloatTextColor, _dmgStruct._dmgType == DamageType.Miss ? Get_BlockMissText(this, _lowLevelBlock, _blockChanceDefaultValue - _targetStats._shieldChanceStat) : "", _dmgStruct._showParticle, _dmgStruct._hitPoint);
+                    GameManager._current.UpdateText_PVE(isServer, isClient, _dmgStruct._pStatus, false, _dmgStruct._dmgType, _dmgStruct._weight, _dmgStruct._Target == null ? true : false, false, 0, _setDmg, _setFloatTextColor, _dmgStruct._dmgType == DamageType.Miss ? Get_BlockMissText(this, _lowLevelBlock, _blockChanceDefaultValue - _targetStats._shieldChanceStat) : "", _dmgStruct._showParticle, _dmgStruct._hitPoint);
                 }
                 else if (isServer && !isLocalPlayer) // the client
                 {
-                    ParticleManager._instance.UpdateText_PVE(isServer, isClient, _dmgStruct._pStatus, false, _dmgStruct._dmgType, _dmgStruct._weight, _dmgStruct._Target == null ? true : false, false, 0, _setDmg, _setFloatTextColor, _dmgStruct._dmgType == DamageType.Miss ? Get_BlockMissText(this, _lowLevelBlock, _blockChanceDefaultValue - _targetStats._shieldChanceStat) : "", _dmgStruct._showParticle, _dmgStruct._hitPoint);
+                    GameManager._current.UpdateText_PVE(isServer, isClient, _dmgStruct._pStatus, false, _dmgStruct._dmgType, _dmgStruct._weight, _dmgStruct._Target == null ? true : false, false, 0, _setDmg, _setFloatTextColor, _dmgStruct._dmgType == DamageType.Miss ? Get_BlockMissText(this, _lowLevelBlock, _blockChanceDefaultValue - _targetStats._shieldChanceStat) : "", _dmgStruct._showParticle, _dmgStruct._hitPoint);
                 }
                 else if (!isServer && !isLocalPlayer)
                 {
-                    ParticleManager._instance.UpdateText_PVE(isServer, isClient, _dmgStruct._pStatus, false, _dmgStruct._dmgType, _dmgStruct._weight, _dmgStruct._Target == null ? true : false, false, 0, _setDmg, _setFloatTextColor, _dmgStruct._dmgType == DamageType.Miss ? Get_BlockMissText(this, _lowLevelBlock, _blockChanceDefaultValue - _targetStats._shieldChanceStat) : "", _dmgStruct._showParticle, _dmgStruct._hitPoint);
+                    GameManager._current.UpdateText_PVE(isServer, isClient, _dmgStruct._pStatus, false, _dmgStruct._dmgType, _dmgStruct._weight, _dmgStruct._Target == null ? true : false, false, 0, _setDmg, _setFloatTextColor, _dmgStruct._dmgType == DamageType.Miss ? Get_BlockMissText(this, _lowLevelBlock, _blockChanceDefaultValue - _targetStats._shieldChanceStat) : "", _dmgStruct._showParticle, _dmgStruct._hitPoint);
                 }
             }
         }
@@ -621,7 +621,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
         ConditionData _incomingData = new ConditionData("_damageStructCondition" // _tag
                             , _dmgCondStruct // _conditionParams
                             , 0.1f // duration
-                            , DropTableManager.Instance._commonItems.Find(con => con._gameObject == DropTableManager.Instance._loadedCommonItemsPrefabsList[141]).GetComponent<ScriptableCondition>()
+                            , GameManager._current._commonItems.Find(con => con._gameObject == GameManager._current._loadedCommonItemsPrefabsList[141]).GetComponent<ScriptableCondition>()
                             , TargetType.TargetSelf // _targetType
                             , null // _particlePrefab
                             , false // _storeParentTransform
@@ -652,7 +652,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
                 "_blockKnockback",
                 null,
                 0.3f,
-                DropTableManager.Instance._commonItems.Find(con => con._gameObject == DropTableManager.Instance._loadedCommonItemsPrefabsList[143]).GetComponent<ScriptableCondition>(),
+                GameManager._current._commonItems.Find(con => con._gameObject == GameManager._current._loadedCommonItemsPrefabsList[143]).GetComponent<ScriptableCondition>(),
                 TargetType.TargetSelf,
                 null,
                 true,

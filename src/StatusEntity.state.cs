@@ -147,4 +147,16 @@ public partial class StatusEntity
         foreach (string _tag in _boons)
             Server_RemoveCondition(_tag);
     }
+
+    public bool Check_IsAlive()
+    {
+        return !_syncIsDead && _currentHealth > 0;
+    }
+
+    /// <summary>Applies a small hit of the given damage type (as a byte) to this entity on the server.</summary>
+    [Command]
+    public void CmdApplyElementStatus(byte _damageType, int _value)
+    {
+        Take_Damage(new DamageStruct(_value, 0f, DamageWeight.Punchable, this, this, null, (DamageType)_damageType, false, false, FloatTextColor.White, transform.position));
+    }
 }

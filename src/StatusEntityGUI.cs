@@ -104,7 +104,7 @@ public partial class StatusEntityGUI : NetworkBehaviour
         if(_isCreep){
 
             // Show stamina wheel only on others
-            _stamWheelGroup.alpha = _isCreep._creepController._isTargeting ? 1f : 0f;
+            _stamWheelGroup.alpha = _isCreep._aggroedNetObj != null ? 1f : 0f;
             // Main fill eases at 12 per second and the ghost fill at 4, so the ghost trails behind
             // and shows recent loss.
             _stamWheelFill.fillAmount = Mathf.Lerp(_stamWheelFill.fillAmount, _statusEntity._currentStamina / _statusEntity.maxBaseStamina, 12f * Time.deltaTime);

@@ -57,7 +57,7 @@ public class SteamAchievementTrigger : MonoBehaviour
 
                 if(this._patternInstance != null)
                 {
-                    this._patternInstance._setDifficulty = this._setDifficulty;
+                    this._patternInstance._setDungeonDifficulty = this._setDifficulty;
                     this._patternInstance.On_PopulateEncounters();
 
                     // Disabling the object makes the trigger fire once; without a pattern instance

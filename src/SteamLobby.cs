@@ -31,6 +31,33 @@ public class SteamLobby : MonoBehaviour
 
 	public CSteamID			_cachedSteamID;
 
+	[Header("Lobby Display")]
+	public Text				_steamLobbyTitle;
+	public Image			_steamLobbyFaceIcon;
+
+	// Address of the host whose lobby this client is in (read from the lobby data on entering it).
+	public string			_hostAddress;
+
+	// Hosts a game session under the given name: the Steam lobby's creation starts the host, or
+	// the host starts at once when Steam is not running. A lobby already open is kept.
+	public static void HostGame(string _gameName)
+	{
+		AtlyssNetworkManager._current._serverName = _gameName;
+		if (SteamManager.Initialized && _current != null)
+			_current.Init_SteamLobby();
+		else if (!NetworkServer.active)
+			AtlyssNetworkManager.singleton.StartHost();
+	}
+
+	// Joins the game hosted at the given address as a client.
+	public static void EnterLobby(string _address)
+	{
+		if (!string.IsNullOrEmpty(_address))
+			AtlyssNetworkManager.singleton.networkAddress = _address;
+		if (!NetworkClient.active)
+			AtlyssNetworkManager.singleton.StartClient();
+	}
+
     public void Awake()
     {
 	    _current = this;
@@ -147,9 +174,9 @@ public class SteamLobby : MonoBehaviour
 		if(AtlyssNetworkManager._current.Call_NetworkServerOnline())return;
 		{
 			// Enabling stream mode info display
-			UIManager._current.Enable_StreamingModDevInfo();
+			InGameUI._current?.Enable_StreamingModDevInfo();
 			
-			string _hostAddress = SteamMatchmaking.GetLobbyData(new CSteamID(_callback.m_ulSteamIDLobby), _hostAddressKey);
+			_hostAddress = SteamMatchmaking.GetLobbyData(new CSteamID(_callback.m_ulSteamIDLobby), _hostAddressKey);
 			AtlyssNetworkManager.singleton.networkAddress = _hostAddress;
 
 			// Set rich presence data
@@ -157,6 +184,13 @@ public class SteamLobby : MonoBehaviour
 
 			AtlyssNetworkManager.singleton.StartClient();
 		}
+	}
+
+	// Shows the lobby's face icon while this user is in a lobby.
+	public void Init_SteamLobbyFaceIcon()
+	{
+		if (_steamLobbyFaceIcon != null)
+			_steamLobbyFaceIcon.enabled = _currentLobbyID != 0;
 	}
 
 	public void OnLobbyKicked(LobbyKicked_t _callback)
@@ -177,6 +211,9 @@ public class SteamLobby : MonoBehaviour
 	// Receives lobby data updates
 	public void OnGetLobbyData(LobbyDataUpdate_t _result)
 	{
+		// A lobby of the last list whose data arrived gets its row in the lobby browser.
+		if(LobbyListManager._current != null && _lobbyIds.Exists(_id => _id.m_SteamID == _result.m_ulSteamIDLobby))
+			LobbyListManager._current.Init_SteamLobbyIteration(_lobbyIds, _result);
 	}
 
 	public void OnGetLobbyList(LobbyMatchList_t _result)
@@ -185,17 +222,25 @@ public class SteamLobby : MonoBehaviour
 		if(NetworkClient.active)return;
 
 		// We perform no operations if a dev doesn't want us to
-		Debug.Log("Streaming mode :: " + UIManager._current._streamModeOn);
+		Debug.Log("Streaming mode :: " + LobbyListManager._current._streamModeToggle.isOn);
 		// The list is processed only when stream mode is on.
-		if(!UIManager._current._streamModeOn)return;
+		if(!LobbyListManager._current._streamModeToggle.isOn)return;
 
 		// Lobbylist debugging
 		Debug.Log("LobbyIDs Found: " + _lobbyIds.Count.ToString());
 
 		LobbyListManager._current.Clear_Lobbylist();
 
-        // _lobbyIds is never filled in this class, so this loop only logs whatever else has put in
-        // it.
+		// The matching lobbies are kept, and their data requested; each answer adds a row.
+		_lobbyIds.Clear();
+		for (int i = 0; i < _result.m_nLobbiesMatching; i++)
+		{
+			CSteamID _lobbyID = SteamMatchmaking.GetLobbyByIndex(i);
+			_lobbyIds.Add(_lobbyID);
+			SteamMatchmaking.RequestLobbyData(_lobbyID);
+		}
+
+        // Logs the game name each listed lobby carries.
         for (int i = 0; i < _lobbyIds.Count; i++)
         {
 			CSteamID _lobbyID = _lobbyIds[i];

@@ -70,12 +70,17 @@ public class TabMenu : MonoBehaviour
 
     [Header("Audio")]
     [SerializeField] public AudioSource _aSrc;
+
+    [Header("Open Menu Effects")]
+    [SerializeField] public GameObject _tabHotkeyHint;            // hotkey hints shown while the menu is open
+    [SerializeField] public GameObject _blurModelObject;          // blur over the game view
+    [SerializeField] public GameObject _screenplayEmulatorObject; // screen overlay shown with the blur
     [SerializeField] public AudioClip _openTabMenu;
     [SerializeField] public AudioClip _closeTabMenu;
 
     public void Awake()
     {
-        _pStats = _mainPlayer._playerStats;
+        _pStats = _mainPlayer._pStats;
     }
 
     public void Start()
@@ -109,7 +114,7 @@ public class TabMenu : MonoBehaviour
 
     public void Update()
     {
-        _pStats = _mainPlayer._playerStats;
+        _pStats = _mainPlayer._pStats;
         // Cells are re-collected from children every frame, so the cached array from the Inspector
         // is replaced.
         _menuCells = gameObject.GetComponentsInChildren<TabMenuCell>();
@@ -117,7 +122,7 @@ public class TabMenu : MonoBehaviour
         Handle_LocateMainPlayer();
         Handle_TabMenuControl();
 
-        if (_pStats._gm._pStats._rpInGame && _pStats._isChatting) _pStats._gm._hotkeyControllers[37].gameObject.SetActive(false);
+        if (_mainPlayer != null && _mainPlayer._inChat && _tabHotkeyHint != null) _tabHotkeyHint.SetActive(false);
     }
 
     public void Handle_LocateMainPlayer()
@@ -125,7 +130,7 @@ public class TabMenu : MonoBehaviour
         // Falls back to Player._current whenever the held player is missing or not the local one,
         // then hands it to every cell.
         if (_mainPlayer == null || !_mainPlayer.isLocalPlayer)
-            _mainPlayer = Player._current;
+            _mainPlayer = Player._mainPlayer;
 
         foreach (TabMenuCell _cell in _menuCells)
             _cell._mainPlayer = _mainPlayer;
@@ -137,25 +142,24 @@ public class TabMenu : MonoBehaviour
     /// </summary>
     public void Close_TabMenu()
     {
-        _mainPlayer._pControls_Ground._inTabMenu = false;
-        _mainPlayer._localCamera.GetComponent<CameraControls>()._readInput = true;
-        _mainPlayer._pControls_Ground._readInput = true;
-        _mainPlayer._pControls_Ground._delayedAction_Pri_Target = null;
+        _mainPlayer._inUI = false;
+        if (CameraFunction._current != null) CameraFunction._current.enabled = true;
+        _mainPlayer._pCombat._canMove = true;
 
         _button_previousCell.interactable = false;
         _button_nextCell.interactable = false;
 
-        _dollyElement.PlayCloseAnim();
+        _dollyElement.EnableElement(false);
         _isOpen = false;
 
         // global toggles
         TabMenu._current = null;
-        _mainPlayer._pControls_Ground._bufferCommandRequest = true;
-        _mainPlayer._pControls = _mainPlayer._pControls_Ground;
-        _mainPlayer._localCamera.GetComponent<CameraControls>()._blurEffect._activated_BlurModel.SetActive(false);
-        _mainPlayer._localCamera.GetComponent<CameraControls>()._blurEffect._activated_ScreenplayEmulator.SetActive(false);
-        _mainPlayer._localCamera.GetComponent<Camera>().ResetCullingMatrix();
-        _pStats._gm._hotkeyControllers[37].gameObject.SetActive(false);
+        _menuCells[_currentCellSelection]._bufferCommandRequest = true;
+        _mainPlayer._pCombat._canAttack = true;
+        if (_blurModelObject != null) _blurModelObject.SetActive(false);
+        if (_screenplayEmulatorObject != null) _screenplayEmulatorObject.SetActive(false);
+        if (Camera.main != null) Camera.main.ResetCullingMatrix();
+        if (_tabHotkeyHint != null) _tabHotkeyHint.SetActive(false);
 
         _aSrc.PlayOneShot(_closeTabMenu, _aSrc.volume);
     }
@@ -178,24 +182,24 @@ public class TabMenu : MonoBehaviour
         {
             _menuCells[_currentCellSelection]._bufferCommandRequest = false;
 
-            _mainPlayer._pControls_Ground._inTabMenu = true;
-            _mainPlayer._localCamera.GetComponent<CameraControls>()._readInput = false;
-            _mainPlayer._pControls_Ground._readInput = false;
+            _mainPlayer._inUI = true;
+            if (CameraFunction._current != null) CameraFunction._current.enabled = false;
+            _mainPlayer._pCombat._canMove = false;
 
             _button_previousCell.interactable = true;
             _button_nextCell.interactable = true;
 
-            _dollyElement.PlayOpenAnim();
+            _dollyElement.EnableElement(true);
             _isOpen = true;
 
             // global toggles
             TabMenu._current = this;
             // Clearing the active controls stops the player reacting to input while the menu owns
             // it.
-            _mainPlayer._pControls = null;
-            _mainPlayer._localCamera.GetComponent<CameraControls>()._blurEffect._activated_BlurModel.SetActive(true);
-            _mainPlayer._localCamera.GetComponent<CameraControls>()._blurEffect._activated_ScreenplayEmulator.SetActive(true);
-            _pStats._gm._hotkeyControllers[37].gameObject.SetActive(true);
+            _mainPlayer._pCombat._canAttack = false;
+            if (_blurModelObject != null) _blurModelObject.SetActive(true);
+            if (_screenplayEmulatorObject != null) _screenplayEmulatorObject.SetActive(true);
+            if (_tabHotkeyHint != null) _tabHotkeyHint.SetActive(true);
 
             _aSrc.PlayOneShot(_openTabMenu, _aSrc.volume);
         }
@@ -207,11 +211,11 @@ public class TabMenu : MonoBehaviour
 
         // Paging is throttled: after a step the buffer is 0.2 and falls by 0.01 per frame, so
         // about 20 frames pass before the next.
-        if (_isOpen && _pStats._gm._hotkeyControllers[36]._isBeingPressed && _hotkeyBuffer <= 0){
+        if (_isOpen && Input.GetKey(KeyCode.E) && _hotkeyBuffer <= 0){
             SelectNextCell();
             _hotkeyBuffer = 0.2f;
         }
-        else if (_isOpen && _pStats._gm._hotkeyControllers[35]._isBeingPressed && _hotkeyBuffer <= 0){
+        else if (_isOpen && Input.GetKey(KeyCode.Q) && _hotkeyBuffer <= 0){
             SelectPreviousCell();
             _hotkeyBuffer = 0.2f;
         }

@@ -21,6 +21,9 @@ public abstract class TabMenuCell : MonoBehaviour
     public bool _bufferCommandRequest;
 
     public List<ListDataEntry> _listDataEntries;
+
+    [Header("Tab Tooltip")]
+    public string _toolTipKey;
     
     public abstract void Cell_OnAwake();
     public abstract void Handle_CellUpdate();

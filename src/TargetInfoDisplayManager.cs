@@ -7,6 +7,7 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using TMPro;
 using System.Linq;
+[RequireComponent(typeof(MainGUI))]
 public class TargetInfoDisplayManager : MonoBehaviour
 {
     public static TargetInfoDisplayManager _current;
@@ -46,6 +47,9 @@ public class TargetInfoDisplayManager : MonoBehaviour
     public Image            _targetElementIcon;
     public float            _healthFillAmount;
 
+    [SerializeField]
+    public Sprite[]         _elementIconSprites = new Sprite[0];   // element icon per creep damage type
+
     public void Awake (){
         _current = this;
     }
@@ -67,7 +71,7 @@ public class TargetInfoDisplayManager : MonoBehaviour
             if(GetComponent<MainGUI>()._tabCanvasGroup.alpha > 0f && _setStatusEntityTarget != null){
                 
                 // Fill
-                _healthFillAmount = (float)_setStatusEntityTarget.GetCurrentHealthVal() / (float)_setStatusEntityTarget.GetResourceValue(StatusHandler.ResourceStatus.MAXHEALTHVALUE);
+                _healthFillAmount = (float)_setStatusEntityTarget.GetCurrentHealthVal() / (float)(_setStatusEntityTarget._pStats != null ? _setStatusEntityTarget._pStats.Stat_Health : Mathf.Max(1, _setStatusEntityTarget._statStruct._maxHealth));
 
                 // Styling
                 _targetNameField.text = _setStatusEntityTarget.masterEntityName;
@@ -78,7 +82,7 @@ public class TargetInfoDisplayManager : MonoBehaviour
 
                 // Element Icon
                 if(_cachedCreepTarget != null) { 
-                    _targetElementIcon.sprite = _cachedCreepTarget._eleIconSprite;
+                    _targetElementIcon.sprite = (int)_cachedCreepTarget._creepDamageType < _elementIconSprites.Length ? _elementIconSprites[(int)_cachedCreepTarget._creepDamageType] : null;
                     _targetElementIcon.color = Color.white;
                 }else{
                     _targetElementIcon.sprite = null;
@@ -86,14 +90,14 @@ public class TargetInfoDisplayManager : MonoBehaviour
                 }
 
                 // Condition Icon Redisplay Layout
-                if(GetComponent<StatusHandler>()._conditionDataList.Count != _cachedConditionData.Count){
+                if(_setStatusEntityTarget._appliedConditions != null && _setStatusEntityTarget._appliedConditions.Count != _cachedConditionData.Count){
 
                     // Clear
                     Clear_ConditionGrid();
 
                     // Copies the list so later changes to the source do not alter the cached
                     // snapshot used for the count check.
-                    _cachedConditionData = new List<ConditionData>(GetComponent<StatusHandler>()._conditionDataList);
+                    _cachedConditionData = new List<ConditionData>(_setStatusEntityTarget._appliedConditions);
 
                     // Display
                     if(_cachedConditionData != null){
@@ -106,15 +110,13 @@ public class TargetInfoDisplayManager : MonoBehaviour
                 // Unique attributes against other players
                 if(_cachedCreepTarget != null) { 
                     _targetElementIconGroup.alpha = 1f;
-                    _targetLevelCounter.text = "" + _cachedCreepTarget.currentLvlDisp;
+                    _targetLevelCounter.text = "" + _cachedCreepTarget._creepLevel;
 
                     // Shown defense adds this object's own equipment defense buff to the creep
                     // asset's base defense.
-                    var ttlDef = _cachedCreepTarget.GetOrigCreepAsset().critteDefenseValue 
-                    + GetComponent<EquipmentHandler>().GetTotalEquipmentBuffStatus(ItemBuffType.DEFENSE);
+                    var ttlDef = _cachedCreepTarget._statStruct._defense;
 
-                    var ttlMagDef = _cachedCreepTarget.GetOrigCreepAsset().critteMagicDefenseValue 
-                    + GetComponent<EquipmentHandler>().GetTotalEquipmentBuffStatus(ItemBuffType.MAGICDEFENSE);
+                    var ttlMagDef = _cachedCreepTarget._statStruct._magicDefense;
 
                     _targetDefenseCounter.text = "<color=#ffffff>DEF</color> " + ttlDef;
                     _targetMagicDefenseCounter.text = "<color=#ffffff>MDF</color> " + ttlMagDef;
@@ -143,7 +145,7 @@ public class TargetInfoDisplayManager : MonoBehaviour
             // Cane display and management
             _displayGroup.alpha = _setStatusEntityTarget == null ? 0f : 1f;
 
-            var _mainSelectTarget = GetComponent<GlobalOperations>()._eventTargetFilter._mainSelectTarget;
+            var _mainSelectTarget = Player._mainPlayer != null ? Player._mainPlayer._pTargeting._targetedEntity : null;
 
             if(_mainSelectTarget != null){
                 // Player is assigned before creep so a creep component, when present, overwrites
@@ -187,11 +189,11 @@ public class TargetInfoDisplayManager : MonoBehaviour
         // Assign
         _conditionDataEntries.Add(_outInstance.GetComponent<ConditionListDataEntry>());
 
-        var _generateAssets = GetComponent<ContainerBook>().GenerateConditionIcon(_conditionData.conditionDataIndex);
+        var _generateAssets = GetComponent<ContainerBook>().GenerateConditionIcon(GetComponent<ContainerBook>()._conditionBook.IndexOf(_conditionData._scriptableCondition));
 
         _outInstance.GetComponent<ConditionListDataEntry>()._conditionIcon.sprite = _generateAssets.conditionIcon;
         _outInstance.GetComponent<ConditionListDataEntry>()._condName = _generateAssets.conditionName;
-        _outInstance.GetComponent<ConditionListDataEntry>()._conditionTime = _conditionData.conditionTime;
+        _outInstance.GetComponent<ConditionListDataEntry>()._conditionTime = _conditionData._currentDuration;
         _outInstance.GetComponent<ConditionListDataEntry>()._conditionDescription = _generateAssets.conditionDescription;
 
         _outInstance.GetComponent<ConditionListDataEntry>()._conditionData = _conditionData;
@@ -210,7 +212,7 @@ public class TargetInfoDisplayManager : MonoBehaviour
     // Function: Assign player avatar package after target selection
     public void Assign_PlayerTarget(Player _p){
         if(_p != null){
-            _setStatusEntityTarget = _p;
+            _setStatusEntityTarget = _p._statusEntity;
         }else{
             _setStatusEntityTarget = null;
         }
@@ -221,7 +223,7 @@ public class TargetInfoDisplayManager : MonoBehaviour
         // A null creep clears only the creep cache and leaves any player target in place.
         if(_c != null){
             _cachedCreepTarget = _c;
-            _setStatusEntityTarget = _c;
+            _setStatusEntityTarget = _c._statusEntity;
         }else{
             _cachedCreepTarget = null;
         }

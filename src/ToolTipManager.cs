@@ -16,11 +16,11 @@ public class ToolTipManager : MonoBehaviour
     {
         _current = this;
 
-        _genericToolTip._toolTipMenuElement._canvasGrp.alpha = 0;
+        _genericToolTip._toolTipMenuElement._canvasGroup.alpha = 0;
         
-        _skillToolTip._toolTipMenuElement._canvasGrp.alpha = 0;
-        _itemToolTip._toolTipMenuElement._canvasGrp.alpha = 0;
-        _equipToolTip._toolTipMenuElement._canvasGrp.alpha = 0;
+        _skillToolTip._toolTipMenuElement._canvasGroup.alpha = 0;
+        _itemToolTip._toolTipMenuElement._canvasGroup.alpha = 0;
+        _equipToolTip._toolTipMenuElement._canvasGroup.alpha = 0;
     }
     
     public void Update()
@@ -30,11 +30,11 @@ public class ToolTipManager : MonoBehaviour
 
     public void Disable_AllTooltips()
     {
-        _genericToolTip._toolTipMenuElement._canvasGrp.alpha = 0;
+        _genericToolTip._toolTipMenuElement._canvasGroup.alpha = 0;
         
-        _skillToolTip._toolTipMenuElement._canvasGrp.alpha = 0;
-        _itemToolTip._toolTipMenuElement._canvasGrp.alpha = 0;
-        _equipToolTip._toolTipMenuElement._canvasGrp.alpha = 0;
+        _skillToolTip._toolTipMenuElement._canvasGroup.alpha = 0;
+        _itemToolTip._toolTipMenuElement._canvasGroup.alpha = 0;
+        _equipToolTip._toolTipMenuElement._canvasGroup.alpha = 0;
     }
 
     public void Apply_GenericToolTip(string _message)
@@ -56,7 +56,7 @@ public class ToolTipManager : MonoBehaviour
     {
         Disable_AllTooltips();
 
-        _itemToolTip._setItemQuantity = _scriptItem._itemSlotCount;
+        _itemToolTip._setItemQuantity = _scriptItem._maxStackAmount;
         _itemToolTip._scriptItem = _scriptItem;
         _itemToolTip._isGambleItem = _isGambleItem;
     }

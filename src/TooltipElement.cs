@@ -19,19 +19,19 @@ public class TooltipElement : MonoBehaviour
 
     public void Enable_ToolTip()
     {
-        if (_toolTipMenuElement != null) _toolTipMenuElement._canvasGrp.alpha = 1;
+        if (_toolTipMenuElement != null) _toolTipMenuElement._canvasGroup.alpha = 1;
     }
 
     public virtual void Disable_ToolTip()
     {
-        if (_toolTipMenuElement != null) _toolTipMenuElement._canvasGrp.alpha = 0;
+        if (_toolTipMenuElement != null) _toolTipMenuElement._canvasGroup.alpha = 0;
     }
 
     public virtual void Update()
     {
         if (_toolTipMenuElement != null)
         {
-            if (_toolTipMenuElement._canvasGrp.alpha == 1)
+            if (_toolTipMenuElement._canvasGroup.alpha == 1)
             {
                 RectTransform _toolTipRect = _toolTipMenuElement.GetComponent<RectTransform>();
                 if (_toolTipRect.transform.position + _toolTipAnchorCursor != (Input.mousePosition))

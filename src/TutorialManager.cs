@@ -20,6 +20,7 @@ public partial class TutorialManager : MonoBehaviour
 
     public List<string> _finishedTutorialTags = new List<string>(); // Avoid repeats
     public string _cachedMessage;
+    public Dictionary<string, string> _tutorialInputDict = new Dictionary<string, string>(); // tutorial tag -> message of the triggers still to show
 
     /// <summary>
     /// Publishes this instance as the shared reference; a later Awake on another instance replaces
@@ -49,7 +50,7 @@ public partial class TutorialManager : MonoBehaviour
         if(_disableWhenOpenTabMenu){
             // When set, this overrides the cached-message rule: the panel is visible whenever no
             // menu is open, hidden otherwise.
-            _tutorialCanvasGroup.alpha = UIManager._current.GetOpenMenuCount() == 0 ? 1f : 0f;
+            _tutorialCanvasGroup.alpha = InGameUI._current.GetOpenMenuCount() == 0 ? 1f : 0f;
         }
     }
 
@@ -70,7 +71,7 @@ public partial class TutorialManager : MonoBehaviour
 
             _cachedMessage = _newString;
 
-            GlobalOperations._current.Internal_LocalChatDisplay(ChatDisplayType.CHAT_DIRECT, _cachedMessage, GetChatDisplayVisual());
+            if (Player._mainPlayer != null) Player._mainPlayer._cB.New_ChatMessage(_cachedMessage);
 
             _finishedTutorialTags.Add(_tutorialTag);
         }
@@ -79,7 +80,7 @@ public partial class TutorialManager : MonoBehaviour
         // time.
         if(_tutorialTag == ""){
             
-            GlobalOperations._current.Internal_LocalChatDisplay(ChatDisplayType.CHAT_DIRECT, _message, GetChatDisplayVisual());
+            if (Player._mainPlayer != null) Player._mainPlayer._cB.New_ChatMessage(_message);
             
             return;
         }
@@ -89,6 +90,6 @@ public partial class TutorialManager : MonoBehaviour
     public void Init_ChatMessageRelay(){
         // Replays the last cached message to chat, so a hint shown earlier reappears after the UI
         // is redeployed.
-        GlobalOperations._current.Internal_LocalChatDisplay(ChatDisplayType.CHAT_DIRECT, _cachedMessage, GetChatDisplayVisual());
+        if (Player._mainPlayer != null && !string.IsNullOrEmpty(_cachedMessage)) Player._mainPlayer._cB.New_ChatMessage(_cachedMessage);
     }
 }

@@ -28,8 +28,8 @@ public partial class VanityMirrorManager : MonoBehaviour
 		//If we've left the character creator scene while the mirror is open, close the menu.
 		if (Application.loadedLevelName != "_Steam_Player_Character_Creator" && _isOpen == true)
 		{
-			_menuElement._isOpen = false;
-			_menuElement.OpenCloseMenu ();
+			_menuElement.isEnabled = false;
+			_menuElement.EnableElement (_isOpen = false);
 
 		}
 	}
@@ -38,7 +38,7 @@ public partial class VanityMirrorManager : MonoBehaviour
 	public IEnumerator Init_MenuElement()
 	{
 		yield return new WaitForSeconds (0.2f);
-		_menuElement.OpenCloseMenu ();
+		_menuElement.EnableElement (_isOpen = true);
 	}
 
 
@@ -98,12 +98,12 @@ public partial class VanityMirrorManager : MonoBehaviour
 	public void Apply_TextureValue(int _value)
 	{
 		if (_value == 0) { 
-			_scriptRace.bodyTextureMap = _setRaceModel._bodyTextureMap;
+			_setRaceModel._setTextureIndex = 0;
 		}
 
 		//Select our texture value.
-		Texture2D _tx = _scriptRace._allTextures [_value];
-		_scriptRace.bodyTextureMap = _tx;
+		Texture _tx = _scriptRace._skinTextureGroups [_value]._textures [0];
+		_setRaceModel._setTextureIndex = _value;
 		_setRaceModel.Apply_TextureParameter (_tx);
 	}
 
@@ -117,81 +117,81 @@ public partial class VanityMirrorManager : MonoBehaviour
 
 	public void Randomize_BodyColor()
 	{
-		_scriptRace.bodyHue = UnityEngine.Random.Range (0f, 1f);
-		_scriptRace.bodyBrightness = UnityEngine.Random.Range (0.15f, 0.85f);
-		_scriptRace.bodyContrast = UnityEngine.Random.Range (0.15f, 1.10f);
-		_scriptRace.bodySaturation = UnityEngine.Random.Range (0.50f, 1.25f);
+		_setRaceModel._setSkinColorProfile._hue = UnityEngine.Random.Range (0f, 1f);
+		_setRaceModel._setSkinColorProfile._brightness = UnityEngine.Random.Range (0.15f, 0.85f);
+		_setRaceModel._setSkinColorProfile._contrast = UnityEngine.Random.Range (0.15f, 1.10f);
+		_setRaceModel._setSkinColorProfile._saturation = UnityEngine.Random.Range (0.50f, 1.25f);
 		//Apply the params.
 		_setRaceModel.PlayerVanityMode_SetBodyModelVariables ();
-		_hueSlider.value = _scriptRace.bodyHue;
-		_brightnessSlider.value = _scriptRace.bodyBrightness;
-		_contrastSlider.value = _scriptRace.bodyContrast;
-		_saturationSlider.value = _scriptRace.bodySaturation;
+		_hueSlider.value = _setRaceModel._setSkinColorProfile._hue;
+		_brightnessSlider.value = _setRaceModel._setSkinColorProfile._brightness;
+		_contrastSlider.value = _setRaceModel._setSkinColorProfile._contrast;
+		_saturationSlider.value = _setRaceModel._setSkinColorProfile._saturation;
 	}
 
 	public void Randomize_HairColor()
 	{
-		_scriptRace.hairHue = UnityEngine.Random.Range (0f, 1f);
-		_scriptRace.hairBrightness = UnityEngine.Random.Range (0.15f, 0.85f);
-		_scriptRace.hairContrast = UnityEngine.Random.Range (0.15f, 1.10f);
-		_scriptRace.hairSaturation = UnityEngine.Random.Range (0.50f, 1.25f);
+		_setRaceModel._setHairColorProfile._hue = UnityEngine.Random.Range (0f, 1f);
+		_setRaceModel._setHairColorProfile._brightness = UnityEngine.Random.Range (0.15f, 0.85f);
+		_setRaceModel._setHairColorProfile._contrast = UnityEngine.Random.Range (0.15f, 1.10f);
+		_setRaceModel._setHairColorProfile._saturation = UnityEngine.Random.Range (0.50f, 1.25f);
 
 		//UPDATE VISUALS.
 		_setRaceModel.PlayerVanityMode_SetHMVariables ();
-		_hairHueSlider.value = _scriptRace.hairHue;
-		_hairBrightnessSlider.value = _scriptRace.hairBrightness;
-		_hairContrastSlider.value = _scriptRace.hairContrast;
-		_hairSaturationSlider.value = _scriptRace.hairSaturation;
+		_hairHueSlider.value = _setRaceModel._setHairColorProfile._hue;
+		_hairBrightnessSlider.value = _setRaceModel._setHairColorProfile._brightness;
+		_hairContrastSlider.value = _setRaceModel._setHairColorProfile._contrast;
+		_hairSaturationSlider.value = _setRaceModel._setHairColorProfile._saturation;
 	}
 
 	public void Randomize_MiscColor()
 	{
-		_scriptRace.miscHue = UnityEngine.Random.Range (0f, 1f);
-		_scriptRace.miscBrightness = UnityEngine.Random.Range (0.15f, 0.85f);
-		_scriptRace.miscContrast= UnityEngine.Random.Range (0.15f, 1.10f);
-		_scriptRace.miscSaturation = UnityEngine.Random.Range (0.50f, 1.25f);
+		_setRaceModel._setMiscColorProfile._hue = UnityEngine.Random.Range (0f, 1f);
+		_setRaceModel._setMiscColorProfile._brightness = UnityEngine.Random.Range (0.15f, 0.85f);
+		_setRaceModel._setMiscColorProfile._contrast= UnityEngine.Random.Range (0.15f, 1.10f);
+		_setRaceModel._setMiscColorProfile._saturation = UnityEngine.Random.Range (0.50f, 1.25f);
 		//UPDATE VISUALS.
 		_setRaceModel.PlayerVanityMode_SetMiscModelVariables ();
-		_miscHueSlider.value = _scriptRace.miscHue;
-		_miscBrightnessSlider.value = _scriptRace.miscBrightness;
-		_miscContrastSlider.value = _scriptRace.miscContrast;
-		_miscSaturationSlider.value = _scriptRace.miscSaturation;
+		_miscHueSlider.value = _setRaceModel._setMiscColorProfile._hue;
+		_miscBrightnessSlider.value = _setRaceModel._setMiscColorProfile._brightness;
+		_miscContrastSlider.value = _setRaceModel._setMiscColorProfile._contrast;
+		_miscSaturationSlider.value = _setRaceModel._setMiscColorProfile._saturation;
 	}
 
 	public void Reset_Colors()
 	{
-		_scriptRace.bodyHue = 0.5f;
-		_scriptRace.bodyBrightness = 0.5f;
-		_scriptRace.bodyContrast = 0.9f;
-		_scriptRace.bodySaturation = 0.9f;
-		_scriptRace.hairHue = 0.5f;
-		_scriptRace.hairBrightness = 0.5f;
-		_scriptRace.hairContrast = 0.9f;
-		_scriptRace.hairSaturation = 0.9f;
-		_scriptRace.miscHue = 0.5f;
-		_scriptRace.miscBrightness = 0.5f;
-		_scriptRace.miscContrast= 0.9f;
-		_scriptRace.miscSaturation = 0.9f;
+		_setRaceModel._setSkinColorProfile._hue = 0.5f;
+		_setRaceModel._setSkinColorProfile._brightness = 0.5f;
+		_setRaceModel._setSkinColorProfile._contrast = 0.9f;
+		_setRaceModel._setSkinColorProfile._saturation = 0.9f;
+		_setRaceModel._setHairColorProfile._hue = 0.5f;
+		_setRaceModel._setHairColorProfile._brightness = 0.5f;
+		_setRaceModel._setHairColorProfile._contrast = 0.9f;
+		_setRaceModel._setHairColorProfile._saturation = 0.9f;
+		_setRaceModel._setMiscColorProfile._hue = 0.5f;
+		_setRaceModel._setMiscColorProfile._brightness = 0.5f;
+		_setRaceModel._setMiscColorProfile._contrast= 0.9f;
+		_setRaceModel._setMiscColorProfile._saturation = 0.9f;
 		//Apply the params.
 		_setRaceModel.PlayerVanityMode_SetBodyModelVariables ();
-		_hueSlider.value = _scriptRace.bodyHue;
-		_brightnessSlider.value = _scriptRace.bodyBrightness;
-		_contrastSlider.value = _scriptRace.bodyContrast;
-		_saturationSlider.value = _scriptRace.bodySaturation;
+		_hueSlider.value = _setRaceModel._setSkinColorProfile._hue;
+		_brightnessSlider.value = _setRaceModel._setSkinColorProfile._brightness;
+		_contrastSlider.value = _setRaceModel._setSkinColorProfile._contrast;
+		_saturationSlider.value = _setRaceModel._setSkinColorProfile._saturation;
 
 		//Apply the params.
 		_setRaceModel.PlayerVanityMode_SetHMVariables ();
-		_hairHueSlider.value = _scriptRace.hairHue;
-		_hairBrightnessSlider.value = _scriptRace.hairBrightness;
-		_hairContrastSlider.value = _scriptRace.hairContrast;
-		_hairSaturationSlider.value = _scriptRace.hairSaturation;
+		_hairHueSlider.value = _setRaceModel._setHairColorProfile._hue;
+		_hairBrightnessSlider.value = _setRaceModel._setHairColorProfile._brightness;
+		_hairContrastSlider.value = _setRaceModel._setHairColorProfile._contrast;
+		_hairSaturationSlider.value = _setRaceModel._setHairColorProfile._saturation;
 
 		//UPDATE VISUALS.
 		_setRaceModel.PlayerVanityMode_SetMiscModelVariables ();
-		_miscHueSlider.value = _scriptRace.miscHue;
-		_miscBrightnessSlider.value = _scriptRace.miscBrightness;
-		_miscContrastSlider.value = _scriptRace.miscContrast;
-		_miscSaturationSlider.value = _scriptRace.miscSaturation;
+		_miscHueSlider.value = _setRaceModel._setMiscColorProfile._hue;
+		_miscBrightnessSlider.value = _setRaceModel._setMiscColorProfile._brightness;
+		_miscContrastSlider.value = _setRaceModel._setMiscColorProfile._contrast;
+		_miscSaturationSlider.value = _setRaceModel._setMiscColorProfile._saturation;
 	}
 	#endregion
 
@@ -199,48 +199,48 @@ public partial class VanityMirrorManager : MonoBehaviour
 	public void Apply_EarValue(int _value)
 	{
 		//Assert our ear variation accordingly.
-		_scriptRace.earVariation = _value;
+		_setRaceModel._setEarIndex = _value;
 		_setRaceModel.PlayerVanityMode_SetHeadModelVariables ();
 	}
 
 	public void Apply_EyeValue(int _value)
 	{
-		_scriptRace.eyeVariation = _value;
+		_setRaceModel._setEyeIndex = _value;
 		_setRaceModel.PlayerVanityMode_SetHeadModelVariables ();
 	}
 
 	public void Apply_MouthValue(int _value)
 	{
-		_scriptRace.mouthVariation = _value;
+		_setRaceModel._setMouthIndex = _value;
 		_setRaceModel.PlayerVanityMode_SetHeadModelVariables ();
 	}
 
 	public void Apply_HairValue(int _value)
 	{
-		_scriptRace.hairVariation = _value;
+		_setRaceModel._setHairIndex = _value;
 		_setRaceModel.PlayerVanityMode_SetHeadModelVariables ();
 	}
 
 	public void Apply_MiscValue(int _value)
 	{
-		_scriptRace.miscVariation = _value;
+		_setRaceModel._setMiscIndex = _value;
 		_setRaceModel.PlayerVanityMode_SetMiscModel ();
 	}
 
 	public void Reset_Head()
 	{
-		_scriptRace.headWidth = 0.9f;
-		_scriptRace.muzzle = 1f;
-		_scriptRace.earVariation = 0;
-		_scriptRace.eyeVariation = 0;
-		_scriptRace.mouthVariation = 0;
-		_scriptRace.hairVariation = 0;
-		_scriptRace.miscVariation = 0;
+		_setRaceModel._headWidth = 0.9f;
+		_setRaceModel._muzzleWeight = 1f;
+		_setRaceModel._setEarIndex = 0;
+		_setRaceModel._setEyeIndex = 0;
+		_setRaceModel._setMouthIndex = 0;
+		_setRaceModel._setHairIndex = 0;
+		_setRaceModel._setMiscIndex = 0;
 
 		//Apply params and set sliders.
 		_setRaceModel.PlayerVanityMode_SetHeadModelVariables ();
-		_headSlider_headWidth.value = _scriptRace.headWidth;
-		_headSlider_muzzle.value = _scriptRace.muzzle;
+		_headSlider_headWidth.value = _setRaceModel._headWidth;
+		_headSlider_muzzle.value = _setRaceModel._muzzleWeight;
 
 		_setRaceModel.PlayerVanityMode_SetMiscModelVariables ();
 	}
@@ -255,58 +255,58 @@ public partial class VanityMirrorManager : MonoBehaviour
 
 	public void Randomize_HairStyle()
 	{
-		_scriptRace.hairVariation = UnityEngine.Random.Range (0, 9);
+		_setRaceModel._setHairIndex = UnityEngine.Random.Range (0, 9);
 	}
 
 	public void Randomize_Misc()
 	{
-		_scriptRace.miscVariation = UnityEngine.Random.Range (0, 9);
+		_setRaceModel._setMiscIndex = UnityEngine.Random.Range (0, 9);
 	}
 
 	public void Randomize_Face()
 	{
-		_scriptRace.earVariation = UnityEngine.Random.Range (0, 11);
-		_scriptRace.eyeVariation = 0;
-		_scriptRace.mouthVariation = UnityEngine.Random.Range (0, 9);
+		_setRaceModel._setEarIndex = UnityEngine.Random.Range (0, 11);
+		_setRaceModel._setEyeIndex = 0;
+		_setRaceModel._setMouthIndex = UnityEngine.Random.Range (0, 9);
 	}
 	#endregion
 
 	#region Body Customization
 	public void SelectBodyPreset_Male()
 	{
-		_scriptRace.bodyWidth = 1f;
-		_scriptRace.armWidth = 1f;
-		_scriptRace.chestSize = 1f;
-		_scriptRace.bellySize = 1f;
-		_scriptRace.stomachWidth = 1f;
+		_setRaceModel._widthWeight = 1f;
+		_setRaceModel._armWeight = 1f;
+		_setRaceModel._boobWeight = 1f;
+		_setRaceModel._bellyWeight = 1f;
+		_setRaceModel._bottomWeight = 1f;
 		_setRaceModel.PlayerVanityMode_SetBodySliders ();
 	}
 
 	public void SelectBodyPreset_Female()
 	{
-		_scriptRace.bodyWidth = 0.9f;
-		_scriptRace.armWidth = 0.7f;
-		_scriptRace.chestSize = 1.2f;
-		_scriptRace.bellySize = 0.5f;
-		_scriptRace.stomachWidth = 1.25f;
+		_setRaceModel._widthWeight = 0.9f;
+		_setRaceModel._armWeight = 0.7f;
+		_setRaceModel._boobWeight = 1.2f;
+		_setRaceModel._bellyWeight = 0.5f;
+		_setRaceModel._bottomWeight = 1.25f;
 		_setRaceModel.PlayerVanityMode_SetBodySliders ();
 	}
 
 	public void Apply_TailValue(int _value)
 	{
 		//Assert our tail variation accordingly.
-		_scriptRace.tailVariation = _value;
+		_setRaceModel._setTailIndex = _value;
 		_setRaceModel.PlayerVanityMode_SetTailVariation (_value);
 	}
 
 	public void Randomize_BodySliders()
 	{
-		_scriptRace.bodyHeight = UnityEngine.Random.Range (0.8f, 1.2f);
-		_scriptRace.bodyWidth = UnityEngine.Random.Range (0.8f, 1.2f);
-		_scriptRace.armWidth = UnityEngine.Random.Range (0.8f, 1.2f);
-		_scriptRace.chestSize = UnityEngine.Random.Range (0.5f, 1.5f);
-		_scriptRace.bellySize = UnityEngine.Random.Range (0.5f, 1.5f);
-		_scriptRace.stomachWidth = UnityEngine.Random.Range (0.8f, 1.2f);
+		_setRaceModel._heightWeight = UnityEngine.Random.Range (0.8f, 1.2f);
+		_setRaceModel._widthWeight = UnityEngine.Random.Range (0.8f, 1.2f);
+		_setRaceModel._armWeight = UnityEngine.Random.Range (0.8f, 1.2f);
+		_setRaceModel._boobWeight = UnityEngine.Random.Range (0.5f, 1.5f);
+		_setRaceModel._bellyWeight = UnityEngine.Random.Range (0.5f, 1.5f);
+		_setRaceModel._bottomWeight = UnityEngine.Random.Range (0.8f, 1.2f);
 		_setRaceModel.PlayerVanityMode_SetBodySliders ();
 	}
 
@@ -324,12 +324,12 @@ public partial class VanityMirrorManager : MonoBehaviour
 
 	public void Reset_Body()
 	{
-		_bodySlider_height.value = _scriptRace.bodyHeight;
-		_bodySlider_width.value = _scriptRace.bodyWidth;
-		_bodySlider_armWidth.value = _scriptRace.armWidth;
-		_bodySlider_chestSize.value = _scriptRace.chestSize;
-		_bodySlider_bellySize.value = _scriptRace.bellySize;
-		_bodySlider_bottomWidth.value = _scriptRace.stomachWidth;
+		_bodySlider_height.value = _setRaceModel._heightWeight;
+		_bodySlider_width.value = _setRaceModel._widthWeight;
+		_bodySlider_armWidth.value = _setRaceModel._armWeight;
+		_bodySlider_chestSize.value = _setRaceModel._boobWeight;
+		_bodySlider_bellySize.value = _setRaceModel._bellyWeight;
+		_bodySlider_bottomWidth.value = _setRaceModel._bottomWeight;
 		_setRaceModel.PlayerVanityMode_SetBodySliders ();
 	}
 	#endregion
@@ -355,51 +355,54 @@ public partial class VanityMirrorManager : MonoBehaviour
 	{
 		//	Call command to manifest
 		NetworkIdentity localIdentity = NetworkClient.connection.identity;
-		PlayerCharacterAppearance _pAppearance = localIdentity.GetComponent<PlayerCharacterAppearance> ();
+		PlayerVisual _pAppearance = localIdentity.GetComponent<PlayerVisual> ();
 
 		_pAppearance._pProfile = new PlayerAppearance_Profile
 		{
+			_hairMeshIsModified = true, _bodyColorIsModified = true, _hairColorIsModified = true, _miscColorIsModified = true,
+			_vitalsModified = true, _muzzleModified = true, _bodyModified = true,	// the mirror sets every part
+
 			//Head
-			_headWidth = _pVisual._headWidth,
-			_muzzle = _pVisual._muzzle,
-			_earVariation = (byte)_pVisual._earIndex,
-			_eyeVariation = (byte)_pVisual._eyeIndex,
-			_mouthVariation = (byte)_pVisual._mouthIndex,
+			_headWidthWeight = _setRaceModel._headWidth,
+			_muzzleWeight = _setRaceModel._muzzleWeight,
+			_earVariation = (byte)_setRaceModel._setEarIndex,
+			_eyeVariation = (byte)_setRaceModel._setEyeIndex,
+			_mouthVariation = (byte)_setRaceModel._setMouthIndex,
 
 			//Body
-			_heightMod = _pVisual._heightMod,
-			_widthMod = _pVisual._widthMod,
-			_armWidth = _pVisual._armWidth,
-			_chestSize = _pVisual._chestSize,
-			_bellySize = _pVisual._bellySize,
-			_stomachWidth = _pVisual._stomachWidth,
-			_tailVariation = (byte)_pVisual._tailIndex,
+			_heightWeight = _setRaceModel._heightWeight,
+			_widthWeight = _setRaceModel._widthWeight,
+			_armWeight = _setRaceModel._armWeight,
+			_boobWeight = _setRaceModel._boobWeight,
+			_bellyWeight = _setRaceModel._bellyWeight,
+			_bottomWeight = _setRaceModel._bottomWeight,
+			_tailVariation = (byte)_setRaceModel._setTailIndex,
 
 			//Colors
-			_bodyHue = _pVisual._bodyHue,
-			_bodyBrightness = _pVisual._bodyBrightness,
-			_bodyContrast = _pVisual._bodyContrast,
-			_bodySaturation = _pVisual._bodySaturation,
-			_hairHue = _pVisual._hairHue,
-			_hairBrightness = _pVisual._hairBrightness,
-			_hairContrast = _pVisual._hairContrast,
-			_hairSaturation = _pVisual._hairSaturation,
-			_miscHue = _pVisual._miscHue,
-			_miscBrightness = _pVisual._miscBrightness,
-			_miscContrast = _pVisual._miscContrast,
-			_miscSaturation = _pVisual._miscSaturation,
+			_bodyHue = _setRaceModel._setSkinColorProfile._hue,
+			_bodyBrightness = _setRaceModel._setSkinColorProfile._brightness,
+			_bodyContrast = _setRaceModel._setSkinColorProfile._contrast,
+			_bodySaturation = _setRaceModel._setSkinColorProfile._saturation,
+			_hairHue = _setRaceModel._setHairColorProfile._hue,
+			_hairBrightness = _setRaceModel._setHairColorProfile._brightness,
+			_hairContrast = _setRaceModel._setHairColorProfile._contrast,
+			_hairSaturation = _setRaceModel._setHairColorProfile._saturation,
+			_miscHue = _setRaceModel._setMiscColorProfile._hue,
+			_miscBrightness = _setRaceModel._setMiscColorProfile._brightness,
+			_miscContrast = _setRaceModel._setMiscColorProfile._contrast,
+			_miscSaturation = _setRaceModel._setMiscColorProfile._saturation,
 
 			//Models
-			_bodyTextureMap = _pVisual._bodyCoat,
-			_hairVariation = (byte)_pVisual._hairIndex,
-			_miscVariation = (byte)_pVisual._miscIndex,
+			_textureVariation = (byte)_setRaceModel._setTextureIndex,
+			_hairMesh = _setRaceModel._hairStyleMeshFilter.sharedMesh,
+			_miscVariation = (byte)_setRaceModel._setMiscIndex,
 
 		}; _pAppearance.RPC_Update_CharacterAppearance ();
 
 		//	Call command to send toggles
 		NetworkIdentity nI = NetworkClient.connection.identity;
-		PlayerAppearanceDisplay _pDisplay = nI.GetComponent<PlayerAppearanceDisplay> ();
-		_pDisplay._raceName = _pVisual._raceString;
+		PlayerVisual _pDisplay = nI.GetComponent<PlayerVisual> ();
+		_pDisplay._playerAppearanceStruct._raceName = _scriptRace._raceName;
 		_pDisplay._gender = _pVisual._gender [0].ToString ();
 	}
 

@@ -2,6 +2,9 @@ using UnityEngine;
 using Mirror;
 using UnityEngine.AI;
 
+/// <summary>Whether a wanderer is resting or walking to its next wander point.</summary>
+public enum WanderCycle { Idle, Wander }
+
 [RequireComponent(typeof(RaycastPathFinder))]
 public class WanderBehavior : NetworkBehaviour
 {
@@ -16,6 +19,7 @@ public class WanderBehavior : NetworkBehaviour
     public float _currentWanderResetTimer;
 
     public bool _disableWanderBehavior;
+    public WanderCycle _wanderCycle;
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Awake()

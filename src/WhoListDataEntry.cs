@@ -34,24 +34,24 @@ public class WhoListDataEntry : ListDataEntry {
 		// clicking another row moves the highlight to it.
 		if (_highlightImage.enabled != false) {
 			_highlightImage.enabled = false;
-			UIManager._current._broadcastDataEntry = null;
+			InGameUI._current._broadcastDataEntry = null;
 			_dataEntryButton.interactable = false;
-			UIManager._current._whoListMenu._whisperButton.interactable = false;
-			UIManager._current._whoListMenu._partyInviteButton.interactable = false;
-			UIManager._current._whoListMenu._partyKickButton.interactable = false;
+			InGameUI._current._whoListMenu._whisperButton.interactable = false;
+			InGameUI._current._whoListMenu._partyInviteButton.interactable = false;
+			InGameUI._current._whoListMenu._partyKickButton.interactable = false;
 		} else {
-			if (UIManager._current._broadcastDataEntry != null) {
-				UIManager._current._broadcastDataEntry._highlightImage.enabled = false;
+			if (InGameUI._current._broadcastDataEntry != null) {
+				InGameUI._current._broadcastDataEntry._highlightImage.enabled = false;
 			}
 
 			_highlightImage.enabled = true;
-			UIManager._current._broadcastDataEntry = this;
+			InGameUI._current._broadcastDataEntry = this;
 			_dataEntryButton.interactable = true;
-			UIManager._current._whoListMenu._whisperButton.interactable = true;
+			InGameUI._current._whoListMenu._whisperButton.interactable = true;
 
 			bool _inParty = false;
-			for (int i = 0; i < PlayerParty._currentPartyMembers.Count; i++) {
-				if (_player == PlayerParty._currentPartyMembers[i]) {
+			for (int i = 0; Player._mainPlayer != null && Player._mainPlayer._partyObject != null && i < Player._mainPlayer._partyObject._syncPartyPeers.Count; i++) {
+				if (_player == Player._mainPlayer._partyObject._syncPartyPeers[i]) {
 					_inParty = true;
 				}
 			}
@@ -59,11 +59,11 @@ public class WhoListDataEntry : ListDataEntry {
 			// Party buttons are left as they were when the row has no player.
 			if (_player != null) {
 				if (_inParty == false) {
-					UIManager._current._whoListMenu._partyInviteButton.interactable = true;
-					UIManager._current._whoListMenu._partyKickButton.interactable = false;
+					InGameUI._current._whoListMenu._partyInviteButton.interactable = true;
+					InGameUI._current._whoListMenu._partyKickButton.interactable = false;
 				} else {
-					UIManager._current._whoListMenu._partyInviteButton.interactable = false;
-					UIManager._current._whoListMenu._partyKickButton.interactable = true;
+					InGameUI._current._whoListMenu._partyInviteButton.interactable = false;
+					InGameUI._current._whoListMenu._partyKickButton.interactable = true;
 				}
 			}
 		}
@@ -75,7 +75,7 @@ public class WhoListDataEntry : ListDataEntry {
 
 		if (_highlightImage.enabled != false) {
 			if (_player != null) {
-				_nicknameText.text = _player._namePlate._amnesiaMask == false ? "<b>" + _player._nickname + "</b>" : "";
+				_nicknameText.text = _player._isHidden == false ? "<b>" + _player._nickname + "</b>" : "";
 			}
 		}
 
@@ -85,7 +85,7 @@ public class WhoListDataEntry : ListDataEntry {
 
 	public void Handle_WhoDataEntry () {
 		if (_netId != null) {
-			NetPrivate _privateState = _netId.gameObject.GetComponent<NetPrivate> ();
+			Player _privateState = _netId.gameObject.GetComponent<Player> ();
 
 			if (_privateState == null) {
 				// Rows with no NetPrivate show the raw network id in place of a realm.
@@ -94,32 +94,32 @@ public class WhoListDataEntry : ListDataEntry {
 			}
 
 			// Realm ids "1" to "4" map to names; anything else shows "Error".
-			_locationText.text = _privateState._currentRealm == "1" ? "Vryzia" : _privateState._currentRealm == "2" ? "Beasthaven" : _privateState._currentRealm == "3" ? "Hyrule" : _privateState._currentRealm == "4" ? "Summit Wuhrtam" : "Error";
+			_locationText.text = string.IsNullOrEmpty ( _privateState._mapName ) ? "Error" : _privateState._mapName;
 
 			// Latency is shown only for input device type 1 and never on the local player's own
 			// row.
-			if (_pStats._inputDeviceType == 1 && _netId != _pStats._localPlayerStats.netIdentity) {
-				_latencyText.text = UIManager._current.Init_PercentageTranslate (_pStats._pHandler._networkDistance, _privateState._networkDistance) + "ms";
+			if (Player._mainPlayer != null && _netId != Player._mainPlayer.netIdentity) {
+				_latencyText.text = _privateState._latency + "ms";
 			} else {
 				_latencyText.text = "-   ";
 			}
 
 			bool _inParty = false;
-			for (int i = 0; i < PlayerParty._currentPartyMembers.Count; i++) {
-				if (_player == PlayerParty._currentPartyMembers[i]) {
+			for (int i = 0; Player._mainPlayer != null && Player._mainPlayer._partyObject != null && i < Player._mainPlayer._partyObject._syncPartyPeers.Count; i++) {
+				if (_player == Player._mainPlayer._partyObject._syncPartyPeers[i]) {
 					_inParty = true;
 				}
 			}
 
 			// Party buttons are refreshed every frame for the selected row, except the local
 			// player's own.
-			if (_highlightImage.enabled == true && _netId != UIManager._current._localPlayer.GetComponent<NetworkIdentity> ()) {
+			if (_highlightImage.enabled == true && _netId != InGameUI._current._localPlayer.GetComponent<NetworkIdentity> ()) {
 				if (_inParty == false) {
-					UIManager._current._whoListMenu._partyInviteButton.interactable = true;
-					UIManager._current._whoListMenu._partyKickButton.interactable = false;
+					InGameUI._current._whoListMenu._partyInviteButton.interactable = true;
+					InGameUI._current._whoListMenu._partyKickButton.interactable = false;
 				} else {
-					UIManager._current._whoListMenu._partyInviteButton.interactable = false;
-					UIManager._current._whoListMenu._partyKickButton.interactable = true;
+					InGameUI._current._whoListMenu._partyInviteButton.interactable = false;
+					InGameUI._current._whoListMenu._partyKickButton.interactable = true;
 				}
 			}
 		}

@@ -22,6 +22,9 @@ public class WhoMenuCell : TabMenuCell
     [SerializeField] public Button _leavePartyButton;
     [SerializeField] public Button _mutePeerButton;
     [SerializeField] public Button _refreshListButton;
+    [SerializeField] public Button _whisperButton;
+    public Button _partyInviteButton => _inviteToPartyButton;   // as the who list rows name them
+    public Button _partyKickButton => _leavePartyButton;
 
     [SerializeField] public Text _invitePartyButtonText;
     [SerializeField] public Text _leavePartyText;
@@ -46,12 +49,12 @@ public class WhoMenuCell : TabMenuCell
     /// </summary>
     public void Init_OpenSteamOverlay()
     {
-        _steamworksPromptWindow.PlayOpenAnim();
+        _steamworksPromptWindow.EnableElement(true);
     }
 
     public void Init_OpenSteamProfile()
     {
-        _steamworksPromptWindow.PlayOpenAnim();
+        _steamworksPromptWindow.EnableElement(true);
     }
 
     public override void Handle_CellUpdate()

@@ -36,10 +36,26 @@ public class WorldPortal : NetworkBehaviour
             _data._worldPortalStruct._worldPortalWaypoint._isAttuned = false;
         }
 
-        SelectedPortalEntry = CustomNetworkManager._current._mapData._multiplayerRegion;
+        SelectedPortalEntry = AtlyssNetworkManager._current._mapData._multiplayerRegion;
 
         // Requires _multiplayerRegion to be within the array bounds, or this throws.
         _worldPortalSlots[SelectedPortalEntry]._worldPortalStruct._worldPortalWaypoint._isAttuned = true;
+    }
+
+    /// <summary>
+    /// Interacting with the world portal opens the zone selection on it, at the entry last chosen.
+    /// </summary>
+    public void Init_OpenMenu(Player _p, ZoneDifficulty _worldLevel)
+    {
+        ZoneSelectionManager _zoneSelect = ZoneSelectionManager._current;
+        if (_zoneSelect == null || _p == null || _zoneSelect._isOpen)
+            return;
+
+        _zoneSelect._worldPortal = this;
+        _zoneSelect.Refresh_ZoneEntries();
+        if (_zoneSelect._zoneSelectContentContainers.Count > 0)
+            _zoneSelect.SetZoneDestinationState(Mathf.Clamp(SelectedPortalEntry, 0, _zoneSelect._zoneSelectContentContainers.Count - 1));
+        _zoneSelect._zoneSelectElement.EnableElement(true);
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -67,9 +67,9 @@ public class WorldPortalWaypoint : MonoBehaviour
 
             // Attunement and the preferred server scene are sent on every entry, even when already
             // attuned.
-            _player._playerEffect.Attune_WorldPortalEffect(_conn, _scriptMapData._mapCode, true);
+            if (!(_player._waypointAttunements ??= new System.Collections.Generic.List<string>()).Contains(_scriptMapData._mapCode)) _player._waypointAttunements.Add(_scriptMapData._mapCode);
 
-            CustomNetworkManager._current.SetPreferredMultiplayerServerScene(_conn, _scriptMapData);
+            AtlyssNetworkManager._current.SetPreferredMultiplayerServerScene(_conn, _scriptMapData);
 
             // The start effect is used as a one-time flag, so the attune visuals and sounds play
             // only on the first entry.

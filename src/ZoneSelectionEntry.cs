@@ -26,8 +26,8 @@ public class ZoneSelectionEntry : MonoBehaviour
 
     public void Select_Entry(){
         // Clears every selection before marking this one, so at most one entry stays selected.
-        GetComponent<ZoneSelectionManager>().ClearAllSelected();
+        ZoneSelectionManager._current.ClearAllSelected();
         _isSelected = true;
-        GetComponent<ZoneSelectionManager>().SetZoneDestinationState(_dataID);
+        ZoneSelectionManager._current.SetZoneDestinationState(_dataID);
     }
 }

@@ -44,7 +44,7 @@ public class ZoneSelectionManager : MonoBehaviour
 
     public void Update(){
         // The menu counts as open whenever its alpha converts to true.
-        _isOpen = _zoneSelectElement._uiElement.alpha.ToBool();
+        _isOpen = System.Convert.ToBoolean(_zoneSelectElement._canvasGroup.alpha);
     }
 
     public void Refresh_ZoneEntries(){
@@ -80,6 +80,27 @@ public class ZoneSelectionManager : MonoBehaviour
         }
     }
     
+    public void ClearAllSelected(){
+        foreach (GameObject _entry in _zoneSelectPrefabs)
+        {
+            if (_entry != null)
+                _entry.GetComponent<ZoneSelectionEntry>()._isSelected = false;
+        }
+    }
+
+    /// <summary>
+    /// Makes the zone with the given data ID the destination: its entry is selected, its page
+    /// shown, and the world portal's selected slot set to it.
+    /// </summary>
+    public void SetZoneDestinationState(int _dataID){
+        ClearAllSelected();
+        _zoneSelectPrefabs[_dataID].GetComponent<ZoneSelectionEntry>()._isSelected = true;
+        Change_ZoneSelectionPage(_dataID);
+
+        if (_worldPortal != null)
+            _worldPortal.SelectedPortalEntry = _currentZoneSelectionPage;
+    }
+
     public void Change_ZoneSelectionPage(int _value){
         // Clamps to the data list's range; with an empty list the upper bound becomes -1 and
         // indexing below throws.

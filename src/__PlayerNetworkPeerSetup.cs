@@ -21,6 +21,24 @@ public class __PlayerNetworkPeerSetup : NetworkBehaviour
     [SyncVar] public Vector3 _playerSpawnPosition;
     [SyncVar] public bool _isPlayerActive = true;
 
+    // The local player's setup (the load screen asks it); whether that peer has spawned into a scene yet.
+    public static __PlayerNetworkPeerSetup _current;
+    public bool _hasSpawned_peer;
+
+    public override void OnStartLocalPlayer() { _current = this; }
+
+    //called while the load screen covers the view: once the peer can take part again (the server has
+    //placed it in the next instance) it counts as spawned and the load screen fades out
+    public void Network_DungeonChange()
+    {
+        if (!_isPlayerActive)
+            return;
+
+        _spawningIntoNextScene = false;
+        _hasSpawned_peer = true;
+        LoadSceneManager._current._fadeIn = false;
+    }
+
     public void Awake()
     {
         if (_player == null)

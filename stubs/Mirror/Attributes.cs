@@ -9,6 +9,7 @@ namespace Mirror
     [AttributeUsage(AttributeTargets.Method)] public class ClientRpcAttribute : Attribute { public bool includeOwner = true; public int channel = Channels.Reliable; }
     [AttributeUsage(AttributeTargets.Method)] public class TargetRpcAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public class ServerCallbackAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Method)] public class ServerAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public class ClientCallbackAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class SceneAttribute : PropertyAttribute { }
 

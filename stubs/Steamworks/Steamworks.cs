@@ -20,7 +20,7 @@ namespace Steamworks
     public struct LobbyCreated_t { public EResult m_eResult; public ulong m_ulSteamIDLobby; }
     public struct LobbyEnter_t { public ulong m_ulSteamIDLobby; }
     public struct LobbyDataUpdate_t { public ulong m_ulSteamIDLobby; }
-    public struct LobbyMatchList_t { }
+    public struct LobbyMatchList_t { public uint m_nLobbiesMatching; }
     public struct LobbyKicked_t { }
     public struct GameLobbyJoinRequested_t { public CSteamID m_steamIDLobby; }
     public struct GameRichPresenceJoinRequested_t { public CSteamID m_steamIDFriend; }
@@ -108,10 +108,28 @@ namespace Steamworks
 
         public static int GetNumLobbyMembers(CSteamID lobbyId) => _lobbies.TryGetValue(lobbyId.m_SteamID, out var lobby) ? lobby.members.Count : 0;
 
-        // The list request carries no lobbies in its result, so there is nothing for the count filter to trim.
-        public static void AddRequestLobbyListResultCountFilter(int maxResults) { }
+        // The list holds the public lobbies, at most the count the filter set for this one request.
+        static readonly List<CSteamID> _matchList = new List<CSteamID>();
+        static int _countFilter = 50;
+        public static void AddRequestLobbyListResultCountFilter(int maxResults) => _countFilter = maxResults;
 
-        public static void RequestLobbyList() => CallbackQueue.Post(new LobbyMatchList_t());
+        public static void RequestLobbyList()
+        {
+            _matchList.Clear();
+            foreach (var pair in _lobbies)
+                if (pair.Value.type == ELobbyType.k_ELobbyTypePublic && _matchList.Count < _countFilter) _matchList.Add(new CSteamID(pair.Key));
+            _countFilter = 50;
+            CallbackQueue.Post(new LobbyMatchList_t { m_nLobbiesMatching = (uint)_matchList.Count });
+        }
+
+        public static CSteamID GetLobbyByIndex(int index) => index >= 0 && index < _matchList.Count ? _matchList[index] : new CSteamID(0);
+
+        public static bool RequestLobbyData(CSteamID lobbyId)
+        {
+            if (!_lobbies.ContainsKey(lobbyId.m_SteamID)) return false;
+            CallbackQueue.Post(new LobbyDataUpdate_t { m_ulSteamIDLobby = lobbyId.m_SteamID });
+            return true;
+        }
     }
 
     public static class SteamUserStats

@@ -134,6 +134,7 @@ namespace UnityEngine
         public static float GetAxisRaw(string axisName) =>
             _axes.TryGetValue(axisName ?? "", out var v) && v != 0f ? v : KeyAxis(axisName, _held);
         public static float GetAxis(string axisName) => GetAxisRaw(axisName);
+        public static bool GetButton(string buttonName) => GetAxisRaw(buttonName) != 0f;
         public static bool GetButtonDown(string buttonName) =>
             KeyAxis(buttonName, _down) != 0f || (_axes.TryGetValue(buttonName, out var v) && v != 0f && (!_prevAxes.TryGetValue(buttonName, out var p) || p == 0f));
         public static bool GetButtonUp(string buttonName) =>

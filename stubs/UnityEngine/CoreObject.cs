@@ -250,6 +250,7 @@ namespace UnityEngine
         public Transform root { get { var t = this; while (!(t._parent is null)) t = t._parent; return t; } }
         public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
+        public Transform Find(string n) { var t = this; foreach (var p in n.Split('/')) t = t?._children.FirstOrDefault(c => c.name == p); return t; }
         public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
         public int GetSiblingIndex() => _parent is null ? 0 : _parent._children.IndexOf(this);
         public void SetSiblingIndex(int index)

@@ -6,8 +6,10 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         readonly string _name;
-        internal AnimatorStateInfo(string name) { _name = name; }
+        internal AnimatorStateInfo(string name, float time = 0f) { _name = name; normalizedTime = time; }
         public bool IsName(string name) => _name == name;
+        // Each state counts as a one-second clip: the seconds since it started, times the animator's speed.
+        public float normalizedTime { get; }
     }
 
     public class Animator : Behaviour
@@ -23,10 +25,11 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => _bools[name] = value;
         public void SetTrigger(string name) => _bools[name] = true;
         public void ResetTrigger(string name) => _bools[name] = false;
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) => _states[layer < 0 ? 0 : layer] = stateName;
+        readonly Dictionary<int, float> _started = new Dictionary<int, float>();
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { _states[layer < 0 ? 0 : layer] = stateName; _started[layer < 0 ? 0 : layer] = Time.time - normalizedTime; }
         public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1) => Play(stateName, layer);
         public void StopPlayback() { }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(_states.TryGetValue(layerIndex, out var s) ? s : null);
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(_states.TryGetValue(layerIndex, out var s) ? s : null, _started.TryGetValue(layerIndex, out var t) ? (Time.time - t) * speed : 0f);
     }
 
     public struct Keyframe

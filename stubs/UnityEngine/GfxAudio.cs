@@ -36,6 +36,7 @@ namespace UnityEngine
         public void Stop() => isPlaying = false;
         public void Pause() => isPlaying = false;
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { }
     }
 }
 

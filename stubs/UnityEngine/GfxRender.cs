@@ -27,11 +27,12 @@ namespace UnityEngine
         public Material(Shader shader) { }
         public Material(Material source)
         {
-            name = source.name;
+            name = source.name; mainTexture = source.mainTexture;
             _floats = new Dictionary<int, float>(source._floats); _colors = new Dictionary<int, Color>(source._colors);
             _vectors = new Dictionary<int, Vector4>(source._vectors); _offsets = new Dictionary<int, Vector2>(source._offsets);
         }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public Texture mainTexture { get; set; }
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public void SetFloat(int id, float value) => _floats[id] = value;
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
@@ -107,7 +108,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         MinMaxGradient _startColor = new MinMaxGradient(new Color(1, 1, 1, 1));
-        MinMaxCurve _startLifetime = 5f, _startSpeed = 5f, _rateOverTime = 10f;
+        MinMaxCurve _startLifetime = 5f, _startSpeed = 5f, _rateOverTime = 10f, _startRotationY = 0f;
         int _maxParticles = 1000;
         bool _loop = true;
         float _radius = 1f;
@@ -139,6 +140,7 @@ namespace UnityEngine
             public MinMaxGradient startColor { get => p._startColor; set => p._startColor = value; }
             public MinMaxCurve startLifetime { get => p._startLifetime; set => p._startLifetime = value; }
             public MinMaxCurve startSpeed { get => p._startSpeed; set => p._startSpeed = value; }
+            public MinMaxCurve startRotationY { get => p._startRotationY; set => p._startRotationY = value; }
             public int maxParticles { get => p._maxParticles; set => p._maxParticles = value; }
             public bool loop { get => p._loop; set => p._loop = value; }
         }
@@ -204,6 +206,7 @@ namespace UnityEngine
     {
         public static int antiAliasing { get; set; }
         public static int vSyncCount { get; set; }
+        public static float lodBias { get; set; } = 1f;
         public static AnisotropicFiltering anisotropicFiltering { get; set; }
         public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
         public static ShadowResolution shadowResolution { get; set; } = ShadowResolution.Medium;

@@ -12,7 +12,7 @@ namespace UnityEngine
         public Vector2 anchoredPosition { get; set; }
         public Vector2 sizeDelta { get; set; }
     }
-    [RequireComponent(typeof(RectTransform))] public class Canvas : Behaviour { }
+    [RequireComponent(typeof(RectTransform))] public class Canvas : Behaviour { public bool overrideSorting { get; set; } }
     public class CanvasGroup : Behaviour
     {
         float _alpha = 1f;
@@ -28,19 +28,13 @@ namespace UnityEngine
     }
     public class Sprite : Object { }
 
-    public struct UILineInfo { public int startCharIdx; }
-    // Line breaks only: a line per '\n' of the text it was last given.
+    public struct UILineInfo { }
+    // Line breaks only: a line per '\n' of the text it was made for.
     public class TextGenerator
     {
         public readonly List<UILineInfo> lines = new List<UILineInfo>();
         public int lineCount => lines.Count;
-        internal void Populate(string text)
-        {
-            lines.Clear();
-            if (string.IsNullOrEmpty(text)) return;
-            lines.Add(new UILineInfo());
-            for (int i = 0; i < text.Length; i++) if (text[i] == '\n') lines.Add(new UILineInfo { startCharIdx = i + 1 });
-        }
+        internal TextGenerator(string text) { if (!string.IsNullOrEmpty(text)) for (int i = 0, n = text.Split('\n').Length; i < n; i++) lines.Add(default); }
     }
 }
 
@@ -76,7 +70,7 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text { get; set; } = "";
-        public TextGenerator cachedTextGenerator { get { var g = new TextGenerator(); g.Populate(text); return g; } }
+        public TextGenerator cachedTextGenerator => new TextGenerator(text);
     }
 
     [RequireComponent(typeof(RectTransform))] public class Selectable : UIBehaviour

@@ -16,13 +16,11 @@ namespace UnityEngine.Events
     [Serializable] public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => _calls.Add(call);
-        public void RemoveListener(UnityAction call) => _calls.Remove(call);
         public void Invoke() { foreach (UnityAction c in Calls()) c(); }
     }
     [Serializable] public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => _calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => _calls.Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in Calls()) c(arg0); }
     }
 }

@@ -1,0 +1,57 @@
+using UnityEngine;
+
+/// <summary>The game's data assets that the jobs need, made once as the project's assets would be.</summary>
+public class Assets
+{
+    public ScriptablePlayerRace _race;
+    public ScriptablePlayerBaseClass _class;
+    public ScriptableWeapon _weapon;
+    public ScriptableChestpiece _armor;
+    public ScriptableStatusConsumable _potion;
+    public ScriptableLootTable _loot;
+    public ScriptableCreep _creep;
+    public ScriptableSkill _skill;
+    public ScriptableStatusCondition _condition;
+    public ScriptableQuest _quest;
+    public ScriptableShopkeep _shopkeep;
+    public ScriptableDialogData _dialog;
+
+    public static Assets Make()
+    {
+        var a = new Assets();
+        a._race = New<ScriptablePlayerRace>("Human"); a._race._raceName = "Human";
+        a._class = New<ScriptablePlayerBaseClass>("Fighter"); a._class._className = "Fighter";
+        a._weapon = New<ScriptableWeapon>("Wooden Sword"); a._weapon._itemName = "Wooden Sword";
+        a._armor = New<ScriptableChestpiece>("Cloth Shirt"); a._armor._itemName = "Cloth Shirt";
+        a._potion = New<ScriptableStatusConsumable>("Health Potion"); a._potion._itemName = "Health Potion";
+        a._loot = New<ScriptableLootTable>("Slime Loot");
+        a._creep = New<ScriptableCreep>("Slime"); a._creep._creepName = "Slime";
+        a._skill = New<ScriptableSkill>("Slash"); a._skill._skillName = "Slash";
+        a._condition = New<ScriptableStatusCondition>("Poison"); a._condition._conditionName = "Poison";
+        a._quest = New<ScriptableQuest>("Slime Hunt"); a._quest._questName = "Slime Hunt";
+        a._shopkeep = New<ScriptableShopkeep>("General Store");
+        a._dialog = New<ScriptableDialogData>("Greeter");
+        return a;
+    }
+
+    public StatLogics StatBank()
+    {
+        var s = new StatLogics();
+        s._equipment._cachedItems = new ScriptableItem[] { _weapon, _armor, _potion };
+        s._cachedCreeps = new[] { _creep };
+        s._cachedConditions = new ScriptableCondition[] { _condition };
+        s._cachedFactions = new[] { _class };
+        s.cachedObjectSkills = new[] { _skill };
+        s._cachedRaces = new[] { _race };
+        s.cachedQuests = new[] { _quest };
+        return s;
+    }
+
+    static T New<T>(string name) where T : ScriptableObject
+    {
+        var o = ScriptableObject.CreateInstance<T>();
+        o.name = name;
+        SceneFill.Fill(o);
+        return o;
+    }
+}

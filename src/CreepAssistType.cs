@@ -1,0 +1,2 @@
+/// <summary>Which nearby creeps a creep joins in fighting when they are engaged.</summary>
+public enum CreepAssistType { None, SameSpawner, SameCreep, Any }

@@ -1,0 +1,49 @@
+using System.Linq;
+using UnityEngine;
+
+public partial class ItemMenuCell
+{
+	// The main player's components this cell shows and commands.
+	public PlayerStats _pStats => Player._mainPlayer?._pStats;
+	public PlayerInventory _pInventory => Player._mainPlayer?._pInventory;
+	public PlayerEquipment _pEquip => Player._mainPlayer?._pEquipment;
+	public PlayerVisual _pAppearance => Player._mainPlayer?._pVisual;
+
+	// Every item asset the manager knows (gear, consumable and trade tables), matched by name.
+	public ScriptableItem[] _itemScriptDatabase => GameManager._current._gearScripts
+		.Concat(GameManager._current._consumableScripts).Concat(GameManager._current._tradeScripts).ToArray();
+
+	// The entries built at runtime live in the open tab's content.
+	public Transform _inventoryItemDatasRunTime => _slotContainer;
+
+	[Header("Examine Slots")]
+	public ItemSlotUI[] _examineList = new ItemSlotUI[0];   // per slot index: the slot that examines items of its _itemType
+
+	// Uses the selected entry's item when it is a consumable.
+	public void PromptCmd_UseItem(ItemListDataEntry _listEntry)
+	{
+		if (_listEntry == null || _listEntry._itemData == null) { return; }
+		_pInventory.Init_UseConsumable(_listEntry._itemData._item as ScriptableConsumable, _listEntry._itemData);
+	}
+
+	// The equip slot a UI slot stands for, from its tag; untagged armour tags fall to the weapon slots.
+	public ItemEquipType Get_EquipSlotType(EquipUISlot _slot)
+	{
+		switch (_slot._equipSlot_tag)
+		{
+			case "Helm": case "Head": return ItemEquipType.Helm;
+			case "Chest": return ItemEquipType.Chest;
+			case "Legging": return ItemEquipType.Legs;
+			case "Back": return ItemEquipType.Cape;
+			case "Shield": return ItemEquipType.Shield;
+			case "Ring": return ItemEquipType.Ring;
+			default: return ItemEquipType.Weapon;
+		}
+	}
+
+	// Weapon slots carry _equipSlot_ID 1 (main) and 2 (alt).
+	public bool Is_AltWeaponSlot(EquipUISlot _slot) => Get_EquipSlotType(_slot) == ItemEquipType.Weapon && _slot._equipSlot_ID == 2;
+}
+
+// Page of the equip dock shown beside the item list.
+public enum EquipCellTab { Equipment, Vanity }

@@ -1,0 +1,2 @@
+// The tabs of the shopkeep window.
+public enum ShopTab { Gear, Consumable, Trade, Buyback }
