@@ -51,7 +51,7 @@ public class Assets
     {
         var o = ScriptableObject.CreateInstance<T>();
         o.name = name;
-        SceneFill.Fill(o);
+        SceneFill.Fill(o, null);
         return o;
     }
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Mirror;
 
 /// <summary>
@@ -13,45 +15,58 @@ public static class FirstScene
 
     public static void Build()
     {
-        _assets = Assets.Make();
+        // How the scene's kinds of objects are built.
+        // A menu panel eases between two rect values (closed, open) and fades its own canvas group.
+        SceneFill.Shape<MenuElement>(m => { m.menuRect = SceneFill.Own<RectTransform>(m); m._canvasGroup = SceneFill.Own<CanvasGroup>(m); m.rectValue = new Vector2[2]; });
+        // A button carries its label as a child text.
+        SceneFill.Shape<Button>(b => Child(b.gameObject, "Text", typeof(Text)));
 
+        // The scene's objects, in the order their Awake runs.
         var gm = SceneFill.Create("_GameManager", typeof(GameManager));
-        gm.GetComponent<GameManager>()._statLogics = _assets.StatBank();
-
         SceneFill.Create("EventSystem", typeof(EventSystem));
-        var cam = SceneFill.Create("Main Camera", typeof(Camera), typeof(CameraFunction));
-        cam.tag = "MainCamera";
+        SceneFill.Create("Main Camera", typeof(Camera), typeof(CameraFunction)).tag = "MainCamera";
         SceneFill.Create("_AudioManager", typeof(AudioManager));
         SceneFill.Create("_InputControlManager", typeof(InputControlManager));
-        SceneFill.Create("_SettingsManager", typeof(SettingsManager));
-        SceneFill.Create("_ProfileDataManager", typeof(ProfileDataManager));
         SceneFill.Create("_DorvatixDemo", typeof(DorvatixDemo));
-
-        // The interface; the main menu takes the character select panel as the third child.
-        var ui = SceneFill.Create("_InGameUI", typeof(InGameUI));
-        var character = ui.GetComponent<InGameUI>()._character;
-        for (int i = 0; i < 3; i++) new GameObject("Panel " + i).transform.SetParent(character.transform);
-
+        SceneFill.Create("_InGameUI", typeof(InGameUI));
+        // The settings menu keeps its key-bind sound on its fourth child.
+        var settings = SceneFill.Create("_SettingsManager", typeof(SettingsManager));
+        for (int i = 0; i < 4; i++) Child(settings, "Settings " + i);
+        settings.transform.GetChild(3).gameObject.AddComponent<AudioSource>();
+        SceneFill.Create("_ProfileDataManager", typeof(ProfileDataManager));
         var net = SceneFill.Create("_NetworkManager", typeof(AtlyssNetworkManager), typeof(MapInstancingManager), typeof(SteamLobby));
-        net.GetComponent<AtlyssNetworkManager>().playerPrefab = PlayerPrefab();
-
         SceneFill.Create("_MainMenu", typeof(MainMenuManager), typeof(CharacterSelectManager), typeof(CharacterCreationManager));
+
+        _assets = Assets.Make();
+        gm.GetComponent<GameManager>()._statLogics = _assets.StatBank();
+        net.GetComponent<AtlyssNetworkManager>().playerPrefab = PlayerPrefab();
+        SceneFill.FillAll();
+
+        // The main menu: its backdrop has the glitch effect, its bar's third button opens the
+        // character select, which is the third child of the character menu.
+        var menu = SceneFill.Get<MainMenuManager>();
+        menu._mainMenuParentObject.AddComponent<Crt_GlitchThree>();
+        for (int i = 0; i < 3; i++) Child(menu._mainMenuSelectionBarObject, "Bar " + i, typeof(Button));
+        for (int i = 0; i < 3; i++) Child(SceneFill.Get<InGameUI>()._character, "Character " + i);
+        SceneFill.ActivateAll();
     }
 
-    /// <summary>The player object the network manager spawns for each connection, kept inactive as a template.</summary>
+    static GameObject Child(GameObject parent, string name, params Type[] types)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        foreach (var t in types) { var c = go.AddComponent(t); SceneFill.Fill(c, c); }
+        return go;
+    }
+
+    /// <summary>The player object the network manager spawns for each connection: Player and the parts it looks up.</summary>
     static GameObject PlayerPrefab()
     {
-        var go = new GameObject("_player");
-        go.SetActive(false);
-        Type[] parts = { typeof(NetworkIdentity), typeof(CharacterController), typeof(NetworkTransformUnreliable), typeof(StatusEntity),
-            typeof(PlayerMove), typeof(PlayerStats), typeof(PlayerPvp), typeof(PlayerCombat), typeof(PlayerCasting), typeof(PlayerInventory),
-            typeof(PlayerEquipment), typeof(PlayerVisual), typeof(PlayerTargeting), typeof(PlayerSound), typeof(PlayerQuesting),
-            typeof(PlayerInteract), typeof(Player) };
-        foreach (var t in parts) go.AddComponent(t);
-        var chat = new GameObject("_chatBehaviour");
-        chat.transform.SetParent(go.transform);
-        chat.AddComponent<ChatBehaviour>();
-        foreach (var c in go.GetComponentsInChildren<Component>(true)) SceneFill.Fill(c);
+        var go = SceneFill.Prefab("_player", typeof(NetworkIdentity), typeof(CharacterController), typeof(NetworkTransformUnreliable),
+            typeof(StatusEntity), typeof(PlayerMove), typeof(PlayerStats), typeof(PlayerPvp), typeof(PlayerCombat), typeof(PlayerCasting),
+            typeof(PlayerInventory), typeof(PlayerEquipment), typeof(PlayerVisual), typeof(PlayerTargeting), typeof(PlayerSound),
+            typeof(PlayerQuesting), typeof(PlayerInteract), typeof(Player));
+        Child(go, "_chatBehaviour", typeof(ChatBehaviour));
         return go;
     }
 }

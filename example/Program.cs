@@ -94,7 +94,7 @@ public static class Program
         string typeName = path.Substring(0, dot);
         Type t = typeof(GameManager).Assembly.GetType(typeName) ?? throw new ArgumentException("no component " + typeName);
         var find = typeof(Object).GetMethods().First(x => x.Name == "FindObjectsOfType" && x.IsGenericMethod && x.GetParameters().Length == 1);
-        Component c = ((Array)find.MakeGenericMethod(t).Invoke(null, new object[] { true })).OfType<Component>().FirstOrDefault()
+        Component c = ((Array)find.MakeGenericMethod(t).Invoke(null, new object[] { true })).OfType<Component>().OrderBy(x => !x.gameObject.activeInHierarchy).FirstOrDefault()
             ?? throw new ArgumentException("no " + typeName + " in the scene");
         return (c, path.Substring(dot + 1));
     }

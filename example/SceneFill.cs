@@ -1,65 +1,98 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Fills the serialized fields of a component as a scene would have set them: references to an
-/// object of that type already in the scene, else a blank placeholder object with that component;
-/// empty arrays, lists, strings and new [Serializable] values where the engine's serializer would
-/// have made them. Fields hidden from the inspector and references to networked objects (spawned at
-/// run time, never set in a scene) stay as they are.
+/// Builds scene objects and fills their serialized fields as the engine would load them from the
+/// scene. A reference to a component is an object of that type already in the scene where there is
+/// one (a manager: a class with a static instance of itself; or a component that the owner requires
+/// on its own object), else a blank placeholder: a root object for a manager, a child of the owner
+/// for any other part. A prefab (a field named so, and whatever a data asset refers to) is a
+/// template kept outside the scene, under an inactive holder, so that its copies come out active.
+/// Arrays, lists, strings, events and [Serializable] values are made where the engine's serializer
+/// makes them; missing art is a blank asset. Fields hidden from the inspector and references to
+/// networked objects (spawned at run time) stay as they are. Shape() says how a kind of object is
+/// built (applied before its filling). Scene objects are made inactive and activated together by
+/// ActivateAll, in the order they were created, so that all are in place before Awake runs.
 /// </summary>
 public static class SceneFill
 {
+    const int MaxDepth = 4;
     static readonly Dictionary<Type, Component> _inScene = new Dictionary<Type, Component>();
+    static readonly Dictionary<Type, Action<Component>> _shapes = new Dictionary<Type, Action<Component>>();
+    static readonly List<GameObject> _roots = new List<GameObject>();
+    static GameObject _prefabs;
 
-    public static void Register(Component c) { if (c != null && !_inScene.ContainsKey(c.GetType())) _inScene[c.GetType()] = c; }
+    /// <summary>How every object with a T (or a subclass) is put together in the scene.</summary>
+    public static void Shape<T>(Action<T> shape) where T : Component => _shapes[typeof(T)] = c => shape((T)c);
 
-    /// <summary>Creates an inactive object, adds the components, fills them, then activates it.</summary>
+    /// <summary>The component of type T on c's own object, added if it has none.</summary>
+    public static T Own<T>(Component c) where T : Component => c.GetComponent<T>() ?? c.gameObject.AddComponent<T>();
+
+    public static T Get<T>() where T : Component => _inScene.TryGetValue(typeof(T), out var c) ? (T)c : null;
+
+    /// <summary>Creates an inactive scene object with these components; FillAll and ActivateAll follow.</summary>
     public static GameObject Create(string name, params Type[] types)
     {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        var added = new List<Component>();
-        foreach (var t in types) { var c = go.AddComponent(t); Register(c); added.Add(c); }
-        foreach (var c in added) Fill(c);
-        go.SetActive(true);
+        var go = Root(name);
+        foreach (var t in types) _inScene[t] = go.AddComponent(t);
         return go;
     }
 
-    public static T Get<T>() where T : Component => (T)Find(typeof(T));
-
-    static Component Find(Type t)
+    /// <summary>A prefab: a filled template outside the scene, whose copies (Instantiate) are active.</summary>
+    public static GameObject Prefab(string name, params Type[] types)
     {
-        if (_inScene.TryGetValue(t, out var c) && c != null) return c;
-        foreach (var kv in _inScene) if (t.IsAssignableFrom(kv.Key) && kv.Value != null) return kv.Value;
-        return null;
+        if (_prefabs == null) { _prefabs = new GameObject("(prefabs)"); _prefabs.SetActive(false); }
+        var go = new GameObject(name);
+        go.transform.SetParent(_prefabs.transform);
+        foreach (var t in types) go.AddComponent(t);
+        FillObject(go, 1);
+        return go;
     }
 
-    public static void Fill(object target, int depth = 0)
+    /// <summary>Fills every component of the objects made by Create.</summary>
+    public static void FillAll() { foreach (var go in _roots.ToList()) FillObject(go, 0); }
+
+    public static void FillObject(GameObject go, int depth = 0)
     {
-        if (target == null || depth > 6) return;
-        for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
-        {
-            if (t.Assembly != typeof(SceneFill).Assembly && t.Assembly.GetName().Name != "Game") continue;
+        foreach (var c in go.GetComponentsInChildren<Component>(true).ToList()) Fill(c, c, depth);
+    }
+
+    public static void ActivateAll()
+    {
+        foreach (var go in _roots.ToList()) go.SetActive(true);
+        _roots.Clear();
+    }
+
+    /// <summary>Fills target's serialized fields; owner is the component whose object holds what is made.</summary>
+    public static void Fill(object target, Component owner, int depth = 0)
+    {
+        if (target == null || depth > MaxDepth) return;
+        for (Type t = target.GetType(); target is Component && t != typeof(Component); t = t.BaseType)
+            if (_shapes.TryGetValue(t, out var shape)) shape((Component)target);
+        for (Type t = target.GetType(); t != null && IsGame(t); t = t.BaseType)
             foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                if (!Serialized(f) || f.GetValue(target) != null && !f.FieldType.IsValueType) continue;
-                object v = Make(f.FieldType, f.Name, depth);
-                if (v != null) f.SetValue(target, v);
-                else if (f.FieldType.IsValueType && !f.FieldType.IsPrimitive && !f.FieldType.IsEnum && f.FieldType.Assembly.GetName().Name == "Game")
+                if (!Serialized(f)) continue;
+                object value = f.GetValue(target);
+                if (value == null || value is Object o && o == null)
                 {
-                    object boxed = f.GetValue(target);
-                    Fill(boxed, depth + 1);
-                    f.SetValue(target, boxed);
+                    object v = Make(f.FieldType, f.Name, owner, depth);
+                    if (v != null) f.SetValue(target, v);
+                }
+                else if (f.FieldType.IsValueType && IsGame(f.FieldType) && !f.FieldType.IsEnum)
+                {
+                    Fill(value, owner, depth + 1);
+                    f.SetValue(target, value);
                 }
             }
-        }
     }
+
+    static bool IsGame(Type t) => t.Assembly.GetName().Name == "Game";
 
     static bool Serialized(FieldInfo f)
     {
@@ -67,42 +100,69 @@ public static class SceneFill
         return f.IsPublic || f.IsDefined(typeof(SerializeField));
     }
 
-    static object Make(Type t, string name, int depth)
+    static bool IsManager(Type t) => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Any(f => f.FieldType == t)
+        || t.GetProperties(BindingFlags.Static | BindingFlags.Public).Any(p => p.PropertyType == t);
+
+    static bool Requires(Type owner, Type t) => owner.GetCustomAttributes(typeof(RequireComponent), true).Cast<RequireComponent>()
+        .Any(r => r.m_Type0 == t || r.m_Type1 == t || r.m_Type2 == t);
+
+    static object Make(Type t, string name, Component owner, int depth)
     {
         if (t == typeof(string)) return "";
         if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
         if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
         if (typeof(UnityEventBase).IsAssignableFrom(t) && !t.IsAbstract) return Activator.CreateInstance(t);
-        if (t == typeof(GameObject)) { var go = new GameObject(name); go.SetActive(false); return go; }
+        bool prefab = owner == null || name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+        if (t == typeof(GameObject)) return prefab ? Prefab(name) : Inactive(Child(name, owner));
+        if (t == typeof(Transform)) return prefab ? Prefab(name).transform : Child(name, owner).transform;
         if (typeof(Component).IsAssignableFrom(t))
         {
             if (t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
-            var found = Find(t);
-            if (found != null) return found;
             if (typeof(Mirror.NetworkBehaviour).IsAssignableFrom(t) || t == typeof(Mirror.NetworkIdentity)) return null;
-            if (t == typeof(Transform)) return new GameObject(name).transform;
-            var go = new GameObject(name);
-            go.SetActive(false);
+            if (prefab) return Prefab(name, t).GetComponent(t);
+            if (_inScene.TryGetValue(t, out var found) && found != null) return found;
+            if (Requires(owner.GetType(), t)) return owner.GetComponent(t);
+            bool game = IsGame(t);
+            if (game && depth >= MaxDepth) return null;
+            bool manager = game && IsManager(t);
+            var go = manager ? Root(t.Name) : Child(name, owner);
             var c = go.AddComponent(t);
-            Register(c);
-            Fill(c, depth + 1);
-            go.SetActive(true);
+            if (manager) _inScene[t] = c;
+            foreach (var part in go.GetComponents<Component>()) Fill(part, part, depth + 1);   // with the ones it requires
             return c;
         }
         if (typeof(ScriptableObject).IsAssignableFrom(t)) return null;
         if (typeof(Object).IsAssignableFrom(t))
         {
-            if (t.IsAbstract) return null;
-            var asset = (Object)Activator.CreateInstance(t);
+            var ctor = t.IsAbstract ? null : t.GetConstructors().OrderBy(c => c.GetParameters().Length).FirstOrDefault();
+            if (ctor == null) return null;
+            var asset = (Object)ctor.Invoke(new object[ctor.GetParameters().Length]);
             asset.name = name;
             return asset;
         }
         if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute)) && t.GetConstructor(Type.EmptyTypes) != null && !typeof(Delegate).IsAssignableFrom(t))
         {
             var v = Activator.CreateInstance(t);
-            Fill(v, depth + 1);
+            Fill(v, owner, depth + 1);
             return v;
         }
         return null;
     }
+
+    static GameObject Root(string name)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        _roots.Add(go);
+        return go;
+    }
+
+    static GameObject Child(string name, Component owner)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(owner.transform);
+        return go;
+    }
+
+    static GameObject Inactive(GameObject go) { go.SetActive(false); return go; }
 }

@@ -129,6 +129,22 @@ public class AtlyssNetworkManager : NetworkManager
 	}
 
 	/// <summary>
+	/// A client re-registers its character's race and class (RegisterCharacterMessage): the
+	/// connection's player takes them over; an empty race or unknown class tag is left as it is.
+	/// </summary>
+	public void OnServer_RegisterCharacter(NetworkConnectionToClient _conn, RegisterCharacterMessage _msg)
+	{
+		if (_conn.identity == null || !_conn.identity.TryGetComponent(out Player _player))
+			return;
+		PlayerAppearanceStruct _appearance = _player._pVisual._playerAppearanceStruct;
+		if (!string.IsNullOrEmpty(_msg._selectedRace))
+			_appearance._raceName = _msg._selectedRace;
+		_player._pVisual._playerAppearanceStruct = _appearance;
+		if (GameManager._current._cachedScriptablePlayerClasses.TryGetValue(_msg._selectedClass ?? "", out ScriptablePlayerBaseClass _class))
+			_player._pStats._class = _class;
+	}
+
+	/// <summary>
 	/// Replaces base Update; only the key handling below runs each frame.
 	/// </summary>
 	public override void Update()
@@ -222,6 +238,7 @@ public class AtlyssNetworkManager : NetworkManager
 
 	public override void OnStartServer()
 	{
+		NetworkServer.ReplaceHandler<RegisterCharacterMessage>(OnServer_RegisterCharacter);
 		MasterServerTools._current.Start_MasterServerToolHook();
 		// With a Steam manager present, the Steam lobby is started and the headless setup below is
 		// skipped.

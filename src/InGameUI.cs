@@ -258,14 +258,15 @@ public partial class InGameUI : MonoBehaviour {
 			// up by the main inventory's index in gamePlayers.
 			if ( NetworkClient.active == true ) {
 				if ( NetworkClient.ready == true ) {
-					ProfileDataSender system = FindObjectOfType<ProfileDataSender> ();
-					PlayerVisual msg = Player._mainPlayer._pVisual;
+					AtlyssNetworkManager system = AtlyssNetworkManager.singleton as AtlyssNetworkManager;
+					RegisterCharacterMessage msg = new RegisterCharacterMessage();
 					SteamLobby lobbyController = SteamLobby._current;
 
-					msg.Cmd_SendNew_PlayerAppearanceStruct ( msg._playerAppearanceStruct );
+					msg._selectedRace 		= Player._mainPlayer._pStats._statsInfo._raceTag;
+					msg._selectedClass 		= Player._mainPlayer._pStats._statsInfo._classTag;
 
 					lobbyController.Init_SteamLobby ();
-					if ( system != null ) system.OnSend_CharacterFileData ();
+					NetworkClient.Send( msg );
 				}
 			}	
 		});
@@ -957,7 +958,11 @@ public partial class InGameUI : MonoBehaviour {
 		void SpinDayNightIcon ( Sprite _setIcon, string _spinTrigger ) {
 
 			// Each day/night switch plays one random high-octave note on the solo track.
-			if ( AudioManager.instance != null ) AudioManager.instance.Play ( _spinTrigger );
+			TSPianoNote _midiNote 		= TSMidiController._current._pianoController.Get_RandomNote ( ( int ) TSPianoController.TARGET_OCTAVE.HIGH );
+
+			TSMidiController._current._soloTrackDataInput 		= new List<int> ();
+			TSMidiController._current._soloTrackDataInput 		= new List<int> { _midiNote._noteNumber };
+			TSMidiController._current._streamSolo 				= true;
 
 			// The icon is squashed to zero width first, and only then is the sprite swapped and
 			// scaled back with an elastic ease.

@@ -48,11 +48,16 @@ public class PartyUIManager : MonoBehaviour
 
         // Initialize member's party object
         var _objectClientScene = Player._mainPlayer;
-        var _setPartyObjectInstance = _objectClientScene._invitedByPlayer;
-        _objectClientScene.Cmd_SetPartyInviteCondition(PartyInviteStatus.AcceptedInvite);
+        var _setPartyObjectInstance = _objectClientScene._invitedByPlayer != null ? _objectClientScene._invitedByPlayer._partyObject : null;
+        if (_setPartyObjectInstance != null && NetworkServer.active && !_setPartyObjectInstance.isServer) NetworkServer.Spawn(_setPartyObjectInstance.gameObject, _objectClientScene.connectionToClient);
+        if (_setPartyObjectInstance != null && _setPartyObjectInstance._partyLeaderPlayer == null) _setPartyObjectInstance._partyLeaderPlayer = _objectClientScene._invitedByPlayer;
+        if (_setPartyObjectInstance != null) _setPartyObjectInstance.Cmd_AddPlayerToParty(_objectClientScene);
+        _partyObject = _setPartyObjectInstance;
+        _hasCheckedParty = _setPartyObjectInstance != null;
         // Tells the inviter's chat that this member joined.
-        if (_setPartyObjectInstance != null && _setPartyObjectInstance._cB != null) _setPartyObjectInstance._cB.New_ChatMessage(_objectClientScene._nickname + " joined the party.");
+        if (_objectClientScene._invitedByPlayer != null && _objectClientScene._invitedByPlayer._cB != null) _objectClientScene._invitedByPlayer._cB.New_ChatMessage(_objectClientScene._nickname + " joined the party.");
 
+        if (_setPartyObjectInstance != null) _objectClientScene.Cmd_SetPartyInviteCondition(PartyInviteStatus.AcceptedInvite);
         _partyInviteElement.EnableElement(false);
 
         PartyUIManager._current._aSrc.PlayOneShot(PartyUIManager._current._partyJoinSfx);

@@ -648,6 +648,13 @@ public class PlayerInventory : NetworkBehaviour
                     {
                         ItemData _setItem = _heldItems[i];
 
+                        // The item's own rule decides whether it can be used here, and what using it does.
+                        ScriptableConsumable _consumable = _setItem._item as ScriptableConsumable;
+                        if (_consumable != null && !_consumable.CanUseConsumable(_player._statusEntity, true))
+                            return;
+                        if (_consumable != null)
+                            _consumable.Use_Consumable(_player._statusEntity);
+
                         if (_itemData._itemObject
                             && _itemData._itemObject._consumableModule)
                         {

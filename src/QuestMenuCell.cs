@@ -139,7 +139,8 @@ public class QuestMenuCell : TabMenuCell
 
 				// The status text picks index 0 while in progress and 1 for any other state, so
 				// _questObjectiveStatus needs two entries.
-				_questSummaryText.text = _scriptQuest._questDescription;
+				_questSummaryText.text = new string[] { _scriptQuest._questDescription, _scriptQuest._questCompleteReturnMessage }[ 
+				Is_QuestProgressComplete(_pQuest._questProgressData[i], _scriptQuest) == false ? 0 : 1];
 			}
 		}	
 	}

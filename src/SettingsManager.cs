@@ -197,6 +197,8 @@ public class SettingsManager : MonoBehaviour
 
     public void Awake()
     {
+        _current = this;
+
         // SFX
         _keyBindPressAsrc   = transform.GetChild(3).GetComponent<AudioSource>();
 

@@ -204,7 +204,8 @@ public class StatsMenuCell : TabMenuCell
         else
         {
             _statsCell_applyAttributePointsButton.gameObject.GetComponent<Animator>().SetTrigger("error"); // for UI feedback
-            _mainPlayer._cB.New_ChatMessage("No attributes to apply");
+            string _stringToPrint = "No attributes to apply";
+            _mainPlayer._cB.New_ChatMessage(_stringToPrint);
         }
     }
 

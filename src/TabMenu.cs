@@ -145,6 +145,7 @@ public class TabMenu : MonoBehaviour
         _mainPlayer._inUI = false;
         if (CameraFunction._current != null) CameraFunction._current.enabled = true;
         _mainPlayer._pCombat._canMove = true;
+        _mainPlayer._pTargeting._foundEntity = null;
 
         _button_previousCell.interactable = false;
         _button_nextCell.interactable = false;

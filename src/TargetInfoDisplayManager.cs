@@ -114,9 +114,11 @@ public class TargetInfoDisplayManager : MonoBehaviour
 
                     // Shown defense adds this object's own equipment defense buff to the creep
                     // asset's base defense.
-                    var ttlDef = _cachedCreepTarget._statStruct._defense;
+                    var ttlDef = _cachedCreepTarget._scriptCreep._creepStatStruct._defense 
+                    + (Player._mainPlayer != null ? Player._mainPlayer._pEquipment._equips.Values.Sum(_e => _e._item != null ? _e._item.ItemBuffs._wdefBonus : 0) : 0);
 
-                    var ttlMagDef = _cachedCreepTarget._statStruct._magicDefense;
+                    var ttlMagDef = _cachedCreepTarget._scriptCreep._creepStatStruct._magicDefense 
+                    + (Player._mainPlayer != null ? Player._mainPlayer._pEquipment._equips.Values.Sum(_e => _e._item != null ? _e._item.ItemBuffs._mdefBonus : 0) : 0);
 
                     _targetDefenseCounter.text = "<color=#ffffff>DEF</color> " + ttlDef;
                     _targetMagicDefenseCounter.text = "<color=#ffffff>MDF</color> " + ttlMagDef;
