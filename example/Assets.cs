@@ -27,6 +27,7 @@ public class Assets
         a._loot = New<ScriptableLootTable>("Slime Loot");
         a._creep = New<ScriptableCreep>("Slime"); a._creep._creepName = "Slime";
         a._skill = New<ScriptableSkill>("Slash"); a._skill._skillName = "Slash";
+        a._race._racialSkills = new[] { a._skill };
         a._condition = New<ScriptableStatusCondition>("Poison"); a._condition._conditionName = "Poison";
         a._quest = New<ScriptableQuest>("Slime Hunt"); a._quest._questName = "Slime Hunt";
         a._shopkeep = New<ScriptableShopkeep>("General Store");

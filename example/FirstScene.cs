@@ -15,6 +15,7 @@ public static class FirstScene
 
     public static void Build()
     {
+        SceneFill.Clear();
         // How the scene's kinds of objects are built.
         // A menu panel eases between two rect values (closed, open) and fades its own canvas group.
         SceneFill.Shape<MenuElement>(m => { m.menuRect = SceneFill.Own<RectTransform>(m); m._canvasGroup = SceneFill.Own<CanvasGroup>(m); m.rectValue = new Vector2[2]; });
@@ -34,12 +35,22 @@ public static class FirstScene
         for (int i = 0; i < 4; i++) Child(settings, "Settings " + i);
         settings.transform.GetChild(3).gameObject.AddComponent<AudioSource>();
         SceneFill.Create("_ProfileDataManager", typeof(ProfileDataManager));
-        var net = SceneFill.Create("_NetworkManager", typeof(AtlyssNetworkManager), typeof(MapInstancingManager), typeof(SteamLobby));
-        SceneFill.Create("_MainMenu", typeof(MainMenuManager), typeof(CharacterSelectManager), typeof(CharacterCreationManager));
+        var net = SceneFill.Create("_NetworkManager", typeof(AtlyssNetworkManager), typeof(MapInstancingManager), typeof(SteamLobby),
+            typeof(MasterServerTools), typeof(HostConsole), typeof(NetConsoleUI));
+        var mainMenu = SceneFill.Create("_MainMenu", typeof(MainMenuManager), typeof(CharacterSelectManager), typeof(CharacterCreationManager));
 
         _assets = Assets.Make();
         gm.GetComponent<GameManager>()._statLogics = _assets.StatBank();
         net.GetComponent<AtlyssNetworkManager>().playerPrefab = PlayerPrefab();
+        // The character select and creation screens show one race model (one per race) with its gear;
+        // its face is driven by the equip display, the race model's expressions are the in-game player's.
+        var model = Child(mainMenu, "_raceDisplay", typeof(PlayerRaceModel), typeof(RaceModelEquipDisplay)).GetComponent<PlayerRaceModel>();
+        model._faceMesh = null;
+        var creation = SceneFill.Get<CharacterCreationManager>();
+        creation._scriptablePlayerRaces = new[] { _assets._race };
+        creation._raceDisplayModels = new[] { model };
+        creation._eD = SceneFill.Get<CharacterSelectManager>()._setRaceModelED = model._equipDisplay;
+        SceneFill.Get<CharacterSelectManager>()._characterSelectPrefab = SceneFill.Prefab("_characterSelectEntry", typeof(CharacterSelectListDataEntry));
         SceneFill.FillAll();
 
         // The main menu: its backdrop has the glitch effect, its bar's third button opens the
@@ -55,7 +66,8 @@ public static class FirstScene
     {
         var go = new GameObject(name);
         go.transform.SetParent(parent.transform);
-        foreach (var t in types) { var c = go.AddComponent(t); SceneFill.Fill(c, c); }
+        foreach (var t in types) go.AddComponent(t);
+        SceneFill.FillObject(go);
         return go;
     }
 

@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -11,12 +13,16 @@ using Object = UnityEngine.Object;
 ///   key F6                      press a key for one frame
 ///   type Type._field some text  type text into a named input field and end the edit
 ///   call Type.Method args...    call a component's public handler, as a button's click would
+///   show Type._field            print the field of every live component of that type, as the screen shows it
 ///   frames 60 (or just 60)      run that many frames
 ///   quit                        leave (so does the end of the input)
-/// What the game logs goes to standard output.
+/// "Type" is a component of the game; the scene's one is taken (active before inactive).
+/// What the game logs goes to standard output; exceptions to standard error, as the engine logs them.
 /// </summary>
 public static class Program
 {
+    const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
     public static int Main(string[] args)
     {
         FirstScene.Build();
@@ -28,7 +34,8 @@ public static class Program
             if (line.Length == 0 || line.StartsWith("#")) continue;
             Console.WriteLine("> " + line);
             try { Run(line); }
-            catch (Exception e) { Console.WriteLine("! " + (e.InnerException ?? e).GetType().Name + ": " + (e.InnerException ?? e).Message); }
+            catch (FormatException e) { Console.WriteLine("! " + e.Message); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }   // a handler's exception, logged as the engine does
         }
         return 0;
     }
@@ -40,31 +47,27 @@ public static class Program
         if (int.TryParse(verb, out int n)) { EngineLoop.RunFrames(n); return; }
         switch (verb)
         {
-            case "frames": EngineLoop.RunFrames(int.Parse(rest)); break;
+            case "frames": EngineLoop.RunFrames(int.TryParse(rest, out n) ? n : throw new FormatException("frames takes a number")); break;
             case "quit": Application.Quit(); break;
             case "key":
-                var key = (KeyCode)Enum.Parse(typeof(KeyCode), rest, true);
+                var key = (KeyCode)Parse(rest, typeof(KeyCode));
                 Input.Press(key); EngineLoop.RunFrames(1); Input.Release(key); EngineLoop.RunFrames(1);
                 break;
             case "type": Type(rest); EngineLoop.RunFrames(1); break;
             case "call": Call(rest); EngineLoop.RunFrames(1); break;
-            default: throw new ArgumentException("unknown command '" + verb + "'");
+            case "show": Show(rest); break;
+            default: throw new FormatException("unknown command '" + verb + "'");
         }
     }
 
     static void Type(string rest)
     {
         string[] p = rest.Split(' ', 2);
-        var (owner, name) = Target(p[0]);
-        object field = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(owner)
-            ?? throw new ArgumentException(p[0] + " is no field");
+        var (owner, field) = Field(p[0]);
         string text = p.Length > 1 ? p[1] : "";
-        switch (field)
-        {
-            case UnityEngine.UI.InputField f: f.text = text; f.onEndEdit.Invoke(text); break;
-            case TMPro.TMP_Text t: t.text = text; break;
-            default: throw new ArgumentException(p[0] + " is no input field");
-        }
+        if (!(field.GetValue(owner) is InputField input)) throw new FormatException(p[0] + " is no input field");
+        input.text = text;
+        input.onEndEdit.Invoke(text);
     }
 
     static void Call(string rest)
@@ -74,28 +77,43 @@ public static class Program
         string[] a = p.Skip(1).ToArray();
         MethodInfo m = owner.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == a.Length)
-            ?? throw new ArgumentException(p[0] + " has no public method with " + a.Length + " arguments");
-        object[] values = m.GetParameters().Select((pi, i) => Convert(a[i], pi.ParameterType)).ToArray();
-        object result = m.Invoke(owner, values);
-        if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)owner).StartCoroutine(routine);
+            ?? throw new FormatException(p[0] + " has no public method with " + a.Length + " arguments");
+        object[] values = m.GetParameters().Select((pi, i) => Parse(a[i], pi.ParameterType)).ToArray();
+        if (m.Invoke(owner, values) is IEnumerator routine) ((MonoBehaviour)owner).StartCoroutine(routine);
     }
 
-    static object Convert(string s, Type t)
+    static void Show(string path)
     {
-        if (t.IsEnum) return Enum.Parse(t, s, true);
-        if (t == typeof(string)) return s;
-        return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+        var (first, field) = Field(path);
+        foreach (var c in Object.FindObjectsOfType(first.GetType()))
+        {
+            object v = field.GetValue(c);
+            Console.WriteLine(path + ": " + (v is Text t ? t.text : v is InputField f ? f.text : v is Object o && o ? o.name : v)?.ToString().Replace("\n", " | "));
+        }
     }
 
-    /// <summary>"Type.member": the first live component of that type, and the member's name.</summary>
+    static object Parse(string s, Type t)
+    {
+        try { return t.IsEnum ? Enum.Parse(t, s, true) : System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture); }
+        catch (Exception e) when (e is ArgumentException || e is InvalidCastException || e is OverflowException) { throw new FormatException("'" + s + "' is no " + t.Name); }
+    }
+
+    static (Component, FieldInfo) Field(string path)
+    {
+        var (owner, name) = Target(path);
+        return (owner, owner.GetType().GetField(name, Members) ?? throw new FormatException(path + " is no field"));
+    }
+
+    /// <summary>"Type.member": the live component of that type, and the member's name.</summary>
     static (Component, string) Target(string path)
     {
         int dot = path.LastIndexOf('.');
-        string typeName = path.Substring(0, dot);
-        Type t = typeof(GameManager).Assembly.GetType(typeName) ?? throw new ArgumentException("no component " + typeName);
-        var find = typeof(Object).GetMethods().First(x => x.Name == "FindObjectsOfType" && x.IsGenericMethod && x.GetParameters().Length == 1);
-        Component c = ((Array)find.MakeGenericMethod(t).Invoke(null, new object[] { true })).OfType<Component>().OrderBy(x => !x.gameObject.activeInHierarchy).FirstOrDefault()
-            ?? throw new ArgumentException("no " + typeName + " in the scene");
+        if (dot < 0) throw new FormatException("'" + path + "' is not Type.member");
+        Type t = typeof(GameManager).Assembly.GetType(path.Substring(0, dot));
+        if (t == null || !typeof(Component).IsAssignableFrom(t)) throw new FormatException("no component " + path.Substring(0, dot));
+        var all = typeof(Object).GetMethods().First(x => x.Name == "FindObjectsOfType" && x.IsGenericMethod && x.GetParameters().Length == 1);
+        Component c = ((Component[])all.MakeGenericMethod(t).Invoke(null, new object[] { true })).Where(x => !SceneFill.InPrefab(x)).OrderBy(x => !x.gameObject.activeInHierarchy).FirstOrDefault()
+            ?? throw new FormatException("no " + t.Name + " in the scene");
         return (c, path.Substring(dot + 1));
     }
 }

@@ -8,16 +8,20 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Builds scene objects and fills their serialized fields as the engine would load them from the
-/// scene. A reference to a component is an object of that type already in the scene where there is
-/// one (a manager: a class with a static instance of itself; or a component that the owner requires
-/// on its own object), else a blank placeholder: a root object for a manager, a child of the owner
-/// for any other part. A prefab (a field named so, and whatever a data asset refers to) is a
-/// template kept outside the scene, under an inactive holder, so that its copies come out active.
-/// Arrays, lists, strings, events and [Serializable] values are made where the engine's serializer
-/// makes them; missing art is a blank asset. Fields hidden from the inspector and references to
-/// networked objects (spawned at run time) stay as they are. Shape() says how a kind of object is
-/// built (applied before its filling). Scene objects are made inactive and activated together by
-/// ActivateAll, in the order they were created, so that all are in place before Awake runs.
+/// scene. A reference to a component is:
+///  - the owner's own part of that type, on its object or its root object (components it requires
+///    come with it; within a prefab, a part of one of the game's types is one object);
+///  - else the scene's object of that type (made by Create, or a manager: a class with a static
+///    instance of itself);
+///  - else a blank placeholder: a root object for a manager, a child of the owner for other parts.
+/// A prefab (a field named so, and whatever a data asset refers to) is a template outside the
+/// scene, under an inactive holder, so that its copies come out active; it cannot refer to the
+/// scene's objects. Arrays, lists, strings, events and [Serializable] values are made where the
+/// engine's serializer makes them; missing art is a blank asset. Fields hidden from the inspector,
+/// references to networked objects (spawned at run time) and to game objects chosen at run time
+/// (_current…, _selected…) stay empty. Shape() says how a kind of object is built (applied before
+/// its filling). Scene objects are made inactive and activated together by ActivateAll, in the
+/// order they were created, so that all are in place before their Awake runs.
 /// </summary>
 public static class SceneFill
 {
@@ -32,6 +36,9 @@ public static class SceneFill
 
     /// <summary>The component of type T on c's own object, added if it has none.</summary>
     public static T Own<T>(Component c) where T : Component => c.GetComponent<T>() ?? c.gameObject.AddComponent<T>();
+
+    /// <summary>Forgets the previous scene's objects (the engine loop's Reset destroys them).</summary>
+    public static void Clear() { _inScene.Clear(); _roots.Clear(); _prefabs = null; }
 
     public static T Get<T>() where T : Component => _inScene.TryGetValue(typeof(T), out var c) ? (T)c : null;
 
@@ -54,12 +61,12 @@ public static class SceneFill
         return go;
     }
 
-    /// <summary>Fills every component of the objects made by Create.</summary>
+    /// <summary>Fills the components of the objects made by Create.</summary>
     public static void FillAll() { foreach (var go in _roots.ToList()) FillObject(go, 0); }
 
     public static void FillObject(GameObject go, int depth = 0)
     {
-        foreach (var c in go.GetComponentsInChildren<Component>(true).ToList()) Fill(c, c, depth);
+        foreach (var c in go.GetComponents<Component>()) Fill(c, c, depth);
     }
 
     public static void ActivateAll()
@@ -103,9 +110,6 @@ public static class SceneFill
     static bool IsManager(Type t) => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Any(f => f.FieldType == t)
         || t.GetProperties(BindingFlags.Static | BindingFlags.Public).Any(p => p.PropertyType == t);
 
-    static bool Requires(Type owner, Type t) => owner.GetCustomAttributes(typeof(RequireComponent), true).Cast<RequireComponent>()
-        .Any(r => r.m_Type0 == t || r.m_Type1 == t || r.m_Type2 == t);
-
     static object Make(Type t, string name, Component owner, int depth)
     {
         if (t == typeof(string)) return "";
@@ -118,13 +122,19 @@ public static class SceneFill
         if (typeof(Component).IsAssignableFrom(t))
         {
             if (t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
+            if (IsGame(t) && (name.StartsWith("_current") || name.StartsWith("_selected"))) return null;   // chosen at run time
+            if (owner == null) return Prefab(name, t).GetComponent(t);   // a data asset's
+            bool inPrefab = InPrefab(owner);
+            var top = inPrefab ? PrefabRoot(owner.transform) : owner.transform.root;
+            var own = owner.GetComponent(t) ?? top.GetComponent(t)
+                ?? (inPrefab && IsGame(t) ? top.GetComponentsInChildren<Component>(true).FirstOrDefault(t.IsInstanceOfType) : null);
+            if (own != null && own != owner) return own;
             if (typeof(Mirror.NetworkBehaviour).IsAssignableFrom(t) || t == typeof(Mirror.NetworkIdentity)) return null;
             if (prefab) return Prefab(name, t).GetComponent(t);
+            bool manager = IsGame(t) && IsManager(t);
+            if (inPrefab && (manager || _inScene.ContainsKey(t))) return null;   // a prefab cannot refer to the scene
             if (_inScene.TryGetValue(t, out var found) && found != null) return found;
-            if (Requires(owner.GetType(), t)) return owner.GetComponent(t);
-            bool game = IsGame(t);
-            if (game && depth >= MaxDepth) return null;
-            bool manager = game && IsManager(t);
+            if (IsGame(t) && depth >= MaxDepth) return null;
             var go = manager ? Root(t.Name) : Child(name, owner);
             var c = go.AddComponent(t);
             if (manager) _inScene[t] = c;
@@ -148,6 +158,10 @@ public static class SceneFill
         }
         return null;
     }
+
+    public static bool InPrefab(Component c) => _prefabs != null && c.transform.root == _prefabs.transform;
+
+    static Transform PrefabRoot(Transform t) { while (t.parent != _prefabs.transform) t = t.parent; return t; }
 
     static GameObject Root(string name)
     {

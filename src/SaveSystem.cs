@@ -31,11 +31,11 @@ public static class SaveSystem
         return File.Exists(_path) ? JsonUtility.FromJson<T>(File.ReadAllText(_path)) : new T();
     }
 
-    /// Puts the character file into its slot (the slot already holding it, else the first free one)
-    /// and writes every filled slot.
+    /// Puts the character file into its slot (the slot already holding it, else the first free one;
+    /// a blank file without a name is no character) and writes every filled slot.
     public static void Save_CharacterData(CharacterFile _characterFile, CharacterFile[] _characterFiles)
     {
-        if (_characterFile != null && System.Array.IndexOf(_characterFiles, _characterFile) < 0)
+        if (_characterFile != null && !string.IsNullOrEmpty(_characterFile._nickName) && System.Array.IndexOf(_characterFiles, _characterFile) < 0)
         {
             int _free = System.Array.FindIndex(_characterFiles, _f => _f == null || _f._isEmptySlot);
             if (_free < 0)

@@ -1,11 +1,39 @@
+using System;
+using System.IO;
+using Mirror;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test starts from an empty engine loop.</summary>
-public abstract class EngineTest : System.IDisposable
+/// <summary>Each test starts from an empty engine loop, no network session and an empty data folder.</summary>
+public abstract class EngineTest : IDisposable
 {
-    protected EngineTest() { EngineLoop.Reset(); }
-    public void Dispose() { EngineLoop.Reset(); }
+    protected EngineTest()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId));
+        Stop();
+        foreach (var f in Directory.GetFiles(Application.persistentDataPath)) File.Delete(f);
+    }
+
+    public void Dispose() => Stop();
+
+    static void Stop()
+    {
+        if (NetworkManager.singleton != null && (NetworkServer.active || NetworkClient.active)) NetworkManager.singleton.StopHost();
+        EngineLoop.Reset();
+    }
+}
+
+/// <summary>Each test starts in the game's first scene as the start builds it, at the main menu.</summary>
+public abstract class SceneTest : EngineTest
+{
+    protected SceneTest()
+    {
+        FirstScene.Build();
+        EngineLoop.RunFrames(2);
+    }
+
+    /// <summary>Runs input lines as the start reads them.</summary>
+    protected static void Input(params string[] lines) { foreach (var l in lines) if (l.Trim().Length > 0 && !l.StartsWith("#")) Program.Run(l.Trim()); }
 }
