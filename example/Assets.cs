@@ -19,7 +19,7 @@ public class Assets
     public static Assets Make()
     {
         var a = new Assets();
-        a._race = New<ScriptablePlayerRace>("Human"); a._race._raceName = "Human";
+        a._race = New<ScriptablePlayerRace>("Human", r => { r._raceName = "Human"; r._raceModel = RaceModel("Human Model"); });
         a._class = New<ScriptablePlayerBaseClass>("Fighter"); a._class._className = "Fighter";
         a._weapon = New<ScriptableWeapon>("Wooden Sword"); a._weapon._itemName = "Wooden Sword";
         a._armor = New<ScriptableChestpiece>("Cloth Shirt"); a._armor._itemName = "Cloth Shirt";
@@ -48,10 +48,25 @@ public class Assets
         return s;
     }
 
-    static T New<T>(string name) where T : ScriptableObject
+    /// <summary>
+    /// A race's model: the model object whose first child is the body (the race model with its
+    /// equipment display, the body mesh as its first renderer). Its face is not made: the face's
+    /// expressions need the model's player, which nothing sets on the model.
+    /// </summary>
+    static GameObject RaceModel(string name)
+    {
+        var body = SceneFill.Prefab(name, m => FirstScene.Part(m, "_body", typeof(PlayerRaceModel), typeof(RaceModelEquipDisplay))).transform.GetChild(0).GetComponent<PlayerRaceModel>();
+        body._faceMesh = null;
+        body._myRenderer = new Renderer[] { body._baseBodyMesh };
+        return body.transform.parent.gameObject;
+    }
+
+    /// <summary>A data asset named so, its fields set by init (if given) and the rest filled.</summary>
+    static T New<T>(string name, System.Action<T> init = null) where T : ScriptableObject
     {
         var o = ScriptableObject.CreateInstance<T>();
         o.name = name;
+        init?.Invoke(o);
         SceneFill.Fill(o, null);
         return o;
     }

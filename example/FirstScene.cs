@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Mirror;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// The game's first scene, as the engine would load it: the managers, the interface, the network
@@ -21,6 +22,10 @@ public static class FirstScene
         SceneFill.Shape<MenuElement>(m => { m.menuRect = SceneFill.Own<RectTransform>(m); m._canvasGroup = SceneFill.Own<CanvasGroup>(m); m.rectValue = new Vector2[2]; });
         // A button carries its label as a child text.
         SceneFill.Shape<Button>(b => Child(b.gameObject, "Text", typeof(Text)));
+        // A combat collider belongs to a skill or projectile only when one makes it.
+        SceneFill.Leave<CombatCollider>(nameof(CombatCollider._skillObject), nameof(CombatCollider._projectileObject));
+        // A player's projectile and pending skill effect are those its casting makes.
+        SceneFill.Leave<PlayerCasting>(nameof(PlayerCasting._cachedProjectileObj), nameof(PlayerCasting._pendingSkillEffect));
 
         // The scene's objects, in the order their Awake runs.
         var gm = SceneFill.Create("_GameManager", typeof(GameManager));
@@ -35,8 +40,12 @@ public static class FirstScene
         for (int i = 0; i < 4; i++) Child(settings, "Settings " + i);
         settings.transform.GetChild(3).gameObject.AddComponent<AudioSource>();
         SceneFill.Create("_ProfileDataManager", typeof(ProfileDataManager));
+        // The server's information, a networked scene object (spawned when the server starts); the
+        // server applies a joining player's profile data only while it is there.
+        SceneFill.Create("---HOST_INFORMATION---", typeof(NetworkIdentity), typeof(ServerInfoObject));
+        // The network manager; its profile data sender sends the chosen character to the server.
         var net = SceneFill.Create("_NetworkManager", typeof(AtlyssNetworkManager), typeof(MapInstancingManager), typeof(SteamLobby),
-            typeof(MasterServerTools), typeof(HostConsole), typeof(NetConsoleUI));
+            typeof(MasterServerTools), typeof(HostConsole), typeof(NetConsoleUI), typeof(ProfileDataSender));
         var mainMenu = SceneFill.Create("_MainMenu", typeof(MainMenuManager), typeof(CharacterSelectManager), typeof(CharacterCreationManager));
 
         _assets = Assets.Make();
@@ -59,6 +68,8 @@ public static class FirstScene
         menu._mainMenuParentObject.AddComponent<Crt_GlitchThree>();
         for (int i = 0; i < 3; i++) Child(menu._mainMenuSelectionBarObject, "Bar " + i, typeof(Button));
         for (int i = 0; i < 3; i++) Child(SceneFill.Get<InGameUI>()._character, "Character " + i);
+        // The in-game (escape) menu starts closed: its panel is faded out.
+        SceneFill.Get<InGameUI>()._escapeMenuElement._canvasGroup.alpha = 0;
         SceneFill.ActivateAll();
     }
 
@@ -71,14 +82,48 @@ public static class FirstScene
         return go;
     }
 
-    /// <summary>The player object the network manager spawns for each connection: Player and the parts it looks up.</summary>
-    static GameObject PlayerPrefab()
+    /// <summary>
+    /// The player object the network manager spawns for each connection: Player and the parts it
+    /// looks up, with
+    ///  - its visual as the first child: the animator whose animation events the model anim manager
+    ///    takes, the render modifier that shows and hides the model, and the race model container
+    ///    (turned by its rotater) holding a copy of the default race's model, which the player's
+    ///    own race model replaces once it starts;
+    ///  - its chat, whose channel buttons each sit in a fading group of the channel dock.
+    /// </summary>
+    static GameObject PlayerPrefab() => SceneFill.Prefab("_player", go =>
     {
-        var go = SceneFill.Prefab("_player", typeof(NetworkIdentity), typeof(CharacterController), typeof(NetworkTransformUnreliable),
-            typeof(StatusEntity), typeof(PlayerMove), typeof(PlayerStats), typeof(PlayerPvp), typeof(PlayerCombat), typeof(PlayerCasting),
-            typeof(PlayerInventory), typeof(PlayerEquipment), typeof(PlayerVisual), typeof(PlayerTargeting), typeof(PlayerSound),
-            typeof(PlayerQuesting), typeof(PlayerInteract), typeof(Player));
-        Child(go, "_chatBehaviour", typeof(ChatBehaviour));
+        var visual = go.GetComponent<PlayerVisual>();
+        var model = Part(go, "_visual", typeof(Animator), typeof(PlayerModelAnimManager), typeof(RenderModify));
+        var container = Part(model, "_raceModelContainer", typeof(RotateObject));
+        Object.Instantiate(_assets._race._raceModel, container.transform);
+        var render = model.GetComponent<RenderModify>();
+        render._objModel = container;
+        render._rendererObject = new[] { container };
+        visual._visualAnimator = model.GetComponent<Animator>();
+        visual._raceModelRenderMod = render;
+        visual._raceModelContainer = container.transform;
+        visual._raceModelRotater = container.GetComponent<RotateObject>();
+        visual._playerAppearanceStruct._raceName = _assets._race._raceName;
+
+        var chat = Part(go, "_chatBehaviour", typeof(ChatBehaviour)).GetComponent<ChatBehaviour>();
+        chat._chatChannelDockObject = Part(chat.gameObject, "_chatChannelDock");
+        Button Channel(string name) => Part(Part(chat._chatChannelDockObject, name, typeof(CanvasGroup)), "Button", typeof(Button)).GetComponent<Button>();
+        chat._channelButton_global = Channel("Global");
+        chat._channelButton_map = Channel("Map");
+        chat._channelButton_num01 = Channel("Channel 1");
+        chat._channelButton_num02 = Channel("Channel 2");
+    }, typeof(NetworkIdentity), typeof(CharacterController), typeof(NetworkTransformUnreliable),
+        typeof(StatusEntity), typeof(PlayerMove), typeof(PlayerStats), typeof(PlayerPvp), typeof(PlayerCombat), typeof(PlayerCasting),
+        typeof(PlayerInventory), typeof(PlayerEquipment), typeof(PlayerVisual), typeof(PlayerTargeting), typeof(PlayerSound),
+        typeof(PlayerQuesting), typeof(PlayerInteract), typeof(Player));
+
+    /// <summary>A part of a prefab being built: filled with the whole prefab.</summary>
+    public static GameObject Part(GameObject parent, string name, params Type[] types)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        foreach (var t in types) go.AddComponent(t);
         return go;
     }
 }

@@ -19,8 +19,9 @@ using Object = UnityEngine.Object;
 /// scene's objects. Arrays, lists, strings, events and [Serializable] values are made where the
 /// engine's serializer makes them; missing art is a blank asset. Fields hidden from the inspector,
 /// references to networked objects (spawned at run time) and to game objects chosen at run time
-/// (_current…, _selected…) stay empty. Shape() says how a kind of object is built (applied before
-/// its filling). Scene objects are made inactive and activated together by ActivateAll, in the
+/// (_current…, _selected…) stay empty, and so do the fields Leave() names (set at run time by what
+/// makes the object). Shape() says how a kind of object is built (applied before its filling).
+/// Scene objects are made inactive and activated together by ActivateAll, in the
 /// order they were created, so that all are in place before their Awake runs.
 /// </summary>
 public static class SceneFill
@@ -28,17 +29,28 @@ public static class SceneFill
     const int MaxDepth = 4;
     static readonly Dictionary<Type, Component> _inScene = new Dictionary<Type, Component>();
     static readonly Dictionary<Type, Action<Component>> _shapes = new Dictionary<Type, Action<Component>>();
+    static readonly HashSet<FieldInfo> _left = new HashSet<FieldInfo>();
     static readonly List<GameObject> _roots = new List<GameObject>();
     static GameObject _prefabs;
 
     /// <summary>How every object with a T (or a subclass) is put together in the scene.</summary>
     public static void Shape<T>(Action<T> shape) where T : Component => _shapes[typeof(T)] = c => shape((T)c);
 
+    /// <summary>Fields of T that the scene leaves empty: they are set at run time.</summary>
+    public static void Leave<T>(params string[] fields)
+    {
+        foreach (var name in fields)
+        {
+            var f = typeof(T).GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ?? throw new ArgumentException(typeof(T).Name + "." + name);
+            _left.Add(f.DeclaringType.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
+        }
+    }
+
     /// <summary>The component of type T on c's own object, added if it has none.</summary>
     public static T Own<T>(Component c) where T : Component => c.GetComponent<T>() ?? c.gameObject.AddComponent<T>();
 
     /// <summary>Forgets the previous scene's objects (the engine loop's Reset destroys them).</summary>
-    public static void Clear() { _inScene.Clear(); _roots.Clear(); _prefabs = null; }
+    public static void Clear() { _inScene.Clear(); _shapes.Clear(); _left.Clear(); _roots.Clear(); _prefabs = null; }
 
     public static T Get<T>() where T : Component => _inScene.TryGetValue(typeof(T), out var c) ? (T)c : null;
 
@@ -51,13 +63,17 @@ public static class SceneFill
     }
 
     /// <summary>A prefab: a filled template outside the scene, whose copies (Instantiate) are active.</summary>
-    public static GameObject Prefab(string name, params Type[] types)
+    public static GameObject Prefab(string name, params Type[] types) => Prefab(name, null, types);
+
+    /// <summary>A prefab whose parts (child objects, explicit references) build makes before the whole is filled.</summary>
+    public static GameObject Prefab(string name, Action<GameObject> build, params Type[] types)
     {
         if (_prefabs == null) { _prefabs = new GameObject("(prefabs)"); _prefabs.SetActive(false); }
         var go = new GameObject(name);
         go.transform.SetParent(_prefabs.transform);
         foreach (var t in types) go.AddComponent(t);
-        FillObject(go, 1);
+        build?.Invoke(go);
+        foreach (var part in go.GetComponentsInChildren<Transform>(true)) FillObject(part.gameObject, 1);
         return go;
     }
 
@@ -84,7 +100,7 @@ public static class SceneFill
         for (Type t = target.GetType(); t != null && IsGame(t); t = t.BaseType)
             foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                if (!Serialized(f)) continue;
+                if (!Serialized(f) || _left.Contains(f)) continue;
                 object value = f.GetValue(target);
                 if (value == null || value is Object o && o == null)
                 {

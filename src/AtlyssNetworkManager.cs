@@ -268,6 +268,18 @@ public class AtlyssNetworkManager : NetworkManager
 		MasterServerTools._current.CloseListener_Wrapper();
 	}
 
+	/// <summary>
+	/// Joined a server (the host's own client too): once the local player is spawned, the profile
+	/// data sender sends the chosen character to the server, which assigns it to that player.
+	/// </summary>
+	public override void OnClientConnect()
+	{
+		base.OnClientConnect();
+		if (_profileDataSender == null)
+			_profileDataSender = GetComponent<ProfileDataSender>();
+		_profileDataSender.StartCoroutine(_profileDataSender.Init_ClientConnectionToServer());
+	}
+
 	public override void OnStopClient()
 	{
 		HostConsole._current.New_LogMessage("shutting down");

@@ -398,19 +398,25 @@ public class CharacterSelectManager : MonoBehaviour
         return _selectEntry;
     }
 
-    /// Selects the character in the given slot (loading its file), or with _clearSlot empties that
-    /// slot and lists the remaining characters again.
+    /// Selects the character in the given slot (its listed file, so that saving writes back to that
+    /// slot), or with _clearSlot empties that slot, drops it if it was the selected one (a later save
+    /// would write it back) and lists the remaining characters again.
     public void Set_Character(int _index, bool _clearSlot)
     {
         _characterIndex = _index;
         ProfileDataManager _pdm = ProfileDataManager._current;
         if (_clearSlot)
         {
+            if (_pdm._characterFile == _pdm._characterFiles[_index])
+                _pdm._characterFile = null;
             _pdm._characterFiles[_index] = null;
             _pdm.Refresh_CharacterSelectList();
         }
         else
-            _pdm.Load_ProfileData(_index);
+        {
+            _pdm._characterFile = _pdm._characterFiles[_index];
+            _pdm._selectedFileIndex = _index;
+        }
     }
 
     /// Shows the main menu screen currentIndex names and puts the camera back on the character.

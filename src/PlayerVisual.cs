@@ -402,7 +402,8 @@ public class PlayerVisual : NetworkBehaviour
             _pCombat.Iterate_AttributeColors(false, new Color(1, 0, 1));
 
             // Hide Unnessary elements
-            LeanTweenExt.LeanScale(_pMove._playerController.transform.parent.GetChild(0).gameObject, Vector3.one, 0f);
+            if (_pMove._playerController.transform.parent != null)   // a player at the scene's root has none
+                LeanTweenExt.LeanScale(_pMove._playerController.transform.parent.GetChild(0).gameObject, Vector3.one, 0f);
             foreach (var obj in _objectsToHideOnSeperateScene) { obj.SetActive(_player._pVisual._playerAppearanceStruct._inPlayerObjectMode); }
         }
     }

@@ -36,7 +36,7 @@ public class ProfileDataSender : MonoBehaviour
 
     #region Client Mechanism: Where do we send the message to the server about our data? ^^
     [ClientCallback]
-    public void Client_SendCharacterFileData() => NetworkClient.Send(new PlayerProfileDataMessage { });
+    public void Client_SendCharacterFileData() => OnSend_CharacterFileData();
 
     // Client PreMeasures (right as we join a server!!)
     [ClientCallback]
@@ -48,12 +48,13 @@ public class ProfileDataSender : MonoBehaviour
         Player _p = NetworkClient.localPlayer.GetComponent<Player>();
         SteamManager _manager = SteamManager.Instance;
 
-        if (_manager._isReady && (int)_manager._steamId != 0) {
+        if (_manager != null && _manager._isReady && (int)_manager._steamId != 0) {
             PlayerPrefs.SetString("LastCharacterPlayed", ProfileDataManager._current._characterFile._nickName);
-            Client_SendCharacterFileData();
         } else {
             PlayerPrefs.SetString("LastCharacterPlayed", _p._nickname + _p._steamID);
         }
+        Client_SendCharacterFileData(); // with Steam or without: the server needs the character either way
+
     }
 
     // And so begins the magical packets, [as an example]
@@ -67,7 +68,13 @@ public class ProfileDataSender : MonoBehaviour
             // If we have found it's native connection...
             Player _p = NetworkClient.localPlayer.GetComponent<Player>();
             if (_p != null) {
+                CharacterFile _file = ProfileDataManager._current != null ? ProfileDataManager._current._characterFile : null;
                 PlayerProfileDataMessage _data = new PlayerProfileDataMessage { 
+                    // The chosen character
+                    _nickName = _file != null ? _file._nickName : _p._nickname,
+                    _raceTag = _file?._saveData?._raceTag,
+                    _classTag = _file?._saveData?._classTag,
+
                     // Player
                     statsMessage = new PlayerStatsMessage() {
                         _stamina = _p._pStats._stamina,
@@ -192,6 +199,9 @@ public class ProfileDataSender : MonoBehaviour
             _nM = NetworkManager.singleton.GetComponentInParent<AtlyssNetworkManager>();
 
         // -- Running Processes below -- [*~]
+        if (!string.IsNullOrEmpty(_message._nickName))
+            _player._nickname = _message._nickName;
+        _nM.OnServer_RegisterCharacter(_conn, new RegisterCharacterMessage { _selectedRace = _message._raceTag, _selectedClass = _message._classTag });
         Assign_PlayerStats(_player, _pStats, _message);
         Assign_PlayerSkill(_pCast, _message);
         Assign_PlayerInventory(_pInventory, _message);
@@ -334,6 +344,7 @@ public enum Recall_Positions { Hub, Dungeon, Frontier }
 //a character's saved data, sent by the client to the server when it joins
 public struct PlayerProfileDataMessage : NetworkMessage
 {
+    public string _nickName, _raceTag, _classTag;
     public PlayerStatsMessage statsMessage;
     public PlayerCastingMessage castMessage;
     public PlayerInventoryMessage inventoryMessage;

@@ -140,6 +140,21 @@ public class SettingsManager : MonoBehaviour
             File.WriteAllText(_dataPath + "UserSettingProfile.txt", JsonUtility.ToJson(_settingsProfile));
         }
 
+        // The controls take the loaded values first, as the Handle_ calls copy the controls back into the profile.
+        SettingsProfile _p = _settingsProfile;
+        _masterVolumeSlider.value = _p._masterVolume; _gameVolumeSlider.value = _p._gameVolume; _guiVolumeSlider.value = _p._effects;
+        _voiceVolumeSlider.value = _p._voiceVolume; _musicVolumeSlider.value = _p._musicVolume; _ambienceVolumeSlider.value = _p._ambience;
+        _muteAllSoundToggle.isOn = _p._mute; _muteMusicToggle.isOn = _p._muteMusic;
+        _cameraFieldOfViewSlider.value = _p._cameraFieldOfViewSize; _cameraSmoothingSlider.value = _p._cameraSmoothingAmount;
+        _cameraHorizPosSlider.value = _p._cameraHPosChange; _cameraVertPosSlider.value = _p._cameraVPosChange;
+        _antiAliasingDropdown.value = _p._AAIndex; _vSyncToggle.isOn = _p._vSyncToggle; _anisoTropicTexturingToggle.isOn = _p._anisotropicTexturingIndex == 1;
+        _invertXAxisToggle.isOn = _p._cameraFlipHorizontal; _invertYCameraAxisToggle.isOn = _p._cameraFlipVertical;
+        _cameraUnderwaterShaderToggle.isOn = _p._underWaterEffectToggle; _cameraShakeToggle.isOn = _p._cameraShakeToggle;
+        _cameraRenderDistanceDropdown.value = _p._cameraRenderDistanceIndex; _textureFilterDropdown.value = _p._textureFilterSettingIndex;
+        _textureQualityDropdown.value = _p._textureQualitySettingIndex; _cameraSensitivitySlider.value = _p._cameraSensitivity;
+        _inputStrafeMode.value = _p._inputStrafeSettingIndex; _inputStrafeWhileHoldingWeapon.isOn = _p._inputStrafeWhileHoldingWeapon;
+        _inputStrafeWhileCastingOffensiveSkill.isOn = _p._inputStrafeWhileCastingOffensiveSkill;
+
         // Handle Parameters
         Handle_AudioParameters();
         Handle_VideoParameters();
