@@ -34,7 +34,9 @@ public static class FirstScene
         SceneFill.Create("_AudioManager", typeof(AudioManager));
         SceneFill.Create("_InputControlManager", typeof(InputControlManager));
         SceneFill.Create("_DorvatixDemo", typeof(DorvatixDemo));
-        SceneFill.Create("_InGameUI", typeof(InGameUI));
+        // The in-game interface is the scene's canvas, holding the floating numbers' container and the
+        // book of interface assets.
+        SceneFill.Create("_InGameUI", typeof(Canvas), typeof(InGameUI), typeof(PlayerListManager), typeof(ContainerBook));
         // The settings menu keeps its key-bind sound on its fourth child.
         var settings = SceneFill.Create("_SettingsManager", typeof(SettingsManager));
         for (int i = 0; i < 4; i++) Child(settings, "Settings " + i);
@@ -68,16 +70,18 @@ public static class FirstScene
         menu._mainMenuParentObject.AddComponent<Crt_GlitchThree>();
         for (int i = 0; i < 3; i++) Child(menu._mainMenuSelectionBarObject, "Bar " + i, typeof(Button));
         for (int i = 0; i < 3; i++) Child(SceneFill.Get<InGameUI>()._character, "Character " + i);
-        // The in-game (escape) menu starts closed: its panel is faded out.
-        SceneFill.Get<InGameUI>()._escapeMenuElement._canvasGroup.alpha = 0;
+        // The in-game interface: its (escape) menu starts closed, its panel faded out; its counters
+        // roll to their values, the world clock to the world time.
+        var hud = SceneFill.Get<InGameUI>();
+        hud._escapeMenuElement._canvasGroup.alpha = 0;
+        foreach (var counter in new[] { hud._text_mainPlayerLevel, hud._text_currentHealthCounter, hud._text_currentManaCounter }) counter.gameObject.AddComponent<MenuLerpText>();
+        hud._worldTimeCounterText.gameObject.AddComponent<LerpTextNumber>();
         SceneFill.ActivateAll();
     }
 
     static GameObject Child(GameObject parent, string name, params Type[] types)
     {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        foreach (var t in types) go.AddComponent(t);
+        var go = Part(parent, name, types);
         SceneFill.FillObject(go);
         return go;
     }

@@ -731,7 +731,7 @@ public partial class InGameUI : MonoBehaviour {
 
 								// In the demo, level 10 or higher opens the end-demo panel, and
 								// the sound starts only while the panel is closed.
-								if ( InGameUI._current._mainPlayer._pStats._currentLevel >= 10 ) {
+								if ( Player._mainPlayer._pStats._currentLevel >= 10 ) {
 
 									if ( this._endDemoMenuElement.isEnabled == false && _endDemoASrc.isPlaying == false ) {
 

@@ -54,7 +54,6 @@ public class ProfileDataSender : MonoBehaviour
             PlayerPrefs.SetString("LastCharacterPlayed", _p._nickname + _p._steamID);
         }
         Client_SendCharacterFileData(); // with Steam or without: the server needs the character either way
-
     }
 
     // And so begins the magical packets, [as an example]
