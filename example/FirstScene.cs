@@ -17,6 +17,8 @@ public static class FirstScene
     public static void Build()
     {
         SceneFill.Clear();
+        // The project's layers, by the numbers the scripts compare (a hitbox meeting an entity on the combat trigger layer).
+        foreach (var layer in new[] { "Terrain", "Environment", "Ground", "RuntimeCreated", "home_terrain", "GhostMode", "Obstacle", "Networked - Player", "Interactable", "Creep", "Combat Trigger" }) LayerMask.NameToLayer(layer);
         // How the scene's kinds of objects are built.
         // A menu panel eases between two rect values (closed, open) and fades its own canvas group.
         SceneFill.Shape<MenuElement>(m => { m.menuRect = SceneFill.Own<RectTransform>(m); m._canvasGroup = SceneFill.Own<CanvasGroup>(m); m.rectValue = new Vector2[2]; });
@@ -37,6 +39,24 @@ public static class FirstScene
         // The in-game interface is the scene's canvas, holding the floating numbers' container and the
         // book of interface assets.
         SceneFill.Create("_InGameUI", typeof(Canvas), typeof(InGameUI), typeof(PlayerListManager), typeof(ContainerBook));
+        // On it, the world portal's zone selection, listing the book's zones as copies of its entry prefab.
+        var zones = SceneFill.Get<InGameUI>().gameObject.AddComponent<ZoneSelectionManager>();
+        zones._zoneSelectPrefab = SceneFill.Prefab("_zoneSelectEntry", typeof(ZoneSelectionEntry));
+        zones._zoneSelectPrefab.GetComponent<ZoneSelectionEntry>()._scriptMapData = ScriptableObject.CreateInstance<ScriptableMapData>();
+        // Whether the local player is in an action map (teleporters and world portals show only there).
+        SceneFill.Create("_ActionManager", typeof(ActionManager));
+        // The dialog box, whose speaker caption is a menu panel; the shopkeep window, listing its stock
+        // as copies of its entry prefab, with its two currency icons.
+        var dialogBox = SceneFill.Create("_DialogManager", typeof(DialogManager));
+        dialogBox.GetComponent<DialogManager>()._characterNameCaption = Child(dialogBox, "_characterNameCaption", typeof(MenuElement));
+        var shop = SceneFill.Create("_ShopkeepManager", typeof(ShopkeepManager)).GetComponent<ShopkeepManager>();
+        shop._listDataPrefab = SceneFill.Prefab("_shopListEntry", typeof(ShopListDataEntry));
+        shop._currencyIcons = new[] { new Sprite { name = "Coin" }, new Sprite { name = "Gem" } };
+        // The dialog's choices are buttons; a quest choice opens the quest board, which lists the NPC's
+        // quests as copies of its entry prefab.
+        dialogBox.GetComponent<DialogManager>()._selectionButtonPrefab = SceneFill.Prefab("_selectionButton", typeof(Button));
+        var questBoard = SceneFill.Create("_QuestSelectionManager", typeof(QuestSelectionManager)).GetComponent<QuestSelectionManager>();
+        typeof(QuestSelectionManager).GetField("_questSelectionPrefab", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(questBoard, SceneFill.Prefab("_questListEntry", typeof(QuestListDataEntry)));
         // The settings menu keeps its key-bind sound on its fourth child.
         var settings = SceneFill.Create("_SettingsManager", typeof(SettingsManager));
         for (int i = 0; i < 4; i++) Child(settings, "Settings " + i);
@@ -45,9 +65,19 @@ public static class FirstScene
         // The server's information, a networked scene object (spawned when the server starts); the
         // server applies a joining player's profile data only while it is there.
         SceneFill.Create("---HOST_INFORMATION---", typeof(NetworkIdentity), typeof(ServerInfoObject));
+        // The session's keeper of each player's saved data (loot drops save into it).
+        SceneFill.Create("_NetGame", typeof(NetworkIdentity), typeof(NetGameWrapper));
+        // The server's player manager, with its creep-update announcement panel (shown on a kill).
+        var players = SceneFill.Create("_ServerPlayerManager", typeof(ServerPlayerManager)).GetComponent<ServerPlayerManager>();
+        players._eventContextObjects = new[] { Child(players.gameObject, "_announceCreepUpdate", typeof(UI_Announce_CreepUpdate)) };
+        players._eventContextObjects[0].SetActive(false);
         // The network manager; its profile data sender sends the chosen character to the server.
         var net = SceneFill.Create("_NetworkManager", typeof(AtlyssNetworkManager), typeof(MapInstancingManager), typeof(SteamLobby),
             typeof(MasterServerTools), typeof(HostConsole), typeof(NetConsoleUI), typeof(ProfileDataSender));
+        // The host console takes its typed commands through the command manager beside it.
+        net.AddComponent<ConsoleCommandManager>();
+        // Its peer list shows each connected player as a row, a copy of the peer entry prefab.
+        net.GetComponent<HostConsole>()._peerListDataEntryPrefab = SceneFill.Prefab("_peerListEntry", typeof(HC_PeerListEntry));
         var mainMenu = SceneFill.Create("_MainMenu", typeof(MainMenuManager), typeof(CharacterSelectManager), typeof(CharacterCreationManager));
 
         _assets = Assets.Make();
@@ -74,6 +104,10 @@ public static class FirstScene
         // roll to their values, the world clock to the world time.
         var hud = SceneFill.Get<InGameUI>();
         hud._escapeMenuElement._canvasGroup.alpha = 0;
+        zones._zoneSelectElement._canvasGroup.alpha = 0;
+        zones._zoneSelectElement.lerpType = MenuElement.LerpType.Fade;
+        // The audio manager's sound bank; the scripts pick some by number (the 50th: a dungeon key used).
+        SceneFill.Get<AudioManager>().sounds = Enumerable.Range(0, 50).Select(i => new Sound { name = "Sound " + i }).ToArray();
         foreach (var counter in new[] { hud._text_mainPlayerLevel, hud._text_currentHealthCounter, hud._text_currentManaCounter }) counter.gameObject.AddComponent<MenuLerpText>();
         hud._worldTimeCounterText.gameObject.AddComponent<LerpTextNumber>();
         SceneFill.ActivateAll();
@@ -109,6 +143,15 @@ public static class FirstScene
         visual._raceModelContainer = container.transform;
         visual._raceModelRotater = container.GetComponent<RotateObject>();
         visual._playerAppearanceStruct._raceName = _assets._race._raceName;
+        // The inventory's tabs hold up to 12 gear pieces, consumables and trade goods each.
+        go.GetComponent<PlayerInventory>()._maxInventoryStruct = new MaxInventorySlotStruct { _equipmentInventorySlotMax = 12, _consumableInventorySlotMax = 12, _tradeInventorySlotMax = 12 };
+        // The skill loadout has four slots (keys 1-4); cooldowns: the global one, then one per slot.
+        var casting = go.GetComponent<PlayerCasting>();
+        casting._skillLoadoutSlots = new[] { new SkillLoadOutSlot(), new SkillLoadOutSlot(), new SkillLoadOutSlot(), new SkillLoadOutSlot() };
+        casting._skillCoolDowns = new float[5];
+        // Effects (the level-up's) open at a point on the player; each level gives a skill point.
+        casting._castOpening._spawnvfxPos = Part(go, "_vfxSpawnPos");
+        go.GetComponent<PlayerStats>()._skillPointAmtStat = 1;
 
         var chat = Part(go, "_chatBehaviour", typeof(ChatBehaviour)).GetComponent<ChatBehaviour>();
         chat._chatChannelDockObject = Part(chat.gameObject, "_chatChannelDock");
@@ -117,10 +160,12 @@ public static class FirstScene
         chat._channelButton_map = Channel("Map");
         chat._channelButton_num01 = Channel("Channel 1");
         chat._channelButton_num02 = Channel("Channel 2");
+        // The chat box and the game logic feed keep their last 10 lines.
+        chat._maxChatboxLines = chat._maxGameLogicLines = 10;
     }, typeof(NetworkIdentity), typeof(CharacterController), typeof(NetworkTransformUnreliable),
-        typeof(StatusEntity), typeof(PlayerMove), typeof(PlayerStats), typeof(PlayerPvp), typeof(PlayerCombat), typeof(PlayerCasting),
+        typeof(StatusEntity), typeof(Statistics), typeof(PlayerMove), typeof(PlayerStats), typeof(PlayerPvp), typeof(PlayerCombat), typeof(PlayerCasting),
         typeof(PlayerInventory), typeof(PlayerEquipment), typeof(PlayerVisual), typeof(PlayerTargeting), typeof(PlayerSound),
-        typeof(PlayerQuesting), typeof(PlayerInteract), typeof(Player));
+        typeof(PlayerQuesting), typeof(PlayerInteract), typeof(Player), typeof(__PlayerNetworkPeerSetup));
 
     /// <summary>A part of a prefab being built: filled with the whole prefab.</summary>
     public static GameObject Part(GameObject parent, string name, params Type[] types)

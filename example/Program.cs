@@ -75,6 +75,9 @@ public static class Program
         string[] p = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         var (owner, name) = Target(p[0]);
         string[] a = p.Skip(1).ToArray();
+        // A handler that takes one text gets the rest of the line (a chat message, a console command).
+        var named = owner.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(x => x.Name == name).Select(x => x.GetParameters()).ToArray();
+        if (a.Length > 1 && named.All(x => x.Length != a.Length) && named.Any(x => x.Length == 1 && x[0].ParameterType == typeof(string))) a = new[] { string.Join(" ", a) };
         MethodInfo m = owner.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == a.Length)
             ?? throw new FormatException(p[0] + " has no public method with " + a.Length + " arguments");

@@ -358,5 +358,7 @@ public class AtlyssNetworkManager : NetworkManager
 			_steamLobbyTag.Init_ServerListing($"{_serverName}-{_conn.connectionId}", _serverPassword, _sentPassword, _serverMotd, NetworkServer.connections.Count);
 		}
 		NetConsoleUI._netConsoleUI.Push_TextToUI($"Client: {_conn.connectionId} has disconnected!");
+		// As Mirror's own handler does: the peer's player and the objects it owned leave the server.
+		base.OnServerDisconnect(_conn);
 	}
 }

@@ -166,11 +166,15 @@ public class ChatBehaviour : NetworkBehaviour
 	/// </summary>
 	public void On_ChannelSwitch(ChatChannel _old, ChatChannel _new)
 	{
+		// The channel the server set is the one this chat now sends on and shows.
+		_setChatChannel = _new;
 		Client_HandleChannelDockDisplay();
 	}
 
 	public void Awake()
 	{
+		// _current is the local player's chat: a remote player's chat spawning later leaves it be.
+		if (_current != null && _current.isLocalPlayer) return;
 		_current = this;
 	}
 

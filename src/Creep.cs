@@ -737,7 +737,7 @@ public partial class Creep : NetworkBehaviour
 
         if (_scriptCreep._itemDrops.Length > 0)
         {
-            _itemDropEntity.Interactable_DropItems();
+            _itemDropEntity.Server_DropLoots();
         }
 
         EventActions.Invoke_CreepDeath(_creepNameID);

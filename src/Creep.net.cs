@@ -96,6 +96,8 @@ public partial class Creep
 
         if (_scriptStatModifier == null) _scriptStatModifier = ScriptableObject.CreateInstance<ScriptableStatModifier>();
         BaseCreep_OnSpawn();
+        // The data names the prefab's behaviour; the creep runs its own copy of it.
+        if (_creepBehavior == null || _creepBehavior.gameObject != gameObject) _creepBehavior = GetComponent<CreepBehavior>();
 
         _statusEntity._currentHealth = Mathf.Max(1, _statStruct._maxHealth);
         if (_creepBehavior != null)
@@ -155,6 +157,9 @@ public partial class Creep
 
         BaseCreep_OnDeath();
         Reset_AggroParameters();
+        Server_AwardExperience(_killer);
+        // The killer's quests count the kill (on its own client).
+        if (_killer != null && _killer.TryGetComponent(out PlayerQuesting _killerQuests)) _killerQuests.Target_Query_CreepKillProgress(_scriptCreep._creepName);
         OnApply_Death?.Invoke(new OnKilledBase(this, _killer));
     }
 
@@ -202,5 +207,17 @@ public partial class Creep
         if (_pathFindCtrl == null) return;
         _pathFindCtrl.CancelInvoke(nameof(RaycastPathFinder.ReEnable_Pathfinding));
         _pathFindCtrl.Disable_Pathfinding(_time);
+    }
+
+    /// <summary>
+    /// The player who killed the creep gains its experience (the exp of its stat struct); reaching the
+    /// exp the next level needs passes a level.
+    /// </summary>
+    [ServerCallback]
+    public void Server_AwardExperience(GameObject _killer)
+    {
+        if (_killer == null || !_killer.TryGetComponent(out PlayerStats _stats) || _statStruct.currentEXP <= 0) return;
+        int _next = _stats._statStruct.currentEXPToNextLevel;
+        _stats.GainExp(_statStruct.currentEXP, _next > 0 && _stats._currentExp + _statStruct.currentEXP >= _next ? 1 : 0);
     }
 }

@@ -394,9 +394,10 @@ public class ItemStorageManager : MonoBehaviour
         if (_storage.Count >= _maxSize) return false;
 
         _commandBuffer = 0.15f;
+        ItemData _stored = new ItemData(_itemData);   // Remove_Item blanks the held stack in place
         _pInventory.Remove_Item(_itemData, _itemData._quantity);
-        _storage.Add(_itemData);
-        Create_StorageEntry(_itemData, _itemData._item, _storage.IndexOf(_itemData),
+        _storage.Add(_stored);
+        Create_StorageEntry(_stored, _stored._item, _storage.IndexOf(_stored),
             _storage == _itemDatas ? 0 : _storage == _itemDatas_01 ? 1 : 2);
         return true;
     }

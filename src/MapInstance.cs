@@ -105,6 +105,9 @@ public class MapInstance : NetworkBehaviour {
         _playersInInstance = _peersInInstance.Count;
         if (_isEntering) {
             _availableToUnload = false;
+            // A peer entering wakes the map's creep spawners that have nothing out yet.
+            foreach (CreepSpawner _spawner in FindObjectsOfType<CreepSpawner>())
+                if (_spawner._mapInstance == this && _spawner._spawnedCreeps.Count == 0 && !_spawner._isSpawningCreeps) _spawner.Start_EnemySpawns();
         }
     }
 

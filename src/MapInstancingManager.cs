@@ -176,6 +176,7 @@ public class MapInstancingManager : MonoBehaviour
             if (_p._playerMapInstance._unloadMapIfEmpty && _p._playerMapInstance._playersInInstance <= 0) { // If old instance was set to NON-permanent, and there are no players active within the instance...
                 if (!Is_MapInstanceLockedDown(_p, _p._playerMapInstance, false) && !_p._playerMapInstance._isHubMap)
                     for (int i = SceneManager.GetSceneByName(_p._playerMapInstance._sceneName).rootCount; i > 0; i--)
+                        if (SceneManager.GetSceneByName(_p._playerMapInstance._sceneName).GetRootGameObjects()[i-1] != _conn.identity.gameObject) // the leaving peer itself still stands in that scene
                         NetworkServer.Destroy(SceneManager.GetSceneByName(_p._playerMapInstance._sceneName).GetRootGameObjects()[i-1]);
             }
         }

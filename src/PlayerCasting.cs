@@ -121,6 +121,7 @@ public class PlayerCasting : NetworkBehaviour {
         Handle_GlobalCoolDown();
         Handle_ChannelCasting();
         Client_IterateLoadoutSlots();
+        Client_SkillControl();
         Client_SelectRecallSkill();
     }
 
@@ -151,6 +152,7 @@ public class PlayerCasting : NetworkBehaviour {
     [MethodImpl(MethodImplOptions.NoInlining)]
     [ClientRpc]
     public void Rpc_QuerySkillStructs(SkillStruct[] _skillStructs) {
+        _playerSkillStructs = new List<SkillStruct>(_skillStructs);
         Clear_PassiveObjects();
         StartCoroutine(Set_PassiveSkillEffects(_skillStructs));
     }
@@ -285,6 +287,7 @@ public class PlayerCasting : NetworkBehaviour {
 		if (Check_ConditionToCast() && !_pCombat._weaponSwapQueued && (_pTargeting._targetingPlayer || _pTargeting._targetingReconciler) && (!_cachedSlot._requireFriendlyTarget || !_pTargeting._targetingEnemy)) {
 			SkillStruct _foundSkillStruct = _playerSkillStructs.Find(skillStruct => skillStruct._skillName.Contains(_cachedSlot._currentSkillName) && skillStruct._skillRank > 0);
 			if (_foundSkillStruct._skillName == null || (_cachedSlot._currentSkillName == null || _cachedSlot._currentSkillName == "")) return;
+			if (!Check_SkillCost(GameManager._current.LocateSkill(_foundSkillStruct._skillName), _foundSkillStruct._skillRank)) { _cachedSlot._cachedInput = KeyCode.None; _player._pSound.Play_InterfaceCancel(); return; }
 			if (_pVisual._isCarryingFlag && _pVisual._carriedFlagParent._movementType == FlagMovementType.SLOW && _foundSkillStruct._skillName.Contains("Hearth")) return;
 			_isQueuedSkill = true;
 			_currentCoolDownIndex = _index;
@@ -300,6 +303,7 @@ public class PlayerCasting : NetworkBehaviour {
         StartCoroutine(Init_SetCooldown(_index, _globalCooldown));
         while(_wepSwapQueued == true) yield return null;
         Client_InitCastParams(_foundSkillStruct._skillName);
+        if (_currentCastSkill._useCooldown && _currentCastSkill._cooldownTime > 0f) Set_Cooldown(_index, _currentCastSkill._cooldownTime);
         GlobalControls _globalControls = FindObjectOfType<GlobalControls>();
         if (isLocalPlayer && _globalControls != null) _globalControls.Client_ClickSlot(_index);
     }
@@ -347,6 +351,7 @@ public class PlayerCasting : NetworkBehaviour {
 	public void Cmd_InitSkill(string _skillName, int _rank, int _cooldownIndex) { 
         if (_castTimer <= 0.5f) { Rpc_InitSkill(_skillName); Rpc_CastSkill(_skillName, _rank, _cooldownIndex); } 
         else Rpc_InitSkill(_skillName);
+        if (_castTimer <= 0f) Server_CastSkill();   // an instant cast ends at once
         _castInput = false;
     }
 	
@@ -384,6 +389,7 @@ public class PlayerCasting : NetworkBehaviour {
         if (_castTimer <= 0 || !_isCasting) return;
         _castTimer = Mathf.Clamp(_castTimer - Time.deltaTime, 0, 5f);
         if (_castTimer <= 0f) Cmd_SpawnEarlySkillObj();
+        if (_castTimer <= 0f) Cmd_CastInit();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -449,6 +455,33 @@ public class PlayerCasting : NetworkBehaviour {
     [MethodImpl(MethodImplOptions.NoInlining)]
     [ServerCallback]
     public void Server_CastSkill() {
+        // The cast has ended: its cost is paid and its skill object spawned on the caster.
+        if (_currentCastSkill == null || !Check_SkillCost(_currentCastSkill, _currentCastRank)) return;
+        int _cost = Get_SkillCost(_currentCastSkill, _currentCastRank);
+        if (_ignoreCost) _cost = 0;
+        if (_currentCastSkill._costStat == CostStat.COST_Mana) _pStatus.Change_Mana(_cost);
+        else if (_currentCastSkill._costStat == CostStat.COST_Health) _pStatus.Subtract_health(_cost);
+        else if (_currentCastSkill._costStat == CostStat.COST_Stamina) _pStatus.Change_Stamina(_cost);
+        if (_currentCastSkill._skillObject == null) return;
+        GameObject _obj = Instantiate(_currentCastSkill._skillObject, transform);
+        SkillObject _skillObj = _obj.GetComponent<SkillObject>();
+        if (_skillObj != null) { _skillObj._pEntity = _player; _skillObj._scriptSkill = _currentCastSkill; _skillObj._skillData._skillRank = _currentCastRank; }
+        if (_obj.GetComponent<NetworkIdentity>() != null) NetworkServer.Spawn(_obj);
+    }
+
+    /// <summary>A skill's cost at a rank (as its tooltip shows it): the base cost, times the rank when it grows with upgrades.</summary>
+    public int Get_SkillCost(ScriptableSkill _skill, int _rank) => _skill._useUpgradeCost ? Mathf.RoundToInt((int)_skill._baseCost * _rank) : (int)_skill._baseCost;
+
+    /// <summary>The caster has the mana, health or stamina a skill costs (an item cost is not checked here).</summary>
+    public bool Check_SkillCost(ScriptableSkill _skill, int _rank) {
+        if (_skill == null || _ignoreCost) return true;
+        int _cost = Get_SkillCost(_skill, _rank);
+        switch (_skill._costStat) {
+            case CostStat.COST_Mana: return _pStatus._currentMana >= _cost;
+            case CostStat.COST_Health: return _pStatus._currentHealth > _cost;
+            case CostStat.COST_Stamina: return _pStatus._currentStamina >= _cost;
+            default: return true;
+        }
     }
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

@@ -310,6 +310,12 @@ public class PlayerInteract : NetworkBehaviour
 		Portal _currPortal = _portal.GetComponent<Portal>();
 		_currPortal.Init_Port(_currPortal, this.GetComponent<Player>(), _setDifficulty);
 	}
+
+    // A zone chosen on the world portal's zone selection: the server sends this player to its map.
+    [Command] public void Cmd_InteractWithWorldPortal(WorldPortal _worldPortal, int _portalEntry)
+	{
+		_worldPortal.Init_Port(this.GetComponent<Player>(), _portalEntry);
+	}
 	
     // ItemDrop Chest
     [ClientCallback] public void InteractQueue_ItemChestEntity(ItemDropEntity_Chest _foundChestEntity)

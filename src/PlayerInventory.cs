@@ -42,12 +42,12 @@ public class PlayerInventory : NetworkBehaviour
     // true while a used consumable is still running its buffer
     public bool GetConsummableItem => _consumableBuffers.Count > 0;
 
-    // the _index-th held item that goes into the equipment slot named _slotKey, or null
+    // the _index-th held item worn in the equipment slot named _slotKey, or null
     public ItemData GetItemData(string _slotKey, int _index)
     {
         for (int i = 0; i < _heldItems.Count; i++)
         {
-            if (_heldItems[i]._eData != null && _heldItems[i]._eSlots.ToString() == _slotKey && _index-- == 0)
+            if (_heldItems[i]._eData != null && _heldItems[i]._eSlots.ToString() == _slotKey && System.Array.IndexOf(_pEquipment._equipSyncStruct._items, _heldItems[i]) >= 0 && _index-- == 0)
                 return _heldItems[i];
         }
         return null;

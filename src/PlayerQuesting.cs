@@ -436,6 +436,17 @@ public class PlayerQuesting : NetworkBehaviour
         {
 			_pInventory.Equip_GainEquipment();
 		}
+
+		//Gain the quest's share of the level's experience; the quest moves from the quest log to the finished quests
+		ScriptableQuest _turnedIn = _scriptableQuests[_index];
+		if (_pStats._statStruct.currentEXPToNextLevel <= 0) _pStats.Server_Calculate_NextLevelEXP();
+		int _next = _pStats._statStruct.currentEXPToNextLevel;
+		int _exp = Mathf.RoundToInt(_turnedIn._questExperiencePercentage * _next);
+		if (_exp > 0) _pStats.GainExp(_exp, _pStats._currentExp + _exp >= _next ? 1 : 0);
+		_finishedQuests[_turnedIn._questName] = _turnedIn;
+		_scriptableQuests.RemoveAt(_index);
+		_questProgressData.RemoveAt(_index);
+		_cB.Send_QuestNoteToClient(_turnedIn._questName, 0, 0, _turnedIn._questName, _turnedIn._questCompleteReturnMessage);
 	}
 
     /// <summary>
@@ -457,12 +468,12 @@ public class PlayerQuesting : NetworkBehaviour
 
 				ProtoMmo_Schema.Items_Schema._ExtendedItemData = null;
 
-				if (ProtoMmo_Schema.Items_Schema._ScriptableItems.ContainsKey(_ii))
+				if (ProtoMmo_Schema.Items_Schema._ScriptableItems.ContainsKey(_ir.ItemTag))
 				{
-					if (ProtoMmo_Schema.Items_Schema._ScriptableItems[_ii] != null)
+					if (ProtoMmo_Schema.Items_Schema._ScriptableItems[_ir.ItemTag] != null)
 					{
 						var _newItem = new ItemInstance();
-						_newItem.ItemTag = _ii;
+						_newItem.ItemTag = _ir.ItemTag;
 						_newItem.Quantity = _ir.Quantity;
 						_newItem.Durability = 0;
 						_newItem.Padlock = 0;

@@ -46,7 +46,8 @@ public partial class PlayerStats : NetworkBehaviour
         defense = 1,
         fervorMultiplier = 1,
         currentHP = 1,
-        currentMP = 1
+        currentMP = 1,
+        gearSlots = new List<StatGearSlot>()
     };
 
     //Synchro Bonus Stats Struct
@@ -153,7 +154,7 @@ public partial class PlayerStats : NetworkBehaviour
             {
                 // Reads _syncClass while it already holds "finish", so the class lookup receives
                 // that value and not the requested tag.
-                _class = GameManager._current.LocateClass(_syncClass);
+                _class = GameManager._current.LocateClass(_statStruct.classTag);
                 Init_AttributeListing();
             }
         }
@@ -187,6 +188,9 @@ public partial class PlayerStats : NetworkBehaviour
 
     public void Start()
     {
+        // The exp the first level asks for.
+        if (isServer) Server_Calculate_NextLevelEXP();
+
         //Pass Change Values to UI
         if (hasAuthority)
         {
@@ -257,6 +261,7 @@ public partial class PlayerStats : NetworkBehaviour
 
         //Sum
         _currentAttributePoints += 1;
+        _currentSkillPoints += _skillPointAmtStat;
 
         // Level is copied into the struct after the point is added, so both change together on the
         // server.
@@ -468,6 +473,8 @@ public partial class PlayerStats : NetworkBehaviour
             // Appends to the list without clearing it, so calling this twice duplicates the
             // entries.
             _playerAttributes.Add(_temp);
+            // The server's synced slots are listed with the class's attributes.
+            if (_syncAttributes.Count <= i) _syncAttributes.Add(_temp);
 
             //Spawn Custom Event
             GameEvents.AttributeValues _gA = new GameEvents.AttributeValues(i, _attrito[i]._attributeName, _attrito[i].attribIcon, _attribSpread);
@@ -499,7 +506,7 @@ public partial class PlayerStats : NetworkBehaviour
         }
 
         //Adjust Stat Panel
-        _playerStatsProfile._profileClassPortrait.sprite = GameManager._current.LocateClass(_syncClass).baseIcon;
+        _playerStatsProfile._profileClassPortrait.sprite = GameManager._current.LocateClass(_statStruct.classTag).baseIcon;
         _playerStatsProfile.Display_AttributeStat();
     }
 
@@ -537,6 +544,8 @@ public partial class PlayerStats : NetworkBehaviour
                     Server_Calculate_NextLevelEXP();
 
                     OnLevelUp();
+                    // The level's points.
+                    Server_HandleRuntimeStats();
 
 
                     //Adjust Attributes to Baseline
@@ -668,6 +677,8 @@ public partial class PlayerStats : NetworkBehaviour
             // Tier is written as a SyncVar before the "finish" marker, so clients have it when the
             // hook runs.
             this._classTier = _classTier;
+            // The stat struct carries the class tag that the class hook and the level-up look the class up by.
+            _statStruct.classTag = _classTag;
             _class = GameManager._current.LocateClass(_classTag);
             _baseStatStruct = GameManager._current.LocateClass(_classTag)._baseStats;
 
@@ -730,7 +741,8 @@ public partial class PlayerStats : NetworkBehaviour
             currentMP = _statStruct.currentMP,
             skillEffect = _statStruct.skillEffect,
             skillSc1 = _statStruct.skillSc1,
-            skillSc2 = _statStruct.skillSc2
+            skillSc2 = _statStruct.skillSc2,
+            gearSlots = _statStruct.gearSlots
         };
     }
 

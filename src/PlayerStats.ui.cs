@@ -34,25 +34,31 @@ public partial class PlayerStats
     // Set while the points of the stats cell rows are on their way to the server.
     public bool _isApplyingAttributeChange;
 
-    // Puts the points the attribute rows hold (row i -> attribute i) onto the attributes and clears the rows.
+    // Puts the points the attribute rows hold (row i -> attribute i) onto the attributes, with the max health
+    // and mana they give as the stats cell projects them (10 per point per whole modifier), and clears the rows.
     public void NEW_Apply_AttributeProjection(List<ListDataEntry> _entries)
     {
         int[] _points = new int[_syncAttributes.Count];
+        int _healthGain = 0, _manaGain = 0;
         for (int i = 0; i < _entries.Count && i < _points.Length; i++)
         {
             if (_entries[i] is AttributeListDataEntry _row)
             {
                 _points[i] = _row._pointsPutIn;
+                _healthGain += 10 * _row._pointsPutIn * (int)_row._scriptableAttribute._attributeMod_MaxHealth;
+                _manaGain += 10 * _row._pointsPutIn * (int)_row._scriptableAttribute._attributeMod_MaxMana;
                 _row._pointsPutIn = 0;
             }
         }
         _isApplyingAttributeChange = true;
-        Cmd_AddAttributePoints(_points);
+        Cmd_AddAttributePoints(_points, _healthGain, _manaGain);
     }
 
     [Command]
-    public void Cmd_AddAttributePoints(int[] _points)
+    public void Cmd_AddAttributePoints(int[] _points, int _healthGain, int _manaGain)
     {
+        _statStruct.maxHP += _healthGain;
+        _statStruct.maxMP += _manaGain;
         for (int i = 0; i < _points.Length && i < _syncAttributes.Count; i++)
         {
             if (_points[i] <= 0) continue;
@@ -88,6 +94,9 @@ public class PlayerStatsInfo
         Player _player = _pStats.GetComponent<Player>();
         PlayerVisual _pVisual = _pStats.GetComponent<PlayerVisual>();
         _statStruct = _pStats._statStruct;
+        // The pools as the vitals count them.
+        _statStruct._maxHealth = _pStats.Stat_Health;
+        _statStruct._maxMana = _pStats.Stat_Mana;
         _nicknameTag = _player != null ? _player._nickname : "";
         _raceTag = _pVisual != null ? _pVisual._playerAppearanceStruct._raceName : "";
         _classTag = _pStats._class != null ? _pStats._class._className : "Novice";

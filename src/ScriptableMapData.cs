@@ -14,6 +14,7 @@ public class ScriptableMapData : ScriptableObject
     public bool _isMultiplayerMap;
     public int _multiplayerRegion; // index of this map among the world portal's slots
     public WorldPortalStruct _worldPortalStruct = new WorldPortalStruct();
+    public ScenePortalData _mapPortal = new ScenePortalData(); // the scene and spawn point the world portal sends a player to
 }
 
 /// <summary>The world portal's hold on a map: the waypoint whose attunement opens it.</summary>

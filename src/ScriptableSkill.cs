@@ -52,6 +52,10 @@ public class ScriptableSkill : ScriptableObject
     public string _gestureName;
     public string _airCastGestureName;
     public AudioClip _castSfx;
+    [Tooltip("Object spawned on the caster when the cast ends; its SkillObject runs the skill's behaviours.")]
+    public GameObject _skillObject;
+    [Tooltip("Seconds the skill's loadout slot waits after a cast (with _useCooldown).")]
+    public float _cooldownTime;
 
     [Header("Passive")]
     public bool _isPassive;

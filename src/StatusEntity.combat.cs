@@ -17,9 +17,28 @@ public partial class StatusEntity
         ScriptableCombatElement _combatElement, ConditionSlot _conditionSlot, Vector3 _hitPoint, bool _isCriticalHit, int _threatAmount)
     {
         if (!isServer) return;
+        if (_isCreep != null) { Server_CreepTakeDamage(_attacker, _damageValue, _threatAmount); return; }
         StatusEntity _attackerStatus = _attacker != null ? _attacker.GetComponent<StatusEntity>() : null;
         DamageStruct _dmgStruct = new DamageStruct(_damageValue, 0f, DamageWeight.Punchable, _attackerStatus, _attackerStatus, null,
             _isCriticalHit ? DamageType.Crit : DamageType.Normal, false, true, FloatTextColor.White, _hitPoint);
         Take_Damage(_dmgStruct);
+    }
+
+    /// <summary>
+    /// A creep's side of a hit (Take_Damage works on a player's stats): its health drops by the damage
+    /// the hitbox worked out (not below 0), the attacking player gains threat and becomes its target,
+    /// and the creep's hurt reaction plays. At 0 health the creep dies (Creep.LateUpdate).
+    /// </summary>
+    [Mirror.ServerCallback]
+    public void Server_CreepTakeDamage(GameObject _attacker, int _damageValue, int _threatAmount)
+    {
+        if (_isCreep._isDead) return;
+        _currentHealth = Mathf.Max(0, _currentHealth - _damageValue);
+        if (_attacker != null && _attacker.TryGetComponent(out Player _player))
+        {
+            _isCreep.Server_AddThreat(_player.netIdentity, Mathf.Max(1, _threatAmount));
+            _isCreep.Server_HandleAggroParams();
+        }
+        _isCreep.Server_BaseCreep_OnHurt();
     }
 }

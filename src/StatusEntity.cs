@@ -95,6 +95,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
 
     public void Update() // NO SHARED Update() FUNCTIONALITY AT THIS TIME
     {
+        if (isServer) Handle_AppliedConditions();
     }
 
     [ServerCallback]
@@ -108,6 +109,13 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
     [Command]
     public void Cmd_AddCondition(string _conditionTag, int _conditionRank)
     {
+        // A condition asset named by the tag (as skills and consumables name it) is applied directly.
+        if (GameManager._current._cachedScriptableConditions.TryGetValue(_conditionTag, out ScriptableCondition _namedCondition))
+        {
+            Server_AddCondition(new ConditionData(_namedCondition._conditionName, _namedCondition._conditionParams, _namedCondition._duration, _namedCondition, _namedCondition._targetType,
+                _namedCondition._particlePrefab, _namedCondition._storeParentTransform, _namedCondition._particleToXYZ, _conditionRank));
+            return;
+        }
         DropItem _dropItemFoundInList = GameManager._current.Get_DropItemInList(_conditionTag);
         
         if (_dropItemFoundInList == null)
@@ -215,6 +223,18 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
 
     public void Handle_AppliedConditions()
     {
+        // Server: each applied condition repeats its effect at its repeat rate and ends once its duration runs out (permanent ones stay).
+        if (_appliedConditions == null) return;
+        foreach (ConditionData _con in _appliedConditions.ToArray())
+        {
+            if (_con._scriptableCondition != null && _con._scriptableCondition._repeatRate > 0f && (_con._currentRepeatRate -= Time.deltaTime) <= 0f)
+            {
+                _con._currentRepeatRate = _con._scriptableCondition._repeatRate;
+                _con._scriptableCondition.Update_ConditionEffect(this, _con);
+            }
+            if (_con._scriptableCondition != null && _con._scriptableCondition._isPermanent) continue;
+            if ((_con._currentDuration -= Time.deltaTime) <= 0f) Server_RemoveCondition(_con._tag);
+        }
     }
     #endregion
     #region _Replenish_

@@ -10,7 +10,7 @@ public partial class StatusEntity
     public bool _isInitialized;
     public StatStruct _statStruct;
     public int _atk;
-    public int _healthStat;
+    public int _healthStat { get => _currentHealth; set => _currentHealth = value; }   // the health a status consumable adds to
     public float _baseHeight = 1.5f;
     public float maxBaseStamina = 100f;
     public int _stackableCondiitonCount;
@@ -45,14 +45,14 @@ public partial class StatusEntity
     }
 
     /// <summary>
-    /// Caches the owner's components, fills the vitals from the stats and marks the entity deployed.
+    /// Caches the owner's components, fills the vitals from the stats when first deployed and marks the entity deployed.
     /// </summary>
     public void Initialize()
     {
         if (_pStats == null) _pStats = GetComponent<PlayerStats>();
         if (_pCombat == null) _pCombat = GetComponent<PlayerCombat>();
         if (_appliedConditions == null) _appliedConditions = new List<ConditionData>();
-        if (_pStats != null && isServer) Replenish_All();
+        if (_pStats != null && isServer && !_isDeployed) Replenish_All();   // once: the interface re-initializes every frame
         _isInitialized = true;
         _isDeployed = true;
     }

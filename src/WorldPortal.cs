@@ -58,6 +58,19 @@ public class WorldPortal : NetworkBehaviour
         _zoneSelect._zoneSelectElement.EnableElement(true);
     }
 
+    /// <summary>
+    /// Server side of the zone selection: sends the player to the map of the chosen slot, at the
+    /// player's difficulty. A slot out of range sends nowhere.
+    /// </summary>
+    [ServerCallback]
+    public void Init_Port(Player _p, int _portalEntry)
+    {
+        if (_p == null || _worldPortalSlots == null || _portalEntry < 0 || _portalEntry >= _worldPortalSlots.Length || _worldPortalSlots[_portalEntry] == null)
+            return;
+
+        AtlyssNetworkManager._current.Server_ReceivePlayerPortalInteraction(_p.netIdentity, _worldPortalSlots[_portalEntry]._mapPortal, _p._zoneDifficulty);
+    }
+
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Awake()
     {

@@ -29,5 +29,6 @@ public class ZoneSelectionEntry : MonoBehaviour
         ZoneSelectionManager._current.ClearAllSelected();
         _isSelected = true;
         ZoneSelectionManager._current.SetZoneDestinationState(_dataID);
+        ZoneSelectionManager._current.Init_TravelToDestination();
     }
 }

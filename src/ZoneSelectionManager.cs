@@ -101,6 +101,18 @@ public class ZoneSelectionManager : MonoBehaviour
             _worldPortal.SelectedPortalEntry = _currentZoneSelectionPage;
     }
 
+    /// <summary>
+    /// The chosen zone is where the local player goes: the menu closes and the world portal sends
+    /// the player to its selected slot.
+    /// </summary>
+    public void Init_TravelToDestination(){
+        if (_worldPortal == null || Player._mainPlayer == null)
+            return;
+
+        _zoneSelectElement.EnableElement(false);
+        Player._mainPlayer.GetComponent<PlayerInteract>().Cmd_InteractWithWorldPortal(_worldPortal, _worldPortal.SelectedPortalEntry);
+    }
+
     public void Change_ZoneSelectionPage(int _value){
         // Clamps to the data list's range; with an empty list the upper bound becomes -1 and
         // indexing below throws.

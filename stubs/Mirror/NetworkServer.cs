@@ -88,6 +88,7 @@ namespace Mirror
             conn.identity = identity;
             identity.connectionToClient = conn;
             if (conn == localConnection) NetworkClient.localPlayer = identity;
+            if (conn == localConnection && NetworkClient.connection != null) NetworkClient.connection.identity = identity;   // the client's own player
             if (!conn.isReady) SetClientReady(conn);
             Spawn(player, conn);
             return true;

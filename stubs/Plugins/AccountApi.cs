@@ -11,8 +11,10 @@ namespace protoMMO_AccountApi
         public string QuestInstance = string.Empty;
         public RecordList<QuestInstance> FinishedQuests = new RecordList<QuestInstance>();
         public int[] CoinIndex = new int[4];
-        public ItemInventory ItemInstances = new ItemInventory();
         public List<ItemInstance> QuestRewardItems = new List<ItemInstance>();
+        // The item instances the service rolled for this account: its quest reward items.
+        public ItemInventory ItemInstances;
+        public AccountRecord() { ItemInstances = new ItemInventory { ItemClasses = QuestRewardItems }; }
     }
 
     public class RecordList<T>

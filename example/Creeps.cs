@@ -1,0 +1,39 @@
+using UnityEngine;
+
+/// <summary>
+/// The creep data asset's prefab and model, as the project's assets hold them: a creep body (its
+/// collider, rigidbody, status, combat side, loot, awareness, pathfinder and standard behaviour)
+/// with its pushing collider, hit relay, target rotation, render and aggro icon as children.
+/// </summary>
+public static class Creeps
+{
+    public static void Make(ScriptableCreep creep, ScriptableLootTable loot, ScriptableCombatElement element)
+    {
+        creep._combatElement = element;
+        // Its aggro target is whom it takes at run time.
+        SceneFill.Leave<Creep>(nameof(Creep._aggroedNetObj));
+        // The model: its body renderer carries the base material and the glow material (slot 1). The
+        // creep reads the model asset's renderers, so it is not kept under the (inactive) prefab holder.
+        var model = new GameObject(creep._creepName + " Model");
+        FirstScene.Part(model, "_body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>().materials = new[] { new Material((Shader)null), new Material((Shader)null) };
+        creep._generalCreepVisual.i_model = model;
+        creep._creepObject = SceneFill.Prefab("_creep" + creep._creepName, go =>
+        {
+            var c = go.GetComponent<Creep>();
+            c._scriptCreep = creep;
+            c._creepPushCollider = FirstScene.Part(go, "_pushCollider", typeof(CapsuleCollider), typeof(CreepPushCollision)).GetComponent<CapsuleCollider>();
+            c._creepRigidbodyCollider = go.GetComponent<CapsuleCollider>();
+            c._aggroIconAnim = FirstScene.Part(go, "_aggroIcon", typeof(Animator)).GetComponent<Animator>();
+            FirstScene.Part(go, "_hitRelay", typeof(BypassColliderRelay), typeof(HitComponent));
+            FirstScene.Part(go, "_targetRotation", typeof(TargetRotation));
+            FirstScene.Part(go, "_render", typeof(RenderModify));
+            c._combatScript = go.GetComponent<CombatCreep>();
+            var drops = go.GetComponent<ItemDropEntity>();
+            drops._itemDrops = creep._itemDrops;
+            drops._lootTableOverride = loot;
+            drops._currencyRate = drops._currentCoinRate = 1;
+        }, typeof(Mirror.NetworkIdentity), typeof(Rigidbody), typeof(CapsuleCollider), typeof(AudioSource), typeof(Animator),
+            typeof(StatusEntity), typeof(CombatCreep), typeof(Statistics), typeof(ItemDropEntity), typeof(CreepAwareness),
+            typeof(RaycastPathFinder), typeof(CreepBehavior_StandardCreep), typeof(Creep));
+    }
+}

@@ -1,0 +1,144 @@
+using System.IO;
+using System.Linq;
+using Mirror;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+/// <summary>Chat in a hosted game, and the host console acting on a second player (a further local connection).</summary>
+public class ChatTests : SceneTest
+{
+    readonly Player _host;
+
+    public ChatTests()
+    {
+        Input(File.ReadAllLines("host-game.txt").Where(l => !l.StartsWith("show")).ToArray());
+        _host = Player._mainPlayer;
+    }
+
+    /// <summary>Another player joins; its client's profile data and Steam ID command give it a name and ID.</summary>
+    static Player Join(string name, string steamID)
+    {
+        NetworkConnectionToClient conn = NetworkServer.AddLocalConnection();
+        EngineLoop.RunFrames(2);
+        Player peer = conn.identity.GetComponent<Player>();
+        peer._nickname = name;
+        peer._steamID = steamID;
+        return peer;
+    }
+
+    /// <summary>The host clicks into the console's field, types the line and presses Enter.</summary>
+    static void Console(string line)
+    {
+        HostConsole._current._consoleInputField.text = line;
+        EventSystem.current.SetSelectedGameObject(HostConsole._current._consoleInputField.gameObject, null);
+        Input("key Return");
+    }
+
+    string ChatBox => _host._cB._chatText.text;
+
+    static bool Connected(Player p) => p != null && NetworkServer.connections.Values.Any(c => c.identity == p.netIdentity);
+
+    [Fact]
+    public void ChatMessages_OfTheHostAndAPeer_ReachTheHostsChatBox()
+    {
+        Player peer = Join("Bob", "76561190000000002");
+        Input("call ChatBehaviour.Send_ChatMessage hello there", "frames 2");
+        peer._cB.Send_ChatMessage("hi Ayla");   // typed on the peer's client
+        EngineLoop.RunFrames(2);
+
+        Assert.Equal("[GLOBAL] Ayla: hello there\n[GLOBAL] Bob: hi Ayla", ChatBox);
+    }
+
+    [Fact]
+    public void ChatChannel_PickedInTheDock_TagsTheMessages()
+    {
+        Input("call ChatBehaviour.OnClick_ZoneChannel", "call ChatBehaviour.Send_ChatMessage hi");
+        Assert.EndsWith("[ZONE] Ayla: hi", ChatBox);
+    }
+
+    [Fact]
+    public void ChatText_IsSplitOnSlashes_Escaped_AndSlashCommandsAreNotBroadcast()
+    {
+        Player peer = Join("Bob", "76561190000000002");
+        peer._cB.Send_ChatMessage("a/<b>bold");
+        peer._cB.Send_ChatMessage("/nosuchemote");
+        EngineLoop.RunFrames(2);
+
+        Assert.Equal("[GLOBAL] Bob: a\n[GLOBAL] Bob: <noparse><</noparse>b>bold", ChatBox);
+        Assert.StartsWith("Emote /nosuchemote not found!", peer._cB._chatMessages.Last());   // told to the sender alone
+    }
+
+    [Fact]
+    public void ConsoleKick_DisconnectsThePeer_AndRemovesItsPlayer()
+    {
+        Player peer = Join("Bob", "76561190000000002");
+        Console("/kick Bob");
+        EngineLoop.RunFrames(2);
+
+        Assert.False(Connected(peer));
+        Assert.True(peer == null);   // its player left the world
+        Assert.Equal("", HostConsole._current._consoleInputField.text);
+        Assert.True(Connected(_host));
+    }
+
+    [Fact]
+    public void ConsoleBan_DisconnectsThePeer_WhoStaysOutUntilUnbanned()
+    {
+        Join("Bob", "76561190000000002");
+        Console("/ban 1");
+        Player again = Join("Bob", "76561190000000002"), other = Join("Cid", "76561190000000003");
+        EngineLoop.RunFrames(70);   // the ban check runs every second
+        Assert.False(Connected(again));
+        Assert.True(Connected(other));
+
+        Console("/unban 76561190000000002");
+        again = Join("Bob", "76561190000000002");
+        EngineLoop.RunFrames(70);
+        Assert.True(Connected(again));
+    }
+
+    [Fact]
+    public void ConsoleBan_OfAPeerSharingTheHostsID_NeverTurnsTheHostAway()
+    {
+        Player peer = Join("Bob", "");
+        peer.Cmd_SetSteamID("0");   // without Steam every player is "Host_Player", the host too
+        Console("/ban Bob");
+        EngineLoop.RunFrames(70);
+
+        Assert.Equal(_host._steamID, peer._steamID);
+        Assert.True(Connected(_host));
+    }
+
+    [Fact]
+    public void ConsoleMute_RefusesThePeersChat_UntilUnmuted()
+    {
+        Player peer = Join("Bob", "76561190000000002");
+        Console("/mute Bob");
+        peer._cB.Send_ChatMessage("spam");
+        EngineLoop.RunFrames(2);
+        Assert.Equal("", ChatBox);
+        Assert.Equal("You are muted on this server.", peer._cB._chatMessages.Last());
+
+        Console("/unmute Bob");
+        peer._cB.Send_ChatMessage("sorry");
+        EngineLoop.RunFrames(2);
+        Assert.Equal("[GLOBAL] Bob: sorry", ChatBox);
+    }
+
+    [Fact]
+    public void ConsoleCommands_Help_NoSuchPeer_NoSuchCommand_OnlyLog()
+    {
+        Player peer = Join("Bob", "76561190000000002");
+        Console("/help");
+        Console("/kick Nobody");
+        Console("/frob");
+        EngineLoop.RunFrames(70);
+
+        Assert.True(Connected(peer));
+        string log = HostConsole._current._consoleTextField.text;
+        Assert.Contains("/kick [connection id | name] > disconnects a peer", log);
+        Assert.Contains("No connected peer matches \"Nobody\".", log);
+        Assert.Contains("Unknown command /frob.", log);
+    }
+}

@@ -1,0 +1,177 @@
+using System;
+using System.IO;
+using System.Linq;
+using Mirror;
+using UnityEngine;
+using Xunit;
+
+/// <summary>NPC services in a hosted game: talking to an NPC, buying from a shopkeep, item storage.</summary>
+public class NpcTests : SceneTest
+{
+    readonly Player _player;
+
+    public NpcTests()
+    {
+        Input(File.ReadAllLines("host-game.txt").Where(l => !l.StartsWith("show")).ToArray());
+        _player = Player._mainPlayer;
+    }
+
+    /// <summary>A town NPC, as the map holds it: a networked friendly NPC with its dialog trigger.</summary>
+    static DialogTrigger Npc(string name, ScriptableDialogData dialog)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<NetworkIdentity>();
+        go.AddComponent<NetNPC>()._npcName = name;
+        var trigger = go.AddComponent<DialogTrigger>();
+        trigger._scriptDialogData = dialog;
+        SceneFill.FillObject(go);
+        NetworkServer.Spawn(go);
+        EngineLoop.RunFrames(1);
+        return trigger;
+    }
+
+    /// <summary>The local player interacts with the NPC in front of it (what its interact key's sphere cast hands on).</summary>
+    void Interact(DialogTrigger npc) { _player.GetComponent<PlayerInteract>().InteractQueue_DialogTrigger(npc); EngineLoop.RunFrames(1); }
+
+    static void Press(int framesAfter = 30) { Input("key " + InputControlManager.current._interact); EngineLoop.RunFrames(framesAfter); }
+
+    /// <summary>Runs a job, returning what the game logged as errors meanwhile.</summary>
+    static string Errors(Action job)
+    {
+        var errors = new StringWriter();
+        TextWriter stderr = Console.Error;
+        Console.SetError(errors);
+        try { job(); } finally { Console.SetError(stderr); }
+        return errors.ToString();
+    }
+
+    /// <summary>A shopkeep NPC: its dialog data names the store, so talking to it opens the shop.</summary>
+    static DialogTrigger Shopkeep()
+    {
+        var dialog = ScriptableObject.CreateInstance<ScriptableDialogData>();
+        dialog._dialogBranches = FirstScene._assets._dialog._dialogBranches;
+        dialog._scriptableShopkeep = FirstScene._assets._shopkeep;
+        return Npc("Greeter", dialog);
+    }
+
+    /// <summary>A click on the shop's listing of the item: the first selects it, the second buys.</summary>
+    static void ClickEntry(string item)
+    {
+        var entry = ShopkeepManager._current._listDataEntries.First(e => e._scriptableItem._itemName == item);
+        entry.OnPointerDown(null);
+        EngineLoop.RunFrames(1);
+    }
+
+    int Potions => _player._pInventory._heldItems.Where(i => i._itemName == "Health Potion").Sum(i => i._quantity);
+
+    [Fact]
+    public void TalkingToAnNpc_ShowsItsLinesOneAfterTheOther_AndClosesAtTheEnd()
+    {
+        var box = DialogManager._current;
+        string errors = Errors(() =>
+        {
+            Interact(Npc("Greeter", FirstScene._assets._dialog));
+            EngineLoop.RunFrames(30);
+            Assert.True(box._isDialogEnabled && _player._inUI);
+            Assert.Equal("Welcome to town!", box._dialogTextField.text);
+            Assert.Equal("Greeter", box._characterNameText.text);
+
+            Press(); Press();     // the first press after a line is typed completes it, the next goes on
+            Assert.Equal("Safe travels.", box._dialogTextField.text);
+            Press(); Press();
+        });
+        Assert.False(box._isDialogEnabled);
+        Assert.False(_player._inUI);
+        Assert.True(errors.Length == 0, errors);
+    }
+
+    [Fact]
+    public void BuyingFromAShopkeep_TakesThePriceAndPutsTheItemInTheInventory()
+    {
+        var shop = ShopkeepManager._current;
+        _player._pInventory.Cmd_AddCurrency(25);
+        string errors = Errors(() =>
+        {
+            Interact(Shopkeep());
+            Assert.True(shop._isOpen);
+            Assert.Empty(shop._listDataEntries);          // the gear tab: the store has no gear
+            shop.SetTab_Consumable();
+            Assert.Equal(new[] { "Health Potion" }, shop._listDataEntries.Select(e => e._scriptableItem._itemName));
+            Assert.Equal(10, shop._listDataEntries[0]._itemData._itemValue);
+
+            ClickEntry("Health Potion"); ClickEntry("Health Potion");
+            EngineLoop.RunFrames(10);
+        });
+        Assert.Equal(15, _player._pInventory._heldCurrency);
+        Assert.Equal(1, Potions);
+        Assert.True(errors.Length == 0, errors);
+    }
+
+    [Fact]
+    public void BuyingWithoutEnoughCurrency_IsRefused()
+    {
+        _player._pInventory.Cmd_AddCurrency(5);
+        Interact(Shopkeep());
+        ShopkeepManager._current.SetTab_Consumable();
+        ClickEntry("Health Potion"); ClickEntry("Health Potion");
+        Assert.Equal(5, _player._pInventory._heldCurrency);
+        Assert.Equal(0, Potions);
+    }
+
+    /// <summary>The storage chest's window of the town map, each tab holding one stack.</summary>
+    static ItemStorageManager Storage()
+    {
+        var go = new GameObject("_ItemStorageManager");
+        go.SetActive(false);
+        var storage = go.AddComponent<ItemStorageManager>();
+        // Its entries get their slots and owner where they are placed.
+        SceneFill.Leave<ItemListDataEntry>("_parentItemSlotUI", "_originItemSlotUI", "_parentOwner", "_parentInventory", "_raceArmors", "_inventorySlotsUI", "_storageSlotsUI");
+        storage._storageEntryPrefab = SceneFill.Prefab("_storageEntry", typeof(ItemListDataEntry));
+        storage._storageSizes = storage._storageSizes_01 = storage._storageSizes_02 = new int[1];
+        SceneFill.FillObject(go);
+        go.SetActive(true);
+        storage.Open_StorageWindow();
+        EngineLoop.RunFrames(1);
+        return storage;
+    }
+
+    ItemData GivePotion()
+    {
+        _player._pInventory.Add_Item(_player._pInventory.Create_ItemData("Health Potion", 1));
+        return _player._pInventory._heldItems.Last(i => i._itemName == "Health Potion");
+    }
+
+    [Fact]
+    public void StoringAnItem_MovesItIntoStorage_AndTakingItMovesItBack()
+    {
+        ItemStorageManager storage = null;
+        string errors = Errors(() =>
+        {
+            storage = Storage();
+            Assert.True(storage.Store_Item(GivePotion()));
+            EngineLoop.RunFrames(30);
+            Assert.Equal(0, Potions);
+            ItemData stored = Assert.Single(storage._itemDatas_01);
+            Assert.Equal("Health Potion", stored._itemName);
+            Assert.Single(storage._storageListEntries);
+
+            Assert.True(storage.Take_Item(stored));
+            EngineLoop.RunFrames(30);
+        });
+        Assert.Equal(1, Potions);
+        Assert.Empty(storage._itemDatas_01);
+        Assert.Empty(storage._storageListEntries);
+        Assert.True(errors.Length == 0, errors);
+    }
+
+    [Fact]
+    public void StoringIntoAFullStorageTab_IsRefused_AndKeepsTheItemHeld()
+    {
+        var storage = Storage();
+        storage.Store_Item(GivePotion());
+        EngineLoop.RunFrames(30);
+        Assert.False(storage.Store_Item(GivePotion()));
+        Assert.Equal(1, Potions);
+        Assert.Single(storage._itemDatas_01);
+    }
+}

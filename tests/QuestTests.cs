@@ -1,0 +1,157 @@
+using System.IO;
+using System.Linq;
+using Mirror;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A hosted game whose map holds a quest giver (an NPC whose dialog offers the slime hunt on the quest
+/// board) and a spawner of slimes, the creep the hunt asks for.
+/// </summary>
+public class QuestTests : SceneTest
+{
+    readonly Player _player;
+    readonly PlayerQuesting _pQuest;
+    readonly ScriptableQuest _quest;
+    readonly DialogTrigger _questGiver;
+    readonly CreepSpawner _spawner;
+
+    public QuestTests()
+    {
+        Input(File.ReadAllLines("host-game.txt").Where(l => !l.StartsWith("show")).ToArray());
+        _quest = FirstScene._assets._quest;
+        _player = Player._mainPlayer;
+        _pQuest = _player.GetComponent<PlayerQuesting>();
+        // The quest giver: asked for work, it offers its quests.
+        var offer = ScriptableObject.CreateInstance<ScriptableDialogData>();
+        offer._scriptableQuests = new[] { _quest };
+        offer._dialogBranches = new[] { new DialogBranch { _dialogHistory = new[] { new Dialog { _dialogText = "Need work?", _isSelectionDialog = true,
+            _dialogSelections = new[] { new DialogSelection { _selectionText = _quest._questName, _selectableQuest = _quest } } } } } };
+        _questGiver = new GameObject("_questGiver").AddComponent<DialogTrigger>();
+        _questGiver._scriptDialogData = offer;
+        // The map's instance and its spawner of two slimes; the player enters the map.
+        var map = new GameObject("_map").AddComponent<MapInstance>();
+        var go = new GameObject("_creepSpawner"); go.AddComponent<NetworkIdentity>();
+        go.transform.SetParent(map.transform);
+        _spawner = go.AddComponent<CreepSpawner>();
+        _spawner._mapInstance = map;
+        _spawner._creepToSpawn = FirstScene._assets._creep;
+        _spawner._creepCount = 2;
+        _spawner._spawnPositions = new[] { FirstScene.Part(go, "_spawnLocation", typeof(CreepSpawn_Location)).transform };
+        SceneFill.FillObject(go);
+        _spawner._deathCounterTrigger = FirstScene.Part(map.gameObject, "_deathCounter", typeof(NetworkIdentity), typeof(NetTrigger)).GetComponent<NetTrigger>();
+        NetworkServer.Spawn(go);
+        _player._playerMapInstance = map;
+        map.Init_IteratePlayerList(true);
+    }
+
+    /// <summary>The player talks to the quest giver (the interact key's handler), picks the quest and accepts it on the board.</summary>
+    void AcceptOnTheBoard()
+    {
+        _player.GetComponent<PlayerInteract>().InteractQueue_DialogTrigger(_questGiver);
+        EngineLoop.RunFrames(1);
+        DialogManager._current._selectionButtons[0].onClick.Invoke();
+        Input("call QuestSelectionManager.Accept_SelectedQuest", "frames 20");
+    }
+
+    /// <summary>A hit from the player fells a spawned slime (it dies on the next frame).</summary>
+    void KillASlime()
+    {
+        EngineLoop.RunFrames(300);
+        var creep = _spawner._spawnedCreeps.First(c => !c._isDead);
+        creep._statusEntity.DamageEntity(_player.gameObject, 1, DamageType.Normal, default, 9999, null, null, Vector3.zero, false, 1);
+        EngineLoop.RunFrames(1);
+    }
+
+    [Fact]
+    public void AcceptingOnTheQuestBoard_AddsTheQuestToThePlayersQuestsAndLog()
+    {
+        AcceptOnTheBoard();
+
+        Assert.Equal(new[] { _quest }, _pQuest._scriptableQuests);
+        var log = Assert.Single(_pQuest._questProgressData);
+        Assert.Equal(_quest._questName, log._questTag);
+        Assert.Equal(new[] { 0 }, log._creepKillProgression);
+    }
+
+    [Fact]
+    public void SlayingTheQuestsCreeps_AdvancesItsObjectiveUntilItIsComplete()
+    {
+        AcceptOnTheBoard();
+        KillASlime();
+        EngineLoop.RunFrames(20);
+        Assert.Equal(new[] { 1 }, _pQuest._questProgressData.Single()._creepKillProgression);
+        Assert.Empty(_pQuest._finishedQuests);
+
+        KillASlime();
+        EngineLoop.RunFrames(20);
+        Assert.True(_pQuest._finishedQuests.ContainsKey(_quest._questName));
+    }
+
+    [Fact]
+    public void TurningTheQuestIn_GivesItsRewardsAndMovesItToTheFinishedQuests()
+    {
+        AcceptOnTheBoard();
+        KillASlime();
+        KillASlime();
+        int exp = _player._pStats._currentExp, coins = _player._pInventory._heldCurrency;
+        EngineLoop.RunFrames(20);   // the completed quest is turned in
+
+        Assert.Equal(10, _player._pStats._currentExp - exp);   // a tenth of the 100 the level needs
+        Assert.Equal(150, _player._pInventory._heldCurrency - coins);
+        Assert.Equal(2, _player._pInventory._heldItems.Where(i => i._itemName == "Health Potion").Sum(i => i._quantity));
+        Assert.Empty(_pQuest._scriptableQuests);
+        Assert.Empty(_pQuest._questProgressData);
+        Assert.Same(_quest, _pQuest._finishedQuests[_quest._questName]);
+        AcceptOnTheBoard();   // a finished quest is not offered again
+        Assert.Empty(_pQuest._scriptableQuests);
+    }
+
+    [Fact]
+    public void TheDialogsQuestHandOff_AddsItsQuestWhenTheDialogEnds()
+    {
+        var npc = new GameObject("_npc").AddComponent<DialogTrigger>();
+        npc._scriptDialogData = ScriptableObject.CreateInstance<ScriptableDialogData>();
+        npc._scriptDialogData._dialogBranches = new[] { new DialogBranch { _dialogHistory = new[] { new Dialog { _dialogText = "Slimes overrun the fields.", _isEndDialog = true } } } };
+        npc.gameObject.AddComponent<DialogToQuest>()._questToGrant = _quest;
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_DialogTrigger(npc);
+        EngineLoop.RunFrames(5);
+
+        Assert.Equal(new[] { _quest }, _pQuest._scriptableQuests);
+        Assert.Equal(_quest._questName, Assert.Single(_pQuest._questProgressData)._questTag);
+    }
+
+    [Fact]
+    public void TheQuestBoard_RefusesAQuestAboveThePlayersLevelOrAlreadyHeld()
+    {
+        _quest._questLevel = 2;
+        AcceptOnTheBoard();
+        Assert.Empty(_pQuest._scriptableQuests);
+
+        _quest._questLevel = 1;
+        AcceptOnTheBoard();
+        Input("call QuestSelectionManager.Accept_SelectedQuest", "frames 20");
+        Assert.Single(_pQuest._questProgressData);
+    }
+
+    [Fact]
+    public void ReachingTheQuestsTrigger_CompletesItsObjective()
+    {
+        var trigger = new GameObject("_ruinsMarker").AddComponent<QuestTrigger>();
+        trigger.gameObject.AddComponent<NetworkIdentity>();
+        var scout = ScriptableObject.CreateInstance<ScriptableQuest>();
+        (scout.name, scout._questName, scout._rewardTriggerTag) = ("Scout the Ruins", "Scout the Ruins", "ruins");
+        scout._triggerQueryProgression = new[] { new QuestObjective { _questTrigger = trigger, _queryProgressionMessage = "Ruins found." } };
+        scout._questItemRewards = new QuestItemReward[0];
+        (trigger._scriptQuest, trigger._questTriggerTag, trigger._interactTrigger) = (scout, "ruins", true);
+        SceneFill.FillObject(trigger.gameObject);
+        NetworkServer.Spawn(trigger.gameObject);
+        _pQuest.Accept_Quest(scout);
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_QuestTrigger(trigger);
+        Assert.Equal(new[] { "ruins" }, _pQuest._questProgressData.Single()._triggerQueryProgression);
+        EngineLoop.RunFrames(20);
+        Assert.True(_pQuest._finishedQuests.ContainsKey("Scout the Ruins"));
+    }
+}

@@ -1,0 +1,97 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Skills in a hosted game: casting from the loadout by its key, the cast's cost and cooldown, and conditions.</summary>
+public class SkillTests : SceneTest
+{
+    Player _player;
+    PlayerCasting _cast;
+    StatusEntity _status;
+    ScriptableSkill _skill;
+
+    /// <summary>Hosts the game, and puts the first scene's skill ("Slash") in loadout slot 1 at rank 1: its skill object runs the manaflow behaviour.</summary>
+    public SkillTests()
+    {
+        Input(File.ReadAllLines("host-game.txt").Where(l => !l.StartsWith("show")).ToArray());
+        _player = Player._mainPlayer; _cast = _player._pCasting; _status = _player._statusEntity;
+        _skill = FirstScene._assets._skill;
+        var skillObject = SceneFill.Prefab("_slashObject", typeof(SkillObject), typeof(SkillBehavior_manaflow));
+        skillObject.GetComponent<SkillObject>()._skillObjectLifetime = 1f;
+        _skill._skillObject = skillObject;
+        SkillLoadOutSlot slot = _cast._skillLoadoutSlots[0];
+        slot._scriptSkill = _skill; slot._currentRank = 1; slot.Update_SkillLoadoutSlot();
+        _cast.Init_QuerySkillStructs();
+        EngineLoop.RunFrames(2);
+    }
+
+    int SkillObjects => Object.FindObjectsOfType<SkillObject>().Length;
+
+    [Fact]
+    public void CastingFromTheLoadout_PaysTheManaAndRunsTheSkillObjectWhenTheCastEnds()
+    {
+        int mana = _status._currentMana;
+        Assert.True(mana > 0);
+        _skill._baseCost = mana; _skill._baseCastTime = 0.5f;
+
+        Input("key Alpha1");
+        Assert.True(_cast._isCasting && _cast._currentCastSkill == _skill);
+        Assert.Equal((mana, 0), (_status._currentMana, SkillObjects));      // nothing before the cast ends
+
+        Input("frames 40");
+        Assert.Equal((0, 1), (_status._currentMana, SkillObjects));
+        Assert.True(_status.effManaflowEquipped);                            // Init_SkillBehavior ran
+
+        Input("frames 60");
+        Assert.Equal(0, SkillObjects);
+        Assert.False(_status.effManaflowEquipped);                           // End_SkillBehavior ran at the end of its lifetime
+    }
+
+    [Fact]
+    public void ASkill_IsNotCastWithoutEnoughManaNorWhileOnCooldown()
+    {
+        _skill._skillObject.GetComponent<SkillObject>()._skillObjectLifetime = 10f;
+        int mana = _status._currentMana;
+        _skill._baseCost = mana + 1;
+        Input("key Alpha1", "frames 5");
+        Assert.Equal((mana, 0, null), (_status._currentMana, SkillObjects, _cast._currentCastSkill));
+
+        _skill._baseCost = 0; _skill._cooldownTime = 1f;                     // an instant cast, then a second's cooldown
+        Input("key Alpha1", "frames 5");
+        Assert.Equal(1, SkillObjects);
+        Input("key Alpha1", "frames 5");
+        Assert.Equal(1, SkillObjects);
+        Input("frames 60", "key Alpha1", "frames 5");
+        Assert.Equal(2, SkillObjects);
+    }
+
+    [Fact]
+    public void AnInterruptedCast_CostsNothingAndSpawnsNoSkillObject()
+    {
+        int mana = _status._currentMana;
+        _skill._baseCost = mana; _skill._baseCastTime = 0.5f;
+        Input("key Alpha1");
+        Assert.True(_cast._isCasting);
+        Input("call PlayerCasting.Cmd_InitCastInterrupt", "frames 60");
+        Assert.Equal((mana, 0), (_status._currentMana, SkillObjects));
+    }
+
+    [Fact]
+    public void AConditionAppliedBySkill_TakesEffectAndEndsAfterItsDuration()
+    {
+        var poison = (ScriptableStatusCondition)FirstScene._assets._condition;
+        poison._statStruct._atk = 5; poison._duration = 1f; poison._applyConditionOnRecieve = true;
+        int atk = _player._pStats._statStruct._atk;
+
+        _status.Net_ApplySelfStatusCondition(poison.name, _player.gameObject);
+        Input("frames 2");
+        Assert.Equal(atk + 5, _player._pStats._statStruct._atk);
+        Assert.Contains("Poison", _status._syncConditions);
+
+        Input("frames 60");
+        Assert.Equal(atk, _player._pStats._statStruct._atk);
+        Assert.Empty(_status._appliedConditions);
+        Assert.Empty(_status._syncConditions);
+    }
+}

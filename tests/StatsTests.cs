@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Linq;
+using Mirror;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Levels, attribute points spent through the stats menu, and the demo's end at level 10.</summary>
+public class StatsTests : SceneTest
+{
+    readonly PlayerStats _stats;
+
+    /// A hosted game whose player has taken the Fighter class (the class request an NPC's dialog sends).
+    public StatsTests()
+    {
+        Input(File.ReadAllLines("host-game.txt").Where(l => !l.StartsWith("show")).ToArray());
+        _stats = Player._mainPlayer._pStats;
+        _stats.Cmd_RequestClass("Fighter", 1);
+        EngineLoop.RunFrames(2);
+    }
+
+    /// The server hands the player exp; enough for the next level lifts it by that many levels.
+    void GainLevels(int levels) { _stats.GainExp(_stats._statStruct.currentEXPToNextLevel - _stats._currentExp, levels); EngineLoop.RunFrames(10); }
+
+    /// The stats tab of the in-game menu with one row per attribute; row 0 is the class's first attribute.
+    StatsMenuCell StatsCell(ScriptableStatAttribute attribute)
+    {
+        var go = SceneFill.Create("_statsCell", typeof(MenuElement), typeof(StatsMenuCell));
+        var cell = go.GetComponent<StatsMenuCell>();
+        cell._listDataObject_prefab = SceneFill.Prefab("_attributeRow", typeof(AttributeListDataEntry));
+        cell._scriptableStatAttributes = new[] { attribute };
+        cell._mainPlayer = Player._mainPlayer;
+        SceneFill.FillObject(go);
+        cell._statsCell_applyAttributePointsButton.gameObject.AddComponent<Animator>();   // its error feedback
+        SceneFill.ActivateAll();
+        cell.Create_StatListData(default);
+        return cell;
+    }
+
+    static ScriptableStatAttribute Sturdiness()
+    {
+        var a = ScriptableObject.CreateInstance<ScriptableStatAttribute>();
+        a._attributeAbr = "SVT";
+        a._attributeMod_MaxHealth = 2;   // 20 max health a point
+        return a;
+    }
+
+    [Fact]
+    public void ExpUpToTheNextLevel_RaisesTheLevelGivesPointsAndTheHudShowsIt()
+    {
+        Assert.Equal((1, 0, 100), (_stats._currentLevel, _stats._currentExp, _stats._statStruct.currentEXPToNextLevel));
+
+        GainLevels(1);
+
+        Assert.Equal((2, 1, 1), (_stats._currentLevel, _stats._currentAttributePoints, _stats._currentSkillPoints));
+        Assert.Equal(400, _stats._statStruct.currentEXPToNextLevel);
+        Assert.Equal(2, _stats._syncAttributes[0]._attributeValue);   // the class's attribute gain
+        Assert.Equal("2", InGameUI._current._text_mainPlayerLevel.text);
+        Assert.Equal("100/400", InGameUI._current._text_experienceCounter.text);
+    }
+
+    [Fact]
+    public void SpendingAnAttributePointInTheStatsMenu_RaisesTheAttributeAndMaxHealth()
+    {
+        GainLevels(1);
+        int strength = _stats._syncAttributes[0]._attributeValue, health = _stats.Stat_Health;
+        var cell = StatsCell(Sturdiness());
+        var row = (AttributeListDataEntry)cell._listDataEntries[0];
+
+        row.Init_ApplyAttributePoint();   // the row's + button
+        cell.Project_PhantomAttributeStats();
+        Assert.Equal(health + 20, cell._projectionStatStruct._maxHealth);
+        cell.Apply_AttributePoints();     // the apply button
+        EngineLoop.RunFrames(10);
+
+        Assert.Equal(strength + 1, _stats._syncAttributes[0]._attributeValue);
+        Assert.Equal(strength + 1, _stats._statStruct.strength);
+        Assert.Equal(health + 20, _stats.Stat_Health);
+        Assert.Equal(health + 20, _stats._statsInfo._statStruct._maxHealth);   // as the stats cell shows it
+        Assert.Equal((0, 0), (_stats._currentAttributePoints, row._pointsPutIn));
+    }
+
+    /// Without free points the + button puts none in; a point taken back returns to the pool.
+    [Fact]
+    public void AttributeRows_KeepPointsWithinThePool()
+    {
+        var cell = StatsCell(Sturdiness());
+        var row = (AttributeListDataEntry)cell._listDataEntries[0];
+        row.Init_ApplyAttributePoint();
+        Assert.Equal((0, 0), (row._pointsPutIn, _stats._currentAttributePoints));
+
+        GainLevels(1);
+        row.Init_ApplyAttributePoint();
+        row.Init_RemoveAttributePoint();
+        Assert.Equal((0, 1), (row._pointsPutIn, _stats._currentAttributePoints));
+    }
+
+    /// The first scene holds the demo gate: the host console button stays hidden, and from level 10 the
+    /// end-of-demo panel covers the game.
+    [Fact]
+    public void TheDemoEndsAtLevelTen()
+    {
+        var ui = InGameUI._current;
+        Assert.NotNull(DorvatixDemo.current);
+        Assert.False(ui._hostConsoleButton.gameObject.activeSelf);
+
+        GainLevels(8);
+        Assert.Equal(9, _stats._currentLevel);
+        Assert.False(ui._endDemoMenuElement.isEnabled);
+
+        GainLevels(1);
+        Assert.True(ui._endDemoMenuElement.isEnabled);
+        Assert.True(ui._endDemoASrc.isPlaying);
+        Assert.False(ui._hostConsoleButton.gameObject.activeSelf);
+    }
+}

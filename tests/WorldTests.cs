@@ -1,0 +1,249 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Mirror;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Maps, portals and dungeons in a hosted game: the server loads a map instance and sends the
+/// host's player into it; from there it goes through portals, the world portal's zone selection
+/// and a dungeon's key door.
+/// </summary>
+public class WorldTests : SceneTest, IDisposable
+{
+    Player _player;
+    readonly List<Action<Scene, LoadSceneMode>> _maps = new List<Action<Scene, LoadSceneMode>>();
+
+    void IDisposable.Dispose()
+    {
+        foreach (var m in _maps) SceneManager.sceneLoaded -= m;
+        Dispose();
+    }
+
+    /// <summary>
+    /// A map scene as the engine would load it: its map instance (the first root, no day cycle) with
+    /// an "Entrance" spawn point at spawnAt, the start position peers arrive at, and what content
+    /// adds (objects of that map). Made when the scene of that name loads. The hub stays loaded,
+    /// other maps are unloaded once empty.
+    /// </summary>
+    void MapScene(string name, Vector3 spawnAt, Action<Scene, MapInstance> content = null)
+    {
+        Action<Scene, LoadSceneMode> load = (scene, mode) =>
+        {
+            if (scene.name != name) return;
+            var map = Root(scene, name + "Map", typeof(MapInstance), typeof(MapInstanceIdentity), typeof(PatternInstanceManager)).GetComponent<MapInstance>();
+            map._mapVisuals._useNaturalLighting = false;
+            map._isHubMap = name == "Hub";
+            map._unloadMapIfEmpty = !map._isHubMap;
+            var point = FirstScene.Part(map.gameObject, "SpawnPoint", typeof(SpawnPoint));
+            point.tag = "Entrance";
+            point.transform.position = spawnAt;
+            map._instanceSpawnPoints.Add(point.GetComponent<SpawnPoint>());
+            Root(scene, "StartPosition", typeof(StartPositionManager)).GetComponent<StartPositionManager>()._defaultSpawnPosition = point.transform;
+            content?.Invoke(scene, map);
+            foreach (var go in scene.GetRootGameObjects()) go.SetActive(true);
+        };
+        _maps.Add(load);
+        SceneManager.sceneLoaded += load;
+    }
+
+    /// <summary>An inactive networked root object of the scene with these components, filled.</summary>
+    static GameObject Root(Scene scene, string name, params Type[] types)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.AddComponent<NetworkIdentity>();
+        foreach (var t in types) go.AddComponent(t);
+        SceneFill.FillObject(go);
+        SceneManager.MoveGameObjectToScene(go, scene);
+        return go;
+    }
+
+    /// <summary>A portal of the scene, open, leading to the target scene's entrance.</summary>
+    static Portal PortalTo(Scene scene, string target)
+    {
+        var portal = Root(scene, "Portal to " + target, typeof(Portal)).GetComponent<Portal>();
+        portal._portalVisualContainer.SetActive(true);
+        portal._scenePortal = new ScenePortalData { _targetScene = target, _spawnPointTag = "Entrance" };
+        return portal;
+    }
+
+    /// <summary>A dungeon key of the map: its trigger, when interacted with, picks it up (once).</summary>
+    static NetTrigger Key(Scene scene, MapInstance map)
+    {
+        var go = Root(scene, "Dungeon Key", typeof(NetTrigger), typeof(DungeonKey));
+        var trigger = go.GetComponent<NetTrigger>();
+        trigger._triggerCast = go.AddComponent<BoxCollider>();
+        trigger._triggerEnabled = trigger._oneTimeOnly = true;
+        var key = go.GetComponent<DungeonKey>();
+        key._interactTrigger = trigger;
+        key._dungeonInstance = map.GetComponent<PatternInstanceManager>();
+        trigger._OnTriggerEvent.AddListener(key.Init_PickupKey);
+        return trigger;
+    }
+
+    /// <summary>A door of the map, closed at z 5 (open 5 units up), guarded by a trigger that takes a dungeon key.</summary>
+    static NetTrigger KeyDoor(Scene scene, string name, out DoorTrigger door)
+    {
+        var guard = Root(scene, name + " Trigger", typeof(NetTrigger)).GetComponent<NetTrigger>();
+        guard._triggerEnabled = guard._requireDungeonKey = guard._playerOnlyTrigger = true;
+        guard._triggerCollider = null;
+        door = Root(scene, name, typeof(DoorTrigger), typeof(LerpPosition)).GetComponent<DoorTrigger>();
+        var points = new[] { new Vector3(0, 0, 5), new Vector3(0, 5, 5) }.Select(p => { var t = Root(scene, name + " Point", typeof(SpawnPoint)).transform; t.position = p; return t; });
+        door._doorLerpPosition._positionIndex = points.ToList();
+        door._doorLerpPosition._interactTrigger = guard;
+        guard._OnTriggerEvent.AddListener(door.Server_OpenDoor);
+        return guard;
+    }
+
+    /// <summary>Hosts from the menu; the server loads the map and sends the host's player into it.</summary>
+    void HostIn(string scene)
+    {
+        Input(File.ReadAllLines("host-game.txt").Where(l => !l.StartsWith("show")).ToArray());
+        _player = Player._mainPlayer;
+        MapInstancingManager._current.Init_LoadSubScene(scene);
+        EngineLoop.RunFrames(5);
+        MapInstancingManager._current.Init_SendPeer_ToScene(_player.connectionToClient, "Main", scene, "Entrance", ZoneDifficulty.Normal);
+        EngineLoop.RunFrames(90);
+        Assert.Equal(scene, _player._playerMapInstance._sceneName);
+    }
+
+    static MapInstance Instance(string scene) => MapInstancingManager._current._loadedInstances.SingleOrDefault(m => m != null && m._sceneName == scene);
+
+    void AssertIn(string scene, Vector3 spawn)
+    {
+        MapInstance map = Instance(scene);
+        Assert.NotNull(map);
+        Assert.Same(map, _player._playerMapInstance);
+        Assert.Equal(scene, _player.gameObject.scene.name);
+        Assert.Equal(new[] { _player.netIdentity }, map._peersInInstance);
+        Assert.Equal(spawn, _player.transform.position);
+    }
+
+    [Fact]
+    public void GoingThroughAPortal_MovesThePlayerIntoTheTargetMapInstanceAtItsSpawnPoint()
+    {
+        Portal portal = null;
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => portal = PortalTo(scene, "Dungeon"));
+        MapScene("Dungeon", new Vector3(10, 0, 20));
+        HostIn("Hub");
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(portal);
+        EngineLoop.RunFrames(90);
+
+        AssertIn("Dungeon", new Vector3(10, 0, 20));
+        Assert.Equal(0, Instance("Hub")._playersInInstance);
+    }
+
+    [Fact]
+    public void GoingBackThroughAPortal_ReusesTheLoadedMap_AndClearsTheDungeonLeftEmpty()
+    {
+        Portal toDungeon = null, toHub = null;
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => toDungeon = PortalTo(scene, "Dungeon"));
+        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) => toHub = PortalTo(scene, "Hub"));
+        HostIn("Hub");
+        MapInstance hub = Instance("Hub");
+        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(toDungeon);
+        EngineLoop.RunFrames(90);
+        MapInstance dungeon = Instance("Dungeon");
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(toHub);
+        EngineLoop.RunFrames(90);
+
+        AssertIn("Hub", new Vector3(1, 0, 1));
+        Assert.Same(hub, Instance("Hub"));
+        Assert.True(dungeon == null);   // its objects are gone from the server
+    }
+
+    [Fact]
+    public void PortalsThatSendNowhere_ADisabledOne_AndOneToTheMapThePlayerIsIn()
+    {
+        Portal disabled = null, toHub = null;
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => { disabled = PortalTo(scene, "Dungeon"); disabled._netDisablePortal = true; toHub = PortalTo(scene, "Hub"); });
+        MapScene("Dungeon", new Vector3(10, 0, 20));
+        HostIn("Hub");
+        _player.transform.position = new Vector3(3, 0, 3);
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(disabled);
+        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(toHub);
+        EngineLoop.RunFrames(90);
+
+        Assert.Null(Instance("Dungeon"));
+        Assert.Same(Instance("Hub"), _player._playerMapInstance);
+        Assert.Equal(new Vector3(3, 0, 3), _player.transform.position);
+    }
+
+    [Fact]
+    public void SelectingAZoneOnTheWorldPortal_SendsThePlayerToThatZone()
+    {
+        WorldPortal worldPortal = null;
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) =>
+        {
+            worldPortal = Root(scene, "World Portal", typeof(WorldPortal)).GetComponent<WorldPortal>();
+            worldPortal._worldPortalSlots = new[] { "Hub", "Meadow" }.Select(s =>
+            {
+                var data = ScriptableObject.CreateInstance<ScriptableMapData>();
+                data._mapCode = s;
+                data._mapPortal = new ScenePortalData { _targetScene = s, _spawnPointTag = "Entrance" };
+                return data;
+            }).ToArray();
+        });
+        MapScene("Meadow", new Vector3(-4, 0, 7));
+        InGameUI._current.GetComponent<ContainerBook>()._zoneSelectionDataList.AddRange(new[] { "Hub", "Meadow" }.Select(s => new ContainerBook.ZoneSelectionData { _zoneTitle = s }));
+        HostIn("Hub");
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_WorldPortal(worldPortal);
+        EngineLoop.RunFrames(30);
+        Assert.True(ZoneSelectionManager._current._isOpen);
+        ZoneSelectionManager._current._zoneSelectPrefabs[1].GetComponent<ZoneSelectionEntry>().Select_Entry();
+        EngineLoop.RunFrames(90);
+
+        AssertIn("Meadow", new Vector3(-4, 0, 7));
+    }
+
+    [Fact]
+    public void PickingUpADungeonKey_OpensTheDoorItsTriggerGuards()
+    {
+        NetTrigger key = null, guard = null;
+        DoorTrigger door = null;
+        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) => { key = Key(scene, map); guard = KeyDoor(scene, "Door", out door); });
+        HostIn("Dungeon");
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_NetTrigger(key);
+        EngineLoop.RunFrames(10);
+        guard.OnTriggerStay(_player.GetComponent<CharacterController>());
+        EngineLoop.RunFrames(120);
+
+        Assert.True(door._isOpen);
+        Assert.Equal(new Vector3(0, 5, 5), door.transform.position);
+    }
+
+    [Fact]
+    public void KeyDoors_StayShutWithoutAKey_AndOneKeyOpensOnlyOne()
+    {
+        NetTrigger key = null, first = null, second = null;
+        DoorTrigger firstDoor = null, secondDoor = null;
+        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) => { key = Key(scene, map); first = KeyDoor(scene, "First Door", out firstDoor); second = KeyDoor(scene, "Second Door", out secondDoor); });
+        HostIn("Dungeon");
+        Collider body = _player.GetComponent<CharacterController>();
+
+        first.OnTriggerStay(body);
+        Assert.False(firstDoor._isOpen);
+        Assert.True(first._triggerEnabled);
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_NetTrigger(key);
+        _player.GetComponent<PlayerInteract>().InteractQueue_NetTrigger(key);   // a key is picked up once
+        EngineLoop.RunFrames(10);
+        first.OnTriggerStay(body);
+        second.OnTriggerStay(body);
+        EngineLoop.RunFrames(60);
+
+        Assert.True(firstDoor._isOpen);
+        Assert.False(secondDoor._isOpen);
+        Assert.Equal(new Vector3(0, 0, 5), secondDoor.transform.position);
+        Assert.Equal(0, _player._playerMapInstance._patternInstance._dungeonKeysAquired);
+    }
+}
