@@ -91,7 +91,7 @@ public static class Program
         foreach (var c in Object.FindObjectsOfType(first.GetType()))
         {
             object v = field.GetValue(c);
-            Console.WriteLine(path + ": " + (v is Text t ? t.text : v is InputField f ? f.text : v is Object o && o ? o.name : v)?.ToString().Replace("\n", " | "));
+            Console.WriteLine(path + ": " + (v is Text t ? t.text : v is TMPro.TMP_Text tm ? tm.text : v is InputField f ? f.text : v is Object o && o ? o.name : v)?.ToString().Replace("\n", " | "));
         }
     }
 

@@ -12,7 +12,7 @@ public class ChatTests : SceneTest
 
     public ChatTests()
     {
-        Input(File.ReadAllLines("host-game.txt").Where(l => !l.StartsWith("show")).ToArray());
+        InputFile("host-game.txt");
         _host = Player._mainPlayer;
     }
 
@@ -107,6 +107,7 @@ public class ChatTests : SceneTest
         EngineLoop.RunFrames(70);
 
         Assert.Equal(_host._steamID, peer._steamID);
+        Assert.False(Connected(peer));
         Assert.True(Connected(_host));
     }
 

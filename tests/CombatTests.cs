@@ -16,7 +16,7 @@ public class CombatTests : SceneTest
 
     public CombatTests()
     {
-        Input(File.ReadAllLines("host-game.txt").Where(l => !l.StartsWith("show")).ToArray());
+        InputFile("host-game.txt");
         _player = Player._mainPlayer;
         // The map's objects: its instance, a creep spawner with one spawn location, a death counter.
         var map = new GameObject("_map").AddComponent<MapInstance>();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Mirror;
 using UnityEngine;
 using Xunit;
@@ -33,6 +34,9 @@ public abstract class SceneTest : EngineTest
         FirstScene.Build();
         EngineLoop.RunFrames(2);
     }
+
+    /// <summary>Runs an input file of example/ as the start reads it, less its `show` lines.</summary>
+    protected static void InputFile(string file) => Input(File.ReadAllLines(file).Where(l => !l.StartsWith("show")).ToArray());
 
     /// <summary>Runs input lines as the start reads them.</summary>
     protected static void Input(params string[] lines) { foreach (var l in lines) if (l.Trim().Length > 0 && !l.StartsWith("#")) Program.Run(l.Trim()); }

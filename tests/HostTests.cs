@@ -10,7 +10,7 @@ public class HostTests : SceneTest
     [Fact]
     public void HostingFromTheMenu_SpawnsTheLocalPlayerCarryingTheSelectedCharacter()
     {
-        Input(File.ReadAllLines("host-game.txt").Where(l => !l.StartsWith("show")).ToArray());
+        InputFile("host-game.txt");
 
         Assert.True(NetworkServer.active);
         Player player = Player._mainPlayer;

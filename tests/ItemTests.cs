@@ -14,7 +14,7 @@ public class ItemTests : SceneTest
 
     public ItemTests()
     {
-        Input(File.ReadAllLines("host-game.txt").Where(l => !l.StartsWith("show")).ToArray());
+        InputFile("host-game.txt");
         _player = Player._mainPlayer;
     }
 

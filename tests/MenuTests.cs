@@ -10,7 +10,7 @@ public class MenuTests : SceneTest
     [Fact]
     public void CreatingACharacter_SavesItAndListsItOnTheSelectScreen()
     {
-        Input(File.ReadAllLines("create-character.txt").Where(l => !l.StartsWith("show")).ToArray());
+        InputFile("create-character.txt");
 
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "characterProfile_0.json")));
         var entry = Object.FindObjectOfType<CharacterSelectListDataEntry>();

@@ -12,7 +12,7 @@ public class NpcTests : SceneTest
 
     public NpcTests()
     {
-        Input(File.ReadAllLines("host-game.txt").Where(l => !l.StartsWith("show")).ToArray());
+        InputFile("host-game.txt");
         _player = Player._mainPlayer;
     }
 

@@ -18,7 +18,7 @@ public class QuestTests : SceneTest
 
     public QuestTests()
     {
-        Input(File.ReadAllLines("host-game.txt").Where(l => !l.StartsWith("show")).ToArray());
+        InputFile("host-game.txt");
         _quest = FirstScene._assets._quest;
         _player = Player._mainPlayer;
         _pQuest = _player.GetComponent<PlayerQuesting>();

@@ -14,7 +14,7 @@ public class SkillTests : SceneTest
     /// <summary>Hosts the game, and puts the first scene's skill ("Slash") in loadout slot 1 at rank 1: its skill object runs the manaflow behaviour.</summary>
     public SkillTests()
     {
-        Input(File.ReadAllLines("host-game.txt").Where(l => !l.StartsWith("show")).ToArray());
+        InputFile("host-game.txt");
         _player = Player._mainPlayer; _cast = _player._pCasting; _status = _player._statusEntity;
         _skill = FirstScene._assets._skill;
         var skillObject = SceneFill.Prefab("_slashObject", typeof(SkillObject), typeof(SkillBehavior_manaflow));

@@ -13,7 +13,7 @@ public class StatsTests : SceneTest
     /// A hosted game whose player has taken the Fighter class (the class request an NPC's dialog sends).
     public StatsTests()
     {
-        Input(File.ReadAllLines("host-game.txt").Where(l => !l.StartsWith("show")).ToArray());
+        InputFile("host-game.txt");
         _stats = Player._mainPlayer._pStats;
         _stats.Cmd_RequestClass("Fighter", 1);
         EngineLoop.RunFrames(2);

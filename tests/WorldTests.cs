@@ -102,7 +102,7 @@ public class WorldTests : SceneTest, IDisposable
     /// <summary>Hosts from the menu; the server loads the map and sends the host's player into it.</summary>
     void HostIn(string scene)
     {
-        Input(File.ReadAllLines("host-game.txt").Where(l => !l.StartsWith("show")).ToArray());
+        InputFile("host-game.txt");
         _player = Player._mainPlayer;
         MapInstancingManager._current.Init_LoadSubScene(scene);
         EngineLoop.RunFrames(5);
