@@ -79,6 +79,13 @@ public static class FirstScene
         // Its peer list shows each connected player as a row, a copy of the peer entry prefab.
         net.GetComponent<HostConsole>()._peerListDataEntryPrefab = SceneFill.Prefab("_peerListEntry", typeof(HC_PeerListEntry));
         var mainMenu = SceneFill.Create("_MainMenu", typeof(MainMenuManager), typeof(CharacterSelectManager), typeof(CharacterCreationManager));
+        // The menu's lobby browser lists Steam lobbies as copies of its row prefab, each showing its
+        // focus (PvE, PvP, social) by icon; the Steam achievement manager takes the maps' triggers.
+        var lobbies = SceneFill.Create("_LobbyListManager", typeof(LobbyListManager)).GetComponent<LobbyListManager>();
+        lobbies._lobbyListContent = Child(lobbies.gameObject, "_lobbyListContent");
+        lobbies._lobbyListEntryPrefab = SceneFill.Prefab("_lobbyListEntry", typeof(LobbyDataEntry));
+        lobbies._lobbyListEntryPrefab.GetComponent<LobbyDataEntry>()._lobbyTagSprites = new[] { new Sprite { name = "PvE" }, new Sprite { name = "PvP" }, new Sprite { name = "Social" } };
+        SceneFill.Create("_SteamAchievementManager", typeof(SteamAchievementManager));
 
         _assets = Assets.Make();
         gm.GetComponent<GameManager>()._statLogics = _assets.StatBank();
@@ -131,6 +138,7 @@ public static class FirstScene
     /// </summary>
     static GameObject PlayerPrefab() => SceneFill.Prefab("_player", go =>
     {
+        go.tag = "Player";   // what triggers in the maps look for
         var visual = go.GetComponent<PlayerVisual>();
         var model = Part(go, "_visual", typeof(Animator), typeof(PlayerModelAnimManager), typeof(RenderModify));
         var container = Part(model, "_raceModelContainer", typeof(RotateObject));

@@ -9,6 +9,9 @@ SteamAchievementManager : MonoBehaviour
     public static SteamAchievementManager current;
     public bool _disableManager;
 
+    // Triggers reach the manager through current.
+    public void Awake() => current = this;
+
     // Initalize download stats
     public void Init_DownloadStats()
     {
