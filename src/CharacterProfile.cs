@@ -14,7 +14,6 @@ public class CharacterProfile
     public string _raceTag;
     public string _classTag;
     public int _level;
-    public int _profileSlot;
     [NonSerialized] public ScriptablePlayerRace _scrptPRce;
     public CharacterAppearance _pap = new CharacterAppearance();
 
@@ -71,7 +70,6 @@ public class CharacterProfile
     /// at level 1.
     public CharacterProfile Change_CharacterStats(int _slot, bool _isNew)
     {
-        _profileSlot = _slot;
         if (_isNew || _level < 1)
             _level = 1;
         return this;

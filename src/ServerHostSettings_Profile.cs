@@ -9,5 +9,4 @@ public class ServerHostSettings_Profile
 {
     public string _serverName;
     public string _serverPassword;
-    public int _maxConnections = 16;
 }
