@@ -29,9 +29,4 @@ public class AttunerManager : MonoBehaviour
         if (_attunerStatusText != null)
             _attunerStatusText.text = (_isNew ? "Attuned to " : "Already attuned to ") + _player._mapName;
     }
-
-    public void Close_AttunerMenu()
-    {
-        if (_attunerMenuElement != null) _attunerMenuElement.EnableElement(false);
-    }
 }

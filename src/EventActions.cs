@@ -32,13 +32,6 @@ public static class EventActions
         _onGameStart -= _action;
     }
 
-    public static void Invoke_OnGameStart()
-    {
-        _gameStarted = true;
-        Action _actions = _onGameStart;
-        _actions?.Invoke();
-    }
-
     public static void Invoke_CreepSpawn(string _creepName) => OnCreepSpawn?.Invoke(_creepName);
 
     public static void Invoke_CreepDeath(string _creepName) => OnCreepDeath?.Invoke(_creepName);

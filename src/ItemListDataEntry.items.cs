@@ -22,8 +22,6 @@ public partial class ItemListDataEntry
 	public bool _isBuyback;
 	public bool _isStimPadGrab;
 	public bool _isBroadcastGrab;
-	public int _gravestoneIndex;
-	public int _entryGravestoneSlotIndex;
 	public bool _relocateOriginSlot;
 	public bool _stackingInStorage;
 	public Vector2 _relocationOffset = new Vector2 (-5f, 0f);

@@ -5,7 +5,6 @@ using UnityEngine;
 public class MainGUI : MonoBehaviour
 {
     [SerializeField] public CanvasGroup _tabCanvasGroup;      // the HUD's canvas group (InGameUI's when unset)
-    [SerializeField] public GameObject _partyObjectPrefab;    // party object spawned when a party forms
 
     public void Awake()
     {

@@ -7,6 +7,4 @@ using UnityEngine;
 [CreateAssetMenu(fileName = "NetworkObjectLibrary", menuName = "Network/Network Object Library")]
 public class NetworkObjectLibrary : ScriptableObject
 {
-    [Header("Network Objects")]
-    public List<GameObject> _networkObjects = new List<GameObject>();
 }

@@ -266,15 +266,6 @@ public partial class PlayerCombat
         _canAttack = true;
     }
 
-    /// <summary>Invulnerability for _time seconds, starting after _delay (an animation event's lead-in).</summary>
-    public void Set_IFrameCondition(float _time, float _delay) => StartCoroutine(Init_IFrameCondition(_time, _delay));
-
-    public IEnumerator Init_IFrameCondition(float _time, float _delay)
-    {
-        yield return new WaitForSeconds(_delay);
-        _player.Set_IFrame(_time);
-    }
-
     /// <summary>Ranged weapons: fires the projectile of the current swing from the bullet position along the look direction.</summary>
     public IEnumerator Init_StartSpawn()
     {

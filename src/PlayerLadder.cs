@@ -6,7 +6,4 @@ using UnityEngine;
 /// </summary>
 public class PlayerLadder : MonoBehaviour
 {
-    public bool _isRope;
-    public Transform _topEndCap;
-    public Transform _bottomEndCap;
 }

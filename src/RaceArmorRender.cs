@@ -8,7 +8,6 @@ public class RaceArmorRender
 {
     public ScriptablePlayerRace _race;
     public HRA_ArmorDisplayType _hraArmorDisplayType;
-    public Mesh _armorMesh;
 }
 
 //kind of head piece shown; the value is the child index in the item's helm container

@@ -8,6 +8,5 @@ public class ScriptableCombatElement : ScriptableObject
 {
     [Header("Combat Element")]
     public string _elementName;
-    public Sprite _elementIcon;
     public Color _elementColor = Color.white;
 }

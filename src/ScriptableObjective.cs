@@ -4,10 +4,8 @@ using UnityEngine;
 public class ScriptableObjective : ScriptableObject
 {
     [Header("Scriptable Objective")]
-    public string _objectiveName;
     public ObjectiveType _objectiveType;
     public ScriptableItem _objectiveScriptItem;     // item to use up (cook, consume) for the objective
-    public int _objectiveQuantity = 1;
 }
 
 public enum ObjectiveType { Standard, Cooking }

@@ -8,7 +8,6 @@ using UnityEngine;
 public class ScriptableStatModifier : ScriptableObject
 {
     public string _gName;
-    [TextArea] public string _modifierDescription;
 
     [Header("Base Stat Modifiers")]
     public float _attackMultiplier = 1f;

@@ -7,7 +7,4 @@ using UnityEngine;
 [CreateAssetMenu(fileName = "statModTable_", menuName = "ScriptableObjects/Item/Stat Modifier Table", order = 4)]
 public class ScriptableStatModifierTable : ScriptableObject
 {
-    [Header("Stat Modifier Table")]
-    public ScriptablePlayerBaseClass[] _costFreeClasses = new ScriptablePlayerBaseClass[0];
-    [Range(0f, 1f)] public float _reducedCostMultiplier = 1f;
 }

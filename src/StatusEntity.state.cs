@@ -35,7 +35,6 @@ public partial class StatusEntity
     /// <summary>Status entity of this object (the receiver itself).</summary>
     public StatusEntity _pStatus => this;
     public bool _isServer => isServer;
-    public NetworkIdentity _netIdentity => netIdentity;
 
     /// <summary>Synced health under the name the network weaver gives it.</summary>
     public int Networkhealth
@@ -146,11 +145,6 @@ public partial class StatusEntity
                 _boons.Add(_c._tag);
         foreach (string _tag in _boons)
             Server_RemoveCondition(_tag);
-    }
-
-    public bool Check_IsAlive()
-    {
-        return !_syncIsDead && _currentHealth > 0;
     }
 
     /// <summary>Applies a small hit of the given damage type (as a byte) to this entity on the server.</summary>
