@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using System.Linq;
 using Mirror;
 using Steamworks;
 using UnityEngine;
@@ -9,23 +6,12 @@ using Xunit;
 /// <summary>The first scene with Steam running (a SteamManager there from the start) and a fresh Steam client.</summary>
 public class LobbyTests : EngineTest
 {
-    public LobbyTests()
-    {
-        // No lobbies, stats or callbacks left from an earlier test's game.
-        var steam = typeof(SteamMatchmaking).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition).ToList();
-        steam.AddRange(steam.Where(t => t.IsValueType && t.Name.EndsWith("_t")).Select(t => typeof(Callback<>).MakeGenericType(t)).ToList());
-        foreach (var f in steam.SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)))
-            f.FieldType.GetMethod("Clear", Type.EmptyTypes)?.Invoke(f.GetValue(null), null);
-    }
-
     static void Launch()
     {
         new GameObject("SteamManager").AddComponent<SteamManager>();
         FirstScene.Build();
         EngineLoop.RunFrames(2);
     }
-
-    static void Input(params string[] lines) { foreach (var l in lines) if (l.Length > 0 && !l.StartsWith("#") && !l.StartsWith("show")) Program.Run(l); }
 
     [Fact]
     public void WithSteamRunning_TheGameHostsAnInvisibleLobbyAtLaunch_WhoseCreationStartsTheHost()

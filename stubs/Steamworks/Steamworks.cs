@@ -29,6 +29,7 @@ namespace Steamworks
     public sealed class Callback<T> where T : struct
     {
         static readonly List<Callback<T>> _live = new List<Callback<T>>();
+        static Callback() { EngineLoop.ResetDone += _live.Clear; }
         Action<T> _handler;
         public static Callback<T> Create(Action<T> handler)
         {
@@ -48,7 +49,7 @@ namespace Steamworks
     {
         static readonly Queue<(int frame, Action deliver)> _queue = new Queue<(int, Action)>();
         static int _frameEnds;
-        static CallbackQueue() { EngineLoop.FrameEnd += Flush; }
+        static CallbackQueue() { EngineLoop.FrameEnd += Flush; EngineLoop.ResetDone += _queue.Clear; }
         public static void Post<T>(T data) where T : struct => _queue.Enqueue((_frameEnds, () => Callback<T>.Dispatch(data)));
         static void Flush()
         {
@@ -66,6 +67,7 @@ namespace Steamworks
     public static class SteamFriends
     {
         static readonly Dictionary<string, string> _richPresence = new Dictionary<string, string>();
+        static SteamFriends() { EngineLoop.ResetDone += _richPresence.Clear; }
         public static string GetPersonaName() => "Player";
         public static bool SetRichPresence(string key, string value) { _richPresence[key] = value; return true; }
         public static void ActivateGameOverlayInviteDialog(CSteamID lobby) => Debug.Log("Steam overlay: invite friends to lobby " + lobby);
@@ -76,6 +78,7 @@ namespace Steamworks
         class Lobby { public ELobbyType type; public int maxMembers; public readonly List<CSteamID> members = new List<CSteamID>(); public readonly Dictionary<string, string> data = new Dictionary<string, string>(); }
         static readonly Dictionary<ulong, Lobby> _lobbies = new Dictionary<ulong, Lobby>();
         static ulong _nextLobbyId = 109775240917000001UL;
+        static SteamMatchmaking() { EngineLoop.ResetDone += () => { _lobbies.Clear(); _matchList.Clear(); _countFilter = 50; }; }
 
         public static void CreateLobby(ELobbyType type, int maxMembers)
         {
@@ -135,6 +138,7 @@ namespace Steamworks
     public static class SteamUserStats
     {
         static readonly Dictionary<string, float> _stats = new Dictionary<string, float>();
+        static SteamUserStats() { EngineLoop.ResetDone += _stats.Clear; }
         public static bool RequestCurrentStats() => true;
         public static bool GetStat(string name, out float value) => _stats.TryGetValue(name, out value);
         public static bool SetStat(string name, float value) { _stats[name] = value; return true; }

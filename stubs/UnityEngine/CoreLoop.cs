@@ -5,6 +5,7 @@
 //   RunFrames(n)  Step n times;  RunSeconds(s)  Step until s seconds (unscaled) of loop time have passed.
 //   The loop clock advances 1/60 s a frame (Time.deltaTime, and Time.fixedDeltaTime, so one FixedUpdate a frame).
 //   Reset()       destroys every object and clears the engine's static state (for tests); FrameEnd handlers stay.
+//   ResetDone     raised at the end of Reset, so that other stand-ins clear their own state with the engine's.
 //   FrameEnd      raised each frame after LateUpdate (the Mirror stand-in checks SyncVar hooks there).
 //   QuitRequested set by Application.Quit.
 // Input.Press/Release/SetAxis take effect at the start of the next Step; key-down/up states last that one frame.
@@ -24,6 +25,7 @@ namespace UnityEngine
     public static class EngineLoop
     {
         public static event Action FrameEnd;
+        public static event Action ResetDone;
         public static bool QuitRequested { get; internal set; }
 
         internal static readonly List<GameObject> _objects = new List<GameObject>();
@@ -83,6 +85,7 @@ namespace UnityEngine
             _objects.Clear(); _live.Clear(); _pendingStart.Clear(); _coroutines.Clear(); _invokes.Clear(); _toDestroy.Clear(); _nextFrame.Clear();
             _fixedAcc = 0; Phase = 0; QuitRequested = false;
             Time.Reset(); Input.Reset(); PlayerPrefs.DeleteAll(); Resources.Clear(); SceneManager.Reset(); Random.Reset(); LayerMask.Reset();
+            ResetDone?.Invoke();
         }
 
         internal static void Safe(Action a)
