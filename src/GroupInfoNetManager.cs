@@ -18,20 +18,4 @@ public class GroupInfoNetManager : MonoBehaviour
     public GroupSessionDataRefs Network_activeGroupSessionDataRefs = new GroupSessionDataRefs();
     public GroupSessionNames Network_activeGroupSessionNames = new GroupSessionNames();
     [SerializeField] public GameObject _nativeContext;
-
-    public void Update()
-    {
-        if (!NetworkServer.active)
-            return;
-        // Each party object spawned on the server is a group session, named after its leader.
-        List<NetworkIdentity> _data = Network_activeGroupSessionDataRefs.sessionData;
-        List<string> _names = Network_activeGroupSessionNames.sessionNameData;
-        _data.Clear();
-        _names.Clear();
-        foreach (PartyObjectBehavior _party in FindObjectsOfType<PartyObjectBehavior>())
-        {
-            _data.Add(_party.netIdentity);
-            _names.Add(_party._partyLeaderPlayer != null ? _party._partyLeaderPlayer._nickname : _party.name);
-        }
-    }
 }
