@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>The game's data assets that the jobs need, made once as the project's assets would be.</summary>
-public class Assets
+public partial class Assets
 {
     public ScriptablePlayerRace _race;
     public ScriptablePlayerBaseClass _class;
@@ -15,6 +15,20 @@ public class Assets
     public ScriptableQuest _quest;
     public ScriptableShopkeep _shopkeep;
     public ScriptableDialogData _dialog;
+    partial void Bank_Menu(StatLogics s);
+    partial void Bank_Host(StatLogics s);
+    partial void Bank_Player(StatLogics s);
+    partial void Bank_Items(StatLogics s);
+    partial void Bank_Interface(StatLogics s);
+    partial void Bank_Creeps(StatLogics s);
+    partial void Bank_World(StatLogics s);
+    partial void Make_Menu();
+    partial void Make_Host();
+    partial void Make_Player();
+    partial void Make_Items();
+    partial void Make_Interface();
+    partial void Make_Creeps();
+    partial void Make_World();
 
     public static Assets Make()
     {
@@ -56,6 +70,14 @@ public class Assets
         a._shopkeep._shopkeepItemTables = new[] { new ShopkeepItemTable { _item = a._potion } };
         a._dialog._dialogBranches = new[] { new DialogBranch { _branchTag = "greet", _dialogHistory = new[] {
             new Dialog { _npcId = "Greeter", _dialogText = "Welcome to town!" }, new Dialog { _npcId = "Greeter", _dialogText = "Safe travels." } } } };
+        // Each area's data (example/Assets.<area>.cs).
+        a.Make_Menu();
+        a.Make_Host();
+        a.Make_Player();
+        a.Make_Items();
+        a.Make_Interface();
+        a.Make_Creeps();
+        a.Make_World();
         return a;
     }
 
@@ -69,6 +91,14 @@ public class Assets
         s.cachedObjectSkills = new[] { _skill };
         s._cachedRaces = new[] { _race };
         s.cachedQuests = new[] { _quest };
+        // Each area's assets that the game looks up by name.
+        Bank_Menu(s);
+        Bank_Host(s);
+        Bank_Player(s);
+        Bank_Items(s);
+        Bank_Interface(s);
+        Bank_Creeps(s);
+        Bank_World(s);
         return s;
     }
 

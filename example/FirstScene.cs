@@ -10,9 +10,32 @@ using Object = UnityEngine.Object;
 /// The game's first scene, as the engine would load it: the managers, the interface, the network
 /// manager with its player prefab, and the data assets the jobs need, made once.
 /// </summary>
-public static class FirstScene
+public static partial class FirstScene
 {
     public static Assets _assets;
+
+    // Each area's part of the scene and of the player prefab, in its own file (example/FirstScene.<area>.cs).
+    static partial void Scene_Menu();
+    static partial void Filled_Menu();
+    static partial void Player_Menu(GameObject player);
+    static partial void Scene_Host();
+    static partial void Filled_Host();
+    static partial void Player_Host(GameObject player);
+    static partial void Scene_Player();
+    static partial void Filled_Player();
+    static partial void Player_Player(GameObject player);
+    static partial void Scene_Items();
+    static partial void Filled_Items();
+    static partial void Player_Items(GameObject player);
+    static partial void Scene_Interface();
+    static partial void Filled_Interface();
+    static partial void Player_Interface(GameObject player);
+    static partial void Scene_Creeps();
+    static partial void Filled_Creeps();
+    static partial void Player_Creeps(GameObject player);
+    static partial void Scene_World();
+    static partial void Filled_World();
+    static partial void Player_World(GameObject player);
 
     public static void Build()
     {
@@ -99,6 +122,14 @@ public static class FirstScene
         creation._raceDisplayModels = new[] { model };
         creation._eD = SceneFill.Get<CharacterSelectManager>()._setRaceModelED = model._equipDisplay;
         SceneFill.Get<CharacterSelectManager>()._characterSelectPrefab = SceneFill.Prefab("_characterSelectEntry", typeof(CharacterSelectListDataEntry));
+        // Each area's part of the scene (example/FirstScene.<area>.cs), made before the scene is filled.
+        Scene_Menu();
+        Scene_Host();
+        Scene_Player();
+        Scene_Items();
+        Scene_Interface();
+        Scene_Creeps();
+        Scene_World();
         SceneFill.FillAll();
 
         // The main menu: its backdrop has the glitch effect, its bar's third button opens the
@@ -117,6 +148,14 @@ public static class FirstScene
         SceneFill.Get<AudioManager>().sounds = Enumerable.Range(0, 50).Select(i => new Sound { name = "Sound " + i }).ToArray();
         foreach (var counter in new[] { hud._text_mainPlayerLevel, hud._text_currentHealthCounter, hud._text_currentManaCounter }) counter.gameObject.AddComponent<MenuLerpText>();
         hud._worldTimeCounterText.gameObject.AddComponent<LerpTextNumber>();
+        // What each area sets on the filled scene before it is activated.
+        Filled_Menu();
+        Filled_Host();
+        Filled_Player();
+        Filled_Items();
+        Filled_Interface();
+        Filled_Creeps();
+        Filled_World();
         SceneFill.ActivateAll();
     }
 
@@ -170,6 +209,14 @@ public static class FirstScene
         chat._channelButton_num02 = Channel("Channel 2");
         // The chat box and the game logic feed keep their last 10 lines.
         chat._maxChatboxLines = chat._maxGameLogicLines = 10;
+        // Each area's parts of the player prefab.
+        Player_Menu(go);
+        Player_Host(go);
+        Player_Player(go);
+        Player_Items(go);
+        Player_Interface(go);
+        Player_Creeps(go);
+        Player_World(go);
     }, typeof(NetworkIdentity), typeof(CharacterController), typeof(NetworkTransformUnreliable),
         typeof(StatusEntity), typeof(Statistics), typeof(PlayerMove), typeof(PlayerStats), typeof(PlayerPvp), typeof(PlayerCombat), typeof(PlayerCasting),
         typeof(PlayerInventory), typeof(PlayerEquipment), typeof(PlayerVisual), typeof(PlayerTargeting), typeof(PlayerSound),
