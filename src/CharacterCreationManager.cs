@@ -26,6 +26,7 @@ public class CharacterCreationManager : MonoBehaviour {
     [SerializeField] public InputField _characterNameInputField;
     [SerializeField] public Button _createCharacterButton;
 
+    // The sex picked (0 male, 1 female): the index of the race's name template.
     public int _setTemplateNameIndex;
     public int SetTemplateNameIndex
     {
@@ -269,8 +270,8 @@ public class CharacterCreationManager : MonoBehaviour {
 
     public void Awake()
     {
-        // Every race gets at least one template, and the typed name goes to the profile.
-        _dy.Init_Templates(_scriptablePlayerRaces.Length);
+        // Every race gets its templates (one per sex and one per armour dye), and the typed name goes to the profile.
+        _dy.Init_Templates(_scriptablePlayerRaces.Length, _armorDyes.Length);
         _characterNameInputField.onValueChanged.AddListener(_name => SelectedProfile._cp._nickName = _name);
     }
 
@@ -513,7 +514,7 @@ public class CharacterCreationManager : MonoBehaviour {
 
     public void ClearCharacterNameInputField()
     {
-        _dy._clssDrk[_currentRaceSelected]._tmRfTmpNime[_setTemplateNameIndex]._scrpt.name = "";
+        _characterNameInputField.text = "";
     }
 
     public void RandomizeCharacterName()
@@ -613,6 +614,8 @@ public class CharacterCreationManager : MonoBehaviour {
 
         SelectedProfile._cp._isFirstTime = 1;
 
+        // The template applied (counted from 1) unlocks the name field.
+        _currentTemplateIndex = _setArmorDyeIndex + 1;
 
 
         _characterNameInputField.interactable = _currentTemplateIndex > 0;
@@ -694,6 +697,9 @@ public class CharacterCreationManager : MonoBehaviour {
 
     public void SelectBodyPreset_Male()
     {
+        SetTemplateNameIndex = 0;
+        SelectedProfile._pap.sex = 0;
+
         SelectedProfile._cp.headSmoosh = 0;
         SelectedProfile._cp.headSnoot = 0;
 
@@ -714,6 +720,9 @@ public class CharacterCreationManager : MonoBehaviour {
 
     public void SelectBodyPreset_Female()
     {
+        SetTemplateNameIndex = 1;
+        SelectedProfile._pap.sex = 1;
+
         // The integer ranges exclude their upper bound. For example, 10 to 50 yields 10 to 49.
         SelectedProfile._cp.headSmoosh = Convert.IntTo_Byte(UnityEngine.Random.Range(10, 50), 1f);
         SelectedProfile._cp.headSnoot = Convert.IntTo_Byte(UnityEngine.Random.Range(10, 50), 1f);
@@ -1015,18 +1024,22 @@ public class CharacterCreationManager : MonoBehaviour {
     public void Apply_TextureValue(int _value)
     {
         _dy._clssDrk[_currentRaceSelected]._tmRfTmpCst[_setArmorDyeIndex]._atChoice[14] = Convert.IntTo_Byte(_value, 1f);
+        SelectedProfile._pap.textureID = Convert.IntTo_Byte(_value, 1f);
     }
     public void Apply_EarValue(int _value)
     {
         _dy._clssDrk[_currentRaceSelected]._tmRfTmpCst[_setArmorDyeIndex]._atChoice[9] = Convert.IntTo_Byte(_value, 1f);
+        SelectedProfile._pap.earID = Convert.IntTo_Byte(_value, 1f);
     }
     public void Apply_EyeValue(int _value)
     {
         _dy._clssDrk[_currentRaceSelected]._tmRfTmpCst[_setArmorDyeIndex]._atChoice[10] = Convert.IntTo_Byte(_value, 1f);
+        SelectedProfile._pap.eyesID = Convert.IntTo_Byte(_value, 1f);
     }
     public void Apply_MouthValue(int _value)
     {
         _dy._clssDrk[_currentRaceSelected]._tmRfTmpCst[_setArmorDyeIndex]._atChoice[11] = Convert.IntTo_Byte(_value, 1f);
+        SelectedProfile._pap.mouthID = Convert.IntTo_Byte(_value, 1f);
     }
 
 
@@ -1092,6 +1105,8 @@ public class CharacterCreationManager : MonoBehaviour {
         _dy._clssDrk[_currentRaceSelected]._tmRfTmpCst[_setArmorDyeIndex]._tApearnc[0] = _value > 1;
 
         _eD.Update_EquipDisplay(false, false, true);
+
+        SelectedProfile._pap.weapon = (byte)_value;
 
 
 
@@ -1254,6 +1269,15 @@ public class CharacterCreationManager : MonoBehaviour {
         // refreshed.
         _charSelectManager.currentIndex = 2;
         _charSelectManager.Change_VisualizeCorPose();
+
+        // The next character starts afresh: a new profile, blank templates, male, the name field
+        // cleared and the attribute points back to their base.
+        SelectedProfile._cp = new CharacterProfile();
+        _dy = new CharacterTemplateData();
+        _dy.Init_Templates(_scriptablePlayerRaces.Length, _armorDyes.Length);
+        _setTemplateNameIndex = _setArmorDyeIndex = _currentTemplateIndex = 0;
+        ClearCharacterNameInputField();
+        Reset_AttributePoints();
 
     }
 

@@ -95,7 +95,7 @@ public class CharacterAppearance
     public int raceID;
     public byte sex;
     public byte hairstyleID, bodyID, headID, hornID, beardID, glowID, tailID;
-    public byte facepiercingID, eyepiercingID, earID, eyesID, eyelID, mouthID;
+    public byte facepiercingID, eyepiercingID, earID, eyesID, eyelID, mouthID, textureID;
     public byte skinColor_Hue, skinColor_Brightness, skinColor_Contrast, skinColor_Saturation;
     public byte hairColor_Hue, hairColor_Brightness, hairColor_Contrast, hairColor_Saturation;
     public byte miscColor_Hue, miscColor_Brightness, miscColor_Contrast, miscColor_Saturation;

@@ -83,6 +83,9 @@ public class CharacterSelectManager : MonoBehaviour
 
         // Set Default Camera Position
         _defaultCameraPosition = _baseCamTransform.position;
+
+        // Deleting is confirmed only once the selected character's name is typed
+        _characterDeleteConfirmInput.onValueChanged.AddListener(_name => _characterDeleteConfirmButton.interactable = _name == ProfileDataManager._current._characterFiles[_characterIndex]?._nickName);
     }
 
     /// <summary>
@@ -149,7 +152,8 @@ public class CharacterSelectManager : MonoBehaviour
     }
 
     /// <summary>
-    /// With no character files, entering the game and character creation are both disabled.
+    /// With no character files, entering the game is disabled; creating a character stays open (the
+    /// way to the first one).
     /// </summary>
     public void Handle_CharacterSelectControl()
     {
@@ -164,7 +168,7 @@ public class CharacterSelectManager : MonoBehaviour
         {
             // Reset Buttons (if applicable)
             _enterGameButton.interactable = false;
-            _characterCreateButton.interactable = false;
+            _characterCreateButton.interactable = true;
         }
 
         // Set Enter Game Button
@@ -236,12 +240,12 @@ public class CharacterSelectManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The deletion is only requested by raising a flag on the game manager after starting the
-    /// client connection; the list entries are not removed here.
+    /// Deletes the selected character (its file and its entry) and closes the prompt.
     /// </summary>
     public void Init_DeleteCharacter()
     {
-        StartCoroutine(_mainMenuManager.Connect_TelepathyServer());
+        ProfileDataManager._current.Delete_ProfileData();
+        Init_DeleteCharacterPrompt(false);
 
         AtlyssNetworkManager._current._deleteCharacterSelect = true;
 

@@ -14,16 +14,17 @@ public class CharacterTemplateData
 {
     public RaceTemplateSet[] _clssDrk = new RaceTemplateSet[0];
 
-    /// Gives every race one name template and one customisation template where none was set.
-    public void Init_Templates(int _raceCount)
+    /// Gives every race a name template per sex (0 male, 1 female) and a customisation template per
+    /// armour dye (at least one) where none was set.
+    public void Init_Templates(int _raceCount, int _dyeCount)
     {
         if (_clssDrk.Length < _raceCount)
             Array.Resize(ref _clssDrk, _raceCount);
         for (int i = 0; i < _clssDrk.Length; i++)
         {
             if (_clssDrk[i] == null) _clssDrk[i] = new RaceTemplateSet();
-            if (_clssDrk[i]._tmRfTmpNime.Length == 0) _clssDrk[i]._tmRfTmpNime = new[] { new NameTemplate() };
-            if (_clssDrk[i]._tmRfTmpCst.Length == 0) _clssDrk[i]._tmRfTmpCst = new[] { new CustomTemplate() };
+            if (_clssDrk[i]._tmRfTmpNime.Length == 0) _clssDrk[i]._tmRfTmpNime = new[] { new NameTemplate(), new NameTemplate() };
+            if (_clssDrk[i]._tmRfTmpCst.Length == 0) _clssDrk[i]._tmRfTmpCst = Array.ConvertAll(new CustomTemplate[Math.Max(1, _dyeCount)], _ => new CustomTemplate());
         }
     }
 }
@@ -35,13 +36,13 @@ public class RaceTemplateSet
     public CustomTemplate[] _tmRfTmpCst = new CustomTemplate[0];
 }
 
-/// A name template: _bl 0 chosen, 1 outfit fits, 2 armour template set; _tmRtId is the template
-/// index at which creating is allowed.
+/// A name template (one per sex): _bl 0 chosen, 1 outfit fits, 2 armour template set; _tmRtId is
+/// the applied template (counted from 1) with which creating is allowed.
 [Serializable]
 public class NameTemplate
 {
     public bool[] _bl = new bool[3];
-    public int _tmRtId;
+    public int _tmRtId = 1;
     public ScriptableObject _scrpt;
 }
 
@@ -61,7 +62,7 @@ public class CustomTemplate
         _pap.hornID = _atChoice[0]; _pap.hairstyleID = _atChoice[1]; _pap.beardID = _atChoice[2];
         _pap.glowID = _atChoice[3]; _pap.tailID = _atChoice[4]; _pap.facepiercingID = _atChoice[5];
         _pap.eyepiercingID = _atChoice[6]; _pap.bodyID = _atChoice[7]; _pap.headID = _atChoice[8];
-        _pap.earID = _atChoice[9]; _pap.eyesID = _atChoice[10]; _pap.mouthID = _atChoice[11];
+        _pap.earID = _atChoice[9]; _pap.eyesID = _atChoice[10]; _pap.mouthID = _atChoice[11]; _pap.textureID = _atChoice[14];
         _pap.weapon = _atChoice[16]; _pap.chest = _atChoice[17]; _pap.legging = _atChoice[18];
         _cp.leftHanded = _atChoice[12];
         _cp.chestId = _pap.chest; _cp.leggingId = _pap.legging;

@@ -67,8 +67,9 @@ public class MainMenuManager : MonoBehaviour
     [SerializeField] public AudioSource _characterCreateAsrc;
 
     /// <summary>
-    /// The in-game interface manager must already exist; the character select panel is taken as the
-    /// third child of the character parent, so reordering those children breaks this.
+    /// The in-game interface manager must already exist; the character creation and select panels are
+    /// taken as the second and third children of the character parent, so reordering those children
+    /// breaks this.
     /// </summary>
     public void Awake()
     {
@@ -77,7 +78,7 @@ public class MainMenuManager : MonoBehaviour
         _inGameMenuUIObject         = InGameUI._current._escapeMenuElement.gameObject;
         _characterMenuParentObject  = InGameUI._current._character;
         _characterSelectUIObject    = _characterMenuParentObject.transform.GetChild(2).gameObject;
-        _characterCreationUIObject  = null;
+        _characterCreationUIObject  = _characterMenuParentObject.transform.GetChild(1).gameObject;
     }
 
     // Reset Conditions
@@ -141,6 +142,13 @@ public class MainMenuManager : MonoBehaviour
                 // Present the character select parent
                 _characterMenuParentObject.SetActive(true);
                 _characterSelectUIObject.SetActive(true);
+                _characterCreationUIObject.SetActive(false);
+            break;
+
+            // Character Creation State (the character select's create button)
+            case(MainMenuCondition.CharacterCreation):
+                _characterSelectUIObject.SetActive(false);
+                _characterCreationUIObject.SetActive(true);
             break;
 
             // Spectator State
@@ -184,7 +192,8 @@ public class MainMenuManager : MonoBehaviour
 
     public void Save_HostSettingsToProfile()
     {
-        // Write settings
+        // Write settings, with the typed server name
+        SettingsManager._current._settingsProfile._hostName = _serverNameInput.text;
         SettingsManager._current.Save_SettingsData();
     }
 
@@ -249,6 +258,11 @@ public class MainMenuManager : MonoBehaviour
     {
         AtlyssNetworkManager._current._multiplayerRole = MultiplayerRoles.DedicatedServer;
         AtlyssNetworkManager._current._multiplayerMode = MultiplayerMode.Multiplayer;
+
+        // A dedicated server plays no character: it starts serving under the typed name at once
+        AtlyssNetworkManager._current._serverName = _serverNameInput.text;
+        Save_HostSettingsToProfile();
+        AtlyssNetworkManager._current.StartServer();
     }
 
     public void Connect_ToServer()
@@ -314,7 +328,7 @@ public class MainMenuManager : MonoBehaviour
 }
 
 /// Screen the main menu shows; Set_MenuCondition takes these by index from the menu buttons.
-public enum MainMenuCondition : byte { NO_STATE, HostGame, CharacterSelect, Spectate }
+public enum MainMenuCondition : byte { NO_STATE, HostGame, CharacterSelect, Spectate, CharacterCreation }
 
 /// How this instance joins the network once a character is chosen.
 public enum NetworkInitCondition : byte { NO_STATE, Host, Client }

@@ -154,6 +154,7 @@ public class SettingsManager : MonoBehaviour
         _textureQualityDropdown.value = _p._textureQualitySettingIndex; _cameraSensitivitySlider.value = _p._cameraSensitivity;
         _inputStrafeMode.value = _p._inputStrafeSettingIndex; _inputStrafeWhileHoldingWeapon.isOn = _p._inputStrafeWhileHoldingWeapon;
         _inputStrafeWhileCastingOffensiveSkill.isOn = _p._inputStrafeWhileCastingOffensiveSkill;
+        _fullScreenToggle.isOn = _p._fullScreenToggle; Set_FullScreenToggle();   // the resolution follows once its list is built (Init_ResolutionCache)
 
         // Handle Parameters
         Handle_AudioParameters();
@@ -283,6 +284,8 @@ public class SettingsManager : MonoBehaviour
         if(Player._mainPlayer == null)
         {
              _mainMenuManager._mainMenuCondition = MainMenuCondition.HostGame;
+            _settingsMenuCanvas.gameObject.SetActive(true);
+            _isOpen = true;
 
             // Play Sound
             SelectSounds.PlayClickSound();
@@ -373,6 +376,10 @@ public class SettingsManager : MonoBehaviour
         }
 
         _fullScreenResolutionDropdown.AddOptions(options);
+
+        // Show and apply the saved resolution
+        _fullScreenResolutionDropdown.value = _settingsProfile._resolutionIndex;
+        Set_Resolution(_settingsProfile._resolutionIndex);
     }
 
     public void Set_FullScreenToggle()
@@ -661,12 +668,36 @@ public class SettingsManager : MonoBehaviour
     {
     }
 
+    /// <summary>
+    /// The clicked binding button waits for the next key (OnGUI) or mouse button (Handle_InputParameters).
+    /// </summary>
     public void KeyBindButton_SearchReference(KeyBindButton _keybindButton)
     {
+        _currentKeyBindButton = _keybindButton;
+        _currentKeyBindButton._buttonText.text = "...";
+        _pressedKey = KeyCode.None;
+        _waitingForKey = true;
     }
 
+    /// <summary>
+    /// While a binding button waits, the pressed key becomes its binding: shown, set and saved.
+    /// </summary>
     public void OnGUI()
     {
+        _keyEvent = Event.current;
+        if (!_waitingForKey)
+            return;
+
+        if (_keyEvent.isKey && _keyEvent.keyCode != KeyCode.None)
+            _pressedKey = _keyEvent.keyCode;
+
+        if (_pressedKey != KeyCode.None)
+        {
+            _waitingForKey = false;
+            _currentKeyBindButton._referenceButtonKey = InputControlManager.current.ProcessKeyCode(_pressedKey);
+            Apply_KeyToProfile(_currentKeyBindButton, _currentKeyBindButton._referenceButtonKey);
+            _keyBindPressAsrc.Play();
+        }
     }
 
     /// <summary>

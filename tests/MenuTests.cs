@@ -37,12 +37,15 @@ public class MenuTests : SceneTest
         s._cameraFieldOfViewSlider.value = 75;   // on the video tab, open by default
         Input("frames 1", "call SettingsManager.Set_SettingMenuSelectionIndex 1");
         s._masterVolumeSlider.value = -20;
+        s._fullScreenToggle.isOn = false;
+        s._fullScreenResolutionDropdown.value = 1;
         Input("frames 1", "call SettingsManager.Save_SettingsData");
 
-        EngineLoop.Reset(); FirstScene.Build(); EngineLoop.RunFrames(2);
+        EngineLoop.Reset(); Screen.SetResolution(1280, 720, true); FirstScene.Build(); EngineLoop.RunFrames(2);
         s = SettingsManager._current;
         Assert.Equal((-20f, 75f), (s._masterVolumeSlider.value, s._cameraFieldOfViewSlider.value));
         Assert.Equal(-20, s._settingsProfile._masterVolume);
+        Assert.Equal((false, 1, false, 1920), (s._fullScreenToggle.isOn, s._fullScreenResolutionDropdown.value, Screen.fullScreen, Screen.width));
     }
 
     /// No save files yet: the settings file is written with the profile's defaults, none of them lost,
@@ -112,5 +115,133 @@ public class MenuTests : SceneTest
         Create(Enumerable.Range(0, 9).Select(i => "Hero" + i).ToArray());
 
         Assert.Equal(Enumerable.Range(0, 8).Select(i => "Hero" + i), Listed());
+    }
+
+    /// The character select screen of a new user: its create button is on and opens the creation screen.
+    [Fact]
+    public void WithNoCharacter_TheCreateButtonOpensTheCreationScreen()
+    {
+        var menu = MainMenuManager._current ?? Object.FindObjectOfType<MainMenuManager>();
+        var select = Object.FindObjectOfType<CharacterSelectManager>();
+        Input("call MainMenuManager.Set_MenuCondition 2", "frames 1");
+        Assert.True(select._characterCreateButton.interactable);
+
+        select._characterCreateButton.onClick.Invoke();
+        Assert.True(menu._characterCreationUIObject.activeSelf);
+        Assert.False(menu._characterSelectUIObject.activeSelf);
+    }
+
+    static readonly string[] MakeLyra =
+    {
+        "call MainMenuManager.Set_MenuCondition 4",
+        "call CharacterCreationManager.SelectRace 1",
+        "call CharacterCreationManager.SelectBodyPreset_Female",
+        "call CharacterCreationManager.ApplyRaceTemplate",
+        "call CharacterCreationManager.Randomize_HeadSettings",
+        "call CharacterCreationManager.Apply_EyeValue 2",
+        "call CharacterCreationManager.Apply_EarValue 3",
+        "call CharacterCreationManager.Add_PointToAttribute 0",
+        "call CharacterCreationManager.Randomize_ColorSliders",
+        "type CharacterCreationManager._characterNameInputField Lyra",
+        "call CharacterCreationManager.Create_Character",
+        "frames 30",
+    };
+
+    /// A female of the second race with chosen eyes and ears and a randomised head: the name field is
+    /// open once the race template is applied, and her file (read back from disk) keeps every choice.
+    [Fact]
+    public void CreatingAFemaleOfTheSecondRace_SavesHerChoices()
+    {
+        Input(MakeLyra.Take(4).ToArray());
+        Assert.True(Object.FindObjectOfType<CharacterCreationManager>()._characterNameInputField.interactable);
+        Input(MakeLyra.Skip(4).ToArray());
+
+        var saved = Entry("Lyra")._characterFileData._saveData;
+        Assert.Equal(("Elf", 1, 1, 2, 3, 2), (saved._raceTag, saved._pap.raceID, (int)saved._pap.sex, (int)saved._pap.eyesID, (int)saved._pap.earID, (int)saved._strength));
+    }
+
+    /// The next character starts afresh: not her sex, eyes, colours, points or name.
+    [Fact]
+    public void TheNextCharacter_StartsAfresh()
+    {
+        Input(MakeLyra);
+        var creation = Object.FindObjectOfType<CharacterCreationManager>();
+        Assert.Equal("", creation._characterNameInputField.text);
+        Input("call CharacterCreationManager.SelectRace 1", "call CharacterCreationManager.ApplyRaceTemplate", "call CharacterCreationManager.Create_Character", "frames 30");
+
+        var second = Entry("Adventurer")._characterFileData._saveData;
+        Assert.Equal((0, 0, 0, 1, 5), ((int)second._pap.sex, (int)second._pap.eyesID, (int)second._hairHue, (int)second._strength, creation._availableAttributePoints));
+        Assert.Equal(new[] { "Lyra", "Adventurer" }, Listed());
+    }
+
+    /// The outfit tab's armour dyes and the attribute tooltips work on the creation screen.
+    [Fact]
+    public void DyeingTheOutfitAndAttributeTooltips_Work()
+    {
+        Input("call CharacterCreationManager.SelectRace 1", "call CharacterCreationManager.ApplyRaceTemplate",
+              "call CharacterCreationManager.Apply_ArmorDyeValue 1", "call CharacterCreationManager.Init_AttributeToolTip 2");
+        Assert.Equal(1, Object.FindObjectOfType<CharacterCreationManager>()._setArmorDyeIndex);
+        Assert.Equal("DEX", ToolTipManager._current._genericToolTip._toolTipName.text);
+    }
+
+    /// Deleting asks for the character's name: the confirm button comes on only for it, and confirming
+    /// removes the file and the entry.
+    [Fact]
+    public void DeletingACharacter_AsksForItsNameAndRemovesItsFile()
+    {
+        Create("Ayla", "Bren");
+        var select = Object.FindObjectOfType<CharacterSelectManager>();
+        Entry("Bren")._characterFileSelectButton.onClick.Invoke();
+        Input("call CharacterSelectManager.Init_DeleteCharacterPrompt true", "type CharacterSelectManager._characterDeleteConfirmInput Ayla");
+        Assert.False(select._characterDeleteConfirmButton.interactable);
+        Input("type CharacterSelectManager._characterDeleteConfirmInput Bren");
+        Assert.True(select._characterDeleteConfirmButton.interactable);
+
+        Input("call CharacterSelectManager.Init_DeleteCharacter", "frames 2");
+        Assert.False(File.Exists(Saved("characterProfile_1.json")));
+        Assert.Equal(new[] { "Ayla" }, Listed());
+        Assert.False(NetworkClient.active);
+    }
+
+    /// Clicking a binding button and pressing a key sets that key, shows it and saves it.
+    [Fact]
+    public void ClickingABindingAndPressingAKey_RebindsIt()
+    {
+        var jump = SettingsManager._current.keyBindButtons.Single(b => b.name == "Jump_KeyBind");
+        Input("call SettingsManager.OnClick_KeybindButton " + System.Array.IndexOf(SettingsManager._current.keyBindButtons, jump), "key J");
+
+        Assert.Equal((KeyCode.J, "KeyJ"), (InputControlManager.current._jump, jump._buttonText.text));
+        Assert.Contains("\"_inputJump\":\"KeyJ\"", File.ReadAllText(Saved("UserSettingProfile.txt")));
+    }
+
+    /// The typed server name is saved with the host settings and shown again on the next start.
+    [Fact]
+    public void HostingKeepsTheTypedServerName()
+    {
+        Input("type MainMenuManager._serverNameInput Ayla's Keep", "call MainMenuManager.Init_SingleplayerHost", "frames 5");
+        Assert.True(NetworkServer.active);
+        NetworkManager.singleton.StopHost();
+
+        EngineLoop.Reset(); FirstScene.Build(); EngineLoop.RunFrames(2);
+        Assert.Equal("Ayla's Keep", Object.FindObjectOfType<MainMenuManager>()._serverNameInput.text);
+    }
+
+    /// The dedicated server role starts a server (no local player) under the typed name.
+    [Fact]
+    public void TheDedicatedServerRole_StartsAServer()
+    {
+        Input("type MainMenuManager._serverNameInput Night Watch", "call MainMenuManager.Init_MultiplayerServer", "frames 5");
+        Assert.True(NetworkServer.active);
+        Assert.False(NetworkClient.active);
+        Assert.Equal("Night Watch", AtlyssNetworkManager._current._serverName);
+    }
+
+    /// The main menu's settings button opens the settings canvas.
+    [Fact]
+    public void TheSettingsButton_OpensTheSettings()
+    {
+        Input("call MainMenuManager.Open_SettingsMenu");
+        Assert.True(SettingsManager._current._settingsMenuCanvas.gameObject.activeSelf);
+        Assert.True(SettingsManager._current._isOpen);
     }
 }

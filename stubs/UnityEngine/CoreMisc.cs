@@ -1,6 +1,7 @@
 // Stand-in for the engine (UnityEngine): Debug, Application, Screen, Cursor, Input, KeyCode, PlayerPrefs, Resources, Event, Gizmos.
 // Stand-in-only members: Input.Press/Release/SetAxis (the start says what is pressed), Input.mousePosition/mouseScrollDelta
-// setters, and Resources.Register (assets that Resources.Load finds).
+// setters, and Resources.Register (assets that Resources.Load finds). OnGUI is called with Event.current on a frame
+// where keys or mouse buttons went down (from the loop's FrameEnd).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -85,6 +86,7 @@ namespace UnityEngine
         static readonly List<(KeyCode key, bool press)> _pending = new List<(KeyCode, bool)>();
         static readonly Dictionary<string, float> _axes = new Dictionary<string, float>(), _prevAxes = new Dictionary<string, float>();
         static readonly Dictionary<string, float> _pendingAxes = new Dictionary<string, float>();
+        static Input() { EngineLoop.FrameEnd += () => Event.Send(_down); }
 
         // Stand-in only: the key goes down at the start of the next frame and stays held until Release.
         public static void Press(KeyCode key) => _pending.Add((key, true));
@@ -195,7 +197,26 @@ namespace UnityEngine
         }
     }
 
-    public class Event { }
+    // The GUI event that OnGUI reads. Stand-in: on a frame where keys or mouse buttons went down, OnGUI is
+    // called once for each of them after LateUpdate, with a key event for a key (none for a mouse button).
+    public class Event
+    {
+        public static Event current { get; private set; }
+        public bool isKey { get; private set; }
+        public KeyCode keyCode { get; private set; }
+
+        internal static void Send(IEnumerable<KeyCode> down)
+        {
+            foreach (var key in down.OrderBy(k => k).ToArray())
+            {
+                current = new Event { isKey = key < KeyCode.Mouse0, keyCode = key < KeyCode.Mouse0 ? key : KeyCode.None };
+                foreach (var go in EngineLoop._objects.Where(g => g.activeInHierarchy).ToArray())
+                    foreach (var mb in go.GetComponents<MonoBehaviour>())
+                        if (mb.enabled && EngineLoop.FindMethod(mb.GetType(), "OnGUI") != null) EngineLoop.Message(mb, "OnGUI");
+            }
+            current = null;
+        }
+    }
 
     public static class Gizmos
     {

@@ -1,0 +1,65 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The menu's part of the first scene: the tooltip box, a race display model per race with the
+/// horn and tail displays the randomiser picks from, the armour dyes, the input settings' key
+/// binding buttons, and the controls' persistent calls (create button, full screen, resolution).
+/// </summary>
+public static partial class FirstScene
+{
+    // The input settings' binding buttons, by the names SettingsManager.Apply_KeyToProfile knows, with their keys.
+    static readonly (string name, string key)[] _keyBinds =
+    {
+        ("MoveForward", "KeyW"), ("MoveBackward", "KeyS"), ("MoveStrafeLeft", "KeyA"), ("MoveStrafeRight", "KeyD"),
+        ("CameraRotateLeft", "KeyQ"), ("CameraRotateRight", "KeyE"), ("Jump", "KeySpace"), ("Crouch", "KeyT"),
+        ("Run", "KeyLeftShift"), ("RightAction", "Mouse0"), ("LeftAction", "Mouse1"), ("Focus", "Mouse2"),
+        ("TogglePvP", "KeyC"), ("Interact", "KeyF"), ("Menu", "KeyTab"), ("Map", "KeyM"), ("Persona", "KeyO"),
+        ("Party", "KeyP"), ("Inventory", "KeyI"), ("Skills", "KeyK"), ("Partner", "KeyG"), ("Chat", "KeyReturn"),
+    };
+
+    static partial void Scene_Menu()
+    {
+        SceneFill.Create("_ToolTipManager", typeof(ToolTipManager));
+
+        var creation = SceneFill.Get<CharacterCreationManager>();
+        var display = creation._raceDisplayModels[0];
+        var second = Part(creation.gameObject, "_raceDisplay 1", typeof(PlayerRaceModel), typeof(RaceModelEquipDisplay));
+        SceneFill.FillObject(second);
+        second.GetComponent<PlayerRaceModel>()._faceMesh = null;
+        creation._scriptablePlayerRaces = new[] { _assets._race, _assets._secondRace };
+        creation._raceDisplayModels = new[] { display, second.GetComponent<PlayerRaceModel>() };
+        creation._armorDyes = _assets._armorDyes;
+        // Each race's horns (t) and tails (a) on the display, three of each.
+        GameObject[] Pieces(string kind, int race) => Enumerable.Range(0, 3).Select(i => Part(display.gameObject, kind + " " + race + "." + i)).ToArray();
+        creation._eD._d = Enumerable.Range(0, 2).Select(r => new RaceModelEquipDisplay.PartSet { t = Pieces("Horn", r), a = Pieces("Tail", r) }).ToArray();
+
+        var settings = SceneFill.Get<SettingsManager>();
+        settings.keyBindButtons = _keyBinds.Select(k =>
+        {
+            var button = Part(settings.gameObject, k.name + "_KeyBind", typeof(KeyBindButton), typeof(Button)).GetComponent<KeyBindButton>();
+            button._referenceButtonKey = k.key;
+            button._buttonText = Part(button.gameObject, "Text", typeof(Text)).GetComponent<Text>();
+            return button;
+        }).ToArray();
+    }
+
+    static partial void Filled_Menu()
+    {
+        // The character select's create button opens the creation screen; the creation screen starts with five points to spend.
+        var select = SceneFill.Get<CharacterSelectManager>();
+        select._characterCreateButton.onClick.AddListener(() => select._mainMenuManager.Set_MenuCondition((int)MainMenuCondition.CharacterCreation));
+        SceneFill.Get<CharacterCreationManager>()._availableAttributePoints = 5;
+
+        // The video tab's full screen toggle and resolution list apply what they show.
+        var settings = SceneFill.Get<SettingsManager>();
+        settings._fullScreenToggle.onValueChanged.AddListener(_ => settings.Set_FullScreenToggle());
+        settings._fullScreenResolutionDropdown.onValueChanged.AddListener(settings.Set_Resolution);
+        for (int i = 0; i < settings.keyBindButtons.Length; i++)
+        {
+            int index = i;
+            settings.keyBindButtons[i].GetComponent<Button>().onClick.AddListener(() => settings.OnClick_KeybindButton(index));
+        }
+    }
+}
