@@ -75,6 +75,24 @@ public class CharacterProfile
         return this;
     }
 
+    /// The look chosen in creation as the appearance profile a player's race model shows.
+    public PlayerAppearance_Profile To_AppearanceProfile()
+    {
+        PlayerAppearance_Profile _aP = ScriptableObject.CreateInstance<PlayerAppearance_Profile>();
+        _aP.paramsInit = _aP._bodyColorIsModified = _aP._hairColorIsModified = _aP._miscColorIsModified = true;
+        _aP._vitalsModified = _aP._muzzleModified = _aP._bodyModified = _aP._voiceModified = true;
+        _aP._characterName = _nickName;
+        (_aP._bodyHue, _aP._bodySaturation, _aP._bodyBrightness, _aP._bodyContrast) = (_bodyHue, _bodySat, _bodyBness, _bodyConst);
+        (_aP._hairHue, _aP._hairSaturation, _aP._hairBrightness, _aP._hairContrast) = (_hairHue, _hairSat, _hairBness, _hairConst);
+        (_aP._miscHue, _aP._miscSaturation, _aP._miscBrightness, _aP._miscContrast) = (_tailHue, _tailSat, _tailBness, _tailConst);
+        (_aP._heightWeight, _aP._widthWeight, _aP._armWeight) = (bodyHeight, bodyWidth, bodyArm);
+        (_aP._boobWeight, _aP._bellyWeight, _aP._bottomWeight) = (bodyChest, bodyBelly, bodyBtm);
+        (_aP._headWidthWeight, _aP._muzzleWeight, _aP._voicePitch) = (headSmoosh, headSnoot, voicePitch);
+        (_aP._textureVariation, _aP._earVariation, _aP._eyeVariation, _aP._mouthVariation) = (_pap.textureID, _pap.earID, _pap.eyesID, _pap.mouthID);
+        (_aP._miscVariation, _aP._tailVariation) = (_pap.hornID, _pap.tailID);
+        return _aP;
+    }
+
     /// Stores a copy of this profile into the set character file, so later edits in creation
     /// don't change it.
     public void Init_ApplyProfileData()

@@ -51,7 +51,7 @@ public class ProfileDataSender : MonoBehaviour
         if (_manager != null && _manager._isReady && (int)_manager._steamId != 0) {
             PlayerPrefs.SetString("LastCharacterPlayed", ProfileDataManager._current._characterFile._nickName);
         } else {
-            PlayerPrefs.SetString("LastCharacterPlayed", _p._nickname + _p._steamID);
+            PlayerPrefs.SetString("LastCharacterPlayed", ProfileDataManager._current._characterFile?._nickName ?? _p._nickname);   // the character played, not the server's name for the player
         }
         Client_SendCharacterFileData(); // with Steam or without: the server needs the character either way
     }
@@ -73,6 +73,7 @@ public class ProfileDataSender : MonoBehaviour
                     _nickName = _file != null ? _file._nickName : _p._nickname,
                     _raceTag = _file?._saveData?._raceTag,
                     _classTag = _file?._saveData?._classTag,
+                    _characterData = _file?._saveData,
 
                     // Player
                     statsMessage = new PlayerStatsMessage() {
@@ -201,6 +202,8 @@ public class ProfileDataSender : MonoBehaviour
         if (!string.IsNullOrEmpty(_message._nickName))
             _player._nickname = _message._nickName;
         _nM.OnServer_RegisterCharacter(_conn, new RegisterCharacterMessage { _selectedRace = _message._raceTag, _selectedClass = _message._classTag });
+        if (_message._characterData != null)
+            Assign_CharacterData(_player, _message._characterData);
         Assign_PlayerStats(_player, _pStats, _message);
         Assign_PlayerSkill(_pCast, _message);
         Assign_PlayerInventory(_pInventory, _message);
@@ -224,6 +227,23 @@ public class ProfileDataSender : MonoBehaviour
         _pInventory._pStats.enabled = true;
         _nM.OnServerReadied(_conn);
         yield break;
+    }
+
+    // What the character was made with: its level, its four attributes (strength, mind, dexterity,
+    // vitality as the stat struct's strength, intellect, dexterity, fervor) and its look (sex, body,
+    // colours, parts), which every client shows.
+    [ServerCallback]
+    public void Assign_CharacterData(Player _player, CharacterProfile _data) {
+        StatStruct _stats = _player._pStats._statStruct;
+        _player._pStats._currentLevel = _stats.level = _data._level;
+        _stats.strength = _data._strength;
+        _stats.intellect = _data._mind;
+        _stats.dexterity = _data._dexterity;
+        _stats.fervorMultiplier = _data._vitality;
+        _player._pStats._statStruct = _stats;
+
+        _player._pVisual._gender = _data._pap.sex == 0 ? "Male" : "Female";
+        _player._pVisual.Rpc_UpdateCharacterAppearance(_data.To_AppearanceProfile());
     }
 
     [ServerCallback]
@@ -344,6 +364,7 @@ public enum Recall_Positions { Hub, Dungeon, Frontier }
 public struct PlayerProfileDataMessage : NetworkMessage
 {
     public string _nickName, _raceTag, _classTag;
+    public CharacterProfile _characterData;   // the chosen character's saved creation data
     public PlayerStatsMessage statsMessage;
     public PlayerCastingMessage castMessage;
     public PlayerInventoryMessage inventoryMessage;

@@ -244,4 +244,20 @@ public class MenuTests : SceneTest
         Assert.True(SettingsManager._current._settingsMenuCanvas.gameObject.activeSelf);
         Assert.True(SettingsManager._current._isOpen);
     }
+
+    /// Entering the game with the second character spawns her as she was made: name, race, sex,
+    /// attributes, colours and level.
+    [Fact]
+    public void EnteringWithTheSecondCharacter_SpawnsHerAsMade()
+    {
+        Create("Ayla");
+        Input(MakeLyra);
+        var made = Entry("Lyra")._characterFileData._saveData;
+        Entry("Lyra")._characterFileSelectButton.onClick.Invoke();
+        Input("call MainMenuManager.Init_SingleplayerHost", "frames 120");
+
+        var p = NetworkClient.localPlayer.GetComponent<Player>();
+        Assert.Equal(("Lyra", "Elf", "Female", 2, 1), (p._nickname, p._pVisual._playerAppearanceStruct._raceName, p._pVisual._gender, p._pStats._statStruct.strength, p._pStats._currentLevel));
+        Assert.Equal(((float)made._bodyHue, (float)made._hairHue, (float)made._pap.eyesID), (p._pVisual._pProfile._bodyHue, p._pVisual._pProfile._hairHue, (float)p._pVisual._pProfile._eyeVariation));
+    }
 }
