@@ -92,6 +92,7 @@ public class SettingsManager : MonoBehaviour
     [Space]
     [SerializeField] public KeyBindButton[] keyBindButtons;
     public KeyBindButton    _currentKeyBindButton;
+    public string[]         _defaultButtonKeys;   // each binding button's key as the scene sets it (what Reset restores)
     public Event            _keyEvent;
     public bool             _waitingForKey;
     public KeyCode          _pressedKey;
@@ -217,6 +218,9 @@ public class SettingsManager : MonoBehaviour
 
         // SFX
         _keyBindPressAsrc   = transform.GetChild(3).GetComponent<AudioSource>();
+
+        // Default bindings, before any load
+        _defaultButtonKeys  = Array.ConvertAll(keyBindButtons, _button => _button._referenceButtonKey);
 
         // Load Data if detected
         Load_SettingsData();
@@ -664,8 +668,22 @@ public class SettingsManager : MonoBehaviour
         KeyBindButton_SearchReference(keyBindButtons[index]);
     }
 
+    /// <summary>
+    /// Every key goes back to the input manager's defaults, and every binding button to the key the
+    /// scene gives it; shown and saved.
+    /// </summary>
     public void ResetAllInputs()
     {
+        InputControlManager.current.InputProfile_NewProfile();
+
+        for (int i = 0; i < keyBindButtons.Length; i++)
+        {
+            keyBindButtons[i]._referenceButtonKey = _defaultButtonKeys[i];
+            Apply_KeyToProfile(keyBindButtons[i], _defaultButtonKeys[i]);
+        }
+
+        Init_InputBindingButtons();
+        Save_SettingsData();
     }
 
     /// <summary>

@@ -214,6 +214,19 @@ public class MenuTests : SceneTest
         Assert.Contains("\"_inputJump\":\"KeyJ\"", File.ReadAllText(Saved("UserSettingProfile.txt")));
     }
 
+    /// Resetting the inputs puts every binding back to its default: set, shown and saved.
+    [Fact]
+    public void ResettingTheInputs_RestoresTheDefaultBindings()
+    {
+        var jump = SettingsManager._current.keyBindButtons.Single(b => b.name == "Jump_KeyBind");
+        Input("call SettingsManager.OnClick_KeybindButton " + System.Array.IndexOf(SettingsManager._current.keyBindButtons, jump), "key J");
+        InputControlManager.current.actionBar_0 = KeyCode.Z;
+
+        Input("call SettingsManager.ResetAllInputs");
+        Assert.Equal((KeyCode.Space, KeyCode.Alpha1, "KeySpace"), (InputControlManager.current._jump, InputControlManager.current.actionBar_0, jump._buttonText.text));
+        Assert.Contains("\"_inputJump\":\"KeySpace\"", File.ReadAllText(Saved("UserSettingProfile.txt")));
+    }
+
     /// The typed server name is saved with the host settings and shown again on the next start.
     [Fact]
     public void HostingKeepsTheTypedServerName()
