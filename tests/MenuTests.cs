@@ -121,7 +121,7 @@ public class MenuTests : SceneTest
     [Fact]
     public void WithNoCharacter_TheCreateButtonOpensTheCreationScreen()
     {
-        var menu = MainMenuManager._current ?? Object.FindObjectOfType<MainMenuManager>();
+        var menu = Object.FindObjectOfType<MainMenuManager>();
         var select = Object.FindObjectOfType<CharacterSelectManager>();
         Input("call MainMenuManager.Set_MenuCondition 2", "frames 1");
         Assert.True(select._characterCreateButton.interactable);
@@ -232,7 +232,7 @@ public class MenuTests : SceneTest
     public void HostingKeepsTheTypedServerName()
     {
         Input("type MainMenuManager._serverNameInput Ayla's Keep", "call MainMenuManager.Init_SingleplayerHost", "frames 5");
-        Assert.True(NetworkServer.active);
+        Assert.Equal((true, "Ayla's Keep"), (NetworkServer.active, AtlyssNetworkManager._current._serverName));
         NetworkManager.singleton.StopHost();
 
         EngineLoop.Reset(); FirstScene.Build(); EngineLoop.RunFrames(2);
