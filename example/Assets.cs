@@ -6,6 +6,7 @@ public partial class Assets
     public ScriptablePlayerRace _race;
     public ScriptablePlayerBaseClass _class;
     public ScriptableWeapon _weapon;
+    public ScriptableWeaponType _unarmed;
     public ScriptableChestpiece _armor;
     public ScriptableStatusConsumable _potion;
     public ScriptableLootTable _loot;
@@ -39,6 +40,9 @@ public partial class Assets
         foreach (var n in new[] { "Strength", "Intellect", "Dexterity", "Fervor" }) a._class._defaultAttributes.Add(new AttributeStruct { _attributeName = n });
         a._class._levelUpAttribute.AddRange(new[] { 1, 1, 1, 1 });
         a._weapon = New<ScriptableWeapon>("Wooden Sword"); a._weapon._itemName = "Wooden Sword";
+        // The sword is of the sword type; a player without a weapon fights by the unarmed type.
+        a._weapon.weaponType = New<ScriptableWeaponType>("Sword", t => t._weaponTypeName = "Sword");
+        a._unarmed = New<ScriptableWeaponType>("Unarmed", t => t._weaponTypeName = "Unarmed");
         a._armor = New<ScriptableChestpiece>("Cloth Shirt"); a._armor._itemName = "Cloth Shirt";
         a._potion = New<ScriptableStatusConsumable>("Health Potion"); a._potion._itemName = "Health Potion";
         a._potion._healthApply = 50;

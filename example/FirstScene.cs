@@ -37,9 +37,11 @@ public static partial class FirstScene
     static partial void Filled_World();
     static partial void Player_World(GameObject player);
 
-    public static void Build()
+    /// <summary>The first scene; with steam, as launched with the Steam client running (its SteamManager wakes first).</summary>
+    public static void Build(bool steam = false)
     {
         SceneFill.Clear();
+        if (steam) SceneFill.Create("SteamManager", typeof(SteamManager));
         // The project's layers, by the numbers the scripts compare (a hitbox meeting an entity on the combat trigger layer).
         foreach (var layer in new[] { "Terrain", "Environment", "Ground", "RuntimeCreated", "home_terrain", "GhostMode", "Obstacle", "Networked - Player", "Interactable", "Creep", "Combat Trigger" }) LayerMask.NameToLayer(layer);
         // How the scene's kinds of objects are built.
@@ -47,6 +49,8 @@ public static partial class FirstScene
         SceneFill.Shape<MenuElement>(m => { m.menuRect = SceneFill.Own<RectTransform>(m); m._canvasGroup = SceneFill.Own<CanvasGroup>(m); m.rectValue = new Vector2[2]; });
         // A button carries its label as a child text.
         SceneFill.Shape<Button>(b => Child(b.gameObject, "Text", typeof(Text)));
+        // An input field shows its text in a child text.
+        SceneFill.Shape<InputField>(f => f.textComponent = Child(f.gameObject, "Text", typeof(Text)).GetComponent<Text>());
         // A combat collider belongs to a skill or projectile only when one makes it.
         SceneFill.Leave<CombatCollider>(nameof(CombatCollider._skillObject), nameof(CombatCollider._projectileObject));
         // A player's projectile and pending skill effect are those its casting makes.
@@ -57,7 +61,8 @@ public static partial class FirstScene
         SceneFill.Create("EventSystem", typeof(EventSystem));
         SceneFill.Create("Main Camera", typeof(Camera), typeof(CameraFunction)).tag = "MainCamera";
         SceneFill.Create("_AudioManager", typeof(AudioManager));
-        SceneFill.Create("_InputControlManager", typeof(InputControlManager));
+        // The key bindings the scene carries: the defaults (the saved file, read in its Start, replaces them).
+        SceneFill.Create("_InputControlManager", typeof(InputControlManager)).GetComponent<InputControlManager>().InputProfile_SetDefaults();
         SceneFill.Create("_DorvatixDemo", typeof(DorvatixDemo));
         // The in-game interface is the scene's canvas, holding the floating numbers' container and the
         // book of interface assets.
@@ -192,6 +197,7 @@ public static partial class FirstScene
         visual._playerAppearanceStruct._raceName = _assets._race._raceName;
         // The inventory's tabs hold up to 12 gear pieces, consumables and trade goods each.
         go.GetComponent<PlayerInventory>()._maxInventoryStruct = new MaxInventorySlotStruct { _equipmentInventorySlotMax = 12, _consumableInventorySlotMax = 12, _tradeInventorySlotMax = 12 };
+        go.GetComponent<PlayerCombat>()._unarmedScriptableWeaponType = _assets._unarmed;
         // The skill loadout has four slots (keys 1-4); cooldowns: the global one, then one per slot.
         var casting = go.GetComponent<PlayerCasting>();
         casting._skillLoadoutSlots = new[] { new SkillLoadOutSlot(), new SkillLoadOutSlot(), new SkillLoadOutSlot(), new SkillLoadOutSlot() };

@@ -13,10 +13,14 @@ using Object = UnityEngine.Object;
 ///   key F6                      press a key for one frame
 ///   type Type._field some text  type text into a named input field and end the edit
 ///   call Type.Method args...    call a component's public handler, as a button's click would
+///   set Type._field value       move a slider, flip a toggle or pick a dropdown's option (by number)
 ///   show Type._field            print the field of every live component of that type, as the screen shows it
+///   peer Bob                    another player, on another machine, joins the running host with a character named Bob
+///   peer Bob leave              that player leaves
 ///   frames 60 (or just 60)      run that many frames
 ///   quit                        leave (so does the end of the input)
-/// "Type" is a component of the game; the scene's one is taken (active before inactive).
+/// "Type" is a component of the game; the scene's one is taken (active before inactive), or "Type#2" the second.
+/// The argument --steam launches as with the Steam client running.
 /// What the game logs goes to standard output; exceptions to standard error, as the engine logs them.
 /// </summary>
 public static class Program
@@ -25,7 +29,7 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        FirstScene.Build();
+        FirstScene.Build(args.Contains("--steam"));
         EngineLoop.RunFrames(2);
         string line;
         while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
@@ -55,6 +59,8 @@ public static class Program
                 break;
             case "type": Type(rest); EngineLoop.RunFrames(1); break;
             case "call": Call(rest); EngineLoop.RunFrames(1); break;
+            case "set": Set(rest); EngineLoop.RunFrames(1); break;
+            case "peer": Peer(rest); break;
             case "show": Show(rest); break;
             default: throw new FormatException("unknown command '" + verb + "'");
         }
@@ -68,6 +74,51 @@ public static class Program
         if (!(field.GetValue(owner) is InputField input)) throw new FormatException(p[0] + " is no input field");
         input.text = text;
         input.onEndEdit.Invoke(text);
+    }
+
+    static void Set(string rest)
+    {
+        string[] p = rest.Split(' ', 2);
+        var (owner, field) = Field(p[0]);
+        string value = p.Length > 1 ? p[1] : "";
+        switch (field.GetValue(owner))
+        {
+            case Slider slider: slider.value = (float)Parse(value, typeof(float)); break;
+            case Toggle toggle: toggle.isOn = (bool)Parse(value, typeof(bool)); break;
+            case Dropdown dropdown: dropdown.value = (int)Parse(value, typeof(int)); break;
+            default: throw new FormatException(p[0] + " is no slider, toggle or dropdown");
+        }
+    }
+
+    /// <summary>
+    /// The other machine's part of a player joining: its client connects to the running host (its player
+    /// spawns), sends its Steam ID and, as its ProfileDataSender does, its character; or leaves.
+    /// </summary>
+    static void Peer(string rest)
+    {
+        string[] p = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (p.Length == 0) throw new FormatException("peer takes a name");
+        if (p.Length > 1 && p[1] == "leave")
+        {
+            var player = Object.FindObjectsOfType<Player>().FirstOrDefault(x => x._nickname == p[0] && !x.isLocalPlayer) ?? throw new FormatException("no peer " + p[0]);
+            player.connectionToClient.Disconnect();
+            EngineLoop.RunFrames(2);
+            return;
+        }
+        var conn = Mirror.NetworkServer.AddLocalConnection() ?? throw new FormatException("no host is running");
+        EngineLoop.RunFrames(1);
+        // Its machine's own character file: a character of the first scene's race and class, named so.
+        var file = new CharacterFile { _nickName = p[0], _saveData = new CharacterProfile { _nickName = p[0], _raceTag = FirstScene._assets._race._raceName, _classTag = FirstScene._assets._class._className } };
+        var profiles = ProfileDataManager._current;
+        var own = profiles._characterFile;
+        Mirror.NetworkClient.AsClientOf(conn, () =>
+        {
+            conn.identity.GetComponent<Player>().Cmd_SetSteamID("765611900000" + conn.connectionId.ToString("00000"));
+            profiles._characterFile = file;
+            try { SceneFill.Get<ProfileDataSender>().OnSend_CharacterFileData(); }
+            finally { profiles._characterFile = own; }
+        });
+        EngineLoop.RunFrames(5);
     }
 
     static void Call(string rest)
@@ -112,11 +163,13 @@ public static class Program
     {
         int dot = path.LastIndexOf('.');
         if (dot < 0) throw new FormatException("'" + path + "' is not Type.member");
-        Type t = typeof(GameManager).Assembly.GetType(path.Substring(0, dot));
-        if (t == null || !typeof(Component).IsAssignableFrom(t)) throw new FormatException("no component " + path.Substring(0, dot));
+        string[] type = path.Substring(0, dot).Split('#');
+        int nth = type.Length > 1 ? (int)Parse(type[1], typeof(int)) : 1;
+        Type t = typeof(GameManager).Assembly.GetType(type[0]);
+        if (t == null || !typeof(Component).IsAssignableFrom(t)) throw new FormatException("no component " + type[0]);
         var all = typeof(Object).GetMethods().First(x => x.Name == "FindObjectsOfType" && x.IsGenericMethod && x.GetParameters().Length == 1);
-        Component c = ((Component[])all.MakeGenericMethod(t).Invoke(null, new object[] { true })).Where(x => !SceneFill.InPrefab(x)).OrderBy(x => !x.gameObject.activeInHierarchy).FirstOrDefault()
-            ?? throw new FormatException("no " + t.Name + " in the scene");
+        Component c = ((Component[])all.MakeGenericMethod(t).Invoke(null, new object[] { true })).Where(x => !SceneFill.InPrefab(x)).OrderBy(x => !x.gameObject.activeInHierarchy).Skip(nth - 1).FirstOrDefault()
+            ?? throw new FormatException("no " + (nth > 1 ? nth + "th " : "") + t.Name + " in the scene");
         return (c, path.Substring(dot + 1));
     }
 }

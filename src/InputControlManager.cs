@@ -186,6 +186,9 @@ public class InputControlManager : MonoBehaviour
             Debug.Log("data directory created...");
         }
 
+        // --- each binding as its saved text
+        Process_Bindings(false);
+
         // --- create json object
         string _inputData_json = JsonUtility.ToJson(_inputProfile);
 
@@ -213,9 +216,9 @@ public class InputControlManager : MonoBehaviour
 
             // --- convert .json file data back to main data struct format
             ControlInputProfile _loadedInputProfile = JsonUtility.FromJson<ControlInputProfile>(myLoadedData);
-            // The loaded profile replaces the current one wholesale; the KeyCode fields are not
-            // touched here.
+            // The loaded profile replaces the current one wholesale; its bindings set the KeyCode fields.
             _inputProfile = _loadedInputProfile;
+            Process_Bindings(true);
         }
         else
             Debug.Log("Input File does not exist");
@@ -249,7 +252,64 @@ public class InputControlManager : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public string Convert_KeyCodeName(string _string)
     {
-        return null;
+        // The KeyCode name of a saved binding ("Mouse" + number, or "Key" + key name).
+        if (_string.StartsWith("Mouse") && int.TryParse(_string.Substring(5), out int _mouse))
+            return _mbuttonRegister[_mouse].ToString();
+
+        return _string.StartsWith("Key") ? _string.Substring(3) : _string;
+    }
+
+    /// The profile's saved text of each binding, written from its KeyCode field or read back into it.
+    public void Process_Bindings(bool _load)
+    {
+        ControlInputProfile _p = _inputProfile;
+        Process_Binding(ref _p._forwardInput, ref _up, _load);
+        Process_Binding(ref _p._backwardInput, ref _down, _load);
+        Process_Binding(ref _p._leftInput, ref _left, _load);
+        Process_Binding(ref _p._rightInput, ref _right, _load);
+        Process_Binding(ref _p._jumpInput, ref _jump, _load);
+        Process_Binding(ref _p._dashInput, ref _dash, _load);
+        Process_Binding(ref _p._lockDirection, ref _lockDirection, _load);
+        Process_Binding(ref _p._attackInput, ref _attack, _load);
+        Process_Binding(ref _p._chargeAttackInput, ref _chargeAttack, _load);
+        Process_Binding(ref _p._blockInput, ref _block, _load);
+        Process_Binding(ref _p._targetInput, ref _target, _load);
+        Process_Binding(ref _p._interactInput, ref _interact, _load);
+        Process_Binding(ref _p._resetCameraInput, ref _resetCamera, _load);
+        Process_Binding(ref _p._flagPvpInput, ref _flagPvp, _load);
+        Process_Binding(ref _p.gamepad_actionBarInitializeInput, ref gamepad_InitActionbar, _load);
+        Process_Binding(ref _p.actionBarInput_0, ref actionBar_0, _load);
+        Process_Binding(ref _p.actionBarInput_1, ref actionBar_1, _load);
+        Process_Binding(ref _p.actionBarInput_2, ref actionBar_2, _load);
+        Process_Binding(ref _p.actionBarInput_3, ref actionBar_3, _load);
+        Process_Binding(ref _p.actionBarInput_4, ref actionBar_4, _load);
+        Process_Binding(ref _p.actionBarInput_5, ref actionBar_5, _load);
+        Process_Binding(ref _p._recallInput, ref _recall, _load);
+        Process_Binding(ref _p._quickSwapWeaponInput, ref _quickSwapWeapon, _load);
+        Process_Binding(ref _p._sheatheWeaponInput, ref _sheatheWeapon, _load);
+        Process_Binding(ref _p._sitInput, ref _sit, _load);
+        Process_Binding(ref _p._consumableSlot_0, ref _consumableSlot_0, _load);
+        Process_Binding(ref _p._consumableSlot_1, ref _consumableSlot_1, _load);
+        Process_Binding(ref _p._consumableSlot_2, ref _consumableSlot_2, _load);
+        Process_Binding(ref _p._consumableSlot_3, ref _consumableSlot_3, _load);
+        Process_Binding(ref _p._consumableSlot_4, ref _consumableSlot_4, _load);
+        Process_Binding(ref _p._tabMenuInput, ref _tabMenu, _load);
+        Process_Binding(ref _p._lexiconHotkeyInput, ref _lexiconHotkey, _load);
+        Process_Binding(ref _p._itemMenuHotkeyInput, ref _itemMenuHotkey, _load);
+        Process_Binding(ref _p._skillMenuHotkeyInput, ref _skillMenuHotkey, _load);
+        Process_Binding(ref _p._statMenuHotkeyInput, ref _statMenuHotkey, _load);
+        Process_Binding(ref _p._questMenuHotkeyInput, ref _questMenuHotkey, _load);
+        Process_Binding(ref _p._whoMenuHotkeyInput, ref _whoMenuHotkey, _load);
+        Process_Binding(ref _p._hideUIInput, ref _hideUI, _load);
+        Process_Binding(ref _p._hostConsoleInput, ref _hostConsole, _load);
+    }
+
+    void Process_Binding(ref string _saved, ref KeyCode _keyCode, bool _load)
+    {
+        if (!_load)
+            _saved = ProcessKeyCode(_keyCode);
+        else if (!string.IsNullOrEmpty(_saved)) // a binding the file lacks keeps its key
+            _keyCode = (KeyCode)System.Enum.Parse(typeof(KeyCode), Convert_KeyCodeName(_saved));
     }
 }
 

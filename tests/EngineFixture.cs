@@ -14,7 +14,7 @@ public abstract class EngineTest : IDisposable
     {
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId));
         Stop();
-        foreach (var f in Directory.GetFiles(Application.persistentDataPath)) File.Delete(f);
+        Directory.Delete(Application.persistentDataPath, true);   // and the game's data folder under it
     }
 
     public void Dispose() => Stop();

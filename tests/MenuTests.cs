@@ -33,14 +33,12 @@ public class MenuTests : SceneTest
     [Fact]
     public void ChangedSettings_AreSavedAndLoadedBackByTheNextScene()
     {
-        var s = SettingsManager._current;
-        s._cameraFieldOfViewSlider.value = 75;   // on the video tab, open by default
-        Input("frames 1", "call SettingsManager.Set_SettingMenuSelectionIndex 1");
-        s._masterVolumeSlider.value = -20;
-        Input("frames 1", "call SettingsManager.Save_SettingsData");
+        // The field of view is on the video tab, open by default; the volume on the audio tab.
+        Input("set SettingsManager._cameraFieldOfViewSlider 75", "call SettingsManager.Set_SettingMenuSelectionIndex 1",
+            "set SettingsManager._masterVolumeSlider -20", "call SettingsManager.Save_SettingsData");
 
         EngineLoop.Reset(); FirstScene.Build(); EngineLoop.RunFrames(2);
-        s = SettingsManager._current;
+        var s = SettingsManager._current;
         Assert.Equal((-20f, 75f), (s._masterVolumeSlider.value, s._cameraFieldOfViewSlider.value));
         Assert.Equal(-20, s._settingsProfile._masterVolume);
     }

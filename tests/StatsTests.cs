@@ -110,7 +110,6 @@ public class StatsTests : SceneTest
 
         GainLevels(1);
         Assert.True(ui._endDemoMenuElement.isEnabled);
-        Assert.True(ui._endDemoASrc.isPlaying);
         Assert.False(ui._hostConsoleButton.gameObject.activeSelf);
     }
 }

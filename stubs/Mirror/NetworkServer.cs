@@ -31,7 +31,7 @@ namespace Mirror
     public class NetworkConnectionToServer : NetworkConnection
     {
         public NetworkConnectionToServer() : base(0) { }
-        public override void Send<T>(T message) { if (NetworkServer.localConnection != null) NetworkServer.Handle(NetworkServer.localConnection, message); }
+        public override void Send<T>(T message) { var from = NetworkClient._clientOf ?? NetworkServer.localConnection; if (from != null) NetworkServer.Handle(from, message); }
         public override void Disconnect() => NetworkManager.singleton?.StopClient();
     }
 
@@ -164,6 +164,16 @@ namespace Mirror
         }
 
         public static void Send<T>(T message) where T : NetworkMessage => connection?.Send(message);
+
+        // Stand-in only: runs what the client of a further in-process connection does on its own machine: that
+        // connection's player is the local player, and what the client sends reaches the server from that connection.
+        internal static NetworkConnectionToClient _clientOf;
+        public static void AsClientOf(NetworkConnectionToClient conn, Action client)
+        {
+            var (player, clientOf) = (localPlayer, _clientOf);
+            (localPlayer, _clientOf) = (conn.identity, conn);
+            try { client(); } finally { (localPlayer, _clientOf) = (player, clientOf); }
+        }
 
         public static bool Ready()
         {

@@ -42,7 +42,8 @@ namespace UnityEngine
                 return _persistent;
             }
         }
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
+        // The game's own data folder (its StreamingAssets) lies under the persistent one, so that each run's data path holds it.
+        public static string dataPath => Path.Combine(persistentDataPath, "Data");
         public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
         public static string version => "1.0";

@@ -17,7 +17,7 @@ namespace UnityEngine
     public class AudioClip : Object { }
     public class AudioReverbZone : Behaviour { }
 
-    // "Playing" lasts until Stop or Pause: there are no clip lengths to run out.
+    // The clips are blank, so a clip played ends at once: the source is never playing.
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
@@ -30,11 +30,11 @@ namespace UnityEngine
         public float maxDistance { get; set; } = 500f;
         public AudioRolloffMode rolloffMode { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void PlayScheduled(double time) => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
+        public bool isPlaying => false;
+        public void Play() { }
+        public void PlayScheduled(double time) { }
+        public void Stop() { }
+        public void Pause() { }
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { }
     }
