@@ -153,6 +153,9 @@ public class SkillsMenuCell : TabMenuCell
 	
 	public override void Handle_CellUpdate()
 	{
+    // The page shows the player its tab menu hands it.
+    _pStats = _mainPlayer._pStats;
+    _cB = _mainPlayer._cB;
     _skillsCell_classHeader.text = _pStats._class?._className;
 		
     _skillsCell_skillPointCounter.text = _pStats._currentSkillPoints.ToString();

@@ -41,12 +41,10 @@ public class StatsMenuCell : TabMenuCell
     public bool _globalApplyingAttributePoints;
     public int _phantomAtbPoints;
 
+    // The projection is copied from the live stats when it is reset or projected (Reset_AttributeProjection,
+    // Project_PhantomAttributeStats): the cell awakes before a player is handed to it.
     public override void Cell_OnAwake()
     {
-        PlayerStats _pStats = _mainPlayer._pStats;
-
-        // Create new copies to make sure the original StatData is not manipulated
-        _projectionStatStruct = new StatStruct(_pStats._statsInfo._statStruct);
     }
 
     /// <summary>

@@ -78,11 +78,6 @@ public class TabMenu : MonoBehaviour
     [SerializeField] public AudioClip _openTabMenu;
     [SerializeField] public AudioClip _closeTabMenu;
 
-    public void Awake()
-    {
-        _pStats = _mainPlayer._pStats;
-    }
-
     public void Start()
     {
         // Cell references are cached before selecting tab 0 so the setter's markers start in a
@@ -114,12 +109,14 @@ public class TabMenu : MonoBehaviour
 
     public void Update()
     {
-        _pStats = _mainPlayer._pStats;
         // Cells are re-collected from children every frame, so the cached array from the Inspector
         // is replaced.
         _menuCells = gameObject.GetComponentsInChildren<TabMenuCell>();
 
+        // The player is located before its stats are read; before a game is joined there is none.
         Handle_LocateMainPlayer();
+        if (_mainPlayer == null) return;
+        _pStats = _mainPlayer._pStats;
         Handle_TabMenuControl();
 
         if (_mainPlayer != null && _mainPlayer._inChat && _tabHotkeyHint != null) _tabHotkeyHint.SetActive(false);

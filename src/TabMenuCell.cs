@@ -35,6 +35,8 @@ public abstract class TabMenuCell : MonoBehaviour
 
     public void Update()
     {
+        // A cell works on the player its tab menu hands it (none before a game is joined).
+        if (_mainPlayer == null) return;
         Handle_CellUpdate();
     }
 
