@@ -149,7 +149,8 @@ public class MenuTests : SceneTest
     public void CreatingAFemaleOfTheSecondRace_SavesHerChoices()
     {
         Input(MakeLyra.Take(4).ToArray());
-        Assert.True(Object.FindObjectOfType<CharacterCreationManager>()._characterNameInputField.interactable);
+        var creation = Object.FindObjectOfType<CharacterCreationManager>();
+        Assert.True(creation._characterNameInputField.interactable && creation._createCharacterButton.interactable);
         Input(MakeLyra.Skip(4).ToArray());
 
         var saved = Entry("Lyra")._characterFileData._saveData;
