@@ -92,6 +92,7 @@ public class AtlyssNetworkManager : NetworkManager
 	public override void Awake()
 	{
 		_current = this;
+		_mapInstanceManager = GetComponent<MapInstancingManager>();
 		SceneManager.sceneLoaded -= OnServerSceneLoaded;
 		SceneManager.sceneLoaded += OnServerSceneLoaded;
 	}
@@ -150,6 +151,27 @@ public class AtlyssNetworkManager : NetworkManager
 	public override void Update()
 	{
 		Handle_NetworkManagerControl();
+		Handle_ConsoleInput();
+	}
+
+	/// <summary>
+	/// The headless console, where the scene allows it: Return starts typing a command, the keys
+	/// typed go into the buffer, and Return again runs it.
+	/// </summary>
+	public void Handle_ConsoleInput()
+	{
+		if (!_allowConsoleInput)
+		{
+			return;
+		}
+		if (NetConsoleUI._isTyping)
+		{
+			_consoleInputBuffer += Input.inputString;
+		}
+		if (Input.GetKeyDown(KeyCode.Return))
+		{
+			Console_GetInput();
+		}
 	}
 
 	public void Handle_NetworkManagerControl()
@@ -222,7 +244,7 @@ public class AtlyssNetworkManager : NetworkManager
 
 	/// <summary>
 	/// The first call only enters typing mode; input is processed only on a call made while already
-	/// typing.
+	/// typing, which then leaves typing mode with an empty buffer.
 	/// </summary>
 	public void Console_GetInput()
 	{
@@ -233,6 +255,8 @@ public class AtlyssNetworkManager : NetworkManager
 		else
 		{
 			ProcessInput();
+			_consoleInputBuffer = "";
+			NetConsoleUI._isTyping = false;
 		}
 	}
 
@@ -240,9 +264,8 @@ public class AtlyssNetworkManager : NetworkManager
 	{
 		NetworkServer.ReplaceHandler<RegisterCharacterMessage>(OnServer_RegisterCharacter);
 		MasterServerTools._current.Start_MasterServerToolHook();
-		// With a Steam manager present, the Steam lobby is started and the headless setup below is
-		// skipped.
-		if (SteamLobby._current != null)
+		// With Steam running, the Steam lobby is started and the headless setup below is skipped.
+		if (SteamManager.Initialized)
 		{
 			SteamLobby._current.Init_SteamLobby();
 			return;

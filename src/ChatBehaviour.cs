@@ -288,6 +288,7 @@ public class ChatBehaviour : NetworkBehaviour
 		}
 		Client_HandleChannelDockDisplay();
 		Client_HandleChatboxUpdate();
+		Client_HandleChatInput();
 		if (_focusedInChat)
 		{
 			// Refocusing after text has faded stops fade coroutines and shows everything fully at
@@ -306,9 +307,9 @@ public class ChatBehaviour : NetworkBehaviour
 			_textFadeTimer = 3f;
 			_triggerMessageText.text = "";
 		}
-		// Matching the last sent text refocuses the input and opens a 5 second window for the help
-		// placeholder.
-		if (_lastMessage == _chatInput.text)
+		// While in the chat field, matching the last sent text refocuses the input and opens a 5 second
+		// window for the help placeholder.
+		if (_focusedInChat && _lastMessage == _chatInput.text)
 		{
 			_inputBuffer = 5f;
 			EventSystem.current.SetSelectedGameObject(_chatInput.gameObject, null);
@@ -423,6 +424,35 @@ public class ChatBehaviour : NetworkBehaviour
 				_channelButton_global.transform.parent.SetSiblingIndex(0);
 			}
 			_chatChannelDockObject.SetActive(value: false);
+		}
+	}
+
+	/// <summary>
+	/// The local player's chat field: Return in it sends what was typed (empty or not) and lets go
+	/// of it; Return with nothing selected moves into it.
+	/// </summary>
+	[ClientCallback]
+	public void Client_HandleChatInput()
+	{
+		if (!isLocalPlayer)
+		{
+			return;
+		}
+		_focusedInChat = _chatInput.isFocused;
+		if (!Input.GetKeyDown(KeyCode.Return))
+		{
+			return;
+		}
+		if (_focusedInChat)
+		{
+			Send_ChatMessage(_chatInput.text);
+			_chatInput.text = "";
+			_focusedInChat = false;
+			EventSystem.current.SetSelectedGameObject(null, null);
+		}
+		else if (EventSystem.current.currentSelectedGameObject == null)
+		{
+			EventSystem.current.SetSelectedGameObject(_chatInput.gameObject, null);
 		}
 	}
 

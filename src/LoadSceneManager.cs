@@ -115,8 +115,8 @@ public partial class LoadSceneManager : MonoBehaviour
                 _messageToggle.isOn = false;
             }
 
-            // Lerp approaches 1 but floating point eventually rounds it to exactly 1; from then on
-            // the dungeon change is called every fixed step while fading in.
+            // The fade reaches 1 in 0.8 seconds; from then on the dungeon change is called every
+            // fixed step while fading in.
             if (_fadeGroup.alpha == 1)
             {
                 // Transport the Player Squad to the new dungeon
@@ -125,7 +125,7 @@ public partial class LoadSceneManager : MonoBehaviour
             else
             {
                 // If the fade group it not equal to 1 then we need to continue increasing the 'alpha' of the fade panel
-                _fadeGroup.alpha = Mathf.Lerp(_fadeGroup.alpha, 1f, Time.deltaTime / 0.8f);
+                _fadeGroup.alpha = Mathf.MoveTowards(_fadeGroup.alpha, 1f, Time.deltaTime / 0.8f);
             }
         }
         else if (!_fadeIn && _isLoadingScreen)
@@ -144,7 +144,7 @@ public partial class LoadSceneManager : MonoBehaviour
             else
             {
                 // If the fade group it not equal to 0 then we need to continue lowering the 'alpha' of the fade panel
-                _fadeGroup.alpha = Mathf.Lerp(_fadeGroup.alpha, 0f, Time.deltaTime / 0.8f);
+                _fadeGroup.alpha = Mathf.MoveTowards(_fadeGroup.alpha, 0f, Time.deltaTime / 0.8f);
             }
         }
     }

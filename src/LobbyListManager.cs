@@ -172,6 +172,14 @@ public class LobbyListManager : MonoBehaviour
 
     public void Init_HostSteamLobby()
     {
+        // The server takes the window's name, password, MOTD, focus and size; the new lobby lists them.
+        AtlyssNetworkManager _nM = AtlyssNetworkManager._current;
+        _nM._serverName = this._lobbyNameInput.text;
+        _nM._serverPassword = this._lobbyPasswordInput.text;
+        _nM._serverMotd = this._lobbyMotdInput.text;
+        _nM._steamLobbyTag = (AtlyssSteamLobbyTag)this._lobbyFocusDropdown.value;
+        _nM.maxConnections = (int)this._lobbyMaxConnectionSlider.value;
+
         // Dropdown index 2 means private; every other index hosts a public lobby.
         if(this._lobbyTypeDropdown.value == 2)
         {

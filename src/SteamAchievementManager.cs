@@ -34,8 +34,13 @@ SteamAchievementManager : MonoBehaviour
         Debug.Log("Stat: " + statTag + " - Value: " + dataValue);
     }
 
+    // Earn an achievement; Steam keeps it once stored
     public void Init_EarnAchievement(string achievementTag)
     {
+        SteamUserStats.SetAchievement(achievementTag);
+        SteamUserStats.StoreStats();
+
+        Debug.Log("Achievement: " + achievementTag);
     }
 
     // Reset stats

@@ -129,9 +129,10 @@ public class SteamLobby : MonoBehaviour
 		// Joiners read this key in OnLobbyEntered and use it as the network address.
 		SteamMatchmaking.SetLobbyData(_setSteamID, _hostAddressKey, SteamUser.GetSteamID().ToString());
 
-		// Update Lobby Data
-		if(this._currentLobbyID == 0)
-			this._currentLobbyID = _setSteamID.m_SteamID;
+		// Update Lobby Data: the newest lobby is this server's, and carries its listing
+		this._currentLobbyID = _setSteamID.m_SteamID;
+		AtlyssNetworkManager _nM = AtlyssNetworkManager._current;
+		_nM._steamLobbyTag.Init_ServerListing(_nM._serverName, _nM._serverPassword, _nM._sentPassword, _nM._serverMotd, NetworkServer.connections.Count);
 	}
 
 	// Joining the lobby (SteamID)
@@ -218,8 +219,8 @@ public class SteamLobby : MonoBehaviour
 
 	public void OnGetLobbyList(LobbyMatchList_t _result)
 	{
-		// We perform no operations if we're connected
-		if(NetworkClient.active)return;
+		// We perform no operations if we're connected to another host
+		if(NetworkClient.active && !NetworkServer.active)return;
 
 		// We perform no operations if a dev doesn't want us to
 		Debug.Log("Streaming mode :: " + LobbyListManager._current._streamModeToggle.isOn);

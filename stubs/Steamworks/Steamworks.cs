@@ -1,4 +1,4 @@
-// Stand-in for the Steam client API (Steamworks.NET): one local user, lobbies and stats in memory, callbacks delivered on the next frame of the engine loop; no network.
+// Stand-in for the Steam client API (Steamworks.NET): one local user, lobbies, stats and achievements in memory, callbacks delivered on the next frame of the engine loop; no network.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -138,11 +138,13 @@ namespace Steamworks
     public static class SteamUserStats
     {
         static readonly Dictionary<string, float> _stats = new Dictionary<string, float>();
-        static SteamUserStats() { EngineLoop.ResetDone += _stats.Clear; }
+        static SteamUserStats() { EngineLoop.ResetDone += () => { _stats.Clear(); _achievements.Clear(); }; }
         public static bool RequestCurrentStats() => true;
         public static bool GetStat(string name, out float value) => _stats.TryGetValue(name, out value);
         public static bool SetStat(string name, float value) { _stats[name] = value; return true; }
+        static readonly HashSet<string> _achievements = new HashSet<string>();
+        public static bool SetAchievement(string name) { _achievements.Add(name); return true; }
         public static bool StoreStats() => true;
-        public static bool ResetAllStats(bool achievementsToo) { _stats.Clear(); return true; }
+        public static bool ResetAllStats(bool achievementsToo) { _stats.Clear(); if (achievementsToo) _achievements.Clear(); return true; }
     }
 }

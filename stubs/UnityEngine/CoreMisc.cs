@@ -116,6 +116,8 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool anyKeyDown => _down.Count > 0;
+        // The characters typed this frame: the keys gone down whose codes are printable characters.
+        public static string inputString => string.Concat(_down.Where(k => k >= KeyCode.Space && k < KeyCode.Delete).Select(k => (char)k));
         public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta { get; set; }
 
