@@ -127,6 +127,7 @@ public class ConsoleCommandManager : MonoBehaviour
         yield return new WaitForSeconds(.2f);
 
         _hostConsole.New_LogMessage("Global server shutdown commencing... Shutting down.");
+        _hostConsole.Init_ServerDisconnect();
         Application.Quit(0);
     }
     #endregion

@@ -194,8 +194,10 @@ public class SteamLobby : MonoBehaviour
 			_steamLobbyFaceIcon.enabled = _currentLobbyID != 0;
 	}
 
+	// Kicked from the lobby: the player is told so by the error prompt
 	public void OnLobbyKicked(LobbyKicked_t _callback)
 	{
+		ErrorPromptTextManager.current.Init_ErrorPrompt("You were kicked from the lobby.");
 	}
 
 	// Populate GetLobby list

@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using Mirror;
 using Steamworks;
 using UnityEngine;
@@ -58,4 +61,58 @@ public class LobbyTests : EngineTest
         trigger.OnTriggerEnter(Player._mainPlayer.GetComponent<Collider>());
         Assert.False(trigger.gameObject.activeSelf);   // closed behind the player
     }
+
+    [Fact]
+    public void WithSteamRunning_TheServerSkipsTheHeadlessSetup()
+    {
+        Launch();
+        EngineLoop.RunFrames(10);
+
+        Assert.True(NetworkServer.active);
+        Assert.False(AtlyssNetworkManager._current._serverMode);
+        Assert.Equal("", NetConsoleUI._netConsoleUI._lobbyIDText.text);
+    }
+
+    [Fact]
+    public void ALobbyHostedFromTheWindow_IsListedByTheBrowserWithItsNameAndFocus_AndJoinedFromItsRow()
+    {
+        Launch();
+        Input("frames 10", "key F3", "type LobbyListManager._lobbyNameInput Ayla's Den");
+        LobbyListManager._current._lobbyFocusDropdown.value = (int)AtlyssSteamLobbyTag.PVP_LOBBY;
+        Input("call LobbyListManager.Init_HostSteamLobby", "frames 3", "key F4", "frames 3");
+
+        LobbyDataEntry row = LobbyListManager._current._lobbyListEntries.Single().GetComponent<LobbyDataEntry>();
+        Assert.Equal("Ayla's Den", row._lobbyNameText.text);
+        Assert.Equal("PvP", row._lobbyTagIcon.sprite.name);
+        Assert.Equal("1/16", row._lobbyPlayerCountText.text);
+
+        Input("key F12");   // another game's player: no server of its own
+        row._joinLobbyButton.onClick.Invoke();
+        EngineLoop.RunFrames(3);
+        Assert.True(NetworkClient.active);
+        Assert.Equal(SteamUser.GetSteamID().ToString(), NetworkManager.singleton.networkAddress);
+    }
+
+    [Fact]
+    public void AFriendlyNPCsHitbox_Touched_EarnsItsAchievement()
+    {
+        Launch();
+        var npc = new GameObject("Angela").AddComponent<NetNPC>();
+        npc._animator = npc.gameObject.AddComponent<Animator>();
+        var hitbox = new GameObject("Hitbox");
+        hitbox.transform.SetParent(npc.transform);
+        hitbox.AddComponent<SphereCollider>();
+        var friendly = hitbox.AddComponent<FriendlyNPC_Hitbox>();
+        friendly._achievementTag = "PET_ANGELA";
+        var hand = new GameObject("Hand") { tag = "Clickable" }.AddComponent<SphereCollider>();
+
+        var log = new StringWriter();
+        TextWriter stdout = Console.Out;
+        Console.SetOut(log);
+        try { friendly.OnTriggerEnter(hand); } finally { Console.SetOut(stdout); }
+        Assert.Contains("Achievement: PET_ANGELA", log.ToString());
+        Assert.False(npc._friendlyHitCollider.enabled);   // once only
+    }
+
+    static void Input(params string[] lines) { foreach (var l in lines) Program.Run(l); }
 }
