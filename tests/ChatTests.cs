@@ -142,4 +142,37 @@ public class ChatTests : SceneTest
         Assert.Contains("No connected peer matches \"Nobody\".", log);
         Assert.Contains("Unknown command /frob.", log);
     }
+
+    [Fact]
+    public void AMessageTypedInTheChatBox_IsSentWithReturn_AndTheFieldLetsGo()
+    {
+        Player peer = Join("Bob", "76561190000000002");
+        Input("key Return", "type ChatBehaviour._chatInput hello Bob", "key Return", "frames 2");
+
+        Assert.Equal("[GLOBAL] Ayla: hello Bob", ChatBox);
+        Assert.Equal("", _host._cB._chatInput.text);
+        Assert.False(_host._cB._chatInput.isFocused);
+    }
+
+    [Fact]
+    public void TheChatField_TakesTheFocusOnlyWhenReturnOpensIt()
+    {
+        EngineLoop.RunFrames(10);
+        Assert.False(_host._cB._chatInput.isFocused);   // the game's keys stay with the game
+
+        Input("key Return");
+        Assert.True(_host._cB._chatInput.isFocused);
+        Assert.Equal("Type /help for Chat Guide", _host._cB.inputPlaceHolderText.text);
+    }
+
+    [Fact]
+    public void EachEmote_ShowsItsLine()
+    {
+        foreach (var emote in new[] { "/help", "/hello", "/wave", "/chuckle", "/sit", "/cry", "/flex", "/dance", "/angry", "/spin" })
+            Input("call ChatBehaviour.Send_ChatMessage " + emote, "frames 1");
+
+        Assert.Equal("Hello!", _host._cB._triggerMessageText.text);
+        Assert.Equal(new[] { FirstScene._assets._emoteList._emoteHelp, "GLOBAL *Ayla ... /waves", "GLOBAL *Ayla ... /chuckles", "GLOBAL *Ayla ... /sits down",
+            "GLOBAL *Ayla ... /cries", "GLOBAL *Ayla ... /flexes", "GLOBAL *Ayla /dances", "GLOBAL *Ayla ... /is angry", "GLOBAL *Ayla ... /spins" }, _host._cB._chatMessages);
+    }
 }
