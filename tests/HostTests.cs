@@ -36,6 +36,8 @@ public class HostTests : SceneTest
             map.SetActive(false);
             map.AddComponent<NetworkIdentity>();
             map.AddComponent<MapInstance>()._isHubMap = true;
+            map.AddComponent<MapInstanceIdentity>();
+            map.AddComponent<PatternInstanceManager>();
             SceneFill.FillObject(map);
             map.GetComponent<MapInstance>()._mapVisuals._useNaturalLighting = false;
             SceneManager.MoveGameObjectToScene(map, scene);
