@@ -21,9 +21,6 @@ public static partial class FirstScene
         var prompt = SceneFill.Get<ErrorPromptTextManager>();
         prompt._errorPromptStayTime = 3f;
         prompt.errorPromptFadeTime = 0.5f;
-        // The console's field shows its text in a child text.
-        var field = SceneFill.Get<HostConsole>()._consoleInputField;
-        field.textComponent = Child(field.gameObject, "Text", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>();
         // The lobby host window: focus PvE, PvP, social; type public, friends, private; up to 16 players.
         // The lobby browser's stream mode starts on.
         var lobbies = SceneFill.Get<LobbyListManager>();

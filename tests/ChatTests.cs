@@ -16,13 +16,11 @@ public class ChatTests : SceneTest
         _host = Player._mainPlayer;
     }
 
-    /// <summary>Another player joins; its client's profile data and Steam ID command give it a name and ID.</summary>
+    /// <summary>Another player joins (the start's peer line), from the machine of this Steam ID (without Steam running all share one).</summary>
     static Player Join(string name, string steamID)
     {
-        NetworkConnectionToClient conn = NetworkServer.AddLocalConnection();
-        EngineLoop.RunFrames(2);
-        Player peer = conn.identity.GetComponent<Player>();
-        peer._nickname = name;
+        Input("peer " + name);
+        Player peer = NetworkServer.connections.Values.OrderBy(c => c.connectionId).Last().identity.GetComponent<Player>();
         peer._steamID = steamID;
         return peer;
     }

@@ -49,12 +49,11 @@ public class HostTests : SceneTest
         EngineLoop.RunFrames(5);
     }
 
-    /// <summary>Another player joins with this name and Steam ID.</summary>
+    /// <summary>Another player joins (the start's peer line), from the machine of this Steam ID (without Steam running all share one).</summary>
     static Player Join(string name, string steamID)
     {
-        Player peer = NetworkServer.AddLocalConnection().identity.GetComponent<Player>();
-        EngineLoop.RunFrames(2);
-        peer._nickname = name;
+        Input("peer " + name);
+        Player peer = NetworkServer.connections.Values.OrderBy(c => c.connectionId).Last().identity.GetComponent<Player>();
         peer._steamID = steamID;
         return peer;
     }

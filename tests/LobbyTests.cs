@@ -11,8 +11,7 @@ public class LobbyTests : EngineTest
 {
     static void Launch()
     {
-        new GameObject("SteamManager").AddComponent<SteamManager>();
-        FirstScene.Build();
+        FirstScene.Build(steam: true);
         EngineLoop.RunFrames(2);
     }
 
@@ -77,9 +76,8 @@ public class LobbyTests : EngineTest
     public void ALobbyHostedFromTheWindow_IsListedByTheBrowserWithItsNameAndFocus_AndJoinedFromItsRow()
     {
         Launch();
-        Input("frames 10", "key F3", "type LobbyListManager._lobbyNameInput Ayla's Den");
-        LobbyListManager._current._lobbyFocusDropdown.value = (int)AtlyssSteamLobbyTag.PVP_LOBBY;
-        Input("call LobbyListManager.Init_HostSteamLobby", "frames 3", "key F4", "frames 3");
+        Input("frames 10", "key F3", "type LobbyListManager._lobbyNameInput Ayla's Den", "set LobbyListManager._lobbyFocusDropdown 1",
+            "call LobbyListManager.Init_HostSteamLobby", "frames 3", "key F4", "frames 3");
 
         LobbyDataEntry row = LobbyListManager._current._lobbyListEntries.Single().GetComponent<LobbyDataEntry>();
         Assert.Equal("Ayla's Den", row._lobbyNameText.text);
