@@ -62,10 +62,11 @@ public class WorldTests : SceneTest, IDisposable
         return go;
     }
 
-    /// <summary>A portal of the scene, open, leading to the target scene's entrance.</summary>
+    /// <summary>A portal of the scene, open, leading to the target scene's entrance, away from the maps' spawn points.</summary>
     static Portal PortalTo(Scene scene, string target)
     {
         var portal = Root(scene, "Portal to " + target, typeof(Portal)).GetComponent<Portal>();
+        portal.transform.position = new Vector3(0, 0, -20);
         portal._portalVisualContainer.SetActive(true);
         portal._scenePortal = new ScenePortalData { _targetScene = target, _spawnPointTag = "Entrance" };
         return portal;

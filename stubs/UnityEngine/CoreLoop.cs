@@ -1,6 +1,7 @@
 // Stand-in for the engine (UnityEngine): the frame loop, coroutines, Invoke, Destroy at frame end, and Time.
 // EngineLoop is not part of the real engine: it is the stand-in's driver, which the start and the tests call.
-//   Step()        runs one frame: pending loads, input, Start, FixedUpdate, Update, Invoke, coroutines,
+//   Step()        runs one frame: pending loads, input, Start, the fixed step (FixedUpdate, then the physics step:
+//                 rigidbodies move, trigger enter/stay/exit; then WaitForFixedUpdate), Update, Invoke, coroutines,
 //                 LateUpdate, WaitForEndOfFrame, FrameEnd, then the objects destroyed this frame.
 //   RunFrames(n)  Step n times;  RunSeconds(s)  Step until s seconds (unscaled) of loop time have passed.
 //   The loop clock advances 1/60 s a frame (Time.deltaTime, and Time.fixedDeltaTime, so one FixedUpdate a frame).
@@ -11,7 +12,8 @@
 // Input.Press/Release/SetAxis take effect at the start of the next Step; key-down/up states last that one frame.
 // AddComponent on an active object calls Awake and OnEnable at once (create the object inactive, fill its fields,
 // then SetActive(true) to have them set before Awake).
-// Messages (Awake, OnEnable, Start, Update, ...) are called by name through reflection, public or not.
+// Messages (Awake, OnEnable, Start, Update, ...) are called by name through reflection, public or not;
+// a message with an argument (OnTriggerEnter(Collider)) takes the method with that one parameter, else the parameterless one.
 // An exception thrown by game code is logged to standard error and the loop goes on, as in the engine.
 using System;
 using System.Collections;
@@ -56,6 +58,7 @@ namespace UnityEngine
             {
                 float dt = Time.deltaTime; Time.deltaTime = Time.fixedDeltaTime;
                 Broadcast("FixedUpdate");
+                Physics.Step(Time.fixedDeltaTime);
                 RunCoroutines(c => c._wait is WaitForFixedUpdate);
                 Time.deltaTime = dt;
             }
@@ -84,7 +87,7 @@ namespace UnityEngine
             foreach (var g in _objects.Where(g => g.transform._parent is null).ToList()) DestroyNow(g);
             _objects.Clear(); _live.Clear(); _pendingStart.Clear(); _coroutines.Clear(); _invokes.Clear(); _toDestroy.Clear(); _nextFrame.Clear();
             _fixedAcc = 0; Phase = 0; QuitRequested = false;
-            Time.Reset(); Input.Reset(); PlayerPrefs.DeleteAll(); Resources.Clear(); SceneManager.Reset(); Random.Reset(); LayerMask.Reset();
+            Time.Reset(); Input.Reset(); PlayerPrefs.DeleteAll(); Resources.Clear(); SceneManager.Reset(); Random.Reset(); LayerMask.Reset(); Physics.Reset();
             ResetDone?.Invoke();
         }
 
@@ -106,6 +109,28 @@ namespace UnityEngine
                          .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == 0);
                 return _methods[(type, name)] = m;
             }
+        }
+        static readonly Dictionary<(Type, string, Type), MethodInfo> _methods1 = new Dictionary<(Type, string, Type), MethodInfo>();
+        internal static MethodInfo FindMethod(Type type, string name, Type parameter)
+        {
+            lock (_methods1)
+            {
+                if (_methods1.TryGetValue((type, name, parameter), out var m)) return m;
+                for (var t = type; t != null && m == null; t = t.BaseType)
+                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                         .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == parameter);
+                return _methods1[(type, name, parameter)] = m;
+            }
+        }
+        internal static void Message<T>(object target, string name, T arg)
+        {
+            var m = FindMethod(target.GetType(), name, typeof(T));
+            if (m == null) { Message(target, name); return; }
+            Safe(() =>
+            {
+                var r = m.Invoke(target, new object[] { arg });
+                if (r is IEnumerator e && target is MonoBehaviour mb) StartCoroutine(mb, e, null);
+            });
         }
         internal static void Message(object target, string name)
         {

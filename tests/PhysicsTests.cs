@@ -1,0 +1,66 @@
+using Mirror;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The engine's physics as the game's jobs meet it in a hosted game: a trigger the player walks into, the interact key's cast.</summary>
+public class PhysicsTests : SceneTest
+{
+    readonly Player _player;
+
+    public PhysicsTests()
+    {
+        InputFile("host-game.txt");
+        _player = Player._mainPlayer;
+    }
+
+    [Fact]
+    public void ThePlayerMovedIntoATeleporter_IsSentToItsPoint()
+    {
+        // A map's teleporter, as the map holds it: a trigger box with its point 30 units away.
+        var go = new GameObject("Teleporter");
+        go.SetActive(false);
+        go.AddComponent<BoxCollider>().isTrigger = true;
+        var teleporter = go.AddComponent<Teleporter>();
+        teleporter._isEnabled = true;
+        SceneFill.FillObject(go);
+        go.transform.position = new Vector3(0, 0, 10);
+        teleporter._teleportPoint.position = new Vector3(30, 0, 10);
+        go.SetActive(true);
+        EngineLoop.RunFrames(10);
+        Assert.NotEqual(new Vector3(30, 0, 10), _player.transform.position);
+
+        _player.GetComponent<CharacterController>().Move(new Vector3(0, 0, 10) - _player.transform.position);
+        EngineLoop.RunFrames(30);
+
+        Assert.Equal(new Vector3(30, 0, 10), _player.transform.position);
+    }
+
+    [Fact]
+    public void TheInteractKey_FacingAnNpc_StartsItsDialog()
+    {
+        InputControlManager.current._interact = KeyCode.F;   // until the start sets the key defaults
+        // The prefab's gravity and reach, 0 in the start: with them the player stands grounded and reaches 4 units ahead.
+        _player._pMove.gravityScale = _player._pMove.defaultGravScale = _player._pMove._gravMultiply = 1f;
+        _player._pTargeting._targeterCastLength = 2f;
+        EngineLoop.RunFrames(5);
+        Assert.False(DialogManager._current._isDialogEnabled);
+
+        // A town NPC, as the map holds it: a networked friendly NPC with its dialog trigger and its body, two units ahead.
+        var npc = new GameObject("Greeter");
+        npc.SetActive(false);
+        npc.AddComponent<NetworkIdentity>();
+        npc.AddComponent<NetNPC>()._npcName = "Greeter";
+        npc.AddComponent<CapsuleCollider>();
+        npc.AddComponent<DialogTrigger>()._scriptDialogData = FirstScene._assets._dialog;
+        SceneFill.FillObject(npc);
+        npc.transform.position = _player.transform.position + _player.transform.forward * 2f;
+        npc.SetActive(true);
+        NetworkServer.Spawn(npc);
+
+        Input("key F");
+        EngineLoop.RunFrames(30);
+
+        Assert.True(DialogManager._current._isDialogEnabled);
+        Assert.Equal("Greeter", DialogManager._current._characterNameText.text);
+    }
+}
