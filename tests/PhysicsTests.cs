@@ -38,7 +38,6 @@ public class PhysicsTests : SceneTest
     [Fact]
     public void TheInteractKey_FacingAnNpc_StartsItsDialog()
     {
-        InputControlManager.current._interact = KeyCode.F;   // until the start sets the key defaults
         // The prefab's gravity and reach, 0 in the start: with them the player stands grounded and reaches 4 units ahead.
         _player._pMove.gravityScale = _player._pMove.defaultGravScale = _player._pMove._gravMultiply = 1f;
         _player._pTargeting._targeterCastLength = 2f;
@@ -57,7 +56,7 @@ public class PhysicsTests : SceneTest
         npc.SetActive(true);
         NetworkServer.Spawn(npc);
 
-        Input("key F");
+        Input("key " + InputControlManager.current._interact);
         EngineLoop.RunFrames(30);
 
         Assert.True(DialogManager._current._isDialogEnabled);
