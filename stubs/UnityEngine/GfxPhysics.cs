@@ -119,8 +119,8 @@ namespace UnityEngine
     public static class Physics
     {
         const float Far = float.PositiveInfinity;
-        public const int DefaultRaycastLayers = ~(1 << 2);   // all but "Ignore Raycast"
-        public const int AllLayers = -1;
+        const int DefaultRaycastLayers = ~(1 << 2);   // all but "Ignore Raycast"
+        const int AllLayers = -1;
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
         internal static readonly List<Collider> _colliders = new List<Collider>();
         internal static readonly List<Rigidbody> _bodies = new List<Rigidbody>();
