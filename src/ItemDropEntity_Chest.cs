@@ -115,7 +115,7 @@ public class ItemDropEntity_Chest : ItemDropEntity
     public void Event_TriggerInteraction(Player _player)
     {
         if (_player != null && !_isInteracted)
-            CmdOn_ToggleChestStatus(true);
+            Server_DropLoots();   // drops the loot and opens the chest
     }
 
     //plays the opening visuals locally
@@ -145,8 +145,6 @@ public class ItemDropEntity_Chest : ItemDropEntity
     [ServerCallback]
     public void Appear_Chest()
     {
-        NetworkServer.UnSpawn(gameObject);
-        
         _isChestHidden = false;
         _isChestOpen = false;
         

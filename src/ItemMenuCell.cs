@@ -341,8 +341,8 @@ public partial class ItemMenuCell : TabMenuCell
 	}
 
 	/// <summary>
-	/// Returns when the counter shows 0 or less; int.Parse throws if the counter text is not a
-	/// number.
+	/// Returns when the counter shows 0 or less, else drops the amount typed in the quantity field
+	/// (1 when empty); int.Parse throws if the counter text is not a number.
 	/// </summary>
 	public void PromptCmd_DropCurrency()
 	{
@@ -350,6 +350,7 @@ public partial class ItemMenuCell : TabMenuCell
 		{
 			return;
 		}
+		_pInventory.Cmd_DropCurrency(_itemCell_quantityDropInputField.text == "" ? 1 : int.Parse(_itemCell_quantityDropInputField.text));
 	}
 
 	public void Cancel_ItemPromptWindow()
@@ -365,6 +366,7 @@ public partial class ItemMenuCell : TabMenuCell
 	public override void Handle_CellUpdate()
 	{
 		_equipTabHeader.text = Player._mainPlayer._nickname;
+		_currencyDisplayCounter.text = _pInventory._heldCurrency.ToString();
 
     _itemCell_quantityDropInputField.text = "";
 

@@ -189,6 +189,8 @@ public class PlayerEquipment : NetworkBehaviour
 
                 // Clients should handle their own stuff :) but for armor..
                 _equips[_itemData._eSlots.ToString()] = new EquipData { _slot = (int)_itemData._eSlots, _item = _itemData, _scrip = _itemData._eData };
+                GameObject _heldObject = _itemData._itemObject ? _itemData._itemObject.gameObject : null;
+                if (_itemData._eSlots == ItemEquipType.Weapon) Cmd_EquipAttackingItem(_heldObject); else Cmd_EquipDefendingItem(_heldObject);
                 
                 StartCoroutine(Init_Equip(_itemData._eSlots.ToString(), _itemData, _itemData._eData));
             
@@ -265,6 +267,7 @@ public class PlayerEquipment : NetworkBehaviour
                 int key = Definitions.GetEquipSlotsList[_itemData._eSlots.ToString()];
                 this._equipSyncStruct._keys[key] = string.Empty;
                 this._equipSyncStruct._items[key] = null;
+                if (_itemData._eSlots == ItemEquipType.Weapon) Cmd_EquipAttackingItem(null); else Cmd_UnEquipDefendingItem();
 
                 this.Init_SendEquipStruct();
             }

@@ -72,8 +72,13 @@ public class PlayerInventory : NetworkBehaviour
     [Command]
     public void Cmd_DropCurrency(int _amount)
     {
+        _amount = Mathf.Min(_amount, _heldCurrency); // no more than is held
         _player._statusEntity.Server_SendStatusMessage("$" + _amount.ToString() + " [Dropped...]", "default", _cb);
         Subtract_Currency(_amount);
+
+        // the coins lie in the world as the currency item, worth the amount
+        ScriptableItem _coin = new List<ScriptableItem>(GameManager._current._cachedScriptableItems.Values).Find(x => x._itemType == ItemType.Currency);
+        Spawn_DroppedItem(new ItemData { _item = _coin, _itemName = _coin._itemName, _itemType = ItemType.Currency, _quantity = _amount })._currencyDropAmount = _amount;
     }
 
     // server - add currency
@@ -340,9 +345,16 @@ public class PlayerInventory : NetworkBehaviour
                     ItemData _data = _heldItems[i];
                     _data._quantity -= _quantity;
 
-                    // if there is no quantity to be removed
+                    // if there is no quantity left, the stack leaves its slot of its tab
                     if (_data._quantity <= 0)
                     {
+                        if (_data._itemType == ItemType.Consumable)
+                            _usedConsumableItemSlots--;
+                        else if (_data._itemType == ItemType.Trade)
+                            _usedTradeItemSlots--;
+                        else
+                            _usedEquipmentSlots--;
+
                         _data._itemDescription = "";
                         _data._itemSpill = "";
                         _data._itemName = "";
@@ -353,22 +365,9 @@ public class PlayerInventory : NetworkBehaviour
                         _data._itemType = ItemType.None;
 
                         _itemData._quantity = 0;
-                        _usedConsumableItemSlots--;
+                        _heldItems.RemoveAt(i);
                     }
-
-                    // if there is quantity held
-                    // remove based on item-type
-                    else
-                    {
-                        if (_itemData._itemType == ItemType.Consumable)
-                        {
-                            _usedConsumableItemSlots--;
-                        }
-                        else if (_itemData._itemType == ItemType.Trade)
-                        {
-                            _usedTradeItemSlots--;
-                        }
-                    }
+                    return;
                 }
             }
         }
@@ -390,20 +389,14 @@ public class PlayerInventory : NetworkBehaviour
                     {
                         if (_itemData._quantity >= _quantity) // quantity check
                         {
-                            if (_itemData._itemObject != null) // object attached
-                            {
-                                NetworkServer.Destroy(_itemData._itemObject.gameObject);
-                            }
+                            Server_DropItem(_itemData, _quantity);
                         }
                     }
                     else if (_heldItems[i]._itemType == ItemType.Trade)
                     {
                         if (_itemData._quantity >= _quantity) // quantity check
                         {
-                            if (_itemData._itemObject != null) // object attached
-                            {
-                                NetworkServer.Destroy(_itemData._itemObject.gameObject);
-                            }
+                            Server_DropItem(_itemData, _quantity);
                         }
                     }
                     else
@@ -413,10 +406,7 @@ public class PlayerInventory : NetworkBehaviour
                         {
                             if (_itemData._quantity >= _quantity) // quantity check
                             {
-                                if (_itemData._itemObject != null) // object attached
-                                {
-                                    NetworkServer.Destroy(_itemData._itemObject.gameObject);
-                                }
+                                Server_DropItem(_itemData, _quantity);
                             }
                         }
                         // otherwise if no free item slots greater than 0
@@ -427,10 +417,7 @@ public class PlayerInventory : NetworkBehaviour
 
                             if (_itemData._quantity >= _quantity) // quantity check
                             {
-                                if (_itemData._itemObject != null) // object attached
-                                {
-                                    NetworkServer.Destroy(_itemData._itemObject.gameObject);
-                                }
+                                Server_DropItem(_itemData, _quantity);
                             }
                         }
                     }
@@ -452,8 +439,15 @@ public class PlayerInventory : NetworkBehaviour
     [ClientCallback]
     public void Add_Item(ItemData _itemData)
     {
-        // add to the inventory itemslot
-        if (_usedConsumableItemSlots < _maxInventoryStruct._consumableInventorySlotMax)
+        // picked up coins are currency
+        if (_itemData._itemType == ItemType.Currency)
+        {
+            Cmd_AddCurrency(_itemData._quantity);
+            return;
+        }
+
+        // add to the inventory itemslot: a held stack of it, or a free slot of its tab
+        if (Init_CheckItemHasAvailableSpace(_itemData))
         {
             if (_itemData._itemType == ItemType.Consumable) // consumable?
             {
@@ -477,37 +471,42 @@ public class PlayerInventory : NetworkBehaviour
                 _heldItems.Add(_itemData);
                 _usedTradeItemSlots++;
             }
-            else if(_itemData._itemType == ItemType.Weapon)
+            else // weapon, armour or gear: held in the gear tab, worn once equipped
             {
-                // equip it...
-                if (_player._pEquipment)
-                {
-                    _player._pEquipment.Cmd_EquipAttackingItem(_itemData._itemObject.gameObject);
-                }
-            }
-            else if(_itemData._itemType == ItemType.Armor)
-            {
-                // equip it...
-                if (_player._pEquipment)
-                {
-                    _player._pEquipment.Cmd_EquipDefendingItem(_itemData._itemObject.gameObject);
-                }
+                _heldItems.Add(_itemData);
+                _usedEquipmentSlots++;
             }
         }
         else // drop it...
         {
-            ItemObject _invItemObject = _itemData._itemObject;
-            GameObject _setItem = Instantiate(_invItemObject.gameObject,
-                transform.position + (transform.forward * 0.5f),
-                transform.localRotation) as GameObject;
+            Spawn_DroppedItem(_itemData);
+        }
+    }
 
-            ItemObject _setObject = _setItem.GetComponent<ItemObject>();
-            _setObject._isItemObjectPickUpable = true;
+    // server - lays _quantity of a held item in the world in front of the player and takes it from the inventory
+    [ServerCallback]
+    public void Server_DropItem(ItemData _itemData, int _quantity)
+    {
+        Spawn_DroppedItem(new ItemData(_itemData) { _quantity = _quantity });
+        Target_RemoveItem(_itemData, _quantity);
+    }
 
-            NetworkServer.Spawn(_setItem);
+    // server - spawns the world object of an item, to be picked up again
+    [ServerCallback]
+    public ItemObject Spawn_DroppedItem(ItemData _itemData)
+    {
+        GameObject _setItem = Instantiate(_itemData._item._itemPrefab,
+            transform.position + (transform.forward * 0.5f),
+            transform.localRotation) as GameObject;
+
+        ItemObject _setObject = _setItem.GetComponent<ItemObject>();
+        _setObject._isItemObjectPickUpable = true;
+        _setObject.Client_SetLocalItemData(_itemData);
+
+        NetworkServer.Spawn(_setItem);
 
             _droppedItemObjects.Add(_setObject);
-        }
+        return _setObject;
     }
     #endregion
 
@@ -617,7 +616,9 @@ public class PlayerInventory : NetworkBehaviour
 
                         _itemData._quantity = 0;
                         _usedConsumableItemSlots--;
+                        _heldItems.RemoveAt(i);
                     }
+                    return;
                 }
             }
         }
@@ -661,7 +662,7 @@ public class PlayerInventory : NetworkBehaviour
                             Rpc_Init_ConsumableObject(_player, _itemData._itemObject._consumableModule._consumableUsageKeyTag);
                         }
 
-                        _setItem._quantity -= 1;
+                        Init_RemoveConsumableItemData(_setItem);
                         _player._statusEntity.Server_SendStatusMessage(_setItem._itemName + " [x" + _setItem._quantity + "]", "grey", _cb);
                     }
                 }

@@ -289,7 +289,8 @@ public class PlayerVisual : NetworkBehaviour
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     [Command] // CLIENT -> SERVER
-    public void Cmd_HideArmorRender(int _value, bool _isTrue) { Emit_RenderDisplay(_isTrue); }
+    public void Cmd_HideArmorRender(int _value, bool _isTrue) { Request_VisualSpellAction((int)_hideRenderSlots[_value], !_isTrue); }
+    static readonly ItemEquipType[] _hideRenderSlots = { ItemEquipType.Helm, ItemEquipType.Cape, ItemEquipType.Chest, ItemEquipType.Legs };   // by HideRenderType
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void RenderPlayerModel(bool _isTrue) { Emit_RenderDisplay(_isTrue); }

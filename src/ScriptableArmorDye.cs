@@ -25,6 +25,9 @@ public class ScriptableArmorDye : ScriptableConsumable
 
         if (_pStats != null)
         {
+            // the worn armour pieces take the dye's colours
+            PlayerVisual _pVisual = _statusEntity.GetComponent<PlayerVisual>();
+            _dyeParams.ApplyToRenderer(_pVisual, PlayerRaceModel._HUE, PlayerRaceModel._SATURATION, PlayerRaceModel._BRIGHTNESS, PlayerRaceModel._CONTRAST, PlayerRaceModel._TINT, _pVisual._equipArmor);
         }
     }
     #endregion

@@ -46,7 +46,7 @@ public class ScriptableStatusConsumable : ScriptableConsumable
 		// show a combat number.
 		if (_healthApply != 0)
 		{
-			_statusEntity._healthStat += _healthApply;
+			_statusEntity.Add_Health(_healthApply);
 			CombatText._current.New_ChatText(_statusEntity._pInfo._connID, _healthApply.ToString(), CombatText.CombatTextType.COMBAT_NUMBERS);
 		}
 		if (_manaApply != 0)

@@ -111,7 +111,7 @@ public class ItemTests : SceneTest
         Assert.Equal(1, Inv._heldItems[0]._quantity);
     }
 
-    /// A potion whose level requirement the player doesn't meet, or an emptied stack, does nothing.
+    /// A potion whose level requirement the player doesn't meet does nothing; the last one used frees its slot.
     [Fact]
     public void APotionRefusedOrUsedUp_NeitherHealsNorIsUsed()
     {
@@ -123,7 +123,7 @@ public class ItemTests : SceneTest
 
         A._potion._levelRequirement = 0;
         Drink();
-        Drink();
-        Assert.Equal((60, 0), (_player._statusEntity._currentHealth, Inv._heldItems[0]._quantity));
+        Assert.Equal((60, 0), (_player._statusEntity._currentHealth, Inv._usedConsumableItemSlots));
+        Assert.Empty(Inv._heldItems);
     }
 }
