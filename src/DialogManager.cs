@@ -437,7 +437,7 @@ public class DialogManager : MonoBehaviour
         if (_currentDialog._dialogSelections[_buttonIndex]._enchanter)
         {
             this.End_Dialog();
-            EnchanterManager._current._enchanterMenuElement.EnableElement(true);
+            EnchanterManager._current.Init_OpenEnchanter();
         }
 
         else

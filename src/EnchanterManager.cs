@@ -99,6 +99,43 @@ public class EnchanterManager : MonoBehaviour
         this.Handle_EnchanterBehavior();
     }
 
+    public void Start()
+    {
+        _enchantItemButton.onClick.AddListener(Init_EnchantItem);
+        _applyMightStoneButton.onClick.AddListener(() => Init_StoneEnchant(DamageType.STRENGTH));
+        _applyAgilityStoneButton.onClick.AddListener(() => Init_StoneEnchant(DamageType.AGILITY));
+        _applyFluxStoneButton.onClick.AddListener(() => Init_StoneEnchant(DamageType.FLUX));
+        _clearEnchantButton.onClick.AddListener(Clear_EnchantOption);
+    }
+
+    // The dialog's enchanter choice opens the window with an empty slot.
+    public void Init_OpenEnchanter()
+    {
+        Clear_EnchantOption();
+        _isOpen = true;
+        _enchanterMenuElement.EnableElement(true);
+    }
+
+    // A gear item of the inventory put into the enchant slot.
+    public void Set_EnchantItem(ItemData _itemData)
+    {
+        if (_itemData != null && _itemData._isGear) _setItemData = _itemData;
+    }
+
+    /// <summary>
+    /// Charges the enchant price and gives the item an enchant status (a reenchant replaces the
+    /// one it has); refused when the player holds less than the price.
+    /// </summary>
+    public void Init_EnchantItem()
+    {
+        Player _mainPlayer = NetworkClient.connection.identity.GetComponent<Player>();
+        if (_setItemData == null || _mainPlayer._pInventory._heldCurrency < _setEnchantPrice) return;
+
+        _mainPlayer._pInventory.Cmd_SubtractCurrency(_setEnchantPrice);
+        if (_setItemData._itemStatus._status.Count > 0) _setItemData._itemStatus._status.RemoveAt(0);
+        _setItemData._itemStatus._status.Add((StatusType)Random.Range(0, 3));
+    }
+
     public void Handle_LocateScriptEquipment()
     {
         // An empty _itemId means an empty slot, so no equipment is looked up.
@@ -221,8 +258,7 @@ public class EnchanterManager : MonoBehaviour
         // The price is rarity² × 1000 × level² / 10. For example, rarity 2 and level 5 give 4 ×
         // 1000 × 2.5 = 10000.
         double _valueEnchanter = (Mathf.Pow((int)_setItemData._itemRarity, 2) * 1000) * (Mathf.Pow(_setItemData._eData._equipmentLevel, 2) / 10);
-        // This local variable hides the _setEnchantPrice field, so the field is never written.
-        int _setEnchantPrice = System.Convert.ToInt32(_valueEnchanter);
+        _setEnchantPrice = System.Convert.ToInt32(_valueEnchanter);
         _currencyPriceText.text = _setEnchantPrice.ToString();
 
         // The stone buttons are disabled in both branches; only Init_StoneEnchant turns them on.

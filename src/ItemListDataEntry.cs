@@ -214,6 +214,11 @@ public partial class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IP
 					}
 				}
 
+				// While the enchanter is open, an inventory entry goes into its enchant slot.
+				if (_entryType == ItemListEntryType.Inventory_Entry && EnchanterManager._current != null && EnchanterManager._current._isOpen) { EnchanterManager._current.Set_EnchantItem (_itemData); return; }
+				// While a shop is open, an inventory entry is offered for sale.
+				if (_entryType == ItemListEntryType.Inventory_Entry && ShopkeepManager._current != null && ShopkeepManager._current._isOpen) { ShopkeepManager._current.Init_SellPrompt (this); return; }
+
 				// These entry types do nothing more on a left press after the checks above.
 				if (_entryType == ItemListEntryType.Shopkeep_Entry || _entryType == ItemListEntryType.Inventory_Entry || _entryType == ItemListEntryType.TradeWindow_Send || _entryType == ItemListEntryType.TradeWindow_Rec) { return; }
 

@@ -243,6 +243,7 @@ public class ItemStorageManager : MonoBehaviour
 
         _listEntry._scriptableItem = _scriptItem;
         _listEntry._itemData = _itemData;
+        _itemData._item = _scriptItem;   // a loaded stack knows its item by name only
 
         // Add this itemslot to the list record.
         _storageListEntries.Add(_listEntry);
@@ -290,8 +291,7 @@ public class ItemStorageManager : MonoBehaviour
     // Update is called once per frame
     public void Update()
     {
-        // Runs every frame and needs a local player identity, or it throws.
-        Player _mainPlayer = NetworkClient.connection.identity.GetComponent<Player>();
+        Player _mainPlayer = Player._mainPlayer;
 
         if (_commandBuffer > 0f) _commandBuffer -= Time.deltaTime;
         this.Handle_TabVisibility();
@@ -370,6 +370,10 @@ public class ItemStorageManager : MonoBehaviour
     {
         _isOpen = true;
         _storageWindowElement.EnableElement(true);
+
+        // the stored stacks are the saved storage profile's
+        ItemStorage_Profile _profile = ProfileDataManager._current._itemStorageProfile;
+        (_itemDatas, _itemDatas_01, _itemDatas_02) = (_profile._itemDatas, _profile._itemDatas_01, _profile._itemDatas_02);
         Init_StorageListing();
         Begin_StorageListing();
     }
@@ -399,6 +403,7 @@ public class ItemStorageManager : MonoBehaviour
         _storage.Add(_stored);
         Create_StorageEntry(_stored, _stored._item, _storage.IndexOf(_stored),
             _storage == _itemDatas ? 0 : _storage == _itemDatas_01 ? 1 : 2);
+        ProfileDataManager._current.Save_ItemStorageData();
         return true;
     }
 
@@ -416,6 +421,7 @@ public class ItemStorageManager : MonoBehaviour
         _commandBuffer = 0.15f;
         _pInventory.Add_Item(_itemData);
         Delete_StorageEntry(_itemData);
+        ProfileDataManager._current.Save_ItemStorageData();
         return true;
     }
 }

@@ -183,9 +183,8 @@ public class NetNPC : NetworkBehaviour {
 
         if (_availableGear.Count > 0) {
             for (int i = 0; i < _scriptShopkeep._maxGear; ++i) {
-                // The item tallies are zero after a reset and never rise here, so i == tally
-                // breaks on the first pass and these loops add nothing.
-                if (i == _gearItems) {
+                // No more picks than items available.
+                if (i == _availableGear.Count) {
                     break;
                 }
 
@@ -194,8 +193,8 @@ public class NetNPC : NetworkBehaviour {
                     _dataIndex = (_vendorItems.Count + 1),
                     _itemPrice = _newGear._item._vendorCost
                 };
-                // Dictionary.Add throws if the random pick repeats an item name.
-                _vendorItems.Add(_newGear._item._itemName, _shopStruct);
+                // A repeated random pick lists the item once.
+                _vendorItems[_newGear._item._itemName] = _shopStruct;
             }
         } else {
             // With no gear available, a placeholder item keeps the gear slot filled.
@@ -209,7 +208,7 @@ public class NetNPC : NetworkBehaviour {
 
         if (_availableCons.Count > 0) {
             for (int i = 0; i < _scriptShopkeep._maxConsumables; ++i) {
-                if (i == _consumableItems) {
+                if (i == _availableCons.Count) {
                     break;
                 }
 
@@ -218,13 +217,13 @@ public class NetNPC : NetworkBehaviour {
                     _dataIndex = (_vendorItems.Count + 1),
                     _itemPrice = _newCons._item._vendorCost
                 };
-                _vendorItems.Add(_newCons._item._itemName, _shopStruct);
+                _vendorItems[_newCons._item._itemName] = _shopStruct;
             }
         }
 
         if (_availableTrade.Count > 0) {
             for (int i = 0; i < _scriptShopkeep._maxTradeGoods; ++i) {
-                if (i == _tradeItems) {
+                if (i == _availableTrade.Count) {
                     break;
                 }
 
@@ -233,7 +232,7 @@ public class NetNPC : NetworkBehaviour {
                     _dataIndex = (_vendorItems.Count + 1),
                     _itemPrice = _newTrade._item._vendorCost
                 };
-                _vendorItems.Add(_newTrade._item._itemName, _shopStruct);
+                _vendorItems[_newTrade._item._itemName] = _shopStruct;
             }
         }
 

@@ -67,6 +67,7 @@ public class ProfileDataManager : MonoBehaviour
     public void Start()
     {
         Load_CharacterDataList(SteamUser.GetSteamID().ToString());
+        Load_ItemStorageData();
         Init_SaveRoutine();
     }
 

@@ -178,6 +178,7 @@ public class ShopkeepManager : MonoBehaviour{
         _shopKeepNPC = _npc;
         _scriptShopkeep = _shopkeep;
         _isOpen = true;
+        if (_npc != null) _npc.Init_ShopkeepListing(_shopkeep);   // the NPC's own stock (restocked on its timer)
 
         if (_shopkeepHeaderText != null) _shopkeepHeaderText.text = _npc != null ? _npc._npcName : _shopkeep._shopName;
         _shopKeepWindowElement.EnableElement(true);
@@ -196,6 +197,42 @@ public class ShopkeepManager : MonoBehaviour{
         if (_promptWindowElement != null) _promptWindowElement.EnableElement(false);
         if (_aSrc != null && _closeShopSound != null) _aSrc.PlayOneShot(_closeShopSound);
         Clear_ShopListings();
+    }
+
+    public void Start()
+    {
+        _sellQuantityOneButton.onClick.AddListener(Sell_One);
+        _sellQuantityButton.onClick.AddListener(Sell_Quantity);
+        _cancelSellPromptButton.onClick.AddListener(Cancel_SellPrompt);
+    }
+
+    /// <summary>
+    /// An inventory item clicked while the shop is open: the sell prompt opens for it.
+    /// </summary>
+    public void Init_SellPrompt(ItemListDataEntry _entry)
+    {
+        if (_sellPromptBuffer > 0f) return;
+        _selectedSellItemListEntry = _entry;
+        _sellPromptWindowElement.EnableElement(true);
+    }
+
+    public void Sell_One() => Sell_SelectedItem(1);
+    public void Sell_Quantity() => Sell_SelectedItem(_selectedSellItemListEntry._itemData._quantity);
+
+    public void Cancel_SellPrompt()
+    {
+        _selectedSellItemListEntry = null;
+        _sellPromptBuffer = 0.2f;
+        _sellPromptWindowElement.EnableElement(false);
+    }
+
+    // Sells the prompted item to this shopkeep, who then lists it for buyback.
+    public void Sell_SelectedItem(int _quantity)
+    {
+        if (_selectedSellItemListEntry == null || _shopKeepNPC == null) return;
+        _pInventory.Cmd_SellItem(_shopKeepNPC.netIdentity, _selectedSellItemListEntry._itemData, _quantity);
+        Cancel_SellPrompt();
+        Init_ShopListings();
     }
 
     public void SetTab_Gear() => Set_ShopTab(ShopTab.Gear);
@@ -265,6 +302,7 @@ public class ShopkeepManager : MonoBehaviour{
             if (_table == null || _table._item == null || _progress < _table._requireEventID) continue;
             if (Get_ItemTab(_table._item) != _currentShopTab) continue;
             if (_currentShopTab == ShopTab.Gear ? !(_table._isSpecial || _table._alwaysAvailable) : !_table._alwaysAvailable) continue;
+            if (_shopKeepNPC != null && !_shopKeepNPC._vendorItems.ContainsKey(_table._item._itemName)) continue;   // sold out
 
             Create_ShopListEntry(_table._item, _table._item._vendorCost, _table._item._itemName);
         }
@@ -326,6 +364,8 @@ public class ShopkeepManager : MonoBehaviour{
         _pInventory.Cmd_SubtractCurrency(_price);
         _pInventory.Add_Item(_pInventory.Create_ItemData(_entry._scriptableItem._itemName, 1));
         if (_entry._isbuybackItem && _shopKeepNPC != null) _shopKeepNPC._syncBuybackItems.Remove(_keyID);
+        else if (_shopKeepNPC != null) _shopKeepNPC._vendorItems.Remove(_keyID);   // out of the NPC's stock
+        Init_ShopListings();
         if (_aSrc != null && _openShopSound != null) _aSrc.PlayOneShot(_openShopSound);
         return true;
     }

@@ -25,13 +25,28 @@ public partial class VanityMirrorManager : MonoBehaviour
 
 	public void Update ()
 	{
-		//If we've left the character creator scene while the mirror is open, close the menu.
-		if (Application.loadedLevelName != "_Steam_Player_Character_Creator" && _isOpen == true)
+		//If we've left the scene the mirror was opened in while it is open, close the menu.
+		if (Application.loadedLevelName != _openedInScene && _isOpen == true)
 		{
 			_menuElement.isEnabled = false;
 			_menuElement.EnableElement (_isOpen = false);
 
 		}
+	}
+
+	//0) OPEN: a mirror of the map (its trigger) shows the local player's look to edit.
+	string _openedInScene;
+	public void Open_VanityMirror()
+	{
+		_pVisual = Player._mainPlayer._pVisual;
+		_scriptRace = GameManager._current.LocateRace(_pVisual._playerAppearanceStruct._raceName);
+		_openedInScene = Application.loadedLevelName;
+		StartCoroutine(Init_MenuElement());
+	}
+
+	public void Close_VanityMirror()
+	{
+		_menuElement.EnableElement(_isOpen = false);
 	}
 
 	//1) OPEN AUTO-STUFF.

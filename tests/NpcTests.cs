@@ -118,21 +118,11 @@ public class NpcTests : SceneTest
         Assert.Equal(0, Potions);
     }
 
-    /// <summary>The storage chest's window of the town map, each tab holding one stack.</summary>
+    /// <summary>The storage window, opened as the town's storage keeper opens it.</summary>
     static ItemStorageManager Storage()
     {
-        var go = new GameObject("_ItemStorageManager");
-        go.SetActive(false);
-        var storage = go.AddComponent<ItemStorageManager>();
-        // Its entries get their slots and owner where they are placed.
-        SceneFill.Leave<ItemListDataEntry>("_parentItemSlotUI", "_originItemSlotUI", "_parentOwner", "_parentInventory", "_raceArmors", "_inventorySlotsUI", "_storageSlotsUI");
-        storage._storageEntryPrefab = SceneFill.Prefab("_storageEntry", typeof(ItemListDataEntry));
-        storage._storageSizes = storage._storageSizes_01 = storage._storageSizes_02 = new int[1];
-        SceneFill.FillObject(go);
-        go.SetActive(true);
-        storage.Open_StorageWindow();
-        EngineLoop.RunFrames(1);
-        return storage;
+        Input("call ItemStorageManager.Open_StorageWindow");
+        return ItemStorageManager._current;
     }
 
     ItemData GivePotion()

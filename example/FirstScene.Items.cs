@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>The items area's part of the first scene: the enchanter, the item storage and the vanity mirror windows.</summary>
+public static partial class FirstScene
+{
+    static partial void Scene_Items()
+    {
+        // The enchanter's slot is empty until an item is put into it.
+        SceneFill.Create("_EnchanterManager", typeof(EnchanterManager));
+        SceneFill.Leave<EnchanterManager>(nameof(EnchanterManager._setItemData));
+        // The storage window lists its stacks as copies of its entry prefab (their slots and owner
+        // are set where they are placed); each of its tabs holds one stack.
+        var storage = SceneFill.Create("_ItemStorageManager", typeof(ItemStorageManager)).GetComponent<ItemStorageManager>();
+        SceneFill.Leave<ItemListDataEntry>("_parentItemSlotUI", "_originItemSlotUI", "_parentOwner", "_parentInventory", "_raceArmors", "_inventorySlotsUI", "_storageSlotsUI");
+        storage._storageEntryPrefab = SceneFill.Prefab("_storageEntry", typeof(ItemListDataEntry));
+        storage._storageSizes = storage._storageSizes_01 = storage._storageSizes_02 = new int[1];
+        SceneFill.Create("_VanityMirrorManager", typeof(VanityMirrorManager));
+    }
+
+    // The mirror's display model has no face: its expressions need the model's player, which nothing sets on it.
+    static partial void Filled_Items()
+    {
+        var mirror = SceneFill.Get<VanityMirrorManager>();
+        foreach (var model in mirror.GetComponentsInChildren<PlayerRaceModel>(true)) model._faceMesh = null;
+    }
+
+    // The weapon quick swap (its key asks the player's combat to swap) sits on the player.
+    static partial void Player_Items(GameObject player) => player.AddComponent<QuickSwapWeaponGUI>();
+}
