@@ -38,13 +38,15 @@ public partial class ItemListDataEntry
 		if (_itemData != null) { Handle_ItemData (); }
 	}
 
-	// Shift + click: gear is put on, a consumable is used.
+	// Shift + click: gear is put on, a consumable goes into the next quick item slot (kept with the
+	// character's quick slots, which Init_HotbarUpdate then loads into the bar).
 	public void Init_SendItemToSlot (ItemData _data) {
 		if (_data == null || Player._mainPlayer == null) { return; }
 		if (_data._isGear) {
 			Player._mainPlayer._pEquipment.Init_EquipItem (_data);
-		} else if (_data._item is ScriptableConsumable _consumable) {
-			_playerInventory.Init_UseConsumable (_consumable, _data);
+		} else if (_data._item is ScriptableConsumable) {
+			CharacterFile _file = ProfileDataManager._current._characterFile;
+			_file._quickItemSlotProfile = System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Distinct (System.Linq.Enumerable.Append (_file._quickItemSlotProfile ?? new string[0], _data._itemName)));
 		}
 	}
 

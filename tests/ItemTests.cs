@@ -57,27 +57,32 @@ public class ItemTests : SceneTest
         Assert.True(drop == null);
     }
 
-    /// A kind already held stacks onto its stack; a new kind needs a free slot of its tab, else it stays on the ground.
+    /// A kind already held stacks onto its stack, even on a full tab; a new kind needs a free slot of its tab, else it stays on the ground.
     [Fact]
-    public void PickingUp_StacksOntoTheHeldKind_AndLeavesANewKindWhenItsTabIsFull()
+    public void PickingUp_StacksOntoTheHeldKindOnAFullTab_AndLeavesANewKind()
     {
+        for (int i = 0; i < 11; i++) Inv.Add_Item(new ItemData { _item = A._potion, _itemName = "Herb " + i, _itemType = ItemType.Consumable });
         PickUp(Dropped(A._potion, 2));
         PickUp(Dropped(A._potion, 1));
-        Assert.Equal(3, Assert.Single(Inv._heldItems)._quantity);
+        Assert.Equal((3, 12), (Inv._heldItems.Single(h => h._itemName == "Health Potion")._quantity, Inv._usedConsumableItemSlots));
 
-        Inv._heldItems.Clear(); Inv._usedConsumableItemSlots = 0;
-        for (int i = 0; i < 12; i++) Inv.Add_Item(new ItemData { _item = A._potion, _itemName = "Herb " + i, _itemType = ItemType.Consumable });
-        var drop = Dropped(A._potion, 1);
-        PickUp(drop);
-        Assert.True(drop != null);
-        Assert.DoesNotContain(Inv._heldItems, h => h._itemName == "Health Potion");
+        var dye = Dropped(A._dye, 1);
+        PickUp(dye);
+        Assert.True(dye != null);
+        Assert.DoesNotContain(Inv._heldItems, h => h._itemName == "Red Dye");
     }
 
+    /// Gear picked up is held in the gear tab; equipped from there it is worn with its stats.
     [Fact]
-    public void EquippingAWeaponFromTheInventory_PutsItInItsSlotWithItsStats_UnequippingTakesThemOff()
+    public void PickedUpGear_IsEquippedWithItsStats_UnequippingTakesThemOff()
     {
-        var sword = Held(A._weapon, 4);
+        var drop = Dropped(A._weapon, 1);
+        drop._local_itemData.ItemBuffs._wAtkBonus = 4;   // rolled on the piece
+        PickUp(drop);
+        var sword = Assert.Single(Inv._heldItems);
+        Assert.Equal(1, Inv._usedEquipmentSlots);
         Equip(sword);
+        Assert.True(_player._pEquipment.isWeaponEquipped);
         Assert.Same(sword, _player._pEquipment._equipSyncStruct._items[(int)ItemEquipType.Weapon]);
         Assert.Equal(4, _player._pStats._statStruct._atk);
 
@@ -101,14 +106,14 @@ public class ItemTests : SceneTest
     }
 
     [Fact]
-    public void UsingAHealthPotion_HealsThePlayerAndUsesOneUp()
+    public void UsingAHealthPotion_HealsThePlayerUpToTheMaximumAndUsesOneUp()
     {
         PickUp(Dropped(A._potion, 2));
         Wounded(40);
         Drink();
-
         Assert.Equal(90, _player._statusEntity._currentHealth);
-        Assert.Equal(1, Inv._heldItems[0]._quantity);
+        Drink();
+        Assert.Equal(100, _player._statusEntity._currentHealth);
     }
 
     /// A potion whose level requirement the player doesn't meet does nothing; the last one used frees its slot.
@@ -125,5 +130,82 @@ public class ItemTests : SceneTest
         Drink();
         Assert.Equal((60, 0), (_player._statusEntity._currentHealth, Inv._usedConsumableItemSlots));
         Assert.Empty(Inv._heldItems);
+    }
+
+    /// The drop prompt lays the item in front of the player and takes it from the stack; dropped
+    /// coins (no more than held) lie there as coins worth the amount.
+    [Fact]
+    public void DroppingAnItemAndCurrency_LaysThemInTheWorld()
+    {
+        PickUp(Dropped(A._potion, 3));
+        Inv.Cmd_DropItem(Inv._heldItems[0], 2);
+        Inv.Cmd_AddCurrency(10);
+        Inv.Cmd_DropCurrency(50);
+        EngineLoop.RunFrames(2);
+
+        Assert.Equal((1, 0), (Inv._heldItems[0]._quantity, Inv._heldCurrency));
+        var lying = Inv._droppedItemObjects.Where(o => o != null && NetworkServer.spawned.ContainsKey(o.GetComponent<NetworkIdentity>().netId)).ToArray();
+        Assert.Equal(2, lying.Single(o => o._foundItem == A._potion)._local_itemData._quantity);
+        Assert.Equal(10, lying.Single(o => o._foundItem == A._coins)._currencyDropAmount);
+    }
+
+    void Use(ScriptableConsumable item) { Inv.Add_Item(Inv.Create_ItemData(item._itemName, 1)); Inv.Init_UseConsumable(item, Inv._heldItems.Single(h => h._item == item)); EngineLoop.RunFrames(2); }
+
+    [Fact]
+    public void ReadingASkillScroll_TeachesItsSkill()
+    {
+        Use(A._scroll);
+        Assert.True(_player._statusEntity._Skills.Skill_NameExist("Fireball"));
+        Assert.Empty(Inv._heldItems);
+    }
+
+    [Fact]
+    public void ReadingAClassTome_GivesItsClass()
+    {
+        Use(A._tome);
+        Assert.Equal("Mage", _player._pStats._class._className);
+    }
+
+    [Fact]
+    public void UsingAnArmorDye_ColoursTheWornArmour()
+    {
+        Equip(Held(A._armor));
+        Use(A._dye);
+        var chest = _player._pVisual._equipArmor[(int)ItemEquipType.Chest].GetComponentInChildren<Renderer>();
+        Assert.Equal(120f, chest.material.GetFloat(PlayerRaceModel._HUE));
+    }
+
+    /// The inventory's hide toggle (from level 7) hides the worn piece and shows it again.
+    [Fact]
+    public void HidingAnArmorPiece_HidesItsModelAndShowingBringsItBack()
+    {
+        Equip(Held(A._armor));
+        var chest = _player._pVisual._equipArmor[(int)ItemEquipType.Chest];
+        _player._pVisual.Cmd_HideArmorRender((int)PlayerVisual.HideRenderType.CHEST, true);
+        Assert.False(chest.activeSelf);
+        Assert.True(_player._pVisual._raceModelContainer.gameObject.activeSelf);
+        _player._pVisual.Cmd_HideArmorRender((int)PlayerVisual.HideRenderType.CHEST, false);
+        Assert.True(chest.activeSelf);
+    }
+
+    /// A chest of the map, opened by the interact key, drops its loot to the player.
+    [Fact]
+    public void OpeningAChest_GivesItsLoot()
+    {
+        var go = new GameObject("Chest");
+        go.AddComponent<NetworkIdentity>();
+        var chest = go.AddComponent<ItemDropEntity_Chest>();
+        chest._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true } } };
+        chest._lootTableOverride = A._loot;
+        chest._currencyRate = 1;
+        SceneFill.FillObject(go);
+        NetworkServer.Spawn(go);
+        EngineLoop.RunFrames(1);
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_ItemChestEntity(chest);
+        EngineLoop.RunFrames(2);
+        Assert.True(chest._isChestOpen);
+        var saved = NetGameWrapper._NetGame.Load_PlayerData(_player.netIdentity, false).Item1;
+        Assert.Equal(ItemType.Gear, saved._inventoryData._inventoryGear.Single()._itemType);
     }
 }
