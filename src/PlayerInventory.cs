@@ -282,11 +282,11 @@ public class PlayerInventory : NetworkBehaviour
                     " has been sold", "grey", _cb);
 
                 Add_Currency(_itemData._itemValue * _quantity);
-                Target_RemoveItem(_itemData, _quantity);
 
                 // the shopkeep lists the sold item for buyback
                 _shopkeepNPC.GetComponent<NetNPC>()._syncBuybackItems[_itemData._itemName] = new ShopkeepItemStruct
                     { _itemName = _itemData._itemName, _partName = _itemData._itemName, _itemPrice = _itemData._itemValue, _itemStatus = "Sold " + _quantity + " times..." };
+                Target_RemoveItem(_itemData, _quantity);
 
                 for (int i = 0; i < _pQuesting._playerShops.Count; i++)
                 {

@@ -344,7 +344,8 @@ public class ShopkeepManager : MonoBehaviour{
 
     /// <summary>
     /// Buys one of the listed item with the given key: the price is taken from the player's
-    /// currency and the item is added to the inventory; too little currency buys nothing.
+    /// currency, the item is added to the inventory and the listing's stock goes down; too little
+    /// currency, or a sold-out listing, buys nothing.
     /// </summary>
     public bool Purchase_ItemFromShop(string _keyID, Mirror.NetworkIdentity _shopkeepID)
     {
@@ -355,6 +356,7 @@ public class ShopkeepManager : MonoBehaviour{
         if (_promptWindowElement != null) _promptWindowElement.EnableElement(false);
 
         int _price = _entry._itemData._itemValue;
+        if (_entry._itemData._quantity <= 0) return false;   // sold out
         if (_pInventory._heldCurrency < _price)
         {
             if (_player._cB != null) _player._cB.Event_ClientNotification("Not enough currency");
@@ -364,8 +366,8 @@ public class ShopkeepManager : MonoBehaviour{
         _pInventory.Cmd_SubtractCurrency(_price);
         _pInventory.Add_Item(_pInventory.Create_ItemData(_entry._scriptableItem._itemName, 1));
         if (_entry._isbuybackItem && _shopKeepNPC != null) _shopKeepNPC._syncBuybackItems.Remove(_keyID);
-        else if (_shopKeepNPC != null) _shopKeepNPC._vendorItems.Remove(_keyID);   // out of the NPC's stock
-        Init_ShopListings();
+        // the listing's stock goes down; sold out, the item leaves the NPC's stock until it restocks
+        if (--_entry._itemData._quantity <= 0 && _shopKeepNPC != null) _shopKeepNPC._vendorItems.Remove(_keyID);
         if (_aSrc != null && _openShopSound != null) _aSrc.PlayOneShot(_openShopSound);
         return true;
     }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Mirror;
+using UnityEngine.EventSystems;
 using UnityEngine;
 using Xunit;
 
@@ -163,5 +164,90 @@ public class NpcTests : SceneTest
         Assert.False(storage.Store_Item(GivePotion()));
         Assert.Equal(1, Potions);
         Assert.Single(storage._itemDatas_01);
+    }
+
+    /// <summary>A left click on the inventory's entry of a held item (as the item page lists it).</summary>
+    static void ClickInventoryEntry(ItemData item)
+    {
+        var go = new GameObject("_inventoryEntry");
+        go.SetActive(false);
+        var entry = go.AddComponent<ItemListDataEntry>();
+        (entry._itemData, entry._entryType) = (item, ItemListEntryType.Inventory_Entry);
+        entry.OnPointerDown(new PointerEventData(null));
+    }
+
+    [Fact]
+    public void BuyingLowersTheStock_SellingPays_AndTheSoldItemIsBoughtBack()
+    {
+        var shop = ShopkeepManager._current;
+        _player._pInventory.Cmd_AddCurrency(10);
+        var npc = Shopkeep();
+        Interact(npc);
+        shop.SetTab_Consumable();
+        ClickEntry("Health Potion"); ClickEntry("Health Potion");
+        Assert.Equal(0, shop._listDataEntries.Single()._itemData._quantity);      // sold out
+        Assert.DoesNotContain("Health Potion", npc.GetComponent<NetNPC>()._vendorItems.Keys);
+
+        ClickInventoryEntry(_player._pInventory._heldItems.Single());
+        Input("call ShopkeepManager.Sell_One");
+        Assert.Equal((0, 10), (Potions, _player._pInventory._heldCurrency));
+
+        shop.SetTab_Buyback();
+        ClickEntry("Health Potion"); ClickEntry("Health Potion");
+        Assert.Equal((1, 0), (Potions, _player._pInventory._heldCurrency));
+        Assert.Empty(npc.GetComponent<NetNPC>()._syncBuybackItems);
+    }
+
+    [Fact]
+    public void StoredItems_AreKeptOverARestart()
+    {
+        Storage().Store_Item(GivePotion());
+        EngineLoop.RunFrames(30);
+        NetworkManager.singleton.StopHost();
+        EngineLoop.Reset();
+        FirstScene.Build();
+        EngineLoop.RunFrames(2);
+        Input("call CharacterSelectListDataEntry.Select_CharacterData", "call MainMenuManager.Init_SingleplayerHost", "frames 120");
+
+        var storage = Storage();
+        Assert.True(storage.Take_Item(Assert.Single(storage._itemDatas_01)));
+        Assert.Equal(1, Player._mainPlayer._pInventory._heldItems.Where(i => i._itemName == "Health Potion").Sum(i => i._quantity));
+    }
+
+    /// <summary>The enchanter NPC's dialog choice opens the enchanter; an inventory item put in its slot is enchanted for its price.</summary>
+    [Fact]
+    public void EnchantingAnItem_ChargesItsPrice_AndIsRefusedWithoutIt()
+    {
+        var sword = _player._pInventory.Create_ItemData("Iron Sword", 1);
+        _player._pInventory.Add_Item(sword);
+        var dialog = ScriptableObject.CreateInstance<ScriptableDialogData>();
+        dialog._dialogBranches = new[] { new DialogBranch { _branchTag = "enchant", _dialogHistory = new[] {
+            new Dialog { _npcId = "Enchanter", _dialogText = "Shall I enchant?", _isSelectionDialog = true, _dialogSelections = new[] { new DialogSelection { _selectionText = "Enchant", _enchanter = true } } } } } };
+        Interact(Npc("Enchanter", dialog));
+        Input("call DialogManager.Select_DialogButton 0");
+        Assert.True(EnchanterManager._current._isOpen);
+
+        ClickInventoryEntry(sword);
+        _player._pInventory.Cmd_AddCurrency(99);
+        EngineLoop.RunFrames(1);
+        Input("call EnchanterManager.Init_EnchantItem");
+        Assert.Empty(sword._itemStatus._status);                            // 100 asked, 99 held
+        _player._pInventory.Cmd_AddCurrency(1);
+        Input("call EnchanterManager.Init_EnchantItem");
+        Assert.Equal((1, 0), (sword._itemStatus._status.Count, _player._pInventory._heldCurrency));
+    }
+
+    /// <summary>A vanity mirror of the map (its trigger opens the mirror) changes the player's look.</summary>
+    [Fact]
+    public void TheVanityMirror_Opens_ChangesTheLook_AndCloses()
+    {
+        var mirror = VanityMirrorManager._current;
+        Input("call VanityMirrorManager.Open_VanityMirror", "frames 30");
+        Assert.True(mirror._isOpen);
+        Input("call VanityMirrorManager.Apply_EarValue 2", "call VanityMirrorManager.Send_NewCharacterAppearance", "frames 5");
+        Assert.Equal(2, _player._pVisual._pProfile._earVariation);
+        Assert.True(mirror._isOpen);
+        Input("call VanityMirrorManager.Close_VanityMirror");
+        Assert.False(mirror._isOpen);
     }
 }
