@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>The items area's part of the first scene: the enchanter, the item storage and the vanity mirror windows.</summary>
@@ -20,6 +21,9 @@ public static partial class FirstScene
     // The mirror's display model has no face: its expressions need the model's player, which nothing sets on it.
     static partial void Filled_Items()
     {
+        // The quick item bar's eight slots (keys 1-8, F1-F8).
+        var bar = SceneFill.Get<InGameUI>().GetComponent<QuickItemActionBarGUI>();
+        bar._quickItemSlots = Enumerable.Range(1, 8).Select(i => Child(bar.gameObject, "_quickItemSlot " + i, typeof(QuickItemSlot)).GetComponent<QuickItemSlot>()).ToArray();
         var mirror = SceneFill.Get<VanityMirrorManager>();
         foreach (var model in mirror.GetComponentsInChildren<PlayerRaceModel>(true)) model._faceMesh = null;
     }

@@ -208,4 +208,22 @@ public class ItemTests : SceneTest
         var saved = NetGameWrapper._NetGame.Load_PlayerData(_player.netIdentity, false).Item1;
         Assert.Equal(ItemType.Gear, saved._inventoryData._inventoryGear.Single()._itemType);
     }
+
+    /// Shift + click on a consumable's inventory entry puts it into the next quick slot; its key uses it.
+    [Fact]
+    public void AnItemInAQuickSlot_IsUsedByItsKey()
+    {
+        PickUp(Dropped(A._potion, 2));
+        Wounded(40);
+        var go = new GameObject("_inventoryEntry");
+        go.SetActive(false);
+        var entry = go.AddComponent<ItemListDataEntry>();
+        (entry._itemData, entry._entryType, entry._holdingLeftShift) = (Inv._heldItems[0], ItemListEntryType.Inventory_Entry, true);
+        entry.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+        EngineLoop.RunFrames(2);
+        Assert.Equal("Health Potion", QuickItemActionBarGUI._current._quickItemSlots[0]._setItemName);
+
+        SceneTest.Input("key F1");
+        Assert.Equal((90, 1), (_player._statusEntity._currentHealth, Inv._heldItems[0]._quantity));
+    }
 }
