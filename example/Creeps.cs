@@ -10,13 +10,12 @@ public static class Creeps
     public static void Make(ScriptableCreep creep, ScriptableLootTable loot, ScriptableCombatElement element)
     {
         creep._combatElement = element;
-        // Its aggro target is whom it takes at run time.
-        SceneFill.Leave<Creep>(nameof(Creep._aggroedNetObj));
-        // The model: its body renderer carries the base material and the glow material (slot 1). The
-        // creep reads the model asset's renderers, so it is not kept under the (inactive) prefab holder.
-        var model = new GameObject(creep._creepName + " Model");
-        FirstScene.Part(model, "_body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>().materials = new[] { new Material((Shader)null), new Material((Shader)null) };
-        creep._generalCreepVisual.i_model = model;
+        // Its aggro target is whom it takes at run time; its model object, the copy it makes.
+        SceneFill.Leave<Creep>(nameof(Creep._aggroedNetObj), nameof(Creep._creepObject));
+        // The model: its body renderer carries the base material and the glow material (slot 1); each
+        // creep shows its own copy.
+        creep._generalCreepVisual.i_model = SceneFill.Prefab(creep._creepName + " Model", m =>
+            FirstScene.Part(m, "_body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>().materials = new[] { new Material((Shader)null), new Material((Shader)null) });
         creep._creepObject = SceneFill.Prefab("_creep" + creep._creepName, go =>
         {
             var c = go.GetComponent<Creep>();

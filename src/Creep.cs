@@ -142,7 +142,6 @@ public partial class Creep : NetworkBehaviour
     #region Awake / Start
     public void Awake()
     {
-        EventActions.RegisterOnGameStart(Apply_BaseCreepData);
         _creepThreatSlots = new List<CreepThreatSlot>();
         _rendModify = GetComponentInChildren<RenderModify>();
 
@@ -155,7 +154,11 @@ public partial class Creep : NetworkBehaviour
         {
             _statusEntity = GetComponent<StatusEntity>();
             _statusEntity._isCreep = this;
+            _statusEntity._entityType = EntityType.Creep;
         }
+
+        // Last, as it instantiates the model (which turns pushing on).
+        EventActions.RegisterOnGameStart(Apply_BaseCreepData);
     }
 
     public override void OnStartServer()
@@ -227,7 +230,13 @@ public partial class Creep : NetworkBehaviour
 
         if (_scriptCreep._generalCreepVisual.i_model != null)
         {
-            _meshRends = _scriptCreep._generalCreepVisual.i_model.GetComponentsInChildren<SkinnedMeshRenderer>();
+            // The renderers are those of this creep's own copy of the model, not the data asset's.
+            if (_creepObject == null)
+            {
+                Spawn_CreepObject();
+                _creepObject = transform.GetChild(transform.childCount - 1).gameObject;
+            }
+            _meshRends = _creepObject.GetComponentsInChildren<SkinnedMeshRenderer>(true);
             // The glow material must sit in material slot 1 of the first renderer; models with
             // fewer materials throw here.
             _glowMaterial = _meshRends[0].materials[1];

@@ -194,6 +194,13 @@ public class CreepSpawner : NetworkBehaviour
             return;
         }
 
+        // A spawner whose spawning is switched off (an arena's, until its session starts) waits.
+        if (_disableSpawner)
+        {
+            return;
+        }
+
+        // The first spawn fills the pool once; the respawn-chance roll is for creeps coming back (Update).
         if (_spawnerWorldTime != null)
         {
             Server_DayNightSpawnBehavior();
@@ -202,12 +209,36 @@ public class CreepSpawner : NetworkBehaviour
         {
             Init_CreepArenaSpawnPool();
         }
-
-        Server_SpawnChanceRate();
     }
 
+    /// <summary>
+    /// Server: each dead creep waits out its respawn time, then it is cleared and, on the
+    /// respawn-chance roll, a new creep takes its place (a failed roll waits the time again).
+    /// </summary>
     public void Update()
     {
+        if (!isServer || _disableSpawner)
+        {
+            return;
+        }
+
+        foreach (Creep _deadCreep in _deadCreeps.ToArray())
+        {
+            if ((_deadCreep._respawnBuffer -= Time.deltaTime) > 0f)
+            {
+                continue;
+            }
+
+            if (Random.Range(0f, 1f) > _chanceToRespawn)
+            {
+                _deadCreep._respawnBuffer = _deadCreep._scriptCreep._respawnBuffer;
+                continue;
+            }
+
+            _deadCreeps.Remove(_deadCreep);
+            Destroy_SingleCreep(_deadCreep.gameObject);
+            Server_NewCreepObject();
+        }
     }
 
     [ServerCallback]
@@ -218,7 +249,6 @@ public class CreepSpawner : NetworkBehaviour
             Destroy_SingleCreep(_creepSetToSpawn.gameObject);
         }
 
-        Server_SpawnChanceRate();
         Init_CreepArenaSpawnPool();
     }
 
@@ -320,7 +350,7 @@ public class CreepSpawner : NetworkBehaviour
             _positionToSpawn = transform.position;
         }
 
-        _baseCreepObj.transform.localPosition = _positionToSpawn;
+        _baseCreepObj.transform.position = _positionToSpawn;
     }
 
     [ServerCallback]
@@ -346,8 +376,9 @@ public class CreepSpawner : NetworkBehaviour
         _baseCreepObj.Init_CreepBehavior();
         yield return new WaitForSeconds(_baseCreepObj._creepBehavior._resetBehaviorOnSpawnTime);
 
-        // Activate it once the spawn freeze time has expired.
+        // Activate it once the spawn freeze time has expired, its model shown.
         _baseCreepObj.gameObject.SetActive(true);
+        _baseCreepObj.Toggle_ModelRend(true);
 
         // Add the creep object to the active list for spawner control.
         _spawnedCreeps.Add(_baseCreepObj);
@@ -373,9 +404,6 @@ public class CreepSpawner : NetworkBehaviour
             });
         };
 
-        // Allow for a small delay before enabling creep behavior.
-        yield return new WaitForSeconds(3f);
-
         #region Kinematic Modifiers
         // When we want to switch back to a rigidbody, revert the kinematic setting changed for the
         // destruction process to normal.
@@ -394,6 +422,10 @@ public class CreepSpawner : NetworkBehaviour
             _baseCreepObj.OnApply_Death += (OnKilledBase _kb) => Revert_Kinematic();
         }
         #endregion
+
+        // Allow for a small delay before enabling creep behavior; the body and pathfinder come back then.
+        yield return new WaitForSeconds(3f);
+        Revert_Kinematic();
 
         // Apply bonus stats to the creep if scalable.
         if (_baseCreepObj._creepBehavior._reaction != CreepReaction.Neutral)
@@ -611,6 +643,12 @@ public class CreepSpawner : NetworkBehaviour
         }
 
         _spawnedCreeps = HelperFunctions.DetectListVariable_BySpecificValue(_spawnedCreeps, _creepObject, ListFunctionType.RemoveAtIndex);
+
+        // The kill counts toward the current wave of the arena this spawner serves.
+        if (_creepArena)
+        {
+            _creepArena._killedCreepsInWave += 1;
+        }
 
         _deathCounterTrigger.Set_NetTriggerVar(_creepObject.transform.position);
         _deathCounterTrigger.TriggerNetObject_Init();

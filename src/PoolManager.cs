@@ -36,8 +36,9 @@ public class PoolManager : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Start()
     {
-        // Kept across scene loads, like the other managers.
+        // Kept across scene loads, like the other managers; its pools are made here.
         DontDestroyOnLoad(gameObject);
+        Initialize_PoolManager();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -130,8 +131,8 @@ public class PoolManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns an inactive object from the pool matching _tag, or grows that pool; only objects
-    /// made by growth get activated and a disable timer here.
+    /// Activates an inactive object from the pool matching _tag (growing that pool when it has none)
+    /// and disables it again after _time.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
 	public GameObject GenerateObject(GameObject _requestedObject, string _tag, float _time) 
@@ -160,9 +161,10 @@ public class PoolManager : MonoBehaviour
                 
                 // ____ add to bottom of list after removed from check
                 requestedObjectPool.CurrentObjectList.Add(_availObj);
-                
-                // This reused object is returned still inactive, and no disable timer is started
-                // for it.
+
+                // ____activate it with its disable timer, as a newly made one
+                _availObj.SetActive(true);
+                StartCoroutine(DisableObject_Timer(_availObj, _time));
                 return _availObj;
             }
             

@@ -278,6 +278,7 @@ public class ProjectileObject : MonoBehaviour
         {
             if (_dmgCollider != null)
             {
+                _dmgCollider._projectileObject = this;
                 _dmgCollider.transform.SetParent(_projectileVisual.transform);
 
                 if (_dmgCollider._dmgColliderType == DmgColliderType.HitBox)
@@ -770,9 +771,10 @@ public class ProjectileObject : MonoBehaviour
             }
         }
 
+        // The visual's parts go; the visual itself and the hitboxes moved under it stay for the projectile's reuse.
         foreach (var _visualObject in _cachedVisualObjects)
         {
-            if (_visualObject != null)
+            if (_visualObject != null && _visualObject != _projectileVisual.transform && _visualObject.GetComponent<CombatCollider>() == null)
             {
                 Destroy(_visualObject.gameObject);
             }

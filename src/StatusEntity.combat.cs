@@ -18,16 +18,18 @@ public partial class StatusEntity
     {
         if (!isServer) return;
         if (_isCreep != null) { Server_CreepTakeDamage(_attacker, _damageValue, _threatAmount); return; }
-        StatusEntity _attackerStatus = _attacker != null ? _attacker.GetComponent<StatusEntity>() : null;
-        DamageStruct _dmgStruct = new DamageStruct(_damageValue, 0f, DamageWeight.Punchable, _attackerStatus, _attackerStatus, null,
+        // A creep's (or a projectile's) hit has no player side for Take_Damage to read: the hit entity
+        // then stands for the sender, as in Cmd_TakeDamage. The hit entity is the target that loses health.
+        StatusEntity _attackerStatus = _attacker != null && _attacker.GetComponent<Player>() != null ? _attacker.GetComponent<StatusEntity>() : this;
+        DamageStruct _dmgStruct = new DamageStruct(_damageValue, 0f, DamageWeight.Punchable, _attackerStatus, _attackerStatus, this,
             _isCriticalHit ? DamageType.Crit : DamageType.Normal, false, true, FloatTextColor.White, _hitPoint);
         Take_Damage(_dmgStruct);
     }
 
     /// <summary>
     /// A creep's side of a hit (Take_Damage works on a player's stats): its health drops by the damage
-    /// the hitbox worked out (not below 0), the attacking player gains threat and becomes its target,
-    /// and the creep's hurt reaction plays. At 0 health the creep dies (Creep.LateUpdate).
+    /// the hitbox worked out (not below 0), the attacking player gains threat and becomes its target
+    /// and is shown the damage, and the creep's hurt reaction plays. At 0 health the creep dies (Creep.LateUpdate).
     /// </summary>
     [Mirror.ServerCallback]
     public void Server_CreepTakeDamage(GameObject _attacker, int _damageValue, int _threatAmount)
@@ -38,6 +40,8 @@ public partial class StatusEntity
         {
             _isCreep.Server_AddThreat(_player.netIdentity, Mathf.Max(1, _threatAmount));
             _isCreep.Server_HandleAggroParams();
+            // The attacking player sees the damage as a number over the creep.
+            _player._statusEntity._statusEntityGUI.Target_Display_FloatingNumber(netIdentity, FloatTextColor.White, _damageValue);
         }
         _isCreep.Server_BaseCreep_OnHurt();
     }

@@ -201,6 +201,9 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
 
     public void On_ConditionAdd(string _newCondition, bool _checkIfLocalPlayer)
     {
+        // Every client shows the condition's visual, a pooled copy following this entity for the condition's duration.
+        if (!GameManager._current._cachedScriptableConditions.TryGetValue(_newCondition, out ScriptableCondition _condition) || _condition._conditionObject == null) return;
+        PoolManager._current.GenerateObject(_condition._conditionObject, _newCondition, _condition._duration).GetComponent<ConditionObject>()._statusEntity = this;
     }
 
     public void On_ConditionSet(int _index)

@@ -11,6 +11,7 @@ using Xunit;
 public class CombatTests : SceneTest
 {
     readonly Player _player;
+    readonly MapInstance _map;
     readonly CreepSpawner _spawner;
     readonly CombatCollider _weapon;
 
@@ -19,31 +20,43 @@ public class CombatTests : SceneTest
         InputFile("host-game.txt");
         _player = Player._mainPlayer;
         // The map's objects: its instance, a creep spawner with one spawn location, a death counter.
-        var map = new GameObject("_map").AddComponent<MapInstance>();
-        var go = new GameObject("_creepSpawner");
-        go.AddComponent<NetworkIdentity>();
-        go.transform.SetParent(map.transform);
-        _spawner = go.AddComponent<CreepSpawner>();
-        _spawner._mapInstance = map;
-        _spawner._creepToSpawn = FirstScene._assets._creep;
-        _spawner._spawnPositions = new[] { FirstScene.Part(go, "_spawnLocation", typeof(CreepSpawn_Location)).transform };
-        SceneFill.FillObject(go);
-        _spawner._deathCounterTrigger = FirstScene.Part(map.gameObject, "_deathCounter", typeof(NetworkIdentity), typeof(NetTrigger)).GetComponent<NetTrigger>();
-        NetworkServer.Spawn(go);
+        _map = new GameObject("_map").AddComponent<MapInstance>();
+        _spawner = Spawner("_creepSpawner", FirstScene._assets._creep, Vector3.zero, 1, Vector3.zero);
         // The player's sword swing: its melee hitbox deals 10 base damage to creeps.
         _weapon = _player._pCombat._meleeDamageCollider;
         _weapon._damageCreeps = true;
         _weapon._damage = 10;
         // The player enters the map.
-        _player._playerMapInstance = map;
-        map.Init_IteratePlayerList(true);
-        EngineLoop.RunFrames(300);
+        _player._playerMapInstance = _map;
+        Enter();
     }
+
+    /// <summary>A spawner of the map at a point, spawning count creeps at its spawn locations (offsets from it).</summary>
+    CreepSpawner Spawner(string name, ScriptableCreep creep, Vector3 at, int count, params Vector3[] points)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<NetworkIdentity>();
+        go.transform.SetParent(_map.transform);
+        go.transform.position = at;
+        var spawner = go.AddComponent<CreepSpawner>();
+        spawner._mapInstance = _map;
+        spawner._creepToSpawn = creep;
+        spawner._creepCount = count;
+        spawner._spawnPositions = points.Select(p => { var t = FirstScene.Part(go, "_spawnLocation", typeof(CreepSpawn_Location)).transform; t.position = at + p; return t; }).ToArray();
+        SceneFill.FillObject(go);
+        spawner._deathCounterTrigger = FirstScene.Part(_map.gameObject, "_deathCounter", typeof(NetworkIdentity), typeof(NetTrigger)).GetComponent<NetTrigger>();
+        NetworkServer.Spawn(go);
+        return spawner;
+    }
+
+    /// <summary>The player enters the map (its spawners with nothing out spawn), and time passes.</summary>
+    void Enter() { _map.Init_IteratePlayerList(true); EngineLoop.RunFrames(300); }
 
     Creep Creep => _spawner._spawnedCreeps.Single();
 
     /// <summary>The weapon's hitbox meets the creep's collider, as the engine delivers it.</summary>
-    void Hit() { _weapon.OnTriggerEnter(Creep.GetComponent<CapsuleCollider>()); EngineLoop.RunFrames(2); }
+    void Hit() => Hit(Creep);
+    void Hit(Creep creep) { _weapon.OnTriggerEnter(creep.GetComponent<CapsuleCollider>()); EngineLoop.RunFrames(2); }
 
     [Fact]
     public void PlayerEnteringTheMap_SpawnerSpawnsItsCreepWhoseBehaviourRuns()
@@ -81,5 +94,23 @@ public class CombatTests : SceneTest
         Assert.Equal(ItemType.Gear, saved._inventoryData._inventoryGear.Single()._itemType);   // the loot table's gear pick
         Assert.Equal(1, _spawner._currentKillCount);
         Assert.Empty(_spawner._spawnedCreeps);
+    }
+
+    [Fact]
+    public void Spawner_MakesItsCountAtItsPoints_AndAKilledCreepComesBackAfterItsTime()
+    {
+        var wolves = Spawner("_wolfSpawner", FirstScene._assets._creep, new Vector3(20, 0, 0), 2, new Vector3(3, 0, 0), new Vector3(-3, 0, 0));
+        wolves._chanceToRespawn = 1;
+        Enter();
+        Assert.Equal(new[] { 17f, 23f }, wolves._spawnedCreeps.Select(c => c.transform.position.x).OrderBy(x => x));
+
+        Creep killed = wolves._spawnedCreeps[0];
+        _weapon._damage = 100;
+        Hit(killed);
+        Assert.Single(wolves._spawnedCreeps);
+        EngineLoop.RunFrames(60 * 5 + 300);   // its respawn time (5 s), then the spawn's own delays
+        Assert.Equal(2, wolves._spawnedCreeps.Count);
+        Assert.True(killed == null);   // the dead one cleared
+        Assert.All(wolves._spawnedCreeps, c => Assert.True(c._meshRends[0].enabled && !c._isDead));
     }
 }
