@@ -10,5 +10,8 @@ public partial class Assets
         _condition._duration = 5;
         // A slain slime comes back 5 s after its death.
         _creep._respawnBuffer = 5;
+        // It notices a player within 10 for sure.
+        _creep._detectionRadius = 10;
+        _creep._awarenessChance = 100;
     }
 }

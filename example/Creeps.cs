@@ -27,6 +27,15 @@ public static class Creeps
             FirstScene.Part(go, "_targetRotation", typeof(TargetRotation));
             FirstScene.Part(go, "_render", typeof(RenderModify));
             c._combatScript = go.GetComponent<CombatCreep>();
+            // Its weapon: a hitbox (off until a swing) dealing 5 base damage; it swings every 1.5 s when within 2 of its target.
+            var weapon = FirstScene.Part(go, "_creepWeapon", typeof(BoxCollider), typeof(Statistics_Weapon), typeof(CombatCollider));
+            weapon.GetComponent<BoxCollider>().enabled = false;
+            weapon.GetComponent<CombatCollider>()._damage = 5;
+            c._combatScript._creepWeapon = weapon;
+            var behaviour = go.GetComponent<CreepBehavior_StandardCreep>();
+            behaviour._creepCombatColliders = new[] { weapon.GetComponent<CombatCollider>() };
+            behaviour._attackRate = 1.5f;
+            go.GetComponent<RaycastPathFinder>()._targetStoppingDistance = 2;
             var drops = go.GetComponent<ItemDropEntity>();
             drops._itemDrops = creep._itemDrops;
             drops._lootTableOverride = loot;

@@ -45,9 +45,18 @@ public class CreepBehavior_StandardCreep : CreepBehavior
         base.Update();
     }
 
+    /// <summary>One melee swing: its animation, the freeze while it plays, and the hitboxes live for a quarter second.</summary>
     public void StandardCreep_OnAttack()
     {
-        
+        _baseCreep.Server_CrossFadeAnim("Attack_" + _currentSwingState, 0.1f, 0);
+        if (_randomizeSwingState) _currentSwingState = Random.Range(0, 2);
+        Stop_Movement();
+
+        foreach (CombatCollider _hitbox in _creepCombatColliders)
+        {
+            _hitbox._collider.enabled = true;
+            _hitbox._timeBeforeColliderDisable = 0.25f;
+        }
     }
 
     public void Stop_Movement()
@@ -119,8 +128,20 @@ public class CreepBehavior_StandardCreep : CreepBehavior
         _distanceAttackChanceBuffer = _chanceToDistanceAttack;
     }
 
+    /// <summary>
+    /// Engaged, the creep fights its aggro target (its combat target) and swings once an attack-rate
+    /// period has passed while it stands near it.
+    /// </summary>
     public override void Behavior_OnUpdate()
     {
+        if (_currentCreepBehaviorState != CreepBehaviorState.engage || _baseCreep._aggroedNetObj == null) return;
+        _baseCreep._combatScript._combatTarget = _baseCreep._aggroedNetObj.gameObject;
+
+        _currentAttackRateBuffer += Time.deltaTime;
+        if (!_isPassiveCreep && !_initDistanceAttack && _currentAttackRateBuffer >= _attackRate && _baseCreep._pathFindCtrl._isStoppedAndNearTarget)
+        {
+            StandardCreep_OnAttack();
+        }
     }
 
     public override void Behavior_OnFixedUpdate()

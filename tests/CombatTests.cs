@@ -113,4 +113,25 @@ public class CombatTests : SceneTest
         Assert.True(killed == null);   // the dead one cleared
         Assert.All(wolves._spawnedCreeps, c => Assert.True(c._meshRends[0].enabled && !c._isDead));
     }
+
+    [Fact]
+    public void ACreepSeesThePlayer_ChasesAndHitsIt_AndItsHealthFalls()
+    {
+        Creep creep = Creep;
+        var body = _player.GetComponent<CharacterController>();
+        var hitbox = creep._combatScript._creepWeapon.GetComponent<CombatCollider>();
+        int health = _player._statusEntity._currentHealth;
+        // The player stands in the creep's awareness sphere; the creep's hitbox meets the player as it turns live.
+        bool live = false;
+        for (int i = 0; i < 240; i++)
+        {
+            creep._creepAwareness.OnTriggerStay(body);
+            if (hitbox._collider.enabled && !live) hitbox.OnTriggerEnter(body);
+            live = hitbox._collider.enabled;
+            EngineLoop.RunFrames(1);
+        }
+        Assert.Same(_player.netIdentity, creep._aggroedNetObj);
+        Assert.Same(_player.gameObject, creep._combatScript._combatTarget);
+        Assert.True(_player._statusEntity._currentHealth < health);
+    }
 }
