@@ -3,15 +3,23 @@ using UnityEngine;
 /// <summary>The creeps' and combat objects' data assets.</summary>
 public partial class Assets
 {
+    public ScriptableCreep _mekboar;
+
     partial void Make_Creeps()
     {
         // The poison's visual: a condition object that follows the poisoned entity.
         _condition._conditionObject = SceneFill.Prefab("Poison (Visual)", typeof(ConditionObject));
         _condition._duration = 5;
-        // A slain slime comes back 5 s after its death.
+        // A slain slime comes back 5 s after its death. It notices a player within 10 for sure.
         _creep._respawnBuffer = 5;
-        // It notices a player within 10 for sure.
         _creep._detectionRadius = 10;
         _creep._awarenessChance = 100;
+        // The Mekboar: as watchful; it revs up half a second, then charges for a second at 6 over its speed.
+        _mekboar = New<ScriptableCreep>("Mekboar", c => { c._creepName = "Mekboar"; c._creepLevel = 1; c._creepStatStruct._maxHealth = 60; c._detectionRadius = 10; c._awarenessChance = 100; });
+        Creeps.Make(_mekboar, _loot, _creep._combatElement, typeof(CreepBehavior_Mekboar));
+        var boar = _mekboar._creepObject.GetComponent<CreepBehavior_Mekboar>();
+        (boar._chargeRevUpTime, boar._chargeRestBufferTime, boar._chargeCooldown, boar._distanceToDash) = (0.5f, 1f, 3f, 6f);
     }
+
+    partial void Bank_Creeps(StatLogics s) => s._cachedCreeps = new[] { _creep, _mekboar };
 }

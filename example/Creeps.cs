@@ -2,12 +2,15 @@ using UnityEngine;
 
 /// <summary>
 /// The creep data asset's prefab and model, as the project's assets hold them: a creep body (its
-/// collider, rigidbody, status, combat side, loot, awareness, pathfinder and standard behaviour)
+/// collider, rigidbody, status, combat side, loot, awareness, pathfinder and the given behaviour)
 /// with its pushing collider, hit relay, target rotation, render and aggro icon as children.
 /// </summary>
 public static class Creeps
 {
-    public static void Make(ScriptableCreep creep, ScriptableLootTable loot, ScriptableCombatElement element)
+    public static void Make(ScriptableCreep creep, ScriptableLootTable loot, ScriptableCombatElement element) => Make(creep, loot, element, typeof(CreepBehavior_StandardCreep));
+
+    /// <summary>A creep of the given behaviour (a CreepBehavior type).</summary>
+    public static void Make(ScriptableCreep creep, ScriptableLootTable loot, ScriptableCombatElement element, System.Type behaviour)
     {
         creep._combatElement = element;
         // Its aggro target is whom it takes at run time; its model object, the copy it makes.
@@ -32,9 +35,8 @@ public static class Creeps
             weapon.GetComponent<BoxCollider>().enabled = false;
             weapon.GetComponent<CombatCollider>()._damage = 5;
             c._combatScript._creepWeapon = weapon;
-            var behaviour = go.GetComponent<CreepBehavior_StandardCreep>();
-            behaviour._creepCombatColliders = new[] { weapon.GetComponent<CombatCollider>() };
-            behaviour._attackRate = 1.5f;
+            go.GetComponent<CreepBehavior>()._creepCombatColliders = new[] { weapon.GetComponent<CombatCollider>() };
+            if (go.GetComponent<CreepBehavior>() is CreepBehavior_StandardCreep standard) standard._attackRate = 1.5f;
             go.GetComponent<RaycastPathFinder>()._targetStoppingDistance = 2;
             var drops = go.GetComponent<ItemDropEntity>();
             drops._itemDrops = creep._itemDrops;
@@ -42,6 +44,6 @@ public static class Creeps
             drops._currencyRate = drops._currentCoinRate = 1;
         }, typeof(Mirror.NetworkIdentity), typeof(Rigidbody), typeof(CapsuleCollider), typeof(AudioSource), typeof(Animator),
             typeof(StatusEntity), typeof(CombatCreep), typeof(Statistics), typeof(ItemDropEntity), typeof(CreepAwareness),
-            typeof(RaycastPathFinder), typeof(CreepBehavior_StandardCreep), typeof(Creep));
+            typeof(RaycastPathFinder), behaviour, typeof(Creep));
     }
 }

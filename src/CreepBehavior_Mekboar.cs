@@ -46,6 +46,7 @@ public class CreepBehavior_Mekboar : CreepBehavior
     {
         base.Reset_Behavior();
         _isChargeAttacking = false;
+        _chargeFocus = false;
         // StopCoroutine is called with a new enumerator from Mekboar_Charge here.
         StopCoroutine(Mekboar_Charge());
     }
@@ -66,6 +67,12 @@ public class CreepBehavior_Mekboar : CreepBehavior
 
                     CmdForceDash_ChargeAttack(_baseCreep._aggroedNetObj);
                     _currentChargeCooldown = _chargeCooldown;
+                }
+                // Off cooldown and not yet focused on a charge, the boar revs up for one.
+                else if (_currentChargeCooldown <= 0 && !_chargeFocus)
+                {
+                    _chargeFocus = true;
+                    StartCoroutine(Mekboar_Charge());
                 }
                 break;
         }
@@ -102,6 +109,12 @@ public class CreepBehavior_Mekboar : CreepBehavior
         _chargeDustEffect.Play();
 
         _isChargeAttacking = true;
+
+        // The charge lasts its rest buffer time; then the dash speed goes and the cooldown runs.
+        yield return new WaitForSeconds(_chargeRestBufferTime);
+        _isChargeAttacking = false;
+        _chargeFocus = false;
+        _baseCreep._pathFindCtrl.Refresh_Dash();
     }
 
     /// <summary>

@@ -134,4 +134,17 @@ public class CombatTests : SceneTest
         Assert.Same(_player.gameObject, creep._combatScript._combatTarget);
         Assert.True(_player._statusEntity._currentHealth < health);
     }
+
+    [Fact]
+    public void TheMekboarSeesThePlayer_RevsUpAndCharges()
+    {
+        var boar = Spawner("_boarSpawner", FirstScene._assets._mekboar, new Vector3(0, 0, 6), 1, Vector3.zero)._spawnedCreeps;
+        Enter();
+        var mekboar = (CreepBehavior_Mekboar)boar.Single()._creepBehavior;
+        var body = _player.GetComponent<CharacterController>();
+        for (int i = 0; i < 100; i++) { boar.Single()._creepAwareness.OnTriggerStay(body); EngineLoop.RunFrames(1); }
+        Assert.True(mekboar._isChargeAttacking);
+        Assert.Equal(6f, boar.Single()._pathFindCtrl._dashVelocity);   // dashing on the player
+        Assert.Same(_player.transform, boar.Single()._pathFindCtrl._target);
+    }
 }
