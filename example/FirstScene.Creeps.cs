@@ -15,13 +15,8 @@ public static partial class FirstScene
 
     static partial void Filled_Creeps()
     {
-        // A hit's floating number: a text on the canvas's floating number container.
-        SceneFill.Get<ContainerBook>()._floatDamageNumberObject = SceneFill.Prefab("_floatDamageNumber", typeof(Mirror.NetworkIdentity), typeof(TextMeshPro), typeof(DamageNumberSlot));
-    }
-
-    static partial void Player_Creeps(GameObject player)
-    {
-        // The player's status display (name tag, health bar, the floating numbers of its hits).
-        player.AddComponent<StatusEntityGUI>();
+        // A hit's floating number: a text on the canvas's (shown) floating number container.
+        SceneFill.Get<ContainerBook>()._floatDamageNumberObject = SceneFill.Prefab("_floatDamageNumber", typeof(TextMeshPro), typeof(DamageNumberSlot));
+        SceneFill.Get<PlayerListManager>()._floatingNumberContainer.SetActive(true);
     }
 }

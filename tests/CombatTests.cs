@@ -147,4 +147,20 @@ public class CombatTests : SceneTest
         Assert.Equal(6f, boar.Single()._pathFindCtrl._dashVelocity);   // dashing on the player
         Assert.Same(_player.transform, boar.Single()._pathFindCtrl._target);
     }
+
+    [Fact]
+    public void AHitShowsItsNumberOverTheCreep_AndAConditionShowsItsVisualOnTheEntity()
+    {
+        Hit();
+        DamageNumberSlot number = Object.FindObjectsOfType<DamageNumberSlot>().Single();
+        Assert.Equal("10", number._text.text);
+        Assert.Same(Creep.gameObject, number._followObj);
+
+        // A poison applied to the player (as a skill or consumable applies it) shows its visual on the player.
+        _player._statusEntity.Cmd_AddCondition("Poison", 1);
+        EngineLoop.RunFrames(2);
+        ConditionObject visual = Object.FindObjectsOfType<ConditionObject>().Single();
+        Assert.Same(_player._statusEntity, visual._statusEntity);
+        Assert.Equal(_player.transform.position, visual.transform.position);
+    }
 }
