@@ -93,8 +93,8 @@ public partial class CreepArena : NetworkBehaviour
 
         for (int i = 0; i < _creepArenaSlots.Length; i++)
         {
-            _wallDisplayLerpPositions[i] = _creepArenaSlots[i].GetComponentInChildren<LerpPosition>();
-            _arenaJoinTeleports[i] = _creepArenaSlots[i].GetComponentInChildren<Teleporter>();
+            _wallDisplayLerpPositions[i] = _creepArenaSlots[i].GetComponentInChildren<LerpPosition>(true);
+            _arenaJoinTeleports[i] = _creepArenaSlots[i].GetComponentInChildren<Teleporter>(true);
         }
     }
 
@@ -156,11 +156,10 @@ public partial class CreepArena : NetworkBehaviour
         // true at once.
         if (_killedCreepsInWave >= _maxCreepsToKill)
         {
-            // Clearing the last wave disables the arena, but this does not call
-            // Server_EndCreepArenaSession, so walls, chests and teleports are left as they are.
+            // Clearing the last wave ends the session (walls, chests, teleports and the pattern end step).
             if (_currentWave == _creepArenaSlots.Length)
             {
-                _arenaEnabled = false;
+                Server_EndCreepArenaSession();
             }
             else
             {

@@ -22,6 +22,7 @@ public partial class CreepArena
             if (_spawner == null) continue;
             _spawner._creepArena = this;
             _spawner.Enable_Spawner();
+            _spawner.Start_EnemySpawns();
             _maxCreepsToKill += _spawner._creepCount;
         }
         _arenaReady = true;

@@ -15,7 +15,7 @@ public partial class CreepArena : NetworkBehaviour
         foreach (CreepSpawner _spawner in _setSpawners)
         {
             if (_spawner != null)
-                _spawner._isSpawningCreeps = false;
+                _spawner.Disable_Spawner();
         }
         _arenaEnabled = false;
     }
