@@ -91,10 +91,8 @@ public class PlayerClimbing : NetworkBehaviour {
     [MethodImpl(MethodImplOptions.NoInlining)]
     [ClientCallback]
     public void Handle_RopeClimbControl() {
-        if (!_onRope) {
-            _climbInitBuffer = Mathf.Clamp(_climbInitBuffer + Time.deltaTime, 0, 10f);
-            return;
-        }
+        _climbInitBuffer = Mathf.Clamp(_climbInitBuffer + Time.deltaTime, 0, 10f);
+        if (!_onRope) return;
         _player._memberOutlineColor = _player._resetOutlineColor;
         if (Input.GetKeyDown(KeyCode.Space)) {
             float _force = 15f;
@@ -119,6 +117,7 @@ public class PlayerClimbing : NetworkBehaviour {
             _isClimbing = false;
         }
         if (_isClimbing) { 
+            _climbAttachBuffer += Time.deltaTime;
             if (_climbAttachBuffer > 0.02f) 
 				_pMove.Init_ClimbVertical_LadderAttach(_climbSpeed, _turnSpeed);
             else if (_climbAttachBuffer <= 0.02f) 

@@ -186,16 +186,15 @@ public class PlayerMove : NetworkBehaviour
         _pVisual = _pVisual ?? GetComponent<PlayerVisual>();
         _statusEntity = _statusEntity ?? GetComponent<StatusEntity>();
         _pCombat = _pCombat ?? GetComponent<PlayerCombat>();
-        // Combat logic runs only where this instance is the server; on pure clients the component
-        // stays disabled.
-        _pCombat.enabled = isServer;
 
         _playerController.enabled = true;
     }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Start()
     {
-
+        // Combat logic runs only where this instance is the server; on pure clients the component
+        // stays disabled. (The network has set the instance up by its first frame, not in Awake.)
+        _pCombat.enabled = isServer;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -578,9 +577,8 @@ public class PlayerMove : NetworkBehaviour
     [ClientCallback]
     public void Client_LocalPlayerControl()
     {
-        // Checks isClient rather than ownership, so unlike the lock method this runs for every
-        // client-side instance.
-        if (!_player.isClient || _statusEntity.Networkhealth <= 0)
+        // Only the owner's input moves its player.
+        if (!_player.isOwned || _statusEntity.Networkhealth <= 0)
         {
             return;
         }
@@ -591,6 +589,7 @@ public class PlayerMove : NetworkBehaviour
         //ADVANCED
         if (!_pCasting._isChargeCasting)
         {
+            if (Input.GetButtonDown("Jump")) JumpPress();
             Handle_JumpControl();
             Handle_AttackForceControl();
         }
@@ -749,6 +748,15 @@ public class PlayerMove : NetworkBehaviour
 
         // Keeps the final input so later code can reuse last frame's direction.
         _cachedLastInput = _worldSpaceInput;
+
+        // The controller moves along the input at the move speed (a rev-up's share of it while
+        // attacking), a dash along its direction at the dash speed, and a jump's lift carries it up
+        // and on, spent by gravity as it goes.
+        float _speed = (_movSpeed + _speedBuff) * (_currentMovementAction == MovementAction.SlowRevUp ? _attackMovementSpeedModifier : 1f);
+        Vector3 _motion = _statusEntity.isDash ? _dashDir * dashSpeed : _worldSpaceInput * _speed;
+        if (_freezeMovementBuffer <= 0)
+            _playerController.Move((_motion + Vector3.up * _jumpForce + transform.forward * _jumpForwardForce) * Time.deltaTime);
+        _jumpForce = Mathf.Max(0f, _jumpForce + Physics.gravity.y * Time.deltaTime);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -1109,6 +1117,7 @@ public class PlayerMove : NetworkBehaviour
                 _pCombat._isKnockedDown = false;
                 _jumpForwardForce = 0;
                 _jumpForce = 0;
+                _currentJumps = 0;
 
                 _airTime = 0;
             }
@@ -1263,9 +1272,9 @@ public class PlayerMove : NetworkBehaviour
         {
             if (_isJumpInput)
             {
-                // Jumps while the flag is set and under the limit. The flag is never cleared here,
-                // so one input can fire jumps on following frames until the limit is hit.
-                Init_Jump(_jumpForce + .5f, _player._pWater._isOnWater ? _underwaterJumpForce : _standardJumpForce, 1);
+                // One press, one jump, while under the limit.
+                _isJumpInput = false;
+                Init_Jump(_player._pWater._isOnWater ? _underwaterJumpForce : _standardJumpForce, _jumpForce + .5f, 1);
 
                 if (_disableDoubleJumpAnim && !_jumpToLandBuffer)
                 {
@@ -1475,8 +1484,7 @@ public class PlayerMove : NetworkBehaviour
     [ClientCallback]
     public void Handle_DashControl()
     {
-        // The else branch restarts the dash animation and coroutine on every frame with any input,
-        // and each call starts a new DashEvent.
+        // A dash starts on the sprint input along the input direction, once its cooldown is over.
         if (Input.GetAxis("Horizontal") == 0 && Input.GetAxis("Vertical") == 0 && Input.GetAxisRaw("Sprint") == 0)
         {
             // Releasing all input mid-dash keeps the dash direction for one move and sets the
@@ -1491,11 +1499,12 @@ public class PlayerMove : NetworkBehaviour
             }
                 
         }
-        else
+        else if (Input.GetButtonDown("Sprint") && !_dashCooldown && !_dashActionBuffer)
         {
-            _dashDir = Vector3.zero;
+            _dashDir = _worldSpaceInput.sqrMagnitude > 0.0001f ? _worldSpaceInput.normalized : transform.forward;
+            _statusEntity.isDash = true;
+            _dashCooldown = true;
             Init_DashAnim();
-           
         }
     }
 

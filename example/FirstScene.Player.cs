@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>The player's area of the first scene: its moves, climbing, combat and the prompts it reaches.</summary>
+public static partial class FirstScene
+{
+    static partial void Player_Player(GameObject go)
+    {
+        // Walks at the haste speed, dashes for a fifth of a second and jumps. Its gravity stays 0: the
+        // maps' ground is not built, and a player who falls below the world dies.
+        var move = go.GetComponent<PlayerMove>();
+        move._movSpeed = 12f;
+        (move.dashSpeed, move.dashTime, move.dashCoolDown) = (30f, 0.2f, 0.5f);
+        (move._standardJumpForce, move._underwaterJumpForce, move._maxJumps) = (12f, 8f, 2);
+        // Climbs ropes and ladders (their triggers) at 4 units a second.
+        var climb = go.AddComponent<PlayerClimbing>();
+        // The rope and the ledge's ground are those it touches at run time.
+        SceneFill.Leave<PlayerClimbing>(nameof(PlayerClimbing._ropeParent), nameof(PlayerClimbing._parentGroundTypeObject));
+        // A new character starts with 100 health and 50 mana (the stats its character file sends).
+        var stats = go.GetComponent<PlayerStats>();
+        (stats._statStruct.maxHP, stats._statStruct.maxMP, stats._health, stats._mana) = (100, 50, 100, 50);
+        (climb._climbSpeed, climb._turnSpeed) = (4f, 10f);
+    }
+}
