@@ -15,9 +15,24 @@ public static partial class FirstScene
         var climb = go.AddComponent<PlayerClimbing>();
         // The rope and the ledge's ground are those it touches at run time.
         SceneFill.Leave<PlayerClimbing>(nameof(PlayerClimbing._ropeParent), nameof(PlayerClimbing._parentGroundTypeObject));
+        (climb._climbSpeed, climb._turnSpeed) = (4f, 10f);
+        // It fights unarmed until it draws a weapon; its melee swing deals 10 base damage, to creeps too.
+        var combat = go.GetComponent<PlayerCombat>();
+        combat._unarmedScriptableWeaponType = _assets._unarmed;
         // A new character starts with 100 health and 50 mana (the stats its character file sends).
         var stats = go.GetComponent<PlayerStats>();
         (stats._statStruct.maxHP, stats._statStruct.maxMP, stats._health, stats._mana) = (100, 50, 100, 50);
-        (climb._climbSpeed, climb._turnSpeed) = (4f, 10f);
+    }
+
+    static partial void Scene_Player()
+    {
+        // The death prompt: release soul (respawn) and the tear of revival.
+        SceneFill.Create("_DeathPromptManager", typeof(DeathPromptManager));
+    }
+
+    static partial void Filled_Player()
+    {
+        var combat = SceneFill.Get<AtlyssNetworkManager>().playerPrefab.GetComponent<PlayerCombat>();
+        (combat._meleeDamageCollider._damage, combat._meleeDamageCollider._damageCreeps) = (10, true);
     }
 }

@@ -7,9 +7,8 @@ using System.Linq; //<- for queries
 public partial class PlayerCombat : NetworkBehaviour
 {   
     #region unity built in 
-    public void Awake(){
+    public override void OnStartLocalPlayer(){
         // Only the owning client sets up combat logic; remote copies skip it.
-        if(!isLocalPlayer) return;
         Init_CombatLogic(); //<-- initting combat material
     }
 

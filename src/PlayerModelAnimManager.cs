@@ -193,32 +193,43 @@ public class PlayerModelAnimManager : MonoBehaviour
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void Init_HitboxCollider()
     {
+        // The swing's active frames: its damage collider opens (the server syncs the hit box to it).
+        _pCombat._meleeDamageCollider.enabled = true;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void Init_HitboxColliderPercent(float _percentage)
     {
+        // A swing that deals a share of its damage: its collider opens at that share.
+        _pCombat._meleeDamageCollider._damagePercent = _percentage;
+        Init_HitboxCollider();
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void Init_JumpHitboxCollider()
     {
+        _pCombat._meleeJumpDamageCollider.enabled = true;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void Init_JumpLandHitboxCollider()
     {
+        _pCombat._meleeJumpLandDamageCollider.enabled = true;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void Init_ChargeHitboxCollider()
     {
+        _pCombat._meleeChargeCollider.enabled = true;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public IEnumerator Reset_Hitboxes()
     {
         yield return new WaitForSecondsRealtime(0.005f);
+        // The swing's active frames are over: every damage collider closes.
+        foreach (CombatCollider _col in new[] { _pCombat._meleeDamageCollider, _pCombat._meleeJumpDamageCollider, _pCombat._meleeJumpLandDamageCollider, _pCombat._meleeChargeCollider })
+            _col.enabled = false;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]

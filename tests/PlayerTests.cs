@@ -14,6 +14,35 @@ public class PlayerTests : SceneTest
         _player = Player._mainPlayer;
     }
 
+    /// <summary>The map the player stands in, with a creep spawner of the slime (as CombatTests builds it); its creep.</summary>
+    Creep CreepMap()
+    {
+        var map = new GameObject("_map").AddComponent<MapInstance>();
+        var go = new GameObject("_creepSpawner");
+        go.AddComponent<NetworkIdentity>();
+        go.transform.SetParent(map.transform);
+        var spawner = go.AddComponent<CreepSpawner>();
+        spawner._mapInstance = map;
+        spawner._creepToSpawn = FirstScene._assets._creep;
+        spawner._spawnPositions = new[] { FirstScene.Part(go, "_spawnLocation", typeof(CreepSpawn_Location)).transform };
+        SceneFill.FillObject(go);
+        spawner._deathCounterTrigger = FirstScene.Part(map.gameObject, "_deathCounter", typeof(NetworkIdentity), typeof(NetTrigger)).GetComponent<NetTrigger>();
+        NetworkServer.Spawn(go);
+        _player._playerMapInstance = map;
+        map.Init_IteratePlayerList(true);
+        EngineLoop.RunFrames(300);
+        return spawner._spawnedCreeps.Single();
+    }
+
+    /// <summary>The attack key's swing: its clip's event opens the hitbox, which meets the creep.</summary>
+    void Swing(Creep creep)
+    {
+        Input("key Mouse0");
+        _player.GetComponentInChildren<PlayerModelAnimManager>().Init_HitboxCollider();
+        _player._pCombat._meleeDamageCollider.OnTriggerEnter(creep.GetComponent<CapsuleCollider>());
+        Input("frames 2");
+    }
+
     Vector3 Moved(params string[] lines)
     {
         Vector3 start = _player.transform.position;
@@ -55,5 +84,18 @@ public class PlayerTests : SceneTest
         Vector3 climbed = Moved("key W", "key W", "key W");
         Assert.True(climb._onRope);
         Assert.True(climbed.y > 0.1f, climbed.ToString());
+    }
+
+    [Fact]
+    public void AttackingACreep_DamagesAndKillsIt_AndANewCharacterLevelsUpWithPointsToSpend()
+    {
+        Assert.Equal("Novice", _player._pStats._statStruct.classTag);
+        FirstScene._assets._creep._creepStatStruct.currentEXP = 100;
+        Creep creep = CreepMap();
+        Swing(creep);
+        Assert.Equal(20, creep._statusEntity._currentHealth);                 // 10 base damage
+        Swing(creep); Swing(creep);
+        Assert.True(creep._isDead);
+        Assert.Equal((2, 1, 1), (_player._pStats._currentLevel, _player._pStats._currentAttributePoints, _player._pStats._currentSkillPoints));
     }
 }

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>The player's data: its unarmed weapon type and the novice class a new character has.</summary>
+public partial class Assets
+{
+    public ScriptableWeaponType _unarmed;
+    public ScriptablePlayerBaseClass _novice;
+
+    partial void Make_Player()
+    {
+        // Fists: one swing, of physical damage.
+        _unarmed = New<ScriptableWeaponType>("Unarmed", w => { w._weaponTypeName = "Unarmed"; w._combatType = DamageType.PhysicalDamage; });
+        _unarmed._combatParams = new WeaponTypeCombatParams { _swingProperties = new[] { new SwingProperty { _damageType = DamageType.PhysicalDamage } }, _altSwingProperties = new SwingProperty[0] };
+        // The novice: the class of a character who has not taken one, with the four attributes, each up
+        // by one a level; a class starts at 100 health and 50 mana.
+        _novice = New<ScriptablePlayerBaseClass>("Novice", c => c._className = "Novice");
+        foreach (var n in new[] { "Strength", "Intellect", "Dexterity", "Fervor" }) _novice._defaultAttributes.Add(new AttributeStruct { _attributeName = n });
+        _novice._levelUpAttribute.AddRange(new[] { 1, 1, 1, 1 });
+        foreach (var c in new[] { _novice, _class }) (c._baseStats.maxHP, c._baseStats.maxMP) = (100, 50);
+    }
+
+    partial void Bank_Player(StatLogics s) => s._cachedFactions = new[] { _class, _novice };
+}
