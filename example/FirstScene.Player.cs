@@ -32,7 +32,10 @@ public static partial class FirstScene
 
     static partial void Filled_Player()
     {
-        var combat = SceneFill.Get<AtlyssNetworkManager>().playerPrefab.GetComponent<PlayerCombat>();
+        // A party is a networked object the server spawns from the network manager's prefabs.
+        var net = SceneFill.Get<AtlyssNetworkManager>();
+        net.spawnPrefabs.Add(SceneFill.Prefab("NPO_PartyObject", typeof(Mirror.NetworkIdentity), typeof(PartyObjectBehavior)));
+        var combat = net.playerPrefab.GetComponent<PlayerCombat>();
         (combat._meleeDamageCollider._damage, combat._meleeDamageCollider._damageCreeps) = (10, true);
     }
 }

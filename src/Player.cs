@@ -617,8 +617,8 @@ public class Player : NetworkBehaviour
         }
         else if(_status == PartyInviteStatus.AcceptedInvite)
         {
-            // accept invite logic on the server side
-            _partyObject.Cmd_AddPlayerToParty(this);
+            // accept invite logic on the server side: the player joins the inviter's party
+            _invitedByPlayer._partyObject.Cmd_AddPlayerToParty(this);
 
             _invitedByPlayer._cachedInvitedPlayer = null;
             _invitedByPlayer = null;

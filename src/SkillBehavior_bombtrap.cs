@@ -58,7 +58,7 @@ public class SkillBehavior_bombtrap : SkillObjectBehavior
         _isBombSet = false;
         _setToExplode = false;
         // Shows the caster's model again, which Init_BombSet hid.
-        _pVisual.gameObject.SetActive(true);
+        _pVisual._raceModelContainer.gameObject.SetActive(true);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -71,7 +71,7 @@ public class SkillBehavior_bombtrap : SkillObjectBehavior
     public IEnumerator Init_BombSet()
     {
         // The caster's model stays hidden while the bomb is out.
-        _pVisual.gameObject.SetActive(false);
+        _pVisual._raceModelContainer.gameObject.SetActive(false);
         _bombVisual.SetActive(true);
         _isBombDiscovered = false;
         _isBombSet = false;

@@ -98,4 +98,20 @@ public class PlayerTests : SceneTest
         Assert.True(creep._isDead);
         Assert.Equal((2, 1, 1), (_player._pStats._currentLevel, _player._pStats._currentAttributePoints, _player._pStats._currentSkillPoints));
     }
+
+    [Fact]
+    public void ReleasingTheSoulOnTheDeathPrompt_RespawnsAtTheMapsSpawnPoint()
+    {
+        CreepMap();
+        var spawn = FirstScene.Part(_player._playerMapInstance.gameObject, "SpawnPoint", typeof(SpawnPoint));
+        spawn.transform.position = new Vector3(4, 0, 4);
+        _player._playerMapInstance._instanceSpawnPoints.Add(spawn.GetComponent<SpawnPoint>());
+        _player._statusEntity._currentHealth = 0;                             // fallen
+        Input("frames 2");
+
+        Object.FindObjectOfType<DeathPromptManager>()._releaseSoulButton.onClick.Invoke();
+        Input("frames 10");
+        Assert.Equal(new Vector3(4, 0, 4), _player.transform.position);
+        Assert.True(_player._statusEntity._currentHealth > 0);
+    }
 }
