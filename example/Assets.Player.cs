@@ -1,15 +1,13 @@
 using UnityEngine;
 
-/// <summary>The player's data: its unarmed weapon type and the novice class a new character has.</summary>
+/// <summary>The player's data: its unarmed swing and the novice class a new character has.</summary>
 public partial class Assets
 {
-    public ScriptableWeaponType _unarmed;
     public ScriptablePlayerBaseClass _novice;
 
     partial void Make_Player()
     {
         // Fists: one swing, of physical damage.
-        _unarmed = New<ScriptableWeaponType>("Unarmed", w => { w._weaponTypeName = "Unarmed"; w._combatType = DamageType.PhysicalDamage; });
         _unarmed._combatParams = new WeaponTypeCombatParams { _swingProperties = new[] { new SwingProperty { _damageType = DamageType.PhysicalDamage } }, _altSwingProperties = new SwingProperty[0] };
         // The novice: the class of a character who has not taken one, with the four attributes, each up
         // by one a level; a class starts at 100 health and 50 mana.

@@ -16,9 +16,6 @@ public static partial class FirstScene
         // The rope and the ledge's ground are those it touches at run time.
         SceneFill.Leave<PlayerClimbing>(nameof(PlayerClimbing._ropeParent), nameof(PlayerClimbing._parentGroundTypeObject));
         (climb._climbSpeed, climb._turnSpeed) = (4f, 10f);
-        // It fights unarmed until it draws a weapon; its melee swing deals 10 base damage, to creeps too.
-        var combat = go.GetComponent<PlayerCombat>();
-        combat._unarmedScriptableWeaponType = _assets._unarmed;
         // A new character starts with 100 health and 50 mana (the stats its character file sends).
         var stats = go.GetComponent<PlayerStats>();
         (stats._statStruct.maxHP, stats._statStruct.maxMP, stats._health, stats._mana) = (100, 50, 100, 50);
@@ -35,6 +32,7 @@ public static partial class FirstScene
         // A party is a networked object the server spawns from the network manager's prefabs.
         var net = SceneFill.Get<AtlyssNetworkManager>();
         net.spawnPrefabs.Add(SceneFill.Prefab("NPO_PartyObject", typeof(Mirror.NetworkIdentity), typeof(PartyObjectBehavior)));
+        // Its melee swing deals 10 base damage, to creeps too.
         var combat = net.playerPrefab.GetComponent<PlayerCombat>();
         (combat._meleeDamageCollider._damage, combat._meleeDamageCollider._damageCreeps) = (10, true);
     }

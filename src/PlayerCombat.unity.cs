@@ -79,7 +79,7 @@ public partial class PlayerCombat : NetworkBehaviour
     public void Client_Handle_QuickSwapWeaponControl(){
         float _scrollControl = Input.mouseScrollDelta.y;
 
-        if(Input.GetKeyDown(KeyCode.E)){
+        if(Input.GetKeyDown(InputControlManager.current._quickSwapWeapon)){
             StartCoroutine(Queue_WeaponSwap());
         }else if(_scrollControl > 0){
             StartCoroutine(Queue_WeaponSwap());
@@ -167,7 +167,7 @@ public partial class PlayerCombat : NetworkBehaviour
     [ClientCallback]
     public void Client_Handle_WeaponSheatheControl() 
     {
-        if (Input.GetKeyDown(KeyCode.F)){
+        if (Input.GetKeyDown(InputControlManager.current._sheatheWeapon)){
             if (!_isUnarmed)
                 _sheatheConditionRoutine ??= StartCoroutine(Queue_WeaponSheatheCondition());
             
@@ -178,8 +178,8 @@ public partial class PlayerCombat : NetworkBehaviour
             }
         }
 
-        if(Input.GetKeyUp(KeyCode.F)){
-            // Releasing F always returns to the sheathed state and allows weapon casting again.
+        if(Input.GetKeyUp(InputControlManager.current._sheatheWeapon)){
+            // Releasing the sheathe key always returns to the sheathed state and allows weapon casting again.
             _isDisarmed = false;
             _canCastWep = true;
             _currentSheathCondition = WeaponSheatheCondition.SHEATHED;
