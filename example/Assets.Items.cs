@@ -28,6 +28,8 @@ public partial class Assets
         // An uncommon level-1 sword: enchanting it costs 1² × 1000 × 1² / 10 = 100.
         _ironSword = New<ScriptableWeapon>("Iron Sword", w => { w._itemName = "Iron Sword"; w._itemType = ItemType.Weapon; w._equipType = ItemEquipType.Weapon; w._itemRarity = ItemRarity.Uncommon; w._equipmentLevel = 1; });
         foreach (ScriptableItem item in new ScriptableItem[] { _dye, _scroll, _tome, _ironSword }) item._itemPrefab = DropPrefab(item);
+        // An item lies in the world for a minute before it unspawns.
+        foreach (ScriptableItem item in new ScriptableItem[] { _coins, _dye, _scroll, _tome, _ironSword, _weapon, _armor, _potion }) item._itemPrefab.GetComponent<ItemObject>()._destroyObjectTimer = 60;
         // The store's gear slot shows the wooden sword when it has no gear of its own.
         _shopkeep._placeholder = new ShopkeepItemTable { _item = _weapon };
     }

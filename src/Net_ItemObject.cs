@@ -26,8 +26,8 @@ public class Net_ItemObject : NetworkBehaviour
     [ServerCallback]
     public void Init_RemovedSpawn() => NetworkServer.Destroy(gameObject);
 
-    //server - a spawned item can be picked up (and is then taken out of the world) until its unspawn countdown turns this off
-    public override void OnStartServer() => _canPickUp = true;
+    //server - a spawned item can be picked up (and is then taken out of the world) until its unspawn countdown, started here, turns this off
+    public override void OnStartServer() { _canPickUp = true; _itemObj.Init_itemObject(); }
 
     public void Awake()
     {

@@ -16,6 +16,9 @@ public class ItemTests : SceneTest
     {
         InputFile("host-game.txt");
         _player = Player._mainPlayer;
+        // The prefab's gravity and reach, 0 in the start: with them the player stands grounded and reaches 4 units ahead.
+        _player._pMove.gravityScale = _player._pMove.defaultGravScale = _player._pMove._gravMultiply = 1f;
+        _player._pTargeting._targeterCastLength = 2f;
     }
 
     /// An item lying on the ground as the server spawns a dropped one.
@@ -29,8 +32,14 @@ public class ItemTests : SceneTest
         return drop;
     }
 
-    /// The interact key found the item in front of the player.
-    void PickUp(ItemObject drop) { _player.GetComponent<PlayerInteract>().InteractQueue_ItemObject(drop); EngineLoop.RunFrames(2); }
+    /// The player stands facing the thing, two units away, and presses the interact key.
+    void Interact(Component thing)
+    {
+        thing.transform.position = _player.transform.position + _player.transform.forward * 2f;
+        SceneTest.Input("key " + InputControlManager.current._interact, "frames 2");
+    }
+
+    void PickUp(ItemObject drop) => Interact(drop);
 
     ItemData Held(ScriptableItem item, int bonus = 0)
     {
@@ -194,6 +203,7 @@ public class ItemTests : SceneTest
     {
         var go = new GameObject("Chest");
         go.AddComponent<NetworkIdentity>();
+        go.AddComponent<BoxCollider>();
         var chest = go.AddComponent<ItemDropEntity_Chest>();
         chest._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true } } };
         chest._lootTableOverride = A._loot;
@@ -202,8 +212,7 @@ public class ItemTests : SceneTest
         NetworkServer.Spawn(go);
         EngineLoop.RunFrames(1);
 
-        _player.GetComponent<PlayerInteract>().InteractQueue_ItemChestEntity(chest);
-        EngineLoop.RunFrames(2);
+        Interact(chest);
         Assert.True(chest._isChestOpen);
         var saved = NetGameWrapper._NetGame.Load_PlayerData(_player.netIdentity, false).Item1;
         Assert.Equal(ItemType.Gear, saved._inventoryData._inventoryGear.Single()._itemType);

@@ -15,24 +15,38 @@ public class NpcTests : SceneTest
     {
         InputFile("host-game.txt");
         _player = Player._mainPlayer;
+        Grounded();
     }
 
-    /// <summary>A town NPC, as the map holds it: a networked friendly NPC with its dialog trigger.</summary>
+    /// <summary>The prefab's gravity and reach, 0 in the start: with them the player stands grounded and reaches 4 units ahead.</summary>
+    static void Grounded()
+    {
+        var player = Player._mainPlayer;
+        player._pMove.gravityScale = player._pMove.defaultGravScale = player._pMove._gravMultiply = 1f;
+        player._pTargeting._targeterCastLength = 2f;
+    }
+
+    /// <summary>A town NPC, as the map holds it: a networked friendly NPC with its dialog trigger and its body.</summary>
     static DialogTrigger Npc(string name, ScriptableDialogData dialog)
     {
         var go = new GameObject(name);
         go.AddComponent<NetworkIdentity>();
         go.AddComponent<NetNPC>()._npcName = name;
+        go.AddComponent<CapsuleCollider>();
         var trigger = go.AddComponent<DialogTrigger>();
         trigger._scriptDialogData = dialog;
         SceneFill.FillObject(go);
         NetworkServer.Spawn(go);
-        EngineLoop.RunFrames(1);
         return trigger;
     }
 
-    /// <summary>The local player interacts with the NPC in front of it (what its interact key's sphere cast hands on).</summary>
-    void Interact(DialogTrigger npc) { _player.GetComponent<PlayerInteract>().InteractQueue_DialogTrigger(npc); EngineLoop.RunFrames(1); }
+    /// <summary>The local player stands facing the NPC, two units away, and presses its interact key.</summary>
+    static void Interact(Component npc)
+    {
+        Transform player = Player._mainPlayer.transform;
+        npc.transform.position = player.position + player.forward * 2f;
+        Press(1);
+    }
 
     static void Press(int framesAfter = 30) { Input("key " + InputControlManager.current._interact); EngineLoop.RunFrames(framesAfter); }
 
@@ -79,7 +93,7 @@ public class NpcTests : SceneTest
 
             Press(); Press();     // the first press after a line is typed completes it, the next goes on
             Assert.Equal("Safe travels.", box._dialogTextField.text);
-            Press(); Press();
+            Press(); Input("key Return", "frames 30");   // the interact key would, in the same frame, talk to the NPC again
         });
         Assert.False(box._isDialogEnabled);
         Assert.False(_player._inUI);
@@ -119,10 +133,24 @@ public class NpcTests : SceneTest
         Assert.Equal(0, Potions);
     }
 
-    /// <summary>The storage window, opened as the town's storage keeper opens it.</summary>
+    /// <summary>A service of the map (a storage keeper, a vanity mirror), as the map holds it: an interact trigger whose event opens its window; the player interacts with it.</summary>
+    static void UseService(string name, UnityEngine.Events.UnityAction open)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<NetworkIdentity>();
+        go.AddComponent<BoxCollider>();
+        var service = go.AddComponent<NetTrigger>();
+        SceneFill.FillObject(go);
+        service._triggerEnabled = service._requireInteractionKey = true;
+        service._OnTriggerEvent.AddListener(open);
+        NetworkServer.Spawn(go);
+        Interact(service);
+    }
+
     static ItemStorageManager Storage()
     {
-        Input("call ItemStorageManager.Open_StorageWindow");
+        UseService("Storage Keeper", ItemStorageManager._current.Open_StorageWindow);
+        Assert.True(ItemStorageManager._current._isOpen);
         return ItemStorageManager._current;
     }
 
@@ -208,6 +236,7 @@ public class NpcTests : SceneTest
         FirstScene.Build();
         EngineLoop.RunFrames(2);
         Input("call CharacterSelectListDataEntry.Select_CharacterData", "call MainMenuManager.Init_SingleplayerHost", "frames 120");
+        Grounded();
 
         var storage = Storage();
         Assert.True(storage.Take_Item(Assert.Single(storage._itemDatas_01)));
@@ -224,7 +253,7 @@ public class NpcTests : SceneTest
         dialog._dialogBranches = new[] { new DialogBranch { _branchTag = "enchant", _dialogHistory = new[] {
             new Dialog { _npcId = "Enchanter", _dialogText = "Shall I enchant?", _isSelectionDialog = true, _dialogSelections = new[] { new DialogSelection { _selectionText = "Enchant", _enchanter = true } } } } } };
         Interact(Npc("Enchanter", dialog));
-        Input("call DialogManager.Select_DialogButton 0");
+        DialogManager._current._selectionButtons[0].onClick.Invoke();     // the choice's button
         Assert.True(EnchanterManager._current._isOpen);
 
         ClickInventoryEntry(sword);
@@ -242,7 +271,8 @@ public class NpcTests : SceneTest
     public void TheVanityMirror_Opens_ChangesTheLook_AndCloses()
     {
         var mirror = VanityMirrorManager._current;
-        Input("call VanityMirrorManager.Open_VanityMirror", "frames 30");
+        UseService("Vanity Mirror", mirror.Open_VanityMirror);
+        EngineLoop.RunFrames(30);
         Assert.True(mirror._isOpen);
         Input("call VanityMirrorManager.Apply_EarValue 2", "call VanityMirrorManager.Send_NewCharacterAppearance", "frames 5");
         Assert.Equal(2, _player._pVisual._pProfile._earVariation);
