@@ -510,6 +510,7 @@ public class ChatBehaviour : NetworkBehaviour
 			_note += " " + _report;
 		}
 		Init_GameLogicMessage(_note.Trim());
+		GetComponentInParent<QuestTrackerManager>().Init_QuestNote(_note.Trim());
 	}
 
 	public void Init_GameLogicMessage(string _message)

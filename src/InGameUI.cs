@@ -285,6 +285,7 @@ public partial class InGameUI : MonoBehaviour {
 	public void Update () {
 
 		this.Handle_InGameUI ();
+		this.Handle_EscapeMenu ();
 
 		this.Update_FpsCounter ();
 	}
@@ -450,6 +451,13 @@ public partial class InGameUI : MonoBehaviour {
 
 							this.RefreshParams_LocatePlayer ();
 
+							// Entering a map shows its title card.
+							if ( Player._mainPlayer._playerMapInstance != null && Player._mainPlayer._playerMapInstance != this._setInstance ) {
+
+								this._setInstance = Player._mainPlayer._playerMapInstance;
+								this.Init_MapTitleDisplay ();
+							}
+
 							// Crosshair
 							{
 								// The crosshair grows from 48 to 64 while aiming; the tweens are
@@ -481,6 +489,16 @@ public partial class InGameUI : MonoBehaviour {
 								this.Handle_StatusFillBars ();
 								this.Handle_PointNoticeBars ();
 
+								// Icons of conditions that have ended go.
+								for ( int i = this._conditionDataEntries.Count - 1; i >= 0; --i ) {
+
+									if ( !this._playerStatus._appliedConditions.Contains ( this._conditionDataEntries [ i ]._conditionData ) ) {
+
+										Destroy ( this._conditionDataEntries [ i ]._conditionIconInstance );
+										this._conditionDataEntries.RemoveAt ( i );
+									}
+								}
+
 								// Update Condition List Entries
 								for ( int i = this._playerStatus._appliedConditions.Count - 1; i >= 0; --i ) {
 									
@@ -506,9 +524,9 @@ public partial class InGameUI : MonoBehaviour {
 										}
 									}
 								}
+							}
 
-							} else {
-
+							{
 								// Init Health
 								if ( ( int ) this._text_currentHealthCounter.GetComponent<MenuLerpText>()._value != this._playerStatus._currentHealth ) {
 									this._text_currentHealthCounter.GetComponent<MenuLerpText>().Handle_StatsDataInit ( (int)  this._playerStatus._currentHealth );
@@ -798,6 +816,9 @@ public partial class InGameUI : MonoBehaviour {
 			// the bar where it is.
 			this._healthFillAmount = Mathf.Lerp ( this._healthFillAmount, ( ( float ) this._playerStatus._currentHealth / ( float ) this._pStats.Stat_Health ), ( Time.deltaTime * 3 ) );
 		}
+		this._text_maxHealthCounter.text = this._pStats.Stat_Health.ToString ();
+		this._text_maxManaCounter.text = this._pStats.Stat_Mana.ToString ();
+
 		// Assign Alt To Fill Amt
 		if ( this._barFill_health.fillAmount != this._healthFillAmount ) {
 
@@ -989,7 +1010,7 @@ public partial class InGameUI : MonoBehaviour {
 
 				if ( _tallyToCurrentAmt > 0 ) {
 
-					this._text_currencyCounter.text = _text_currencyCounter.text = ( Player._mainPlayer._pInventory._heldCurrency - _tallyToCurrentAmt ).ToString ();
+					this._text_currencyCounter.text = _text_currencyCounter.text = ( Player._mainPlayer._pInventory._heldCurrency - this._currencyTally ).ToString ();
 					this.CurrencyTally ();
 				
 				} else {
@@ -1106,6 +1127,7 @@ public partial class InGameUI : MonoBehaviour {
 			}
 
 			// Toggle the map title display
+			this._mapNameText.text = _setInstance._mapName;
 			this._mapInstanceTitleGroup.alpha = 1.0f;
 			this._minimapImage.SetActive ( true );
 			

@@ -446,6 +446,7 @@ public class PlayerInventory : NetworkBehaviour
     public void Target_AddItem(ItemData _itemData)
     {
         Add_Item(_itemData);
+        _pQuesting.Apply_QuestItemProgress(_itemData._item);
     }
 
     // client side - add held item

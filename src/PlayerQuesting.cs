@@ -418,7 +418,7 @@ public class PlayerQuesting : NetworkBehaviour
         {
 			for (int j = 0; j < _scriptableQuests[_index]._questItemRewards.Length; j++)
             {
-				if (_scriptableQuests[_index]._questItemRewards[j]._itemGained._itemName == _scriptableQuests[_index]._questItemRewards[j]._itemTag)
+				if (acc.ItemInstances.ItemClasses[i].ItemTag == _scriptableQuests[_index]._questItemRewards[j]._itemTag)
                 {
 					if (_pInventory.Gain_ItemLog(_scriptableQuests[_index]._questItemRewards[j]._itemTag, _scriptableQuests[_index]._questItemRewards[j]._quantity, new int[0], i, new string[0], new string[0], true))
 					{
@@ -460,6 +460,7 @@ public class PlayerQuesting : NetworkBehaviour
 		for (int i = 0; i < ProtoMmo_Schema.Quests_Schema._ScriptableQuests.Count; i++)
         {
 			var _ii = ProtoMmo_Schema.Quests_Schema._ScriptableQuests[i].Tag;
+			if (_ii != _questTag) continue;
 
 			//Quest reward items
 			for (int j = 0; j < ProtoMmo_Schema.Quests_Schema._ScriptableQuests[i].ItemRewards.Count; j++)

@@ -6,12 +6,12 @@ public enum StatModificationTarget { TargetStatOnly }
 public partial class PlayerStats
 {
     /// <summary>
-    /// Adds a condition's stat changes to the current stats, or takes them off again when reversing;
-    /// a reversal never takes a stat below its value in the reference (unmodified) stats.
+    /// Adds a condition's stat changes to the current stats, or takes them off again when reversing
+    /// (exactly, so that overlapping conditions ending in any order leave the stats where they were).
     /// </summary>
     public void Recieve_StatModification(StatModificationTarget _target, StatStruct _mod, StatStruct _reference, bool _reverse = false)
     {
-        int M(int _cur, int _value, int _floor) => _reverse ? Mathf.Max(_floor, _cur - _value) : _cur + _value;
+        int M(int _cur, int _value, int _floor) => _reverse ? _cur - _value : _cur + _value;
         _statStruct._atk = M(_statStruct._atk, _mod._atk, _reference._atk);
         _statStruct._matk = M(_statStruct._matk, _mod._matk, _reference._matk);
         _statStruct._def = M(_statStruct._def, _mod._def, _reference._def);

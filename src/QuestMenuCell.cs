@@ -77,11 +77,15 @@ public class QuestMenuCell : TabMenuCell
 		new Vector2(95.0f, -0.5f);
 		_questListDollyObject.transform.localPosition = 
 		new Vector2(905.0f, 0);
+		base.Update();
 	}
 
 
 	public override void Handle_CellUpdate()
 	{	
+		// The log shows the quests of the player its tab menu hands it.
+		_pQuest = _mainPlayer.GetComponent<PlayerQuesting>();
+		_pSound = _mainPlayer._pSound;
 		_abandonQuestButtonText.text = _abandonQuestTooltip;
 		_questObjectiveHeaderText.text = _questObjectiveTooltip;
 
@@ -166,6 +170,10 @@ public class QuestMenuCell : TabMenuCell
 	public void Abandon_Quest()
 	{
 		if(_pQuest._questProgressData == null) { return; }
+		if(_selectedQuestSlotIndex < 0) { return; }
+
+		_pQuest.Abandon_Quest(_selectedQuestSlotIndex);
+		Clear_DisplayQuestData();
 	}
 
 	public void Clear_DisplayQuestData()

@@ -81,7 +81,22 @@ public class QuestTrackerManager : MonoBehaviour
         }
     }
 
+    // Each entry shows its quest's objectives as far as they are done.
     public void Refresh_ProgressElements(){
+        foreach (QuestTrackElement _element in _questTrackElements) {
+            int _i = _pQuest._questProgressData.FindIndex(_p => _p._questTag == _element._scriptQuest._questName);
+            if (_i < 0) continue;
+            QuestProgressStruct _progress = _pQuest._questProgressData[_i];
+            ScriptableQuest _quest = _element._scriptQuest;
+            string _text = "";
+            for (int j = 0; j < _progress._creepKillProgression.Length; j++)
+                _text += _quest._creepKillProgression[j]._creepBase._creepName + " " + _progress._creepKillProgression[j] + "/" + _quest._creepKillProgression[j]._quantityForCompletion + "\n";
+            for (int j = 0; j < _progress._itemProgression.Length; j++)
+                _text += _quest._questItemProgression[j]._itemGained._itemName + (string.IsNullOrEmpty(_progress._itemProgression[j]) ? " 0/1" : " 1/1") + "\n";
+            for (int j = 0; j < _progress._triggerQueryProgression.Length; j++)
+                _text += _quest._triggerQueryProgression[j]._questTrigger._questTriggerTag + (string.IsNullOrEmpty(_progress._triggerQueryProgression[j]) ? " 0/1" : " 1/1") + "\n";
+            _element._trackElementText.text = _text.TrimEnd();
+        }
     }
 
     public void Create_QuestTrackElements () {
@@ -106,6 +121,7 @@ public class QuestTrackerManager : MonoBehaviour
                 _instance.GetComponent<QuestTrackElement>()._questIndex = i;
                 _instance.GetComponent<QuestTrackElement>()._scriptQuest = _scriptableQuest;
                 _instance.GetComponent<QuestTrackElement>()._trackQuestNameText.text = _scriptableQuest._questName;
+                _questTrackElements.Add(_instance.GetComponent<QuestTrackElement>());
                 // Waits one frame per element, spreading instantiation across frames.
                 yield return new WaitForEndOfFrame();
             }
@@ -127,6 +143,10 @@ public class QuestTrackerManager : MonoBehaviour
         }
     }
 
+    // Shows a quest note (accepted, progressed, turned in) for a while, and lists the quests held now.
     public void Init_QuestNote(string _questNoteString){
+        _questNoteText.text = _questNoteString;
+        _questNoteBuffer = 3f;
+        Create_QuestTrackElements();
     }
 }

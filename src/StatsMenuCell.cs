@@ -119,6 +119,7 @@ public class StatsMenuCell : TabMenuCell
         {
             // Eases the cell's scale back to 1 each frame, 10% of the remaining gap per frame.
             _menuCellRect.localScale = Vector3.Lerp(_menuCellRect.localScale, new Vector3(1, 1, 1), 0.1f);
+            Apply_StatsCellData();
         }
     }
 

@@ -57,8 +57,15 @@ public class WhoMenuCell : TabMenuCell
         _steamworksPromptWindow.EnableElement(true);
     }
 
+    /// <summary>
+    /// A refresh asked for (the refresh button, a player joining) lists the players once its buffer runs out.
+    /// </summary>
     public override void Handle_CellUpdate()
     {
+        if (_refreshListButtonBuffer <= 0f) return;
+
+        _refreshListButtonBuffer -= Time.deltaTime;
+        if (_refreshListButtonBuffer <= 0f) Create_PlayerDataEntries();
     }
 
     public void Init_InviteToParty()
@@ -96,6 +103,19 @@ public class WhoMenuCell : TabMenuCell
     public IEnumerator Process_FindEntries()
     {
         yield return null;
+
+        // One row per player of the session, the main player's among them.
+        Clear_ListData();
+        foreach (Player _player in FindObjectsOfType<Player>())
+        {
+            WhoListDataEntry _entry = Instantiate(_listDataObject_prefab, _cell_ScrollViewContent).GetComponent<WhoListDataEntry>();
+            _entry._player = _player;
+            _entry._netId = _player.netIdentity;
+            _entry._pStats = _player._pStats;
+            _entry._nicknameText.text = _player._nickname;
+            _listDataEntries.Add(_entry);
+        }
+        _foundPlayerCounterText.text = _listDataEntries.Count.ToString();
     }
 
     #endregion LifetimeFunctions
