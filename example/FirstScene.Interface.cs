@@ -39,8 +39,13 @@ public static partial class FirstScene
 
     static partial void Filled_Interface()
     {
-        // The book of condition icons the target info shows.
-        SceneFill.Get<InGameUI>().GetComponent<ContainerBook>()._conditionBook.AddRange(new ScriptableCondition[] { _assets._condition, _assets._blessing });
+        // The book of condition icons the target info shows; the map title card's colour per kind of zone.
+        var hud = SceneFill.Get<InGameUI>();
+        hud.GetComponent<ContainerBook>()._conditionBook.AddRange(new ScriptableCondition[] { _assets._condition, _assets._blessing });
+        hud._zoneTypeGradients = Enum.GetNames(typeof(ZoneType)).Select(z => new TMPro.TMP_ColorGradient { name = z }).ToArray();
+        // The settings menu and the host console start closed over the game, their panels faded out.
+        SceneFill.Get<SettingsManager>()._settingsMenuElement._canvasGroup.alpha = 0;
+        SceneFill.Get<HostConsole>()._hostConsoleElement._canvasGroup.alpha = 0;
     }
 
     static partial void Player_Interface(GameObject player)

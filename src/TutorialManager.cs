@@ -70,10 +70,12 @@ public partial class TutorialManager : MonoBehaviour
             var _newString = _message;
 
             _cachedMessage = _newString;
+            _tutorialText.text = _cachedMessage;
 
             if (Player._mainPlayer != null) Player._mainPlayer._cB.New_ChatMessage(_cachedMessage);
 
             _finishedTutorialTags.Add(_tutorialTag);
+            _tutorialInputDict.Remove(_tutorialTag);
         }
 
         // An empty tag bypasses the buffer-once rule and relays the message straight to chat every

@@ -25,6 +25,9 @@ public class TutorialTrigger : MonoBehaviour
             Destroy(gameObject);
             return;
         }
+
+        // The trigger's hint waits under its tag until the player comes by.
+        TutorialManager._current._tutorialInputDict.Add(_tutorialTag, _tutorialPrompt);
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -37,6 +40,10 @@ public class TutorialTrigger : MonoBehaviour
             if (TutorialManager._current._tutorialInputDict.ContainsKey(_tutorialTag) == false)
             {
                 Destroy(gameObject);
+            }
+            else
+            {
+                TutorialManager._current.Init_TutorialMessage(_tutorialPrompt, _tutorialTag);
             }
         }
     }

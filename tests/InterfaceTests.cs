@@ -1,0 +1,256 @@
+using System.Linq;
+using Mirror;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The in-game interface in a hosted game whose map holds a spawner of slimes: the tab menu and its
+/// pages, the quest tracker and log, the HUD, the escape menu, the lexicon and the target info.
+/// </summary>
+public class InterfaceTests : SceneTest
+{
+    readonly Player _player;
+    readonly PlayerQuesting _pQuest;
+    readonly MapInstance _map;
+    readonly CreepSpawner _spawner;
+    readonly ScriptableQuest _quest;
+
+    public InterfaceTests()
+    {
+        InputFile("host-game.txt");
+        _quest = FirstScene._assets._quest;
+        _player = Player._mainPlayer;
+        _pQuest = _player.GetComponent<PlayerQuesting>();
+        // The map's instance and its spawner of two slimes; the player enters the map.
+        _map = new GameObject("_map").AddComponent<MapInstance>();
+        _map._mapName = "Sanctum Fields";
+        var go = new GameObject("_creepSpawner"); go.AddComponent<NetworkIdentity>();
+        go.transform.SetParent(_map.transform);
+        _spawner = go.AddComponent<CreepSpawner>();
+        (_spawner._mapInstance, _spawner._creepToSpawn, _spawner._creepCount) = (_map, FirstScene._assets._creep, 2);
+        _spawner._spawnPositions = new[] { FirstScene.Part(go, "_spawnLocation", typeof(CreepSpawn_Location)).transform };
+        SceneFill.FillObject(go);
+        _spawner._deathCounterTrigger = FirstScene.Part(_map.gameObject, "_deathCounter", typeof(NetworkIdentity), typeof(NetTrigger)).GetComponent<NetTrigger>();
+        NetworkServer.Spawn(go);
+        _player._playerMapInstance = _map;
+        _map.Init_IteratePlayerList(true);
+    }
+
+    /// <summary>An NPC whose dialog hands the quest over when it ends; the player talks to it (the interact key's handler).</summary>
+    void HandOff(ScriptableQuest quest)
+    {
+        var npc = new GameObject("_npc").AddComponent<DialogTrigger>();
+        npc._scriptDialogData = ScriptableObject.CreateInstance<ScriptableDialogData>();
+        npc._scriptDialogData._dialogBranches = new[] { new DialogBranch { _dialogHistory = new[] { new Dialog { _dialogText = "Take this.", _isEndDialog = true } } } };
+        npc.gameObject.AddComponent<DialogToQuest>()._questToGrant = quest;
+        _player.GetComponent<PlayerInteract>().InteractQueue_DialogTrigger(npc);
+        EngineLoop.RunFrames(5);
+    }
+
+    static ScriptableQuest Quest(string name, params ScriptableItem[] toGather)
+    {
+        var q = ScriptableObject.CreateInstance<ScriptableQuest>();
+        (q.name, q._questName) = (name, name);
+        q._questItemProgression = toGather.Select(i => new QuestItemReward { _itemGained = i, _itemTag = i._itemName, _itemProgressionMessage = i._itemName + " found." }).ToArray();
+        return q;
+    }
+
+    /// <summary>A hit from the player fells a spawned slime (it dies on the next frame).</summary>
+    void KillASlime()
+    {
+        EngineLoop.RunFrames(300);
+        var creep = _spawner._spawnedCreeps.First(c => !c._isDead);
+        creep._statusEntity.DamageEntity(_player.gameObject, 1, DamageType.Normal, default, 9999, null, null, Vector3.zero, false, 1);
+        EngineLoop.RunFrames(1);
+    }
+
+    /// <summary>An item lying on the ground; the interact key finds it in front of the player.</summary>
+    void PickUp(ScriptableItem item)
+    {
+        var drop = Object.Instantiate(item._itemPrefab).GetComponent<ItemObject>();
+        drop._isItemObjectPickUpable = true;
+        drop.Client_SetLocalItemData(_player._pInventory.Create_ItemData(item._itemName, 1));
+        NetworkServer.Spawn(drop.gameObject);
+        EngineLoop.RunFrames(1);
+        _player.GetComponent<PlayerInteract>().InteractQueue_ItemObject(drop);
+        EngineLoop.RunFrames(2);
+    }
+
+    static TabMenu Tab => Object.FindObjectOfType<TabMenu>();
+
+    [Fact]
+    public void KeyC_OpensTheTabMenu_AndItsPagesShowThePlayersStatsSkillsItemsQuestsAndTheWhoList()
+    {
+        HandOff(_quest);
+        Input("key C", "frames 2");
+        Assert.True(Tab._isOpen);
+        Assert.Same(Tab, TabMenu._current);
+
+        Assert.Equal("Ayla", Tab._statsCell._statsCell_nicknameTag.text);
+        Assert.Equal(_player._pStats._currentLevel.ToString(), Tab._statsCell._statsCell_levelCounter.text);
+        Input("key E", "frames 25");
+        Assert.Equal(_player._pStats._currentSkillPoints.ToString(), Tab._skillsCell._skillsCell_skillPointCounter.text);
+        Input("key E", "frames 25");
+        Assert.Equal("Ayla", Tab._itemCell._equipTabHeader.text);
+        Input("key E", "frames 25");
+        Assert.Equal("Slime Hunt", Tab._questCell._questMenuCellSlots[0]._slotTag.text);
+        Input("key E", "frames 25", "call WhoMenuCell.Refresh_PlayerList", "frames 70");
+        Assert.Equal(4, Tab._currentCellSelection);
+        var row = Assert.IsType<WhoListDataEntry>(Assert.Single(Tab._whoCell._listDataEntries));
+        Assert.Contains("Ayla", row._nicknameText.text);
+        Assert.Equal("1", Tab._whoCell._foundPlayerCounterText.text);
+    }
+
+    [Fact]
+    public void TheQuestTracker_FollowsTheHeldQuests_AndTabHidesAndShowsIt()
+    {
+        HandOff(_quest);
+        HandOff(Quest("Gather Supplies", FirstScene._assets._potion));
+        KillASlime();
+        EngineLoop.RunFrames(20);
+
+        var tracker = _player.GetComponent<QuestTrackerManager>();
+        Assert.Equal(new[] { "Slime Hunt", "Gather Supplies" }, tracker._questTrackElements.Select(e => e._trackQuestNameText.text));
+        Assert.Equal(new[] { "Slime 1/2", "Health Potion 0/1" }, tracker._questTrackElements.Select(e => e._trackElementText.text));
+        Assert.Equal(1f, tracker._canvasGroup.alpha);
+        Input("key Tab", "frames 10");
+        Assert.Equal(0f, tracker._canvasGroup.alpha);
+        Input("key Tab", "frames 10");
+        Assert.Equal(1f, tracker._canvasGroup.alpha);
+    }
+
+    [Fact]
+    public void AQuestByItems_CountsThePickUps_AndIsTurnedInWhenAllAreGathered()
+    {
+        var gather = Quest("Gather Supplies", FirstScene._assets._potion, FirstScene._assets._weapon);
+        HandOff(gather);
+
+        PickUp(FirstScene._assets._potion);
+        Assert.Equal(new[] { "Health Potion", null }, _pQuest._questProgressData.Single()._itemProgression);
+        PickUp(FirstScene._assets._weapon);
+        EngineLoop.RunFrames(20);
+        Assert.True(_pQuest._finishedQuests.ContainsKey("Gather Supplies"));
+    }
+
+    [Fact]
+    public void AQuestsItemRewards_ArePaidOnce_WhileAnotherQuestIsHeld()
+    {
+        HandOff(_quest);
+        HandOff(Quest("Gather Supplies", FirstScene._assets._potion));
+        KillASlime();
+        KillASlime();
+        EngineLoop.RunFrames(20);
+
+        Assert.True(_pQuest._finishedQuests.ContainsKey(_quest._questName));
+        Assert.Equal(2, _player._pInventory._heldItems.Where(i => i._itemName == "Health Potion").Sum(i => i._quantity));
+    }
+
+    [Fact]
+    public void AQuestIsAbandoned_FromTheQuestLog()
+    {
+        HandOff(_quest);
+        Input("key C", "frames 2", "call QuestMenuCellSlot.OnPointerClick", "call QuestMenuCell.Button_onClick_AbandonQuest");
+        Assert.Single(_pQuest._scriptableQuests);   // the first click asks for confirmation
+        Input("call QuestMenuCell.Button_onClick_AbandonQuest", "frames 2");
+
+        Assert.Empty(_pQuest._scriptableQuests);
+        Assert.Empty(_pQuest._questProgressData);
+        Assert.Empty(_pQuest._finishedQuests);
+    }
+
+    [Fact]
+    public void TwoOverlappingConditions_ShowTheirIcons_AndEndWithTheStatsBackWhereTheyWere()
+    {
+        var status = _player.GetComponent<StatusEntity>();
+        int atk = _player._pStats._statStruct._atk;
+        status.Net_ApplySelfStatusCondition("Poison", _player.gameObject);
+        Input("frames 2");
+        status.Net_ApplySelfStatusCondition("Blessing", _player.gameObject);
+        Input("frames 2");
+
+        Assert.Equal(atk - 2 + 5, _player._pStats._statStruct._atk);
+        Assert.Equal(new[] { "Poison", "Blessing" }, InGameUI._current._conditionDataEntries.Select(e => e._conditionIconInstance.name));
+        Input("frames 200");   // the blessing ends
+        Assert.Equal(atk - 2, _player._pStats._statStruct._atk);
+        Assert.Equal("Poison", Assert.Single(InGameUI._current._conditionDataEntries)._conditionIconInstance.name);
+        Input("frames 200");   // the poison ends
+        Assert.Equal(atk, _player._pStats._statStruct._atk);
+        Assert.Empty(InGameUI._current._conditionDataEntries);
+    }
+
+    [Fact]
+    public void TheHud_ShowsTheTrueHealthManaAndCurrency()
+    {
+        _player._pInventory._heldCurrency = 150;
+        Input("frames 120");
+
+        var hud = InGameUI._current;
+        var status = _player.GetComponent<StatusEntity>();
+        Assert.True(status._currentHealth > 0);
+        Assert.Equal(status._currentHealth.ToString(), hud._text_currentHealthCounter.text);
+        Assert.Equal(_player._pStats.Stat_Health.ToString(), hud._text_maxHealthCounter.text);
+        Assert.Equal(status._currentMana.ToString(), hud._text_currentManaCounter.text);
+        Assert.Equal(_player._pStats.Stat_Mana.ToString(), hud._text_maxManaCounter.text);
+        Assert.Equal("150", hud._text_currencyCounter.text);
+    }
+
+    [Fact]
+    public void Escape_OpensAndClosesTheEscapeMenu()
+    {
+        Input("key Escape", "frames 2");
+        Assert.True(InGameUI._current._escapeMenuElement.isEnabled);
+        Input("key Escape", "frames 2");
+        Assert.False(InGameUI._current._escapeMenuElement.isEnabled);
+    }
+
+    [Fact]
+    public void EnteringAMap_ShowsItsTitle()
+    {
+        Input("frames 1");
+        Assert.Equal("Sanctum Fields", InGameUI._current._mapNameText.text);
+        Assert.True(InGameUI._current._mapInstanceTitleGroup.alpha > 0.9f);
+        Input("frames 60");   // and the card fades
+        Assert.Equal(0f, InGameUI._current._mapInstanceTitleGroup.alpha);
+    }
+
+    [Fact]
+    public void ATutorialTrigger_ShowsItsHintOnce()
+    {
+        var go = new GameObject("_tutorialTrigger");
+        go.SetActive(false);
+        var trigger = go.AddComponent<TutorialTrigger>();
+        (trigger._tutorialTag, trigger._tutorialPrompt) = ("tabMenu", "Press E and Q to turn the pages.");
+        go.SetActive(true);
+
+        // The player comes by with the tab menu open (the interface's hints show over a menu).
+        Input("key C", "frames 2");
+        trigger.OnTriggerEnter(_player.GetComponent<CharacterController>());
+        Assert.Equal("Press E and Q to turn the pages.", TutorialManager._current._tutorialText.text);
+        Assert.Contains("Press E and Q to turn the pages.", _player._cB._chatMessages);
+        trigger.OnTriggerEnter(_player.GetComponent<CharacterController>());   // shown once: the trigger goes
+        Input("frames 1");
+        Assert.True(trigger == null);
+    }
+
+    [Fact]
+    public void KeyL_OpensAndClosesTheLexicon()
+    {
+        var lexicon = _player.GetComponent<PlayerLexicon>();
+        Input("key L", "frames 1");
+        Assert.True(lexicon._lexiconWindowObject.activeSelf);
+        Input("key L", "frames 1");
+        Assert.False(lexicon._lexiconWindowObject.activeSelf);
+    }
+
+    [Fact]
+    public void ATargetsInfo_Shows()
+    {
+        Input("frames 60");
+        _player._pTargeting.Event_SetPlayerTargetOnly(_player);
+        Input("frames 5");
+
+        var info = TargetInfoDisplayManager._current;
+        Assert.Equal(_player.GetComponent<StatusEntity>().masterEntityName, info._targetNameField.text);
+        Assert.Equal(1f, info._displayGroup.alpha);
+    }
+}
