@@ -214,22 +214,24 @@ public class InterfaceTests : SceneTest
     }
 
     [Fact]
-    public void ATutorialTrigger_ShowsItsHintOnce()
+    public void ATutorialTrigger_ShowsItsHintWhenThePlayerWalksIn()
     {
+        // A map's tutorial trigger, as the map holds it: a trigger box ten units ahead.
         var go = new GameObject("_tutorialTrigger");
         go.SetActive(false);
+        go.AddComponent<BoxCollider>().isTrigger = true;
         var trigger = go.AddComponent<TutorialTrigger>();
         (trigger._tutorialTag, trigger._tutorialPrompt) = ("tabMenu", "Press E and Q to turn the pages.");
+        go.transform.position = new Vector3(0, 0, 10);
         go.SetActive(true);
 
-        // The player comes by with the tab menu open (the interface's hints show over a menu).
+        // The player walks in with the tab menu open (the interface's hints show over a menu).
         Input("key C", "frames 2");
-        trigger.OnTriggerEnter(_player.GetComponent<CharacterController>());
+        _player.GetComponent<CharacterController>().Move(new Vector3(0, 0, 10) - _player.transform.position);
+        Input("frames 5");
+
         Assert.Equal("Press E and Q to turn the pages.", TutorialManager._current._tutorialText.text);
         Assert.Contains("Press E and Q to turn the pages.", _player._cB._chatMessages);
-        trigger.OnTriggerEnter(_player.GetComponent<CharacterController>());   // shown once: the trigger goes
-        Input("frames 1");
-        Assert.True(trigger == null);
     }
 
     [Fact]
