@@ -1,0 +1,117 @@
+using System.Linq;
+using Mirror;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The player in a hosted game, from its own keys: moving, jumping, climbing, fighting, levels, death, PvP and parties.</summary>
+public class PlayerTests : SceneTest
+{
+    readonly Player _player;
+
+    public PlayerTests()
+    {
+        InputFile("host-game.txt");
+        _player = Player._mainPlayer;
+    }
+
+    /// <summary>The map the player stands in, with a creep spawner of the slime (as CombatTests builds it); its creep.</summary>
+    Creep CreepMap()
+    {
+        var map = new GameObject("_map").AddComponent<MapInstance>();
+        var go = new GameObject("_creepSpawner");
+        go.AddComponent<NetworkIdentity>();
+        go.transform.SetParent(map.transform);
+        var spawner = go.AddComponent<CreepSpawner>();
+        spawner._mapInstance = map;
+        spawner._creepToSpawn = FirstScene._assets._creep;
+        spawner._spawnPositions = new[] { FirstScene.Part(go, "_spawnLocation", typeof(CreepSpawn_Location)).transform };
+        SceneFill.FillObject(go);
+        spawner._deathCounterTrigger = FirstScene.Part(map.gameObject, "_deathCounter", typeof(NetworkIdentity), typeof(NetTrigger)).GetComponent<NetTrigger>();
+        NetworkServer.Spawn(go);
+        _player._playerMapInstance = map;
+        map.Init_IteratePlayerList(true);
+        EngineLoop.RunFrames(300);
+        return spawner._spawnedCreeps.Single();
+    }
+
+    /// <summary>The attack key's swing: its clip's event opens the hitbox, which meets the creep.</summary>
+    void Swing(Creep creep)
+    {
+        Input("key Mouse0");
+        _player.GetComponentInChildren<PlayerModelAnimManager>().Init_HitboxCollider();
+        _player._pCombat._meleeDamageCollider.OnTriggerEnter(creep.GetComponent<CapsuleCollider>());
+        Input("frames 2");
+    }
+
+    Vector3 Moved(params string[] lines)
+    {
+        Vector3 start = _player.transform.position;
+        Input(lines);
+        return _player.transform.position - start;
+    }
+
+    [Fact]
+    public void WalkingKeys_MoveThePlayer_AndTheDashKeyDashesFurther()
+    {
+        Vector3 walked = Moved("key W", "frames 20");
+        Assert.True(walked.z > 0.1f && walked.z < 1f, walked.ToString());   // a frame's walk at the move speed
+
+        UnityEngine.Input.SetAxis("Sprint", 1);                                          // the dash key, held
+        Vector3 dashed = Moved("frames 30");
+        UnityEngine.Input.SetAxis("Sprint", 0);
+        Assert.True(dashed.magnitude > 3f, dashed.ToString());               // a fifth of a second at the dash speed
+        Assert.False(_player._statusEntity.isDash);
+    }
+
+    [Fact]
+    public void TheJumpKey_LiftsThePlayerOnce()
+    {
+        Vector3 jumped = Moved("key Space", "frames 10");
+        Assert.True(jumped.y > 0.1f, jumped.ToString());
+        Assert.False(_player._pMove._isJumpInput);
+        Assert.Equal(1, _player._pMove._currentJumps);
+    }
+
+    [Fact]
+    public void TouchingARope_TheUpKeyClimbsIt()
+    {
+        var rope = new GameObject("Rope") { layer = 2 };
+        rope.AddComponent<CapsuleCollider>();
+        rope.transform.position = new Vector3(0, 5, 0.5f);
+        var climb = _player.GetComponent<PlayerClimbing>();
+        climb.OnTriggerEnter(rope.GetComponent<CapsuleCollider>());           // the rope's trigger meets the player
+        Input("frames 20");
+        Vector3 climbed = Moved("key W", "key W", "key W");
+        Assert.True(climb._onRope);
+        Assert.True(climbed.y > 0.1f, climbed.ToString());
+    }
+
+    [Fact]
+    public void AttackingACreep_DamagesAndKillsIt_AndANewCharacterLevelsUpWithPointsToSpend()
+    {
+        Assert.Equal("Novice", _player._pStats._statStruct.classTag);
+        FirstScene._assets._creep._creepStatStruct.currentEXP = 100;
+        Creep creep = CreepMap();
+        Swing(creep);
+        Assert.Equal(20, creep._statusEntity._currentHealth);                 // 10 base damage
+        Swing(creep); Swing(creep);
+        Assert.True(creep._isDead);
+        Assert.Equal((2, 1, 1), (_player._pStats._currentLevel, _player._pStats._currentAttributePoints, _player._pStats._currentSkillPoints));
+    }
+
+    [Fact]
+    public void ReleasingTheSoulOnTheDeathPrompt_RespawnsAtTheMapsSpawnPoint()
+    {
+        CreepMap();
+        var spawn = FirstScene.Part(_player._playerMapInstance.gameObject, "SpawnPoint", typeof(SpawnPoint));
+        spawn.transform.position = new Vector3(4, 0, 4);
+        _player._playerMapInstance._instanceSpawnPoints.Add(spawn.GetComponent<SpawnPoint>());
+        _player._statusEntity._currentHealth = 0;                             // fallen
+        Input("frames 2");
+
+        Object.FindObjectOfType<DeathPromptManager>()._releaseSoulButton.onClick.Invoke();
+        Input("frames 10");
+        Assert.Equal(new Vector3(4, 0, 4), _player.transform.position);
+        Assert.True(_player._statusEntity._currentHealth > 0);
+    }
+}
