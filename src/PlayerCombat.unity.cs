@@ -12,11 +12,6 @@ public partial class PlayerCombat : NetworkBehaviour
         Init_CombatLogic(); //<-- initting combat material
     }
 
-    // A spawned player is known as the local one only once it starts as such (after its Awake).
-    public override void OnStartLocalPlayer(){
-        Init_CombatLogic();
-    }
-
     public void Update(){
         if(!isLocalPlayer) return;
         Handle_EquippedWeaponry();
