@@ -109,6 +109,8 @@ public class QuestMenuCell : TabMenuCell
 		// Index is -1 when no runtime objective has this quest's ID.
 		_selectedQuestSlotIndex = _pQuest._scriptableQuests.FindIndex(
 		String => String == _scriptQuest);
+		// A selected quest can be abandoned.
+		_abandonQuestButton.gameObject.SetActive(true);
 
 		int _buffer = _pQuest._questProgressData.Count;
 		for(int i = 0; i < _buffer; ++i)
@@ -170,7 +172,6 @@ public class QuestMenuCell : TabMenuCell
 	public void Abandon_Quest()
 	{
 		if(_pQuest._questProgressData == null) { return; }
-		if(_selectedQuestSlotIndex < 0) { return; }
 
 		_pQuest.Abandon_Quest(_selectedQuestSlotIndex);
 		Clear_DisplayQuestData();

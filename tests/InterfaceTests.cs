@@ -149,7 +149,9 @@ public class InterfaceTests : SceneTest
     public void AQuestIsAbandoned_FromTheQuestLog()
     {
         HandOff(_quest);
-        Input("key C", "frames 2", "call QuestMenuCellSlot.OnPointerClick", "call QuestMenuCell.Button_onClick_AbandonQuest");
+        Input("key C", "frames 2", "call QuestMenuCellSlot.OnPointerClick");
+        Assert.True(Tab._questCell._abandonQuestButton.gameObject.activeSelf);
+        Input("call QuestMenuCell.Button_onClick_AbandonQuest");
         Assert.Single(_pQuest._scriptableQuests);   // the first click asks for confirmation
         Input("call QuestMenuCell.Button_onClick_AbandonQuest", "frames 2");
 
