@@ -16,22 +16,6 @@ public class ChatTests : SceneTest
         _host = Player._mainPlayer;
     }
 
-    /// <summary>Another player joins (the start's peer line), from the machine of this Steam ID (without Steam running all share one).</summary>
-    static Player Join(string name, string steamID)
-    {
-        Input("peer " + name);
-        Player peer = NetworkServer.connections.Values.OrderBy(c => c.connectionId).Last().identity.GetComponent<Player>();
-        peer._steamID = steamID;
-        return peer;
-    }
-
-    /// <summary>The host clicks into the console's field, types the line and presses Enter.</summary>
-    static void Console(string line)
-    {
-        HostConsole._current._consoleInputField.text = line;
-        EventSystem.current.SetSelectedGameObject(HostConsole._current._consoleInputField.gameObject, null);
-        Input("key Return");
-    }
 
     string ChatBox => _host._cB._chatText.text;
 

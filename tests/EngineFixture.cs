@@ -40,4 +40,31 @@ public abstract class SceneTest : EngineTest
 
     /// <summary>Runs input lines as the start reads them.</summary>
     protected static void Input(params string[] lines) { foreach (var l in lines) if (l.Trim().Length > 0 && !l.StartsWith("#")) Program.Run(l.Trim()); }
+
+    /// <summary>Runs a job, returning what the game logged as errors meanwhile.</summary>
+    protected static string Errors(Action job)
+    {
+        var errors = new StringWriter();
+        TextWriter stderr = System.Console.Error;
+        System.Console.SetError(errors);
+        try { job(); } finally { System.Console.SetError(stderr); }
+        return errors.ToString();
+    }
+
+    /// <summary>Another player joins (the start's peer line), from the machine of this Steam ID (without Steam running all share one).</summary>
+    protected static Player Join(string name, string steamID)
+    {
+        Input("peer " + name);
+        Player peer = NetworkServer.connections.Values.OrderBy(c => c.connectionId).Last().identity.GetComponent<Player>();
+        peer._steamID = steamID;
+        return peer;
+    }
+
+    /// <summary>The host clicks into the console's field, types the line and presses Enter.</summary>
+    protected static void Console(string line)
+    {
+        HostConsole._current._consoleInputField.text = line;
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(HostConsole._current._consoleInputField.gameObject, null);
+        Input("key Return");
+    }
 }

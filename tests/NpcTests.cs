@@ -36,15 +36,6 @@ public class NpcTests : SceneTest
 
     static void Press(int framesAfter = 30) { Input("key " + InputControlManager.current._interact); EngineLoop.RunFrames(framesAfter); }
 
-    /// <summary>Runs a job, returning what the game logged as errors meanwhile.</summary>
-    static string Errors(Action job)
-    {
-        var errors = new StringWriter();
-        TextWriter stderr = Console.Error;
-        Console.SetError(errors);
-        try { job(); } finally { Console.SetError(stderr); }
-        return errors.ToString();
-    }
 
     /// <summary>A shopkeep NPC: its dialog data names the store, so talking to it opens the shop.</summary>
     static DialogTrigger Shopkeep()

@@ -9,15 +9,6 @@ public class StartTests : SceneTest
 {
     static string InputFile => Path.Combine(Application.dataPath, "StreamingAssets", "InputControl_Data", "InputControlSettings.json");
 
-    /// <summary>Runs a job, returning what the game logged as errors meanwhile.</summary>
-    static string Errors(Action job)
-    {
-        var errors = new StringWriter();
-        TextWriter stderr = Console.Error;
-        Console.SetError(errors);
-        try { job(); } finally { Console.SetError(stderr); }
-        return errors.ToString();
-    }
 
     [Fact]
     public void KeyBindings_AreSavedUnderTheDataPath_AndReadBackOnTheNextStart()
