@@ -1,7 +1,7 @@
 using System.Linq;
 using UnityEngine;
 
-/// <summary>The items area's data: coins, an armour dye, a skill scroll, a class tome and an enchantable sword.</summary>
+/// <summary>The items area's data: coins, an armour dye, a skill scroll, a class tome, an enchantable sword and a transmog chest piece.</summary>
 public partial class Assets
 {
     public ScriptableTradeItem _coins;
@@ -9,6 +9,7 @@ public partial class Assets
     public ScriptableSkillScroll _scroll;
     public ScriptableClassTome _tome;
     public ScriptableWeapon _ironSword;
+    public ScriptableChestpiece _finery;
 
     partial void Make_Items()
     {
@@ -27,15 +28,19 @@ public partial class Assets
         _tome._classTierApply = 1;
         // An uncommon level-1 sword: enchanting it costs 1² × 1000 × 1² / 10 = 100.
         _ironSword = New<ScriptableWeapon>("Iron Sword", w => { w._itemName = "Iron Sword"; w._itemType = ItemType.Weapon; w._equipType = ItemEquipType.Weapon; w._itemRarity = ItemRarity.Uncommon; w._equipmentLevel = 1; });
-        foreach (ScriptableItem item in new ScriptableItem[] { _dye, _scroll, _tome, _ironSword }) item._itemPrefab = DropPrefab(item);
+        // A chest piece for the look only: lying in the world, its item data is of the transmog kind.
+        _finery = New<ScriptableChestpiece>("Festive Finery", f => { f._itemName = "Festive Finery"; f._itemType = ItemType.Armor; f._equipType = ItemEquipType.Chest; });
+        foreach (ScriptableItem item in new ScriptableItem[] { _dye, _scroll, _tome, _ironSword, _finery }) item._itemPrefab = DropPrefab(item);
+        _finery._itemPrefab.GetComponent<ItemObject>()._local_itemData = new ItemData { _item = _finery, _itemName = _finery._itemName, _itemType = ItemType.Armor,
+            _subCategory = Definitions.ItemSubCategories[(int)Definitions.ItemSubCategory.TRANSMOG] };
         // An item lies in the world for a minute before it unspawns.
-        foreach (ScriptableItem item in new ScriptableItem[] { _coins, _dye, _scroll, _tome, _ironSword, _weapon, _armor, _potion }) item._itemPrefab.GetComponent<ItemObject>()._destroyObjectTimer = 60;
+        foreach (ScriptableItem item in new ScriptableItem[] { _coins, _dye, _scroll, _tome, _ironSword, _finery, _weapon, _armor, _potion }) item._itemPrefab.GetComponent<ItemObject>()._destroyObjectTimer = 60;
         // The store's gear slot shows the wooden sword when it has no gear of its own.
         _shopkeep._placeholder = new ShopkeepItemTable { _item = _weapon };
     }
 
     partial void Bank_Items(StatLogics s)
     {
-        s._equipment._cachedItems = s._equipment._cachedItems.Concat(new ScriptableItem[] { _coins, _dye, _scroll, _tome, _ironSword }).ToArray();
+        s._equipment._cachedItems = s._equipment._cachedItems.Concat(new ScriptableItem[] { _coins, _dye, _scroll, _tome, _ironSword, _finery }).ToArray();
     }
 }

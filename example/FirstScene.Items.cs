@@ -24,6 +24,11 @@ public static partial class FirstScene
         // The quick item bar's eight slots (keys 1-8, F1-F8).
         var bar = SceneFill.Get<InGameUI>().GetComponent<QuickItemActionBarGUI>();
         bar._quickItemSlots = Enumerable.Range(1, 8).Select(i => Child(bar.gameObject, "_quickItemSlot " + i, typeof(QuickItemSlot)).GetComponent<QuickItemSlot>()).ToArray();
+        // The item page's prompt window (the chosen item's buttons) and quantity prompt are panels of their own, closed, faded out.
+        var page = SceneFill.Get<InGameUI>().GetComponentInChildren<ItemMenuCell>(true);
+        page._itemPromptWindowElement = Child(page.gameObject, "_itemPromptWindow", typeof(MenuElement)).GetComponent<MenuElement>();
+        page._itemCell_quantityPromptElement = Child(page.gameObject, "_quantityPrompt", typeof(MenuElement)).GetComponent<MenuElement>();
+        page._itemPromptWindowElement._canvasGroup.alpha = page._itemCell_quantityPromptElement._canvasGroup.alpha = 0;
         var mirror = SceneFill.Get<VanityMirrorManager>();
         foreach (var model in mirror.GetComponentsInChildren<PlayerRaceModel>(true)) model._faceMesh = null;
     }

@@ -49,9 +49,23 @@ public class ItemTests : SceneTest
         return data;
     }
 
-    void Equip(ItemData data) { _player._pEquipment.Init_EquipItem(data); EngineLoop.RunFrames(30); }
+    /// The item is chosen on the item page (its entry opens the prompt window), one of the prompt's buttons is clicked, then its cancel button.
+    static void Prompt(ItemData data, System.Func<ItemMenuCell, UnityEngine.UI.Button> button, int frames = 2)
+    {
+        var page = Object.FindObjectOfType<ItemMenuCell>();
+        var go = new GameObject("_inventoryEntry");
+        go.SetActive(false);
+        var entry = go.AddComponent<ItemListDataEntry>();
+        (entry._itemData, entry._entryType) = (data, ItemListEntryType.Inventory_Entry);
+        page.Init_ItemPromptWindow(entry);
+        button(page).onClick.Invoke();
+        EngineLoop.RunFrames(frames);
+        page._cancelButton.onClick.Invoke();
+    }
 
-    void Drink() { Inv.Init_UseConsumable(A._potion, Inv._heldItems.Single(h => h._item == A._potion)); EngineLoop.RunFrames(2); }
+    static void Equip(ItemData data) => Prompt(data, p => p._equipButton, 30);
+
+    void Drink() => Prompt(Inv._heldItems.Single(h => h._item == A._potion), p => p._useButton);
 
     void Wounded(int health) { _player._pStats._statStruct.maxHP = 100; _player._statusEntity._currentHealth = health; EngineLoop.RunFrames(2); }
 
@@ -95,8 +109,7 @@ public class ItemTests : SceneTest
         Assert.Same(sword, _player._pEquipment._equipSyncStruct._items[(int)ItemEquipType.Weapon]);
         Assert.Equal(4, _player._pStats._statStruct._atk);
 
-        _player._pEquipment.Init_UnEquipItem(sword);
-        EngineLoop.RunFrames(2);
+        Prompt(sword, p => p._removeButton);
         Assert.Null(_player._pEquipment._equipSyncStruct._items[(int)ItemEquipType.Weapon]);
         Assert.Equal(0, _player._pStats._statStruct._atk);
     }
@@ -158,7 +171,7 @@ public class ItemTests : SceneTest
         Assert.Equal(10, lying.Single(o => o._foundItem == A._coins)._currencyDropAmount);
     }
 
-    void Use(ScriptableConsumable item) { Inv.Add_Item(Inv.Create_ItemData(item._itemName, 1)); Inv.Init_UseConsumable(item, Inv._heldItems.Single(h => h._item == item)); EngineLoop.RunFrames(2); }
+    void Use(ScriptableConsumable item) { Inv.Add_Item(Inv.Create_ItemData(item._itemName, 1)); Prompt(Inv._heldItems.Single(h => h._item == item), p => p._useButton); }
 
     [Fact]
     public void ReadingASkillScroll_TeachesItsSkill()
@@ -190,11 +203,30 @@ public class ItemTests : SceneTest
     {
         Equip(Held(A._armor));
         var chest = _player._pVisual._equipArmor[(int)ItemEquipType.Chest];
-        _player._pVisual.Cmd_HideArmorRender((int)PlayerVisual.HideRenderType.CHEST, true);
+        _player._pStats._currentLevel = 7;
+        SceneTest.Input("set ItemMenuCell._hideChestToggle true", "frames 2");
         Assert.False(chest.activeSelf);
         Assert.True(_player._pVisual._raceModelContainer.gameObject.activeSelf);
-        _player._pVisual.Cmd_HideArmorRender((int)PlayerVisual.HideRenderType.CHEST, false);
+        SceneTest.Input("set ItemMenuCell._hideChestToggle false", "frames 2");
         Assert.True(chest.activeSelf);
+    }
+
+    /// A transmog piece lying in the world is picked up; chosen on the item page, its transmog button puts on its look over the worn armour.
+    [Fact]
+    public void ATransmogPiece_ChosenOnTheItemPage_ChangesTheLook()
+    {
+        Equip(Held(A._armor));
+        var drop = Object.Instantiate(A._finery._itemPrefab).GetComponent<ItemObject>();
+        drop._isItemObjectPickUpable = true;
+        NetworkServer.Spawn(drop.gameObject);
+        PickUp(drop);
+        var finery = Inv._heldItems.Single(h => h._item == A._finery);
+
+        Prompt(finery, p => p._transmogButton, 30);
+
+        Assert.Same(A._finery, _player._pVisual.equipVisual._vanityEquip);
+        Assert.Same(A._finery, _player._pEquipment._vanitySyncStruct._scrip[(int)ItemEquipType.Chest]);
+        Assert.Same(A._armor, _player._pEquipment._equipSyncStruct._scrip[(int)ItemEquipType.Chest]);
     }
 
     /// A chest of the map, opened by the interact key, drops its loot to the player.
