@@ -5,10 +5,10 @@ public static partial class FirstScene
 {
     static partial void Player_Player(GameObject go)
     {
-        // Walks at the haste speed, dashes for a fifth of a second and jumps. Its gravity stays 0: the
-        // maps' ground is not built, and a player who falls below the world dies.
+        // Walks at the haste speed, dashes for a fifth of a second and jumps; gravity pulls it to the ground.
         var move = go.GetComponent<PlayerMove>();
         move._movSpeed = 12f;
+        move.gravityScale = move.defaultGravScale = move._gravMultiply = 1f;
         (move.dashSpeed, move.dashTime, move.dashCoolDown) = (30f, 0.2f, 0.5f);
         (move._standardJumpForce, move._underwaterJumpForce, move._maxJumps) = (12f, 8f, 2);
         // Climbs ropes and ladders (their triggers) at 4 units a second.

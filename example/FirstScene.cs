@@ -44,6 +44,10 @@ public static partial class FirstScene
         if (steam) SceneFill.Create("SteamManager", typeof(SteamManager));
         // The project's layers, by the numbers the scripts compare (a hitbox meeting an entity on the combat trigger layer).
         foreach (var layer in new[] { "Terrain", "Environment", "Ground", "RuntimeCreated", "home_terrain", "GhostMode", "Obstacle", "Networked - Player", "Interactable", "Creep", "Combat Trigger" }) LayerMask.NameToLayer(layer);
+        // The lobby's ground: the level geometry the engine's scenes hold, as a blank placeholder; its top at y = -1, the feet
+        // of a default body (2 high, centred) standing at y = 0, as the player, creeps and drops are placed.
+        var ground = new GameObject("_Ground") { layer = LayerMask.NameToLayer("Terrain") }.AddComponent<BoxCollider>();
+        (ground.size, ground.center) = (new Vector3(2000, 1, 2000), new Vector3(0, -1.5f, 0));
         // How the scene's kinds of objects are built.
         // A menu panel eases between two rect values (closed, open) and fades its own canvas group.
         SceneFill.Shape<MenuElement>(m => { m.menuRect = SceneFill.Own<RectTransform>(m); m._canvasGroup = SceneFill.Own<CanvasGroup>(m); m.rectValue = new Vector2[2]; });
@@ -55,6 +59,8 @@ public static partial class FirstScene
         SceneFill.Leave<CombatCollider>(nameof(CombatCollider._skillObject), nameof(CombatCollider._projectileObject));
         // A player's projectile and pending skill effect are those its casting makes.
         SceneFill.Leave<PlayerCasting>(nameof(PlayerCasting._cachedProjectileObj), nameof(PlayerCasting._pendingSkillEffect));
+        // The water a player is in is the one it enters at run time.
+        SceneFill.Leave<PlayerWater>(nameof(PlayerWater._currentWater));
 
         // The scene's objects, in the order their Awake runs.
         var gm = SceneFill.Create("_GameManager", typeof(GameManager));

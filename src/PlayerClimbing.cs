@@ -145,6 +145,7 @@ public class PlayerClimbing : NetworkBehaviour {
 		if (_ropeParent.name.Contains("Ladder")) _pMove._climbCheckPosition = _pMove._climbingCheckPositionLadder;
 		else _pMove._climbCheckPosition = _pMove._climbingCheckPositionRope;
 		_onRope = true;
+		_pMove._gravMultiply = 0;   // it hangs on the rope: no fall while on it
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -156,5 +157,6 @@ public class PlayerClimbing : NetworkBehaviour {
 		_climbAttachBuffer = 0f;
 		_onRope = false;
 		_pMove._climbCheckPosition = null;
+		_pMove._gravMultiply = 1;
 	}
 }

@@ -1,8 +1,9 @@
 // Stand-in for the engine (UnityEngine): the frame loop, coroutines, Invoke, Destroy at frame end, and Time.
 // EngineLoop is not part of the real engine: it is the stand-in's driver, which the start and the tests call.
 //   Step()        runs one frame: pending loads, input, Start, the fixed step (FixedUpdate, then the physics step:
-//                 rigidbodies move, trigger enter/stay/exit; then WaitForFixedUpdate), Update, Invoke, coroutines,
-//                 LateUpdate, WaitForEndOfFrame, FrameEnd, then the objects destroyed this frame.
+//                 rigidbodies move, stopping at solid colliders, trigger enter/stay/exit; then WaitForFixedUpdate),
+//                 Update, Invoke, coroutines, LateUpdate, WaitForEndOfFrame, FrameEnd, then the objects destroyed
+//                 this frame.
 //   RunFrames(n)  Step n times;  RunSeconds(s)  Step until s seconds (unscaled) of loop time have passed.
 //   The loop clock advances 1/60 s a frame (Time.deltaTime, and Time.fixedDeltaTime, so one FixedUpdate a frame).
 //   Reset()       destroys every object and clears the engine's static state (for tests); FrameEnd handlers stay.

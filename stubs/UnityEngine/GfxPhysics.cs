@@ -2,11 +2,14 @@
 // Colliders are their world bounds (axis-aligned boxes: a box's turned corners, a sphere's or capsule's radius and height,
 // scaled by the transform); meshes and terrain have no shape (a point). Queries look at the enabled colliders of active
 // objects whose layer is in the mask, triggers included (the engine's default); a cast finds no collider it starts in.
-// Once each fixed step (EngineLoop calls Step after FixedUpdate) non-kinematic rigidbodies move by their velocity (and
-// gravity), then each trigger and each other collider whose bounds overlap, one of them moving (a Rigidbody on it or a
-// parent, or a CharacterController), get OnTriggerEnter/Stay/Exit(Collider other) on their objects' components (and the
-// rigidbody's object), disabled components too, as in the engine. A collider that stops (disabled, deactivated,
-// destroyed) while inside gets no exit, as in the engine. No contact solving: nothing stops a body.
+// CharacterController.Move, and non-kinematic rigidbodies, which move by their velocity (and gravity) once each fixed
+// step (EngineLoop calls Step after FixedUpdate), go axis by axis (y, x, z), each axis stopping where their bounds meet a
+// solid collider (enabled, not a trigger, with a volume; a rigidbody's velocity into it is zeroed); a solid they overlapped
+// before the move holds nothing. Then each trigger and each other collider whose bounds overlap, one of them moving (a
+// Rigidbody on it or a parent, or a CharacterController), get OnTriggerEnter/Stay/Exit(Collider other) on their objects'
+// components (and the rigidbody's object), disabled components too, as in the engine. A collider that stops (disabled,
+// deactivated, destroyed) while inside gets no exit, as in the engine. Motion stops at solid colliders; no other contact
+// response.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -88,7 +91,8 @@ namespace UnityEngine
     public class TerrainCollider : Collider { }
     public class PolygonCollider2D : Behaviour { }
 
-    // Move moves the transform; grounded when the last move went down (there is no ground to hit).
+    // Move moves the transform as far as solid colliders let it (not its own object's or children's); grounded when the
+    // last move, not going up, ended standing on one.
     public class CharacterController : Collider
     {
         public Vector3 center { get; set; }
@@ -101,9 +105,10 @@ namespace UnityEngine
         public bool isGrounded { get; private set; }
         public void Move(Vector3 motion)
         {
+            motion = Physics.Sweep(transform, Physics.Body(this, false), new List<Bounds> { bounds }, motion, out _, out bool below);
             transform.position += motion;
             velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
-            isGrounded = motion.y < 0;
+            isGrounded = below;
         }
     }
 
@@ -216,8 +221,12 @@ namespace UnityEngine
                 Vector3 v = rb.velocity;
                 if (rb.useGravity) v += gravity * dt;
                 if (rb.drag > 0f) v *= Mathf.Clamp01(1f - rb.drag * dt);
-                rb.velocity = v;
-                rb.transform.position += v * dt;
+                _own.Clear();
+                Attached(rb, rb.transform);
+                int blocked = 0;
+                Vector3 made = _own.Count > 0 ? Sweep(rb.transform, rb, _own, v * dt, out blocked, out _) : v * dt;
+                rb.velocity = new Vector3((blocked & 1) != 0 ? 0f : v.x, (blocked & 2) != 0 ? 0f : v.y, (blocked & 4) != 0 ? 0f : v.z);
+                rb.transform.position += made;
             }
 
             _colliders.RemoveAll(c => c._destroyed);
@@ -238,12 +247,63 @@ namespace UnityEngine
             var was = _touching; _touching = _now; _now = was;
         }
 
+        // The bounds of the solid colliders attached to rb (on its object and children, no nearer rigidbody between).
+        static void Attached(Rigidbody rb, Transform t)
+        {
+            foreach (var k in t._go._components)
+                if (!ReferenceEquals(k, rb) && k is Rigidbody && !k._destroyed) return;
+            foreach (var k in t._go._components)
+                if (k is Collider c && !c.isTrigger && Live(c)) _own.Add(c.bounds);
+            foreach (var ch in t._children) Attached(rb, ch);
+        }
+
+        // The part of motion that a body (its colliders' bounds own) makes, axis by axis (y, x, z), each stopping where one of
+        // them meets a solid collider that is not under root nor attached to body and that none overlapped before the move.
+        // blocked: the axes stopped (1 x, 2 y, 4 z); below: not going up, it ends standing on one.
+        const float Skin = 0.001f;
+        static readonly List<Bounds> _own = new List<Bounds>(), _solid = new List<Bounds>();
+        internal static Vector3 Sweep(Transform root, Component body, List<Bounds> own, Vector3 motion, out int blocked, out bool below)
+        {
+            _solid.Clear();
+            foreach (var c in _colliders)
+            {
+                if (c.isTrigger || !Live(c) || Under(c.transform, root) || !(body is null) && ReferenceEquals(Body(c, false), body)) continue;
+                var b = c.bounds;
+                if (b.size.x > 0f && b.size.y > 0f && b.size.z > 0f && !own.Exists(o => Depth(o, b, 0) > Skin && Depth(o, b, 1) > Skin && Depth(o, b, 2) > Skin)) _solid.Add(b);
+            }
+            blocked = 0; below = false;
+            Vector3 made = Vector3.zero;
+            foreach (int a in new[] { 1, 0, 2 })
+            {
+                float d = At(motion, a);
+                bool up = d > 0f;
+                if (d == 0f && a != 1) continue;
+                foreach (var o in own)
+                    foreach (var s in _solid)
+                    {
+                        var m = new Bounds(o.center + made, o.size);
+                        if (Depth(m, s, (a + 1) % 3) <= Skin || Depth(m, s, (a + 2) % 3) <= Skin) continue;
+                        // The gap from m's face to s's facing face, along the motion (s is ahead within the skin, or behind).
+                        float gap = up ? At(s.center, a) - At(s.size, a) * 0.5f - At(m.center, a) - At(m.size, a) * 0.5f
+                                           : At(s.center, a) + At(s.size, a) * 0.5f - At(m.center, a) + At(m.size, a) * 0.5f;
+                        if (up ? gap < -Skin || gap >= d : gap > Skin || gap < d - Skin) continue;
+                        if (up || gap > d) { d = gap; blocked |= a == 0 ? 1 : a == 1 ? 2 : 4; }
+                        if (a == 1 && !up) below = true;
+                    }
+                made += a == 0 ? new Vector3(d, 0f, 0f) : a == 1 ? new Vector3(0f, d, 0f) : new Vector3(0f, 0f, d);
+            }
+            return made;
+        }
+        static float At(Vector3 v, int a) => a == 0 ? v.x : a == 1 ? v.y : v.z;
+        static float Depth(Bounds x, Bounds y, int a) => (At(x.size, a) + At(y.size, a)) * 0.5f - Mathf.Abs(At(x.center, a) - At(y.center, a));
+        static bool Under(Transform t, Transform root) { for (; !(t is null); t = t._parent) if (ReferenceEquals(t, root)) return true; return false; }
+
         static bool Overlap(Bounds x, Bounds y) =>
             Mathf.Abs(x.center.x - y.center.x) <= (x.size.x + y.size.x) * 0.5f && Mathf.Abs(x.center.y - y.center.y) <= (x.size.y + y.size.y) * 0.5f
             && Mathf.Abs(x.center.z - y.center.z) <= (x.size.z + y.size.z) * 0.5f;
 
         // The body that moves the collider: the nearest Rigidbody on it or a parent (or, with controller, a CharacterController).
-        static Component Body(Collider c, bool controller)
+        internal static Component Body(Collider c, bool controller)
         {
             for (var t = c.transform; !(t is null); t = t._parent)
                 foreach (var k in t._go._components)
