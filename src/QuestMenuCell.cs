@@ -77,11 +77,15 @@ public class QuestMenuCell : TabMenuCell
 		new Vector2(95.0f, -0.5f);
 		_questListDollyObject.transform.localPosition = 
 		new Vector2(905.0f, 0);
+		base.Update();
 	}
 
 
 	public override void Handle_CellUpdate()
 	{	
+		// The log shows the quests of the player its tab menu hands it.
+		_pQuest = _mainPlayer.GetComponent<PlayerQuesting>();
+		_pSound = _mainPlayer._pSound;
 		_abandonQuestButtonText.text = _abandonQuestTooltip;
 		_questObjectiveHeaderText.text = _questObjectiveTooltip;
 
@@ -105,6 +109,8 @@ public class QuestMenuCell : TabMenuCell
 		// Index is -1 when no runtime objective has this quest's ID.
 		_selectedQuestSlotIndex = _pQuest._scriptableQuests.FindIndex(
 		String => String == _scriptQuest);
+		// A selected quest can be abandoned.
+		_abandonQuestButton.gameObject.SetActive(true);
 
 		int _buffer = _pQuest._questProgressData.Count;
 		for(int i = 0; i < _buffer; ++i)
@@ -166,6 +172,9 @@ public class QuestMenuCell : TabMenuCell
 	public void Abandon_Quest()
 	{
 		if(_pQuest._questProgressData == null) { return; }
+
+		_pQuest.Abandon_Quest(_selectedQuestSlotIndex);
+		Clear_DisplayQuestData();
 	}
 
 	public void Clear_DisplayQuestData()
