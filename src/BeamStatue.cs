@@ -92,6 +92,13 @@ public class BeamStatue : NetworkBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Handle_FocusedTargetBehavior()
     {
+        // The server locks onto the first player that came within its radius and readies the beam.
+        if (isServer && _focusedTarget == null && _playersWithinRadius.Count > 0)
+        {
+            _focusedTarget = _playersWithinRadius[0];
+            StartCoroutine(Init_BeamBehavior());
+        }
+
         Handle_BeamBehavior();
     }
 

@@ -61,16 +61,22 @@ public class BossRoomTeleporter : NetworkBehaviour
             _visualContainer.SetActive(true);
         }
 
+        // Once every player in the instance stands in it, each client's player goes through.
+        if(_allPlayersInTeleporter && !_teleportBuffer && !_wentThroughTeleporter)
+        {
+            Init_Teleport();
+        }
+
         if(_wentThroughTeleporter && _teleportBuffer)
         {
             _teleportBuffer = false;
             // The network transform is disabled during the move, so a synced position does not
             // pull the player back. It is turned back on after 1 s.
-            NetworkClient.localPlayer.GetComponent<NetworkTransformHybrid>().enabled = false;
+            NetworkClient.localPlayer.GetComponent<NetworkTransformUnreliable>().enabled = false;
             NetworkClient.localPlayer.transform.position = _teleportPoints[0].position;
 
             LeanTween.delayedCall(1.00f, () => {
-                NetworkClient.localPlayer.GetComponent<NetworkTransformHybrid>().enabled = true;
+                NetworkClient.localPlayer.GetComponent<NetworkTransformUnreliable>().enabled = true;
                 Reset_TeleportBuffer();
             });
         }
@@ -147,6 +153,7 @@ public class BossRoomTeleporter : NetworkBehaviour
     {
         // The teleport flag is set after 0.75 s. Update then moves the player once it sees both
         // this flag and the buffer flag.
+        _teleportBuffer = true;
         LeanTween.delayedCall(0.75f, () => {
             _wentThroughTeleporter = true;
         });

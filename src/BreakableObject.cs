@@ -53,6 +53,9 @@ public class BreakableObject : NetworkBehaviour
             // prop twice.
             _isBroken = true;
             Rpc_Break(transform.position);
+            // The breakable drops its loot by its loot table (the instance's, by difficulty).
+            _itemDropEntity._lootTableOverride = _scriptLootTable;
+            _itemDropEntity.Server_DropLoots();
             StartCoroutine(Init_RemoveBreakableObject());
         }
     }
@@ -69,6 +72,8 @@ public class BreakableObject : NetworkBehaviour
     [ServerCallback]
     public IEnumerator Init_RemoveBreakableObject()
     {
-        yield return null;
+        // The break effect plays out, then the prop is gone from the server and every client.
+        yield return new WaitForSeconds(1.50f);
+        NetworkServer.Destroy(gameObject);
     }
 }

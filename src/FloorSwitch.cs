@@ -81,7 +81,7 @@ public class FloorSwitch : NetworkBehaviour
             // deltaTime may then never be reached.
             if (!_peersOnSwitch.Contains(other.GetComponent<Player>())
             && (_floorSwitchType == FloorSwitchType.PLAYER_STEP || _floorSwitchType == FloorSwitchType.ANY_STEP)
-            && other.tag == "COW_Player")
+            && other.tag == "Player")
             {
                 Player _player = other.GetComponent<Player>();
                 _player._peersOnFloorSwitch.Add(_netTrigger);

@@ -51,6 +51,14 @@ public class GameWorldManager : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Server_DayNightCycleRuntime()
     {
+        // A minute of the day passes every _dayNightCycleInterval seconds; the day wraps at 24:00.
+        _currentDayNightCycleBuffer += Time.deltaTime;
+        if (_currentDayNightCycleBuffer >= _dayNightCycleInterval)
+        {
+            _currentDayNightCycleBuffer = 0;
+            _worldTime = (_worldTime + 1) % 1440;
+        }
+
         // Displayed time is 1-based, so enum value 0 shows as 1.
         _timeDisplay = (int)_worldTime + 1;
     }

@@ -312,6 +312,7 @@ public class MapInstance : NetworkBehaviour {
     [MethodImpl(MethodImplOptions.NoInlining)]
     [ServerCallback]
     public void Handle_InstanceRuntime() {
+        _instanceTime = GameWorldManager._current._worldTime; // the world's time of day
         if (_patternInstance._instanceParty != null) {
             if (_patternInstance._boostTerrainRenderRange
             && _patternInstance._pManager._overrideTerrainDetailDistance) {
@@ -420,18 +421,18 @@ public class MapInstance : NetworkBehaviour {
                 RenderSettings.skybox.SetFloat("_AtmosphereThickness", _mapVisuals._envSkybox.GetFloat("_AtmosphereThickness"));
             }
         } else {
-            // Override mode pushes the map's visuals with no time-of-day blending.
-            RenderSettings.sun = _mapVisuals._setSun;
-            RenderSettings.skybox = _mapVisuals._envSkybox;
-            RenderSettings.fog = _mapVisuals._activeFog;
-            RenderSettings.fogDensity = _mapVisuals._fogDensity;
-            RenderSettings.fogStartDistance = _mapVisuals._fogStartDist;
-            RenderSettings.fogEndDistance = _mapVisuals._fogEndDist;
-            RenderSettings.fogColor = _mapVisuals._fogColour;
-            RenderSettings.ambientSkyColor = _mapVisuals._ambientSkyColour;
-            RenderSettings.ambientEquatorColor = _mapVisuals._ambientEquatorColour;
-            RenderSettings.ambientGroundColor = _mapVisuals._ambientGroundColour;
-            RenderSettings.ambientIntensity = _mapVisuals._ambientIntensity;
+            // Override mode pushes the override zone's visuals with no time-of-day blending.
+            RenderSettings.sun = _setOverrideVisuals._setSun;
+            RenderSettings.skybox = _setOverrideVisuals._envSkybox;
+            RenderSettings.fog = _setOverrideVisuals._activeFog;
+            RenderSettings.fogDensity = _setOverrideVisuals._fogDensity;
+            RenderSettings.fogStartDistance = _setOverrideVisuals._fogStartDist;
+            RenderSettings.fogEndDistance = _setOverrideVisuals._fogEndDist;
+            RenderSettings.fogColor = _setOverrideVisuals._fogColour;
+            RenderSettings.ambientSkyColor = _setOverrideVisuals._ambientSkyColour;
+            RenderSettings.ambientEquatorColor = _setOverrideVisuals._ambientEquatorColour;
+            RenderSettings.ambientGroundColor = _setOverrideVisuals._ambientGroundColour;
+            RenderSettings.ambientIntensity = _setOverrideVisuals._ambientIntensity;
         }
 
         _currentWeatherIntervalBuffer += Time.deltaTime;

@@ -159,7 +159,6 @@ public class MapInstancingManager : MonoBehaviour
         if (_loadedInstance == null)
             _loadedInstance = _p._playerMapInstance;
 
-        _loadedInstance._dungeonDifficulty = _difficultyValue;
         _p._zoneDifficulty = _difficultyValue;
 
         // -- Spawn Instance --
@@ -169,15 +168,20 @@ public class MapInstancingManager : MonoBehaviour
             _loadedInstance = Find_LoadedInstance(_newScene, _p);
             yield return new WaitForEndOfFrame();
         }
+        _loadedInstance._dungeonDifficulty = _difficultyValue;
 
         // -- Offload Player's old instancing count --
         if (_p._playerMapInstance != null) {
             --_p._playerMapInstance._playersInInstance;
+            _p._playerMapInstance._peersInInstance.Remove(_conn.identity);
             if (_p._playerMapInstance._unloadMapIfEmpty && _p._playerMapInstance._playersInInstance <= 0) { // If old instance was set to NON-permanent, and there are no players active within the instance...
-                if (!Is_MapInstanceLockedDown(_p, _p._playerMapInstance, false) && !_p._playerMapInstance._isHubMap)
+                if (!Is_MapInstanceLockedDown(_p, _p._playerMapInstance, false) && !_p._playerMapInstance._isHubMap) {
                     for (int i = SceneManager.GetSceneByName(_p._playerMapInstance._sceneName).rootCount; i > 0; i--)
                         if (SceneManager.GetSceneByName(_p._playerMapInstance._sceneName).GetRootGameObjects()[i-1] != _conn.identity.gameObject) // the leaving peer itself still stands in that scene
                         NetworkServer.Destroy(SceneManager.GetSceneByName(_p._playerMapInstance._sceneName).GetRootGameObjects()[i-1]);
+                    _loadedInstances.Remove(_p._playerMapInstance); // the emptied instance is dropped and its scene unloaded, as Cancel_MapInstanceCache does
+                    Init_UnloadSubScene(SceneManager.GetSceneByName(_p._playerMapInstance._sceneName));
+                }
             }
         }
 
@@ -230,6 +234,8 @@ public class MapInstancingManager : MonoBehaviour
                     _conn.identity.GetComponent<__PlayerNetworkPeerSetup>()._playerSpawnPosition = _p.transform.position; // Updating the players spawn position on the server & client.
                 }
             }
+            _loadedInstance.SendPeer_ToSpawnPoint(_conn.identity.gameObject, _spawnTag); // ...then onto the spawn point the portal names.
+            _conn.identity.GetComponent<__PlayerNetworkPeerSetup>()._playerSpawnPosition = _p.transform.position;
 
             // Process change for client packet handling.
             _conn.identity.GetComponent<__PlayerNetworkPeerSetup>()._commitedSceneName = _newScene;

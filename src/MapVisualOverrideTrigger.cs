@@ -37,5 +37,9 @@ public class MapVisualOverrideTrigger : MonoBehaviour
     {
         if (other.tag != "Player")
             return;
+
+        // Leaving the zone ends the override for the local player's view.
+        if (other.GetComponent<Player>() == Player._mainPlayer)
+            _setMapInstance._useOverrideVisuals = false;
     }
 }

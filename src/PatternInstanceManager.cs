@@ -193,6 +193,8 @@ public class PatternInstanceManager : NetworkBehaviour
         _instanceLevel++;
         _canLevelUpInstance = true;
         _allArenasBeaten = _setInstanceCreepArenas != null && _setInstanceCreepArenas.TrueForAll(_arena => _arena == null || _arena._arenaCompleted);
+        if (_allArenasBeaten)
+            _bossRoomTeleporter.Server_BossTeleporter(); // the pattern is cleared: the way to the boss opens
     }
 
     public override void OnStartServer()
@@ -237,7 +239,8 @@ public class PatternInstanceManager : NetworkBehaviour
 	public IEnumerator Server_InitPatterns()
 	{
 		// Run if all conditions are met
-		if (_instancePatterns.Length > 0 && _instanceParty != null && _setInstancePattern == null)
+		// A party's instance waits for its party; a solo player's starts once the player is in it.
+		if (_instancePatterns.Length > 0 && (_instanceParty != null || _instanceList.Count > 0) && _setInstancePattern == null)
 		{
 			// Set bool first to prevent double methods
 			_generatingPattern = false;
@@ -245,7 +248,7 @@ public class PatternInstanceManager : NetworkBehaviour
 			_isSettingPattern = true;
 
 			// Wait until Party has initialized
-			while (_instanceParty._partyLeaderPlayer == null)
+			while (_instanceParty != null && _instanceParty._partyLeaderPlayer == null)
 			{
 				yield return null;
 			}
@@ -383,13 +386,13 @@ public class PatternInstanceManager : NetworkBehaviour
                                 {
                                     // Indexed by the difficulty's enum value, so both loot table
                                     // arrays need an entry for every difficulty.
-                                    _lootTables.Add(_difficultyChestLootTables[(int)_mapInstance._dungeonDifficulty]);
+                                    _lootTables.Add(_obj.GetComponentInChildren<ItemDropEntity_Chest>(true)._lootTableOverride = _difficultyChestLootTables[(int)_mapInstance._dungeonDifficulty]);
                                 }
 
                                 // Assign Breakable Loot
                                 if (_obj.GetComponentInChildren<BreakableObject>(true) != null)
                                 {
-                                    _lootTables.Add(_difficultyBreakableLootTables[(int)_mapInstance._dungeonDifficulty]);
+                                    _lootTables.Add(_obj.GetComponentInChildren<BreakableObject>(true)._scriptLootTable = _difficultyBreakableLootTables[(int)_mapInstance._dungeonDifficulty]);
                                 }
                             }
 

@@ -205,7 +205,7 @@ public class Player : NetworkBehaviour
                 {
                     Debug.Log("======== RESETTING CAMERA ================."); 
 
-                    _cachedSpawnPointTag = _recalledSpawnPointTag;
+                    _cachedSpawnPointTag = GetComponent<__PlayerNetworkPeerSetup>()._commitedSpawnTag; // the spawn point the server sent this peer to
                     CameraFunction._current.Target_PrepareCameraReset();
                     Target_ResetCameraPositioning();
                 }
@@ -486,23 +486,8 @@ public class Player : NetworkBehaviour
     [ServerCallback]
     public void Server_SceneTransport(string _subScene, string _spawnTag, ZoneDifficulty _difficultyValue)
     {
-        // transports the player to a new scene with optional data handling.
-        transform.position = NetworkManager.startPositions[0].gameObject.transform.position;
-        GameObject _new = NetworkManager.singleton.GetStartPosition().gameObject;
-        if (!string.IsNullOrEmpty(_spawnTag))
-        {
-            // search for one that matches the tag
-            foreach (Transform _pos in NetworkManager.startPositions)
-            {
-                if (_pos.gameObject.GetComponent<SpawnPoint>()._spawnPointTag == _spawnTag)
-                {
-                    _new = _pos.gameObject;
-                }
-            }
-        }
-
-        transform.position = _new.transform.position;
-
+        // transports the player to a new scene with optional data handling: the map instancing
+        // loads the scene where needed and places the player at its spawn point of that tag.
         if(_isInSaveLoop)
         {
             _mapName = _subScene;
@@ -522,36 +507,14 @@ public class Player : NetworkBehaviour
         }
         else
         {
-            MapInstancingManager._current.Init_LoadSubScene(_subScene + "-" + _difficultyValue);
-            
-            
-            MapInstance _inst = MapInstancingManager._current.Find_LoadedInstance(_subScene, this);
-            transform.position = _inst._instanceSpawnPoints[0].gameObject.transform.position;
-            GameObject _spawn = _inst._instanceSpawnPoints[0].gameObject;
+            MapInstancingManager._current.Init_SendPeer_ToScene(connectionToClient, _playerMapInstance._sceneName, _subScene, _spawnTag, _difficultyValue);
 
             if (!string.IsNullOrEmpty(_spawnTag))
             {
                 // for recall updating logic
-                Player _mainP = Player._mainPlayer.GetComponent<Player>();
-                _mainP._recalledMapInstance = _inst.gameObject.scene.path;
-                Debug.Log("THIS IS OUR PATH!!!!!!!!!!" + _mainP._recalledMapInstance);
-                _mainP._recalledMapInstanceName = _inst.gameObject.scene.name;
-
-                transform.position = _inst._instanceSpawnPoints[0].gameObject.transform.position;
-                _spawn = _inst._instanceSpawnPoints[0].gameObject;
+                _recalledMapInstance = _subScene;
+                _recalledMapInstanceName = _subScene;
                 _recalledSpawnPointTag = _spawnTag;
-
-                // search for one that matches the tag
-                foreach (SpawnPoint _pos in _inst._instanceSpawnPoints)
-                {
-                    if (_pos._spawnPointTag == _spawnTag)
-                    {
-                        _spawn = _pos.gameObject;
-                        transform.position = _pos.gameObject.transform.position;
-                    }
-                }
-
-                
             }
         }
             

@@ -249,6 +249,9 @@ public class PlayerInteract : NetworkBehaviour
         // Assign Parents
         Cmd_SetPushblockParent(_foundPushblock);
 
+        // Push it away from the player
+        _foundPushblock.Request_PushBlockAction(_dir, 0, false);
+
         // Clear all interacts
         _pMove._isPushblock = true;
         _pMove._pushBlockObj = _foundPushblock.gameObject;
@@ -257,6 +260,7 @@ public class PlayerInteract : NetworkBehaviour
 	[Command] public void Cmd_SetPushblockParent(PushBlock _foundPushblock)
     {
         _foundPushblock.GetComponent<NetworkIdentity>().AssignClientAuthority(connectionToClient);
+        _foundPushblock._parentPlayer = _player;
     }
 	
 	// Commands & RPC's

@@ -120,6 +120,8 @@ public class Portal : NetworkBehaviour
         }
     }
 
+    ScenePortalDataHolder _shPortal; // the zone event marker this portal keeps above itself
+
     [ClientCallback]
     public void Client_PortalRuntime()
 	{
@@ -153,11 +155,12 @@ public class Portal : NetworkBehaviour
                         AtlyssNetworkManager._current.Server_ReceivePlayerPortalInteraction(_collide[i].gameObject.GetComponent<NetworkIdentity>(),_scenePortal);
                     }
 
-                    // Create a zone event update field
-                    GameObject _shPortal = Instantiate(this.gameObject,this.transform.position + Vector3.up, Quaternion.identity);
-                    // Needs a ScenePortalDataHolder on this object, because the copy is made from
-                    // it.
-                    _shPortal.GetComponent<ScenePortalDataHolder>()._portalData = _scenePortal;
+                    // Create a zone event update field: one marker above the portal (not a copy of the
+                    // portal, which would itself copy on the next frame), carrying where it leads.
+                    if (_shPortal == null)
+                        _shPortal = new GameObject("Zone Event").AddComponent<ScenePortalDataHolder>();
+                    _shPortal.transform.position = this.transform.position + Vector3.up;
+                    _shPortal._portalData = _scenePortal;
                 }
             }
         }
@@ -308,6 +311,7 @@ public class Portal : NetworkBehaviour
 
         _menu._setPortal = this;
         _menu._scenePortal = _scenePortal;
+        _menu._pQuest = _p.GetComponent<PlayerQuesting>();
         _menu._isOpen = true;
         _menu._menuElement.EnableElement(true);
         _menu.Handle_MenuState();

@@ -164,6 +164,18 @@ public class PushBlock : NetworkBehaviour
             _rb.velocity = Vector3.zero + -Vector3.up * _gravityAdd;
         }
 
+        // A push moves the block to its destination over _pushblockSpeed seconds.
+        if (_isMoving)
+        {
+            transform.position = Vector3.MoveTowards(transform.position, _pushDestinationPosition, _pushBlockRange / _pushblockSpeed * Time.deltaTime);
+            if (transform.position == _pushDestinationPosition)
+            {
+                _isMoving = false;
+                _pushBlockGravityDmgCollider._isActive = false;
+                _aSrc_pushblockStop.Play();
+            }
+        }
+
         RaycastHit _groundRay;
 
         if (Physics.Raycast(transform.position - new Vector3(0, 1.75f, 0), -transform.up, out _groundRay, _groundDetection, LayerMask.GetMask("Ground")))

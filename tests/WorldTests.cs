@@ -99,13 +99,27 @@ public class WorldTests : SceneTest, IDisposable
         return guard;
     }
 
+    /// <summary>The player goes through a portal: interacts with it and picks a difficulty on its menu.</summary>
+    void Through(Portal portal, string difficulty = "Normal")
+    {
+        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(portal);
+        Input("call DungeonPortalManager.OnPress_EnterDungeon " + difficulty, "frames 90");
+    }
+
+    /// <summary>A spawn point of the map, tagged so, at that position.</summary>
+    static void SpawnPoint(MapInstance map, string tag, Vector3 at)
+    {
+        var point = FirstScene.Part(map.gameObject, tag, typeof(SpawnPoint));
+        point.tag = tag;
+        point.transform.position = at;
+        map._instanceSpawnPoints.Add(point.GetComponent<SpawnPoint>());
+    }
+
     /// <summary>Hosts from the menu; the server loads the map and sends the host's player into it.</summary>
     void HostIn(string scene)
     {
         InputFile("host-game.txt");
         _player = Player._mainPlayer;
-        MapInstancingManager._current.Init_LoadSubScene(scene);
-        EngineLoop.RunFrames(5);
         MapInstancingManager._current.Init_SendPeer_ToScene(_player.connectionToClient, "Main", scene, "Entrance", ZoneDifficulty.Normal);
         EngineLoop.RunFrames(90);
         Assert.Equal(scene, _player._playerMapInstance._sceneName);
@@ -131,31 +145,34 @@ public class WorldTests : SceneTest, IDisposable
         MapScene("Dungeon", new Vector3(10, 0, 20));
         HostIn("Hub");
 
-        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(portal);
-        EngineLoop.RunFrames(90);
+        Through(portal);
 
         AssertIn("Dungeon", new Vector3(10, 0, 20));
         Assert.Equal(0, Instance("Hub")._playersInInstance);
     }
 
     [Fact]
-    public void GoingBackThroughAPortal_ReusesTheLoadedMap_AndClearsTheDungeonLeftEmpty()
+    public void TwoRoundTrips_EachLandAtThePortalsTaggedSpawnPoint_AndUnloadTheMapLeftEmpty()
     {
         Portal toDungeon = null, toHub = null;
-        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => toDungeon = PortalTo(scene, "Dungeon"));
-        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) => toHub = PortalTo(scene, "Hub"));
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => { toDungeon = PortalTo(scene, "Dungeon"); SpawnPoint(map, "FromDungeon", new Vector3(6, 0, 6)); });
+        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) => { toHub = PortalTo(scene, "Hub"); toHub._scenePortal._spawnPointTag = "FromDungeon"; });
         HostIn("Hub");
         MapInstance hub = Instance("Hub");
-        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(toDungeon);
-        EngineLoop.RunFrames(90);
-        MapInstance dungeon = Instance("Dungeon");
 
-        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(toHub);
-        EngineLoop.RunFrames(90);
+        for (int trip = 0; trip < 2; trip++)
+        {
+            Through(toDungeon);
+            AssertIn("Dungeon", new Vector3(10, 0, 20));
+            MapInstance dungeon = Instance("Dungeon");
 
-        AssertIn("Hub", new Vector3(1, 0, 1));
-        Assert.Same(hub, Instance("Hub"));
-        Assert.True(dungeon == null);   // its objects are gone from the server
+            Through(toHub);
+            AssertIn("Hub", new Vector3(6, 0, 6));
+            Assert.Same(hub, Instance("Hub"));
+            Assert.True(dungeon == null);   // its objects are gone from the server
+            Assert.False(SceneManager.GetSceneByName("Dungeon").isLoaded);
+            Assert.DoesNotContain(dungeon, MapInstancingManager._current._loadedInstances);
+        }
     }
 
     [Fact]
@@ -167,9 +184,8 @@ public class WorldTests : SceneTest, IDisposable
         HostIn("Hub");
         _player.transform.position = new Vector3(3, 0, 3);
 
-        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(disabled);
-        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(toHub);
-        EngineLoop.RunFrames(90);
+        Through(disabled);
+        Through(toHub);
 
         Assert.Null(Instance("Dungeon"));
         Assert.Same(Instance("Hub"), _player._playerMapInstance);
