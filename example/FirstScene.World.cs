@@ -12,6 +12,8 @@ public static partial class FirstScene
         world._dayNightCycleInterval = 1;
         // The dungeon portal menu: a portal's name, its party queue and its three difficulty buttons.
         SceneFill.Create("_DungeonPortalManager", typeof(DungeonPortalManager));
+        // A dungeon's pattern is the one its instance picks at run time.
+        SceneFill.Leave<PatternInstanceManager>(nameof(PatternInstanceManager._setInstancePattern));
     }
 
     static partial void Filled_World()

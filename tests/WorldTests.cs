@@ -262,4 +262,222 @@ public class WorldTests : SceneTest, IDisposable
         Assert.Equal(new Vector3(0, 0, 5), secondDoor.transform.position);
         Assert.Equal(0, _player._playerMapInstance._patternInstance._dungeonKeysAquired);
     }
+
+    [Fact]
+    public void TheRecallPortal_TakesThePlayerBackToItsScene()
+    {
+        Portal toDungeon = null;
+        RecallPortal recall = null;
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => toDungeon = PortalTo(scene, "Dungeon"));
+        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) =>
+        {
+            recall = Root(scene, "Recall Portal", typeof(RecallPortal)).GetComponent<RecallPortal>();
+            recall._isPortalOpen = true;
+            recall._scenePortal = new ScenePortalData { _targetScene = "Hub", _spawnPointTag = "Entrance" };
+        });
+        HostIn("Hub");
+        Through(toDungeon);
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_RecallPortal(recall);
+        EngineLoop.RunFrames(90);
+
+        AssertIn("Hub", new Vector3(1, 0, 1));
+        Assert.Equal("Hub", _player._recalledMapInstance);
+    }
+
+    [Fact]
+    public void TheDungeonPortalMenu_SendsASoloPlayerIn_AtTheChosenDifficulty_WithItsPatternAndLootTables()
+    {
+        Portal toCrypt = null;
+        PatternInstanceManager pattern = null;
+        ItemDropEntity_Chest chest = null;
+        BreakableObject breakable = null;
+        ScriptableLootTable[] Tables(string kind) => new[] { "Normal", "Basic", "Advance", "Expert" }.Select(d => { var t = ScriptableObject.CreateInstance<ScriptableLootTable>(); t.name = kind + " " + d; return t; }).ToArray();
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => toCrypt = PortalTo(scene, "Crypt"));
+        MapScene("Crypt", new Vector3(0, 0, 8), (scene, map) =>
+        {
+            // A dungeon with one pattern holding a chest and a breakable, and loot tables by difficulty.
+            map._zoneType = ZoneType.Dungeon;
+            pattern = map.GetComponent<PatternInstanceManager>();
+            SceneFill.FillObject(FirstScene.Part(map.gameObject, "Pattern Dealer", typeof(DungeonPattern)));
+            chest = FirstScene.Part(map.gameObject, "Chest", typeof(ItemDropEntity_Chest)).GetComponent<ItemDropEntity_Chest>();
+            SceneFill.FillObject(chest.gameObject);
+            breakable = Root(scene, "Barrel", typeof(BreakableObject), typeof(ItemDropEntity)).GetComponent<BreakableObject>();
+            pattern._instancePatterns = new[] { new InstancePattern { _patternID = 7, _clippedObjects = { chest.transform, breakable.transform } } };
+            pattern._difficultyChestLootTables = Tables("Chest");
+            pattern._difficultyBreakableLootTables = Tables("Breakable");
+        });
+        HostIn("Hub");
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(toCrypt);
+        EngineLoop.RunFrames(2);
+        Assert.Equal("Crypt", DungeonPortalManager._current._dungeonNameHeaderText.text);
+        Assert.True(DungeonPortalManager._current._enterDungeonButton_hard.interactable);
+        DungeonPortalManager._current._enterDungeonButton_hard.onClick.Invoke();
+        EngineLoop.RunFrames(150);
+
+        AssertIn("Crypt", new Vector3(0, 0, 8));
+        Assert.Equal(ZoneDifficulty.Advance, _player._playerMapInstance._dungeonDifficulty);
+        Assert.Equal(7, pattern._instancePatternID);
+        Assert.Same(pattern._difficultyChestLootTables[(int)ZoneDifficulty.Advance], chest._lootTableOverride);
+        Assert.Same(pattern._difficultyBreakableLootTables[(int)ZoneDifficulty.Advance], breakable._scriptLootTable);
+    }
+
+    [Fact]
+    public void TheTimeOfDay_Advances_AndTheMapsSunFollowsIt()
+    {
+        MapInstance map = null;
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, m) => { map = m; map._mapVisuals._useNaturalLighting = true; });
+        HostIn("Hub");
+        int before = map._instanceTime;
+
+        EngineLoop.RunFrames(600);   // ten seconds: ten minutes of the day
+
+        Assert.Equal(GameWorldManager._current._worldTime, map._instanceTime);
+        Assert.InRange(map._instanceTime, before + 9, before + 11);
+        Assert.InRange(map._instanceTime, 470, 900);   // morning: the sun turns with the minutes
+        Assert.Equal(map._instanceTime * 0.18f, map._directionalLightObj.transform.eulerAngles.y, 1);
+    }
+
+    [Fact]
+    public void AVisualOverrideZone_AppliesInside_AndEndsOutside()
+    {
+        MapVisualOverrideTrigger zone = null;
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) =>
+        {
+            map._mapVisuals._useNaturalLighting = true;
+            map._mapVisuals._fogDensity = 0.01f;
+            zone = Root(scene, "Cave Zone", typeof(MapVisualOverrideTrigger), typeof(BoxCollider)).GetComponent<MapVisualOverrideTrigger>();
+            zone._setMapInstance = map;
+            zone._overrideVisuals = new MapInstanceVisuals { _fogDensity = 0.05f };
+        });
+        HostIn("Hub");
+        Collider body = _player.GetComponent<CharacterController>();
+
+        zone.OnTriggerEnter(body);
+        EngineLoop.RunFrames(2);
+        Assert.Equal(0.05f, RenderSettings.fogDensity);
+
+        zone.OnTriggerExit(body);
+        EngineLoop.RunFrames(2);
+        Assert.Equal(0.01f, RenderSettings.fogDensity);
+    }
+
+    [Fact]
+    public void TheBossTeleporter_TakesThePlayersInItToTheBossRoom()
+    {
+        BossRoomTeleporter teleporter = null;
+        MapScene("Crypt", new Vector3(0, 0, 8), (scene, map) =>
+        {
+            // An instance whose arenas are won (level 6), with its teleporter to the boss room at z 50.
+            var pattern = map.GetComponent<PatternInstanceManager>();
+            pattern._instanceLevel = 6;
+            teleporter = Root(scene, "Boss Teleporter", typeof(BossRoomTeleporter), typeof(BoxCollider)).GetComponent<BossRoomTeleporter>();
+            teleporter._patternInstanceManager = pattern;
+            var point = Root(scene, "Boss Room", typeof(SpawnPoint)).transform;
+            point.position = new Vector3(0, 0, 50);
+            teleporter._teleportPoints = new[] { point };
+        });
+        HostIn("Crypt");
+        EngineLoop.RunFrames(2);
+        Assert.True(teleporter._isEnabled);
+
+        teleporter.OnTriggerStay(_player.GetComponent<CharacterController>());
+        EngineLoop.RunFrames(60);
+
+        Assert.Equal(new Vector3(0, 0, 50), _player.transform.position);
+    }
+
+    [Fact]
+    public void AFloorSwitch_IsPressedWhileAPlayerStandsOnIt()
+    {
+        FloorSwitch floorSwitch = null;
+        MapScene("Crypt", new Vector3(0, 0, 8), (scene, map) =>
+        {
+            floorSwitch = Root(scene, "Floor Switch", typeof(FloorSwitch), typeof(NetTrigger), typeof(BoxCollider)).GetComponent<FloorSwitch>();
+            floorSwitch._unpressOnTriggerExit = true;
+        });
+        HostIn("Crypt");
+        Collider body = _player.GetComponent<CharacterController>();
+
+        floorSwitch.OnTriggerStay(body);
+        EngineLoop.RunFrames(2);
+        Assert.True(floorSwitch._isPressed);
+        Assert.Contains(floorSwitch._netTrigger, _player._peersOnFloorSwitch);
+
+        floorSwitch.OnTriggerExit(body);
+        EngineLoop.RunFrames(2);
+        Assert.False(floorSwitch._isPressed);
+    }
+
+    [Fact]
+    public void PushingAPushBlock_MovesItAwayFromThePlayer()
+    {
+        PushBlock block = null;
+        MapScene("Crypt", new Vector3(0, 0, 0), (scene, map) =>
+        {
+            block = Root(scene, "Push Block", typeof(PushBlock), typeof(Rigidbody), typeof(BoxCollider)).GetComponent<PushBlock>();
+            block.transform.position = new Vector3(0, 0, 2);
+            block.GetComponent<Rigidbody>().isKinematic = true;
+            (block._pushBlockRange, block._pushblockSpeed) = (4, 1);   // four units a push, in a second
+        });
+        HostIn("Crypt");
+        _player._statusEntity._currentStamina = 10;   // a push takes 3 (a new character has no stamina yet)
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_Pushblock(block);
+        EngineLoop.RunFrames(90);
+
+        Assert.True(Vector3.Distance(new Vector3(0, 0, 6), block.transform.position) < 0.001f);
+        Assert.False(block._isMoving);
+    }
+
+    [Fact]
+    public void ABeamStatue_LocksOntoAPlayerInItsRadius_AndReadiesItsBeam()
+    {
+        BeamStatue statue = null;
+        MapScene("Crypt", new Vector3(0, 0, 8), (scene, map) =>
+        {
+            statue = Root(scene, "Beam Statue", typeof(BeamStatue), typeof(SphereCollider)).GetComponent<BeamStatue>();
+            statue._beamHitBox = FirstScene.Part(statue.gameObject, "Beam Hit Box", typeof(CombatCollider), typeof(BoxCollider)).GetComponent<CombatCollider>();
+            SceneFill.FillObject(statue._beamHitBox.gameObject);
+            statue._timeBeforeBeamInit = 1;
+        });
+        HostIn("Crypt");
+
+        statue.OnTriggerStay(_player.GetComponent<CharacterController>());
+        EngineLoop.RunFrames(2);
+        Assert.Same(_player, statue._focusedTarget);
+        Assert.True(statue._beamLineRender.enabled);
+        Assert.False(statue._detectionCollider.enabled);
+        Assert.False(statue._beginInitBeam);
+
+        EngineLoop.RunFrames(70);
+        Assert.True(statue._beginInitBeam);
+        Assert.True(statue._beamHitBox._collider.enabled);
+    }
+
+    [Fact]
+    public void ABreakable_Breaks_DropsItsLoot_AndIsGone()
+    {
+        BreakableObject barrel = null;
+        MapScene("Crypt", new Vector3(0, 0, 8), (scene, map) =>
+        {
+            barrel = Root(scene, "Barrel", typeof(BreakableObject), typeof(ItemDropEntity), typeof(BoxCollider)).GetComponent<BreakableObject>();
+            barrel._scriptLootTable = FirstScene._assets._loot;   // one gear item
+            var drops = barrel.GetComponent<ItemDropEntity>();
+            drops._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true } } };
+            drops._currencyRate = drops._currentCoinRate = 1;
+        });
+        HostIn("Crypt");
+
+        barrel.OnTriggerEnter(_player.GetComponent<CharacterController>());
+        EngineLoop.RunFrames(2);
+        Assert.True(barrel._isBroken);
+        Assert.False(barrel._objectVisualObject.activeSelf);
+        var saved = NetGameWrapper._NetGame.Load_PlayerData(_player.netIdentity, false).Item1;
+        Assert.Equal(ItemType.Gear, saved._inventoryData._inventoryGear.Single()._itemType);
+
+        EngineLoop.RunFrames(120);
+        Assert.True(barrel == null);
+    }
 }
