@@ -219,6 +219,7 @@ public class MapInstancingManager : MonoBehaviour
                     _peerSet.Client_HUDPreparation();
                     _peerSet.Update_PlayerActive(false);
                     _peerSet.Init_PlayerShift();
+                    Init_SendPeer_ToScene(_peer.connectionToClient, _oldScene, _newScene, _spawnTag, _difficultyValue); // the member follows into the leader's instance
                 }
             }
 
