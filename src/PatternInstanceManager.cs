@@ -215,7 +215,7 @@ public class PatternInstanceManager : NetworkBehaviour
 	public void Update()
 	{
 		// Runs every frame while set. Server_IterateHostObjects only starts work while no pattern
-		// is set and none is generating.
+		// is set and none is generating or being set.
 		if (_hostIterateObjects == true)
 		{
 			// Tell server to iterate its SET pattern
@@ -228,7 +228,7 @@ public class PatternInstanceManager : NetworkBehaviour
 	public void Server_IterateHostObjects()
 	{
         // quit if pattern is null and check for generate pattern;
-		if(_setInstancePattern == null && _generatingPattern == false && _mapInstance._instanceConstructed == true)
+		if(_setInstancePattern == null && _generatingPattern == false && _isSettingPattern == false && _mapInstance._instanceConstructed == true)
 		{
 			// Init Pattern setup
 			StartCoroutine(Server_InitPatterns());
