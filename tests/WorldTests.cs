@@ -62,10 +62,11 @@ public class WorldTests : SceneTest, IDisposable
         return go;
     }
 
-    /// <summary>A portal of the scene, open, leading to the target scene's entrance.</summary>
+    /// <summary>A portal of the scene, open, leading to the target scene's entrance; it stands at x -20, away from the spawn points.</summary>
     static Portal PortalTo(Scene scene, string target)
     {
         var portal = Root(scene, "Portal to " + target, typeof(Portal)).GetComponent<Portal>();
+        portal.transform.position = new Vector3(-20, 0, 0);
         portal._portalVisualContainer.SetActive(true);
         portal._scenePortal = new ScenePortalData { _targetScene = target, _spawnPointTag = "Entrance" };
         return portal;
@@ -184,7 +185,8 @@ public class WorldTests : SceneTest, IDisposable
         HostIn("Hub");
         _player.transform.position = new Vector3(3, 0, 3);
 
-        Through(disabled);
+        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(disabled);
+        Assert.False(DungeonPortalManager._current._menuElement.isEnabled);   // its menu does not open
         Through(toHub);
 
         Assert.Null(Instance("Dungeon"));
@@ -311,6 +313,7 @@ public class WorldTests : SceneTest, IDisposable
 
         _player.GetComponent<PlayerInteract>().InteractQueue_Portal(toCrypt);
         EngineLoop.RunFrames(2);
+        Assert.True(DungeonPortalManager._current._menuElement.isEnabled);
         Assert.Equal("Crypt", DungeonPortalManager._current._dungeonNameHeaderText.text);
         Assert.True(DungeonPortalManager._current._enterDungeonButton_hard.interactable);
         DungeonPortalManager._current._enterDungeonButton_hard.onClick.Invoke();
