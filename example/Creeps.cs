@@ -2,21 +2,23 @@ using UnityEngine;
 
 /// <summary>
 /// The creep data asset's prefab and model, as the project's assets hold them: a creep body (its
-/// collider, rigidbody, status, combat side, loot, awareness, pathfinder and standard behaviour)
+/// collider, rigidbody, status, combat side, loot, awareness, pathfinder and the given behaviour)
 /// with its pushing collider, hit relay, target rotation, render and aggro icon as children.
 /// </summary>
 public static class Creeps
 {
-    public static void Make(ScriptableCreep creep, ScriptableLootTable loot, ScriptableCombatElement element)
+    public static void Make(ScriptableCreep creep, ScriptableLootTable loot, ScriptableCombatElement element) => Make(creep, loot, element, typeof(CreepBehavior_StandardCreep));
+
+    /// <summary>A creep of the given behaviour (a CreepBehavior type).</summary>
+    public static void Make(ScriptableCreep creep, ScriptableLootTable loot, ScriptableCombatElement element, System.Type behaviour)
     {
         creep._combatElement = element;
-        // Its aggro target is whom it takes at run time.
-        SceneFill.Leave<Creep>(nameof(Creep._aggroedNetObj));
-        // The model: its body renderer carries the base material and the glow material (slot 1). The
-        // creep reads the model asset's renderers, so it is not kept under the (inactive) prefab holder.
-        var model = new GameObject(creep._creepName + " Model");
-        FirstScene.Part(model, "_body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>().materials = new[] { new Material((Shader)null), new Material((Shader)null) };
-        creep._generalCreepVisual.i_model = model;
+        // Its aggro target is whom it takes at run time; its model object, the copy it makes.
+        SceneFill.Leave<Creep>(nameof(Creep._aggroedNetObj), nameof(Creep._creepObject));
+        // The model: its body renderer carries the base material and the glow material (slot 1); each
+        // creep shows its own copy.
+        creep._generalCreepVisual.i_model = SceneFill.Prefab(creep._creepName + " Model", m =>
+            FirstScene.Part(m, "_body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>().materials = new[] { new Material((Shader)null), new Material((Shader)null) });
         creep._creepObject = SceneFill.Prefab("_creep" + creep._creepName, go =>
         {
             var c = go.GetComponent<Creep>();
@@ -28,12 +30,20 @@ public static class Creeps
             FirstScene.Part(go, "_targetRotation", typeof(TargetRotation));
             FirstScene.Part(go, "_render", typeof(RenderModify));
             c._combatScript = go.GetComponent<CombatCreep>();
+            // Its weapon: a hitbox (off until a swing) dealing 5 base damage; it swings every 1.5 s when within 2 of its target.
+            var weapon = FirstScene.Part(go, "_creepWeapon", typeof(BoxCollider), typeof(Statistics_Weapon), typeof(CombatCollider));
+            weapon.GetComponent<BoxCollider>().enabled = false;
+            weapon.GetComponent<CombatCollider>()._damage = 5;
+            c._combatScript._creepWeapon = weapon;
+            go.GetComponent<CreepBehavior>()._creepCombatColliders = new[] { weapon.GetComponent<CombatCollider>() };
+            if (go.GetComponent<CreepBehavior>() is CreepBehavior_StandardCreep standard) standard._attackRate = 1.5f;
+            go.GetComponent<RaycastPathFinder>()._targetStoppingDistance = 2;
             var drops = go.GetComponent<ItemDropEntity>();
             drops._itemDrops = creep._itemDrops;
             drops._lootTableOverride = loot;
             drops._currencyRate = drops._currentCoinRate = 1;
         }, typeof(Mirror.NetworkIdentity), typeof(Rigidbody), typeof(CapsuleCollider), typeof(AudioSource), typeof(Animator),
             typeof(StatusEntity), typeof(CombatCreep), typeof(Statistics), typeof(ItemDropEntity), typeof(CreepAwareness),
-            typeof(RaycastPathFinder), typeof(CreepBehavior_StandardCreep), typeof(Creep));
+            typeof(RaycastPathFinder), behaviour, typeof(Creep));
     }
 }
