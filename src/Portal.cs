@@ -136,8 +136,9 @@ public class Portal : NetworkBehaviour
 
         }
 
-        // Only the local player within 5 units sends the portal interaction.
-        if (_scenePortal != null)
+        // Only the local player within 5 units sends the portal interaction, and not through a
+        // disabled portal (as its menu and Init_Port refuse it).
+        if (_scenePortal != null && !_netDisablePortal)
         {
             // Get all colliders within the portal range
             Collider[] _collide = Physics.OverlapSphere(transform.position, 5f);

@@ -86,10 +86,12 @@ public class WorldTests : SceneTest, IDisposable
         return trigger;
     }
 
-    /// <summary>A door of the map, closed at z 5 (open 5 units up), guarded by a trigger that takes a dungeon key.</summary>
-    static NetTrigger KeyDoor(Scene scene, string name, out DoorTrigger door)
+    /// <summary>A door of the map, closed at z 5 (open 5 units up), guarded by a trigger box before it at x that takes a dungeon key.</summary>
+    static NetTrigger KeyDoor(Scene scene, string name, float x, out DoorTrigger door)
     {
         var guard = Root(scene, name + " Trigger", typeof(NetTrigger)).GetComponent<NetTrigger>();
+        guard.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        guard.transform.position = new Vector3(x, 0, 3);
         guard._triggerEnabled = guard._requireDungeonKey = guard._playerOnlyTrigger = true;
         guard._triggerCollider = null;
         door = Root(scene, name, typeof(DoorTrigger), typeof(LerpPosition)).GetComponent<DoorTrigger>();
@@ -105,6 +107,23 @@ public class WorldTests : SceneTest, IDisposable
     {
         _player.GetComponent<PlayerInteract>().InteractQueue_Portal(portal);
         Input("call DungeonPortalManager.OnPress_EnterDungeon " + difficulty, "frames 90");
+    }
+
+    /// <summary>The player moves (its character controller) to that point, and a few frames pass.</summary>
+    void MoveTo(Vector3 at)
+    {
+        _player.GetComponent<CharacterController>().Move(at - _player.transform.position);
+        EngineLoop.RunFrames(3);
+    }
+
+    /// <summary>An object of the map with these components and a trigger box of that size, at that point.</summary>
+    static T Trigger<T>(Scene scene, string name, Vector3 at, float size, params Type[] more) where T : Component
+    {
+        var go = Root(scene, name, new[] { typeof(T), typeof(BoxCollider) }.Concat(more).ToArray());
+        go.GetComponent<BoxCollider>().isTrigger = true;
+        go.GetComponent<BoxCollider>().size = Vector3.one * size;
+        go.transform.position = at;
+        return go.GetComponent<T>();
     }
 
     /// <summary>A spawn point of the map, tagged so, at that position.</summary>
@@ -139,17 +158,19 @@ public class WorldTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void GoingThroughAPortal_MovesThePlayerIntoTheTargetMapInstanceAtItsSpawnPoint()
+    public void WalkingIntoAPortal_MovesThePlayerIntoTheTargetMapInstanceAtItsSpawnPoint()
     {
         Portal portal = null;
         MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => portal = PortalTo(scene, "Dungeon"));
         MapScene("Dungeon", new Vector3(10, 0, 20));
         HostIn("Hub");
 
-        Through(portal);
+        MoveTo(portal.transform.position);
+        EngineLoop.RunFrames(90);
 
         AssertIn("Dungeon", new Vector3(10, 0, 20));
         Assert.Equal(0, Instance("Hub")._playersInInstance);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Portal>());   // the portal left no copies of itself
     }
 
     [Fact]
@@ -180,18 +201,27 @@ public class WorldTests : SceneTest, IDisposable
     public void PortalsThatSendNowhere_ADisabledOne_AndOneToTheMapThePlayerIsIn()
     {
         Portal disabled = null, toHub = null;
-        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => { disabled = PortalTo(scene, "Dungeon"); disabled._netDisablePortal = true; toHub = PortalTo(scene, "Hub"); });
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) =>
+        {
+            disabled = PortalTo(scene, "Dungeon");
+            disabled._netDisablePortal = true;
+            toHub = PortalTo(scene, "Hub");
+            toHub.transform.position = new Vector3(20, 0, 0);
+        });
         MapScene("Dungeon", new Vector3(10, 0, 20));
         HostIn("Hub");
-        _player.transform.position = new Vector3(3, 0, 3);
 
+        MoveTo(disabled.transform.position);   // walks into the disabled one
+        EngineLoop.RunFrames(60);
         _player.GetComponent<PlayerInteract>().InteractQueue_Portal(disabled);
         Assert.False(DungeonPortalManager._current._menuElement.isEnabled);   // its menu does not open
+        MoveTo(toHub.transform.position);   // walks into the one to the hub
+        EngineLoop.RunFrames(60);
         Through(toHub);
 
         Assert.Null(Instance("Dungeon"));
         Assert.Same(Instance("Hub"), _player._playerMapInstance);
-        Assert.Equal(new Vector3(3, 0, 3), _player.transform.position);
+        Assert.Equal(new Vector3(20, 0, 0), _player.transform.position);
     }
 
     [Fact]
@@ -227,12 +257,12 @@ public class WorldTests : SceneTest, IDisposable
     {
         NetTrigger key = null, guard = null;
         DoorTrigger door = null;
-        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) => { key = Key(scene, map); guard = KeyDoor(scene, "Door", out door); });
+        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) => { key = Key(scene, map); guard = KeyDoor(scene, "Door", 0, out door); });
         HostIn("Dungeon");
 
         _player.GetComponent<PlayerInteract>().InteractQueue_NetTrigger(key);
         EngineLoop.RunFrames(10);
-        guard.OnTriggerStay(_player.GetComponent<CharacterController>());
+        MoveTo(new Vector3(0, 0, 3));   // into the door's trigger
         EngineLoop.RunFrames(120);
 
         Assert.True(door._isOpen);
@@ -244,19 +274,18 @@ public class WorldTests : SceneTest, IDisposable
     {
         NetTrigger key = null, first = null, second = null;
         DoorTrigger firstDoor = null, secondDoor = null;
-        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) => { key = Key(scene, map); first = KeyDoor(scene, "First Door", out firstDoor); second = KeyDoor(scene, "Second Door", out secondDoor); });
+        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) => { key = Key(scene, map); first = KeyDoor(scene, "First Door", 0, out firstDoor); second = KeyDoor(scene, "Second Door", 10, out secondDoor); });
         HostIn("Dungeon");
-        Collider body = _player.GetComponent<CharacterController>();
 
-        first.OnTriggerStay(body);
+        MoveTo(new Vector3(0, 0, 3));   // into the first door's trigger
         Assert.False(firstDoor._isOpen);
         Assert.True(first._triggerEnabled);
 
         _player.GetComponent<PlayerInteract>().InteractQueue_NetTrigger(key);
         _player.GetComponent<PlayerInteract>().InteractQueue_NetTrigger(key);   // a key is picked up once
         EngineLoop.RunFrames(10);
-        first.OnTriggerStay(body);
-        second.OnTriggerStay(body);
+        MoveTo(new Vector3(0, 0, 3.5f));   // still in the first door's trigger
+        MoveTo(new Vector3(10, 0, 3));   // into the second's
         EngineLoop.RunFrames(60);
 
         Assert.True(firstDoor._isOpen);
@@ -350,19 +379,17 @@ public class WorldTests : SceneTest, IDisposable
         {
             map._mapVisuals._useNaturalLighting = true;
             map._mapVisuals._fogDensity = 0.01f;
-            zone = Root(scene, "Cave Zone", typeof(MapVisualOverrideTrigger), typeof(BoxCollider)).GetComponent<MapVisualOverrideTrigger>();
+            zone = Trigger<MapVisualOverrideTrigger>(scene, "Cave Zone", new Vector3(5, 0, 5), 4);
             zone._setMapInstance = map;
             zone._overrideVisuals = new MapInstanceVisuals { _fogDensity = 0.05f };
         });
         HostIn("Hub");
-        Collider body = _player.GetComponent<CharacterController>();
+        Assert.Equal(0.01f, RenderSettings.fogDensity);
 
-        zone.OnTriggerEnter(body);
-        EngineLoop.RunFrames(2);
+        MoveTo(new Vector3(5, 0, 5));   // into the zone
         Assert.Equal(0.05f, RenderSettings.fogDensity);
 
-        zone.OnTriggerExit(body);
-        EngineLoop.RunFrames(2);
+        MoveTo(new Vector3(1, 0, 1));   // and out
         Assert.Equal(0.01f, RenderSettings.fogDensity);
     }
 
@@ -375,7 +402,7 @@ public class WorldTests : SceneTest, IDisposable
             // An instance whose arenas are won (level 6), with its teleporter to the boss room at z 50.
             var pattern = map.GetComponent<PatternInstanceManager>();
             pattern._instanceLevel = 6;
-            teleporter = Root(scene, "Boss Teleporter", typeof(BossRoomTeleporter), typeof(BoxCollider)).GetComponent<BossRoomTeleporter>();
+            teleporter = Trigger<BossRoomTeleporter>(scene, "Boss Teleporter", new Vector3(0, 0, 14), 2);
             teleporter._patternInstanceManager = pattern;
             var point = Root(scene, "Boss Room", typeof(SpawnPoint)).transform;
             point.position = new Vector3(0, 0, 50);
@@ -385,10 +412,11 @@ public class WorldTests : SceneTest, IDisposable
         EngineLoop.RunFrames(2);
         Assert.True(teleporter._isEnabled);
 
-        teleporter.OnTriggerStay(_player.GetComponent<CharacterController>());
+        MoveTo(new Vector3(0, 0, 14));   // into the teleporter
         EngineLoop.RunFrames(60);
 
         Assert.Equal(new Vector3(0, 0, 50), _player.transform.position);
+        Assert.False(teleporter._allPlayersInTeleporter);   // it left the teleporter on the way
     }
 
     [Fact]
@@ -397,19 +425,17 @@ public class WorldTests : SceneTest, IDisposable
         FloorSwitch floorSwitch = null;
         MapScene("Crypt", new Vector3(0, 0, 8), (scene, map) =>
         {
-            floorSwitch = Root(scene, "Floor Switch", typeof(FloorSwitch), typeof(NetTrigger), typeof(BoxCollider)).GetComponent<FloorSwitch>();
+            floorSwitch = Trigger<FloorSwitch>(scene, "Floor Switch", new Vector3(4, 0, 8), 2, typeof(NetTrigger));
             floorSwitch._unpressOnTriggerExit = true;
         });
         HostIn("Crypt");
-        Collider body = _player.GetComponent<CharacterController>();
+        Assert.False(floorSwitch._isPressed);
 
-        floorSwitch.OnTriggerStay(body);
-        EngineLoop.RunFrames(2);
+        MoveTo(new Vector3(4, 0, 8));   // onto the switch
         Assert.True(floorSwitch._isPressed);
         Assert.Contains(floorSwitch._netTrigger, _player._peersOnFloorSwitch);
 
-        floorSwitch.OnTriggerExit(body);
-        EngineLoop.RunFrames(2);
+        MoveTo(new Vector3(0, 0, 8));   // and off
         Assert.False(floorSwitch._isPressed);
     }
 
@@ -440,15 +466,18 @@ public class WorldTests : SceneTest, IDisposable
         BeamStatue statue = null;
         MapScene("Crypt", new Vector3(0, 0, 8), (scene, map) =>
         {
+            // A statue at z 14 whose detection sphere reaches 4 units.
             statue = Root(scene, "Beam Statue", typeof(BeamStatue), typeof(SphereCollider)).GetComponent<BeamStatue>();
+            statue.transform.position = new Vector3(0, 0, 14);
+            (statue._detectionCollider.isTrigger, statue._detectionCollider.radius) = (true, 4);
             statue._beamHitBox = FirstScene.Part(statue.gameObject, "Beam Hit Box", typeof(CombatCollider), typeof(BoxCollider)).GetComponent<CombatCollider>();
             SceneFill.FillObject(statue._beamHitBox.gameObject);
             statue._timeBeforeBeamInit = 1;
         });
         HostIn("Crypt");
+        Assert.Null(statue._focusedTarget);
 
-        statue.OnTriggerStay(_player.GetComponent<CharacterController>());
-        EngineLoop.RunFrames(2);
+        MoveTo(new Vector3(0, 0, 12));   // into its radius
         Assert.Same(_player, statue._focusedTarget);
         Assert.True(statue._beamLineRender.enabled);
         Assert.False(statue._detectionCollider.enabled);
@@ -465,7 +494,7 @@ public class WorldTests : SceneTest, IDisposable
         BreakableObject barrel = null;
         MapScene("Crypt", new Vector3(0, 0, 8), (scene, map) =>
         {
-            barrel = Root(scene, "Barrel", typeof(BreakableObject), typeof(ItemDropEntity), typeof(BoxCollider)).GetComponent<BreakableObject>();
+            barrel = Trigger<BreakableObject>(scene, "Barrel", new Vector3(0, 0, 12), 1, typeof(ItemDropEntity));
             barrel._scriptLootTable = FirstScene._assets._loot;   // one gear item
             var drops = barrel.GetComponent<ItemDropEntity>();
             drops._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true } } };
@@ -473,8 +502,7 @@ public class WorldTests : SceneTest, IDisposable
         });
         HostIn("Crypt");
 
-        barrel.OnTriggerEnter(_player.GetComponent<CharacterController>());
-        EngineLoop.RunFrames(2);
+        MoveTo(new Vector3(0, 0, 12));   // into the barrel
         Assert.True(barrel._isBroken);
         Assert.False(barrel._objectVisualObject.activeSelf);
         var saved = NetGameWrapper._NetGame.Load_PlayerData(_player.netIdentity, false).Item1;
