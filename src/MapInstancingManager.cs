@@ -249,6 +249,7 @@ public class MapInstancingManager : MonoBehaviour
         _loadedInstance._playersInInstance++;
 
         _loadedInstance.Init_IteratePlayerList(true);
+        _loadedInstance.Server_BroadcastPeerOnEnter(PeerEnterType.OnMapFinishLoad, _p); // the peers hear of the map, a party's pattern instance takes its party
 
         yield return new WaitForSeconds(0.6f);
         _p._playerSteamName._processFriendLinkage = true;
