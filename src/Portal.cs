@@ -159,7 +159,10 @@ public class Portal : NetworkBehaviour
                     // Create a zone event update field: one marker above the portal (not a copy of the
                     // portal, which would itself copy on the next frame), carrying where it leads.
                     if (_shPortal == null)
+                    {
                         _shPortal = new GameObject("Zone Event").AddComponent<ScenePortalDataHolder>();
+                        _shPortal.transform.SetParent(transform); // it goes with the portal's map
+                    }
                     _shPortal.transform.position = this.transform.position + Vector3.up;
                     _shPortal._portalData = _scenePortal;
                 }
