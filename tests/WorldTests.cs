@@ -314,6 +314,12 @@ public class WorldTests : SceneTest, IDisposable
 
         AssertIn("Hub", new Vector3(1, 0, 1));
         Assert.Equal("Hub", _player._recalledMapInstance);
+
+        // Back in the dungeon, the return to the recalled instance (as the interface sends it once
+        // the gear is broken) takes it there again.
+        Through(toDungeon);
+        Input("call Player.Cmd_ReturnToRecalledInstance", "frames 90");
+        AssertIn("Hub", new Vector3(1, 0, 1));
     }
 
     [Fact]
