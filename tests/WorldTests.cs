@@ -86,10 +86,12 @@ public class WorldTests : SceneTest, IDisposable
         return trigger;
     }
 
-    /// <summary>A door of the map, closed at z 5 (open 5 units up), guarded by a trigger that takes a dungeon key.</summary>
-    static NetTrigger KeyDoor(Scene scene, string name, out DoorTrigger door)
+    /// <summary>A door of the map, closed at z 5 (open 5 units up), guarded by a trigger box before it at x that takes a dungeon key.</summary>
+    static NetTrigger KeyDoor(Scene scene, string name, float x, out DoorTrigger door)
     {
         var guard = Root(scene, name + " Trigger", typeof(NetTrigger)).GetComponent<NetTrigger>();
+        guard.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        guard.transform.position = new Vector3(x, 0, 3);
         guard._triggerEnabled = guard._requireDungeonKey = guard._playerOnlyTrigger = true;
         guard._triggerCollider = null;
         door = Root(scene, name, typeof(DoorTrigger), typeof(LerpPosition)).GetComponent<DoorTrigger>();
@@ -100,13 +102,44 @@ public class WorldTests : SceneTest, IDisposable
         return guard;
     }
 
+    /// <summary>The player goes through a portal: interacts with it and picks a difficulty on its menu.</summary>
+    void Through(Portal portal, string difficulty = "Normal")
+    {
+        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(portal);
+        Input("call DungeonPortalManager.OnPress_EnterDungeon " + difficulty, "frames 90");
+    }
+
+    /// <summary>The player moves (its character controller) to that point, and a few frames pass.</summary>
+    void MoveTo(Vector3 at)
+    {
+        _player.GetComponent<CharacterController>().Move(at - _player.transform.position);
+        EngineLoop.RunFrames(3);
+    }
+
+    /// <summary>An object of the map with these components and a trigger box of that size, at that point.</summary>
+    static T Trigger<T>(Scene scene, string name, Vector3 at, float size, params Type[] more) where T : Component
+    {
+        var go = Root(scene, name, new[] { typeof(T), typeof(BoxCollider) }.Concat(more).ToArray());
+        go.GetComponent<BoxCollider>().isTrigger = true;
+        go.GetComponent<BoxCollider>().size = Vector3.one * size;
+        go.transform.position = at;
+        return go.GetComponent<T>();
+    }
+
+    /// <summary>A spawn point of the map, tagged so, at that position.</summary>
+    static void SpawnPoint(MapInstance map, string tag, Vector3 at)
+    {
+        var point = FirstScene.Part(map.gameObject, tag, typeof(SpawnPoint));
+        point.tag = tag;
+        point.transform.position = at;
+        map._instanceSpawnPoints.Add(point.GetComponent<SpawnPoint>());
+    }
+
     /// <summary>Hosts from the menu; the server loads the map and sends the host's player into it.</summary>
     void HostIn(string scene)
     {
         InputFile("host-game.txt");
         _player = Player._mainPlayer;
-        MapInstancingManager._current.Init_LoadSubScene(scene);
-        EngineLoop.RunFrames(5);
         MapInstancingManager._current.Init_SendPeer_ToScene(_player.connectionToClient, "Main", scene, "Entrance", ZoneDifficulty.Normal);
         EngineLoop.RunFrames(90);
         Assert.Equal(scene, _player._playerMapInstance._sceneName);
@@ -125,56 +158,70 @@ public class WorldTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void GoingThroughAPortal_MovesThePlayerIntoTheTargetMapInstanceAtItsSpawnPoint()
+    public void WalkingIntoAPortal_MovesThePlayerIntoTheTargetMapInstanceAtItsSpawnPoint()
     {
         Portal portal = null;
         MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => portal = PortalTo(scene, "Dungeon"));
         MapScene("Dungeon", new Vector3(10, 0, 20));
         HostIn("Hub");
 
-        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(portal);
+        MoveTo(portal.transform.position);
         EngineLoop.RunFrames(90);
 
         AssertIn("Dungeon", new Vector3(10, 0, 20));
         Assert.Equal(0, Instance("Hub")._playersInInstance);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Portal>());   // the portal left no copies of itself
     }
 
     [Fact]
-    public void GoingBackThroughAPortal_ReusesTheLoadedMap_AndClearsTheDungeonLeftEmpty()
+    public void TwoRoundTrips_EachLandAtThePortalsTaggedSpawnPoint_AndUnloadTheMapLeftEmpty()
     {
         Portal toDungeon = null, toHub = null;
-        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => toDungeon = PortalTo(scene, "Dungeon"));
-        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) => toHub = PortalTo(scene, "Hub"));
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => { toDungeon = PortalTo(scene, "Dungeon"); SpawnPoint(map, "FromDungeon", new Vector3(6, 0, 6)); });
+        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) => { toHub = PortalTo(scene, "Hub"); toHub._scenePortal._spawnPointTag = "FromDungeon"; });
         HostIn("Hub");
         MapInstance hub = Instance("Hub");
-        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(toDungeon);
-        EngineLoop.RunFrames(90);
-        MapInstance dungeon = Instance("Dungeon");
 
-        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(toHub);
-        EngineLoop.RunFrames(90);
+        for (int trip = 0; trip < 2; trip++)
+        {
+            Through(toDungeon);
+            AssertIn("Dungeon", new Vector3(10, 0, 20));
+            MapInstance dungeon = Instance("Dungeon");
 
-        AssertIn("Hub", new Vector3(1, 0, 1));
-        Assert.Same(hub, Instance("Hub"));
-        Assert.True(dungeon == null);   // its objects are gone from the server
+            Through(toHub);
+            AssertIn("Hub", new Vector3(6, 0, 6));
+            Assert.Same(hub, Instance("Hub"));
+            Assert.True(dungeon == null);   // its objects are gone from the server
+            Assert.False(SceneManager.GetSceneByName("Dungeon").isLoaded);
+            Assert.DoesNotContain(dungeon, MapInstancingManager._current._loadedInstances);
+        }
     }
 
     [Fact]
     public void PortalsThatSendNowhere_ADisabledOne_AndOneToTheMapThePlayerIsIn()
     {
         Portal disabled = null, toHub = null;
-        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => { disabled = PortalTo(scene, "Dungeon"); disabled._netDisablePortal = true; toHub = PortalTo(scene, "Hub"); });
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) =>
+        {
+            disabled = PortalTo(scene, "Dungeon");
+            disabled._netDisablePortal = true;
+            toHub = PortalTo(scene, "Hub");
+            toHub.transform.position = new Vector3(20, 0, 0);
+        });
         MapScene("Dungeon", new Vector3(10, 0, 20));
         HostIn("Hub");
-        _player.transform.position = new Vector3(3, 0, 3);
 
+        MoveTo(disabled.transform.position);   // walks into the disabled one
+        EngineLoop.RunFrames(60);
         _player.GetComponent<PlayerInteract>().InteractQueue_Portal(disabled);
-        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(toHub);
-        EngineLoop.RunFrames(90);
+        Assert.False(DungeonPortalManager._current._menuElement.isEnabled);   // its menu does not open
+        MoveTo(toHub.transform.position);   // walks into the one to the hub
+        EngineLoop.RunFrames(60);
+        Through(toHub);
 
         Assert.Null(Instance("Dungeon"));
         Assert.Same(Instance("Hub"), _player._playerMapInstance);
-        Assert.Equal(new Vector3(3, 0, 3), _player.transform.position);
+        Assert.Equal(new Vector3(20, 0, 0), _player.transform.position);
     }
 
     [Fact]
@@ -210,12 +257,12 @@ public class WorldTests : SceneTest, IDisposable
     {
         NetTrigger key = null, guard = null;
         DoorTrigger door = null;
-        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) => { key = Key(scene, map); guard = KeyDoor(scene, "Door", out door); });
+        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) => { key = Key(scene, map); guard = KeyDoor(scene, "Door", 0, out door); });
         HostIn("Dungeon");
 
         _player.GetComponent<PlayerInteract>().InteractQueue_NetTrigger(key);
         EngineLoop.RunFrames(10);
-        guard.OnTriggerStay(_player.GetComponent<CharacterController>());
+        MoveTo(new Vector3(0, 0, 3));   // into the door's trigger
         EngineLoop.RunFrames(120);
 
         Assert.True(door._isOpen);
@@ -227,24 +274,247 @@ public class WorldTests : SceneTest, IDisposable
     {
         NetTrigger key = null, first = null, second = null;
         DoorTrigger firstDoor = null, secondDoor = null;
-        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) => { key = Key(scene, map); first = KeyDoor(scene, "First Door", out firstDoor); second = KeyDoor(scene, "Second Door", out secondDoor); });
+        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) => { key = Key(scene, map); first = KeyDoor(scene, "First Door", 0, out firstDoor); second = KeyDoor(scene, "Second Door", 10, out secondDoor); });
         HostIn("Dungeon");
-        Collider body = _player.GetComponent<CharacterController>();
 
-        first.OnTriggerStay(body);
+        MoveTo(new Vector3(0, 0, 3));   // into the first door's trigger
         Assert.False(firstDoor._isOpen);
         Assert.True(first._triggerEnabled);
 
         _player.GetComponent<PlayerInteract>().InteractQueue_NetTrigger(key);
         _player.GetComponent<PlayerInteract>().InteractQueue_NetTrigger(key);   // a key is picked up once
         EngineLoop.RunFrames(10);
-        first.OnTriggerStay(body);
-        second.OnTriggerStay(body);
+        MoveTo(new Vector3(0, 0, 3.5f));   // still in the first door's trigger
+        MoveTo(new Vector3(10, 0, 3));   // into the second's
         EngineLoop.RunFrames(60);
 
         Assert.True(firstDoor._isOpen);
         Assert.False(secondDoor._isOpen);
         Assert.Equal(new Vector3(0, 0, 5), secondDoor.transform.position);
         Assert.Equal(0, _player._playerMapInstance._patternInstance._dungeonKeysAquired);
+    }
+
+    [Fact]
+    public void TheRecallPortal_TakesThePlayerBackToItsScene()
+    {
+        Portal toDungeon = null;
+        RecallPortal recall = null;
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => toDungeon = PortalTo(scene, "Dungeon"));
+        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) =>
+        {
+            recall = Root(scene, "Recall Portal", typeof(RecallPortal)).GetComponent<RecallPortal>();
+            recall._isPortalOpen = true;
+            recall._scenePortal = new ScenePortalData { _targetScene = "Hub", _spawnPointTag = "Entrance" };
+        });
+        HostIn("Hub");
+        Through(toDungeon);
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_RecallPortal(recall);
+        EngineLoop.RunFrames(90);
+
+        AssertIn("Hub", new Vector3(1, 0, 1));
+        Assert.Equal("Hub", _player._recalledMapInstance);
+
+        // Back in the dungeon, the return to the recalled instance (as the interface sends it once
+        // the gear is broken) takes it there again.
+        Through(toDungeon);
+        Input("call Player.Cmd_ReturnToRecalledInstance", "frames 90");
+        AssertIn("Hub", new Vector3(1, 0, 1));
+    }
+
+    [Fact]
+    public void TheDungeonPortalMenu_SendsASoloPlayerIn_AtTheChosenDifficulty_WithItsPatternAndLootTables()
+    {
+        Portal toCrypt = null;
+        PatternInstanceManager pattern = null;
+        ItemDropEntity_Chest chest = null;
+        BreakableObject breakable = null;
+        ScriptableLootTable[] Tables(string kind) => new[] { "Normal", "Basic", "Advance", "Expert" }.Select(d => { var t = ScriptableObject.CreateInstance<ScriptableLootTable>(); t.name = kind + " " + d; return t; }).ToArray();
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => toCrypt = PortalTo(scene, "Crypt"));
+        MapScene("Crypt", new Vector3(0, 0, 8), (scene, map) =>
+        {
+            // A dungeon with one pattern holding a chest and a breakable, and loot tables by difficulty.
+            map._zoneType = ZoneType.Dungeon;
+            pattern = map.GetComponent<PatternInstanceManager>();
+            SceneFill.FillObject(FirstScene.Part(map.gameObject, "Pattern Dealer", typeof(DungeonPattern)));
+            chest = FirstScene.Part(map.gameObject, "Chest", typeof(ItemDropEntity_Chest)).GetComponent<ItemDropEntity_Chest>();
+            SceneFill.FillObject(chest.gameObject);
+            breakable = Root(scene, "Barrel", typeof(BreakableObject), typeof(ItemDropEntity)).GetComponent<BreakableObject>();
+            pattern._instancePatterns = new[] { new InstancePattern { _patternID = 7, _clippedObjects = { chest.transform, breakable.transform } } };
+            pattern._difficultyChestLootTables = Tables("Chest");
+            pattern._difficultyBreakableLootTables = Tables("Breakable");
+        });
+        HostIn("Hub");
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(toCrypt);
+        EngineLoop.RunFrames(2);
+        Assert.True(DungeonPortalManager._current._menuElement.isEnabled);
+        Assert.Equal("Crypt", DungeonPortalManager._current._dungeonNameHeaderText.text);
+        Assert.True(DungeonPortalManager._current._enterDungeonButton_hard.interactable);
+        DungeonPortalManager._current._enterDungeonButton_hard.onClick.Invoke();
+        EngineLoop.RunFrames(150);
+
+        AssertIn("Crypt", new Vector3(0, 0, 8));
+        Assert.Equal(ZoneDifficulty.Advance, _player._playerMapInstance._dungeonDifficulty);
+        Assert.Equal(7, pattern._instancePatternID);
+        Assert.Same(pattern._difficultyChestLootTables[(int)ZoneDifficulty.Advance], chest._lootTableOverride);
+        Assert.Same(pattern._difficultyBreakableLootTables[(int)ZoneDifficulty.Advance], breakable._scriptLootTable);
+    }
+
+    [Fact]
+    public void TheTimeOfDay_Advances_AndTheMapsSunFollowsIt()
+    {
+        MapInstance map = null;
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, m) => { map = m; map._mapVisuals._useNaturalLighting = true; });
+        HostIn("Hub");
+        int before = map._instanceTime;
+
+        EngineLoop.RunFrames(600);   // ten seconds: ten minutes of the day
+
+        Assert.Equal(GameWorldManager._current._worldTime, map._instanceTime);
+        Assert.InRange(map._instanceTime, before + 9, before + 11);
+        Assert.InRange(map._instanceTime, 470, 900);   // morning: the sun turns with the minutes
+        Assert.Equal(map._instanceTime * 0.18f, map._directionalLightObj.transform.eulerAngles.y, 1);
+    }
+
+    [Fact]
+    public void AVisualOverrideZone_AppliesInside_AndEndsOutside()
+    {
+        MapVisualOverrideTrigger zone = null;
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) =>
+        {
+            map._mapVisuals._useNaturalLighting = true;
+            map._mapVisuals._fogDensity = 0.01f;
+            zone = Trigger<MapVisualOverrideTrigger>(scene, "Cave Zone", new Vector3(5, 0, 5), 4);
+            zone._setMapInstance = map;
+            zone._overrideVisuals = new MapInstanceVisuals { _fogDensity = 0.05f };
+        });
+        HostIn("Hub");
+        Assert.Equal(0.01f, RenderSettings.fogDensity);
+
+        MoveTo(new Vector3(5, 0, 5));   // into the zone
+        Assert.Equal(0.05f, RenderSettings.fogDensity);
+
+        MoveTo(new Vector3(1, 0, 1));   // and out
+        Assert.Equal(0.01f, RenderSettings.fogDensity);
+    }
+
+    [Fact]
+    public void TheBossTeleporter_TakesThePlayersInItToTheBossRoom()
+    {
+        BossRoomTeleporter teleporter = null;
+        MapScene("Crypt", new Vector3(0, 0, 8), (scene, map) =>
+        {
+            // An instance whose arenas are won (level 6), with its teleporter to the boss room at z 50.
+            var pattern = map.GetComponent<PatternInstanceManager>();
+            pattern._instanceLevel = 6;
+            teleporter = Trigger<BossRoomTeleporter>(scene, "Boss Teleporter", new Vector3(0, 0, 14), 2);
+            teleporter._patternInstanceManager = pattern;
+            var point = Root(scene, "Boss Room", typeof(SpawnPoint)).transform;
+            point.position = new Vector3(0, 0, 50);
+            teleporter._teleportPoints = new[] { point };
+        });
+        HostIn("Crypt");
+        EngineLoop.RunFrames(2);
+        Assert.True(teleporter._isEnabled);
+
+        MoveTo(new Vector3(0, 0, 14));   // into the teleporter
+        EngineLoop.RunFrames(60);
+
+        Assert.Equal(new Vector3(0, 0, 50), _player.transform.position);
+        Assert.False(teleporter._allPlayersInTeleporter);   // it left the teleporter on the way
+    }
+
+    [Fact]
+    public void AFloorSwitch_IsPressedWhileAPlayerStandsOnIt()
+    {
+        FloorSwitch floorSwitch = null;
+        MapScene("Crypt", new Vector3(0, 0, 8), (scene, map) =>
+        {
+            floorSwitch = Trigger<FloorSwitch>(scene, "Floor Switch", new Vector3(4, 0, 8), 2, typeof(NetTrigger));
+            floorSwitch._unpressOnTriggerExit = true;
+        });
+        HostIn("Crypt");
+        Assert.False(floorSwitch._isPressed);
+
+        MoveTo(new Vector3(4, 0, 8));   // onto the switch
+        Assert.True(floorSwitch._isPressed);
+        Assert.Contains(floorSwitch._netTrigger, _player._peersOnFloorSwitch);
+
+        MoveTo(new Vector3(0, 0, 8));   // and off
+        Assert.False(floorSwitch._isPressed);
+    }
+
+    [Fact]
+    public void PushingAPushBlock_MovesItAwayFromThePlayer()
+    {
+        PushBlock block = null;
+        MapScene("Crypt", new Vector3(0, 0, 0), (scene, map) =>
+        {
+            block = Root(scene, "Push Block", typeof(PushBlock), typeof(Rigidbody), typeof(BoxCollider)).GetComponent<PushBlock>();
+            block.transform.position = new Vector3(0, 0, 2);
+            block.GetComponent<Rigidbody>().isKinematic = true;
+            (block._pushBlockRange, block._pushblockSpeed) = (4, 1);   // four units a push, in a second
+        });
+        HostIn("Crypt");
+        _player._statusEntity._currentStamina = 10;   // a push takes 3 (a new character has no stamina yet)
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_Pushblock(block);
+        EngineLoop.RunFrames(90);
+
+        Assert.True(Vector3.Distance(new Vector3(0, 0, 6), block.transform.position) < 0.001f);
+        Assert.False(block._isMoving);
+    }
+
+    [Fact]
+    public void ABeamStatue_LocksOntoAPlayerInItsRadius_AndReadiesItsBeam()
+    {
+        BeamStatue statue = null;
+        MapScene("Crypt", new Vector3(0, 0, 8), (scene, map) =>
+        {
+            // A statue at z 14 whose detection sphere reaches 4 units.
+            statue = Root(scene, "Beam Statue", typeof(BeamStatue), typeof(SphereCollider)).GetComponent<BeamStatue>();
+            statue.transform.position = new Vector3(0, 0, 14);
+            (statue._detectionCollider.isTrigger, statue._detectionCollider.radius) = (true, 4);
+            statue._beamHitBox = FirstScene.Part(statue.gameObject, "Beam Hit Box", typeof(CombatCollider), typeof(BoxCollider)).GetComponent<CombatCollider>();
+            SceneFill.FillObject(statue._beamHitBox.gameObject);
+            statue._timeBeforeBeamInit = 1;
+        });
+        HostIn("Crypt");
+        Assert.Null(statue._focusedTarget);
+
+        MoveTo(new Vector3(0, 0, 12));   // into its radius
+        Assert.Same(_player, statue._focusedTarget);
+        Assert.True(statue._beamLineRender.enabled);
+        Assert.False(statue._detectionCollider.enabled);
+        Assert.False(statue._beginInitBeam);
+
+        EngineLoop.RunFrames(70);
+        Assert.True(statue._beginInitBeam);
+        Assert.True(statue._beamHitBox._collider.enabled);
+    }
+
+    [Fact]
+    public void ABreakable_Breaks_DropsItsLoot_AndIsGone()
+    {
+        BreakableObject barrel = null;
+        MapScene("Crypt", new Vector3(0, 0, 8), (scene, map) =>
+        {
+            barrel = Trigger<BreakableObject>(scene, "Barrel", new Vector3(0, 0, 12), 1, typeof(ItemDropEntity));
+            barrel._scriptLootTable = FirstScene._assets._loot;   // one gear item
+            var drops = barrel.GetComponent<ItemDropEntity>();
+            drops._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true } } };
+            drops._currencyRate = drops._currentCoinRate = 1;
+        });
+        HostIn("Crypt");
+
+        MoveTo(new Vector3(0, 0, 12));   // into the barrel
+        Assert.True(barrel._isBroken);
+        Assert.False(barrel._objectVisualObject.activeSelf);
+        var saved = NetGameWrapper._NetGame.Load_PlayerData(_player.netIdentity, false).Item1;
+        Assert.Equal(ItemType.Gear, saved._inventoryData._inventoryGear.Single()._itemType);
+
+        EngineLoop.RunFrames(120);
+        Assert.True(barrel == null);
     }
 }
