@@ -23,7 +23,7 @@ public static partial class FirstScene
     static partial void Player_Host(GameObject player);
     static partial void Scene_Player();
     static partial void Filled_Player();
-    static partial void Player_Player(GameObject player);
+    static partial void Player_Player(GameObject go);
     static partial void Scene_Items();
     static partial void Filled_Items();
     static partial void Player_Items(GameObject player);

@@ -11,8 +11,8 @@ using Object = UnityEngine.Object;
 /// The start: builds the first scene (FirstScene.Build), runs the engine stand-in's frame loop and
 /// reads the user's input from standard input, one line each:
 ///   key F6                      press a key for one frame
-///   type Type._field some text  type text into a named input field and end the edit
-///   call Type.Method args...    call a component's public handler, as a button's click would
+///   type Type._field some text  click into a named input field, type the text and end the edit
+///   call Type.Method args...    call a component's public handler, as a button's click would (leaving a field typed into)
 ///   set Type._field value       move a slider, flip a toggle or pick a dropdown's option (by number)
 ///   show Type._field            print the field of every live component of that type, as the screen shows it
 ///   peer Bob                    another player, on another machine, joins the running host with a character named Bob
@@ -72,6 +72,7 @@ public static class Program
         var (owner, field) = Field(p[0]);
         string text = p.Length > 1 ? p[1] : "";
         if (!(field.GetValue(owner) is InputField input)) throw new FormatException(p[0] + " is no input field");
+        UnityEngine.EventSystems.EventSystem.current?.SetSelectedGameObject(input.gameObject, null);   // clicked into, as typing takes
         input.text = text;
         input.onEndEdit.Invoke(text);
     }
@@ -133,6 +134,7 @@ public static class Program
             .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == a.Length)
             ?? throw new FormatException(p[0] + " has no public method with " + a.Length + " arguments");
         object[] values = m.GetParameters().Select((pi, i) => Parse(a[i], pi.ParameterType)).ToArray();
+        UnityEngine.EventSystems.EventSystem.current?.SetSelectedGameObject(null, null);   // the click leaves a field typed into
         if (m.Invoke(owner, values) is IEnumerator routine) ((MonoBehaviour)owner).StartCoroutine(routine);
     }
 
