@@ -1,10 +1,11 @@
 using UnityEngine;
 
-// State of the in-game interface as the HUD managers beside it read it: whether it is up, and which layer
-// is selected (0 = a menu is open over the game, 1 = the plain HUD).
+// State of the in-game interface as the HUD managers beside it read it: whether it is up, and which HUD
+// display is selected (0 = the plain HUD, 1 = the target display, 2 = the partner (party) display).
 public class MainGUI : MonoBehaviour
 {
     [SerializeField] public CanvasGroup _tabCanvasGroup;      // the HUD's canvas group (InGameUI's when unset)
+    public int _selectUIVal;                                   // the selected HUD display
 
     public void Awake()
     {
@@ -12,7 +13,19 @@ public class MainGUI : MonoBehaviour
             _tabCanvasGroup = InGameUI._current._baseCanvasGroup;
     }
 
+    // The target display's binding ("Map") and the partner display's ("Partner") select their display;
+    // pressed again, the plain HUD.
+    public void Update()
+    {
+        if (Player._mainPlayer == null || Player._mainPlayer._inChat) return;
+
+        if (Input.GetKeyDown(InputControlManager.current._targetDisplay))
+            _selectUIVal = _selectUIVal == 1 ? 0 : 1;
+        else if (Input.GetKeyDown(InputControlManager.current._partnerDisplay))
+            _selectUIVal = _selectUIVal == 2 ? 0 : 2;
+    }
+
     public bool IsInitialized() => InGameUI._current != null && Player._mainPlayer != null && _tabCanvasGroup != null;
 
-    public int GetSelectUIVal() => InGameUI._current != null && InGameUI._current.GetOpenMenuCount() > 0 ? 0 : 1;
+    public int GetSelectUIVal() => _selectUIVal;
 }

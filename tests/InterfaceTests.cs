@@ -227,8 +227,7 @@ public class InterfaceTests : SceneTest
         go.transform.position = new Vector3(0, 0, 10);
         go.SetActive(true);
 
-        // The player walks in with the tab menu open (the interface's hints show over a menu).
-        Input("key C", "frames 2");
+        // The player walks in on the plain HUD.
         _player.GetComponent<CharacterController>().Move(new Vector3(0, 0, 10) - _player.transform.position);
         Input("frames 5");
 
@@ -249,7 +248,8 @@ public class InterfaceTests : SceneTest
     [Fact]
     public void ATargetsInfo_Shows()
     {
-        Input("frames 60");
+        // The target display's binding ("Map", M in the scene's settings) selects it.
+        Input("frames 60", "key M");
         _player._pTargeting.Event_SetPlayerTargetOnly(_player);
         Input("frames 5");
 
