@@ -32,12 +32,20 @@ public static class Creeps
             c._combatScript = go.GetComponent<CombatCreep>();
             // Its weapon: a hitbox (off until a swing) dealing 5 base damage; it swings every 1.5 s when within 2 of its target.
             var weapon = FirstScene.Part(go, "_creepWeapon", typeof(BoxCollider), typeof(Statistics_Weapon), typeof(CombatCollider));
-            weapon.GetComponent<BoxCollider>().enabled = false;
+            (weapon.GetComponent<BoxCollider>().isTrigger, weapon.GetComponent<BoxCollider>().enabled) = (true, false);
+            (weapon.GetComponent<BoxCollider>().center, weapon.GetComponent<BoxCollider>().size) = (new Vector3(0, 0, 1.25f), new Vector3(1.5f, 2, 2));
             weapon.GetComponent<CombatCollider>()._damage = 5;
             c._combatScript._creepWeapon = weapon;
             go.GetComponent<CreepBehavior>()._creepCombatColliders = new[] { weapon.GetComponent<CombatCollider>() };
             if (go.GetComponent<CreepBehavior>() is CreepBehavior_StandardCreep standard) standard._attackRate = 1.5f;
-            go.GetComponent<RaycastPathFinder>()._targetStoppingDistance = 2;
+            // It walks at 4 (turning quickly) and stops within 2 of its target; its body slows without a push.
+            var path = go.GetComponent<RaycastPathFinder>();
+            (path._targetStoppingDistance, path._baseMovSpeed, path._turnSpeed) = (2, 4, 10);
+            go.GetComponent<Rigidbody>().drag = 5;
+            // Its awareness: a trigger sphere of 10 around it.
+            var sphere = FirstScene.Part(go, "_awarenessSphere", typeof(SphereCollider)).GetComponent<SphereCollider>();
+            (sphere.isTrigger, sphere.radius) = (true, 10);
+            go.GetComponent<CreepAwareness>()._awarenessSphere = sphere;
             var drops = go.GetComponent<ItemDropEntity>();
             drops._itemDrops = creep._itemDrops;
             drops._lootTableOverride = loot;

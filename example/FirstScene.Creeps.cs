@@ -13,6 +13,18 @@ public static partial class FirstScene
         pools.objectPools = new System.Collections.Generic.List<ObjectPool> { new ObjectPool { Tag = _assets._condition._conditionName, Container = "_pool_" + _assets._condition._conditionName, FabObject = _assets._condition._conditionObject, AmountToPool = 2 } };
     }
 
+    static partial void Player_Creeps(GameObject go)
+    {
+        // The sword swing's hitbox: a trigger box reaching two units ahead of the player, on its damage
+        // collider's object; both off until a swing opens them.
+        var combat = go.GetComponent<PlayerCombat>();
+        var melee = Part(go, "_meleeDamageCollider", typeof(BoxCollider), typeof(CombatCollider));
+        combat._meleeDamageCollider = melee.GetComponent<CombatCollider>();
+        (combat._meleeDamageCollider.enabled, melee.GetComponent<BoxCollider>().enabled) = (false, false);
+        combat._meleeHitBox = melee.GetComponent<BoxCollider>();
+        (combat._meleeHitBox.isTrigger, combat._meleeHitBox.center, combat._meleeHitBox.size) = (true, new Vector3(0, 1, 1), new Vector3(2, 2, 2));
+    }
+
     static partial void Filled_Creeps()
     {
         // A hit's floating number: a text on the canvas's (shown) floating number container.

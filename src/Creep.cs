@@ -556,6 +556,9 @@ public partial class Creep : NetworkBehaviour
 
             _aggroedNetObj = _slot._netObj;
             _playerTagged = _slot._netObj.GetComponent<Player>();
+            // The pathfinder follows the target, leaving any path it had.
+            _pathFindCtrl._target = _aggroedNetObj.transform;
+            _pathFindCtrl._navigator.hasPath = false;
             break;
         }
 
@@ -603,6 +606,7 @@ public partial class Creep : NetworkBehaviour
 
         if (_pathFindCtrl)
         {
+            this._pathFindCtrl._target = transform;
             this._pathFindCtrl.Set_RandomNav();
         }
 

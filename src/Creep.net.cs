@@ -100,6 +100,8 @@ public partial class Creep
         if (_creepBehavior == null || _creepBehavior.gameObject != gameObject) _creepBehavior = GetComponent<CreepBehavior>();
 
         _statusEntity._currentHealth = Mathf.Max(1, _statStruct._maxHealth);
+        // Its awareness rests where it stands now (it was spawned at the origin, then placed).
+        _creepAwareness.Init_InterestPoint(transform.position);
         if (_creepBehavior != null)
         {
             _creepBehavior._currentCreepBehaviorState = CreepBehavior.CreepBehaviorState.idle;

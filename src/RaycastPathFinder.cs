@@ -85,9 +85,8 @@ public partial class RaycastPathFinder : NetworkBehaviour
 
         _rb = GetComponent<Rigidbody>();
         _rb.constraints = RigidbodyConstraints.FreezeRotation;
-        // Every creep targets the single player character held by GameManager, which must exist
-        // before this Awake runs.
-        _target = Player._mainPlayer.transform;
+        // Until it takes an aggro target (Creep.Server_HandleAggroParams), the creep's target is itself.
+        _target = transform;
 
         _currentMovSpeed = _baseMovSpeed;
         _disablePathing = true;
@@ -128,9 +127,9 @@ public partial class RaycastPathFinder : NetworkBehaviour
     [ServerCallback]
     public void Handle_FollowTarget()
     {
-        // Distance uses local positions, so it only matches world distance when the creep and
-        // target share a parent space.
-        _distanceToTarget = Vector3.Distance(transform.localPosition, _target.localPosition);
+        // The point followed: the navigator's destination while it has a path there, else the target.
+        Vector3 _followPoint = _navigator.hasPath ? _navigator.destination : _target.position;
+        _distanceToTarget = Vector3.Distance(transform.position, _followPoint);
 
         // While pathing is disabled the creep reports itself as stopped near the target whatever
         // the real distance is.
@@ -141,12 +140,12 @@ public partial class RaycastPathFinder : NetworkBehaviour
         }
 
         // If we are close to thy target, we do not need to proceed forth with the following calculations.
-        if (_distanceToTarget > _targetStoppingDistance)
+        if (_distanceToTarget > (_navigator.hasPath ? _navigator._stopDistance : _targetStoppingDistance))
         {
             _isStoppedAndNearTarget = false;
 
             // What do we do when our target is blocked? A: Falsify displacement vector till free raycast.
-            Vector3 _blockTest = RayPath(_blockRayCaster);
+            Vector3 _blockTest = RayPath(_blockRayCaster, _followPoint);
 
             // Raycast hit SOMETHING //
             if (!_blocked)
@@ -166,11 +165,11 @@ public partial class RaycastPathFinder : NetworkBehaviour
                 Vector3 rand = Vector3.one;
                 // Each Random.Range picks a value between the target's coordinate and the current
                 // block coordinate; the second pair of draws replaces the first.
-                rand.x = Random.Range(_target.localPosition.x, blockDirection.x);
-                rand.z = Random.Range(_target.localPosition.z, blockDirection.z);
+                rand.x = Random.Range(_followPoint.x, blockDirection.x);
+                rand.z = Random.Range(_followPoint.z, blockDirection.z);
 
-                rand.x = Random.Range(_target.localPosition.x, blockDirection.x);
-                rand.z = Random.Range(_target.localPosition.z, blockDirection.z);
+                rand.x = Random.Range(_followPoint.x, blockDirection.x);
+                rand.z = Random.Range(_followPoint.z, blockDirection.z);
 
                 if (_blockTest != blockDirection)
                 {
@@ -202,7 +201,7 @@ public partial class RaycastPathFinder : NetworkBehaviour
             }
 
             // Get our targeted vector
-            Vector3 targetVelocity = blockDirection - transform.localPosition;
+            Vector3 targetVelocity = blockDirection - Vector3.Scale(transform.position, XZ);
 
             // only look lookrotation if our target direction doesn't equal zero.
             if (blockDirection != Vector3.zero)
@@ -229,7 +228,7 @@ public partial class RaycastPathFinder : NetworkBehaviour
     }
 
     [ServerCallback]
-    public Vector3 RayPath(Transform target)
+    public Vector3 RayPath(Transform target, Vector3 _followPoint)
     {
         Vector3 forwardDir = transform.forward;
         // The cast starts one unit ahead of the caster so it does not begin inside the creep's own
@@ -263,9 +262,9 @@ public partial class RaycastPathFinder : NetworkBehaviour
 
         // Nothing is blocking thy path, retrieve default value.
         Debug.DrawRay(spherePos, forwardDir * 2.5f, Color.white);
-        // An unobstructed path returns the target position, which becomes the heading point in
+        // An unobstructed path returns the followed point, which becomes the heading point in
         // Handle_FollowTarget.
-        return _target.localPosition;
+        return _followPoint;
     }
 
     [ServerCallback]

@@ -21,7 +21,7 @@ public class CombatTests : SceneTest
         _player = Player._mainPlayer;
         // The map's objects: its instance, a creep spawner with one spawn location, a death counter.
         _map = new GameObject("_map").AddComponent<MapInstance>();
-        _spawner = Spawner("_creepSpawner", FirstScene._assets._creep, Vector3.zero, 1, Vector3.zero);
+        _spawner = Spawner("_creepSpawner", FirstScene._assets._creep, new Vector3(0, 0, 20), 1, Vector3.zero);
         // The player's sword swing: its melee hitbox deals 10 base damage to creeps.
         _weapon = _player._pCombat._meleeDamageCollider;
         _weapon._damageCreeps = true;
@@ -54,9 +54,24 @@ public class CombatTests : SceneTest
 
     Creep Creep => _spawner._spawnedCreeps.Single();
 
-    /// <summary>The weapon's hitbox meets the creep's collider, as the engine delivers it.</summary>
+    /// <summary>The player walks to a point (at its own height).</summary>
+    void WalkTo(float x, float z) => _player.GetComponent<CharacterController>().Move(new Vector3(x, _player.transform.position.y, z) - _player.transform.position);
+
+    /// <summary>
+    /// The player steps up before the creep, facing it, and swings (the attack key): the swing clip's
+    /// events open its hitbox, which meets the creep, and close it.
+    /// </summary>
     void Hit() => Hit(Creep);
-    void Hit(Creep creep) { _weapon.OnTriggerEnter(creep.GetComponent<CapsuleCollider>()); EngineLoop.RunFrames(2); }
+    void Hit(Creep creep)
+    {
+        WalkTo(creep.transform.position.x, creep.transform.position.z - 1.5f);
+        Input("key Mouse0");
+        var clip = _player.GetComponentInChildren<PlayerModelAnimManager>();
+        clip.Init_HitboxCollider();
+        EngineLoop.RunFrames(2);
+        clip.Init_ResetAllHitboxes();
+        EngineLoop.RunFrames(3);
+    }
 
     [Fact]
     public void PlayerEnteringTheMap_SpawnerSpawnsItsCreepWhoseBehaviourRuns()
@@ -118,34 +133,32 @@ public class CombatTests : SceneTest
     public void ACreepSeesThePlayer_ChasesAndHitsIt_AndItsHealthFalls()
     {
         Creep creep = Creep;
-        var body = _player.GetComponent<CharacterController>();
-        var hitbox = creep._combatScript._creepWeapon.GetComponent<CombatCollider>();
         int health = _player._statusEntity._currentHealth;
-        // The player stands in the creep's awareness sphere; the creep's hitbox meets the player as it turns live.
-        bool live = false;
-        for (int i = 0; i < 240; i++)
-        {
-            creep._creepAwareness.OnTriggerStay(body);
-            if (hitbox._collider.enabled && !live) hitbox.OnTriggerEnter(body);
-            live = hitbox._collider.enabled;
-            EngineLoop.RunFrames(1);
-        }
+        // The player walks to 8 units from the creep, within its awareness.
+        WalkTo(0, 12);
+        EngineLoop.RunFrames(240);
         Assert.Same(_player.netIdentity, creep._aggroedNetObj);
         Assert.Same(_player.gameObject, creep._combatScript._combatTarget);
+        Assert.True(creep.transform.position.z < 15, creep.transform.position.ToString());   // it came to the player
         Assert.True(_player._statusEntity._currentHealth < health);
     }
 
     [Fact]
     public void TheMekboarSeesThePlayer_RevsUpAndCharges()
     {
-        var boar = Spawner("_boarSpawner", FirstScene._assets._mekboar, new Vector3(0, 0, 6), 1, Vector3.zero)._spawnedCreeps;
+        var boar = Spawner("_boarSpawner", FirstScene._assets._mekboar, new Vector3(0, 0, -30), 1, Vector3.zero)._spawnedCreeps;
         Enter();
-        var mekboar = (CreepBehavior_Mekboar)boar.Single()._creepBehavior;
-        var body = _player.GetComponent<CharacterController>();
-        for (int i = 0; i < 100; i++) { boar.Single()._creepAwareness.OnTriggerStay(body); EngineLoop.RunFrames(1); }
+        Creep creep = boar.Single();
+        var mekboar = (CreepBehavior_Mekboar)creep._creepBehavior;
+        // The player walks to 8 units from it.
+        WalkTo(2, -22);
+        for (int i = 0; i < 300 && !mekboar._isChargeAttacking; i++) EngineLoop.RunFrames(1);
         Assert.True(mekboar._isChargeAttacking);
-        Assert.Equal(6f, boar.Single()._pathFindCtrl._dashVelocity);   // dashing on the player
-        Assert.Same(_player.transform, boar.Single()._pathFindCtrl._target);
+        Assert.Same(_player.transform, creep._pathFindCtrl._target);
+        float distance = Vector3.Distance(creep.transform.position, _player.transform.position);
+        EngineLoop.RunFrames(20);
+        Assert.Equal(6f, creep._pathFindCtrl._dashVelocity);   // dashing on the player
+        Assert.True(distance - Vector3.Distance(creep.transform.position, _player.transform.position) > 2);   // a third of a second, faster than its walk (4)
     }
 
     [Fact]
