@@ -54,8 +54,13 @@ public class CombatTests : SceneTest
 
     Creep Creep => _spawner._spawnedCreeps.Single();
 
-    /// <summary>The player walks to a point (at its own height).</summary>
-    void WalkTo(float x, float z) => _player.GetComponent<CharacterController>().Move(new Vector3(x, _player.transform.position.y, z) - _player.transform.position);
+    /// <summary>The player walks to a point, along z, then along x (creeps in its way stop it).</summary>
+    void WalkTo(float x, float z)
+    {
+        var body = _player.GetComponent<CharacterController>();
+        body.Move(new Vector3(0, 0, z - _player.transform.position.z));
+        body.Move(new Vector3(x - _player.transform.position.x, 0, 0));
+    }
 
     /// <summary>
     /// The player steps up before the creep, facing it, and swings (the attack key): the swing clip's
