@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>The creeps' and combat objects' data assets.</summary>
 public partial class Assets
 {
-    public ScriptableCreep _mekboar;
+    public ScriptableCreep _mekboar, _slimeDiva;
 
     partial void Make_Creeps()
     {
@@ -19,7 +19,10 @@ public partial class Assets
         Creeps.Make(_mekboar, _loot, _creep._combatElement, typeof(CreepBehavior_Mekboar));
         var boar = _mekboar._creepObject.GetComponent<CreepBehavior_Mekboar>();
         (boar._chargeRevUpTime, boar._chargeRestBufferTime, boar._chargeCooldown, boar._distanceToDash) = (0.5f, 1f, 3f, 6f);
+        // The slime diva, a boss: engaged, she keeps to the marker of her room nearest her target.
+        _slimeDiva = New<ScriptableCreep>("Slime Diva", c => { c._creepName = "Slime Diva"; c._creepLevel = 3; c._creepStatStruct._maxHealth = 300; c._detectionRadius = 10; c._awarenessChance = 100; });
+        Creeps.Make(_slimeDiva, _loot, _creep._combatElement, typeof(CreepBehavior_slimeDiva));
     }
 
-    partial void Bank_Creeps(StatLogics s) => s._cachedCreeps = new[] { _creep, _mekboar };
+    partial void Bank_Creeps(StatLogics s) => s._cachedCreeps = new[] { _creep, _mekboar, _slimeDiva };
 }

@@ -167,6 +167,22 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
+    public void TheSlimeDivaSeesThePlayer_AndMovesToHerMarkerNearestIt()
+    {
+        var diva = Spawner("_divaSpawner", FirstScene._assets._slimeDiva, new Vector3(0, 0, -30), 1, Vector3.zero)._spawnedCreeps;
+        // Her room's markers.
+        foreach (var point in new[] { new Vector3(6, 0, -26), new Vector3(-6, 0, -34) })
+            FirstScene.Part(_map.gameObject, "_divaMarker", typeof(SlimeDivaPosition)).transform.position = point;
+        Enter();
+        WalkTo(0, -22);   // 8 units from her, nearer the first marker
+        EngineLoop.RunFrames(300);
+        Creep creep = diva.Single();
+        Assert.Equal(CreepBehavior.CreepBehaviorState.engage, creep._creepBehavior._currentCreepBehaviorState);
+        Vector3 at = creep.transform.position;
+        Assert.True(Vector3.Distance(new Vector3(at.x, 0, at.z), new Vector3(6, 0, -26)) < 1.5f, at.ToString());
+    }
+
+    [Fact]
     public void AHitShowsItsNumberOverTheCreep_AndAConditionShowsItsVisualOnTheEntity()
     {
         Hit();
