@@ -34,13 +34,14 @@ public class PlayerTests : SceneTest
         return spawner._spawnedCreeps.Single();
     }
 
-    /// <summary>The attack key's swing: its clip's event opens the hitbox, which meets the creep.</summary>
+    /// <summary>The attack key's swing: its clip's events open the hitbox, which meets the creep (the engine's contact), and close it.</summary>
     void Swing(Creep creep)
     {
         Input("key Mouse0");
         _player.GetComponentInChildren<PlayerModelAnimManager>().Init_HitboxCollider();
-        _player._pCombat._meleeDamageCollider.OnTriggerEnter(creep.GetComponent<CapsuleCollider>());
         Input("frames 2");
+        _player.GetComponentInChildren<PlayerModelAnimManager>().Init_ResetAllHitboxes();
+        Input("frames 3");
     }
 
     Vector3 Moved(params string[] lines)
