@@ -16,6 +16,8 @@ public static partial class FirstScene
         storage._storageEntryPrefab = SceneFill.Prefab("_storageEntry", typeof(ItemListDataEntry));
         storage._storageSizes = storage._storageSizes_01 = storage._storageSizes_02 = new int[1];
         SceneFill.Create("_VanityMirrorManager", typeof(VanityMirrorManager));
+        // The item page's slots hold what is bound and dropped on them at run time.
+        SceneFill.Leave<ItemSlotUI>(nameof(ItemSlotUI._childDataEntry), nameof(ItemSlotUI._examiner), nameof(ItemSlotUI._playerInventory));
     }
 
     // The mirror's display model has no face: its expressions need the model's player, which nothing sets on it.
@@ -29,6 +31,13 @@ public static partial class FirstScene
         page._itemPromptWindowElement = Child(page.gameObject, "_itemPromptWindow", typeof(MenuElement)).GetComponent<MenuElement>();
         page._itemCell_quantityPromptElement = Child(page.gameObject, "_quantityPrompt", typeof(MenuElement)).GetComponent<MenuElement>();
         page._itemPromptWindowElement._canvasGroup.alpha = page._itemCell_quantityPromptElement._canvasGroup.alpha = 0;
+        // It lists the held items as copies of its entry prefab, one per slot: 36 slots, the inventory's size (12 a tab),
+        // each counting the player prefab's inventory.
+        page._listDataObject_prefab = SceneFill.Prefab("_inventoryEntry", typeof(ItemListDataEntry));
+        var slots = Child(page.gameObject, "_itemSlots");
+        var inventory = SceneFill.Get<AtlyssNetworkManager>().playerPrefab.GetComponent<PlayerInventory>();
+        page._itemSlots = Enumerable.Range(0, inventory._inventAmount).Select(i => Child(slots, "_itemSlot " + i, typeof(ItemSlotUI)).GetComponent<ItemSlotUI>()).ToArray();
+        foreach (var slot in page._itemSlots) slot._playerInventory = inventory;
         var mirror = SceneFill.Get<VanityMirrorManager>();
         foreach (var model in mirror.GetComponentsInChildren<PlayerRaceModel>(true)) model._faceMesh = null;
     }

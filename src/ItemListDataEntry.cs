@@ -219,6 +219,8 @@ public partial class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IP
 				// While a shop is open, an inventory entry is offered for sale.
 				if (_entryType == ItemListEntryType.Inventory_Entry && ShopkeepManager._current != null && ShopkeepManager._current._isOpen) { ShopkeepManager._current.Init_SellPrompt (this); return; }
 
+				// On the item page, the pressed entry is held by the pointer (what its prompt drops) and opens its prompt window.
+				if (_entryType == ItemListEntryType.Inventory_Entry && _parentOwner != null) { _isHeldByPointer = true; _parentOwner._heldItemListDataEntry = this; _parentOwner.Init_ItemPromptWindow (this); return; }
 				// These entry types do nothing more on a left press after the checks above.
 				if (_entryType == ItemListEntryType.Shopkeep_Entry || _entryType == ItemListEntryType.Inventory_Entry || _entryType == ItemListEntryType.TradeWindow_Send || _entryType == ItemListEntryType.TradeWindow_Rec) { return; }
 

@@ -94,8 +94,8 @@ public partial class ItemMenuCell : TabMenuCell
 	public AudioSource _aSrc_itemPlace;
 	
 	/// <summary>
-	/// List entries are built once on awake, so items added after this point depend on
-	/// Create_ItemListData being called again.
+	/// List entries are built on awake (none before a player exists); Handle_CellUpdate lists the
+	/// items held after that point (Refresh_ItemListData).
 	/// </summary>
 	public override void Cell_OnAwake()
 	{	
@@ -163,7 +163,7 @@ public partial class ItemMenuCell : TabMenuCell
 
 		// Equip, transmog and remove are only ever hidden here, never shown again, so one
 		// non-equippable item leaves them hidden for later items.
-		if(!_itemData._isGear || _itemData._isVanityItem)
+		if(!_itemData._isGear || Is_WornInVanitySlot(_itemData))
 		{
 			_equipButton.gameObject.SetActive(false);
       _transmogButton.gameObject.SetActive(false);
@@ -360,15 +360,15 @@ public partial class ItemMenuCell : TabMenuCell
 	}
 
 	/// <summary>
-	/// Runs on every cell refresh. It clears the quantity field, so typed input does not survive an
-	/// update.
+	/// Runs on every cell refresh. It clears the quantity field while the quantity prompt is closed,
+	/// so typed input survives only while the prompt is open.
 	/// </summary>
 	public override void Handle_CellUpdate()
 	{
 		_equipTabHeader.text = Player._mainPlayer._nickname;
 		_currencyDisplayCounter.text = _pInventory._heldCurrency.ToString();
 
-    _itemCell_quantityDropInputField.text = "";
+    if(!_itemCell_quantityPromptElement.isEnabled) { _itemCell_quantityDropInputField.text = ""; }
 
     // The stone counter is only rewritten when the cached count differs, and its element opens the
     // first time this happens.
@@ -388,6 +388,7 @@ public partial class ItemMenuCell : TabMenuCell
     Apply_RaceModelDisplayParams();
 	  Display_StatsPanel();
 
+    Refresh_ItemListData();
     Handle_ItemCellData();
 		Refresh_EquipCells();
 		// Sort_Items clears every slot's data straight after binding and colouring it in this same
@@ -531,7 +532,7 @@ public partial class ItemMenuCell : TabMenuCell
 
   public bool AbleToTransmogEquip(ItemListDataEntry _listEntry)
 	{
-		if(_listEntry._itemData._isVanityItem
+		if(Is_WornInVanitySlot(_listEntry._itemData)
       || !_listEntry._itemData._isGear
       || _listEntry._itemData._item is ScriptableConsumable)
 		{
