@@ -49,18 +49,29 @@ public class ItemTests : SceneTest
         return data;
     }
 
-    /// The item is chosen on the item page (its entry opens the prompt window), one of the prompt's buttons is clicked, then its cancel button.
+    static ItemMenuCell Page => Object.FindObjectOfType<ItemMenuCell>();
+
+    /// The item page (key C opens the tab menu, E twice pages on to the items) lists the held items; the item's entry there.
+    static ItemListDataEntry Entry(ItemData data)
+    {
+        if (TabMenu._current == null) SceneTest.Input("key C", "frames 25", "key E", "frames 25", "key E");
+        EngineLoop.RunFrames(1);
+        return Page._slotContainer.GetComponentsInChildren<ItemListDataEntry>().Single(e => e._itemData == data);
+    }
+
+    /// A left click on the item's entry of the item page.
+    static void Click(ItemData data) { Entry(data).OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null)); EngineLoop.RunFrames(1); }
+
+    /// A click on a shown, clickable button.
+    static void Click(UnityEngine.UI.Button button) { Assert.True(button.gameObject.activeSelf && button.interactable, button.name); button.onClick.Invoke(); }
+
+    /// The item is chosen on the item page (a click on its entry opens the prompt window), one of the prompt's buttons is clicked, then its cancel button.
     static void Prompt(ItemData data, System.Func<ItemMenuCell, UnityEngine.UI.Button> button, int frames = 2)
     {
-        var page = Object.FindObjectOfType<ItemMenuCell>();
-        var go = new GameObject("_inventoryEntry");
-        go.SetActive(false);
-        var entry = go.AddComponent<ItemListDataEntry>();
-        (entry._itemData, entry._entryType) = (data, ItemListEntryType.Inventory_Entry);
-        page.Init_ItemPromptWindow(entry);
-        button(page).onClick.Invoke();
+        Click(data);
+        Click(button(Page));
         EngineLoop.RunFrames(frames);
-        page._cancelButton.onClick.Invoke();
+        Click(Page._cancelButton);
     }
 
     static void Equip(ItemData data) => Prompt(data, p => p._equipButton, 30);
@@ -154,16 +165,17 @@ public class ItemTests : SceneTest
         Assert.Empty(Inv._heldItems);
     }
 
-    /// The drop prompt lays the item in front of the player and takes it from the stack; dropped
-    /// coins (no more than held) lie there as coins worth the amount.
+    /// The item page's drop button lays the chosen amount (typed in the quantity prompt) of the clicked item in front of the
+    /// player and takes it from the stack; dropped coins (no more than held) lie there as coins worth the amount.
     [Fact]
     public void DroppingAnItemAndCurrency_LaysThemInTheWorld()
     {
         PickUp(Dropped(A._potion, 3));
-        Inv.Cmd_DropItem(Inv._heldItems[0], 2);
         Inv.Cmd_AddCurrency(10);
-        Inv.Cmd_DropCurrency(50);
-        EngineLoop.RunFrames(2);
+        Click(Inv._heldItems[0]);
+        SceneTest.Input("call ItemMenuCell.Enable_QuantityPrompt", "type ItemMenuCell._itemCell_quantityDropInputField 2");
+        Click(Page._dropButton);
+        SceneTest.Input("type ItemMenuCell._itemCell_quantityDropInputField 50", "call ItemMenuCell.PromptCmd_DropCurrency", "frames 2");
 
         Assert.Equal((1, 0), (Inv._heldItems[0]._quantity, Inv._heldCurrency));
         var lying = Inv._droppedItemObjects.Where(o => o != null && NetworkServer.spawned.ContainsKey(o.GetComponent<NetworkIdentity>().netId)).ToArray();
@@ -215,12 +227,12 @@ public class ItemTests : SceneTest
     [Fact]
     public void ATransmogPiece_ChosenOnTheItemPage_ChangesTheLook()
     {
-        Equip(Held(A._armor));
         var drop = Object.Instantiate(A._finery._itemPrefab).GetComponent<ItemObject>();
         drop._isItemObjectPickUpable = true;
         NetworkServer.Spawn(drop.gameObject);
         PickUp(drop);
         var finery = Inv._heldItems.Single(h => h._item == A._finery);
+        Equip(Held(A._armor));
 
         Prompt(finery, p => p._transmogButton, 30);
 
@@ -250,17 +262,17 @@ public class ItemTests : SceneTest
         Assert.Equal(ItemType.Gear, saved._inventoryData._inventoryGear.Single()._itemType);
     }
 
-    /// Shift + click on a consumable's inventory entry puts it into the next quick slot; its key uses it.
+    /// Shift + click on a consumable's entry of the item page puts it into the next quick slot; its key uses it.
     [Fact]
     public void AnItemInAQuickSlot_IsUsedByItsKey()
     {
         PickUp(Dropped(A._potion, 2));
         Wounded(40);
-        var go = new GameObject("_inventoryEntry");
-        go.SetActive(false);
-        var entry = go.AddComponent<ItemListDataEntry>();
-        (entry._itemData, entry._entryType, entry._holdingLeftShift) = (Inv._heldItems[0], ItemListEntryType.Inventory_Entry, true);
-        entry.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+        Entry(Inv._heldItems[0]);
+        UnityEngine.Input.Press(KeyCode.LeftShift);
+        EngineLoop.RunFrames(1);
+        Click(Inv._heldItems[0]);
+        UnityEngine.Input.Release(KeyCode.LeftShift);
         EngineLoop.RunFrames(2);
         Assert.Equal("Health Potion", QuickItemActionBarGUI._current._quickItemSlots[0]._setItemName);
 

@@ -185,14 +185,12 @@ public class NpcTests : SceneTest
         Assert.Single(storage._itemDatas_01);
     }
 
-    /// <summary>A left click on the inventory's entry of a held item (as the item page lists it).</summary>
+    /// <summary>A left click on a held item's entry of the item page (key C opens the tab menu, E twice pages on to the items).</summary>
     static void ClickInventoryEntry(ItemData item)
     {
-        var go = new GameObject("_inventoryEntry");
-        go.SetActive(false);
-        var entry = go.AddComponent<ItemListDataEntry>();
-        (entry._itemData, entry._entryType) = (item, ItemListEntryType.Inventory_Entry);
-        entry.OnPointerDown(new PointerEventData(null));
+        Input("key C", "frames 25", "key E", "frames 25", "key E");
+        var page = UnityEngine.Object.FindObjectOfType<ItemMenuCell>();
+        page._slotContainer.GetComponentsInChildren<ItemListDataEntry>().Single(e => e._itemData == item).OnPointerDown(new PointerEventData(null));
     }
 
     [Fact]
