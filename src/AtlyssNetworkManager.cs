@@ -141,9 +141,9 @@ public class AtlyssNetworkManager : NetworkManager
 		if (!string.IsNullOrEmpty(_msg._selectedRace))
 			_appearance._raceName = _msg._selectedRace;
 		_player._pVisual._playerAppearanceStruct = _appearance;
-		// A character without a class is a novice (as its stats show it); the stat struct carries the class tag the level-up looks the class up by.
+		// A character without a class is a novice (as its stats show it); it takes the class as a class request does, which lists its attributes.
 		if (GameManager._current._cachedScriptablePlayerClasses.TryGetValue(string.IsNullOrEmpty(_msg._selectedClass) ? _player._pStats._statsInfo._classTag : _msg._selectedClass, out ScriptablePlayerBaseClass _class))
-			(_player._pStats._class, _player._pStats._statStruct.classTag) = (_class, _class._className);
+			_player._pStats.Apply_RequestClass(_class._className, _player._pStats._classTier);
 	}
 
 	/// <summary>

@@ -673,7 +673,7 @@ public partial class PlayerStats : NetworkBehaviour
         if (Check_RequestForClass(_classTag, _classTier, false))
         {
             //Exact Class - Base et Necessary
-            _syncClass = _classTag;
+            Network_syncClass = _classTag;
             // Tier is written as a SyncVar before the "finish" marker, so clients have it when the
             // hook runs.
             this._classTier = _classTier;
@@ -683,7 +683,7 @@ public partial class PlayerStats : NetworkBehaviour
             _baseStatStruct = GameManager._current.LocateClass(_classTag)._baseStats;
 
             // Set after the real tag so the hook sees a value change and runs its "finish" branch.
-            _syncClass = "finish";
+            Network_syncClass = "finish";
         }
     }
     //CLASS UPGRADE AREA//CLASS UPGRADE AREA//CLASS UPGRADE AREA//CLASS UPGRADE AREA//CLASS UPGRADE AREA

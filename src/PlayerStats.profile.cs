@@ -62,6 +62,8 @@ public partial class PlayerStats
     public int Network_mana { get => _mana; set { _mana = value; if (_playerStatus != null) _playerStatus._currentMana = value; } }
     public int Network_stamina { get => _stamina; set { _stamina = value; if (_playerStatus != null) _playerStatus._currentStamina = value; } }
     public int Network_cash { get => _cash; set => _cash = value; }
+    // The class tag's generated setter: on the host its hook runs at once, once per change.
+    public string Network_syncClass { get => _syncClass; set => GeneratedSyncVarSetter(value, ref _syncClass, 1UL, OnSyncClassChange); }
 
     /// <summary>Level a class tier asks for: tier 1 at level 1, then ten levels per tier.</summary>
     public int Get_ClassLevelRequest(string _classTag, int _classTier)

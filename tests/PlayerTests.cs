@@ -90,6 +90,7 @@ public class PlayerTests : SceneTest
     public void AttackingACreep_DamagesAndKillsIt_AndANewCharacterLevelsUpWithPointsToSpend()
     {
         Assert.Equal("Novice", _player._pStats._statStruct.classTag);
+        int strength = _player._pStats._statStruct.strength;
         FirstScene._assets._creep._creepStatStruct.currentEXP = 100;
         Creep creep = CreepMap();
         Swing(creep);
@@ -97,6 +98,7 @@ public class PlayerTests : SceneTest
         Swing(creep); Swing(creep);
         Assert.True(creep._isDead);
         Assert.Equal((2, 1, 1), (_player._pStats._currentLevel, _player._pStats._currentAttributePoints, _player._pStats._currentSkillPoints));
+        Assert.Equal(strength + 1, _player._pStats._syncAttributes[0]._attributeValue);   // the novice's gain
     }
 
     [Fact]

@@ -117,6 +117,20 @@ namespace Mirror
             return syncVarsByType[type] = list.ToArray();
         }
 
+        // What the weaver's generated setter (Network_<field>) calls: on the host (server and client in one) the hook runs
+        // at once, and the frame-end check then takes the new value as seen.
+        protected void GeneratedSyncVarSetter<T>(T value, ref T field, ulong dirtyBit, Action<T, T> OnChanged)
+        {
+            if (Equals(value, field)) return;
+            T old = field;
+            field = value;
+            if (OnChanged == null || !NetworkServer.active || !NetworkClient.active) return;
+            OnChanged(old, value);
+            var vars = SyncVarsOf(GetType());
+            if (lastValues.TryGetValue(this, out var seen))
+                for (int i = 0; i < vars.Length; i++) if (vars[i].hook == OnChanged.Method) seen[i] = vars[i].field.GetValue(this);
+        }
+
         static void CheckSyncVars()
         {
             var seen = new Dictionary<NetworkBehaviour, object[]>(ReferenceEqualityComparer.Instance);

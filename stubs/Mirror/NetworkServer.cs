@@ -1,4 +1,5 @@
-// Stand-in for Mirror (networking library): server, client and connections in one process; messages go straight to the handlers.
+// Stand-in for Mirror (networking library): server, client and connections in one process; messages go to the handlers
+// (a client's to the server at the server's next update).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -31,7 +32,9 @@ namespace Mirror
     public class NetworkConnectionToServer : NetworkConnection
     {
         public NetworkConnectionToServer() : base(0) { }
-        public override void Send<T>(T message) { var from = NetworkClient._clientOf ?? NetworkServer.localConnection; if (from != null) NetworkServer.Handle(from, message); }
+        // As over a transport, the server handles the message at its next update (the frame after it is sent).
+        public override void Send<T>(T message) { var from = NetworkClient._clientOf ?? NetworkServer.localConnection; if (from != null) NetworkManager.singleton.StartCoroutine(Deliver(from, message)); }
+        static System.Collections.IEnumerator Deliver<T>(NetworkConnectionToClient from, T message) where T : NetworkMessage { yield return null; NetworkServer.Handle(from, message); }
         public override void Disconnect() => NetworkManager.singleton?.StopClient();
     }
 
