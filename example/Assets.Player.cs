@@ -15,7 +15,14 @@ public partial class Assets
         foreach (var n in new[] { "Strength", "Intellect", "Dexterity", "Fervor" }) _novice._defaultAttributes.Add(new AttributeStruct { _attributeName = n });
         _novice._levelUpAttribute.AddRange(new[] { 1, 1, 1, 1 });
         foreach (var c in new[] { _novice, _class }) (c._baseStats.maxHP, c._baseStats.maxMP) = (100, 50);
+        // The races the game loads back to build a player's skill library.
+        Resources.Register("RaceLibrary", New<ScriptableRaceLibrary>("RaceLibrary", l => l._races = new[] { _race, _secondRace }));
     }
 
-    partial void Bank_Player(StatLogics s) => s._cachedFactions = new[] { _class, _novice };
+    partial void Bank_Player(StatLogics s)
+    {
+        s._cachedFactions = new[] { _class, _novice };
+        // The scroll's skill, which a loadout slot looks up by name once learned.
+        s.cachedObjectSkills = new[] { _skill, _scroll._scriptableSkill };
+    }
 }

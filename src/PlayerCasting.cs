@@ -34,7 +34,19 @@ public class PlayerCasting : NetworkBehaviour {
     {
         if (_slotNumber < 1 || _slotNumber > _skillSlots.Count) return;
         int _free = System.Array.FindIndex(sync_eq, _e => string.IsNullOrEmpty(_e) || _e == _freeTag);
-        if (_free >= 0) sync_eq[_free] = _skillSlots[_slotNumber - 1]._skillName;
+        if (_free >= 0) { sync_eq[_free] = _skillSlots[_slotNumber - 1]._skillName; Target_AllocateSkillToHotkey(_free, sync_eq[_free]); }
+    }
+    // The owner's loadout slot of that entry takes the skill, at rank 1 as a learned scroll gives it.
+    [TargetRpc]
+    public void Target_AllocateSkillToHotkey(int _loadoutIndex, string _skillName) { Set_LoadoutSlot(_loadoutIndex, GameManager._current.LocateSkill(_skillName), 1); }
+    // Loadout slot _index (0-based) holds the skill at a rank; the skill structs are queried again.
+    [ClientCallback]
+    public void Set_LoadoutSlot(int _index, ScriptableSkill _skill, int _rank) {
+        (_skillLoadoutSlots[_index]._scriptSkill, _skillLoadoutSlots[_index]._currentRank) = (_skill, _rank);
+        _skillLoadoutSlots[_index].Update_SkillLoadoutSlot();
+        // The character file keeps the slot's skill and rank.
+        (sync_eq[_index], _skillProgression[_index]) = (_skillLoadoutSlots[_index]._currentSkillName, _skillLoadoutSlots[_index]._currentRank);
+        Init_QuerySkillStructs();
     }
     /// <summary>Skills every player's library holds, whatever the race and class.</summary>
     public List<ScriptableSkill> _genericSkills = new List<ScriptableSkill>();
@@ -120,6 +132,7 @@ public class PlayerCasting : NetworkBehaviour {
         if (!isLocalPlayer) return;
         Handle_GlobalCoolDown();
         Handle_ChannelCasting();
+        if (_isCasting && _currentCastSkill != null) Handle_CastingControl();
         Client_IterateLoadoutSlots();
         Client_SkillControl();
         Client_SelectRecallSkill();
@@ -364,7 +377,8 @@ public class PlayerCasting : NetworkBehaviour {
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void Handle_GlobalCoolDown() { 
-		if (_globalCooldown > 0f) Set_Cooldown(0, _globalCooldown);
+		// Once, as a cast is chosen (its input not yet sent).
+		if (_globalCooldown > 0f && _castInput) Set_Cooldown(0, _globalCooldown);
 	}
 	
     [MethodImpl(MethodImplOptions.NoInlining)]

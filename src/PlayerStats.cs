@@ -684,6 +684,8 @@ public partial class PlayerStats : NetworkBehaviour
 
             // Set after the real tag so the hook sees a value change and runs its "finish" branch.
             Network_syncClass = "finish";
+            // The owner's skill library: its race's, the class's and the generic skills.
+            _pCasting.Target_InitSkillLibrary(_player._pVisual._playerAppearanceStruct._raceName, _classTag, _classTier);
         }
     }
     //CLASS UPGRADE AREA//CLASS UPGRADE AREA//CLASS UPGRADE AREA//CLASS UPGRADE AREA//CLASS UPGRADE AREA

@@ -4,8 +4,8 @@ using UnityEngine.EventSystems;
 using Mirror;
 
 /// <summary>
-/// Skill cell with its stats, casting and tier data; its update, tooltip and rank methods have no
-/// body.
+/// Skill cell of the skills menu: its skill's icon and rank, the rank-up button that learns it with
+/// a skill point, and the icon that puts it in the loadout.
 /// </summary>
 public class SkillListDataEntry : ListDataEntry {
 
@@ -31,7 +31,7 @@ public class SkillListDataEntry : ListDataEntry {
 
 	[Space]
 	[SerializeField] Text _skillNameText;
-	[SerializeField] Text _skillRankText;
+	[SerializeField] public Text _skillRankText;
 	[SerializeField] Button _skillRankUpButton;
 	public float _skillRankUpButtonBuffer = 0f;
 
@@ -41,13 +41,35 @@ public class SkillListDataEntry : ListDataEntry {
 
 	// Update Skill List Data Entry
 	public void Update () {
+		if (_skillRankUpButtonBuffer > 0f) _skillRankUpButtonBuffer -= Time.deltaTime;
+		Handle_SkillData ();
 	}
+
+	// The player's library slot of this skill: its struct holds the learned rank.
+	SkillLibrarySlot LibrarySlot => _pCasting._skillLibrary.Find (_slot => _slot._scriptSkill == _scriptSkill);
 
 	// Handle Skill Data Setup, Icon Visuals
 	public void Handle_SkillData () {
+		_skillStruct = LibrarySlot._skillStruct;
+		_emptySkillStruct = _skillStruct._skillRank <= 0;
+		_skillIcon.sprite = _scriptSkill._skillIcon;
+		_skillIconOverlay.sprite = _scriptSkill._isPassive ? _passiveOverlaySprite : _skillOverlaySprite;
+		_skillNameText.text = _scriptSkill._skillName;
+		_skillRankText.text = _skillStruct._skillRank + "/" + _scriptSkill._maxRank;
+		_skillRankUpButton.interactable = _pStats._currentSkillPoints > 0 && _skillStruct._skillRank < _scriptSkill._maxRank;
 	}
 
+	// The rank-up button: a skill point learns the skill or raises its rank, and the loadout slot holding it.
 	public void Init_UpgradeSkillRank () {
+		SkillLibrarySlot _slot = LibrarySlot;
+		if (_skillRankUpButtonBuffer > 0f || _pStats._currentSkillPoints <= 0 || _slot._skillStruct._skillRank >= _slot._maxRank) return;
+		_skillRankUpButtonBuffer = 0.25f;
+		_pStats._currentSkillPoints--;
+		_slot._skillStruct._skillRank++;
+		int _loadoutIndex = System.Array.FindIndex (_pCasting._skillLoadoutSlots, _loadout => _loadout._scriptSkill == _scriptSkill);
+		if (_loadoutIndex >= 0) _pCasting.Upgrade_SkillRank (_loadoutIndex + 1);
+		_pCasting.Init_QuerySkillStructs ();
+		Handle_SkillData ();
 	}
 
 	// Highlight Skill Based On Tier
@@ -56,13 +78,18 @@ public class SkillListDataEntry : ListDataEntry {
 
 	// Display Skill ToolTip
 	public void Init_SkillToolTipInfo () {
+		ToolTipManager._current.Apply_SkillDataToolTip (_scriptSkill, _skillStruct);
 	}
 
 	// Disable Skill ToolTip
 	public void Disable_SkillToolTip () {
+		ToolTipManager._current.Disable_AllTooltips ();
 	}
 
-	// Skill Icon OnClick Event
+	// Skill Icon OnClick Event: a learned skill not yet slotted goes into the first empty loadout slot, at its rank.
 	public void OnClick_SkillIcon () {
+		if (_emptySkillStruct || System.Array.Exists (_pCasting._skillLoadoutSlots, _loadout => _loadout._scriptSkill == _scriptSkill)) return;
+		int _free = System.Array.FindIndex (_pCasting._skillLoadoutSlots, _loadout => _loadout._scriptSkill == null);
+		if (_free >= 0) _pCasting.Set_LoadoutSlot (_free, _scriptSkill, _skillStruct._skillRank);
 	}
 }

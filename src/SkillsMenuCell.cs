@@ -156,6 +156,8 @@ public class SkillsMenuCell : TabMenuCell
     // The page shows the player its tab menu hands it.
     _pStats = _mainPlayer._pStats;
     _cB = _mainPlayer._cB;
+    _pCasting = _mainPlayer._pCasting;
+    if (_listDataEntries.Count == 0) Create_SkillListData();
     _skillsCell_classHeader.text = _pStats._class?._className;
 		
     _skillsCell_skillPointCounter.text = _pStats._currentSkillPoints.ToString();
@@ -276,6 +278,9 @@ public class SkillsMenuCell : TabMenuCell
 					_listEntry = Instantiate(_customSkillBundle[i]._skillListDataEntry, _noviceSkillContent);
 					break;
 			}
+			// The entry shows its skill of the player's library.
+			(_listEntry._pStats, _listEntry._pCasting, _listEntry._scriptSkill, _listEntry._skillTier, _listEntry._skillStructIndex) = (_pStats, _pCasting, _customSkillBundle[i], _customSkillBundle[i]._minSkillTierRequired, i);
+			_listDataEntries.Add(_listEntry);
 		}
 	}
 	

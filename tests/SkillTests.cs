@@ -11,7 +11,10 @@ public class SkillTests : SceneTest
     StatusEntity _status;
     ScriptableSkill _skill;
 
-    /// <summary>Hosts the game, and puts the first scene's skill ("Slash") in loadout slot 1 at rank 1: its skill object runs the manaflow behaviour.</summary>
+    SkillListDataEntry _entry;
+
+    /// <summary>Hosts the game; at level 2 the skill point learns the first scene's skill ("Slash", the race's) by its rank-up
+    /// button in the skills menu, and its icon puts it in loadout slot 1: its skill object runs the manaflow behaviour.</summary>
     public SkillTests()
     {
         InputFile("host-game.txt");
@@ -20,9 +23,10 @@ public class SkillTests : SceneTest
         var skillObject = SceneFill.Prefab("_slashObject", typeof(SkillObject), typeof(SkillBehavior_manaflow));
         skillObject.GetComponent<SkillObject>()._skillObjectLifetime = 1f;
         _skill._skillObject = skillObject;
-        SkillLoadOutSlot slot = _cast._skillLoadoutSlots[0];
-        slot._scriptSkill = _skill; slot._currentRank = 1; slot.Update_SkillLoadoutSlot();
-        _cast.Init_QuerySkillStructs();
+        _player._pStats.GainExp(_player._pStats._statStruct.currentEXPToNextLevel, 1);
+        _entry = (SkillListDataEntry)Object.FindObjectOfType<SkillsMenuCell>()._listDataEntries.Single();
+        _entry.Init_UpgradeSkillRank();
+        _entry.OnClick_SkillIcon();
         EngineLoop.RunFrames(2);
     }
 
@@ -46,6 +50,29 @@ public class SkillTests : SceneTest
         Input("frames 60");
         Assert.Equal(0, SkillObjects);
         Assert.False(_status.effManaflowEquipped);                           // End_SkillBehavior ran at the end of its lifetime
+    }
+
+    [Fact]
+    public void TheSkillsMenu_LearnsASkillWithAPoint_AndItsIconSlotsIt()
+    {
+        Assert.Equal(("1/1", 0), (_entry._skillRankText.text, _player._pStats._currentSkillPoints));
+        Assert.Equal(("Slash", 1), (_cast._skillLoadoutSlots[0]._currentSkillName, _cast._skillLoadoutSlots[0]._currentRank));
+        Assert.Contains(new SkillStruct("Slash", 1), _cast._playerSkillStructs);
+    }
+
+    [Fact]
+    public void ReadingASkillScroll_PutsItsSkillInTheNextSlot_WhoseKeyCastsIt()
+    {
+        var scroll = FirstScene._assets._scroll;
+        scroll._scriptableSkill._skillObject = _skill._skillObject;
+        var inv = _player._pInventory;
+        inv.Add_Item(inv.Create_ItemData(scroll._itemName, 1));
+        inv.Init_UseConsumable(scroll, inv._heldItems.Single(h => h._item == scroll));
+        Input("frames 2");
+        Assert.Equal("Fireball", _cast._skillLoadoutSlots[1]._currentSkillName);
+
+        Input("key Alpha2", "frames 5");
+        Assert.Equal(1, SkillObjects);
     }
 
     [Fact]
