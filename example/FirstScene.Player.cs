@@ -19,6 +19,10 @@ public static partial class FirstScene
         // A new character starts with 100 health and 50 mana (the stats its character file sends).
         var stats = go.GetComponent<PlayerStats>();
         (stats._statStruct.maxHP, stats._statStruct.maxMP, stats._health, stats._mana) = (100, 50, 100, 50);
+        // The PvE, full PvP and arena flag sprites; the PvP key toggles at most twice a second.
+        var pvp = go.GetComponent<PlayerPvp>();
+        pvp._pvpSprites = new[] { new Sprite { name = "PvE" }, new Sprite { name = "PvP" }, new Sprite { name = "Arena" } };
+        pvp._maxPvpToggleBuffer = 0.5f;
     }
 
     static partial void Scene_Player()
@@ -35,5 +39,7 @@ public static partial class FirstScene
         // Its melee swing deals 10 base damage, to creeps too.
         var combat = net.playerPrefab.GetComponent<PlayerCombat>();
         (combat._meleeDamageCollider._damage, combat._meleeDamageCollider._damageCreeps) = (10, true);
+        // The HUD's PvP flag is an image that shows the flag's sprite.
+        SceneFill.Get<InGameUI>()._pvpFlagIcon.AddComponent<UnityEngine.UI.Image>();
     }
 }

@@ -208,7 +208,8 @@ public class PlayerPvp : NetworkBehaviour
     [ClientCallback]
     public void Handle_LocalPvPControl()
     {
-        if (!_player.isClient || _player._statusEntity.Networkhealth <= 0)
+        // The key flags the local player only: its command goes from the owner's client.
+        if (!_player.isLocalPlayer || _player._statusEntity.Networkhealth <= 0)
             return;
 
         // The axis must pass 0.05 to count and is ignored while chat has focus. The buffer

@@ -43,6 +43,9 @@ public class PlayerTests : SceneTest
         Input("frames 2");
     }
 
+    /// <summary>The PvP key (its axis), pressed once.</summary>
+    void PvpKey() { UnityEngine.Input.SetAxis("PvP", 0.5f); Input("frames 1"); UnityEngine.Input.SetAxis("PvP", 0); Input("frames 40"); }
+
     Vector3 Moved(params string[] lines)
     {
         Vector3 start = _player.transform.position;
@@ -115,5 +118,29 @@ public class PlayerTests : SceneTest
         Input("frames 10");
         Assert.Equal(new Vector3(4, 0, 4), _player.transform.position);
         Assert.True(_player._statusEntity._currentHealth > 0);
+    }
+
+    [Fact]
+    public void TwoPlayersFlaggedForFullPvP_HitEachOther()
+    {
+        Player bob = Join("Bob", "76561190000000002");
+        PvpKey(); PvpKey();                                                   // PvE, arena, full PvP
+        bob._pPvp.Cmd_FlagPvp(false); bob._pPvp.Cmd_FlagPvp(false);           // Bob's key, on his client
+        Input("frames 2");
+        Assert.Equal((VersusCondition.Full_PvP_Ready, VersusCondition.Full_PvP_Ready), (_player._pPvp._currentVersusCondition, bob._pPvp._currentVersusCondition));
+        Assert.Equal("PvP", InGameUI._current._pvpFlagIcon.GetComponent<UnityEngine.UI.Image>().sprite.name);
+
+        bob.transform.position = _player.transform.position + _player.transform.forward;
+        int health = bob._statusEntity._currentHealth;
+        Input("key Mouse0");
+        _player.GetComponentInChildren<PlayerModelAnimManager>().Init_HitboxCollider();
+        _player._pCombat._meleeDamageCollider.OnTriggerEnter(bob.GetComponent<Collider>());
+        Input("frames 2");
+        Assert.True(bob._statusEntity._currentHealth < health);
+
+        health = _player._statusEntity._currentHealth;
+        bob._pCombat._meleeDamageCollider.OnTriggerEnter(_player.GetComponent<Collider>());
+        Input("frames 2");
+        Assert.True(_player._statusEntity._currentHealth < health);
     }
 }
