@@ -19,6 +19,8 @@ public static partial class FirstScene
         // A new character starts with 100 health and 50 mana (the stats its character file sends).
         var stats = go.GetComponent<PlayerStats>();
         (stats._statStruct.maxHP, stats._statStruct.maxMP, stats._health, stats._mana) = (100, 50, 100, 50);
+        // It reaches (interacts, aims) two units ahead.
+        go.GetComponent<PlayerTargeting>()._targeterCastLength = 2f;
         // The PvE, full PvP and arena flag sprites; the PvP key toggles at most twice a second.
         var pvp = go.GetComponent<PlayerPvp>();
         pvp._pvpSprites = new[] { new Sprite { name = "PvE" }, new Sprite { name = "PvP" }, new Sprite { name = "Arena" } };

@@ -138,6 +138,8 @@ public partial class PlayerTargeting : NetworkBehaviour
                 if (_nId != null)
                 {
                     Cmd_TargetSyncCreep(_nId);
+                    // Locally locked on: the reticle follows it.
+                    (_targetedEntity, _isTargetingEntity) = (_singledEntity, true);
                 }
             }
         }
@@ -159,6 +161,9 @@ public partial class PlayerTargeting : NetworkBehaviour
             {
                 //Cache Ray Hit
                 _hitPoint = _hit.point;
+                // The entity aimed at is the one the lock-on key singles out.
+                _foundEntity = _hit.collider.GetComponentInParent<StatusEntity>();
+                _pCombat._currentTarget = _foundEntity != null ? _foundEntity.gameObject : null;
 
                 //The higher the _aimAdjust, the more the player aims up.
                 //Calculate where im aiming

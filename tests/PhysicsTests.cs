@@ -38,9 +38,8 @@ public class PhysicsTests : SceneTest
     [Fact]
     public void TheInteractKey_FacingAnNpc_StartsItsDialog()
     {
-        // The prefab's gravity and reach, 0 in the start: with them the player stands grounded and reaches 4 units ahead.
+        // The prefab's gravity, 0 in the start: with it the player stands grounded (and reaches 4 units ahead).
         _player._pMove.gravityScale = _player._pMove.defaultGravScale = _player._pMove._gravMultiply = 1f;
-        _player._pTargeting._targeterCastLength = 2f;
         EngineLoop.RunFrames(5);
         Assert.False(DialogManager._current._isDialogEnabled);
 

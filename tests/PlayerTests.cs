@@ -143,4 +143,16 @@ public class PlayerTests : SceneTest
         Input("frames 2");
         Assert.True(_player._statusEntity._currentHealth < health);
     }
+
+    [Fact]
+    public void TheLockOnKey_SinglesOutTheCreepAimedAt()
+    {
+        _player._pMove.gravityScale = _player._pMove.defaultGravScale = _player._pMove._gravMultiply = 1f;   // grounded (no floor yet)
+        Creep creep = CreepMap();
+        creep.transform.position = _player.transform.position + _player.transform.forward * 3f;
+        Input("frames 5", "key A", "frames 2");
+        Assert.Same(creep._statusEntity, _player._pTargeting._targetedEntity);
+        Assert.Same(creep.netIdentity, _player._pTargeting._syncSelectedEntity);
+        Assert.True(_player._pCombat._lockonTargetIndicator.activeSelf);
+    }
 }
