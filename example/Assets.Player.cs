@@ -21,7 +21,8 @@ public partial class Assets
 
     partial void Bank_Player(StatLogics s)
     {
-        s._cachedFactions = new[] { _class, _novice };
+        // The tome's class is looked up by its name when read.
+        s._cachedFactions = new[] { _class, _novice, _tome._scriptableClass };
         // The scroll's skill, which a loadout slot looks up by name once learned.
         s.cachedObjectSkills = new[] { _skill, _scroll._scriptableSkill };
     }

@@ -474,6 +474,16 @@ public class DialogManager : MonoBehaviour
         }
 
         else
+        if (_currentDialog._dialogSelections[_buttonIndex]._selectableClass != null)
+        {
+            // The class the NPC teaches: requested when the player's level meets its tier.
+            DialogSelection _selection = _currentDialog._dialogSelections[_buttonIndex];
+            this.End_Dialog();
+            if (Player._mainPlayer._pStats.Check_RequestForClass(_selection._selectableClass._className, _selection._selectableClassTier, true))
+                Player._mainPlayer._pStats.Cmd_RequestClass(_selection._selectableClass._className, _selection._selectableClassTier);
+        }
+
+        else
         {
             End_Dialog();
         }

@@ -16,4 +16,6 @@ public class DialogSelection
     public bool _returnToQuests;
     public bool _returnToPartyQuests;
     public bool _startPartyQuest;
+    public ScriptablePlayerBaseClass _selectableClass;   // a class the NPC teaches, at this tier
+    public int _selectableClassTier;
 }

@@ -30,10 +30,9 @@ public class ScriptableClassTome : ScriptableConsumable
 
     public void Apply_ClassTomeConsumable(PlayerStats _pStats)
     {
-        // The tier is written to the shared class asset, so every holder of that asset sees the
-        // new tier.
-        _pStats._class = _scriptableClass;
-        _pStats._class._currentTier = _classTierApply;
+        // The reader takes the class at the tome's tier as a class request does: its class tag
+        // and its own tier (not the shared class asset's).
+        _pStats.Apply_RequestClass(_scriptableClass._className, _classTierApply);
     }
     #endregion
 }

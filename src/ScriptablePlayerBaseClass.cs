@@ -12,7 +12,7 @@ public class ScriptablePlayerBaseClass : ScriptableObject
     public string _className;
     public string tag;
     public Sprite baseIcon;
-    public int _currentTier;                    // class tier reached, set by a class tome
+    public int _currentTier;                    // class tier of the asset (a player's own tier is PlayerStats._classTier)
 
     [Header("Class Skills")]
     public ScriptableSkill[] _classSkills = new ScriptableSkill[0];

@@ -155,4 +155,34 @@ public class PlayerTests : SceneTest
         Assert.Same(creep.netIdentity, _player._pTargeting._syncSelectedEntity);
         Assert.True(_player._pCombat._lockonTargetIndicator.activeSelf);
     }
+
+    [Fact]
+    public void ATrainersDialogChoice_GivesItsClass()
+    {
+        var dialog = ScriptableObject.CreateInstance<ScriptableDialogData>();
+        dialog._dialogBranches = new[] { new DialogBranch { _branchTag = "train", _dialogHistory = new[] {
+            new Dialog { _npcId = "Trainer", _dialogText = "Become a fighter?", _isSelectionDialog = true,
+                _dialogSelections = new[] { new DialogSelection { _selectionText = "Yes", _selectableClass = FirstScene._assets._class, _selectableClassTier = 1 } } } } } };
+        var npc = new GameObject("Trainer");
+        npc.AddComponent<NetworkIdentity>();
+        npc.AddComponent<NetNPC>()._npcName = "Trainer";
+        npc.AddComponent<DialogTrigger>()._scriptDialogData = dialog;
+        SceneFill.FillObject(npc);
+        NetworkServer.Spawn(npc);
+        _player.GetComponent<PlayerInteract>().InteractQueue_DialogTrigger(npc.GetComponent<DialogTrigger>());   // the interact key, facing it
+        Input("frames 30", "call DialogManager.Select_DialogButton 0", "frames 2");
+        Assert.Equal(("Fighter", "Fighter", 1), (_player._pStats._class._className, _player._pStats._statStruct.classTag, _player._pStats._classTier));
+    }
+
+    [Fact]
+    public void ReadingAClassTome_GivesItsClassAtItsTier_AndTheClassAssetKeepsItsOwn()
+    {
+        var tome = FirstScene._assets._tome;
+        var inv = _player._pInventory;
+        inv.Add_Item(inv.Create_ItemData(tome._itemName, 1));
+        inv.Init_UseConsumable(tome, inv._heldItems.Single(h => h._item == tome));
+        Input("frames 2");
+        Assert.Equal(("Mage", "Mage", 1), (_player._pStats._class._className, _player._pStats._statStruct.classTag, _player._pStats._classTier));
+        Assert.Equal(0, tome._scriptableClass._currentTier);
+    }
 }
