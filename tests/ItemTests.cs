@@ -16,6 +16,9 @@ public class ItemTests : SceneTest
     {
         InputFile("host-game.txt");
         _player = Player._mainPlayer;
+        // The prefab's gravity and reach, 0 in the start: with them the player stands grounded and reaches 4 units ahead.
+        _player._pMove.gravityScale = _player._pMove.defaultGravScale = _player._pMove._gravMultiply = 1f;
+        _player._pTargeting._targeterCastLength = 2f;
     }
 
     /// An item lying on the ground as the server spawns a dropped one.
@@ -29,8 +32,14 @@ public class ItemTests : SceneTest
         return drop;
     }
 
-    /// The interact key found the item in front of the player.
-    void PickUp(ItemObject drop) { _player.GetComponent<PlayerInteract>().InteractQueue_ItemObject(drop); EngineLoop.RunFrames(2); }
+    /// The player stands facing the thing, two units away, and presses the interact key.
+    void Interact(Component thing)
+    {
+        thing.transform.position = _player.transform.position + _player.transform.forward * 2f;
+        SceneTest.Input("key " + InputControlManager.current._interact, "frames 2");
+    }
+
+    void PickUp(ItemObject drop) => Interact(drop);
 
     ItemData Held(ScriptableItem item, int bonus = 0)
     {
@@ -40,9 +49,23 @@ public class ItemTests : SceneTest
         return data;
     }
 
-    void Equip(ItemData data) { _player._pEquipment.Init_EquipItem(data); EngineLoop.RunFrames(30); }
+    /// The item is chosen on the item page (its entry opens the prompt window), one of the prompt's buttons is clicked, then its cancel button.
+    static void Prompt(ItemData data, System.Func<ItemMenuCell, UnityEngine.UI.Button> button, int frames = 2)
+    {
+        var page = Object.FindObjectOfType<ItemMenuCell>();
+        var go = new GameObject("_inventoryEntry");
+        go.SetActive(false);
+        var entry = go.AddComponent<ItemListDataEntry>();
+        (entry._itemData, entry._entryType) = (data, ItemListEntryType.Inventory_Entry);
+        page.Init_ItemPromptWindow(entry);
+        button(page).onClick.Invoke();
+        EngineLoop.RunFrames(frames);
+        page._cancelButton.onClick.Invoke();
+    }
 
-    void Drink() { Inv.Init_UseConsumable(A._potion, Inv._heldItems.Single(h => h._item == A._potion)); EngineLoop.RunFrames(2); }
+    static void Equip(ItemData data) => Prompt(data, p => p._equipButton, 30);
+
+    void Drink() => Prompt(Inv._heldItems.Single(h => h._item == A._potion), p => p._useButton);
 
     void Wounded(int health) { _player._pStats._statStruct.maxHP = 100; _player._statusEntity._currentHealth = health; EngineLoop.RunFrames(2); }
 
@@ -86,8 +109,7 @@ public class ItemTests : SceneTest
         Assert.Same(sword, _player._pEquipment._equipSyncStruct._items[(int)ItemEquipType.Weapon]);
         Assert.Equal(4, _player._pStats._statStruct._atk);
 
-        _player._pEquipment.Init_UnEquipItem(sword);
-        EngineLoop.RunFrames(2);
+        Prompt(sword, p => p._removeButton);
         Assert.Null(_player._pEquipment._equipSyncStruct._items[(int)ItemEquipType.Weapon]);
         Assert.Equal(0, _player._pStats._statStruct._atk);
     }
@@ -149,7 +171,7 @@ public class ItemTests : SceneTest
         Assert.Equal(10, lying.Single(o => o._foundItem == A._coins)._currencyDropAmount);
     }
 
-    void Use(ScriptableConsumable item) { Inv.Add_Item(Inv.Create_ItemData(item._itemName, 1)); Inv.Init_UseConsumable(item, Inv._heldItems.Single(h => h._item == item)); EngineLoop.RunFrames(2); }
+    void Use(ScriptableConsumable item) { Inv.Add_Item(Inv.Create_ItemData(item._itemName, 1)); Prompt(Inv._heldItems.Single(h => h._item == item), p => p._useButton); }
 
     [Fact]
     public void ReadingASkillScroll_TeachesItsSkill()
@@ -181,11 +203,30 @@ public class ItemTests : SceneTest
     {
         Equip(Held(A._armor));
         var chest = _player._pVisual._equipArmor[(int)ItemEquipType.Chest];
-        _player._pVisual.Cmd_HideArmorRender((int)PlayerVisual.HideRenderType.CHEST, true);
+        _player._pStats._currentLevel = 7;
+        SceneTest.Input("set ItemMenuCell._hideChestToggle true", "frames 2");
         Assert.False(chest.activeSelf);
         Assert.True(_player._pVisual._raceModelContainer.gameObject.activeSelf);
-        _player._pVisual.Cmd_HideArmorRender((int)PlayerVisual.HideRenderType.CHEST, false);
+        SceneTest.Input("set ItemMenuCell._hideChestToggle false", "frames 2");
         Assert.True(chest.activeSelf);
+    }
+
+    /// A transmog piece lying in the world is picked up; chosen on the item page, its transmog button puts on its look over the worn armour.
+    [Fact]
+    public void ATransmogPiece_ChosenOnTheItemPage_ChangesTheLook()
+    {
+        Equip(Held(A._armor));
+        var drop = Object.Instantiate(A._finery._itemPrefab).GetComponent<ItemObject>();
+        drop._isItemObjectPickUpable = true;
+        NetworkServer.Spawn(drop.gameObject);
+        PickUp(drop);
+        var finery = Inv._heldItems.Single(h => h._item == A._finery);
+
+        Prompt(finery, p => p._transmogButton, 30);
+
+        Assert.Same(A._finery, _player._pVisual.equipVisual._vanityEquip);
+        Assert.Same(A._finery, _player._pEquipment._vanitySyncStruct._scrip[(int)ItemEquipType.Chest]);
+        Assert.Same(A._armor, _player._pEquipment._equipSyncStruct._scrip[(int)ItemEquipType.Chest]);
     }
 
     /// A chest of the map, opened by the interact key, drops its loot to the player.
@@ -194,6 +235,7 @@ public class ItemTests : SceneTest
     {
         var go = new GameObject("Chest");
         go.AddComponent<NetworkIdentity>();
+        go.AddComponent<BoxCollider>();
         var chest = go.AddComponent<ItemDropEntity_Chest>();
         chest._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true } } };
         chest._lootTableOverride = A._loot;
@@ -202,8 +244,7 @@ public class ItemTests : SceneTest
         NetworkServer.Spawn(go);
         EngineLoop.RunFrames(1);
 
-        _player.GetComponent<PlayerInteract>().InteractQueue_ItemChestEntity(chest);
-        EngineLoop.RunFrames(2);
+        Interact(chest);
         Assert.True(chest._isChestOpen);
         var saved = NetGameWrapper._NetGame.Load_PlayerData(_player.netIdentity, false).Item1;
         Assert.Equal(ItemType.Gear, saved._inventoryData._inventoryGear.Single()._itemType);

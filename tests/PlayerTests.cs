@@ -147,7 +147,6 @@ public class PlayerTests : SceneTest
     [Fact]
     public void TheLockOnKey_SinglesOutTheCreepAimedAt()
     {
-        _player._pMove.gravityScale = _player._pMove.defaultGravScale = _player._pMove._gravMultiply = 1f;   // grounded (no floor yet)
         Creep creep = CreepMap();
         creep.transform.position = _player.transform.position + _player.transform.forward * 3f;
         Input("frames 5", "key A", "frames 2");
