@@ -79,10 +79,12 @@ public class PlayerTests : SceneTest
     public void TouchingARope_TheUpKeyClimbsIt()
     {
         var rope = new GameObject("Rope") { layer = 2 };
-        rope.AddComponent<CapsuleCollider>();
+        rope.AddComponent<CapsuleCollider>().isTrigger = true;
         rope.transform.position = new Vector3(0, 5, 0.5f);
         var climb = _player.GetComponent<PlayerClimbing>();
-        climb.OnTriggerEnter(rope.GetComponent<CapsuleCollider>());           // the rope's trigger meets the player
+        Input("frames 5");
+        Assert.False(climb._onRope);
+        rope.transform.position = _player.transform.position + new Vector3(0, 1, 0.5f);   // the player stands at the rope
         Input("frames 20");
         Vector3 climbed = Moved("key W", "key W", "key W");
         Assert.True(climb._onRope);
