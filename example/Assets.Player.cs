@@ -4,6 +4,7 @@ using UnityEngine;
 public partial class Assets
 {
     public ScriptablePlayerBaseClass _novice;
+    public ScriptableSkill _recall;
 
     partial void Make_Player()
     {
@@ -15,6 +16,8 @@ public partial class Assets
         foreach (var n in new[] { "Strength", "Intellect", "Dexterity", "Fervor" }) _novice._defaultAttributes.Add(new AttributeStruct { _attributeName = n });
         _novice._levelUpAttribute.AddRange(new[] { 1, 1, 1, 1 });
         foreach (var c in new[] { _novice, _class }) (c._baseStats.maxHP, c._baseStats.maxMP) = (100, 50);
+        // The recall every player casts by its key: three seconds' cast, no cost.
+        _recall = New<ScriptableSkill>("Recall", k => { (k._skillName, k._baseCastTime, k._baseCost) = ("Recall", 3f, 0); });
         // The races the game loads back to build a player's skill library.
         Resources.Register("RaceLibrary", New<ScriptableRaceLibrary>("RaceLibrary", l => l._races = new[] { _race, _secondRace }));
     }
@@ -23,7 +26,7 @@ public partial class Assets
     {
         // The tome's class is looked up by its name when read.
         s._cachedFactions = new[] { _class, _novice, _tome._scriptableClass };
-        // The scroll's skill, which a loadout slot looks up by name once learned.
-        s.cachedObjectSkills = new[] { _skill, _scroll._scriptableSkill };
+        // The scroll's skill, which a loadout slot looks up by name once learned; the recall.
+        s.cachedObjectSkills = new[] { _skill, _scroll._scriptableSkill, _recall };
     }
 }

@@ -19,6 +19,10 @@ public static partial class FirstScene
         // A new character starts with 100 health and 50 mana (the stats its character file sends).
         var stats = go.GetComponent<PlayerStats>();
         (stats._statStruct.maxHP, stats._statStruct.maxMP, stats._health, stats._mana) = (100, 50, 100, 50);
+        // Its recall skill, one of the skills it always has (a bonus skill at rank 1).
+        var casting = go.GetComponent<PlayerCasting>();
+        casting._recallSkill = _assets._recall;
+        casting._bonusSkillTags = new System.Collections.Generic.List<string> { _assets._recall.name };
         // It reaches (interacts, aims) two units ahead.
         go.GetComponent<PlayerTargeting>()._targeterCastLength = 2f;
         // The PvE, full PvP and arena flag sprites; the PvP key toggles at most twice a second.

@@ -323,7 +323,7 @@ public class PlayerCasting : NetworkBehaviour {
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     [ClientCallback]
-    public void Client_SelectRecallSkill() { if (Input.GetKeyDown(KeyCode.R)) Client_InitCastParams(_recallSkill.name); }
+    public void Client_SelectRecallSkill() { if (Input.GetKeyDown(InputControlManager.current._recall)) Client_InitCastParams(_recallSkill.name); }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     [ClientCallback]

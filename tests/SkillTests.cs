@@ -121,4 +121,14 @@ public class SkillTests : SceneTest
         Assert.Empty(_status._appliedConditions);
         Assert.Empty(_status._syncConditions);
     }
+
+    [Fact]
+    public void TheRecallKey_CastsTheRecallSkill()
+    {
+        Input("key R", "frames 2");
+        Assert.True(_cast._isCasting);
+        Assert.Same(FirstScene._assets._recall, _cast._currentCastSkill);
+        Input("frames 200");                                                   // its three seconds
+        Assert.Equal(0f, _cast._castTimer);
+    }
 }
