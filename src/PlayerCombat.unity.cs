@@ -179,10 +179,10 @@ public partial class PlayerCombat : NetworkBehaviour
         }
 
         if(Input.GetKeyUp(InputControlManager.current._sheatheWeapon)){
-            // Releasing the sheathe key always returns to the sheathed state and allows weapon casting again.
+            // Releasing the sheathe key returns to the sheathed state (unarmed without a weapon) and allows weapon casting again.
             _isDisarmed = false;
             _canCastWep = true;
-            _currentSheathCondition = WeaponSheatheCondition.SHEATHED;
+            _currentSheathCondition = _equippedWeapon != null ? WeaponSheatheCondition.SHEATHED : WeaponSheatheCondition.UNARMED;
             _pAnimator.SetBool("Disarmed", false);
         }
     }

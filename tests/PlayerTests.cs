@@ -186,4 +186,14 @@ public class PlayerTests : SceneTest
         Assert.Equal(("Mage", "Mage", 1), (_player._pStats._class._className, _player._pStats._statStruct.classTag, _player._pStats._classTier));
         Assert.Equal(0, tome._scriptableClass._currentTier);
     }
+
+    [Fact]
+    public void TheSheatheKey_WithoutAWeapon_LeavesThePlayerUnarmed()
+    {
+        var combat = _player._pCombat;
+        UnityEngine.Input.Press(InputControlManager.current._sheatheWeapon); Input("frames 2");
+        UnityEngine.Input.Release(InputControlManager.current._sheatheWeapon); Input("frames 2");
+        Assert.Equal(WeaponSheatheCondition.UNARMED, combat._currentSheathCondition);
+        Assert.Same(combat._unarmedScriptableWeaponType, combat._currentScriptableWeaponType);
+    }
 }
