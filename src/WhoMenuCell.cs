@@ -68,12 +68,15 @@ public class WhoMenuCell : TabMenuCell
         if (_refreshListButtonBuffer <= 0f) Create_PlayerDataEntries();
     }
 
+    /// <summary>Invites the player of the selected row into the main player's party.</summary>
     public void Init_InviteToParty()
     {
+        _mainPlayer.Cmd_InviteToParty(_selectedDataEntry._player);
     }
 
     public void Init_LeaveParty()
     {
+        _mainPlayer.Cmd_LeaveParty();
     }
 
     public void Init_MutePeer()

@@ -196,4 +196,22 @@ public class PlayerTests : SceneTest
         Assert.Equal(WeaponSheatheCondition.UNARMED, combat._currentSheathCondition);
         Assert.Same(combat._unarmedScriptableWeaponType, combat._currentScriptableWeaponType);
     }
+
+    [Fact]
+    public void AnInvitedPlayer_AcceptsJoinsTheParty_AndLeavesIt()
+    {
+        Player bob = Join("Bob", "76561190000000002");
+        bob.Cmd_InviteToParty(_player);                                       // Bob's who menu, on his client
+        Input("frames 2");
+        Assert.Equal(PartyInviteStatus.PendingInvite, _player._partyInviteStatus);
+
+        PartyUIManager._current._acceptInviteButton.onClick.Invoke();
+        Input("frames 2");
+        Assert.Same(bob._partyObject, _player._partyObject);
+        Assert.Equal(new[] { bob, _player }, bob._partyObject._syncPartyPeers.ToArray());
+
+        Input("call WhoMenuCell.Init_LeaveParty", "frames 2");                 // the who menu's leave button
+        Assert.Null(_player._partyObject);
+        Assert.Equal(new[] { bob }, bob._partyObject._syncPartyPeers.ToArray());
+    }
 }
