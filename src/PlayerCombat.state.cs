@@ -242,6 +242,7 @@ public partial class PlayerCombat
     {
         _isKnockedDown = _isWounded = _isStunned = _isStaggered = _isStaggerDamaged = false;
         isAttackSliding = false;
+        _statusEntity._syncIsDead = false;
         Server_InterruptCombat(true);
     }
 

@@ -298,6 +298,8 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
     public void Subtract_health(int _value)
     {
         _currentHealth = Math.Clamp(_currentHealth - _value, 0, _pStats.Stat_Health);
+        // At no health the player is dead until revived or respawned.
+        if (_currentHealth <= 0) _syncIsDead = true;
     }
     #endregion
     #region _Take_Damage_

@@ -113,13 +113,15 @@ public class PlayerTests : SceneTest
         var spawn = FirstScene.Part(_player._playerMapInstance.gameObject, "SpawnPoint", typeof(SpawnPoint));
         spawn.transform.position = new Vector3(4, 0, 4);
         _player._playerMapInstance._instanceSpawnPoints.Add(spawn.GetComponent<SpawnPoint>());
-        _player._statusEntity._currentHealth = 0;                             // fallen
+        _player._statusEntity.Subtract_health(_player._statusEntity._currentHealth);   // fallen
         Input("frames 2");
+        Assert.True(_player._pCombat._isDead);
 
         Object.FindObjectOfType<DeathPromptManager>()._releaseSoulButton.onClick.Invoke();
         Input("frames 10");
         Assert.Equal(new Vector3(4, 0, 4), _player.transform.position);
         Assert.True(_player._statusEntity._currentHealth > 0);
+        Assert.False(_player._pCombat._isDead);
     }
 
     [Fact]
