@@ -122,7 +122,7 @@ public class PlayerCasting : NetworkBehaviour {
     public int[] _skillProgression = new int[4];
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void Awake() { if (isLocalPlayer) Init_QuerySkillStructs(); }
+    public void Start() { if (isLocalPlayer) Init_QuerySkillStructs(); }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Update() {
