@@ -673,7 +673,7 @@ public partial class PlayerStats : NetworkBehaviour
         if (Check_RequestForClass(_classTag, _classTier, false))
         {
             //Exact Class - Base et Necessary
-            _syncClass = _classTag;
+            Network_syncClass = _classTag;
             // Tier is written as a SyncVar before the "finish" marker, so clients have it when the
             // hook runs.
             this._classTier = _classTier;
@@ -683,7 +683,9 @@ public partial class PlayerStats : NetworkBehaviour
             _baseStatStruct = GameManager._current.LocateClass(_classTag)._baseStats;
 
             // Set after the real tag so the hook sees a value change and runs its "finish" branch.
-            _syncClass = "finish";
+            Network_syncClass = "finish";
+            // The owner's skill library: its race's, the class's and the generic skills.
+            _pCasting.Target_InitSkillLibrary(_player._pVisual._playerAppearanceStruct._raceName, _classTag, _classTier);
         }
     }
     //CLASS UPGRADE AREA//CLASS UPGRADE AREA//CLASS UPGRADE AREA//CLASS UPGRADE AREA//CLASS UPGRADE AREA

@@ -44,6 +44,9 @@ public class PlayerTests : SceneTest
         Input("frames 3");
     }
 
+    /// <summary>The PvP key (its axis), pressed once.</summary>
+    void PvpKey() { UnityEngine.Input.SetAxis("PvP", 0.5f); Input("frames 1"); UnityEngine.Input.SetAxis("PvP", 0); Input("frames 40"); }
+
     Vector3 Moved(params string[] lines)
     {
         Vector3 start = _player.transform.position;
@@ -77,10 +80,12 @@ public class PlayerTests : SceneTest
     public void TouchingARope_TheUpKeyClimbsIt()
     {
         var rope = new GameObject("Rope") { layer = 2 };
-        rope.AddComponent<CapsuleCollider>();
+        rope.AddComponent<CapsuleCollider>().isTrigger = true;
         rope.transform.position = new Vector3(0, 5, 0.5f);
         var climb = _player.GetComponent<PlayerClimbing>();
-        climb.OnTriggerEnter(rope.GetComponent<CapsuleCollider>());           // the rope's trigger meets the player
+        Input("frames 5");
+        Assert.False(climb._onRope);
+        rope.transform.position = _player.transform.position + new Vector3(0, 1, 0.5f);   // the player stands at the rope
         Input("frames 20");
         Vector3 climbed = Moved("key W", "key W", "key W");
         Assert.True(climb._onRope);
@@ -91,6 +96,7 @@ public class PlayerTests : SceneTest
     public void AttackingACreep_DamagesAndKillsIt_AndANewCharacterLevelsUpWithPointsToSpend()
     {
         Assert.Equal("Novice", _player._pStats._statStruct.classTag);
+        int strength = _player._pStats._statStruct.strength;
         FirstScene._assets._creep._creepStatStruct.currentEXP = 100;
         Creep creep = CreepMap();
         Swing(creep);
@@ -98,6 +104,7 @@ public class PlayerTests : SceneTest
         Swing(creep); Swing(creep);
         Assert.True(creep._isDead);
         Assert.Equal((2, 1, 1), (_player._pStats._currentLevel, _player._pStats._currentAttributePoints, _player._pStats._currentSkillPoints));
+        Assert.Equal(strength + 1, _player._pStats._syncAttributes[0]._attributeValue);   // the novice's gain
     }
 
     [Fact]
@@ -107,12 +114,107 @@ public class PlayerTests : SceneTest
         var spawn = FirstScene.Part(_player._playerMapInstance.gameObject, "SpawnPoint", typeof(SpawnPoint));
         spawn.transform.position = new Vector3(4, 0, 4);
         _player._playerMapInstance._instanceSpawnPoints.Add(spawn.GetComponent<SpawnPoint>());
-        _player._statusEntity._currentHealth = 0;                             // fallen
+        _player._statusEntity.Subtract_health(_player._statusEntity._currentHealth);   // fallen
         Input("frames 2");
+        Assert.True(_player._pCombat._isDead);
 
         Object.FindObjectOfType<DeathPromptManager>()._releaseSoulButton.onClick.Invoke();
         Input("frames 10");
         Assert.Equal(new Vector3(4, 0, 4), _player.transform.position);
         Assert.True(_player._statusEntity._currentHealth > 0);
+        Assert.False(_player._pCombat._isDead);
+    }
+
+    [Fact]
+    public void TwoPlayersFlaggedForFullPvP_HitEachOther()
+    {
+        Player bob = Join("Bob", "76561190000000002");
+        PvpKey(); PvpKey();                                                   // PvE, arena, full PvP
+        bob._pPvp.Cmd_FlagPvp(false); bob._pPvp.Cmd_FlagPvp(false);           // Bob's key, on his client
+        Input("frames 2");
+        Assert.Equal((VersusCondition.Full_PvP_Ready, VersusCondition.Full_PvP_Ready), (_player._pPvp._currentVersusCondition, bob._pPvp._currentVersusCondition));
+        Assert.Equal("PvP", InGameUI._current._pvpFlagIcon.GetComponent<UnityEngine.UI.Image>().sprite.name);
+
+        bob.transform.position = _player.transform.position + _player.transform.forward;
+        int health = bob._statusEntity._currentHealth;
+        Input("key Mouse0");
+        _player.GetComponentInChildren<PlayerModelAnimManager>().Init_HitboxCollider();
+        _player._pCombat._meleeDamageCollider.OnTriggerEnter(bob.GetComponent<Collider>());
+        Input("frames 2");
+        Assert.True(bob._statusEntity._currentHealth < health);
+
+        health = _player._statusEntity._currentHealth;
+        bob._pCombat._meleeDamageCollider.OnTriggerEnter(_player.GetComponent<Collider>());
+        Input("frames 2");
+        Assert.True(_player._statusEntity._currentHealth < health);
+    }
+
+    [Fact]
+    public void TheLockOnKey_SinglesOutTheCreepAimedAt()
+    {
+        Creep creep = CreepMap();
+        creep.transform.position = _player.transform.position + _player.transform.forward * 3f;
+        Input("frames 5", "key A", "frames 2");
+        Assert.Same(creep._statusEntity, _player._pTargeting._targetedEntity);
+        Assert.Same(creep.netIdentity, _player._pTargeting._syncSelectedEntity);
+        Assert.True(_player._pCombat._lockonTargetIndicator.activeSelf);
+    }
+
+    [Fact]
+    public void ATrainersDialogChoice_GivesItsClass()
+    {
+        var dialog = ScriptableObject.CreateInstance<ScriptableDialogData>();
+        dialog._dialogBranches = new[] { new DialogBranch { _branchTag = "train", _dialogHistory = new[] {
+            new Dialog { _npcId = "Trainer", _dialogText = "Become a fighter?", _isSelectionDialog = true,
+                _dialogSelections = new[] { new DialogSelection { _selectionText = "Yes", _selectableClass = FirstScene._assets._class, _selectableClassTier = 1 } } } } } };
+        var npc = new GameObject("Trainer");
+        npc.AddComponent<NetworkIdentity>();
+        npc.AddComponent<NetNPC>()._npcName = "Trainer";
+        npc.AddComponent<DialogTrigger>()._scriptDialogData = dialog;
+        SceneFill.FillObject(npc);
+        NetworkServer.Spawn(npc);
+        _player.GetComponent<PlayerInteract>().InteractQueue_DialogTrigger(npc.GetComponent<DialogTrigger>());   // the interact key, facing it
+        Input("frames 30", "call DialogManager.Select_DialogButton 0", "frames 2");
+        Assert.Equal(("Fighter", "Fighter", 1), (_player._pStats._class._className, _player._pStats._statStruct.classTag, _player._pStats._classTier));
+    }
+
+    [Fact]
+    public void ReadingAClassTome_GivesItsClassAtItsTier_AndTheClassAssetKeepsItsOwn()
+    {
+        var tome = FirstScene._assets._tome;
+        var inv = _player._pInventory;
+        inv.Add_Item(inv.Create_ItemData(tome._itemName, 1));
+        inv.Init_UseConsumable(tome, inv._heldItems.Single(h => h._item == tome));
+        Input("frames 2");
+        Assert.Equal(("Mage", "Mage", 1), (_player._pStats._class._className, _player._pStats._statStruct.classTag, _player._pStats._classTier));
+        Assert.Equal(0, tome._scriptableClass._currentTier);
+    }
+
+    [Fact]
+    public void TheSheatheKey_WithoutAWeapon_LeavesThePlayerUnarmed()
+    {
+        var combat = _player._pCombat;
+        UnityEngine.Input.Press(InputControlManager.current._sheatheWeapon); Input("frames 2");
+        UnityEngine.Input.Release(InputControlManager.current._sheatheWeapon); Input("frames 2");
+        Assert.Equal(WeaponSheatheCondition.UNARMED, combat._currentSheathCondition);
+        Assert.Same(combat._unarmedScriptableWeaponType, combat._currentScriptableWeaponType);
+    }
+
+    [Fact]
+    public void AnInvitedPlayer_AcceptsJoinsTheParty_AndLeavesIt()
+    {
+        Player bob = Join("Bob", "76561190000000002");
+        bob.Cmd_InviteToParty(_player);                                       // Bob's who menu, on his client
+        Input("frames 2");
+        Assert.Equal(PartyInviteStatus.PendingInvite, _player._partyInviteStatus);
+
+        PartyUIManager._current._acceptInviteButton.onClick.Invoke();
+        Input("frames 2");
+        Assert.Same(bob._partyObject, _player._partyObject);
+        Assert.Equal(new[] { bob, _player }, bob._partyObject._syncPartyPeers.ToArray());
+
+        Input("call WhoMenuCell.Init_LeaveParty", "frames 2");                 // the who menu's leave button
+        Assert.Null(_player._partyObject);
+        Assert.Equal(new[] { bob }, bob._partyObject._syncPartyPeers.ToArray());
     }
 }
