@@ -150,6 +150,9 @@ public static class Program
 
     static object Parse(string s, Type t)
     {
+        // A pointer press names its mouse button (Left, Right, Middle), as a click on a list entry gives it.
+        if (t == typeof(UnityEngine.EventSystems.PointerEventData))
+            return new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { button = (UnityEngine.EventSystems.PointerEventData.InputButton)Parse(s, typeof(UnityEngine.EventSystems.PointerEventData.InputButton)) };
         try { return t.IsEnum ? Enum.Parse(t, s, true) : System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture); }
         catch (Exception e) when (e is ArgumentException || e is InvalidCastException || e is OverflowException) { throw new FormatException("'" + s + "' is no " + t.Name); }
     }
