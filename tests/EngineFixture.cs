@@ -41,6 +41,27 @@ public abstract class SceneTest : EngineTest
     /// <summary>Runs input lines as the start reads them.</summary>
     protected static void Input(params string[] lines) { foreach (var l in lines) if (l.Trim().Length > 0 && !l.StartsWith("#")) Program.Run(l.Trim()); }
 
+    /// <summary>
+    /// A map instance named so, with a spawner of count slimes at its one spawn location (as
+    /// CombatTests builds a map); the player enters the map. The spawner.
+    /// </summary>
+    protected static CreepSpawner SlimeMap(Player player, int count, string name = "")
+    {
+        var map = new GameObject("_map").AddComponent<MapInstance>();
+        map._mapName = name;
+        var go = new GameObject("_creepSpawner"); go.AddComponent<NetworkIdentity>();
+        go.transform.SetParent(map.transform);
+        var spawner = go.AddComponent<CreepSpawner>();
+        (spawner._mapInstance, spawner._creepToSpawn, spawner._creepCount) = (map, FirstScene._assets._creep, count);
+        spawner._spawnPositions = new[] { FirstScene.Part(go, "_spawnLocation", typeof(CreepSpawn_Location)).transform };
+        SceneFill.FillObject(go);
+        spawner._deathCounterTrigger = FirstScene.Part(map.gameObject, "_deathCounter", typeof(NetworkIdentity), typeof(NetTrigger)).GetComponent<NetTrigger>();
+        NetworkServer.Spawn(go);
+        player._playerMapInstance = map;
+        map.Init_IteratePlayerList(true);
+        return spawner;
+    }
+
     /// <summary>Runs a job, returning what the game logged as errors meanwhile.</summary>
     protected static string Errors(Action job)
     {

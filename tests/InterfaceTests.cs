@@ -22,18 +22,8 @@ public class InterfaceTests : SceneTest
         _player = Player._mainPlayer;
         _pQuest = _player.GetComponent<PlayerQuesting>();
         // The map's instance and its spawner of two slimes; the player enters the map.
-        _map = new GameObject("_map").AddComponent<MapInstance>();
-        _map._mapName = "Sanctum Fields";
-        var go = new GameObject("_creepSpawner"); go.AddComponent<NetworkIdentity>();
-        go.transform.SetParent(_map.transform);
-        _spawner = go.AddComponent<CreepSpawner>();
-        (_spawner._mapInstance, _spawner._creepToSpawn, _spawner._creepCount) = (_map, FirstScene._assets._creep, 2);
-        _spawner._spawnPositions = new[] { FirstScene.Part(go, "_spawnLocation", typeof(CreepSpawn_Location)).transform };
-        SceneFill.FillObject(go);
-        _spawner._deathCounterTrigger = FirstScene.Part(_map.gameObject, "_deathCounter", typeof(NetworkIdentity), typeof(NetTrigger)).GetComponent<NetTrigger>();
-        NetworkServer.Spawn(go);
-        _player._playerMapInstance = _map;
-        _map.Init_IteratePlayerList(true);
+        _spawner = SlimeMap(_player, 2, "Sanctum Fields");
+        _map = _spawner._mapInstance;
     }
 
     /// <summary>An NPC whose dialog hands the quest over when it ends; the player talks to it (the interact key's handler).</summary>

@@ -30,19 +30,7 @@ public class QuestTests : SceneTest
         _questGiver = new GameObject("_questGiver").AddComponent<DialogTrigger>();
         _questGiver._scriptDialogData = offer;
         // The map's instance and its spawner of two slimes; the player enters the map.
-        var map = new GameObject("_map").AddComponent<MapInstance>();
-        var go = new GameObject("_creepSpawner"); go.AddComponent<NetworkIdentity>();
-        go.transform.SetParent(map.transform);
-        _spawner = go.AddComponent<CreepSpawner>();
-        _spawner._mapInstance = map;
-        _spawner._creepToSpawn = FirstScene._assets._creep;
-        _spawner._creepCount = 2;
-        _spawner._spawnPositions = new[] { FirstScene.Part(go, "_spawnLocation", typeof(CreepSpawn_Location)).transform };
-        SceneFill.FillObject(go);
-        _spawner._deathCounterTrigger = FirstScene.Part(map.gameObject, "_deathCounter", typeof(NetworkIdentity), typeof(NetTrigger)).GetComponent<NetTrigger>();
-        NetworkServer.Spawn(go);
-        _player._playerMapInstance = map;
-        map.Init_IteratePlayerList(true);
+        _spawner = SlimeMap(_player, 2);
     }
 
     /// <summary>The player talks to the quest giver (the interact key's handler), picks the quest and accepts it on the board.</summary>
