@@ -544,6 +544,7 @@ public class Player : NetworkBehaviour
         {
             PartyObjectBehavior _po = Instantiate(NetworkManager.singleton.spawnPrefabs.Find(prefab => prefab.name == "NPO_PartyObject")).GetComponent<PartyObjectBehavior>();
             _po._syncPartyPeers.Add(this);
+            _po._partyLeaderPlayer = this; // the inviter forms the party and leads it
 
             NetworkServer.Spawn(_po.gameObject);
 

@@ -174,6 +174,37 @@ public class WorldTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void ThePartyLeaderWalkingIntoAPortal_PullsItsMembersAlong()
+    {
+        Portal portal = null;
+        MapScene("Hub", new Vector3(10, 0, 1), (scene, map) => { portal = PortalTo(scene, "Dungeon"); portal.transform.position = new Vector3(10, 0, -20); });   // away from the lobby's Bob
+        MapScene("Dungeon", new Vector3(10, 0, 20), (scene, map) =>
+        {
+            map._zoneType = ZoneType.Dungeon;   // with one pattern
+            SceneFill.FillObject(FirstScene.Part(map.gameObject, "Pattern Dealer", typeof(DungeonPattern)));
+            map.GetComponent<PatternInstanceManager>()._instancePatterns = new[] { new InstancePattern { _patternID = 7 } };
+        });
+        HostIn("Hub");
+        Player bob = Join("Bob", "76561190000000002");
+        Input("key C", "frames 2", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25",
+            "call WhoMenuCell.Refresh_PlayerList", "frames 70");   // the host's who list
+        Input("call WhoListDataEntry#2.Select_Entry", "call WhoListDataEntry#2.Select_Entry");   // Bob's row (the start's rows come highlighted: the first click clears it)
+        Assert.Same(bob, InGameUI._current._whoListMenu._selectedDataEntry._player);
+        Input("call WhoMenuCell.Init_InviteToParty", "frames 2");   // the invite button
+        bob.Cmd_SetPartyInviteCondition(PartyInviteStatus.AcceptedInvite);   // Bob's accept, on his client
+        Input("frames 2");
+        Assert.Same(_player, bob._partyObject._partyLeaderPlayer);
+
+        MoveTo(portal.transform.position);
+        EngineLoop.RunFrames(90);
+
+        Assert.Equal(new[] { "Dungeon", "Dungeon" }, new[] { _player, bob }.Select(p => p._playerMapInstance._sceneName));
+        Assert.Equal(new[] { new Vector3(10, 0, 20), new Vector3(10, 0, 20) }, new[] { _player, bob }.Select(p => p.transform.position));
+        Assert.Same(bob._partyObject, Instance("Dungeon")._patternInstance._instanceParty);   // the dungeon's pattern is the party's
+        Assert.Equal(7, Instance("Dungeon")._patternInstance._instancePatternID);
+    }
+
+    [Fact]
     public void TwoRoundTrips_EachLandAtThePortalsTaggedSpawnPoint_AndUnloadTheMapLeftEmpty()
     {
         Portal toDungeon = null, toHub = null;
