@@ -31,6 +31,7 @@ public static partial class FirstScene
         var log = (QuestMenuCell)cells[3];
         log._questMenuCellSlots = Enumerable.Range(0, 6).Select(i => Part(log.gameObject, "_questSlot " + i, typeof(QuestMenuCellSlot)).GetComponent<QuestMenuCellSlot>()).ToArray();
         cells[4]._listDataObject_prefab = SceneFill.Prefab("_whoListEntry", typeof(WhoListDataEntry));
+        cells[4]._listDataObject_prefab.GetComponent<WhoListDataEntry>()._highlightImage.enabled = false;   // a row starts unselected
         foreach (var part in tab.GetComponentsInChildren<Transform>(true)) SceneFill.FillObject(part.gameObject);
         preview._faceMesh = null;
         tab.GetComponent<TabMenu>()._menuCells = cells;

@@ -188,7 +188,7 @@ public class WorldTests : SceneTest, IDisposable
         Player bob = Join("Bob", "76561190000000002");
         Input("key C", "frames 2", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25",
             "call WhoMenuCell.Refresh_PlayerList", "frames 70");   // the host's who list
-        Input("call WhoListDataEntry#2.Select_Entry", "call WhoListDataEntry#2.Select_Entry");   // Bob's row (the start's rows come highlighted: the first click clears it)
+        Input("call WhoListDataEntry#2.Select_Entry");   // Bob's row
         Assert.Same(bob, InGameUI._current._whoListMenu._selectedDataEntry._player);
         Input("call WhoMenuCell.Init_InviteToParty", "frames 2");   // the invite button
         bob.Cmd_SetPartyInviteCondition(PartyInviteStatus.AcceptedInvite);   // Bob's accept, on his client
