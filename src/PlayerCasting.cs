@@ -417,7 +417,7 @@ public class PlayerCasting : NetworkBehaviour {
     [ClientRpc]
     public void Rpc_SpawnEarlySkillObj(int _castRank) {
         _currentCastRank = _castRank;
-        _isCasting = _player._playerMapInstance != null ? _currentCastSkill._isCasting : false;
+        _isCasting = _player._playerZoneType == ZoneType.Arena ? _currentCastSkill._isCasting : false;
         if (_isCasting && _currentCastSkill._spawnPreEffect && _pTargeting != null) _playerCastEffect?.Play_ChannelEffect(_currentCastSkill);
     }
 

@@ -76,6 +76,20 @@ public class SkillTests : SceneTest
     }
 
     [Fact]
+    public void InAMap_ACastEnds_AndTheNextCastStarts()
+    {
+        _player._playerMapInstance = new GameObject("_map").AddComponent<MapInstance>();
+        _skill._baseCost = 1; _skill._baseCastTime = 0.5f;
+        int mana = _status._currentMana;
+        Input("key Alpha1", "frames 60");
+        Assert.False(_cast._isCasting);
+        Input("key Alpha1");
+        Assert.True(_cast._isCasting);
+        Input("frames 60");
+        Assert.Equal((false, mana - 2), (_cast._isCasting, _status._currentMana));
+    }
+
+    [Fact]
     public void ASkill_IsNotCastWithoutEnoughManaNorWhileOnCooldown()
     {
         _skill._skillObject.GetComponent<SkillObject>()._skillObjectLifetime = 10f;
