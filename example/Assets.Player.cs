@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>The player's data: its unarmed swing and the novice class a new character has.</summary>
@@ -5,6 +6,7 @@ public partial class Assets
 {
     public ScriptablePlayerBaseClass _novice;
     public ScriptableSkill _recall;
+    public ScriptableShield _shield;
 
     partial void Make_Player()
     {
@@ -18,6 +20,8 @@ public partial class Assets
         foreach (var c in new[] { _novice, _class }) (c._baseStats.maxHP, c._baseStats.maxMP) = (100, 50);
         // The recall every player casts by its key: three seconds' cast, no cost.
         _recall = New<ScriptableSkill>("Recall", k => { (k._skillName, k._baseCastTime, k._baseCost) = ("Recall", 3f, 0); });
+        // A shield to block with (the right mouse button); the second weapon to swap to is the items' iron sword.
+        _shield = New<ScriptableShield>("Wooden Shield", h => { (h._itemName, h._itemType, h._equipType) = ("Wooden Shield", ItemType.Armor, ItemEquipType.Shield); });
         // The races the game loads back to build a player's skill library.
         Resources.Register("RaceLibrary", New<ScriptableRaceLibrary>("RaceLibrary", l => l._races = new[] { _race, _secondRace }));
     }
@@ -28,5 +32,6 @@ public partial class Assets
         s._cachedFactions = new[] { _class, _novice, _tome._scriptableClass };
         // The scroll's skill, which a loadout slot looks up by name once learned; the recall.
         s.cachedObjectSkills = new[] { _skill, _scroll._scriptableSkill, _recall };
+        s._equipment._cachedItems = s._equipment._cachedItems.Append(_shield).ToArray();
     }
 }

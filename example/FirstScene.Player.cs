@@ -23,6 +23,8 @@ public static partial class FirstScene
         var casting = go.GetComponent<PlayerCasting>();
         casting._recallSkill = _assets._recall;
         casting._bonusSkillTags = new System.Collections.Generic.List<string> { _assets._recall.name };
+        // A new block opens a parry window of a quarter second; a quick swap waits half a second for the next.
+        (go.GetComponent<PlayerCombat>()._parryChanceBuffer, go.GetComponent<PlayerCombat>()._quickSwapBufferTimer) = (0.25f, 0.5f);
         // It reaches (interacts, aims) two units ahead.
         go.GetComponent<PlayerTargeting>()._targeterCastLength = 2f;
         // The PvE, full PvP and arena flag sprites; the PvP key toggles at most twice a second.

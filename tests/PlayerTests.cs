@@ -209,6 +209,34 @@ public class PlayerTests : SceneTest
     }
 
     [Fact]
+    public void WithAShield_TheBlockButtonBlocks_AndTheSwapKeyTurnsToTheAltWeaponAndBack()
+    {
+        var combat = _player._pCombat; var inv = _player._pInventory;
+        foreach (var item in new ScriptableItem[] { FirstScene._assets._weapon, FirstScene._assets._shield })
+        {
+            inv.Add_Item(inv.Create_ItemData(item._itemName, 1));
+            _player._pEquipment.Init_EquipItem(inv._heldItems.Last());              // the item page's equip button
+        }
+        Input("frames 2");
+        Assert.Same(FirstScene._assets._shield, combat._equippedShield);
+
+        UnityEngine.Input.Press(KeyCode.Mouse1); Input("frames 2");
+        Assert.True(combat._isBlocking && combat._inParryWindow);
+        Input("frames 30");
+        Assert.True(combat._isBlocking && !combat._inParryWindow);            // the parry window closes, the block holds
+        UnityEngine.Input.Release(KeyCode.Mouse1); Input("frames 2");
+        Assert.False(combat._isBlocking);
+
+        Input("key " + InputControlManager.current._quickSwapWeapon, "frames 2");
+        Assert.True(combat._isUsingAltWeapon);
+        Assert.Same(FirstScene._assets._weapon, combat._equippedWeapon);       // no second weapon held: the main one stays in hand
+        Input("key " + InputControlManager.current._quickSwapWeapon, "frames 2");
+        Assert.True(combat._isUsingAltWeapon);                                 // within the swap's half second
+        Input("frames 40", "key " + InputControlManager.current._quickSwapWeapon, "frames 2");
+        Assert.False(combat._isUsingAltWeapon);
+    }
+
+    [Fact]
     public void AnInvitedPlayer_AcceptsJoinsTheParty_AndLeavesIt()
     {
         Player bob = Join("Bob", "76561190000000002");
