@@ -137,12 +137,25 @@ public class SkillTests : SceneTest
     }
 
     [Fact]
-    public void TheRecallKey_CastsTheRecallSkill()
+    public void TheRecallKey_CastsTheRecallSkill_WhichTakesThePlayerBackToItsRecallPoint()
     {
+        // The hub the player stands in; its recall point (as a recall portal leaves it) is the hub's entrance.
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Hub", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        var hub = new GameObject("_hub").AddComponent<MapInstance>();
+        UnityEngine.SceneManagement.SceneManager.MoveGameObjectToScene(hub.gameObject, UnityEngine.SceneManagement.SceneManager.GetSceneByName("Hub"));
+        var entrance = FirstScene.Part(hub.gameObject, "_entrance", typeof(SpawnPoint));
+        (entrance.GetComponent<SpawnPoint>()._spawnPointTag, entrance.transform.position) = ("Entrance", new Vector3(5, 0, 5));
+        hub._instanceSpawnPoints.Add(entrance.GetComponent<SpawnPoint>());
+        MapInstancingManager._current._loadedInstances.Add(hub);
+        _player._playerMapInstance = hub;
+        (_player._recalledMapInstance, _player._recalledSpawnPointTag) = ("Hub", "Entrance");
+
         Input("key R", "frames 2");
         Assert.True(_cast._isCasting);
         Assert.Same(FirstScene._assets._recall, _cast._currentCastSkill);
-        Input("frames 200");                                                   // its three seconds
-        Assert.Equal(0f, _cast._castTimer);
+        Input("frames 100");
+        Assert.NotEqual(new Vector3(5, 0, 5), _player.transform.position);     // still casting
+        Input("frames 120");                                                   // its three seconds
+        Assert.Equal(new Vector3(5, 0, 5), _player.transform.position);
     }
 }
