@@ -130,13 +130,21 @@ public class PlayerTests : SceneTest
     {
         Player bob = Join("Bob", "76561190000000002");
         PvpKey(); PvpKey();                                                   // PvE, arena, full PvP
+        bob.transform.position = _player.transform.position + _player.transform.forward;
+        int health = bob._statusEntity._currentHealth;
+        Input("key Mouse0");
+        _player.GetComponentInChildren<PlayerModelAnimManager>().Init_HitboxCollider();
+        _player._pCombat._meleeDamageCollider.OnTriggerEnter(bob.GetComponent<Collider>());
+        Input("frames 2");
+        Assert.Equal(health, bob._statusEntity._currentHealth);                // Bob is not flagged: no hit
+        _player.GetComponentInChildren<PlayerModelAnimManager>().Init_ResetAllHitboxes();
+        Input("frames 60");
+
         bob._pPvp.Cmd_FlagPvp(false); bob._pPvp.Cmd_FlagPvp(false);           // Bob's key, on his client
         Input("frames 2");
         Assert.Equal((VersusCondition.Full_PvP_Ready, VersusCondition.Full_PvP_Ready), (_player._pPvp._currentVersusCondition, bob._pPvp._currentVersusCondition));
         Assert.Equal("PvP", InGameUI._current._pvpFlagIcon.GetComponent<UnityEngine.UI.Image>().sprite.name);
 
-        bob.transform.position = _player.transform.position + _player.transform.forward;
-        int health = bob._statusEntity._currentHealth;
         Input("key Mouse0");
         _player.GetComponentInChildren<PlayerModelAnimManager>().Init_HitboxCollider();
         _player._pCombat._meleeDamageCollider.OnTriggerEnter(bob.GetComponent<Collider>());
@@ -198,6 +206,34 @@ public class PlayerTests : SceneTest
         UnityEngine.Input.Release(InputControlManager.current._sheatheWeapon); Input("frames 2");
         Assert.Equal(WeaponSheatheCondition.UNARMED, combat._currentSheathCondition);
         Assert.Same(combat._unarmedScriptableWeaponType, combat._currentScriptableWeaponType);
+    }
+
+    [Fact]
+    public void WithAShield_TheBlockButtonBlocks_AndTheSwapKeyTurnsToTheAltWeaponAndBack()
+    {
+        var combat = _player._pCombat; var inv = _player._pInventory;
+        foreach (var item in new ScriptableItem[] { FirstScene._assets._weapon, FirstScene._assets._shield })
+        {
+            inv.Add_Item(inv.Create_ItemData(item._itemName, 1));
+            _player._pEquipment.Init_EquipItem(inv._heldItems.Last());              // the item page's equip button
+        }
+        Input("frames 2");
+        Assert.Same(FirstScene._assets._shield, combat._equippedShield);
+
+        UnityEngine.Input.Press(KeyCode.Mouse1); Input("frames 2");
+        Assert.True(combat._isBlocking && combat._inParryWindow);
+        Input("frames 30");
+        Assert.True(combat._isBlocking && !combat._inParryWindow);            // the parry window closes, the block holds
+        UnityEngine.Input.Release(KeyCode.Mouse1); Input("frames 2");
+        Assert.False(combat._isBlocking);
+
+        Input("key " + InputControlManager.current._quickSwapWeapon, "frames 2");
+        Assert.True(combat._isUsingAltWeapon);
+        Assert.Same(FirstScene._assets._weapon, combat._equippedWeapon);       // no second weapon held: the main one stays in hand
+        Input("key " + InputControlManager.current._quickSwapWeapon, "frames 2");
+        Assert.True(combat._isUsingAltWeapon);                                 // within the swap's half second
+        Input("frames 40", "key " + InputControlManager.current._quickSwapWeapon, "frames 2");
+        Assert.False(combat._isUsingAltWeapon);
     }
 
     [Fact]
