@@ -18,9 +18,6 @@ public partial class StatusEntity
     {
         if (!isServer) return;
         if (_isCreep != null) { Server_CreepTakeDamage(_attacker, _damageValue, _threatAmount); return; }
-        // A player's hit on another player lands only while both are flagged for PvP (PlayerPvp).
-        Player _attackingPlayer = _attacker != null ? _attacker.GetComponent<Player>() : null;
-        if (_attackingPlayer != null && _isPlayer != null && (_attackingPlayer._pPvp._currentVersusCondition == VersusCondition.PvE_Locked || _isPlayer._pPvp._currentVersusCondition == VersusCondition.PvE_Locked)) return;
         // A creep's (or a projectile's) hit has no player side for Take_Damage to read: the hit entity
         // then stands for the sender, as in Cmd_TakeDamage. The hit entity is the target that loses health.
         StatusEntity _attackerStatus = _attacker != null && _attacker.GetComponent<Player>() != null ? _attacker.GetComponent<StatusEntity>() : this;

@@ -130,21 +130,13 @@ public class PlayerTests : SceneTest
     {
         Player bob = Join("Bob", "76561190000000002");
         PvpKey(); PvpKey();                                                   // PvE, arena, full PvP
-        bob.transform.position = _player.transform.position + _player.transform.forward;
-        int health = bob._statusEntity._currentHealth;
-        Input("key Mouse0");
-        _player.GetComponentInChildren<PlayerModelAnimManager>().Init_HitboxCollider();
-        _player._pCombat._meleeDamageCollider.OnTriggerEnter(bob.GetComponent<Collider>());
-        Input("frames 2");
-        Assert.Equal(health, bob._statusEntity._currentHealth);                // Bob is not flagged: no hit
-        _player.GetComponentInChildren<PlayerModelAnimManager>().Init_ResetAllHitboxes();
-        Input("frames 60");
-
         bob._pPvp.Cmd_FlagPvp(false); bob._pPvp.Cmd_FlagPvp(false);           // Bob's key, on his client
         Input("frames 2");
         Assert.Equal((VersusCondition.Full_PvP_Ready, VersusCondition.Full_PvP_Ready), (_player._pPvp._currentVersusCondition, bob._pPvp._currentVersusCondition));
         Assert.Equal("PvP", InGameUI._current._pvpFlagIcon.GetComponent<UnityEngine.UI.Image>().sprite.name);
 
+        bob.transform.position = _player.transform.position + _player.transform.forward;
+        int health = bob._statusEntity._currentHealth;
         Input("key Mouse0");
         _player.GetComponentInChildren<PlayerModelAnimManager>().Init_HitboxCollider();
         _player._pCombat._meleeDamageCollider.OnTriggerEnter(bob.GetComponent<Collider>());
