@@ -507,7 +507,7 @@ public class Player : NetworkBehaviour
         }
         else
         {
-            MapInstancingManager._current.Init_SendPeer_ToScene(connectionToClient, _playerMapInstance._sceneName, _subScene, _spawnTag, _difficultyValue);
+            MapInstancingManager._current.Init_SendPeer_ToScene(connectionToClient, gameObject.scene.name, _subScene, _spawnTag, _difficultyValue);
 
             if (!string.IsNullOrEmpty(_spawnTag))
             {
