@@ -17,19 +17,7 @@ public class PlayerTests : SceneTest
     /// <summary>The map the player stands in, with a creep spawner of the slime (as CombatTests builds it); its creep.</summary>
     Creep CreepMap()
     {
-        var map = new GameObject("_map").AddComponent<MapInstance>();
-        var go = new GameObject("_creepSpawner");
-        go.AddComponent<NetworkIdentity>();
-        go.transform.SetParent(map.transform);
-        var spawner = go.AddComponent<CreepSpawner>();
-        spawner._mapInstance = map;
-        spawner._creepToSpawn = FirstScene._assets._creep;
-        spawner._spawnPositions = new[] { FirstScene.Part(go, "_spawnLocation", typeof(CreepSpawn_Location)).transform };
-        SceneFill.FillObject(go);
-        spawner._deathCounterTrigger = FirstScene.Part(map.gameObject, "_deathCounter", typeof(NetworkIdentity), typeof(NetTrigger)).GetComponent<NetTrigger>();
-        NetworkServer.Spawn(go);
-        _player._playerMapInstance = map;
-        map.Init_IteratePlayerList(true);
+        var spawner = SlimeMap(_player, 1);
         EngineLoop.RunFrames(300);
         return spawner._spawnedCreeps.Single();
     }
