@@ -117,6 +117,19 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
+    public void AKillThatLevelsThePlayer_CompletesItsDeath()
+    {
+        FirstScene._assets._creep._creepStatStruct.currentEXP = 100;   // a slime worth a level
+        var spawner = Spawner("_bigSlimeSpawner", FirstScene._assets._creep, new Vector3(-20, 0, 0), 1, Vector3.zero);
+        Enter();
+        _weapon._damage = 100;
+        Hit(spawner._spawnedCreeps.Single());
+        Assert.Equal(2, _player._pStats._currentLevel);
+        Assert.Equal(1, spawner._currentKillCount);                      // its death callbacks ran
+        Assert.Single(spawner._deadCreeps);                              // and it waits for its respawn
+    }
+
+    [Fact]
     public void Spawner_MakesItsCountAtItsPoints_AndAKilledCreepComesBackAfterItsTime()
     {
         var wolves = Spawner("_wolfSpawner", FirstScene._assets._creep, new Vector3(20, 0, 0), 2, new Vector3(3, 0, 0), new Vector3(-3, 0, 0));
