@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>The creeps' and combat objects' data assets.</summary>
 public partial class Assets
 {
-    public ScriptableCreep _mekboar, _slimeDiva;
+    public ScriptableCreep _mekboar, _slimeDiva, _kingGolem;
 
     partial void Make_Creeps()
     {
@@ -22,7 +22,22 @@ public partial class Assets
         // The slime diva, a boss: engaged, she keeps to the marker of her room nearest her target.
         _slimeDiva = New<ScriptableCreep>("Slime Diva", c => { c._creepName = "Slime Diva"; c._creepLevel = 3; c._creepStatStruct._maxHealth = 300; c._detectionRadius = 10; c._awarenessChance = 100; });
         Creeps.Make(_slimeDiva, _loot, _creep._combatElement, typeof(CreepBehavior_slimeDiva));
+        // The king golem, a boss: asleep until a player's wake sensor meets its wake-up collider (a
+        // trigger sphere of 12 around it); awake, it dash-claps a target farther than 4, else sends a
+        // shockwave or an eye rail. Its attack state reaches the peers through its server parameters.
+        _kingGolem = New<ScriptableCreep>("King Golem", c => { c._creepName = "King Golem"; c._creepLevel = 5; c._creepStatStruct._maxHealth = 500; c._detectionRadius = 10; c._awarenessChance = 100; });
+        Creeps.Make(_kingGolem, _loot, _creep._combatElement, typeof(CreepBehavior_kingGolem), go =>
+        {
+            var golem = go.GetComponent<CreepBehavior_kingGolem>();
+            go.AddComponent<ServerParameters>();
+            var wake = FirstScene.Part(go, "_wakeupCollider", typeof(SphereCollider)).GetComponent<SphereCollider>();
+            (wake.isTrigger, wake.radius) = (true, 12);
+            golem._wakeupCollider = wake;
+            golem._shockwavePrefab = SceneFill.Prefab("Golem Shockwave", typeof(Mirror.NetworkIdentity));
+            (golem._distanceToClapAttack, golem._timeBeforeDash_highHealth, golem._timeBeforeDash_lowHealth) = (4, 1, 0.5f);
+            (golem._timeBeforeRotationFreeze, golem._timeBeforeRail, golem._timeBEforeRotationUnlock) = (0.5f, 1, 0.5f);
+        });
     }
 
-    partial void Bank_Creeps(StatLogics s) => s._cachedCreeps = new[] { _creep, _mekboar, _slimeDiva };
+    partial void Bank_Creeps(StatLogics s) => s._cachedCreeps = new[] { _creep, _mekboar, _slimeDiva, _kingGolem };
 }

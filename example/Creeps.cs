@@ -9,8 +9,8 @@ public static class Creeps
 {
     public static void Make(ScriptableCreep creep, ScriptableLootTable loot, ScriptableCombatElement element) => Make(creep, loot, element, typeof(CreepBehavior_StandardCreep));
 
-    /// <summary>A creep of the given behaviour (a CreepBehavior type).</summary>
-    public static void Make(ScriptableCreep creep, ScriptableLootTable loot, ScriptableCombatElement element, System.Type behaviour)
+    /// <summary>A creep of the given behaviour (a CreepBehavior type), with the behaviour's own parts (build).</summary>
+    public static void Make(ScriptableCreep creep, ScriptableLootTable loot, ScriptableCombatElement element, System.Type behaviour, System.Action<GameObject> build = null)
     {
         creep._combatElement = element;
         // Its aggro target is whom it takes at run time; its model object, the copy it makes.
@@ -50,6 +50,7 @@ public static class Creeps
             drops._itemDrops = creep._itemDrops;
             drops._lootTableOverride = loot;
             drops._currencyRate = drops._currentCoinRate = 1;
+            build?.Invoke(go);
         }, typeof(Mirror.NetworkIdentity), typeof(Rigidbody), typeof(CapsuleCollider), typeof(AudioSource), typeof(Animator),
             typeof(StatusEntity), typeof(CombatCreep), typeof(Statistics), typeof(ItemDropEntity), typeof(CreepAwareness),
             typeof(RaycastPathFinder), behaviour, typeof(Creep));

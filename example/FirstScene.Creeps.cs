@@ -1,3 +1,4 @@
+using System.Linq;
 using TMPro;
 using UnityEngine;
 
@@ -23,6 +24,9 @@ public static partial class FirstScene
         (combat._meleeDamageCollider.enabled, melee.GetComponent<BoxCollider>().enabled) = (false, false);
         combat._meleeHitBox = melee.GetComponent<BoxCollider>();
         (combat._meleeHitBox.isTrigger, combat._meleeHitBox.center, combat._meleeHitBox.size) = (true, new Vector3(0, 1, 1), new Vector3(2, 2, 2));
+        // Its boss wake sensor: a small trigger sphere that a sleeping boss's wake-up collider notices.
+        var sensor = Part(go, "_bossWakeSensor", typeof(SphereCollider));
+        (sensor.tag, sensor.GetComponent<SphereCollider>().isTrigger, sensor.GetComponent<SphereCollider>().radius) = ("Boss_triggerwakeup", true, 0.5f);
     }
 
     static partial void Filled_Creeps()
@@ -30,5 +34,8 @@ public static partial class FirstScene
         // A hit's floating number: a text on the canvas's (shown) floating number container.
         SceneFill.Get<ContainerBook>()._floatDamageNumberObject = SceneFill.Prefab("_floatDamageNumber", typeof(TextMeshPro), typeof(DamageNumberSlot));
         SceneFill.Get<PlayerListManager>()._floatingNumberContainer.SetActive(true);
+        // The boss music in the sound bank, by the names the bosses play.
+        var audio = SceneFill.Get<AudioManager>();
+        audio.sounds = audio.sounds.Concat(new[] { new Sound { name = "BossIntro" }, new Sound { name = "BossLoop", loop = true } }).ToArray();
     }
 }

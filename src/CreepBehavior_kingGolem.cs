@@ -94,6 +94,11 @@ public class CreepBehavior_kingGolem : CreepBehavior
     public override void Behavior_OnUpdate()
     {
         base.Behavior_OnUpdate();
+
+        // Idle with a target, the golem picks its next attack: a dash clap on a target beyond clap
+        // range, else a shockwave or an eye rail.
+        if (_currentState == KingGolemState.IDLE && _baseCreep._aggroedNetObj != null)
+            Init_KingGolemState(_currentDistanceToTarget > _distanceToClapAttack ? KingGolemState.DASHCLAP : (Random.value < 0.5f ? KingGolemState.SHOCKWAVE : KingGolemState.RAIL));
     }
 
     public override void Behavior_OnFixedUpdate()
@@ -104,6 +109,13 @@ public class CreepBehavior_kingGolem : CreepBehavior
     public override void Behavior_OnHurt()
     {
         base.Behavior_OnHurt();
+
+        // A hit that takes its last health defeats it (to every peer, through its server parameters).
+        if (_statusEntity._currentHealth <= 0)
+        {
+            Init_KingGolemState(KingGolemState.DEAD);
+            GetComponent<ServerParameters>().ServerCurrentSetState(KingGolemState.DEAD);
+        }
 
         // The announcement is sent once per life; only Reset_Behavior clears the flag again.
         if (!_minionSummonMsg)
@@ -139,6 +151,7 @@ public class CreepBehavior_kingGolem : CreepBehavior
                 _currentCreepBehaviorState = CreepBehaviorState.idle;
 
                 _wakeupCollider.enabled = true;
+                _wakeUpColliderTriggered = false;
                 break;
 
             case KingGolemState.WAKING_UP:             
@@ -180,6 +193,8 @@ public class CreepBehavior_kingGolem : CreepBehavior
                 _baseCreep._isTargetable = false;
                
                 _currentCreepBehaviorState = CreepBehaviorState.idle;                
+                // An attack under way ends with it.
+                StopAllCoroutines();
                 break;
         }
 
@@ -383,6 +398,10 @@ public class CreepBehavior_kingGolem : CreepBehavior
         switch (other.gameObject.tag)
         {
             case "Boss_triggerwakeup":
+                // The tagged collider is the player's boss wake sensor; the golem wakes once.
+                if (_wakeUpColliderTriggered) break;
+                _wakeUpColliderTriggered = true;
+                _triggerPlayerTransform = other.GetComponentInParent<Player>().transform;
                 StartCoroutine(Init_WakeUp());
                 Debug.Log(gameObject.name + " woke up.");
                 break;
@@ -395,16 +414,18 @@ public class CreepBehavior_kingGolem : CreepBehavior
 
     public IEnumerator Init_WakeUp()
     {
-        // The aggro target is whichever player owns the wake-up collider in its parents.
-        Player myTarget = _wakeupCollider.GetComponentInParent<Player>();
-        _baseCreep._aggroedNetObj = myTarget != null ? myTarget.netIdentity : null;
+        // The aggro target is the player whose sensor met the wake-up collider.
+        Player myTarget = _triggerPlayerTransform.GetComponent<Player>();
+        // Its threat on the golem makes it the target (tagged, as a hit does).
+        _baseCreep.Server_AddThreat(myTarget.netIdentity, 1);
+        _baseCreep.Server_HandleAggroParams();
 
-        // Every parent of the wake-up collider is hidden except the triggering player's transform.
+        // The wake-up collider's object and its parents below the golem (its sleeping set) are hidden.
         foreach (Transform child in _wakeupCollider.GetComponentsInParent<Transform>())
         {
-            if (child == _triggerPlayerTransform)
+            if (child == transform)
             {
-                continue;
+                break;
             }
             else
             {
@@ -422,6 +443,10 @@ public class CreepBehavior_kingGolem : CreepBehavior
         // The collider object is turned off one frame after WAKING_UP begins, so the trigger can't
         // fire again.
         _wakeupCollider.gameObject.SetActive(false);
+
+        // Once up, it stands idle and fights.
+        yield return new WaitForSeconds(2f);
+        Init_KingGolemState(KingGolemState.IDLE);
     }
 
     //==========================================================

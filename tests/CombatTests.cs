@@ -196,6 +196,29 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
+    public void TheKingGolemWakesAsThePlayerWalksIn_AttacksAndIsKilled()
+    {
+        var golems = Spawner("_golemSpawner", FirstScene._assets._kingGolem, new Vector3(0, 0, -30), 1, Vector3.zero)._spawnedCreeps;
+        Enter();
+        Creep creep = golems.Single();
+        var golem = (CreepBehavior_kingGolem)creep._creepBehavior;
+        Assert.Equal(CreepBehavior_kingGolem.KingGolemState.ASLEEP, golem._currentState);
+        // The player walks to 11 units from it, within its wake-up collider (12).
+        WalkTo(0, -19);
+        EngineLoop.RunFrames(60 * 4);   // it wakes (1.5 s), gets up (2 s) and stands idle
+        Assert.Same(_player.netIdentity, creep._aggroedNetObj);
+        for (int i = 0; i < 300 && golem._currentState <= CreepBehavior_kingGolem.KingGolemState.IDLE; i++) EngineLoop.RunFrames(1);
+        Assert.Contains(golem._currentState, new[] { CreepBehavior_kingGolem.KingGolemState.SHOCKWAVE, CreepBehavior_kingGolem.KingGolemState.RAIL, CreepBehavior_kingGolem.KingGolemState.DASHCLAP });
+
+        // The player steps aside (it came up to the player) and strikes it from its front.
+        _weapon._damage = 10000;
+        WalkTo(3, _player.transform.position.z);
+        Hit(creep);
+        Assert.True(creep._isDead);
+        Assert.Equal(CreepBehavior_kingGolem.KingGolemState.DEAD, golem._currentState);
+    }
+
+    [Fact]
     public void AHitShowsItsNumberOverTheCreep_AndAConditionShowsItsVisualOnTheEntity()
     {
         Hit();
