@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Mirror;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
@@ -32,19 +33,20 @@ public class CombatTests : SceneTest
     }
 
     /// <summary>A spawner of the map at a point, spawning count creeps at its spawn locations (offsets from it).</summary>
-    CreepSpawner Spawner(string name, ScriptableCreep creep, Vector3 at, int count, params Vector3[] points)
+    CreepSpawner Spawner(string name, ScriptableCreep creep, Vector3 at, int count, params Vector3[] points) => Spawner(_map, name, creep, at, count, points);
+    CreepSpawner Spawner(MapInstance map, string name, ScriptableCreep creep, Vector3 at, int count, params Vector3[] points)
     {
         var go = new GameObject(name);
         go.AddComponent<NetworkIdentity>();
-        go.transform.SetParent(_map.transform);
+        go.transform.SetParent(map.transform);
         go.transform.position = at;
         var spawner = go.AddComponent<CreepSpawner>();
-        spawner._mapInstance = _map;
+        spawner._mapInstance = map;
         spawner._creepToSpawn = creep;
         spawner._creepCount = count;
         spawner._spawnPositions = points.Select(p => { var t = FirstScene.Part(go, "_spawnLocation", typeof(CreepSpawn_Location)).transform; t.position = at + p; return t; }).ToArray();
         SceneFill.FillObject(go);
-        spawner._deathCounterTrigger = FirstScene.Part(_map.gameObject, "_deathCounter", typeof(NetworkIdentity), typeof(NetTrigger)).GetComponent<NetTrigger>();
+        spawner._deathCounterTrigger = FirstScene.Part(map.gameObject, "_deathCounter", typeof(NetworkIdentity), typeof(NetTrigger)).GetComponent<NetTrigger>();
         NetworkServer.Spawn(go);
         return spawner;
     }
@@ -216,6 +218,91 @@ public class CombatTests : SceneTest
         Hit(creep);
         Assert.True(creep._isDead);
         Assert.Equal(CreepBehavior_kingGolem.KingGolemState.DEAD, golem._currentState);
+    }
+
+    [Fact]
+    public void TheCreepArena_StartsAsThePlayerWalksIn_CountsItsWavesAndEnds()
+    {
+        // A dungeon map scene, as the engine loads it (as WorldTests.MapScene builds one): its instance,
+        // entrance and pattern dealer; the pattern holds a creep arena (a trigger box at z 10 with two
+        // wave slots, each with its wall and join teleport) whose spawner of two slimes is its own by
+        // the spawner's quest, named as the arena; it stands in the first slot, off until the session.
+        CreepArena arena = null;
+        CreepSpawner spawner = null;
+        System.Action<Scene, LoadSceneMode> load = (scene, mode) =>
+        {
+            if (scene.name != "Arena Cave") return;
+            var root = new GameObject("Arena CaveMap");
+            root.SetActive(false);
+            root.AddComponent<NetworkIdentity>();
+            var map = root.AddComponent<MapInstance>();
+            root.AddComponent<MapInstanceIdentity>();
+            var pattern = root.AddComponent<PatternInstanceManager>();
+            SceneFill.FillObject(root);
+            (map._mapVisuals._useNaturalLighting, map._zoneType) = (false, ZoneType.Dungeon);
+            var entrance = FirstScene.Part(root, "SpawnPoint", typeof(SpawnPoint));
+            entrance.tag = "Entrance";
+            map._instanceSpawnPoints.Add(entrance.GetComponent<SpawnPoint>());
+            SceneFill.FillObject(FirstScene.Part(root, "Pattern Dealer", typeof(DungeonPattern)));
+            // Its boss teleporter, away at z -20, which opens once every arena of the pattern is won.
+            var teleporter = FirstScene.Part(root, "Boss Teleporter", typeof(BossRoomTeleporter));
+            teleporter.transform.position = new Vector3(0, 0, -20);
+            SceneFill.FillObject(teleporter);
+            (pattern._bossRoomTeleporter = teleporter.GetComponent<BossRoomTeleporter>())._patternInstanceManager = pattern;
+            var box = FirstScene.Part(root, "Arena", typeof(BoxCollider), typeof(CreepArena));
+            (box.transform.position, box.GetComponent<BoxCollider>().isTrigger, box.GetComponent<BoxCollider>().size) = (new Vector3(0, 0, 10), true, Vector3.one * 4);
+            arena = box.GetComponent<CreepArena>();
+            var slots = new GameObject[2];
+            for (int i = 0; i < 2; i++)
+            {
+                var slot = slots[i] = FirstScene.Part(box, "Slot " + i, typeof(CreepArenaSlot));
+                // Its wall stands lowered, or risen 3 units (its own trigger, off, moves it no further).
+                var wall = FirstScene.Part(slot, "Wall", typeof(LerpPosition)).GetComponent<LerpPosition>();
+                wall._positionIndex = new[] { 0f, 3f }.Select(y => { var t = FirstScene.Part(slot, "Wall Point").transform; t.localPosition = new Vector3(0, y, 0); return t; }).ToList();
+                wall._interactTrigger = FirstScene.Part(slot, "Wall Trigger", typeof(NetTrigger)).GetComponent<NetTrigger>();
+                FirstScene.Part(slot, "Join Teleport", typeof(Teleporter));
+                foreach (var part in slot.GetComponentsInChildren<Transform>(true)) SceneFill.FillObject(part.gameObject);
+                slot.SetActive(false);
+            }
+            SceneFill.FillObject(box);
+            (arena._creepArenaChests, arena._arenaResetTime) = (new ItemDropEntity_Chest[0], 5);
+            spawner = Spawner(map, "Arena Spawner", FirstScene._assets._creep, new Vector3(0, 0, 20), 2, new Vector3(-3, 0, 0), new Vector3(3, 0, 0));
+            spawner._creepQuest = ScriptableObject.CreateInstance<ScriptableQuest>();
+            spawner._creepQuest._questName = "Arena";
+            spawner.transform.SetParent(slots[0].transform, true);
+            pattern._instancePatterns = new[] { new InstancePattern { _patternID = 1, _creepArenas = { arena } } };
+            SceneManager.MoveGameObjectToScene(root, scene);
+            root.SetActive(true);
+        };
+        SceneManager.sceneLoaded += load;
+        _spawner._creepQuest = FirstScene._assets._quest;   // the open map's spawner serves the slime quest
+        try
+        {
+            MapInstancingManager._current.Init_SendPeer_ToScene(_player.connectionToClient, "Main", "Arena Cave", "Entrance", ZoneDifficulty.Normal);
+            EngineLoop.RunFrames(300);
+            Assert.Equal("Arena Cave", _player._playerMapInstance._sceneName);
+            Assert.Equal(new[] { spawner }, arena._setSpawners);
+            Assert.Empty(spawner._spawnedCreeps);   // shut until the session starts
+
+            // The player walks into the arena: the session starts at wave 1, its spawner spawns.
+            WalkTo(0, 10);
+            EngineLoop.RunFrames(300);
+            Assert.True(arena._arenaEnabled);
+            Assert.Equal(1, arena._currentWave);
+            Assert.Equal(2, spawner._spawnedCreeps.Count);
+
+            // Each kill counts; the wave's last one starts the next wave, and the last wave cleared ends it.
+            _weapon._damage = 100;
+            Hit(spawner._spawnedCreeps[0]);
+            Assert.Equal((1, 1), (arena._currentWave, arena._killedCreepsInWave));
+            EngineLoop.RunFrames(120);   // the other comes at the player
+            Hit(spawner._spawnedCreeps[0]);
+            EngineLoop.RunFrames(60);
+            Assert.True(arena._arenaCompleted && !arena._arenaEnabled);
+            Assert.Equal(0, arena._currentWave);
+            Assert.True(arena._patternInstanceManager._allArenasBeaten && arena._patternInstanceManager._bossRoomTeleporter._isEnabled);
+        }
+        finally { SceneManager.sceneLoaded -= load; }
     }
 
     [Fact]
