@@ -21,7 +21,15 @@ public partial class Assets
         (boar._chargeRevUpTime, boar._chargeRestBufferTime, boar._chargeCooldown, boar._distanceToDash) = (0.5f, 1f, 3f, 6f);
         // The slime diva, a boss: engaged, she keeps to the marker of her room nearest her target.
         _slimeDiva = New<ScriptableCreep>("Slime Diva", c => { c._creepName = "Slime Diva"; c._creepLevel = 3; c._creepStatStruct._maxHealth = 300; c._detectionRadius = 10; c._awarenessChance = 100; });
-        Creeps.Make(_slimeDiva, _loot, _creep._combatElement, typeof(CreepBehavior_slimeDiva));
+        // In her arena's session she stands and attacks each 2 s: a ground spike, a slime orb, or two
+        // rounds of bullets (left and right) 0.4 s apart.
+        Creeps.Make(_slimeDiva, _loot, _creep._combatElement, typeof(CreepBehavior_slimeDiva), go =>
+        {
+            var diva = go.GetComponent<CreepBehavior_slimeDiva>();
+            (diva._bufferBeforeNextPosition, diva._titBulletRate, diva._titBulletAmount) = (2, 0.4f, 2);
+            diva._slimeOrbPrefab = SceneFill.Prefab("Slime Orb", typeof(Mirror.NetworkIdentity));
+            diva._titBulletPrefab = SceneFill.Prefab("Slime Bullet", typeof(Mirror.NetworkIdentity));
+        });
         // The king golem, a boss: asleep until a player's wake sensor meets its wake-up collider (a
         // trigger sphere of 12 around it); awake, it dash-claps a target farther than 4, else sends a
         // shockwave or an eye rail. Its attack state reaches the peers through its server parameters.

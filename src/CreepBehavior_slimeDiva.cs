@@ -11,6 +11,8 @@ public class CreepBehavior_slimeDiva : CreepBehavior
     [Header("Slime Diva Behavior")]
     [SerializeField] public float _bufferBeforeNextPosition;
     public bool _initBehavior = false;
+    public float _currentAttackBuffer;
+    public int _currentAttack;
 
     [Header("AOE Slime Spike")]
     [SerializeField] public GameObject _aoeAttackObject;
@@ -87,6 +89,7 @@ public class CreepBehavior_slimeDiva : CreepBehavior
     public override void Server_Behavior_OnSpawn()
     {
         base.Server_Behavior_OnSpawn();
+        StartCoroutine(SlimeDiva_InitBehavior());
     }
 
     public override void Behavior_OnHurt()
@@ -97,12 +100,25 @@ public class CreepBehavior_slimeDiva : CreepBehavior
     public override void Behavior_OnUpdate()
     {
         base.Behavior_OnUpdate();
+
+        // Once her boss behaviour has begun, engaged with a target, she attacks each
+        // _bufferBeforeNextPosition seconds, going through her ground spike, orb and bullets in turn.
+        if (!_initBehavior || _baseCreep._isDead || _currentCreepBehaviorState != CreepBehaviorState.engage || _baseCreep._aggroedNetObj == null) return;
+        if ((_currentAttackBuffer += Time.deltaTime) < _bufferBeforeNextPosition) return;
+        _currentAttackBuffer = 0;
+        switch (_currentAttack++ % 3)
+        {
+            case 0: Init_AoeAttackSwing(); break;
+            case 1: SlimeDiva_OrbAttack(); break;
+            case 2: SlimeDiva_TitBulletAttack(); break;
+        }
     }
 
     public override void Reset_Behavior()
     {
         // The flag is cleared before the base reset runs.
         _initBehavior = false;
+        (_currentAttackBuffer, _currentAttack) = (0, 0);
         base.Reset_Behavior();
     }
 

@@ -220,13 +220,16 @@ public class CombatTests : SceneTest
         Assert.Equal(CreepBehavior_kingGolem.KingGolemState.DEAD, golem._currentState);
     }
 
-    [Fact]
-    public void TheCreepArena_StartsAsThePlayerWalksIn_CountsItsWavesAndEnds()
+    /// <summary>
+    /// The player goes into a dungeon map scene, as the engine loads it (as WorldTests.MapScene builds
+    /// one): its instance, entrance, pattern dealer and boss teleporter (away at z -20, opening once
+    /// every arena of the pattern is won); the pattern holds a creep arena (a trigger box at z 10 with
+    /// two wave slots, each with its wall and join teleport) whose spawner of count creeps at z 20 is
+    /// its own by the spawner's quest, named as the arena; the spawner stands in the first slot, off
+    /// until the session.
+    /// </summary>
+    (CreepArena, CreepSpawner) EnterArenaCave(ScriptableCreep creep, int count)
     {
-        // A dungeon map scene, as the engine loads it (as WorldTests.MapScene builds one): its instance,
-        // entrance and pattern dealer; the pattern holds a creep arena (a trigger box at z 10 with two
-        // wave slots, each with its wall and join teleport) whose spawner of two slimes is its own by
-        // the spawner's quest, named as the arena; it stands in the first slot, off until the session.
         CreepArena arena = null;
         CreepSpawner spawner = null;
         System.Action<Scene, LoadSceneMode> load = (scene, mode) =>
@@ -244,7 +247,6 @@ public class CombatTests : SceneTest
             entrance.tag = "Entrance";
             map._instanceSpawnPoints.Add(entrance.GetComponent<SpawnPoint>());
             SceneFill.FillObject(FirstScene.Part(root, "Pattern Dealer", typeof(DungeonPattern)));
-            // Its boss teleporter, away at z -20, which opens once every arena of the pattern is won.
             var teleporter = FirstScene.Part(root, "Boss Teleporter", typeof(BossRoomTeleporter));
             teleporter.transform.position = new Vector3(0, 0, -20);
             SceneFill.FillObject(teleporter);
@@ -266,7 +268,7 @@ public class CombatTests : SceneTest
             }
             SceneFill.FillObject(box);
             (arena._creepArenaChests, arena._arenaResetTime) = (new ItemDropEntity_Chest[0], 5);
-            spawner = Spawner(map, "Arena Spawner", FirstScene._assets._creep, new Vector3(0, 0, 20), 2, new Vector3(-3, 0, 0), new Vector3(3, 0, 0));
+            spawner = Spawner(map, "Arena Spawner", creep, new Vector3(0, 0, 20), count, new[] { new Vector3(-3, 0, 0), new Vector3(3, 0, 0) }.Take(count).ToArray());
             spawner._creepQuest = ScriptableObject.CreateInstance<ScriptableQuest>();
             spawner._creepQuest._questName = "Arena";
             spawner.transform.SetParent(slots[0].transform, true);
@@ -276,33 +278,53 @@ public class CombatTests : SceneTest
         };
         SceneManager.sceneLoaded += load;
         _spawner._creepQuest = FirstScene._assets._quest;   // the open map's spawner serves the slime quest
-        try
-        {
-            MapInstancingManager._current.Init_SendPeer_ToScene(_player.connectionToClient, "Main", "Arena Cave", "Entrance", ZoneDifficulty.Normal);
-            EngineLoop.RunFrames(300);
-            Assert.Equal("Arena Cave", _player._playerMapInstance._sceneName);
-            Assert.Equal(new[] { spawner }, arena._setSpawners);
-            Assert.Empty(spawner._spawnedCreeps);   // shut until the session starts
+        MapInstancingManager._current.Init_SendPeer_ToScene(_player.connectionToClient, "Main", "Arena Cave", "Entrance", ZoneDifficulty.Normal);
+        EngineLoop.RunFrames(300);
+        SceneManager.sceneLoaded -= load;
+        return (arena, spawner);
+    }
 
-            // The player walks into the arena: the session starts at wave 1, its spawner spawns.
-            WalkTo(0, 10);
-            EngineLoop.RunFrames(300);
-            Assert.True(arena._arenaEnabled);
-            Assert.Equal(1, arena._currentWave);
-            Assert.Equal(2, spawner._spawnedCreeps.Count);
+    [Fact]
+    public void TheCreepArena_StartsAsThePlayerWalksIn_CountsItsWavesAndEnds()
+    {
+        var (arena, spawner) = EnterArenaCave(FirstScene._assets._creep, 2);
+        Assert.Equal("Arena Cave", _player._playerMapInstance._sceneName);
+        Assert.Equal(new[] { spawner }, arena._setSpawners);
+        Assert.Empty(spawner._spawnedCreeps);   // shut until the session starts
 
-            // Each kill counts; the wave's last one starts the next wave, and the last wave cleared ends it.
-            _weapon._damage = 100;
-            Hit(spawner._spawnedCreeps[0]);
-            Assert.Equal((1, 1), (arena._currentWave, arena._killedCreepsInWave));
-            EngineLoop.RunFrames(120);   // the other comes at the player
-            Hit(spawner._spawnedCreeps[0]);
-            EngineLoop.RunFrames(60);
-            Assert.True(arena._arenaCompleted && !arena._arenaEnabled);
-            Assert.Equal(0, arena._currentWave);
-            Assert.True(arena._patternInstanceManager._allArenasBeaten && arena._patternInstanceManager._bossRoomTeleporter._isEnabled);
-        }
-        finally { SceneManager.sceneLoaded -= load; }
+        // The player walks into the arena: the session starts at wave 1, its spawner spawns.
+        WalkTo(0, 10);
+        EngineLoop.RunFrames(300);
+        Assert.True(arena._arenaEnabled);
+        Assert.Equal(1, arena._currentWave);
+        Assert.Equal(2, spawner._spawnedCreeps.Count);
+
+        // Each kill counts; the wave's last one starts the next wave, and the last wave cleared ends it.
+        _weapon._damage = 100;
+        Hit(spawner._spawnedCreeps[0]);
+        Assert.Equal((1, 1), (arena._currentWave, arena._killedCreepsInWave));
+        EngineLoop.RunFrames(120);   // the other comes at the player
+        Hit(spawner._spawnedCreeps[0]);
+        EngineLoop.RunFrames(60);
+        Assert.True(arena._arenaCompleted && !arena._arenaEnabled);
+        Assert.Equal(0, arena._currentWave);
+        Assert.True(arena._patternInstanceManager._allArenasBeaten && arena._patternInstanceManager._bossRoomTeleporter._isEnabled);
+    }
+
+    [Fact]
+    public void TheSlimeDivaInHerArena_GoesThroughHerAttacks()
+    {
+        var (arena, spawner) = EnterArenaCave(FirstScene._assets._slimeDiva, 1);
+        WalkTo(0, 11.5f);   // the session starts, she spawns (at -3, 20) and sees the player (9 away)
+        EngineLoop.RunFrames(60 * 4);   // her boss behaviour begins 3 s after her spawn
+        var diva = (CreepBehavior_slimeDiva)spawner._spawnedCreeps.Single()._creepBehavior;
+        Assert.True(diva._initBehavior);
+        Assert.Equal(CreepBehavior.CreepBehaviorState.engage, diva._currentCreepBehaviorState);
+        // Each 2 s the next: the ground spike's swing, an orb, a volley of bullets.
+        EngineLoop.RunFrames(60 * 6);
+        Assert.Equal(3, diva._currentAttack);
+        Assert.Single(Object.FindObjectsOfType<NetworkIdentity>(), n => n.name == "Slime Orb(Clone)");
+        Assert.Equal(4, Object.FindObjectsOfType<NetworkIdentity>().Count(n => n.name == "Slime Bullet(Clone)"));   // two rounds, left and right
     }
 
     [Fact]
