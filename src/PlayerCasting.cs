@@ -404,6 +404,7 @@ public class PlayerCasting : NetworkBehaviour {
         _castTimer = Mathf.Clamp(_castTimer - Time.deltaTime, 0, 5f);
         if (_castTimer <= 0f) Cmd_SpawnEarlySkillObj();
         if (_castTimer <= 0f) Cmd_CastInit();
+        if (_castTimer <= 0f && _currentCastSkill == _recallSkill) _player.Cmd_ReturnToRecalledInstance();   // the recall takes the player back to its recall point
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -417,7 +418,7 @@ public class PlayerCasting : NetworkBehaviour {
     [ClientRpc]
     public void Rpc_SpawnEarlySkillObj(int _castRank) {
         _currentCastRank = _castRank;
-        _isCasting = _player._playerMapInstance != null ? _currentCastSkill._isCasting : false;
+        _isCasting = _player._playerZoneType == ZoneType.Arena ? _currentCastSkill._isCasting : false;
         if (_isCasting && _currentCastSkill._spawnPreEffect && _pTargeting != null) _playerCastEffect?.Play_ChannelEffect(_currentCastSkill);
     }
 
