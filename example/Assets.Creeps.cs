@@ -4,9 +4,28 @@ using UnityEngine;
 public partial class Assets
 {
     public ScriptableCreep _mekboar, _slimeDiva, _kingGolem;
+    public ScriptableWeapon _bow;
 
     partial void Make_Creeps()
     {
+        // A bow, a ranged weapon whose shot is an arrow: a projectile flying 180 units a second (kinematic)
+        // for 2 s, whose hitbox (a trigger box ahead of it, under its visual) deals 10 base damage.
+        var arrow = SceneFill.Prefab("Arrow", go =>
+        {
+            var p = go.GetComponent<ProjectileObject>();
+            // Its visual: the arrow's mesh, with its animator.
+            p._projectileVisual = FirstScene.Part(go, "_visual", typeof(MeshFilter), typeof(MeshRenderer), typeof(Animator));
+            (p._meshFilter, p._meshRenderer, p._projectileAnim) = (p._projectileVisual.GetComponent<MeshFilter>(), p._projectileVisual.GetComponent<MeshRenderer>(), p._projectileVisual.GetComponent<Animator>());
+            var hit = FirstScene.Part(go, "_hitbox", typeof(BoxCollider), typeof(CombatCollider));
+            (hit.GetComponent<BoxCollider>().isTrigger, hit.GetComponent<BoxCollider>().center) = (true, new Vector3(0, 1, 1.5f));
+            var col = hit.GetComponent<CombatCollider>();
+            (col._colliderType, col._damage, col._damageCreeps) = (CombatColliderType.Projectile, 10, true);
+            p._dmgColliders = new[] { col };
+            (p._projectileForwardSpeed, p._alwaysKinematic, p._projectileLifetime) = (1800, true, 2);
+        }, typeof(Rigidbody), typeof(ProjectileObject));
+        _bow = New<ScriptableWeapon>("Bow", w => { w._itemName = "Bow"; (w._itemType, w._equipType) = (ItemType.Weapon, ItemEquipType.Weapon); });
+        _bow.weaponType = New<ScriptableWeaponType>("Bow", t => { t._weaponTypeName = "Bow"; t._isRangedWeapon = true; });
+        _bow._weaponProjectileSet = New<ScriptableWeaponProjectileSet>("projectileSet_Bow", set => set._projectiles = new[] { arrow });
         // The poison's visual: a condition object that follows the poisoned entity.
         _condition._conditionObject = SceneFill.Prefab("Poison (Visual)", typeof(ConditionObject));
         _condition._duration = 5;

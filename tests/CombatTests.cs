@@ -81,6 +81,28 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
+    public void ABowsArrowFliesIntoTheCreepAndHurtsIt_AndStoppedIsReusedWithItsHitbox()
+    {
+        _player._pEquipment._equips["Weapon"] = new EquipData { _slot = (int)ItemEquipType.Weapon, _scrip = FirstScene._assets._bow };   // the bow in hand
+        Creep creep = Creep;
+        WalkTo(creep.transform.position.x, creep.transform.position.z - 5);
+        // The attack key, and the shot clip's event that looses the arrow.
+        Input("key Mouse0");
+        _player.GetComponentInChildren<PlayerModelAnimManager>().Init_RangedWeaponAttack(0);
+        EngineLoop.RunFrames(2);
+        var arrow = Object.FindObjectsOfType<ProjectileObject>().Single();
+        for (int i = 0; i < 60 && creep._statusEntity._currentHealth == 30; i++) EngineLoop.RunFrames(1);   // it flies on to the creep
+        Assert.Equal(20, creep._statusEntity._currentHealth);   // 10 base damage
+        EngineLoop.RunFrames(150);   // its lifetime (2 s) ends: it stops
+        Assert.True(arrow._isStopped);
+        // Fired again (as a pool reuses it), from 5 units before the creep: its hitbox hurts it once more.
+        Vector3 from = creep.transform.position - new Vector3(0, 0, 5);
+        arrow.Initialize_Projectile(_player, from, creep.transform.position, Quaternion.identity, from, null, 1, _player.gameObject, true);
+        for (int i = 0; i < 60 && creep._statusEntity._currentHealth == 20; i++) EngineLoop.RunFrames(1);
+        Assert.InRange(creep._statusEntity._currentHealth, 1, 19);   // one hit (10, or 15 on a critical roll)
+    }
+
+    [Fact]
     public void PlayerEnteringTheMap_SpawnerSpawnsItsCreepWhoseBehaviourRuns()
     {
         Creep creep = Creep;
