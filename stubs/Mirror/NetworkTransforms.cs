@@ -31,5 +31,4 @@ namespace Mirror
         public void Event_LastGndPos() => lastGroundPosition = transform.position;
     }
 
-    public class NetworkTransformHybrid : NetworkBehaviour { }
 }
