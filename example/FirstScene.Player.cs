@@ -37,6 +37,8 @@ public static partial class FirstScene
     {
         // The death prompt: release soul (respawn) and the tear of revival.
         SceneFill.Create("_DeathPromptManager", typeof(DeathPromptManager));
+        // A cyclone skill object's race model display is its caster's, unused by the skill: none is made.
+        SceneFill.Leave<SkillBehavior_cyclone>(nameof(SkillBehavior_cyclone._pRME));
     }
 
     static partial void Filled_Player()
