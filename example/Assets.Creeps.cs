@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>The creeps' and combat objects' data assets.</summary>
@@ -66,5 +67,9 @@ public partial class Assets
         });
     }
 
-    partial void Bank_Creeps(StatLogics s) => s._cachedCreeps = new[] { _creep, _mekboar, _slimeDiva, _kingGolem };
+    partial void Bank_Creeps(StatLogics s)
+    {
+        s._cachedCreeps = new[] { _creep, _mekboar, _slimeDiva, _kingGolem };
+        s._equipment._cachedItems = s._equipment._cachedItems.Append(_bow).ToArray();   // the bow is an item to hold
+    }
 }

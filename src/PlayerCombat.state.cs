@@ -102,29 +102,19 @@ public partial class PlayerCombat
     }
 
     /// <summary>
-    /// Finds the equipped main weapon, the second (alternative) weapon and the shield among the
-    /// player's equipment; the weapon in hand is the alternative one while it is in use.
+    /// Finds the weapons of the main and the alternative set (the one put on while that set was in
+    /// hand) and the shield among the player's equipment; in hand are the weapon and shield worn.
     /// </summary>
     public void Handle_EquippedWeaponry()
     {
         _foundWeaponEquip = _foundAltWeaponEquip = _foundShieldEquip = null;
-        if (_pEquipment != null && _pEquipment._equips != null)
-        {
-            foreach (EquipData _equip in _pEquipment._equips.Values)
-            {
-                if (_equip == null) continue;
-                if (_equip._scrip is ScriptableWeapon)
-                {
-                    if (_foundWeaponEquip == null) _foundWeaponEquip = _equip;
-                    else if (_foundAltWeaponEquip == null) _foundAltWeaponEquip = _equip;
-                }
-                else if (_equip._scrip is ScriptableShield && _foundShieldEquip == null) _foundShieldEquip = _equip;
-            }
-        }
+        if (_pEquipment == null || _pEquipment._equips == null) return;
+        _pEquipment._equips.TryGetValue(nameof(ItemEquipType.Weapon), out _foundWeaponEquip);
+        _pEquipment._equips.TryGetValue(PlayerEquipment._altWeaponKey, out _foundAltWeaponEquip);
+        _pEquipment._equips.TryGetValue(nameof(ItemEquipType.Shield), out _foundShieldEquip);
 
-        EquipData _inHand = _isUsingAltWeapon && _foundAltWeaponEquip != null ? _foundAltWeaponEquip : _foundWeaponEquip;
-        _equippedWeapon = _inHand != null ? _inHand._scrip as ScriptableWeapon : null;
-        _equippedShield = _foundShieldEquip != null ? _foundShieldEquip._scrip as ScriptableShield : null;
+        _equippedWeapon = _pEquipment._equipSyncStruct._items[(int)ItemEquipType.Weapon]?._eData as ScriptableWeapon;
+        _equippedShield = _pEquipment._equipSyncStruct._items[(int)ItemEquipType.Shield]?._eData as ScriptableShield;
         if (_equippedWeapon == null) _isUnarmed = true;
     }
 
@@ -213,6 +203,9 @@ public partial class PlayerCombat
         {
             Init_QuickSwapWeapon();
             Cmd_QuickSwapWeapon();
+            // The set now in hand puts its weapon on (kept in the equipment under its set's key).
+            if (_pEquipment._equips.TryGetValue(_isUsingAltWeapon ? PlayerEquipment._altWeaponKey : nameof(ItemEquipType.Weapon), out EquipData _set))
+                _pEquipment.Init_EquipItem(_set._item);
             _currentCommandTimer = _quickSwapBufferTimer;
         }
         _weaponSwapQueued = false;

@@ -50,6 +50,8 @@ public class PlayerEquipment : NetworkBehaviour
 
     // The alternative weapon set is in hand (the equipment menu shows that set's weapon).
     public bool _useHeavyShield => _pCombat != null && _pCombat._isUsingAltWeapon;
+    // Key in _equips of a weapon put on while the alternative set is in hand.
+    public const string _altWeaponKey = "AltWeapon";
 
     // The local player's equipment, and the icon its menu shows for an empty slot.
     public static PlayerEquipment _current => Player._mainPlayer != null ? Player._mainPlayer._pEquipment : null;
@@ -188,7 +190,7 @@ public class PlayerEquipment : NetworkBehaviour
                 }
 
                 // Clients should handle their own stuff :) but for armor..
-                _equips[_itemData._eSlots.ToString()] = new EquipData { _slot = (int)_itemData._eSlots, _item = _itemData, _scrip = _itemData._eData };
+                _equips[_itemData._eSlots == ItemEquipType.Weapon && _useHeavyShield ? _altWeaponKey : _itemData._eSlots.ToString()] = new EquipData { _slot = (int)_itemData._eSlots, _item = _itemData, _scrip = _itemData._eData };
                 GameObject _heldObject = _itemData._itemObject ? _itemData._itemObject.gameObject : null;
                 if (_itemData._eSlots == ItemEquipType.Weapon) Cmd_EquipAttackingItem(_heldObject); else Cmd_EquipDefendingItem(_heldObject);
                 

@@ -83,7 +83,9 @@ public class CombatTests : SceneTest
     [Fact]
     public void ABowsArrowFliesIntoTheCreepAndHurtsIt_AndStoppedIsReusedWithItsHitbox()
     {
-        _player._pEquipment._equips["Weapon"] = new EquipData { _slot = (int)ItemEquipType.Weapon, _scrip = FirstScene._assets._bow };   // the bow in hand
+        var inv = _player._pInventory;
+        inv.Add_Item(inv.Create_ItemData(FirstScene._assets._bow._itemName, 1));
+        _player._pEquipment.Init_EquipItem(inv._heldItems.Last());              // the bow in hand
         Creep creep = Creep;
         WalkTo(creep.transform.position.x, creep.transform.position.z - 5);
         // The attack key, and the shot clip's event that looses the arrow.

@@ -210,10 +210,16 @@ public class PlayerTests : SceneTest
         Input("key " + InputControlManager.current._quickSwapWeapon, "frames 2");
         Assert.True(combat._isUsingAltWeapon);
         Assert.Same(FirstScene._assets._weapon, combat._equippedWeapon);       // no second weapon held: the main one stays in hand
+        inv.Add_Item(inv.Create_ItemData(FirstScene._assets._bow._itemName, 1));
+        _player._pEquipment.Init_EquipItem(inv._heldItems.Last());              // put on while the alt set is in hand
         Input("key " + InputControlManager.current._quickSwapWeapon, "frames 2");
         Assert.True(combat._isUsingAltWeapon);                                 // within the swap's half second
+        Assert.Same(FirstScene._assets._bow, combat._equippedWeapon);
         Input("frames 40", "key " + InputControlManager.current._quickSwapWeapon, "frames 2");
         Assert.False(combat._isUsingAltWeapon);
+        Assert.Same(FirstScene._assets._weapon, combat._equippedWeapon);
+        Input("frames 40", "key " + InputControlManager.current._quickSwapWeapon, "frames 2");
+        Assert.Same(FirstScene._assets._bow, combat._equippedWeapon);
     }
 
     [Fact]
