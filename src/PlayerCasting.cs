@@ -364,7 +364,7 @@ public class PlayerCasting : NetworkBehaviour {
 	public void Cmd_InitSkill(string _skillName, int _rank, int _cooldownIndex) { 
         if (_castTimer <= 0.5f) { Rpc_InitSkill(_skillName); Rpc_CastSkill(_skillName, _rank, _cooldownIndex); } 
         else Rpc_InitSkill(_skillName);
-        if (_castTimer <= 0f) Server_CastSkill();   // an instant cast ends at once
+        if (_castTimer <= 0f) { Rpc_SpawnEarlySkillObj(_rank); Server_CastSkill(); }   // an instant cast ends at once, as a channelled one does
         _castInput = false;
     }
 	

@@ -160,7 +160,7 @@ public partial class PlayerCombat
         if (_isChargingWeapon) _weaponChargeTTLBuffer += _dt;
 
         // A jump pressed during a dash cancels it: the skills hooked on the dash cancel run their routines.
-        if (_updateSkill_dashCancel != null && _statusEntity != null && _statusEntity.isDash && _pMove != null && _pMove._isJumpInput)
+        if (_updateSkill_dashCancel != null && _statusEntity != null && _statusEntity.isDash && _pMove != null && Input.GetButtonDown("Jump"))
             foreach (System.Func<IEnumerator> _routine in _updateSkill_dashCancel.GetInvocationList())
                 StartCoroutine(_routine());
     }

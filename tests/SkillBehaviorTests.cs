@@ -118,7 +118,7 @@ public class SkillBehaviorTests : SceneTest
     }
 
     [Fact]
-    public void AgileTechnique_RaisesTheJumps_AndAJumpAtAWallWhileLockedOnKicksOffIt()
+    public void AgileTechnique_RaisesTheJumps_LongJumpsFromADash_AndAJumpAtAWallWhileLockedOnKicksOffIt()
     {
         Assert.Equal("", Errors(() =>
         {
@@ -126,9 +126,13 @@ public class SkillBehaviorTests : SceneTest
                 (a._enableDashLongjump, a._enableWallKick, a._wallKickDetection, a._staminaCostForKick, a._timeBeforeWallkick) = (true, true, 2f, 10, 0.1f); },
                 typeof(SkillBehavior_agileTechnique));
             Assert.Equal(10, _player._pMove._maxJumps);
+            UnityEngine.Input.SetAxis("Sprint", 1);                                                   // the dash key held
+            Input("frames 2", "key Space", "frames 2"); UnityEngine.Input.SetAxis("Sprint", 0);
+            Assert.Equal(998, Of<SkillBehavior_agileTechnique>(o.gameObject)._dashPresses);         // a jump in the dash: the dash long jump
+            Input("frames 60");
             _creep.transform.position = _player.transform.position + _player.transform.forward * 3f;
             Input("frames 5", "key A", "frames 2");
-            var wall = new GameObject("_wall"); wall.AddComponent<BoxCollider>().size = new Vector3(4, 4, 0.5f); wall.transform.position = new Vector3(0, 0, 1.5f);
+            var wall = new GameObject("_wall"); wall.AddComponent<BoxCollider>().size = new Vector3(4, 4, 0.5f); wall.transform.position = _player.transform.position + new Vector3(0, 0, 1.5f);
             Input("frames 5", "key Space", "frames 20");
             Assert.Equal(-1, Of<SkillBehavior_agileTechnique>(o.gameObject)._currentWallKicks);    // one kick
             Assert.Equal(2, _player._pMove._currentJumps);                                          // the jump, and one more the kick gives

@@ -100,7 +100,7 @@ public class SkillTests : SceneTest
 
         _skill._baseCost = 0; _skill._cooldownTime = 1f;                     // an instant cast, then a second's cooldown
         Input("key Alpha1", "frames 5");
-        Assert.Equal(1, SkillObjects);
+        Assert.Equal((1, false), (SkillObjects, _cast._isCasting));          // ended at once
         Input("key Alpha1", "frames 5");
         Assert.Equal(1, SkillObjects);
         Input("frames 60", "key Alpha1", "frames 5");
