@@ -32,7 +32,7 @@ public static partial class FirstScene
     static partial void Player_Interface(GameObject player);
     static partial void Scene_Creeps();
     static partial void Filled_Creeps();
-    static partial void Player_Creeps(GameObject player);
+    static partial void Player_Creeps(GameObject go);
     static partial void Scene_World();
     static partial void Filled_World();
     static partial void Player_World(GameObject player);
