@@ -220,6 +220,9 @@ public class PlayerTests : SceneTest
         Assert.Same(FirstScene._assets._weapon, combat._equippedWeapon);
         Input("frames 40", "key " + InputControlManager.current._quickSwapWeapon, "frames 2");
         Assert.Same(FirstScene._assets._bow, combat._equippedWeapon);
+        inv.Cmd_DropItem(inv._heldItems.First(h => h._item == FirstScene._assets._weapon), 1);
+        Input("frames 40", "key " + InputControlManager.current._quickSwapWeapon, "frames 2");
+        Assert.Same(FirstScene._assets._bow, combat._equippedWeapon);          // the main set's sword is no longer held
     }
 
     [Fact]
