@@ -203,9 +203,9 @@ public partial class PlayerCombat
         {
             Init_QuickSwapWeapon();
             Cmd_QuickSwapWeapon();
-            // The set now in hand puts its weapon on (kept in the equipment under its set's key), while it is still held.
-            if (_pEquipment._equips.TryGetValue(_isUsingAltWeapon ? PlayerEquipment._altWeaponKey : nameof(ItemEquipType.Weapon), out EquipData _set) && _pEquipment._pInventory._heldItems.Contains(_set._item))
-                _pEquipment.Init_EquipItem(_set._item);
+            // The set now in hand puts its weapon on (as Handle_EquippedWeaponry found it), while it is still held.
+            EquipData _set = _isUsingAltWeapon ? _foundAltWeaponEquip : _foundWeaponEquip;
+            if (_set != null && _pEquipment._pInventory._heldItems.Contains(_set._item)) _pEquipment.Init_EquipItem(_set._item);
             _currentCommandTimer = _quickSwapBufferTimer;
         }
         _weaponSwapQueued = false;
