@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The menu's part of the first scene: the tooltip box, a race display model per race with the
 /// horn and tail displays the randomiser picks from, the armour dyes, the input settings' key
-/// binding buttons, and the controls' persistent calls (create button, full screen, resolution).
+/// binding buttons, and the controls' persistent calls (create and delete buttons, full screen, resolution).
 /// </summary>
 public static partial class FirstScene
 {
@@ -50,6 +50,8 @@ public static partial class FirstScene
         // The character select's create button opens the creation screen; the creation screen starts with five points to spend.
         var select = SceneFill.Get<CharacterSelectManager>();
         select._characterCreateButton.onClick.AddListener(() => select._mainMenuManager.Set_MenuCondition((int)MainMenuCondition.CharacterCreation));
+        // The delete prompt's confirm button (on once the character's name is typed) deletes it.
+        select._characterDeleteConfirmButton.onClick.AddListener(select.Init_DeleteCharacter);
         SceneFill.Get<CharacterCreationManager>()._availableAttributePoints = 5;
 
         // The video tab's full screen toggle and resolution list apply what they show.

@@ -614,8 +614,8 @@ public class CharacterCreationManager : MonoBehaviour {
 
         SelectedProfile._cp._isFirstTime = 1;
 
-        // The template applied (counted from 1) unlocks the name field.
-        _currentTemplateIndex = _setArmorDyeIndex + 1;
+        // Applying the template (template 1, the name template's _tmRtId, whatever the dye) unlocks the name field.
+        _currentTemplateIndex = 1;
 
 
         _characterNameInputField.interactable = _currentTemplateIndex > 0;

@@ -132,6 +132,14 @@ public class SettingsManager : MonoBehaviour
         if(File.Exists(_dataPath + "UserSettingProfile.txt"))
         {
             _settingsProfile = JsonUtility.FromJson<SettingsProfile>(File.ReadAllText(_dataPath + "UserSettingProfile.txt"));
+
+            // Show and apply the saved resolution
+            _fullScreenResolutionDropdown.value = _settingsProfile._resolutionIndex;
+            Set_Resolution(_settingsProfile._resolutionIndex);
+
+            // Each binding button takes back the key saved for it
+            foreach(KeyBindButton _button in keyBindButtons)
+                _button._referenceButtonKey = Get_SavedKeyBind(_button);
         }
         else
         {
@@ -155,7 +163,7 @@ public class SettingsManager : MonoBehaviour
         _textureQualityDropdown.value = _p._textureQualitySettingIndex; _cameraSensitivitySlider.value = _p._cameraSensitivity;
         _inputStrafeMode.value = _p._inputStrafeSettingIndex; _inputStrafeWhileHoldingWeapon.isOn = _p._inputStrafeWhileHoldingWeapon;
         _inputStrafeWhileCastingOffensiveSkill.isOn = _p._inputStrafeWhileCastingOffensiveSkill;
-        _fullScreenToggle.isOn = _p._fullScreenToggle; Set_FullScreenToggle();   // the resolution follows once its list is built (Init_ResolutionCache)
+        _fullScreenToggle.isOn = _p._fullScreenToggle; Set_FullScreenToggle();
 
         // Handle Parameters
         Handle_AudioParameters();
@@ -222,14 +230,11 @@ public class SettingsManager : MonoBehaviour
         // Default bindings, before any load
         _defaultButtonKeys  = Array.ConvertAll(keyBindButtons, _button => _button._referenceButtonKey);
 
+        // Handle Resolution Load (the list a loaded resolution is picked from)
+        Init_ResolutionCache();
+
         // Load Data if detected
         Load_SettingsData();
-    }
-
-    public void Start() 
-    {
-        // Handle Resolution Load
-        Init_ResolutionCache();
     }
     
     public void Init_InputBindingButtons()
@@ -380,10 +385,6 @@ public class SettingsManager : MonoBehaviour
         }
 
         _fullScreenResolutionDropdown.AddOptions(options);
-
-        // Show and apply the saved resolution
-        _fullScreenResolutionDropdown.value = _settingsProfile._resolutionIndex;
-        Set_Resolution(_settingsProfile._resolutionIndex);
     }
 
     public void Set_FullScreenToggle()
@@ -684,6 +685,7 @@ public class SettingsManager : MonoBehaviour
 
         Init_InputBindingButtons();
         Save_SettingsData();
+        InputControlManager.current.SaveInputData();
     }
 
     /// <summary>
@@ -714,6 +716,7 @@ public class SettingsManager : MonoBehaviour
             _waitingForKey = false;
             _currentKeyBindButton._referenceButtonKey = InputControlManager.current.ProcessKeyCode(_pressedKey);
             Apply_KeyToProfile(_currentKeyBindButton, _currentKeyBindButton._referenceButtonKey);
+            InputControlManager.current.SaveInputData();
             _keyBindPressAsrc.Play();
         }
     }
@@ -858,6 +861,39 @@ public class SettingsManager : MonoBehaviour
 
         // Record
         Save_SettingsData();
+    }
+
+    /// <summary>
+    /// The key saved for a binding button: the profile's field Apply_KeyToProfile keeps it in.
+    /// </summary>
+    public string Get_SavedKeyBind(KeyBindButton _keybindButton)
+    {
+        switch (_keybindButton.name)
+        {
+            case "MoveForward_KeyBind":      return _settingsProfile._inputForward;
+            case "MoveBackward_KeyBind":     return _settingsProfile._inputBackward;
+            case "MoveStrafeLeft_KeyBind":   return _settingsProfile._inputStrafeLeft;
+            case "MoveStrafeRight_KeyBind":  return _settingsProfile._inputStrafeRight;
+            case "CameraRotateLeft_KeyBind": return _settingsProfile._inputRotateLeft;
+            case "CameraRotateRight_KeyBind":return _settingsProfile._inputRotateRight;
+            case "Jump_KeyBind":             return _settingsProfile._inputJump;
+            case "Crouch_KeyBind":           return _settingsProfile._inputCrouch;
+            case "Run_KeyBind":              return _settingsProfile._inputRun;
+            case "RightAction_KeyBind":      return _settingsProfile._inputAction1;
+            case "LeftAction_KeyBind":       return _settingsProfile._inputAction2;
+            case "Focus_KeyBind":            return _settingsProfile._inputFocus;
+            case "TogglePvP_KeyBind":        return _settingsProfile._inputFlagPvP;
+            case "Interact_KeyBind":         return _settingsProfile._inputInteract;
+            case "Menu_KeyBind":             return _settingsProfile._inputMenu;
+            case "Map_KeyBind":              return _settingsProfile._inputMap;
+            case "Persona_KeyBind":          return _settingsProfile._inputPersona;
+            case "Party_KeyBind":            return _settingsProfile._inputParty;
+            case "Inventory_KeyBind":        return _settingsProfile._inputInventory;
+            case "Skills_KeyBind":           return _settingsProfile._inputSkills;
+            case "Partner_KeyBind":          return _settingsProfile._inputPartner;
+            case "Chat_KeyBind":             return _settingsProfile._inputChat;
+            default:                         return _keybindButton._referenceButtonKey;
+        }
     }
 
     public enum SettingsMenuSelection : byte

@@ -38,15 +38,18 @@ public class SteamLobby : MonoBehaviour
 	// Address of the host whose lobby this client is in (read from the lobby data on entering it).
 	public string			_hostAddress;
 
-	// Hosts a game session under the given name: the Steam lobby's creation starts the host, or
-	// the host starts at once when Steam is not running. A lobby already open is kept.
+	// Hosts a game session: the Steam lobby's creation starts the host, or the host starts at once,
+	// under the given name, when Steam is not running. A lobby already open, and a host already
+	// running, keep theirs.
 	public static void HostGame(string _gameName)
 	{
-		AtlyssNetworkManager._current._serverName = _gameName;
 		if (SteamManager.Initialized && _current != null)
 			_current.Init_SteamLobby();
 		else if (!NetworkServer.active)
+		{
+			AtlyssNetworkManager._current._serverName = _gameName;
 			AtlyssNetworkManager.singleton.StartHost();
+		}
 	}
 
 	// Joins the game hosted at the given address as a client.

@@ -181,7 +181,18 @@ public class MenuTests : SceneTest
         Assert.Equal("DEX", ToolTipManager._current._genericToolTip._toolTipName.text);
     }
 
-    /// Deleting asks for the character's name: the confirm button comes on only for it, and confirming
+    /// A character dressed in the second armour dye before its template is applied can be created.
+    [Fact]
+    public void ACharacterInTheSecondDye_IsCreated()
+    {
+        Input("call MainMenuManager.Set_MenuCondition 4", "call CharacterCreationManager.SelectRace 1", "call CharacterCreationManager.Apply_ArmorDyeValue 1",
+              "call CharacterCreationManager.ApplyRaceTemplate", "type CharacterCreationManager._characterNameInputField Rhea");
+        Assert.True(Object.FindObjectOfType<CharacterCreationManager>()._createCharacterButton.interactable);
+        Input("call CharacterCreationManager.Create_Character", "frames 30");
+        Assert.Equal(new[] { "Rhea" }, Listed());
+    }
+
+    /// Deleting asks for the character's name: the confirm button comes on only for it, and clicking it
     /// removes the file and the entry.
     [Fact]
     public void DeletingACharacter_AsksForItsNameAndRemovesItsFile()
@@ -194,7 +205,8 @@ public class MenuTests : SceneTest
         Input("type CharacterSelectManager._characterDeleteConfirmInput Bren");
         Assert.True(select._characterDeleteConfirmButton.interactable);
 
-        Input("call CharacterSelectManager.Init_DeleteCharacter", "frames 2");
+        select._characterDeleteConfirmButton.onClick.Invoke();
+        EngineLoop.RunFrames(2);
         Assert.False(File.Exists(Saved("characterProfile_1.json")));
         Assert.Equal(new[] { "Ayla" }, Listed());
         Assert.False(NetworkClient.active);
@@ -209,6 +221,22 @@ public class MenuTests : SceneTest
 
         Assert.Equal((KeyCode.J, "KeyJ"), (InputControlManager.current._jump, jump._buttonText.text));
         Assert.Contains("\"_inputJump\":\"KeyJ\"", File.ReadAllText(Saved("UserSettingProfile.txt")));
+    }
+
+    /// A key rebound lasts to the next start, and so does a reset to the defaults.
+    [Fact]
+    public void ARebindingAndAReset_LastToTheNextStart()
+    {
+        void Restart() { EngineLoop.Reset(); FirstScene.Build(); EngineLoop.RunFrames(2); }
+        var jump = System.Array.FindIndex(SettingsManager._current.keyBindButtons, b => b.name == "Jump_KeyBind");
+        Input("call SettingsManager.OnClick_KeybindButton " + jump, "key K");
+
+        Restart();
+        Assert.Equal((KeyCode.K, "KeyK"), (InputControlManager.current._jump, SettingsManager._current.keyBindButtons[jump]._buttonText.text));
+        Input("call SettingsManager.ResetAllInputs");
+
+        Restart();
+        Assert.Equal((KeyCode.Space, "KeySpace"), (InputControlManager.current._jump, SettingsManager._current.keyBindButtons[jump]._buttonText.text));
     }
 
     /// Resetting the inputs puts every binding back to its default: set, shown and saved.
@@ -234,6 +262,25 @@ public class MenuTests : SceneTest
 
         EngineLoop.Reset(); FirstScene.Build(); EngineLoop.RunFrames(2);
         Assert.Equal("Ayla's Keep", Object.FindObjectOfType<MainMenuManager>()._serverNameInput.text);
+    }
+
+    /// The select screen's enter, on a single-player host already started, keeps the host's typed name.
+    [Fact]
+    public void EnteringOnARunningHost_KeepsItsTypedName()
+    {
+        Create("Ayla");
+        Input("type MainMenuManager._serverNameInput Ayla's Den", "call MainMenuManager.Init_SingleplayerHost", "frames 5",
+            "call CharacterSelectManager.Select_CharacterFile", "frames 5");
+        Assert.Equal((true, "Ayla's Den"), (NetworkServer.active, AtlyssNetworkManager._current._serverName));
+    }
+
+    /// A first start (no settings file yet) keeps the screen's resolution.
+    [Fact]
+    public void AFirstStart_KeepsTheScreensResolution()
+    {
+        EngineLoop.Reset(); File.Delete(Saved("UserSettingProfile.txt")); Screen.SetResolution(1920, 1080, true);
+        FirstScene.Build(); EngineLoop.RunFrames(2);
+        Assert.Equal((1920, 1080), (Screen.width, Screen.height));
     }
 
     /// The dedicated server role starts a server (no local player) under the typed name.
