@@ -38,6 +38,8 @@ public static partial class FirstScene
         var inventory = SceneFill.Get<AtlyssNetworkManager>().playerPrefab.GetComponent<PlayerInventory>();
         page._itemSlots = Enumerable.Range(0, inventory._inventAmount).Select(i => Child(slots, "_itemSlot " + i, typeof(ItemSlotUI)).GetComponent<ItemSlotUI>()).ToArray();
         foreach (var slot in page._itemSlots) slot._playerInventory = inventory;
+        // One colour per item rarity (ItemRarity: common, uncommon, rare, exotic, unique, legendary).
+        SceneFill.Get<InGameUI>()._itemRarityColors = new[] { Color.white, Color.green, Color.blue, Color.magenta, Color.yellow, Color.red };
         var mirror = SceneFill.Get<VanityMirrorManager>();
         foreach (var model in mirror.GetComponentsInChildren<PlayerRaceModel>(true)) model._faceMesh = null;
     }

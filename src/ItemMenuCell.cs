@@ -161,13 +161,16 @@ public partial class ItemMenuCell : TabMenuCell
 		_useButton.onClick.RemoveAllListeners();
 		_dropButton.onClick.RemoveAllListeners();
 
-		// Equip, transmog and remove are only ever hidden here, never shown again, so one
-		// non-equippable item leaves them hidden for later items.
+		// Equip, transmog and remove show for gear that is not the piece worn in the vanity slot.
 		if(!_itemData._isGear || Is_WornInVanitySlot(_itemData))
 		{
 			_equipButton.gameObject.SetActive(false);
       _transmogButton.gameObject.SetActive(false);
 			_removeButton.gameObject.SetActive(false);
+		} else {
+			_equipButton.gameObject.SetActive(true);
+      _transmogButton.gameObject.SetActive(true);
+			_removeButton.gameObject.SetActive(true);
 		}
 		if(_itemData._item is ScriptableConsumable)
 		{
@@ -866,8 +869,7 @@ public partial class ItemMenuCell : TabMenuCell
 	}
 
   /// <summary>
-  /// Below level 7 the toggle is flipped back and no command is sent. The flip fires onValueChanged
-  /// again, and that second call also flips it back, ending up at its original value. The same
+  /// Below level 7 the toggle is put back without notifying and no command is sent. The same
   /// applies to the cape, chest and leggings toggles.
   /// </summary>
   public void PromptCmd_HideHelm()
@@ -875,7 +877,7 @@ public partial class ItemMenuCell : TabMenuCell
     if(_pStats._currentLevel < 7)
     {
       Toggle _toggle = _hideHelmToggle;
-      _toggle.isOn = !_toggle.isOn;
+      _toggle.SetIsOnWithoutNotify(!_toggle.isOn);
       return;
     }
     _pAppearance._hideHelm = _hideHelmToggle.isOn; _pAppearance.Cmd_HideArmorRender((int)PlayerVisual.HideRenderType.HELM, _hideHelmToggle.isOn);
@@ -886,7 +888,7 @@ public partial class ItemMenuCell : TabMenuCell
     if(_pStats._currentLevel < 7)
     {
       Toggle _toggle = _hideCapeToggle;
-      _toggle.isOn = !_toggle.isOn;
+      _toggle.SetIsOnWithoutNotify(!_toggle.isOn);
       return;
     }
     _pAppearance._hideCape = _hideCapeToggle.isOn; _pAppearance.Cmd_HideArmorRender((int)PlayerVisual.HideRenderType.CAPE, _hideCapeToggle.isOn);
@@ -897,7 +899,7 @@ public partial class ItemMenuCell : TabMenuCell
     if(_pStats._currentLevel < 7)
     {
       Toggle _toggle = _hideChestToggle;
-      _toggle.isOn = !_toggle.isOn;
+      _toggle.SetIsOnWithoutNotify(!_toggle.isOn);
       return;
     }
     _pAppearance._hideChest = _hideChestToggle.isOn; _pAppearance.Cmd_HideArmorRender((int)PlayerVisual.HideRenderType.CHEST, _hideChestToggle.isOn);
@@ -908,7 +910,7 @@ public partial class ItemMenuCell : TabMenuCell
     if(_pStats._currentLevel < 7)
     {
       Toggle _toggle = _hideLeggingsToggle;
-      _toggle.isOn = !_toggle.isOn;
+      _toggle.SetIsOnWithoutNotify(!_toggle.isOn);
       return;
     }
     _pAppearance._hideLeggings = _hideLeggingsToggle.isOn; _pAppearance.Cmd_HideArmorRender((int)PlayerVisual.HideRenderType.LEGGINGS, _hideLeggingsToggle.isOn);

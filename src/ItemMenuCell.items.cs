@@ -30,8 +30,8 @@ public partial class ItemMenuCell
 			if (!_listed.Any(_e => _e._itemData == _itemData)) { Create_ItemListData(_itemData); }
 	}
 
-	// The item is the one worn in the vanity (illusion) slot.
-	public bool Is_WornInVanitySlot(ItemData _itemData) => _itemData._isGear && _pEquip._vanitySyncStruct._scrip[(int)_itemData._eSlots] == _itemData._eData;
+	// The item is the very one worn in the vanity (illusion) slot.
+	public bool Is_WornInVanitySlot(ItemData _itemData) => _itemData._isGear && _pEquip._vanitySyncStruct._items[(int)_itemData._eSlots] == _itemData;
 
 	// Uses the selected entry's item when it is a consumable.
 	public void PromptCmd_UseItem(ItemListDataEntry _listEntry)

@@ -369,7 +369,10 @@ public class PlayerEquipment : NetworkBehaviour
 
                 // We Add Mogged Items on Vanity Struct.
                 if (_pVisual)
+                {
                     _vanitySyncStruct._scrip[(int)_itemData._eData._equipType] = _itemData._eData;
+                    _vanitySyncStruct._items[(int)_itemData._eData._equipType] = _itemData;
+                }
 
                 this.Init_SendVanityStruct();
             }else{

@@ -223,15 +223,21 @@ public class ItemTests : SceneTest
         Assert.True(chest.activeSelf);
     }
 
-    /// A transmog piece lying in the world is picked up; chosen on the item page, its transmog button puts on its look over the worn armour.
-    [Fact]
-    public void ATransmogPiece_ChosenOnTheItemPage_ChangesTheLook()
+    /// A transmog piece lying in the world (its prefab's item data is of the transmog kind), picked up.
+    ItemData Finery()
     {
         var drop = Object.Instantiate(A._finery._itemPrefab).GetComponent<ItemObject>();
         drop._isItemObjectPickUpable = true;
         NetworkServer.Spawn(drop.gameObject);
         PickUp(drop);
-        var finery = Inv._heldItems.Single(h => h._item == A._finery);
+        return Inv._heldItems.Last(h => h._item == A._finery);
+    }
+
+    /// A transmog piece lying in the world is picked up; chosen on the item page, its transmog button puts on its look over the worn armour.
+    [Fact]
+    public void ATransmogPiece_ChosenOnTheItemPage_ChangesTheLook()
+    {
+        var finery = Finery();
         Equip(Held(A._armor));
 
         Prompt(finery, p => p._transmogButton, 30);
@@ -239,6 +245,56 @@ public class ItemTests : SceneTest
         Assert.Same(A._finery, _player._pVisual.equipVisual._vanityEquip);
         Assert.Same(A._finery, _player._pEquipment._vanitySyncStruct._scrip[(int)ItemEquipType.Chest]);
         Assert.Same(A._armor, _player._pEquipment._equipSyncStruct._scrip[(int)ItemEquipType.Chest]);
+    }
+
+    /// A potion's prompt hides the gear buttons; a sword's prompt shows them again: it is equipped and removed, and a transmog piece put on.
+    [Fact]
+    public void AfterAPotion_GearIsEquippedRemovedAndTransmogged()
+    {
+        PickUp(Dropped(A._potion, 1));
+        var finery = Finery();
+        Drink();
+        var sword = Held(A._weapon);
+        Equip(sword);
+        Assert.Same(sword, _player._pEquipment._equipSyncStruct._items[(int)ItemEquipType.Weapon]);
+        Prompt(sword, p => p._removeButton);
+        Assert.Null(_player._pEquipment._equipSyncStruct._items[(int)ItemEquipType.Weapon]);
+        Equip(Held(A._armor));
+        Prompt(finery, p => p._transmogButton, 30);
+        Assert.Same(A._finery, _player._pVisual.equipVisual._vanityEquip);
+    }
+
+    /// The worn transmog piece has no gear buttons; an unworn copy of it is still put on.
+    [Fact]
+    public void AnUnwornCopyOfTheWornTransmogPiece_IsStillPutOn()
+    {
+        ItemData first = Finery(), second = Finery();
+        Equip(Held(A._armor));
+        Prompt(first, p => p._transmogButton, 30);
+        Click(first);
+        Assert.False(Page._transmogButton.gameObject.activeSelf);
+        Click(Page._cancelButton);
+        Prompt(second, p => p._transmogButton, 30);
+        Assert.Same(second, _player._pEquipment._vanitySyncStruct._items[(int)ItemEquipType.Chest]);
+    }
+
+    /// Below level 7 a hide toggle is put back and hides nothing; the program goes on.
+    [Fact]
+    public void AHideToggleBelowLevel7_IsRefused()
+    {
+        Equip(Held(A._armor));
+        SceneTest.Input("set ItemMenuCell._hideChestToggle true", "frames 2");
+        Assert.False(Page._hideChestToggle.isOn);
+        Assert.True(_player._pVisual._equipArmor[(int)ItemEquipType.Chest].activeSelf);
+    }
+
+    /// The start's uncommon Iron Sword lies in the world, is picked up and worn, coloured by its rarity.
+    [Fact]
+    public void TheUncommonIronSword_IsPickedUpAndWorn_WithoutAnError()
+    {
+        string errors = Errors(() => { PickUp(Dropped(A._ironSword, 1)); Equip(Inv._heldItems.Single()); });
+        Assert.Same(A._ironSword, _player._pEquipment._equipSyncStruct._scrip[(int)ItemEquipType.Weapon]);
+        Assert.True(errors.Length == 0, errors);
     }
 
     /// A chest of the map, opened by the interact key, drops its loot to the player.

@@ -86,6 +86,7 @@ namespace UnityEngine.UI
         bool _isOn;
         public UnityEvent<bool> onValueChanged { get; set; } = new UnityEvent<bool>();
         public bool isOn { get => _isOn; set { if (_isOn == value) return; _isOn = value; onValueChanged.Invoke(value); } }
+        public void SetIsOnWithoutNotify(bool value) => _isOn = value;
     }
     // Holds the value as given (no range: the scene's min/max are not read by the scripts).
     public class Slider : Selectable
