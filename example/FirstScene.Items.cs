@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>The items area's part of the first scene: the enchanter, the item storage and the vanity mirror windows.</summary>
 public static partial class FirstScene
@@ -40,8 +41,28 @@ public static partial class FirstScene
         foreach (var slot in page._itemSlots) slot._playerInventory = inventory;
         // One colour per item rarity (ItemRarity: common, uncommon, rare, exotic, unique, legendary).
         SceneFill.Get<InGameUI>()._itemRarityColors = new[] { Color.white, Color.green, Color.blue, Color.magenta, Color.yellow, Color.red };
+        // The prompt window's quantity button opens the quantity prompt; the button by the currency counter drops the typed amount of coins.
+        Child(page._itemPromptWindowElement.gameObject, "_quantityButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(page.Enable_QuantityPrompt);
+        Child(page.gameObject, "_dropCurrencyButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(page.PromptCmd_DropCurrency);
+        // The shop's tab buttons list its gear, consumables, trade goods and buyback.
+        var shop = SceneFill.Get<ShopkeepManager>();
+        Button ShopButton(string name) => shop.transform.Find(name).GetComponent<Button>();
+        ShopButton("_gearTabButton").onClick.AddListener(shop.SetTab_Gear);
+        ShopButton("_consumableTabButton").onClick.AddListener(shop.SetTab_Consumable);
+        ShopButton("_tradeTabButton").onClick.AddListener(shop.SetTab_Trade);
+        ShopButton("_buybackButton").onClick.AddListener(shop.SetTab_Buyback);
         var mirror = SceneFill.Get<VanityMirrorManager>();
         foreach (var model in mirror.GetComponentsInChildren<PlayerRaceModel>(true)) model._faceMesh = null;
+        // The vanity mirror's apply button sends the new look, its close button closes it; its ear and mouth selectors
+        // hold a button per part (three of each).
+        mirror._applyAppearanceButton.onClick.AddListener(mirror.Send_NewCharacterAppearance);
+        Child(mirror.gameObject, "_closeButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(mirror.Close_VanityMirror);
+        for (int i = 0; i < 3; i++)
+        {
+            int part = i;
+            Child(mirror._earSelectorObj, "Ear " + i, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => mirror.Apply_EarValue(part));
+            Child(mirror._mouthSelectorObj, "Mouth " + i, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => mirror.Apply_MouthValue(part));
+        }
     }
 
     // The weapon quick swap (its key asks the player's combat to swap) sits on the player.

@@ -354,9 +354,13 @@ public class DialogManager : MonoBehaviour
         }
 
         // Dequeue throws if the queue is empty. That happens when a selection cleared it and the
-        // next entry is not a selection dialog.
+        // next entry is not a selection dialog. A line still being typed stops typing first, so
+        // only the new line is written into the field.
         if (!_currentDialog._isSelectionDialog)
+        {
+            StopAllCoroutines();
             StartCoroutine(Type_Sentence(_dialogSentences.Dequeue(), TextSpeed, false));
+        }
 
         // Set the dialog voice sfx if need be.
         if (_currentDialog._setVoxSfx != "" && _currentDialog._setVoxSfx != null)
@@ -574,6 +578,8 @@ public class DialogManager : MonoBehaviour
         _mainPlayer._inUI = false;
 
         dialogCanvasGroup._Deactivate_GracefulCanvas();
+        // A shopkeep's window, opened with its dialog, closes with it.
+        ShopkeepManager._current.Init_CloseShop();
 
         // Next, check if there was a DialogToQuest given to this DialogTrigger.
         if (_currentDialogTrigger != null)

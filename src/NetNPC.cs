@@ -125,8 +125,8 @@ public class NetNPC : NetworkBehaviour {
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Handle_ShopkeepRuntime() {
-        // Counts down one step every _setShopKeepResetBuffer seconds. At zero the counter is
-        // re-armed, and the item tallies and the elapsed buffer are reset.
+        // Counts down one step every _setShopKeepResetBuffer seconds. At zero the countdown stops
+        // and the timer stays at zero, so the next listing restocks (and re-arms it).
         if (_shopkeepResetTimer > 0 && _initShopReset) {
             _shopkeepResetTimerBuffer += Time.deltaTime;
             if (_shopkeepResetTimerBuffer >= _setShopKeepResetBuffer) {
@@ -136,7 +136,6 @@ public class NetNPC : NetworkBehaviour {
         } else if (_shopkeepResetTimer <= 0) {
             if (_initShopReset) {
                 _initShopReset = false;
-                Init_ShopResetTimer();
             }
         } else if (_shopkeepResetTimer > 0) {
             // A positive timer that is not yet started arms the countdown on the next frame.

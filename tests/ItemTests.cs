@@ -165,17 +165,20 @@ public class ItemTests : SceneTest
         Assert.Empty(Inv._heldItems);
     }
 
-    /// The item page's drop button lays the chosen amount (typed in the quantity prompt) of the clicked item in front of the
-    /// player and takes it from the stack; dropped coins (no more than held) lie there as coins worth the amount.
+    /// The item page's drop button lays the chosen amount (typed in the quantity prompt, opened by its button) of the clicked item
+    /// in front of the player and takes it from the stack; coins dropped by their button (no more than held) lie there as coins worth the amount.
     [Fact]
     public void DroppingAnItemAndCurrency_LaysThemInTheWorld()
     {
         PickUp(Dropped(A._potion, 3));
         Inv.Cmd_AddCurrency(10);
         Click(Inv._heldItems[0]);
-        SceneTest.Input("call ItemMenuCell.Enable_QuantityPrompt", "type ItemMenuCell._itemCell_quantityDropInputField 2");
+        Click(Page._itemPromptWindowElement.transform.Find("_quantityButton").GetComponent<UnityEngine.UI.Button>());
+        SceneTest.Input("type ItemMenuCell._itemCell_quantityDropInputField 2");
         Click(Page._dropButton);
-        SceneTest.Input("type ItemMenuCell._itemCell_quantityDropInputField 50", "call ItemMenuCell.PromptCmd_DropCurrency", "frames 2");
+        SceneTest.Input("type ItemMenuCell._itemCell_quantityDropInputField 50");
+        Click(Page.transform.Find("_dropCurrencyButton").GetComponent<UnityEngine.UI.Button>());
+        EngineLoop.RunFrames(2);
 
         Assert.Equal((1, 0), (Inv._heldItems[0]._quantity, Inv._heldCurrency));
         var lying = Inv._droppedItemObjects.Where(o => o != null && NetworkServer.spawned.ContainsKey(o.GetComponent<NetworkIdentity>().netId)).ToArray();

@@ -60,6 +60,9 @@ public class NpcTests : SceneTest
         return Npc("Greeter", dialog);
     }
 
+    /// <summary>A click on one of the shop window's tab buttons.</summary>
+    static void Tab(string button) { ShopkeepManager._current.transform.Find(button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); EngineLoop.RunFrames(1); }
+
     /// <summary>A click on the shop's listing of the item: the first selects it, the second buys.</summary>
     static void ClickEntry(string item)
     {
@@ -101,7 +104,7 @@ public class NpcTests : SceneTest
             Interact(Shopkeep());
             Assert.True(shop._isOpen);
             Assert.Empty(shop._listDataEntries);          // the gear tab: the store has no gear
-            shop.SetTab_Consumable();
+            Tab("_consumableTabButton");
             Assert.Equal(new[] { "Health Potion" }, shop._listDataEntries.Select(e => e._scriptableItem._itemName));
             Assert.Equal(10, shop._listDataEntries[0]._itemData._itemValue);
 
@@ -113,12 +116,55 @@ public class NpcTests : SceneTest
         Assert.True(errors.Length == 0, errors);
     }
 
+    /// <summary>Talking on to the end of the greeter's lines, as in the first test.</summary>
+    static void TalkToTheEnd() { EngineLoop.RunFrames(30); Press(); Press(); Press(); Input("key Return", "frames 30"); }
+
+    [Fact]
+    public void EndingAShopkeepsDialog_ClosesTheShop_AndTheInteractKeyTalksAgain()
+    {
+        var npc = Shopkeep();
+        Interact(npc);
+        Assert.True(ShopkeepManager._current._isOpen);
+        TalkToTheEnd();
+        Assert.False(ShopkeepManager._current._isOpen);
+        Interact(npc);
+        Assert.True(DialogManager._current._isDialogEnabled && ShopkeepManager._current._isOpen);
+    }
+
+    [Fact]
+    public void ASoldOutItem_IsBackInStock_AfterTheShopsTimer()
+    {
+        var shop = ShopkeepManager._current;
+        _player._pInventory.Cmd_AddCurrency(10);
+        var npc = Shopkeep();
+        Interact(npc);
+        Tab("_consumableTabButton");
+        ClickEntry("Health Potion"); ClickEntry("Health Potion");
+        TalkToTheEnd();
+        EngineLoop.RunSeconds(11);
+        Interact(npc);
+        Tab("_consumableTabButton");
+        Assert.Equal(1, shop._listDataEntries.Single()._itemData._quantity);
+    }
+
+    [Fact]
+    public void PressingWhileALineIsTyped_AndAfterIt_LogsNoError()
+    {
+        string errors = Errors(() =>
+        {
+            Interact(Npc("Greeter", FirstScene._assets._dialog));
+            Press(2);     // "Welcome to town!" is still being typed
+            for (int i = 0; i < 4; i++) Press();
+        });
+        Assert.True(errors.Length == 0, errors);
+    }
+
     [Fact]
     public void BuyingWithoutEnoughCurrency_IsRefused()
     {
         _player._pInventory.Cmd_AddCurrency(5);
         Interact(Shopkeep());
-        ShopkeepManager._current.SetTab_Consumable();
+        Tab("_consumableTabButton");
         ClickEntry("Health Potion"); ClickEntry("Health Potion");
         Assert.Equal(5, _player._pInventory._heldCurrency);
         Assert.Equal(0, Potions);
@@ -200,7 +246,7 @@ public class NpcTests : SceneTest
         _player._pInventory.Cmd_AddCurrency(10);
         var npc = Shopkeep();
         Interact(npc);
-        shop.SetTab_Consumable();
+        Tab("_consumableTabButton");
         ClickEntry("Health Potion"); ClickEntry("Health Potion");
         Assert.Equal(0, shop._listDataEntries.Single()._itemData._quantity);      // sold out
         Assert.DoesNotContain("Health Potion", npc.GetComponent<NetNPC>()._vendorItems.Keys);
@@ -209,7 +255,7 @@ public class NpcTests : SceneTest
         Input("call ShopkeepManager.Sell_One");
         Assert.Equal((0, 10), (Potions, _player._pInventory._heldCurrency));
 
-        shop.SetTab_Buyback();
+        Tab("_buybackButton");
         ClickEntry("Health Potion"); ClickEntry("Health Potion");
         Assert.Equal((1, 0), (Potions, _player._pInventory._heldCurrency));
         Assert.Empty(npc.GetComponent<NetNPC>()._syncBuybackItems);
@@ -255,7 +301,7 @@ public class NpcTests : SceneTest
         Assert.Equal((1, 0), (sword._itemStatus._status.Count, _player._pInventory._heldCurrency));
     }
 
-    /// <summary>A vanity mirror of the map (its trigger opens the mirror) changes the player's look.</summary>
+    /// <summary>A vanity mirror of the map (its trigger opens the mirror) changes the player's look by its part and apply buttons; its close button closes it.</summary>
     [Fact]
     public void TheVanityMirror_Opens_ChangesTheLook_AndCloses()
     {
@@ -263,10 +309,13 @@ public class NpcTests : SceneTest
         UseService("Vanity Mirror", mirror.Open_VanityMirror);
         EngineLoop.RunFrames(30);
         Assert.True(mirror._isOpen);
-        Input("call VanityMirrorManager.Apply_EarValue 2", "call VanityMirrorManager.Send_NewCharacterAppearance", "frames 5");
+        void Click(Transform button) { button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); EngineLoop.RunFrames(1); }
+        Click(mirror._earSelectorObj.transform.Find("Ear 2"));
+        Click(mirror._applyAppearanceButton.transform);
+        EngineLoop.RunFrames(5);
         Assert.Equal(2, _player._pVisual._pProfile._earVariation);
         Assert.True(mirror._isOpen);
-        Input("call VanityMirrorManager.Close_VanityMirror");
+        Click(mirror.transform.Find("_closeButton"));
         Assert.False(mirror._isOpen);
     }
 }
