@@ -39,6 +39,10 @@ public static partial class FirstScene
         var inventory = SceneFill.Get<AtlyssNetworkManager>().playerPrefab.GetComponent<PlayerInventory>();
         page._itemSlots = Enumerable.Range(0, inventory._inventAmount).Select(i => Child(slots, "_itemSlot " + i, typeof(ItemSlotUI)).GetComponent<ItemSlotUI>()).ToArray();
         foreach (var slot in page._itemSlots) slot._playerInventory = inventory;
+        // The storage window's slots, three pages of them (8, 7 and 6), which the page's entries are stored into.
+        var storage = SceneFill.Get<ItemStorageManager>();
+        storage._storageItemSlots = Enumerable.Range(0, 21).Select(i => Child(storage._slotContainer.gameObject, "_storageSlot " + i, typeof(ItemSlotUI)).GetComponent<ItemSlotUI>()).ToArray();
+        foreach (var slot in storage._storageItemSlots) (slot._playerInventory, slot._isStorageSlot) = (inventory, true);
         // One colour per item rarity (ItemRarity: common, uncommon, rare, exotic, unique, legendary).
         SceneFill.Get<InGameUI>()._itemRarityColors = new[] { Color.white, Color.green, Color.blue, Color.magenta, Color.yellow, Color.red };
         // The prompt window's quantity button opens the quantity prompt; the button by the currency counter drops the typed amount of coins.

@@ -274,7 +274,7 @@ public partial class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IP
 				if (_entryType == ItemListEntryType.Inventory_Entry) {
 					if (_parentItemSlotUI._isStorageSlot != true) {
 
-						if (_itemData._itemType == ItemType.Gear) {
+						if (_itemData._isGear == true) {
 							// Passes the storage slot count as the search limit, so any free
 							// storage slot qualifies.
 							Init_PutItemIntoStorage (_storageSlotsUI._filledSlotTab.Length);

@@ -946,6 +946,8 @@ public partial class ItemMenuCell : TabMenuCell
 
 		    _listEntry._parentOwner = this;
 		    _listEntry._parentInventory = _pInventory;
+		    _listEntry._parentItemSlotUI = _itemSlots[_pInventory._heldItems.IndexOf(_itemData)];
+		    _listEntry._storageSlotsUI = ItemStorageManager._current._storageItemSlots[0];
 		
 		    if(_listEntry._raceArmors != null)
 		    {

@@ -116,6 +116,17 @@ public class NpcTests : SceneTest
         Assert.True(errors.Length == 0, errors);
     }
 
+    /// <summary>With 10 coins the player talks to a shopkeep and buys its one potion on the consumable tab.</summary>
+    DialogTrigger BuyTheOnlyPotion()
+    {
+        _player._pInventory.Cmd_AddCurrency(10);
+        var npc = Shopkeep();
+        Interact(npc);
+        Tab("_consumableTabButton");
+        ClickEntry("Health Potion"); ClickEntry("Health Potion");
+        return npc;
+    }
+
     /// <summary>Talking on to the end of the greeter's lines, as in the first test.</summary>
     static void TalkToTheEnd() { EngineLoop.RunFrames(30); Press(); Press(); Press(); Input("key Return", "frames 30"); }
 
@@ -135,11 +146,7 @@ public class NpcTests : SceneTest
     public void ASoldOutItem_IsBackInStock_AfterTheShopsTimer()
     {
         var shop = ShopkeepManager._current;
-        _player._pInventory.Cmd_AddCurrency(10);
-        var npc = Shopkeep();
-        Interact(npc);
-        Tab("_consumableTabButton");
-        ClickEntry("Health Potion"); ClickEntry("Health Potion");
+        var npc = BuyTheOnlyPotion();
         TalkToTheEnd();
         EngineLoop.RunSeconds(11);
         Interact(npc);
@@ -232,22 +239,18 @@ public class NpcTests : SceneTest
     }
 
     /// <summary>A left click on a held item's entry of the item page (key C opens the tab menu, E twice pages on to the items).</summary>
-    static void ClickInventoryEntry(ItemData item)
+    static void ClickInventoryEntry(ItemData item, int pointerId = -1)
     {
         Input("key C", "frames 25", "key E", "frames 25", "key E");
         var page = UnityEngine.Object.FindObjectOfType<ItemMenuCell>();
-        page._slotContainer.GetComponentsInChildren<ItemListDataEntry>().Single(e => e._itemData == item).OnPointerDown(new PointerEventData(null));
+        page._slotContainer.GetComponentsInChildren<ItemListDataEntry>().Single(e => e._itemData == item).OnPointerDown(new PointerEventData(null) { pointerId = pointerId });
     }
 
     [Fact]
     public void BuyingLowersTheStock_SellingPays_AndTheSoldItemIsBoughtBack()
     {
         var shop = ShopkeepManager._current;
-        _player._pInventory.Cmd_AddCurrency(10);
-        var npc = Shopkeep();
-        Interact(npc);
-        Tab("_consumableTabButton");
-        ClickEntry("Health Potion"); ClickEntry("Health Potion");
+        var npc = BuyTheOnlyPotion();
         Assert.Equal(0, shop._listDataEntries.Single()._itemData._quantity);      // sold out
         Assert.DoesNotContain("Health Potion", npc.GetComponent<NetNPC>()._vendorItems.Keys);
 
@@ -261,21 +264,47 @@ public class NpcTests : SceneTest
         Assert.Empty(npc.GetComponent<NetNPC>()._syncBuybackItems);
     }
 
-    [Fact]
-    public void StoredItems_AreKeptOverARestart()
+    /// <summary>The program ends and starts again; the same character hosts a game.</summary>
+    static void Restart()
     {
-        Storage().Store_Item(GivePotion());
-        EngineLoop.RunFrames(30);
         NetworkManager.singleton.StopHost();
         EngineLoop.Reset();
         FirstScene.Build();
         EngineLoop.RunFrames(2);
         Input("call CharacterSelectListDataEntry.Select_CharacterData", "call MainMenuManager.Init_SingleplayerHost", "frames 120");
         Grounded();
+    }
+
+    [Fact]
+    public void StoredItems_AreKeptOverARestart()
+    {
+        Storage().Store_Item(GivePotion());
+        EngineLoop.RunFrames(30);
+        Restart();
 
         var storage = Storage();
         Assert.True(storage.Take_Item(Assert.Single(storage._itemDatas_01)));
         Assert.Equal(1, Player._mainPlayer._pInventory._heldItems.Where(i => i._itemName == "Health Potion").Sum(i => i._quantity));
+    }
+
+    /// <summary>Shift + a right press (pointer -2) on a held sword's entry of the item page, with the storage open, stores it; it is kept over a restart.</summary>
+    [Fact]
+    public void StoringFromTheItemPage_PutsTheItemIntoStorage_KeptOverARestart()
+    {
+        var sword = _player._pInventory.Create_ItemData("Iron Sword", 1);
+        _player._pInventory.Add_Item(sword);
+        Storage();
+        string errors = Errors(() =>
+        {
+            UnityEngine.Input.Press(KeyCode.LeftShift);
+            ClickInventoryEntry(sword, -2);
+            UnityEngine.Input.Release(KeyCode.LeftShift);
+            EngineLoop.RunFrames(30);
+        });
+        Assert.True(errors.Length == 0, errors);
+        Assert.Empty(_player._pInventory._heldItems);
+        Restart();
+        Assert.Equal("Iron Sword", Assert.Single(Storage()._itemDatas)._itemName);
     }
 
     /// <summary>The enchanter NPC's dialog choice opens the enchanter; an inventory item put in its slot is enchanted for its price.</summary>
