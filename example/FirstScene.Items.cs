@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The items area's part of the first scene: the enchanter, the item storage and the vanity mirror windows.</summary>
+/// <summary>The items area's part of the first scene: the enchanter, the item storage and the vanity mirror windows, and the item page's, shop's and mirror's buttons.</summary>
 public static partial class FirstScene
 {
     static partial void Scene_Items()
