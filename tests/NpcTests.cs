@@ -60,6 +60,9 @@ public class NpcTests : SceneTest
         return Npc("Greeter", dialog);
     }
 
+    /// <summary>A click on one of the shop window's tab buttons.</summary>
+    static void Tab(string button) { ShopkeepManager._current.transform.Find(button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); EngineLoop.RunFrames(1); }
+
     /// <summary>A click on the shop's listing of the item: the first selects it, the second buys.</summary>
     static void ClickEntry(string item)
     {
@@ -101,7 +104,7 @@ public class NpcTests : SceneTest
             Interact(Shopkeep());
             Assert.True(shop._isOpen);
             Assert.Empty(shop._listDataEntries);          // the gear tab: the store has no gear
-            shop.SetTab_Consumable();
+            Tab("_consumableTabButton");
             Assert.Equal(new[] { "Health Potion" }, shop._listDataEntries.Select(e => e._scriptableItem._itemName));
             Assert.Equal(10, shop._listDataEntries[0]._itemData._itemValue);
 
@@ -113,12 +116,62 @@ public class NpcTests : SceneTest
         Assert.True(errors.Length == 0, errors);
     }
 
+    /// <summary>With 10 coins the player talks to a shopkeep and buys its one potion on the consumable tab.</summary>
+    DialogTrigger BuyTheOnlyPotion()
+    {
+        _player._pInventory.Cmd_AddCurrency(10);
+        var npc = Shopkeep();
+        Interact(npc);
+        Tab("_consumableTabButton");
+        ClickEntry("Health Potion"); ClickEntry("Health Potion");
+        return npc;
+    }
+
+    /// <summary>Talking on to the end of the greeter's lines, as in the first test.</summary>
+    static void TalkToTheEnd() { EngineLoop.RunFrames(30); Press(); Press(); Press(); Input("key Return", "frames 30"); }
+
+    [Fact]
+    public void EndingAShopkeepsDialog_ClosesTheShop_AndTheInteractKeyTalksAgain()
+    {
+        var npc = Shopkeep();
+        Interact(npc);
+        Assert.True(ShopkeepManager._current._isOpen);
+        TalkToTheEnd();
+        Assert.False(ShopkeepManager._current._isOpen);
+        Interact(npc);
+        Assert.True(DialogManager._current._isDialogEnabled && ShopkeepManager._current._isOpen);
+    }
+
+    [Fact]
+    public void ASoldOutItem_IsBackInStock_AfterTheShopsTimer()
+    {
+        var shop = ShopkeepManager._current;
+        var npc = BuyTheOnlyPotion();
+        TalkToTheEnd();
+        EngineLoop.RunSeconds(11);
+        Interact(npc);
+        Tab("_consumableTabButton");
+        Assert.Equal(1, shop._listDataEntries.Single()._itemData._quantity);
+    }
+
+    [Fact]
+    public void PressingWhileALineIsTyped_AndAfterIt_LogsNoError()
+    {
+        string errors = Errors(() =>
+        {
+            Interact(Npc("Greeter", FirstScene._assets._dialog));
+            Press(2);     // "Welcome to town!" is still being typed
+            for (int i = 0; i < 4; i++) Press();
+        });
+        Assert.True(errors.Length == 0, errors);
+    }
+
     [Fact]
     public void BuyingWithoutEnoughCurrency_IsRefused()
     {
         _player._pInventory.Cmd_AddCurrency(5);
         Interact(Shopkeep());
-        ShopkeepManager._current.SetTab_Consumable();
+        Tab("_consumableTabButton");
         ClickEntry("Health Potion"); ClickEntry("Health Potion");
         Assert.Equal(5, _player._pInventory._heldCurrency);
         Assert.Equal(0, Potions);
@@ -186,22 +239,18 @@ public class NpcTests : SceneTest
     }
 
     /// <summary>A left click on a held item's entry of the item page (key C opens the tab menu, E twice pages on to the items).</summary>
-    static void ClickInventoryEntry(ItemData item)
+    static void ClickInventoryEntry(ItemData item, int pointerId = -1)
     {
         Input("key C", "frames 25", "key E", "frames 25", "key E");
         var page = UnityEngine.Object.FindObjectOfType<ItemMenuCell>();
-        page._slotContainer.GetComponentsInChildren<ItemListDataEntry>().Single(e => e._itemData == item).OnPointerDown(new PointerEventData(null));
+        page._slotContainer.GetComponentsInChildren<ItemListDataEntry>().Single(e => e._itemData == item).OnPointerDown(new PointerEventData(null) { pointerId = pointerId });
     }
 
     [Fact]
     public void BuyingLowersTheStock_SellingPays_AndTheSoldItemIsBoughtBack()
     {
         var shop = ShopkeepManager._current;
-        _player._pInventory.Cmd_AddCurrency(10);
-        var npc = Shopkeep();
-        Interact(npc);
-        shop.SetTab_Consumable();
-        ClickEntry("Health Potion"); ClickEntry("Health Potion");
+        var npc = BuyTheOnlyPotion();
         Assert.Equal(0, shop._listDataEntries.Single()._itemData._quantity);      // sold out
         Assert.DoesNotContain("Health Potion", npc.GetComponent<NetNPC>()._vendorItems.Keys);
 
@@ -209,10 +258,21 @@ public class NpcTests : SceneTest
         Input("call ShopkeepManager.Sell_One");
         Assert.Equal((0, 10), (Potions, _player._pInventory._heldCurrency));
 
-        shop.SetTab_Buyback();
+        Tab("_buybackButton");
         ClickEntry("Health Potion"); ClickEntry("Health Potion");
         Assert.Equal((1, 0), (Potions, _player._pInventory._heldCurrency));
         Assert.Empty(npc.GetComponent<NetNPC>()._syncBuybackItems);
+    }
+
+    /// <summary>The program ends and starts again; the same character hosts a game.</summary>
+    static void Restart()
+    {
+        NetworkManager.singleton.StopHost();
+        EngineLoop.Reset();
+        FirstScene.Build();
+        EngineLoop.RunFrames(2);
+        Input("call CharacterSelectListDataEntry.Select_CharacterData", "call MainMenuManager.Init_SingleplayerHost", "frames 120");
+        Grounded();
     }
 
     [Fact]
@@ -220,16 +280,31 @@ public class NpcTests : SceneTest
     {
         Storage().Store_Item(GivePotion());
         EngineLoop.RunFrames(30);
-        NetworkManager.singleton.StopHost();
-        EngineLoop.Reset();
-        FirstScene.Build();
-        EngineLoop.RunFrames(2);
-        Input("call CharacterSelectListDataEntry.Select_CharacterData", "call MainMenuManager.Init_SingleplayerHost", "frames 120");
-        Grounded();
+        Restart();
 
         var storage = Storage();
         Assert.True(storage.Take_Item(Assert.Single(storage._itemDatas_01)));
         Assert.Equal(1, Player._mainPlayer._pInventory._heldItems.Where(i => i._itemName == "Health Potion").Sum(i => i._quantity));
+    }
+
+    /// <summary>Shift + a right press (pointer -2) on a held sword's entry of the item page, with the storage open, stores it; it is kept over a restart.</summary>
+    [Fact]
+    public void StoringFromTheItemPage_PutsTheItemIntoStorage_KeptOverARestart()
+    {
+        var sword = _player._pInventory.Create_ItemData("Iron Sword", 1);
+        _player._pInventory.Add_Item(sword);
+        Storage();
+        string errors = Errors(() =>
+        {
+            UnityEngine.Input.Press(KeyCode.LeftShift);
+            ClickInventoryEntry(sword, -2);
+            UnityEngine.Input.Release(KeyCode.LeftShift);
+            EngineLoop.RunFrames(30);
+        });
+        Assert.True(errors.Length == 0, errors);
+        Assert.Empty(_player._pInventory._heldItems);
+        Restart();
+        Assert.Equal("Iron Sword", Assert.Single(Storage()._itemDatas)._itemName);
     }
 
     /// <summary>The enchanter NPC's dialog choice opens the enchanter; an inventory item put in its slot is enchanted for its price.</summary>
@@ -255,7 +330,7 @@ public class NpcTests : SceneTest
         Assert.Equal((1, 0), (sword._itemStatus._status.Count, _player._pInventory._heldCurrency));
     }
 
-    /// <summary>A vanity mirror of the map (its trigger opens the mirror) changes the player's look.</summary>
+    /// <summary>A vanity mirror of the map (its trigger opens the mirror) changes the player's look by its part and apply buttons; its close button closes it.</summary>
     [Fact]
     public void TheVanityMirror_Opens_ChangesTheLook_AndCloses()
     {
@@ -263,10 +338,13 @@ public class NpcTests : SceneTest
         UseService("Vanity Mirror", mirror.Open_VanityMirror);
         EngineLoop.RunFrames(30);
         Assert.True(mirror._isOpen);
-        Input("call VanityMirrorManager.Apply_EarValue 2", "call VanityMirrorManager.Send_NewCharacterAppearance", "frames 5");
+        void Click(Transform button) { button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); EngineLoop.RunFrames(1); }
+        Click(mirror._earSelectorObj.transform.Find("Ear 2"));
+        Click(mirror._applyAppearanceButton.transform);
+        EngineLoop.RunFrames(5);
         Assert.Equal(2, _player._pVisual._pProfile._earVariation);
         Assert.True(mirror._isOpen);
-        Input("call VanityMirrorManager.Close_VanityMirror");
+        Click(mirror.transform.Find("_closeButton"));
         Assert.False(mirror._isOpen);
     }
 }
