@@ -26,6 +26,9 @@ public partial class Assets
         _tome = New<ScriptableClassTome>("Mage Tome", t => { t._itemName = "Mage Tome"; t._itemType = ItemType.Consumable; });
         _tome._scriptableClass = New<ScriptablePlayerBaseClass>("Mage", m => m._className = "Mage");
         _tome._classTierApply = 1;
+        // The mage's four attributes, each up by one a level, as every class has them.
+        foreach (var n in new[] { "Strength", "Intellect", "Dexterity", "Fervor" }) _tome._scriptableClass._defaultAttributes.Add(new AttributeStruct { _attributeName = n });
+        _tome._scriptableClass._levelUpAttribute.AddRange(new[] { 1, 1, 1, 1 });
         // An uncommon level-1 sword: enchanting it costs 1² × 1000 × 1² / 10 = 100.
         _ironSword = New<ScriptableWeapon>("Iron Sword", w => { w._itemName = "Iron Sword"; w._itemType = ItemType.Weapon; w._equipType = ItemEquipType.Weapon; w._itemRarity = ItemRarity.Uncommon; w._equipmentLevel = 1; });
         // A chest piece for the look only: lying in the world, its item data is of the transmog kind.

@@ -457,6 +457,7 @@ public partial class PlayerStats : NetworkBehaviour
         List<AttributeStruct> _attrito = _class._defaultAttributes;
 
         //Init _playerAttributes
+        _playerAttributes.Clear();
         int _attribSpread;
         for (int i = 0; i < _attrito.Count; i++)
         {
@@ -470,8 +471,7 @@ public partial class PlayerStats : NetworkBehaviour
                 attribIcon = _attrito[i].attribIcon,
                 _attributeName = _attrito[i]._attributeName
             };
-            // Appends to the list without clearing it, so calling this twice duplicates the
-            // entries.
+            // The list was cleared above, so a class change lists the class's attributes once.
             _playerAttributes.Add(_temp);
             // The server's synced slots are listed with the class's attributes.
             if (_syncAttributes.Count <= i) _syncAttributes.Add(_temp);

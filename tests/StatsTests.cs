@@ -59,6 +59,17 @@ public class StatsTests : SceneTest
         Assert.Equal("100/400", InGameUI._current._text_experienceCounter.text);
     }
 
+    /// A level-up after class changes (the constructor's, then a tome's) logs nothing: the class's four attributes are listed once.
+    [Fact]
+    public void ALevelUpAfterClassChanges_LogsNoException()
+    {
+        var (inv, tome) = (Player._mainPlayer._pInventory, FirstScene._assets._tome);
+        inv.Add_Item(inv.Create_ItemData(tome._itemName, 1));
+        inv.Init_UseConsumable(tome, inv._heldItems.Single(h => h._item == tome));   // the item page's use button
+        Assert.Empty(Errors(() => GainLevels(1)));
+        Assert.Equal(("Mage", 4), (_stats._class._className, _stats._playerAttributes.Count));
+    }
+
     [Fact]
     public void SpendingAnAttributePointInTheStatsMenu_RaisesTheAttributeAndMaxHealth()
     {
