@@ -16,9 +16,9 @@ public static partial class FirstScene
         // The rope and the ledge's ground are those it touches at run time.
         SceneFill.Leave<PlayerClimbing>(nameof(PlayerClimbing._ropeParent), nameof(PlayerClimbing._parentGroundTypeObject));
         (climb._climbSpeed, climb._turnSpeed) = (4f, 10f);
-        // A new character starts with 100 health and 50 mana (the stats its character file sends).
+        // A new character starts with 100 health, 50 mana and 100 stamina (the stats its character file sends).
         var stats = go.GetComponent<PlayerStats>();
-        (stats._statStruct.maxHP, stats._statStruct.maxMP, stats._health, stats._mana) = (100, 50, 100, 50);
+        (stats._statStruct.maxHP, stats._statStruct.maxMP, stats._statStruct._maxStamina, stats._health, stats._mana, stats._stamina) = (100, 50, 100, 100, 50, 100);
         // Its recall skill, one of the skills it always has (a bonus skill at rank 1).
         var casting = go.GetComponent<PlayerCasting>();
         casting._recallSkill = _assets._recall;

@@ -488,13 +488,12 @@ public class WorldTests : SceneTest, IDisposable
             (block._pushBlockRange, block._pushblockSpeed) = (4, 1);   // four units a push, in a second
         });
         HostIn("Crypt");
-        _player._statusEntity._currentStamina = 10;   // a push takes 3 (a new character has no stamina yet)
 
-        _player.GetComponent<PlayerInteract>().InteractQueue_Pushblock(block);
-        EngineLoop.RunFrames(90);
+        Input("key " + InputControlManager.current._interact, "frames 90");   // facing it: a push takes 3 stamina
 
         Assert.True(Vector3.Distance(new Vector3(0, 0, 6), block.transform.position) < 0.001f);
         Assert.False(block._isMoving);
+        Assert.Equal(97, _player._statusEntity._currentStamina);
     }
 
     [Fact]
