@@ -218,6 +218,8 @@ public partial class Creep : NetworkBehaviour
         }
 
         _creepDisplayName = _scriptCreep.name;
+        // The name the target display shows for this creep.
+        _statusEntity.masterEntityName = _creepDisplayName;
         _statStruct = _scriptCreep._creepStatStruct;
         _creepDamageType = _scriptCreep._creepDamageType;
 

@@ -39,7 +39,9 @@ public class Player : NetworkBehaviour
     // GENERALS 
     [Header("Player General Params")]
     // we need to store nickname in a syncvar because other player instances need to know it
-    [SyncVar] public string _nickname;
+    [SyncVar(hook = nameof(OnNicknameChange))] public string _nickname;
+    // The nickname's generated setter: on the host its hook runs at once.
+    public string Network_nickname { get => _nickname; set => GeneratedSyncVarSetter(value, ref _nickname, 1UL, OnNicknameChange); }
     [SyncVar] public int _latency;
     [SyncVar] public string _steamID;
     [SyncVar] public bool _isHostPlayer;
@@ -60,6 +62,12 @@ public class Player : NetworkBehaviour
     [SyncVar(hook = nameof(OnPlayerConditionChange))] public PlayerCondition _currentPlayerCondition;
 
     public PlayerAction _currentPlayerAction;
+
+    // Every side names the player's status entity by its nickname, as the target display shows it.
+    public void OnNicknameChange(string _old, string _new)
+    {
+        _statusEntity.masterEntityName = _new;
+    }
 
     public void OnPlayerAfkChange(bool _oldBool, bool _newBool)
     {

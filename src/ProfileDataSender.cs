@@ -200,7 +200,7 @@ public class ProfileDataSender : MonoBehaviour
 
         // -- Running Processes below -- [*~]
         if (!string.IsNullOrEmpty(_message._nickName))
-            _player._nickname = _message._nickName;
+            _player.Network_nickname = _message._nickName;
         _nM.OnServer_RegisterCharacter(_conn, new RegisterCharacterMessage { _selectedRace = _message._raceTag, _selectedClass = _message._classTag });
         if (_message._characterData != null)
             Assign_CharacterData(_player, _message._characterData);

@@ -238,13 +238,18 @@ public class InterfaceTests : SceneTest
     [Fact]
     public void ATargetsInfo_Shows()
     {
-        // The target display's binding ("Map", M in the scene's settings) selects it.
-        Input("frames 60", "key M");
-        _player._pTargeting.Event_SetPlayerTargetOnly(_player);
-        Input("frames 5");
+        // The target display's binding ("Map", M in the scene's settings) selects it; the lock-on key singles out the slime ahead.
+        Input("frames 300", "key M");
+        Creep creep = _spawner._spawnedCreeps[0];
+        creep.transform.position = _player.transform.position + _player.transform.forward * 3f;
+        Input("frames 5", "key A", "frames 5");
 
         var info = TargetInfoDisplayManager._current;
-        Assert.Equal(_player.GetComponent<StatusEntity>().masterEntityName, info._targetNameField.text);
+        Assert.Equal("Slime", info._targetNameField.text);
         Assert.Equal(1f, info._displayGroup.alpha);
+
+        _player._pTargeting.Event_SetPlayerTargetOnly(_player);   // a player singled out (as the revive does)
+        Input("frames 2");
+        Assert.Equal("Ayla", info._targetNameField.text);
     }
 }
