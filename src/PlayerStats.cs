@@ -727,6 +727,7 @@ public partial class PlayerStats : NetworkBehaviour
             fervorMultiplier = _statStruct.fervorMultiplier,
             maxHP = _statStruct.maxHP,
             maxMP = _statStruct.maxMP,
+            _maxStamina = _statStruct._maxStamina,
 
             level = _baseStatStruct.level,
             maxEXPToNextLevel = _baseStatStruct.maxEXPToNextLevel,

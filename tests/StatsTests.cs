@@ -57,6 +57,7 @@ public class StatsTests : SceneTest
         Assert.Equal(2, _stats._syncAttributes[0]._attributeValue);   // the class's attribute gain
         Assert.Equal("2", InGameUI._current._text_mainPlayerLevel.text);
         Assert.Equal("100/400", InGameUI._current._text_experienceCounter.text);
+        Assert.Equal(100, _stats.Stat_Stamina);   // the new character's stamina stays
     }
 
     /// A level-up after class changes (the constructor's, then a tome's) logs nothing: the class's four attributes are listed once.
