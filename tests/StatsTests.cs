@@ -57,6 +57,18 @@ public class StatsTests : SceneTest
         Assert.Equal(2, _stats._syncAttributes[0]._attributeValue);   // the class's attribute gain
         Assert.Equal("2", InGameUI._current._text_mainPlayerLevel.text);
         Assert.Equal("100/400", InGameUI._current._text_experienceCounter.text);
+        Assert.Equal(100, _stats.Stat_Stamina);   // the new character's stamina stays
+    }
+
+    /// A level-up after class changes (the constructor's, then a tome's) logs nothing: the class's four attributes are listed once.
+    [Fact]
+    public void ALevelUpAfterClassChanges_LogsNoException()
+    {
+        var (inv, tome) = (Player._mainPlayer._pInventory, FirstScene._assets._tome);
+        inv.Add_Item(inv.Create_ItemData(tome._itemName, 1));
+        inv.Init_UseConsumable(tome, inv._heldItems.Single(h => h._item == tome));   // the item page's use button
+        Assert.Empty(Errors(() => GainLevels(1)));
+        Assert.Equal(("Mage", 4), (_stats._class._className, _stats._playerAttributes.Count));
     }
 
     [Fact]
