@@ -35,8 +35,12 @@ public class ChatTests : SceneTest
     [Fact]
     public void ChatChannel_PickedInTheDock_TagsTheMessages()
     {
-        Input("call ChatBehaviour.OnClick_ZoneChannel", "call ChatBehaviour.Send_ChatMessage hi");
+        _host._cB._channelButton_map.onClick.Invoke();   // a click in the chat dock
+        Input("frames 1", "call ChatBehaviour.Send_ChatMessage hi");
         Assert.EndsWith("[ZONE] Ayla: hi", ChatBox);
+        _host._cB._channelButton_global.onClick.Invoke();
+        Input("frames 1", "call ChatBehaviour.Send_ChatMessage hello");
+        Assert.EndsWith("[GLOBAL] Ayla: hello", ChatBox);
     }
 
     [Fact]
