@@ -40,7 +40,7 @@ public class FriendlyNPC_Hitbox : MonoBehaviour
     {
         if (_npc._animator != null && _npc._friendlyHitCollider != null)
         {
-            if (other.gameObject.CompareTag("Clickable") || other.gameObject.CompareTag("Button") || other.gameObject.CompareTag("COW_Player"))
+            if (other.gameObject.CompareTag("Clickable") || other.gameObject.CompareTag("Button") || other.gameObject.CompareTag("Player"))
             { 
                 _npc._animator.Play(_animToEvoke);
                 _npc._friendlyHitCollider.enabled = false;

@@ -37,7 +37,7 @@ public class LexiconTrigger : MonoBehaviour
     {
         // Only the local player's own character triggers it, so each client grants its entry
         // separately.
-        if (other.CompareTag("COW_Player") && other.GetComponent<Player>().isLocalPlayer)
+        if (other.CompareTag("Player") && other.GetComponent<Player>().isLocalPlayer)
         {
             if (_onlyTriggerOnce)
             {

@@ -91,25 +91,45 @@ public class LobbyTests : EngineTest
         Assert.Equal(SteamUser.GetSteamID().ToString(), NetworkManager.singleton.networkAddress);
     }
 
+    /// <summary>The player walks (its character controller) to z, and a few frames pass.</summary>
+    static void WalkTo(float z)
+    {
+        Player._mainPlayer.GetComponent<CharacterController>().Move(new Vector3(0, 0, z - Player._mainPlayer.transform.position.z));
+        EngineLoop.RunFrames(3);
+    }
+
     [Fact]
-    public void AFriendlyNPCsHitbox_Touched_EarnsItsAchievement()
+    public void ThePlayerWalkingIntoAFriendlyNPCsHitbox_EarnsItsAchievementOnce()
     {
         Launch();
+        EngineLoop.RunFrames(10);
         var npc = new GameObject("Angela").AddComponent<NetNPC>();
         npc._animator = npc.gameObject.AddComponent<Animator>();
+        npc.transform.position = new Vector3(0, 0, 5);
         var hitbox = new GameObject("Hitbox");
-        hitbox.transform.SetParent(npc.transform);
-        hitbox.AddComponent<SphereCollider>();
-        var friendly = hitbox.AddComponent<FriendlyNPC_Hitbox>();
-        friendly._achievementTag = "PET_ANGELA";
-        var hand = new GameObject("Hand") { tag = "Clickable" }.AddComponent<SphereCollider>();
+        hitbox.transform.SetParent(npc.transform, false);
+        hitbox.AddComponent<SphereCollider>().isTrigger = true;
+        hitbox.AddComponent<FriendlyNPC_Hitbox>()._achievementTag = "PET_ANGELA";
 
         var log = new StringWriter();
         TextWriter stdout = Console.Out;
         Console.SetOut(log);
-        try { friendly.OnTriggerEnter(hand); } finally { Console.SetOut(stdout); }
-        Assert.Contains("Achievement: PET_ANGELA", log.ToString());
-        Assert.False(npc._friendlyHitCollider.enabled);   // once only
+        try { WalkTo(5); WalkTo(0); WalkTo(5); } finally { Console.SetOut(stdout); }
+        Assert.Single(log.ToString().Split('\n'), l => l == "Achievement: PET_ANGELA");
+    }
+
+    [Fact]
+    public void ThePlayerWalkingIntoALexiconTrigger_GetsItsEntry()
+    {
+        Launch();
+        EngineLoop.RunFrames(10);
+        var trigger = new GameObject("_lexiconTrigger").AddComponent<LexiconTrigger>();
+        trigger._lexiconInfo = "The ruins were a temple once.";
+        trigger.GetComponent<SphereCollider>().isTrigger = true;
+        trigger.transform.position = new Vector3(0, 0, 5);
+
+        WalkTo(5);
+        Assert.Equal("The ruins were a temple once.", Player._mainPlayer.GetComponent<PlayerLexicon>()._lexiconHeldString);
     }
 
     static void Input(params string[] lines) { foreach (var l in lines) Program.Run(l); }
