@@ -26,6 +26,8 @@ using Object = UnityEngine.Object;
 public static class Program
 {
     const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+    // The Steam user of each peer's machine, by the peer's name.
+    static readonly System.Collections.Generic.Dictionary<string, string> _peerSteamIDs = new System.Collections.Generic.Dictionary<string, string>();
 
     public static int Main(string[] args)
     {
@@ -108,18 +110,27 @@ public static class Program
         }
         var conn = Mirror.NetworkServer.AddLocalConnection() ?? throw new FormatException("no host is running");
         EngineLoop.RunFrames(1);
+        // A server that turns new clients away (one shutting down) has dropped the connection: the peer is not in.
+        if (!Mirror.NetworkServer.connections.ContainsKey(conn.connectionId)) { Console.WriteLine("peer " + p[0] + " was turned away"); return; }
         // Its machine's own character file: a character of the first scene's race and class, named so.
         var file = new CharacterFile { _nickName = p[0], _saveData = new CharacterProfile { _nickName = p[0], _raceTag = FirstScene._assets._race._raceName, _classTag = FirstScene._assets._class._className } };
         var profiles = ProfileDataManager._current;
         var own = profiles._characterFile;
         Mirror.NetworkClient.AsClientOf(conn, () =>
         {
-            conn.identity.GetComponent<Player>().Cmd_SetSteamID("765611900000" + conn.connectionId.ToString("00000"));
+            conn.identity.GetComponent<Player>().Cmd_SetSteamID(SteamID(p[0]));
             profiles._characterFile = file;
             try { SceneFill.Get<ProfileDataSender>().OnSend_CharacterFileData(); }
             finally { profiles._characterFile = own; }
         });
         EngineLoop.RunFrames(5);
+    }
+
+    /// <summary>The Steam ID of the peer's machine: one per name, the same each time it joins.</summary>
+    static string SteamID(string name)
+    {
+        if (!_peerSteamIDs.TryGetValue(name, out string id)) _peerSteamIDs[name] = id = "765611900000" + (_peerSteamIDs.Count + 1).ToString("00000");
+        return id;
     }
 
     static void Call(string rest)

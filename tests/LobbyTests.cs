@@ -91,6 +91,16 @@ public class LobbyTests : EngineTest
         Assert.Equal(SteamUser.GetSteamID().ToString(), NetworkManager.singleton.networkAddress);
     }
 
+    [Fact]
+    public void WithSteamRunning_APeerBannedByTheHost_IsRefusedWhenItJoinsAgain()
+    {
+        Launch();
+        Input("frames 10", "peer Bob", "type HostConsole._consoleInputField /ban Bob", "key Return", "peer Bob", "frames 70");
+
+        Assert.Equal(new[] { Player._mainPlayer }, UnityEngine.Object.FindObjectsOfType<Player>());
+        Assert.Single(NetworkServer.connections);
+    }
+
     /// <summary>The player walks (its character controller) to z, and a few frames pass.</summary>
     static void WalkTo(float z)
     {

@@ -36,6 +36,20 @@ public class StartTests : SceneTest
     }
 
     [Fact]
+    public void APeerLine_DuringTheShutdownCountdown_IsTurnedAway_AndTheCountdownEndsTheProgram()
+    {
+        InputFile("host-game.txt");
+        Console("/shutdown 2");
+        string errors = Errors(() => Input("frames 30", "peer Bob"));
+
+        Assert.Equal("", errors);
+        Assert.Equal(new[] { "Ayla" }, UnityEngine.Object.FindObjectsOfType<Player>().Select(p => p._nickname).ToArray());
+        Assert.False(EngineLoop.QuitRequested);
+        Input("frames 180");
+        Assert.True(EngineLoop.QuitRequested);
+    }
+
+    [Fact]
     public void TheNthComponent_IsPickedByItsNumber()
     {
         Input("call MainMenuManager.Set_MenuCondition 2", "call CharacterCreationManager.SelectRace 0", "call CharacterCreationManager.ApplyRaceTemplate",
