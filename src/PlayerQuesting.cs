@@ -414,9 +414,10 @@ public class PlayerQuesting : NetworkBehaviour
 			return;
         }
 
-		for (int i = 0; i < acc.ItemInstances.ItemClasses.Count; i++)
+		//Each item reward is paid from one rolled instance of its tag, which leaves the pending rewards (another quest's stay)
+		for (int j = 0; j < _scriptableQuests[_index]._questItemRewards.Length; j++)
         {
-			for (int j = 0; j < _scriptableQuests[_index]._questItemRewards.Length; j++)
+			for (int i = 0; i < acc.ItemInstances.ItemClasses.Count; i++)
             {
 				if (acc.ItemInstances.ItemClasses[i].ItemTag == _scriptableQuests[_index]._questItemRewards[j]._itemTag)
                 {
@@ -424,12 +425,13 @@ public class PlayerQuesting : NetworkBehaviour
 					{
 						_newEquip = true;
 					}
+					acc.QuestRewardItems.Remove(acc.ItemInstances.ItemClasses[i]);
+					break;
 				}
 			}
 		}
 
-		//Clear reward lists and instances
-		acc.QuestRewardItems.Clear();
+		//Clear the quest instance
 		acc.QuestInstance = string.Empty;
 
 		if (_newEquip)

@@ -45,7 +45,7 @@ public class ScriptableQuest : ScriptableObject
     [Header("Quest Rewards")]
     [Range(0f, 9.9f)] public float _questExperiencePercentage;
     public int _questCurrencyReward;
-    public QuestItemReward[] _questItemRewards;
+    public QuestItemReward[] _questItemRewards = new QuestItemReward[0];
 
     // the currency reward split into copper, silver, gold and platinum (100 of one make one of the next)
     public int[] _moneyRewards => new int[] { _questCurrencyReward % 100, _questCurrencyReward / 100 % 100, _questCurrencyReward / 10000 % 100, _questCurrencyReward / 1000000 };

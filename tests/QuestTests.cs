@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Mirror;
+using protoMMO_AccountApi;
 using UnityEngine;
 using Xunit;
 
@@ -87,7 +88,7 @@ public class QuestTests : SceneTest
 
         Assert.Equal(10, _player._pStats._currentExp - exp);   // a tenth of the 100 the level needs
         Assert.Equal(150, _player._pInventory._heldCurrency - coins);
-        Assert.Equal(2, _player._pInventory._heldItems.Where(i => i._itemName == "Health Potion").Sum(i => i._quantity));
+        Assert.Equal(2, Potions);
         Assert.Empty(_pQuest._scriptableQuests);
         Assert.Empty(_pQuest._questProgressData);
         Assert.Same(_quest, _pQuest._finishedQuests[_quest._questName]);
@@ -123,18 +124,49 @@ public class QuestTests : SceneTest
         Assert.Single(_pQuest._questProgressData);
     }
 
-    [Fact]
-    public void ReachingTheQuestsTrigger_CompletesItsObjective()
+    /// <summary>A quest to reach a marker of the map: its quest trigger, which the player interacts with.</summary>
+    static ScriptableQuest Scout(out QuestTrigger trigger)
     {
-        var trigger = new GameObject("_ruinsMarker").AddComponent<QuestTrigger>();
+        trigger = new GameObject("_ruinsMarker").AddComponent<QuestTrigger>();
         trigger.gameObject.AddComponent<NetworkIdentity>();
         var scout = ScriptableObject.CreateInstance<ScriptableQuest>();
+        SceneFill.Fill(scout, null);   // as the asset is loaded
         (scout.name, scout._questName, scout._rewardTriggerTag) = ("Scout the Ruins", "Scout the Ruins", "ruins");
         scout._triggerQueryProgression = new[] { new QuestObjective { _questTrigger = trigger, _queryProgressionMessage = "Ruins found." } };
         scout._questItemRewards = new QuestItemReward[0];
         (trigger._scriptQuest, trigger._questTriggerTag, trigger._interactTrigger) = (scout, "ruins", true);
         SceneFill.FillObject(trigger.gameObject);
         NetworkServer.Spawn(trigger.gameObject);
+        return scout;
+    }
+
+    int Potions => _player._pInventory._heldItems.Where(i => i._itemName == "Health Potion").Sum(i => i._quantity);
+
+    [Fact]
+    public void TwoQuestsTurnedInOneAfterTheOther_EachPayTheirOwnRewards()
+    {
+        // The quest giver's board also offers the scouting quest, which pays two potions as well (the account service rolls them).
+        var scout = Scout(out QuestTrigger ruins);
+        scout._questItemRewards = _quest._questItemRewards;
+        ProtoMmo_Schema.Quests_Schema._ScriptableQuests.Add(new QuestSchema { Tag = scout._questName, ItemRewards = { new ItemInstance { ItemTag = "Health Potion", Quantity = 2 } } });
+        _questGiver._scriptDialogData._scriptableQuests = new[] { _quest, scout };
+        AcceptOnTheBoard();
+        Input("call QuestListDataEntry#2.OnPointerDown Left", "call QuestSelectionManager.Accept_SelectedQuest", "frames 20");
+        Assert.Equal(2, _pQuest._scriptableQuests.Count);
+
+        KillASlime();
+        KillASlime();
+        EngineLoop.RunFrames(20);
+        Assert.Equal(2, Potions);
+        _player.GetComponent<PlayerInteract>().InteractQueue_QuestTrigger(ruins);
+        EngineLoop.RunFrames(20);
+        Assert.Equal(4, Potions);
+    }
+
+    [Fact]
+    public void ReachingTheQuestsTrigger_CompletesItsObjective()
+    {
+        var scout = Scout(out QuestTrigger trigger);
         _pQuest.Accept_Quest(scout);
 
         _player.GetComponent<PlayerInteract>().InteractQueue_QuestTrigger(trigger);
