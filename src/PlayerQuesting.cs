@@ -506,6 +506,8 @@ public class PlayerQuesting : NetworkBehaviour
 
 		_questProgressData.RemoveAt(_index);
 		_scriptableQuests.RemoveAt(_index);
+		// The tracker lists the quests held now.
+		GetComponent<QuestTrackerManager>().Create_QuestTrackElements();
 	}
 
 	/// <summary>

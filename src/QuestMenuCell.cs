@@ -89,14 +89,12 @@ public class QuestMenuCell : TabMenuCell
 		_abandonQuestButtonText.text = _abandonQuestTooltip;
 		_questObjectiveHeaderText.text = _questObjectiveTooltip;
 
-		// Runtime objective i fills slot i, so the slots array must be as long as the objectives.
-		for(int i = 0; i < _pQuest._scriptableQuests.Count && i < _questMenuCellSlots.Length; ++i)
+		// Held quest i fills slot i; the slots past the held quests hold none and are hidden.
+		for(int i = 0; i < _questMenuCellSlots.Length; ++i)
 		{
-			if(_pQuest._scriptableQuests[i] != null)
-			{
-				_questMenuCellSlots[i]._scriptQuest = _pQuest._scriptableQuests[i];
-				_questMenuCellSlots[i].Handle_Update();
-			}
+			_questMenuCellSlots[i]._scriptQuest = i < _pQuest._scriptableQuests.Count ? _pQuest._scriptableQuests[i] : null;
+			_questMenuCellSlots[i].gameObject.SetActive(_questMenuCellSlots[i]._scriptQuest != null);
+			_questMenuCellSlots[i].Handle_Update();
 		}
 	}
 

@@ -140,19 +140,25 @@ public class QuestTests : SceneTest
         return scout;
     }
 
+    /// <summary>The quest giver's board also offers the scouting quest: the player accepts both there, the hunt then the scouting.</summary>
+    ScriptableQuest AcceptBothOnTheBoard(out QuestTrigger ruins)
+    {
+        var scout = Scout(out ruins);
+        _questGiver._scriptDialogData._scriptableQuests = new[] { _quest, scout };
+        AcceptOnTheBoard();
+        Input("call QuestListDataEntry#2.OnPointerDown Left", "call QuestSelectionManager.Accept_SelectedQuest", "frames 20");
+        Assert.Equal(new[] { _quest, scout }, _pQuest._scriptableQuests);
+        return scout;
+    }
+
     int Potions => _player._pInventory._heldItems.Where(i => i._itemName == "Health Potion").Sum(i => i._quantity);
 
     [Fact]
     public void TwoQuestsTurnedInOneAfterTheOther_EachPayTheirOwnRewards()
     {
-        // The quest giver's board also offers the scouting quest, which pays two potions as well (the account service rolls them).
-        var scout = Scout(out QuestTrigger ruins);
-        scout._questItemRewards = _quest._questItemRewards;
-        ProtoMmo_Schema.Quests_Schema._ScriptableQuests.Add(new QuestSchema { Tag = scout._questName, ItemRewards = { new ItemInstance { ItemTag = "Health Potion", Quantity = 2 } } });
-        _questGiver._scriptDialogData._scriptableQuests = new[] { _quest, scout };
-        AcceptOnTheBoard();
-        Input("call QuestListDataEntry#2.OnPointerDown Left", "call QuestSelectionManager.Accept_SelectedQuest", "frames 20");
-        Assert.Equal(2, _pQuest._scriptableQuests.Count);
+        // The scouting quest pays two potions as well (the account service rolls them).
+        ProtoMmo_Schema.Quests_Schema._ScriptableQuests.Add(new QuestSchema { Tag = "Scout the Ruins", ItemRewards = { new ItemInstance { ItemTag = "Health Potion", Quantity = 2 } } });
+        AcceptBothOnTheBoard(out QuestTrigger ruins)._questItemRewards = _quest._questItemRewards;
 
         KillASlime();
         KillASlime();
@@ -161,6 +167,24 @@ public class QuestTests : SceneTest
         _player.GetComponent<PlayerInteract>().InteractQueue_QuestTrigger(ruins);
         EngineLoop.RunFrames(20);
         Assert.Equal(4, Potions);
+    }
+
+    [Fact]
+    public void TwoQuestsAbandonedFromTheLog_OneAfterTheOther_LeaveTheLogAndTheTracker()
+    {
+        AcceptBothOnTheBoard(out _);
+        var slots = QuestMenuCell._current._questMenuCellSlots;
+        string errors = Errors(() =>
+        {
+            // The second slot's quest, then (after the abandon button's 3 seconds) the first's: each by two clicks.
+            Input("key C", "frames 2", "call QuestMenuCellSlot#2.OnPointerClick", "call QuestMenuCell.Button_onClick_AbandonQuest", "call QuestMenuCell.Button_onClick_AbandonQuest", "frames 200");
+            Assert.False(slots[1].gameObject.activeSelf);   // its slot left the log
+            Input("call QuestMenuCellSlot.OnPointerClick", "call QuestMenuCell.Button_onClick_AbandonQuest", "call QuestMenuCell.Button_onClick_AbandonQuest", "frames 2");
+        });
+
+        Assert.Equal("", errors);
+        Assert.Empty(_pQuest._scriptableQuests);
+        Assert.Empty(_player.GetComponent<QuestTrackerManager>()._questTrackElements);
     }
 
     [Fact]
