@@ -44,9 +44,11 @@ public static partial class FirstScene
         var hud = SceneFill.Get<InGameUI>();
         hud.GetComponent<ContainerBook>()._conditionBook.AddRange(new ScriptableCondition[] { _assets._condition, _assets._blessing });
         hud._zoneTypeGradients = Enum.GetNames(typeof(ZoneType)).Select(z => new TMPro.TMP_ColorGradient { name = z }).ToArray();
-        // The settings menu and the host console start closed over the game, their panels faded out.
+        // The settings menu and the host console start closed over the game, their panels faded out; so does
+        // the map title card, until a map is entered.
         SceneFill.Get<SettingsManager>()._settingsMenuElement._canvasGroup.alpha = 0;
         SceneFill.Get<HostConsole>()._hostConsoleElement._canvasGroup.alpha = 0;
+        hud._mapInstanceTitleGroup.alpha = 0;
     }
 
     static partial void Player_Interface(GameObject player)

@@ -97,6 +97,14 @@ public class HostTests : SceneTest
     }
 
     [Fact]
+    public void InTheLobby_TheMapTitleCardIsHidden()
+    {
+        InputFile("host-game.txt");
+        Input("frames 60");
+        Assert.Equal(0f, InGameUI._current._mapInstanceTitleGroup.alpha);   // entering a map shows it (InterfaceTests)
+    }
+
+    [Fact]
     public void WithoutSteam_TheServerRunsTheHeadlessSetup()
     {
         InputFile("host-game.txt");
