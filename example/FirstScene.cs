@@ -219,6 +219,11 @@ public static partial class FirstScene
         chat._channelButton_map = Channel("Map");
         chat._channelButton_num01 = Channel("Channel 1");
         chat._channelButton_num02 = Channel("Channel 2");
+        // Each switches the player's chat channel.
+        chat._channelButton_global.onClick.AddListener(chat.OnClick_GlobalChannel);
+        chat._channelButton_map.onClick.AddListener(chat.OnClick_ZoneChannel);
+        chat._channelButton_num01.onClick.AddListener(chat.OnClick_ChannelOne);
+        chat._channelButton_num02.onClick.AddListener(chat.OnClick_ChannelTwo);
         // The chat box and the game logic feed keep their last 10 lines.
         chat._maxChatboxLines = chat._maxGameLogicLines = 10;
         // Each area's parts of the player prefab.

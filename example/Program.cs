@@ -161,9 +161,13 @@ public static class Program
 
     static object Parse(string s, Type t)
     {
-        // A pointer press names its mouse button (Left, Right, Middle), as a click on a list entry gives it.
+        // A pointer press names its mouse button (Left, Right, Middle), as a click on a list entry gives it
+        // (the engine's mouse pointer ids: -1 left, -2 right, -3 middle).
         if (t == typeof(UnityEngine.EventSystems.PointerEventData))
-            return new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { button = (UnityEngine.EventSystems.PointerEventData.InputButton)Parse(s, typeof(UnityEngine.EventSystems.PointerEventData.InputButton)) };
+        {
+            var button = (UnityEngine.EventSystems.PointerEventData.InputButton)Parse(s, typeof(UnityEngine.EventSystems.PointerEventData.InputButton));
+            return new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { button = button, pointerId = -1 - (int)button };
+        }
         try { return t.IsEnum ? Enum.Parse(t, s, true) : System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture); }
         catch (Exception e) when (e is ArgumentException || e is InvalidCastException || e is OverflowException) { throw new FormatException("'" + s + "' is no " + t.Name); }
     }

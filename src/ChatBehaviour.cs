@@ -222,11 +222,6 @@ public class ChatBehaviour : NetworkBehaviour
 
 	public override void OnStartAuthority()
 	{
-		// The chat dock's channel buttons switch this player's channel.
-		_channelButton_global.onClick.AddListener(OnClick_GlobalChannel);
-		_channelButton_map.onClick.AddListener(OnClick_ZoneChannel);
-		_channelButton_num01.onClick.AddListener(OnClick_ChannelOne);
-		_channelButton_num02.onClick.AddListener(OnClick_ChannelTwo);
 		Display_Chat(_isTrue: true);
 	}
 

@@ -409,7 +409,8 @@ namespace UnityEngine
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
             if (t.IsPrimitive || t.IsEnum || v is string || (t.IsValueType && IsEngine(t))) return v;
             if (map.TryGetValue(v, out var done)) return done;
-            if (v is Delegate || t.Namespace == "UnityEngine.Events") return Skip;
+            if (v is Events.UnityEventBase ev) return map[v] = ev.CopyFor(map);
+            if (v is Delegate) return Skip;
             if (v is Array a)
             {
                 var na = Array.CreateInstance(t.GetElementType(), a.Length);

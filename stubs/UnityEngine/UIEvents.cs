@@ -12,6 +12,15 @@ namespace UnityEngine.Events
         protected readonly List<Delegate> _calls = new List<Delegate>();
         public void RemoveAllListeners() => _calls.Clear();
         protected Delegate[] Calls() => _calls.ToArray();
+        // Instantiate's copy keeps the calls on the copied objects (a prefab's persistent calls on its own
+        // components), bound to their copies.
+        internal UnityEventBase CopyFor(IDictionary<object, object> map)
+        {
+            var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
+            foreach (var c in _calls)
+                if (c.Target is Object && map.TryGetValue(c.Target, out var target)) copy._calls.Add(Delegate.CreateDelegate(c.GetType(), target, c.Method));
+            return copy;
+        }
     }
     [Serializable] public class UnityEvent : UnityEventBase
     {
