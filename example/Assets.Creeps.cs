@@ -25,7 +25,7 @@ public partial class Assets
             (p._projectileForwardSpeed, p._alwaysKinematic, p._projectileLifetime) = (1800, true, 2);
         }, typeof(Rigidbody), typeof(ProjectileObject));
         _bow = New<ScriptableWeapon>("Bow", w => { w._itemName = "Bow"; (w._itemType, w._equipType) = (ItemType.Weapon, ItemEquipType.Weapon); });
-        _bow.weaponType = New<ScriptableWeaponType>("Bow", t => { t._weaponTypeName = "Bow"; t._isRangedWeapon = true; });
+        _bow.weaponType = New<ScriptableWeaponType>("Bow", t => { t._weaponTypeName = "Bow"; t._isRangedWeapon = true; t._combatParams = Swings(); });
         _bow._weaponProjectileSet = New<ScriptableWeaponProjectileSet>("projectileSet_Bow", set => set._projectiles = new[] { arrow });
         // The poison's visual: a condition object that follows the poisoned entity.
         _condition._conditionObject = SceneFill.Prefab("Poison (Visual)", typeof(ConditionObject));

@@ -7,11 +7,19 @@ public partial class Assets
     public ScriptablePlayerBaseClass _novice;
     public ScriptableSkill _recall;
     public ScriptableShield _shield;
+    public RuntimeAnimatorController _playerAnimator;
 
     partial void Make_Player()
     {
-        // Fists: one swing, of physical damage.
-        _unarmed._combatParams = new WeaponTypeCombatParams { _swingProperties = new[] { new SwingProperty { _damageType = DamageType.PhysicalDamage } }, _altSwingProperties = new SwingProperty[0] };
+        // Fists: one swing.
+        _unarmed._combatParams = Swings();
+        // The player model's animator controller: the attack (weapon anim state and swing state 0) plays the swing
+        // clip, whose events open the melee hitbox at 0.1 s and close it at 0.35 s, and loose a ranged weapon's shot at 0.1 s.
+        var swing = new AnimationClip { events = new[] {
+            new AnimationEvent { functionName = "Init_HitboxCollider", time = 0.1f }, new AnimationEvent { functionName = "Init_RangedWeaponAttack", time = 0.1f },
+            new AnimationEvent { functionName = "Init_ResetAllHitboxes", time = 0.35f } } };
+        _playerAnimator = new RuntimeAnimatorController { states = new[] { new AnimatorState { name = "Attack 0", motion = swing,
+            conditions = { ["Weapon Anim State"] = 0, ["Swing State"] = 0 } } } };
         // The novice: the class of a character who has not taken one, with the four attributes, each up
         // by one a level; a class starts at 100 health and 50 mana.
         _novice = New<ScriptablePlayerBaseClass>("Novice", c => c._className = "Novice");
@@ -25,6 +33,9 @@ public partial class Assets
         // The races the game loads back to build a player's skill library.
         Resources.Register("RaceLibrary", New<ScriptableRaceLibrary>("RaceLibrary", l => l._races = new[] { _race, _secondRace }));
     }
+
+    /// <summary>A weapon type's swings: one, of physical damage.</summary>
+    static WeaponTypeCombatParams Swings() => new WeaponTypeCombatParams { _swingProperties = new[] { new SwingProperty { _damageType = DamageType.PhysicalDamage } }, _altSwingProperties = new SwingProperty[0] };
 
     partial void Bank_Player(StatLogics s)
     {

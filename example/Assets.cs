@@ -41,7 +41,7 @@ public partial class Assets
         a._class._levelUpAttribute.AddRange(new[] { 1, 1, 1, 1 });
         a._weapon = New<ScriptableWeapon>("Wooden Sword"); a._weapon._itemName = "Wooden Sword";
         // The sword is of the sword type; a player without a weapon fights by the unarmed type.
-        a._weapon.weaponType = New<ScriptableWeaponType>("Sword", t => t._weaponTypeName = "Sword");
+        a._weapon.weaponType = New<ScriptableWeaponType>("Sword", t => { t._weaponTypeName = "Sword"; t._combatParams = Swings(); });
         a._unarmed = New<ScriptableWeaponType>("Unarmed", t => t._weaponTypeName = "Unarmed");
         a._armor = New<ScriptableChestpiece>("Cloth Shirt"); a._armor._itemName = "Cloth Shirt";
         a._potion = New<ScriptableStatusConsumable>("Health Potion"); a._potion._itemName = "Health Potion";

@@ -5,6 +5,9 @@ public static partial class FirstScene
 {
     static partial void Player_Player(GameObject go)
     {
+        // Its model's animator, which its combat drives, plays the player's clips.
+        var animator = go.GetComponent<PlayerCombat>()._pAnimator = go.GetComponent<PlayerVisual>()._visualAnimator;
+        animator.runtimeAnimatorController = _assets._playerAnimator;
         // Walks at the haste speed, dashes for a fifth of a second and jumps; gravity pulls it to the ground.
         var move = go.GetComponent<PlayerMove>();
         move._movSpeed = 12f;
@@ -46,9 +49,9 @@ public static partial class FirstScene
         // A party is a networked object the server spawns from the network manager's prefabs.
         var net = SceneFill.Get<AtlyssNetworkManager>();
         net.spawnPrefabs.Add(SceneFill.Prefab("NPO_PartyObject", typeof(Mirror.NetworkIdentity), typeof(PartyObjectBehavior)));
-        // Its melee swing deals 10 base damage, to creeps too.
+        // Its melee swing (the sword's) deals 15 base damage, to creeps too.
         var combat = net.playerPrefab.GetComponent<PlayerCombat>();
-        (combat._meleeDamageCollider._damage, combat._meleeDamageCollider._damageCreeps) = (10, true);
+        (combat._meleeDamageCollider._damage, combat._meleeDamageCollider._damageCreeps) = (15, true);
         // The HUD's PvP flag is an image that shows the flag's sprite.
         SceneFill.Get<InGameUI>()._pvpFlagIcon.AddComponent<UnityEngine.UI.Image>();
     }

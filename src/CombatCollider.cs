@@ -88,7 +88,7 @@ public class CombatCollider : MonoBehaviour
     [Header("Persistant Damage Buffering")]
     public bool _isPersistantDamage;
     public float _outputBuffer;
-    public List<DamageBuffer> _damageBufferPool;
+    public List<DamageBuffer> _damageBufferPool = new List<DamageBuffer>();
 
     [Header("Total Hits")]
     [Range(0, 25)] public int _hitsToDisable;
@@ -141,6 +141,8 @@ public class CombatCollider : MonoBehaviour
     {   
         Get_ParentObjectInfo();
         Initalize_ColliderData();
+        // The hitbox opens: the targets its last opening hit may be hit again.
+        _damageBufferPool.Clear();
     }
     #endregion
 
@@ -270,6 +272,7 @@ public class CombatCollider : MonoBehaviour
             if(_timeBeforeColliderDisable <= 0)
             {
                 _collider.enabled = false;
+                _damageBufferPool.Clear();
             }
         }
     }
@@ -345,6 +348,11 @@ public class CombatCollider : MonoBehaviour
 
     public void Init_DamageCollide(GameObject _hitEntity, Vector3 _hitPoint)
     {
+        // A target already hit is buffered: not hit again while its buffer lasts (on a plain hitbox, until it opens again).
+        if(_damageBufferPool.Exists(_buffer => _buffer._hitEntity == _hitEntity))
+            return;
+        _damageBufferPool.Add(new DamageBuffer { _hitEntity = _hitEntity, _dmgBuffer = _outputBuffer });
+
         // All hitboxes regardless.
         if(_colliderType != CombatColliderType.Projectile)
         {

@@ -309,6 +309,9 @@ public partial class PlayerCombat : NetworkBehaviour
             if(_meleeAttackRoutine == null)
                 _comboSequenceRoutine ??= StartCoroutine(Init_AttackQueue());
         } //queue use of weapon
+
+        // The queue is done: the next attack input starts a new one.
+        _comboSequenceRoutine = null;
     }
     #endregion
     #endregion

@@ -52,6 +52,8 @@ public class __PlayerNetworkPeerSetup : NetworkBehaviour
 
         foreach (Collider _col in GetComponentsInChildren<Collider>())
             _col.enabled = _active;
+        // Its melee hit box stays shut until a swing opens it.
+        _player._pCombat.Server_DisableHitboxObjects();
     }
 
     //on the peer's own client, covers the screen while the next scene loads

@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>
 /// A hosted game whose map holds a creep spawner of the slime (the data assets' creep: 30 health,
-/// 40 exp, a loot table of one gear item); the local player enters the map.
+/// 40 exp, a loot table of one gear item); the local player, its sword drawn, enters the map.
 /// </summary>
 public class CombatTests : SceneTest
 {
@@ -23,10 +23,12 @@ public class CombatTests : SceneTest
         // The map's objects: its instance, a creep spawner with one spawn location, a death counter.
         _map = new GameObject("_map").AddComponent<MapInstance>();
         _spawner = Spawner("_creepSpawner", FirstScene._assets._creep, new Vector3(0, 0, 20), 1, Vector3.zero);
-        // The player's sword swing: its melee hitbox deals 10 base damage to creeps.
+        // The player's sword swing (its melee hitbox); the sword put on (the item page's equip button) and drawn.
         _weapon = _player._pCombat._meleeDamageCollider;
-        _weapon._damageCreeps = true;
-        _weapon._damage = 10;
+        var inv = _player._pInventory;
+        inv.Add_Item(inv.Create_ItemData(FirstScene._assets._weapon._itemName, 1));
+        _player._pEquipment.Init_EquipItem(inv._heldItems.Last());
+        Input("key " + InputControlManager.current._sheatheWeapon, "key " + InputControlManager.current._quickSwapWeapon);
         // The player enters the map.
         _player._playerMapInstance = _map;
         Enter();
@@ -72,12 +74,7 @@ public class CombatTests : SceneTest
     void Hit(Creep creep)
     {
         WalkTo(creep.transform.position.x, creep.transform.position.z - 1.5f);
-        Input("key Mouse0");
-        var clip = _player.GetComponentInChildren<PlayerModelAnimManager>();
-        clip.Init_HitboxCollider();
-        EngineLoop.RunFrames(2);
-        clip.Init_ResetAllHitboxes();
-        EngineLoop.RunFrames(3);
+        Input("key Mouse0", "frames 30");
     }
 
     [Fact]
@@ -88,16 +85,15 @@ public class CombatTests : SceneTest
         _player._pEquipment.Init_EquipItem(inv._heldItems.Last());              // the bow in hand
         Creep creep = Creep;
         WalkTo(creep.transform.position.x, creep.transform.position.z - 5);
-        // The attack key, and the shot clip's event that looses the arrow.
-        Input("key Mouse0");
-        _player.GetComponentInChildren<PlayerModelAnimManager>().Init_RangedWeaponAttack(0);
-        EngineLoop.RunFrames(2);
+        // The attack key: the shot clip's event looses the arrow.
+        Input("key Mouse0", "frames 10");
         var arrow = Object.FindObjectsOfType<ProjectileObject>().Single();
         for (int i = 0; i < 60 && creep._statusEntity._currentHealth == 30; i++) EngineLoop.RunFrames(1);   // it flies on to the creep
         Assert.Equal(20, creep._statusEntity._currentHealth);   // 10 base damage
         EngineLoop.RunFrames(150);   // its lifetime (2 s) ends: it stops
         Assert.True(arrow._isStopped);
-        // Fired again (as a pool reuses it), from 5 units before the creep: its hitbox hurts it once more.
+        // Taken back by a pool and fired again, from 5 units before the creep: its hitbox hurts it once more.
+        arrow.gameObject.SetActive(false);
         Vector3 from = creep.transform.position - new Vector3(0, 0, 5);
         arrow.Initialize_Projectile(_player, from, creep.transform.position, Quaternion.identity, from, null, 1, _player.gameObject, true);
         for (int i = 0; i < 60 && creep._statusEntity._currentHealth == 20; i++) EngineLoop.RunFrames(1);
@@ -115,24 +111,33 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
-    public void WeaponHit_TakesTheRulesDamageAndTheCreepTargetsTheAttacker()
+    public void TheAttackKeysSwing_HurtsEachCreepInReachOnceByTheRules_AndTheCreepTargetsTheAttacker()
     {
-        Hit();   // (10 base + 0 attack) against 0 defense at level 0
-        Assert.Equal(20, Creep._statusEntity._currentHealth);
+        var beside = Spawner("_besideSpawner", FirstScene._assets._creep, new Vector3(1, 0, 20), 1, Vector3.zero)._spawnedCreeps;
+        Enter();
+        Hit();   // (15 base + 0 attack) against 0 defense at level 0, once
+        Assert.Equal((15, 15), (Creep._statusEntity._currentHealth, beside.Single()._statusEntity._currentHealth));
         Assert.Same(_player.netIdentity, Creep._aggroedNetObj);
 
         // A hitbox not made to damage creeps leaves it whole.
         _weapon._damageCreeps = false;
         Hit();
-        Assert.Equal(20, Creep._statusEntity._currentHealth);
+        Assert.Equal(15, Creep._statusEntity._currentHealth);
+    }
+
+    [Fact]
+    public void TheDrawnSword_SwingsByItsTypesSwing_WithNoErrorLogged()
+    {
+        Assert.Same(FirstScene._assets._weapon.weaponType, _player._pCombat._currentScriptableWeaponType);
+        Assert.Equal("", Errors(() => Hit()));
+        Assert.Equal(15, Creep._statusEntity._currentHealth);
     }
 
     [Fact]
     public void KillingTheCreep_DropsItsLootAndTheKillerGainsItsExperience()
     {
         Creep creep = Creep;
-        _weapon._damage = 100;
-        Hit();
+        Hit(); Hit();   // two swings
         Assert.True(creep._isDead);
         Assert.Equal(0, creep._statusEntity._currentHealth);
         Assert.Equal(40, _player._pStats._currentExp);
@@ -180,11 +185,12 @@ public class CombatTests : SceneTest
         int health = _player._statusEntity._currentHealth;
         // The player walks to 8 units from the creep, within its awareness.
         WalkTo(0, 12);
-        EngineLoop.RunFrames(240);
+        for (int i = 0; i < 240 && _player._statusEntity._currentHealth == health; i++) EngineLoop.RunFrames(1);
         Assert.Same(_player.netIdentity, creep._aggroedNetObj);
         Assert.Same(_player.gameObject, creep._combatScript._combatTarget);
         Assert.True(creep.transform.position.z < 15, creep.transform.position.ToString());   // it came to the player
-        Assert.True(_player._statusEntity._currentHealth < health);
+        EngineLoop.RunFrames(30);   // its swing's hitbox is open a quarter second
+        Assert.Equal(health - 5, _player._statusEntity._currentHealth);   // one hit of its 5 base damage
     }
 
     [Fact]
@@ -200,9 +206,9 @@ public class CombatTests : SceneTest
         Assert.True(mekboar._isChargeAttacking);
         Assert.Same(_player.transform, creep._pathFindCtrl._target);
         float distance = Vector3.Distance(creep.transform.position, _player.transform.position);
-        EngineLoop.RunFrames(20);
+        EngineLoop.RunFrames(30);
         Assert.Equal(6f, creep._pathFindCtrl._dashVelocity);   // dashing on the player
-        Assert.True(distance - Vector3.Distance(creep.transform.position, _player.transform.position) > 2);   // a third of a second, faster than its walk (4)
+        Assert.True(distance - Vector3.Distance(creep.transform.position, _player.transform.position) > 2);   // half a second (turning to it), faster than its walk (4)
     }
 
     [Fact]
@@ -336,6 +342,18 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
+    public void AJoinedPlayerSentOnTheSameSpawnPoint_LeavesThePlayerWholeWithoutASwing()
+    {
+        EnterArenaCave(FirstScene._assets._creep, 1);
+        int health = _player._statusEntity._currentHealth;
+        Player bob = Join("Bob", "76561190000000002");
+        MapInstancingManager._current.Init_SendPeer_ToScene(bob.connectionToClient, "Main", "Arena Cave", "Entrance", ZoneDifficulty.Normal);
+        EngineLoop.RunFrames(120);
+        Assert.Equal(_player.transform.position, bob.transform.position);
+        Assert.Equal(health, _player._statusEntity._currentHealth);
+    }
+
+    [Fact]
     public void TheSlimeDivaInHerArena_GoesThroughHerAttacks()
     {
         var (arena, spawner) = EnterArenaCave(FirstScene._assets._slimeDiva, 1);
@@ -356,7 +374,7 @@ public class CombatTests : SceneTest
     {
         Hit();
         DamageNumberSlot number = Object.FindObjectsOfType<DamageNumberSlot>().Single();
-        Assert.Equal("10", number._text.text);
+        Assert.Equal("15", number._text.text);
         Assert.Same(Creep.gameObject, number._followObj);
 
         // A poison applied to the player (as a skill or consumable applies it) shows its visual on the player.

@@ -23,14 +23,7 @@ public class PlayerTests : SceneTest
     }
 
     /// <summary>The attack key's swing: its clip's events open the hitbox, which meets the creep (the engine's contact), and close it.</summary>
-    void Swing(Creep creep)
-    {
-        Input("key Mouse0");
-        _player.GetComponentInChildren<PlayerModelAnimManager>().Init_HitboxCollider();
-        Input("frames 2");
-        _player.GetComponentInChildren<PlayerModelAnimManager>().Init_ResetAllHitboxes();
-        Input("frames 3");
-    }
+    void Swing() => Input("key Mouse0", "frames 30");
 
     /// <summary>The PvP key (its axis), pressed once.</summary>
     void PvpKey() { UnityEngine.Input.SetAxis("PvP", 0.5f); Input("frames 1"); UnityEngine.Input.SetAxis("PvP", 0); Input("frames 40"); }
@@ -87,9 +80,9 @@ public class PlayerTests : SceneTest
         int strength = _player._pStats._statStruct.strength;
         FirstScene._assets._creep._creepStatStruct.currentEXP = 100;
         Creep creep = CreepMap();
-        Swing(creep);
-        Assert.Equal(20, creep._statusEntity._currentHealth);                 // 10 base damage
-        Swing(creep); Swing(creep);
+        Swing();
+        Assert.Equal(15, creep._statusEntity._currentHealth);                 // 15 base damage
+        Swing();
         Assert.True(creep._isDead);
         Assert.Equal((2, 1, 1), (_player._pStats._currentLevel, _player._pStats._currentAttributePoints, _player._pStats._currentSkillPoints));
         Assert.Equal(strength + 1, _player._pStats._syncAttributes[0]._attributeValue);   // the novice's gain
@@ -125,10 +118,7 @@ public class PlayerTests : SceneTest
 
         bob.transform.position = _player.transform.position + _player.transform.forward;
         int health = bob._statusEntity._currentHealth;
-        Input("key Mouse0");
-        _player.GetComponentInChildren<PlayerModelAnimManager>().Init_HitboxCollider();
-        _player._pCombat._meleeDamageCollider.OnTriggerEnter(bob.GetComponent<Collider>());
-        Input("frames 2");
+        Swing();
         Assert.True(bob._statusEntity._currentHealth < health);
 
         health = _player._statusEntity._currentHealth;

@@ -1,4 +1,7 @@
 // Stand-in for the engine (UnityEngine): animation — Animator parameters and states kept in dictionaries, AnimationCurve. Nothing is animated.
+// The animator's controller (the asset) holds its states: each plays a clip, whose events call their methods by name on the
+// components of the animator's object at their times on the loop's clock (once, as the state plays); a state is entered
+// by Play/CrossFade or, from any state, when the code sets an int parameter its conditions name and all of them hold.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,8 +15,37 @@ namespace UnityEngine
         public float normalizedTime { get; }
     }
 
+    /// <summary>A clip's event: the method called at its time (seconds into the clip), with its int or float argument if it takes one.</summary>
+    public class AnimationEvent
+    {
+        public string functionName;
+        public float time;
+        public int intParameter;
+        public float floatParameter;
+    }
+
+    public class AnimationClip : Object
+    {
+        public AnimationEvent[] events = new AnimationEvent[0];
+    }
+
+    /// <summary>A state of the controller: its clip, and the int parameters (name, value) that lead to it.</summary>
+    public class AnimatorState
+    {
+        public string name;
+        public AnimationClip motion;
+        public Dictionary<string, int> conditions = new Dictionary<string, int>();
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimatorState[] states = new AnimatorState[0];
+    }
+
     public class Animator : Behaviour
     {
+        public RuntimeAnimatorController runtimeAnimatorController;
+        float _played;   // the seconds of the base layer's clip whose events have run
         readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
         readonly Dictionary<string, int> _ints = new Dictionary<string, int>();
         readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
@@ -21,14 +53,32 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public void SetFloat(string name, float value) => _floats[name] = value;
         public float GetFloat(string name) => _floats.TryGetValue(name, out var v) ? v : 0f;
-        public void SetInteger(string name, int value) => _ints[name] = value;
+        public void SetInteger(string name, int value)
+        {
+            _ints[name] = value;
+            foreach (var st in runtimeAnimatorController?.states ?? new AnimatorState[0])
+                if (st.conditions.ContainsKey(name) && System.Linq.Enumerable.All(st.conditions, c => _ints.TryGetValue(c.Key, out var v) && v == c.Value)) Play(st.name);
+        }
         public void SetBool(string name, bool value) => _bools[name] = value;
         public void SetTrigger(string name) => _bools[name] = true;
         public void ResetTrigger(string name) => _bools[name] = false;
         readonly Dictionary<int, float> _started = new Dictionary<int, float>();
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { _states[layer < 0 ? 0 : layer] = stateName; _started[layer < 0 ? 0 : layer] = Time.time - normalizedTime; }
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { _states[layer < 0 ? 0 : layer] = stateName; _started[layer < 0 ? 0 : layer] = Time.time - normalizedTime; if (layer <= 0) _played = -1f; }
         public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1) => Play(stateName, layer);
         public void StopPlayback() { }
+        // The base layer's clip: the events whose time has come since the last frame run, on this object's components.
+        void Update()
+        {
+            var clip = System.Array.Find(runtimeAnimatorController?.states ?? new AnimatorState[0], st => _states.TryGetValue(0, out var s) && st.name == s)?.motion;
+            if (clip == null) return;
+            float now = (Time.time - _started[0]) * speed;
+            foreach (var e in clip.events)
+                if (e.time > _played && e.time <= now)
+                    foreach (var c in GetComponents<Component>())
+                        if (EngineLoop.FindMethod(c.GetType(), e.functionName, typeof(int)) != null) EngineLoop.Message(c, e.functionName, e.intParameter);
+                        else EngineLoop.Message(c, e.functionName, e.floatParameter);
+            _played = now;
+        }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(_states.TryGetValue(layerIndex, out var s) ? s : null, _started.TryGetValue(layerIndex, out var t) ? (Time.time - t) * speed : 0f);
     }
 
