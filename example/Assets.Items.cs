@@ -30,7 +30,7 @@ public partial class Assets
         foreach (var n in new[] { "Strength", "Intellect", "Dexterity", "Fervor" }) _tome._scriptableClass._defaultAttributes.Add(new AttributeStruct { _attributeName = n });
         _tome._scriptableClass._levelUpAttribute.AddRange(new[] { 1, 1, 1, 1 });
         // An uncommon level-1 sword: enchanting it costs 1² × 1000 × 1² / 10 = 100.
-        _ironSword = New<ScriptableWeapon>("Iron Sword", w => { w._itemName = "Iron Sword"; w._itemType = ItemType.Weapon; w._equipType = ItemEquipType.Weapon; w._itemRarity = ItemRarity.Uncommon; w._equipmentLevel = 1; });
+        _ironSword = New<ScriptableWeapon>("Iron Sword", w => { w._itemName = "Iron Sword"; w._itemType = ItemType.Weapon; w._equipType = ItemEquipType.Weapon; w._itemRarity = ItemRarity.Uncommon; w._equipmentLevel = 1; w.weaponType = _weapon.weaponType; });
         // A chest piece for the look only: lying in the world, its item data is of the transmog kind.
         _finery = New<ScriptableChestpiece>("Festive Finery", f => { f._itemName = "Festive Finery"; f._itemType = ItemType.Armor; f._equipType = ItemEquipType.Chest; });
         foreach (ScriptableItem item in new ScriptableItem[] { _dye, _scroll, _tome, _ironSword, _finery }) item._itemPrefab = DropPrefab(item);

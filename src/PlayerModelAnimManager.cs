@@ -180,7 +180,7 @@ public class PlayerModelAnimManager : MonoBehaviour
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public void Init_RangedWeaponAttack(int _swingState)
     {
-        if (_player._pCombat._equippedWeapon.weaponType._isRangedWeapon)
+        if (_player._pCombat._currentScriptableWeaponType._isRangedWeapon)
         {
             _player._pCombat._currentSwingState = _swingState;
 

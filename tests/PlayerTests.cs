@@ -80,7 +80,7 @@ public class PlayerTests : SceneTest
         int strength = _player._pStats._statStruct.strength;
         FirstScene._assets._creep._creepStatStruct.currentEXP = 100;
         Creep creep = CreepMap();
-        Swing();
+        Assert.Empty(Errors(Swing));                                          // bare-handed: the swing clip's shot event looses nothing
         Assert.Equal(15, creep._statusEntity._currentHealth);                 // 15 base damage
         Swing();
         Assert.True(creep._isDead);
