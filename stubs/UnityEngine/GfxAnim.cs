@@ -56,7 +56,7 @@ namespace UnityEngine
         public void SetInteger(string name, int value)
         {
             _ints[name] = value;
-            foreach (var st in runtimeAnimatorController?.states ?? new AnimatorState[0])
+            foreach (var st in runtimeAnimatorController?.states ?? System.Array.Empty<AnimatorState>())
                 if (st.conditions.ContainsKey(name) && System.Linq.Enumerable.All(st.conditions, c => _ints.TryGetValue(c.Key, out var v) && v == c.Value)) Play(st.name);
         }
         public void SetBool(string name, bool value) => _bools[name] = value;
@@ -69,7 +69,7 @@ namespace UnityEngine
         // The base layer's clip: the events whose time has come since the last frame run, on this object's components.
         void Update()
         {
-            var clip = System.Array.Find(runtimeAnimatorController?.states ?? new AnimatorState[0], st => _states.TryGetValue(0, out var s) && st.name == s)?.motion;
+            var clip = System.Array.Find(runtimeAnimatorController?.states ?? System.Array.Empty<AnimatorState>(), st => _states.TryGetValue(0, out var s) && st.name == s)?.motion;
             if (clip == null) return;
             float now = (Time.time - _started[0]) * speed;
             foreach (var e in clip.events)
