@@ -12,6 +12,7 @@ using Object = UnityEngine.Object;
 /// reads the user's input from standard input, one line each:
 ///   key F6                      press a key for one frame
 ///   type Type._field some text  click into a named input field, type the text and end the edit
+///   click Type._field           click the button a field holds (or the one its object sits in), if it is shown and interactable
 ///   call Type.Method args...    call a component's public handler, as a button's click would (leaving a field typed into)
 ///   set Type._field value       move a slider, flip a toggle or pick a dropdown's option (by number)
 ///   show Type._field            print the field of every live component of that type, as the screen shows it
@@ -60,6 +61,7 @@ public static class Program
                 Input.Press(key); EngineLoop.RunFrames(1); Input.Release(key); EngineLoop.RunFrames(1);
                 break;
             case "type": Type(rest); EngineLoop.RunFrames(1); break;
+            case "click": Click(rest); EngineLoop.RunFrames(1); break;
             case "call": Call(rest); EngineLoop.RunFrames(1); break;
             case "set": Set(rest); EngineLoop.RunFrames(1); break;
             case "peer": Peer(rest); break;
@@ -77,6 +79,22 @@ public static class Program
         UnityEngine.EventSystems.EventSystem.current?.SetSelectedGameObject(input.gameObject, null);   // clicked into, as typing takes
         input.text = text;
         input.onEndEdit.Invoke(text);
+    }
+
+    /// <summary>
+    /// A pointer click on the object a field holds: the button it is, or sits in (the engine sends the click up
+    /// its parents), is pressed when it is shown and interactable; otherwise what holds it back is said.
+    /// </summary>
+    static void Click(string path)
+    {
+        var (owner, field) = Field(path);
+        object value = field.GetValue(owner);
+        GameObject clicked = value is Component c && c ? c.gameObject : value is GameObject g && g ? g : throw new FormatException(path + " holds no object");
+        Button button = clicked.GetComponentInParent<Button>(true) ?? throw new FormatException(path + " is no button");
+        UnityEngine.EventSystems.EventSystem.current?.SetSelectedGameObject(null, null);   // the click leaves a field typed into
+        if (!button.gameObject.activeInHierarchy) Console.WriteLine(path + " is not shown: the click does nothing");
+        else if (!button.interactable) Console.WriteLine(path + " is not interactable: the click does nothing");
+        else button.onClick.Invoke();
     }
 
     static void Set(string rest)
