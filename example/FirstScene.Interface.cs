@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 /// <summary>The in-game interface's part of the first scene: the tab menu and its pages, the HUD's managers, the quest tracker and lexicon.</summary>
 public static partial class FirstScene
@@ -29,13 +31,23 @@ public static partial class FirstScene
         ((ItemMenuCell)cells[2])._setRaceModel = preview;
         // The quest log's six slots; the who list's rows.
         var log = (QuestMenuCell)cells[3];
-        log._questMenuCellSlots = Enumerable.Range(0, 6).Select(i => Part(log.gameObject, "_questSlot " + i, typeof(QuestMenuCellSlot)).GetComponent<QuestMenuCellSlot>()).ToArray();
-        cells[4]._listDataObject_prefab = SceneFill.Prefab("_whoListEntry", typeof(WhoListDataEntry));
-        cells[4]._listDataObject_prefab.GetComponent<WhoListDataEntry>()._highlightImage.enabled = false;   // a row starts unselected
+        log._questMenuCellSlots = Enumerable.Range(0, 6).Select(i => Part(log.gameObject, "_questSlot " + i, typeof(QuestMenuCellSlot), typeof(Button)).GetComponent<QuestMenuCellSlot>()).ToArray();
+        var who = SceneFill.Prefab("_whoListEntry", typeof(WhoListDataEntry)).GetComponent<WhoListDataEntry>();
+        cells[4]._listDataObject_prefab = who.gameObject;
+        who._highlightImage.enabled = false;   // a row starts unselected
+        who._dataEntryButton.onClick.AddListener(who.Select_Entry);
+        // The stats page lists a row per attribute, copies of its row prefab, each with a + and - button.
+        var stats = (StatsMenuCell)cells[0];
+        var row = SceneFill.Prefab("_attributeRow", typeof(AttributeListDataEntry)).GetComponent<AttributeListDataEntry>();
+        row._attributeButton_singlePoint.onClick.AddListener(row.Init_ApplyAttributePoint);
+        row._attributeButton_removePoint.onClick.AddListener(row.Init_RemoveAttributePoint);
+        (stats._listDataObject_prefab, stats._scriptableStatAttributes) = (row.gameObject, _assets._statAttributes);
         foreach (var part in tab.GetComponentsInChildren<Transform>(true)) SceneFill.FillObject(part.gameObject);
         preview._faceMesh = null;
         tab.GetComponent<TabMenu>()._menuCells = cells;
         hud._whoListMenu = (WhoMenuCell)cells[4];
+        // The apply button's error feedback plays on its own animator.
+        stats._statsCell_applyAttributePointsButton.gameObject.AddComponent<Animator>();
     }
 
     static partial void Filled_Interface()
@@ -49,6 +61,39 @@ public static partial class FirstScene
         SceneFill.Get<SettingsManager>()._settingsMenuElement._canvasGroup.alpha = 0;
         SceneFill.Get<HostConsole>()._hostConsoleElement._canvasGroup.alpha = 0;
         hud._mapInstanceTitleGroup.alpha = 0;
+
+        // The buttons' persistent calls: the tab menu's paging; the stats page's apply (the projection of the
+        // rows' points, then their application); the skills page's tabs (class, subclass) and prompt's cancel,
+        // and each skill entry's rank-up; the quest log's slots and abandon button; the who page's buttons.
+        var tab = hud.GetComponentInChildren<TabMenu>(true);
+        tab._button_previousCell.onClick.AddListener(tab.SelectPreviousCell);
+        tab._button_nextCell.onClick.AddListener(tab.SelectNextCell);
+        var stats = hud.GetComponentInChildren<StatsMenuCell>(true);
+        stats._statsCell_applyAttributePointsButton.onClick.AddListener(stats.Project_PhantomAttributeStats);
+        stats._statsCell_applyAttributePointsButton.onClick.AddListener(stats.Apply_AttributePoints);
+        var skills = hud.GetComponentInChildren<SkillsMenuCell>(true);
+        skills._skillsCell_baseClassTab.onClick.AddListener(() => skills.Select_SkillTab((int)SkillTier.Tier1));
+        skills._skillsCell_subClassTab.onClick.AddListener(() => skills.Select_SkillTab((int)SkillTier.Tier2));
+        skills._cancelButton.onClick.AddListener(skills.Cancel_SkillPromptWindow);
+        foreach (var entry in Object.FindObjectsOfType<SkillListDataEntry>(true))
+            Private<Button>(entry, "_skillRankUpButton").onClick.AddListener(entry.Init_UpgradeSkillRank);
+        var log = hud.GetComponentInChildren<QuestMenuCell>(true);
+        foreach (var slot in log._questMenuCellSlots) slot.GetComponent<Button>().onClick.AddListener(slot.OnPointerClick);
+        log._abandonQuestButton.onClick.AddListener(log.Button_onClick_AbandonQuest);
+        var who = hud._whoListMenu;
+        who._inviteToPartyButton.onClick.AddListener(who.Init_InviteToParty);
+        who._leavePartyButton.onClick.AddListener(who.Init_LeaveParty);
+        who._mutePeerButton.onClick.AddListener(who.Init_MutePeer);
+        who._refreshListButton.onClick.AddListener(who.Refresh_PlayerList);
+        who._steamworksButton_openOverlay.onClick.AddListener(who.Init_OpenSteamOverlay);
+        who._steamworksButton_openSteamProfile.onClick.AddListener(who.Init_OpenSteamProfile);
+        // The quest board's accept button takes the chosen quest.
+        var board = SceneFill.Get<QuestSelectionManager>();
+        Private<Button>(board, "_questAcceptButton").onClick.AddListener(board.Accept_SelectedQuest);
+        // The world portal's zone list pages back and on.
+        var zones = hud.GetComponent<ZoneSelectionManager>();
+        zones._previousPageButton.onClick.AddListener(() => zones.Change_ZoneSelectionPage(zones.CurrentZoneSelectionPage - 1));
+        zones._nextPageButton.onClick.AddListener(() => zones.Change_ZoneSelectionPage(zones.CurrentZoneSelectionPage + 1));
     }
 
     static partial void Player_Interface(GameObject player)

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The items area's part of the first scene: the enchanter, the item storage and the vanity mirror windows, and the item page's, shop's and mirror's buttons.</summary>
+/// <summary>The items area's part of the first scene: the enchanter, the item storage and the vanity mirror windows, and the item page's, shop's, storage's and mirror's buttons.</summary>
 public static partial class FirstScene
 {
     static partial void Scene_Items()
@@ -55,10 +55,25 @@ public static partial class FirstScene
         ShopButton("_consumableTabButton").onClick.AddListener(shop.SetTab_Consumable);
         ShopButton("_tradeTabButton").onClick.AddListener(shop.SetTab_Trade);
         ShopButton("_buybackButton").onClick.AddListener(shop.SetTab_Buyback);
+        // Its purchase button buys the chosen listing.
+        Private<Button>(shop, "_purchaseButton").onClick.AddListener(shop.Purchase_SelectedItem);
+        // The item page's tabs (gear, consumables, trade goods); the storage window's item tabs and its three pages.
+        page._inventoryTabButtons = new[] { ItemType.Gear, ItemType.Consumable, ItemType.Trade }.Select(t =>
+        {
+            var button = Child(page.gameObject, "_inventoryTab " + t, typeof(Button)).GetComponent<Button>();
+            button.onClick.AddListener(() => page.Init_InventoryTab((int)t));
+            return button;
+        }).ToArray();
+        storage._gearTabButton.onClick.AddListener(storage.SetTab_Gear);
+        storage._consumableTabButton.onClick.AddListener(storage.SetTab_Consumable);
+        storage._tradeItemTabButton.onClick.AddListener(storage.SetTab_Trade);
+        storage._storageTabButton_00.onClick.AddListener(storage.SetStorageTab_00);
+        storage._storageTabButton_01.onClick.AddListener(storage.SetStorageTab_01);
+        storage._storageTabButton_02.onClick.AddListener(storage.SetStorageTab_02);
         var mirror = SceneFill.Get<VanityMirrorManager>();
         foreach (var model in mirror.GetComponentsInChildren<PlayerRaceModel>(true)) model._faceMesh = null;
         // The vanity mirror's apply button sends the new look, its close button closes it; its ear and mouth selectors
-        // hold a button per part (three of each).
+        // hold a button per part (three of each), shown as the scene shows them.
         mirror._applyAppearanceButton.onClick.AddListener(mirror.Send_NewCharacterAppearance);
         Child(mirror.gameObject, "_closeButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(mirror.Close_VanityMirror);
         for (int i = 0; i < 3; i++)
@@ -67,6 +82,8 @@ public static partial class FirstScene
             Child(mirror._earSelectorObj, "Ear " + i, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => mirror.Apply_EarValue(part));
             Child(mirror._mouthSelectorObj, "Mouth " + i, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => mirror.Apply_MouthValue(part));
         }
+        mirror._earSelectorObj.SetActive(true);
+        mirror._mouthSelectorObj.SetActive(true);
     }
 
     // The weapon quick swap (its key asks the player's combat to swap) sits on the player.

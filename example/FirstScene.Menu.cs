@@ -5,7 +5,8 @@ using UnityEngine.UI;
 /// <summary>
 /// The menu's part of the first scene: the tooltip box, a race display model per race with the
 /// horn and tail displays the randomiser picks from, the armour dyes, the input settings' key
-/// binding buttons, and the controls' persistent calls (create and delete buttons, full screen, resolution).
+/// binding buttons, and the controls' persistent calls (enter, create, delete and attribute point buttons, full screen,
+/// resolution, texture filter).
 /// </summary>
 public static partial class FirstScene
 {
@@ -50,14 +51,31 @@ public static partial class FirstScene
         // The character select's create button opens the creation screen; the creation screen starts with five points to spend.
         var select = SceneFill.Get<CharacterSelectManager>();
         select._characterCreateButton.onClick.AddListener(() => select._mainMenuManager.Set_MenuCondition((int)MainMenuCondition.CharacterCreation));
-        // The delete prompt's confirm button (on once the character's name is typed) deletes it.
+        // The enter button enters the game as the chosen character; the delete button opens the delete prompt,
+        // whose confirm button (on once the character's name is typed) deletes it.
+        select._enterGameButton.onClick.AddListener(select.Select_CharacterFile);
+        select._characterDeleteButton.onClick.AddListener(() => select.Init_DeleteCharacterPrompt(true));
         select._characterDeleteConfirmButton.onClick.AddListener(select.Init_DeleteCharacter);
-        SceneFill.Get<CharacterCreationManager>()._availableAttributePoints = 5;
+        // The creation screen's create, roll and reset buttons, and a + and - button per attribute.
+        var creation = SceneFill.Get<CharacterCreationManager>();
+        creation._availableAttributePoints = 5;
+        creation._createCharacterButton.onClick.AddListener(creation.Create_Character);
+        creation._statRollButton.onClick.AddListener(creation.Roll_AttributePoints);
+        creation._statResetPointButton.onClick.AddListener(creation.Reset_AttributePoints);
+        Button PointButton(string name, int attribute, System.Action<int> handler)
+        {
+            var button = Child(creation.gameObject, name + " " + attribute, typeof(Button)).GetComponent<Button>();
+            button.onClick.AddListener(() => handler(attribute));
+            return button;
+        }
+        creation._addPointButtons = Enumerable.Range(0, 4).Select(i => PointButton("_addPointButton", i, creation.Add_PointToAttribute)).ToArray();
+        creation._subtractPointButtons = Enumerable.Range(0, 4).Select(i => PointButton("_subtractPointButton", i, creation.Subtract_PointToAttribute)).ToArray();
 
         // The video tab's full screen toggle and resolution list apply what they show.
         var settings = SceneFill.Get<SettingsManager>();
         settings._fullScreenToggle.onValueChanged.AddListener(_ => settings.Set_FullScreenToggle());
         settings._fullScreenResolutionDropdown.onValueChanged.AddListener(settings.Set_Resolution);
+        settings._textureFilterDropdown.onValueChanged.AddListener(_ => settings.Set_TextureFilterToggle());
         for (int i = 0; i < settings.keyBindButtons.Length; i++)
         {
             int index = i;

@@ -143,11 +143,14 @@ public static partial class FirstScene
         Scene_World();
         SceneFill.FillAll();
 
-        // The main menu: its backdrop has the glitch effect, its bar's third button opens the
-        // character select, which is the third child of the character menu.
+        // The main menu: its backdrop has the glitch effect; its bar, shown on the menu's canvas, has three
+        // buttons, the third of which opens the character select, the third child of the character menu.
         var menu = SceneFill.Get<MainMenuManager>();
         menu._mainMenuParentObject.AddComponent<Crt_GlitchThree>();
+        menu._mainMenuSelectionBarObject.transform.SetParent(menu._mainMenuCanvasObject.transform);
+        menu._mainMenuSelectionBarObject.SetActive(true);
         for (int i = 0; i < 3; i++) Child(menu._mainMenuSelectionBarObject, "Bar " + i, typeof(Button));
+        menu._mainMenuSelectionBarObject.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => menu.Set_MenuCondition((int)MainMenuCondition.CharacterSelect));
         for (int i = 0; i < 3; i++) Child(SceneFill.Get<InGameUI>()._character, "Character " + i);
         // The in-game interface: its (escape) menu starts closed, its panel faded out; its counters
         // roll to their values, the world clock to the world time.
@@ -238,6 +241,9 @@ public static partial class FirstScene
         typeof(StatusEntity), typeof(Statistics), typeof(PlayerMove), typeof(PlayerStats), typeof(PlayerPvp), typeof(PlayerCombat), typeof(PlayerCasting),
         typeof(PlayerInventory), typeof(PlayerEquipment), typeof(PlayerVisual), typeof(PlayerTargeting), typeof(PlayerSound),
         typeof(PlayerQuesting), typeof(PlayerInteract), typeof(Player), typeof(__PlayerNetworkPeerSetup));
+
+    /// <summary>A field of the owner's that its class keeps to itself ([SerializeField], not public), as the scene sets it.</summary>
+    static T Private<T>(object owner, string field) => (T)owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
 
     /// <summary>A part of a prefab being built: filled with the whole prefab.</summary>
     public static GameObject Part(GameObject parent, string name, params Type[] types)

@@ -12,7 +12,8 @@ using Object = UnityEngine.Object;
 /// reads the user's input from standard input, one line each:
 ///   key F6                      press a key for one frame
 ///   type Type._field some text  click into a named input field, type the text and end the edit
-///   click Type._field           click the button a field holds (or the one its object sits in), if it is shown and interactable
+///   click Type._field           click the button a field holds (or the one its object sits in), if it is shown and interactable;
+///                               Type._field[i] the i-th of an array, Type._field/Child a child object of the one the field holds
 ///   call Type.Method args...    call a component's public handler, as a button's click would (leaving a field typed into)
 ///   set Type._field value       move a slider, flip a toggle or pick a dropdown's option (by number)
 ///   show Type._field            print the field of every live component of that type, as the screen shows it
@@ -87,9 +88,13 @@ public static class Program
     /// </summary>
     static void Click(string path)
     {
-        var (owner, field) = Field(path);
+        string[] p = path.Split('/', 2);   // Type._field/Child: a child object of the one the field holds
+        string[] f = p[0].TrimEnd(']').Split('[');   // Type._field[i]: the i-th of the field's array
+        var (owner, field) = Field(f[0]);
         object value = field.GetValue(owner);
+        if (f.Length > 1) value = value is Array a ? a.GetValue((int)Parse(f[1], typeof(int))) : throw new FormatException(f[0] + " is no array");
         GameObject clicked = value is Component c && c ? c.gameObject : value is GameObject g && g ? g : throw new FormatException(path + " holds no object");
+        if (p.Length > 1) clicked = clicked.transform.Find(p[1])?.gameObject ?? throw new FormatException(path + ": no such child");
         Button button = clicked.GetComponentInParent<Button>(true) ?? throw new FormatException(path + " is no button");
         UnityEngine.EventSystems.EventSystem.current?.SetSelectedGameObject(null, null);   // the click leaves a field typed into
         if (!button.gameObject.activeInHierarchy) Console.WriteLine(path + " is not shown: the click does nothing");

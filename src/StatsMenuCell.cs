@@ -117,6 +117,8 @@ public class StatsMenuCell : TabMenuCell
     {
         if (_mainPlayer != null)
         {
+            // The rows are listed once the page has its player.
+            if (_listDataEntries.Count == 0) Create_StatListData(default);
             // Eases the cell's scale back to 1 each frame, 10% of the remaining gap per frame.
             _menuCellRect.localScale = Vector3.Lerp(_menuCellRect.localScale, new Vector3(1, 1, 1), 0.1f);
             Apply_StatsCellData();

@@ -52,7 +52,7 @@ public class MenuTests : SceneTest
         Assert.Contains("\"_cameraFieldOfViewSize\":60", File.ReadAllText(Saved("UserSettingProfile.txt")));
         Assert.Equal((60f, 1), (SettingsManager._current._cameraFieldOfViewSlider.value, SettingsManager._current._settingsProfile._cameraSensitivity));
 
-        Input("call CharacterSelectManager.Select_CharacterFile", "frames 30");
+        Input("click CharacterSelectManager._enterGameButton", "frames 30");   // not interactable
         Assert.Empty(Listed());
         Assert.False(NetworkServer.active);
     }
@@ -122,9 +122,23 @@ public class MenuTests : SceneTest
         Input("call MainMenuManager.Set_MenuCondition 2", "frames 1");
         Assert.True(select._characterCreateButton.interactable);
 
-        select._characterCreateButton.onClick.Invoke();
+        Input("click CharacterSelectManager._characterCreateButton");
         Assert.True(menu._characterCreationUIObject.activeSelf);
         Assert.False(menu._characterSelectUIObject.activeSelf);
+    }
+
+    /// On the next start the menu bar's character button opens the select screen, where the chosen character
+    /// is entered by the enter button (on the multiplayer host, as its menu sets it).
+    [Fact]
+    public void OnTheNextStart_TheMenuBarOpensTheSelectScreen_AndTheEnterButtonEntersAsTheChosenCharacter()
+    {
+        Create("Ayla");
+        EngineLoop.Reset(); FirstScene.Build(); EngineLoop.RunFrames(2);
+        Input("click MainMenuManager._mainMenuSelectionBarObject/Bar 2");
+        Assert.True(Object.FindObjectOfType<MainMenuManager>()._characterSelectUIObject.activeInHierarchy);
+
+        Input("click CharacterSelectListDataEntry._characterFileSelectButton", "call MainMenuManager.Init_MultiplayerHost", "click CharacterSelectManager._enterGameButton", "frames 120");
+        Assert.Equal("Ayla", Player._mainPlayer._nickname);
     }
 
     static readonly string[] MakeLyra =
@@ -136,10 +150,10 @@ public class MenuTests : SceneTest
         "call CharacterCreationManager.Randomize_HeadSettings",
         "call CharacterCreationManager.Apply_EyeValue 2",
         "call CharacterCreationManager.Apply_EarValue 3",
-        "call CharacterCreationManager.Add_PointToAttribute 0",
+        "click CharacterCreationManager._addPointButtons[0]",
         "call CharacterCreationManager.Randomize_ColorSliders",
         "type CharacterCreationManager._characterNameInputField Lyra",
-        "call CharacterCreationManager.Create_Character",
+        "click CharacterCreationManager._createCharacterButton",
         "frames 30",
     };
 
@@ -151,6 +165,13 @@ public class MenuTests : SceneTest
         Input(MakeLyra.Take(4).ToArray());
         var creation = Object.FindObjectOfType<CharacterCreationManager>();
         Assert.True(creation._characterNameInputField.interactable && creation._createCharacterButton.interactable);
+        // The roll button deals the five points out at random; the reset button takes them back.
+        int Sum() => SelectedProfile._cp._strength + SelectedProfile._cp._mind + SelectedProfile._cp._dexterity + SelectedProfile._cp._vitality;
+        int dealt = Sum();
+        Input("click CharacterCreationManager._statRollButton");
+        Assert.Equal((0, dealt + 5), (creation._availableAttributePoints, Sum()));
+        Input("click CharacterCreationManager._statResetPointButton");
+        Assert.Equal((5, dealt), (creation._availableAttributePoints, Sum()));
         Input(MakeLyra.Skip(4).ToArray());
 
         var saved = Entry("Lyra")._characterFileData._saveData;
@@ -199,14 +220,13 @@ public class MenuTests : SceneTest
     {
         Create("Ayla", "Bren");
         var select = Object.FindObjectOfType<CharacterSelectManager>();
-        Entry("Bren")._characterFileSelectButton.onClick.Invoke();
-        Input("call CharacterSelectManager.Init_DeleteCharacterPrompt true", "type CharacterSelectManager._characterDeleteConfirmInput Ayla");
+        Input("click CharacterSelectListDataEntry#2._characterFileSelectButton", "click CharacterSelectManager._characterDeleteButton",
+            "type CharacterSelectManager._characterDeleteConfirmInput Ayla");
         Assert.False(select._characterDeleteConfirmButton.interactable);
         Input("type CharacterSelectManager._characterDeleteConfirmInput Bren");
         Assert.True(select._characterDeleteConfirmButton.interactable);
 
-        select._characterDeleteConfirmButton.onClick.Invoke();
-        EngineLoop.RunFrames(2);
+        Input("click CharacterSelectManager._characterDeleteConfirmButton", "frames 2");
         Assert.False(File.Exists(Saved("characterProfile_1.json")));
         Assert.Equal(new[] { "Ayla" }, Listed());
         Assert.False(NetworkClient.active);
@@ -270,7 +290,7 @@ public class MenuTests : SceneTest
     {
         Create("Ayla");
         Input("type MainMenuManager._serverNameInput Ayla's Den", "call MainMenuManager.Init_SingleplayerHost", "frames 5",
-            "call CharacterSelectManager.Select_CharacterFile", "frames 5");
+            "click CharacterSelectManager._enterGameButton", "frames 5");
         Assert.Equal((true, "Ayla's Den"), (NetworkServer.active, AtlyssNetworkManager._current._serverName));
     }
 

@@ -40,7 +40,7 @@ public class QuestTests : SceneTest
         _player.GetComponent<PlayerInteract>().InteractQueue_DialogTrigger(_questGiver);
         EngineLoop.RunFrames(1);
         DialogManager._current._selectionButtons[0].onClick.Invoke();
-        Input("call QuestSelectionManager.Accept_SelectedQuest", "frames 20");
+        Input("click QuestSelectionManager._questAcceptButton", "frames 20");
     }
 
     /// <summary>A hit from the player fells a spawned slime (it dies on the next frame).</summary>
@@ -120,7 +120,7 @@ public class QuestTests : SceneTest
 
         _quest._questLevel = 1;
         AcceptOnTheBoard();
-        Input("call QuestSelectionManager.Accept_SelectedQuest", "frames 20");
+        Input("click QuestSelectionManager._questAcceptButton", "frames 20");
         Assert.Single(_pQuest._questProgressData);
     }
 
@@ -146,7 +146,7 @@ public class QuestTests : SceneTest
         var scout = Scout(out ruins);
         _questGiver._scriptDialogData._scriptableQuests = new[] { _quest, scout };
         AcceptOnTheBoard();
-        Input("call QuestListDataEntry#2.OnPointerDown Left", "call QuestSelectionManager.Accept_SelectedQuest", "frames 20");
+        Input("call QuestListDataEntry#2.OnPointerDown Left", "click QuestSelectionManager._questAcceptButton", "frames 20");
         Assert.Equal(new[] { _quest, scout }, _pQuest._scriptableQuests);
         return scout;
     }

@@ -22,28 +22,8 @@ public class StatsTests : SceneTest
     /// The server hands the player exp; enough for the next level lifts it by that many levels.
     void GainLevels(int levels) { _stats.GainExp(_stats._statStruct.currentEXPToNextLevel - _stats._currentExp, levels); EngineLoop.RunFrames(10); }
 
-    /// The stats tab of the in-game menu with one row per attribute; row 0 is the class's first attribute.
-    StatsMenuCell StatsCell(ScriptableStatAttribute attribute)
-    {
-        var go = SceneFill.Create("_statsCell", typeof(MenuElement), typeof(StatsMenuCell));
-        var cell = go.GetComponent<StatsMenuCell>();
-        cell._listDataObject_prefab = SceneFill.Prefab("_attributeRow", typeof(AttributeListDataEntry));
-        cell._scriptableStatAttributes = new[] { attribute };
-        cell._mainPlayer = Player._mainPlayer;
-        SceneFill.FillObject(go);
-        cell._statsCell_applyAttributePointsButton.gameObject.AddComponent<Animator>();   // its error feedback
-        SceneFill.ActivateAll();
-        cell.Create_StatListData(default);
-        return cell;
-    }
-
-    static ScriptableStatAttribute Sturdiness()
-    {
-        var a = ScriptableObject.CreateInstance<ScriptableStatAttribute>();
-        a._attributeAbr = "SVT";
-        a._attributeMod_MaxHealth = 2;   // 20 max health a point
-        return a;
-    }
+    /// The stats page of the in-game menu (key C): one row per attribute; row 0, sturdiness, is the class's first attribute.
+    static AttributeListDataEntry Row => (AttributeListDataEntry)UnityEngine.Object.FindObjectOfType<StatsMenuCell>()._listDataEntries[0];
 
     [Fact]
     public void ExpUpToTheNextLevel_RaisesTheLevelGivesPointsAndTheHudShowsIt()
@@ -76,35 +56,32 @@ public class StatsTests : SceneTest
     {
         GainLevels(1);
         int strength = _stats._syncAttributes[0]._attributeValue, health = _stats.Stat_Health;
-        var cell = StatsCell(Sturdiness());
-        var row = (AttributeListDataEntry)cell._listDataEntries[0];
-
-        row.Init_ApplyAttributePoint();   // the row's + button
-        cell.Project_PhantomAttributeStats();
-        Assert.Equal(health + 20, cell._projectionStatStruct._maxHealth);
-        cell.Apply_AttributePoints();     // the apply button
-        EngineLoop.RunFrames(10);
+        // The tab menu opens on the stats page; its next and previous buttons page on and back.
+        var tab = UnityEngine.Object.FindObjectOfType<TabMenu>();
+        Input("key C", "frames 2", "click TabMenu._button_nextCell");
+        Assert.Equal(1, tab._currentCellSelection);
+        Input("click TabMenu._button_previousCell", "click AttributeListDataEntry._attributeButton_singlePoint");
+        Assert.Equal((0, 1), (tab._currentCellSelection, Row._pointsPutIn));
+        Input("click StatsMenuCell._statsCell_applyAttributePointsButton", "frames 10");
+        Assert.Equal(health + 20, UnityEngine.Object.FindObjectOfType<StatsMenuCell>()._projectionStatStruct._maxHealth);
 
         Assert.Equal(strength + 1, _stats._syncAttributes[0]._attributeValue);
         Assert.Equal(strength + 1, _stats._statStruct.strength);
         Assert.Equal(health + 20, _stats.Stat_Health);
         Assert.Equal(health + 20, _stats._statsInfo._statStruct._maxHealth);   // as the stats cell shows it
-        Assert.Equal((0, 0), (_stats._currentAttributePoints, row._pointsPutIn));
+        Assert.Equal((0, 0), (_stats._currentAttributePoints, Row._pointsPutIn));
     }
 
     /// Without free points the + button puts none in; a point taken back returns to the pool.
     [Fact]
     public void AttributeRows_KeepPointsWithinThePool()
     {
-        var cell = StatsCell(Sturdiness());
-        var row = (AttributeListDataEntry)cell._listDataEntries[0];
-        row.Init_ApplyAttributePoint();
-        Assert.Equal((0, 0), (row._pointsPutIn, _stats._currentAttributePoints));
+        Input("key C", "frames 2", "click AttributeListDataEntry._attributeButton_singlePoint");
+        Assert.Equal((0, 0), (Row._pointsPutIn, _stats._currentAttributePoints));
 
         GainLevels(1);
-        row.Init_ApplyAttributePoint();
-        row.Init_RemoveAttributePoint();
-        Assert.Equal((0, 1), (row._pointsPutIn, _stats._currentAttributePoints));
+        Input("click AttributeListDataEntry._attributeButton_singlePoint", "click AttributeListDataEntry._attributeButton_removePoint");
+        Assert.Equal((0, 1), (Row._pointsPutIn, _stats._currentAttributePoints));
     }
 
     /// The first scene holds the demo gate: the host console button stays hidden, and from level 10 the

@@ -187,10 +187,10 @@ public class WorldTests : SceneTest, IDisposable
         HostIn("Hub");
         Player bob = Join("Bob", "76561190000000002");
         Input("key C", "frames 2", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25",
-            "call WhoMenuCell.Refresh_PlayerList", "frames 70");   // the host's who list
-        Input("call WhoListDataEntry#2.Select_Entry");   // Bob's row
+            "click WhoMenuCell._refreshListButton", "frames 70");   // the host's who list
+        Input("click WhoListDataEntry#2._dataEntryButton");   // Bob's row
         Assert.Same(bob, InGameUI._current._whoListMenu._selectedDataEntry._player);
-        Input("call WhoMenuCell.Init_InviteToParty", "frames 2");   // the invite button
+        Input("click WhoMenuCell._inviteToPartyButton", "frames 2");
         bob.Cmd_SetPartyInviteCondition(PartyInviteStatus.AcceptedInvite);   // Bob's accept, on his client
         Input("frames 2");
         Assert.Same(_player, bob._partyObject._partyLeaderPlayer);
