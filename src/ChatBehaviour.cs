@@ -360,6 +360,7 @@ public class ChatBehaviour : NetworkBehaviour
 		}
 		if (_current._setChatChannel == ChatChannel.GLOBAL)
 		{
+			_channelButton_map.interactable = _channelButton_num01.interactable = _channelButton_num02.interactable = true;
 			ChatBehaviour currentModifierChatComponent = Check.Get_CurrentModifierChatComponent();
 			if (currentModifierChatComponent != null)
 			{
@@ -389,6 +390,7 @@ public class ChatBehaviour : NetworkBehaviour
 		}
 		else if (_current._setChatChannel == ChatChannel.ZONE)
 		{
+			_channelButton_global.interactable = _channelButton_num01.interactable = _channelButton_num02.interactable = true;
 			_channelButton_map.interactable = false;
 			_channelButton_map.transform.parent.GetComponent<CanvasGroup>().blocksRaycasts = false;
 			_channelButton_map.transform.parent.GetComponent<CanvasGroup>().alpha = 1f;
@@ -397,6 +399,7 @@ public class ChatBehaviour : NetworkBehaviour
 		}
 		else if (_current._setChatChannel == ChatChannel.CHANNEL_ONE)
 		{
+			_channelButton_global.interactable = _channelButton_map.interactable = _channelButton_num02.interactable = true;
 			_channelButton_num01.interactable = false;
 			_channelButton_num01.transform.parent.GetComponent<CanvasGroup>().blocksRaycasts = false;
 			_channelButton_num01.transform.parent.GetComponent<CanvasGroup>().alpha = 1f;
@@ -405,6 +408,7 @@ public class ChatBehaviour : NetworkBehaviour
 		}
 		else if (_current._setChatChannel == ChatChannel.CHANNEL_TWO)
 		{
+			_channelButton_global.interactable = _channelButton_map.interactable = _channelButton_num01.interactable = true;
 			_channelButton_num02.interactable = false;
 			_channelButton_num02.transform.parent.GetComponent<CanvasGroup>().blocksRaycasts = false;
 			_channelButton_num02.transform.parent.GetComponent<CanvasGroup>().alpha = 1f;

@@ -262,5 +262,6 @@ public class MapInstancingManager : MonoBehaviour
         _p._playerSteamName._processFriendLinkage = false;
         _p._playerSteamName.Apply_DevBadge();
         _conn.identity.GetComponent<__PlayerNetworkPeerSetup>().Update_PlayerActive(true);
+        _p._pVisual.RpcFadeToShow(); // the transport hid the player: it is shown again, as a respawn does
     }
 }

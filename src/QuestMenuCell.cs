@@ -157,6 +157,7 @@ public class QuestMenuCell : TabMenuCell
 		// only re-arms the timer.
 		if(_commandBuffer > Time.timeSinceLevelLoad)
 		{			
+			_commandBuffer = 0f;
 			this.Abandon_Quest();
 			_pSound.Play_InterfaceCancel();
 			return;

@@ -35,12 +35,15 @@ public class ChatTests : SceneTest
     [Fact]
     public void ChatChannel_PickedInTheDock_TagsTheMessages()
     {
-        _host._cB._channelButton_map.onClick.Invoke();   // a click in the chat dock
-        Input("frames 1", "call ChatBehaviour.Send_ChatMessage hi");
-        Assert.EndsWith("[ZONE] Ayla: hi", ChatBox);
-        _host._cB._channelButton_global.onClick.Invoke();
-        Input("frames 1", "call ChatBehaviour.Send_ChatMessage hello");
-        Assert.EndsWith("[GLOBAL] Ayla: hello", ChatBox);
+        // In Bob's party (his invite, the host's accept button), the host opens the chat (its dock
+        // shows), clicks a channel, and types a line.
+        Join("Bob", "76561190000000002").Cmd_InviteToParty(_host);
+        Input("frames 2", "click PartyUIManager._acceptInviteButton", "frames 2");
+        foreach (var (button, tag) in new[] { ("map", "ZONE"), ("global", "GLOBAL"), ("num01", "CHANNEL_ONE"), ("num02", "CHANNEL_TWO"), ("num01", "CHANNEL_ONE") })
+        {
+            Input("key Return", "frames 1", "click ChatBehaviour._channelButton_" + button, "key Return", "type ChatBehaviour._chatInput hi", "key Return");
+            Assert.EndsWith($"[{tag}] Ayla: hi", ChatBox);
+        }
     }
 
     [Fact]

@@ -231,11 +231,10 @@ public class NpcTests : SceneTest
     public void StoringIntoAFullStorageTab_IsRefused_AndKeepsTheItemHeld()
     {
         var storage = Storage();
-        storage.Store_Item(GivePotion());
-        EngineLoop.RunFrames(30);
+        for (int i = 0; i < 7; i++) { storage.Store_Item(GivePotion()); EngineLoop.RunFrames(30); }   // the consumables' page holds 7
         Assert.False(storage.Store_Item(GivePotion()));
         Assert.Equal(1, Potions);
-        Assert.Single(storage._itemDatas_01);
+        Assert.Equal(7, storage._itemDatas_01.Count);
     }
 
     /// <summary>A left click on a held item's entry of the item page (key C opens the tab menu, E twice pages on to the items).</summary>
@@ -287,24 +286,23 @@ public class NpcTests : SceneTest
         Assert.Equal(1, Player._mainPlayer._pInventory._heldItems.Where(i => i._itemName == "Health Potion").Sum(i => i._quantity));
     }
 
-    /// <summary>Shift + a right press (pointer -2) on a held sword's entry of the item page, with the storage open, stores it; it is kept over a restart.</summary>
+    /// <summary>Shift + a right press (pointer -2) on a held gear piece's entry of the item page, with the storage open, stores it; three are kept over a restart.</summary>
     [Fact]
     public void StoringFromTheItemPage_PutsTheItemIntoStorage_KeptOverARestart()
     {
-        var sword = _player._pInventory.Create_ItemData("Iron Sword", 1);
-        _player._pInventory.Add_Item(sword);
+        string[] gear = { "Iron Sword", "Bow", "Festive Finery" };
+        foreach (var name in gear) _player._pInventory.Add_Item(_player._pInventory.Create_ItemData(name, 1));
         Storage();
         string errors = Errors(() =>
         {
             UnityEngine.Input.Press(KeyCode.LeftShift);
-            ClickInventoryEntry(sword, -2);
+            foreach (var item in _player._pInventory._heldItems.ToArray()) { ClickInventoryEntry(item, -2); Input("key C", "frames 30"); }
             UnityEngine.Input.Release(KeyCode.LeftShift);
-            EngineLoop.RunFrames(30);
         });
         Assert.True(errors.Length == 0, errors);
         Assert.Empty(_player._pInventory._heldItems);
         Restart();
-        Assert.Equal("Iron Sword", Assert.Single(Storage()._itemDatas)._itemName);
+        Assert.Equal(gear, Storage()._itemDatas.Select(i => i._itemName));
     }
 
     /// <summary>The enchanter NPC's dialog choice opens the enchanter; an inventory item put in its slot is enchanted for its price.</summary>

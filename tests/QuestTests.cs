@@ -176,10 +176,12 @@ public class QuestTests : SceneTest
         var slots = QuestMenuCell._current._questMenuCellSlots;
         string errors = Errors(() =>
         {
-            // The second slot's quest, then (after the abandon button's 3 seconds) the first's: each by two clicks.
-            Input("key C", "frames 2", "call QuestMenuCellSlot#2.OnPointerClick", "call QuestMenuCell.Button_onClick_AbandonQuest", "call QuestMenuCell.Button_onClick_AbandonQuest", "frames 200");
+            // The second slot's quest, then right away the first's: each by two clicks.
+            Input("key C", "frames 2", "call QuestMenuCellSlot#2.OnPointerClick", "call QuestMenuCell.Button_onClick_AbandonQuest", "call QuestMenuCell.Button_onClick_AbandonQuest", "frames 2");
             Assert.False(slots[1].gameObject.activeSelf);   // its slot left the log
-            Input("call QuestMenuCellSlot.OnPointerClick", "call QuestMenuCell.Button_onClick_AbandonQuest", "call QuestMenuCell.Button_onClick_AbandonQuest", "frames 2");
+            Input("call QuestMenuCellSlot.OnPointerClick", "call QuestMenuCell.Button_onClick_AbandonQuest");
+            Assert.Equal(new[] { _quest }, _pQuest._scriptableQuests);   // the first click asks for the second
+            Input("call QuestMenuCell.Button_onClick_AbandonQuest", "frames 2");
         });
 
         Assert.Equal("", errors);

@@ -338,6 +338,9 @@ public class WorldTests : SceneTest, IDisposable
             recall._scenePortal = new ScenePortalData { _targetScene = "Hub", _spawnPointTag = "Entrance" };
         });
         HostIn("Hub");
+        // A level's skill point learns the race's skill (the skills menu's rank-up button), whose icon slots it.
+        _player._pStats.GainExp(_player._pStats._statStruct.currentEXPToNextLevel, 1);
+        Input("call SkillListDataEntry.Init_UpgradeSkillRank", "call SkillListDataEntry.OnClick_SkillIcon");
         Through(toDungeon);
 
         _player.GetComponent<PlayerInteract>().InteractQueue_RecallPortal(recall);
@@ -345,12 +348,22 @@ public class WorldTests : SceneTest, IDisposable
 
         AssertIn("Hub", new Vector3(1, 0, 1));
         Assert.Equal("Hub", _player._recalledMapInstance);
+        ShownAndCasts();
 
-        // Back in the dungeon, the return to the recalled instance (as the interface sends it once
-        // the gear is broken) takes it there again.
+        // Back in the dungeon, the recall key's cast (three seconds) takes it there again.
         Through(toDungeon);
-        Input("call Player.Cmd_ReturnToRecalledInstance", "frames 90");
+        Input("key R", "frames 240");
         AssertIn("Hub", new Vector3(1, 0, 1));
+        ShownAndCasts();
+    }
+
+    /// <summary>The player is shown, and its skill's key casts from loadout slot 1.</summary>
+    void ShownAndCasts()
+    {
+        Assert.False(_player._pVisual._forceHidden);
+        Input("key Alpha1");
+        Assert.Same(FirstScene._assets._skill, _player._pCasting._currentCastSkill);
+        Input("frames 120");
     }
 
     [Fact]
