@@ -11,11 +11,11 @@ public static partial class FirstScene
         SceneFill.Create("_EnchanterManager", typeof(EnchanterManager));
         SceneFill.Leave<EnchanterManager>(nameof(EnchanterManager._setItemData));
         // The storage window lists its stacks as copies of its entry prefab (their slots and owner
-        // are set where they are placed); each of its tabs holds one stack.
+        // are set where they are placed); its tabs hold as many stacks as the window's pages have slots.
         var storage = SceneFill.Create("_ItemStorageManager", typeof(ItemStorageManager)).GetComponent<ItemStorageManager>();
         SceneFill.Leave<ItemListDataEntry>("_parentItemSlotUI", "_originItemSlotUI", "_parentOwner", "_parentInventory", "_raceArmors", "_inventorySlotsUI", "_storageSlotsUI");
         storage._storageEntryPrefab = SceneFill.Prefab("_storageEntry", typeof(ItemListDataEntry));
-        (storage._storageSizes, storage._storageSizes_01, storage._storageSizes_02) = (new int[8], new int[7], new int[6]);   // as the window's pages
+        (storage._storageSizes, storage._storageSizes_01, storage._storageSizes_02) = (new int[8], new int[7], new int[6]);
         SceneFill.Create("_VanityMirrorManager", typeof(VanityMirrorManager));
         // The item page's slots hold what is bound and dropped on them at run time.
         SceneFill.Leave<ItemSlotUI>(nameof(ItemSlotUI._childDataEntry), nameof(ItemSlotUI._examiner), nameof(ItemSlotUI._playerInventory));

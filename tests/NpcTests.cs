@@ -336,13 +336,10 @@ public class NpcTests : SceneTest
         UseService("Vanity Mirror", mirror.Open_VanityMirror);
         EngineLoop.RunFrames(30);
         Assert.True(mirror._isOpen);
-        void Click(Transform button) { button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); EngineLoop.RunFrames(1); }
-        Click(mirror._earSelectorObj.transform.Find("Ear 2"));
-        Click(mirror._applyAppearanceButton.transform);
-        EngineLoop.RunFrames(5);
-        Assert.Equal(2, _player._pVisual._pProfile._earVariation);
+        Input("click VanityMirrorManager._earSelectorObj/Ear 2", "click VanityMirrorManager._mouthSelectorObj/Mouth 1", "click VanityMirrorManager._applyAppearanceButton", "frames 5");
+        Assert.Equal((2, 1), (_player._pVisual._pProfile._earVariation, _player._pVisual._pProfile._mouthVariation));
         Assert.True(mirror._isOpen);
-        Click(mirror.transform.Find("_closeButton"));
+        mirror.transform.Find("_closeButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Assert.False(mirror._isOpen);
     }
 }

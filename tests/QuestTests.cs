@@ -177,11 +177,11 @@ public class QuestTests : SceneTest
         string errors = Errors(() =>
         {
             // The second slot's quest, then right away the first's: each by two clicks.
-            Input("key C", "frames 2", "call QuestMenuCellSlot#2.OnPointerClick", "call QuestMenuCell.Button_onClick_AbandonQuest", "call QuestMenuCell.Button_onClick_AbandonQuest", "frames 2");
+            Input("key C", "frames 2", "click QuestMenuCell._questMenuCellSlots[1]", "click QuestMenuCell._abandonQuestButton", "click QuestMenuCell._abandonQuestButton", "frames 2");
             Assert.False(slots[1].gameObject.activeSelf);   // its slot left the log
-            Input("call QuestMenuCellSlot.OnPointerClick", "call QuestMenuCell.Button_onClick_AbandonQuest");
+            Input("click QuestMenuCell._questMenuCellSlots[0]", "click QuestMenuCell._abandonQuestButton");
             Assert.Equal(new[] { _quest }, _pQuest._scriptableQuests);   // the first click asks for the second
-            Input("call QuestMenuCell.Button_onClick_AbandonQuest", "frames 2");
+            Input("click QuestMenuCell._abandonQuestButton", "frames 2");
         });
 
         Assert.Equal("", errors);
