@@ -315,12 +315,12 @@ public class Player : NetworkBehaviour
 
         if(SteamManager.Initialized)
         {
-            _nickname = SteamFriends.GetPersonaName();
+            Network_nickname = SteamFriends.GetPersonaName();
             Cmd_SetSteamID(SteamUser.GetSteamID().ToString());
         }
         else
         {
-            _nickname = "Server Player";
+            Network_nickname = "Server Player";
             Cmd_SetSteamID("0");
         }
 

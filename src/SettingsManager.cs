@@ -145,6 +145,10 @@ public class SettingsManager : MonoBehaviour
         {
             Debug.Log("Data not found...");
 
+            // The new profile takes the screen's resolution, and the list shows it
+            _settingsProfile._resolutionIndex = _currentResolutionIndex;
+            _fullScreenResolutionDropdown.value = _currentResolutionIndex;
+
             // Create Data File from last process....
             File.WriteAllText(_dataPath + "UserSettingProfile.txt", JsonUtility.ToJson(_settingsProfile));
         }
@@ -382,6 +386,10 @@ public class SettingsManager : MonoBehaviour
             // repeated entries.
             string resOption = resolution.width + "x" + resolution.height;
             options.Add(resOption);
+
+            // The screen's resolution is the current entry
+            if(resolution.width == Screen.width && resolution.height == Screen.height)
+                _currentResolutionIndex = options.Count - 1;
         }
 
         _fullScreenResolutionDropdown.AddOptions(options);

@@ -38,18 +38,25 @@ public class SteamLobby : MonoBehaviour
 	// Address of the host whose lobby this client is in (read from the lobby data on entering it).
 	public string			_hostAddress;
 
-	// Hosts a game session: the Steam lobby's creation starts the host, or the host starts at once,
-	// under the given name, when Steam is not running. A lobby already open, and a host already
-	// running, keep theirs.
+	// Hosts a game session: under Steam the lobby's creation starts the host, and a multiplayer
+	// session takes the given name (a single-player one keeps the name typed for it); without Steam
+	// the host starts at once, under the given name. A host already running (under Steam, since
+	// launch) takes the chosen character for its player, as a client sends it on connecting.
 	public static void HostGame(string _gameName)
 	{
 		if (SteamManager.Initialized && _current != null)
+		{
+			if (AtlyssNetworkManager._current._multiplayerMode == MultiplayerMode.Multiplayer)
+				AtlyssNetworkManager._current._serverName = _gameName;
 			_current.Init_SteamLobby();
+		}
 		else if (!NetworkServer.active)
 		{
 			AtlyssNetworkManager._current._serverName = _gameName;
 			AtlyssNetworkManager.singleton.StartHost();
+			return;
 		}
+		AtlyssNetworkManager._current.GetComponent<ProfileDataSender>().Client_SendCharacterFileData();
 	}
 
 	// Joins the game hosted at the given address as a client.

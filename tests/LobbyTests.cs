@@ -142,5 +142,43 @@ public class LobbyTests : EngineTest
         Assert.Equal("The ruins were a temple once.", Player._mainPlayer.GetComponent<PlayerLexicon>()._lexiconHeldString);
     }
 
+    /// <summary>Lyra, an Elf with a point in strength, made and selected (the host runs from launch).</summary>
+    static readonly string[] MakeLyra = { "frames 10", "call MainMenuManager.Set_MenuCondition 4", "call CharacterCreationManager.SelectRace 1", "call CharacterCreationManager.ApplyRaceTemplate",
+        "call CharacterCreationManager.Add_PointToAttribute 0", "type CharacterCreationManager._characterNameInputField Lyra", "call CharacterCreationManager.Create_Character", "frames 30",
+        "call CharacterSelectListDataEntry.Select_CharacterData" };
+
+    static string LobbyName() => SteamMatchmaking.GetLobbyData(new CSteamID(SteamLobby._current._currentLobbyID), "name");
+
+    /// <summary>The select screen's enter (its handler: the button is not joined yet) through the multiplayer host.</summary>
+    [Fact]
+    public void WithSteamRunning_ACharacterEnteredThroughTheMultiplayerHost_IsTheHostsPlayer_InTheSessionsLobby()
+    {
+        Launch();
+        Input(MakeLyra);
+        Input("call MainMenuManager.Init_MultiplayerHost", "call CharacterSelectManager.Select_CharacterFile", "frames 120");
+
+        Player p = Player._mainPlayer;
+        Assert.Equal(("Lyra", "Elf", 2, 1), (p._nickname, p._pVisual._playerAppearanceStruct._raceName, p._pStats._statStruct.strength, p._pStats._currentLevel));
+        Assert.Equal(SteamFriends.GetPersonaName() + "'s Game Session", LobbyName());
+    }
+
+    [Fact]
+    public void WithSteamRunning_ASingleplayerHost_KeepsItsTypedName()
+    {
+        Launch();
+        Input(MakeLyra);
+        Input("type MainMenuManager._serverNameInput Lyra's Den", "call MainMenuManager.Init_SingleplayerHost", "call CharacterSelectManager.Select_CharacterFile", "frames 120");
+        Assert.Equal(("Lyra's Den", "Lyra's Den"), (AtlyssNetworkManager._current._serverName, LobbyName()));
+    }
+
+    /// <summary>The host's player's status entity carries its nickname, as a peer's target display shows it.</summary>
+    [Fact]
+    public void WithSteamRunning_TheHostsPlayersStatusEntity_CarriesItsNickname()
+    {
+        Launch();
+        EngineLoop.RunFrames(10);
+        Assert.Equal(SteamFriends.GetPersonaName(), Player._mainPlayer._statusEntity.masterEntityName);
+    }
+
     static void Input(params string[] lines) { foreach (var l in lines) Program.Run(l); }
 }

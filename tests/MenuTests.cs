@@ -274,13 +274,16 @@ public class MenuTests : SceneTest
         Assert.Equal((true, "Ayla's Den"), (NetworkServer.active, AtlyssNetworkManager._current._serverName));
     }
 
-    /// A first start (no settings file yet) keeps the screen's resolution.
+    /// A first start (no settings file yet) and the next one keep the screen's resolution, and its list shows it.
     [Fact]
-    public void AFirstStart_KeepsTheScreensResolution()
+    public void AFirstAndASecondStart_KeepTheScreensResolution()
     {
-        EngineLoop.Reset(); File.Delete(Saved("UserSettingProfile.txt")); Screen.SetResolution(1920, 1080, true);
-        FirstScene.Build(); EngineLoop.RunFrames(2);
-        Assert.Equal((1920, 1080), (Screen.width, Screen.height));
+        File.Delete(Saved("UserSettingProfile.txt")); Screen.SetResolution(1920, 1080, true);
+        for (int start = 0; start < 2; start++)
+        {
+            EngineLoop.Reset(); FirstScene.Build(); EngineLoop.RunFrames(2);
+            Assert.Equal((1920, 1080, 1), (Screen.width, Screen.height, SettingsManager._current._fullScreenResolutionDropdown.value));
+        }
     }
 
     /// The dedicated server role starts a server (no local player) under the typed name.
