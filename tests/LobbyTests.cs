@@ -144,18 +144,18 @@ public class LobbyTests : EngineTest
 
     /// <summary>Lyra, an Elf with a point in strength, made and selected (the host runs from launch).</summary>
     static readonly string[] MakeLyra = { "frames 10", "call MainMenuManager.Set_MenuCondition 4", "call CharacterCreationManager.SelectRace 1", "call CharacterCreationManager.ApplyRaceTemplate",
-        "call CharacterCreationManager.Add_PointToAttribute 0", "type CharacterCreationManager._characterNameInputField Lyra", "call CharacterCreationManager.Create_Character", "frames 30",
-        "call CharacterSelectListDataEntry.Select_CharacterData" };
+        "click CharacterCreationManager._addPointButtons[0]", "type CharacterCreationManager._characterNameInputField Lyra", "click CharacterCreationManager._createCharacterButton", "frames 30",
+        "click CharacterSelectListDataEntry._characterFileSelectButton" };
 
     static string LobbyName() => SteamMatchmaking.GetLobbyData(new CSteamID(SteamLobby._current._currentLobbyID), "name");
 
-    /// <summary>The select screen's enter (its handler: the button is not joined yet) through the multiplayer host.</summary>
+    /// <summary>The select screen's enter button, through the multiplayer host.</summary>
     [Fact]
     public void WithSteamRunning_ACharacterEnteredThroughTheMultiplayerHost_IsTheHostsPlayer_InTheSessionsLobby()
     {
         Launch();
         Input(MakeLyra);
-        Input("call MainMenuManager.Init_MultiplayerHost", "call CharacterSelectManager.Select_CharacterFile", "frames 120");
+        Input("call MainMenuManager.Init_MultiplayerHost", "click CharacterSelectManager._enterGameButton", "frames 120");
 
         Player p = Player._mainPlayer;
         Assert.Equal(("Lyra", "Elf", 2, 1), (p._nickname, p._pVisual._playerAppearanceStruct._raceName, p._pStats._statStruct.strength, p._pStats._currentLevel));
@@ -167,7 +167,7 @@ public class LobbyTests : EngineTest
     {
         Launch();
         Input(MakeLyra);
-        Input("type MainMenuManager._serverNameInput Lyra's Den", "call MainMenuManager.Init_SingleplayerHost", "call CharacterSelectManager.Select_CharacterFile", "frames 120");
+        Input("type MainMenuManager._serverNameInput Lyra's Den", "call MainMenuManager.Init_SingleplayerHost", "click CharacterSelectManager._enterGameButton", "frames 120");
         Assert.Equal(("Lyra's Den", "Lyra's Den"), (AtlyssNetworkManager._current._serverName, LobbyName()));
     }
 
