@@ -52,7 +52,11 @@ public class MenuTests : SceneTest
         Assert.Contains("\"_cameraFieldOfViewSize\":60", File.ReadAllText(Saved("UserSettingProfile.txt")));
         Assert.Equal((60f, 1), (SettingsManager._current._cameraFieldOfViewSlider.value, SettingsManager._current._settingsProfile._cameraSensitivity));
 
-        Input("click CharacterSelectManager._enterGameButton", "frames 30");   // not interactable
+        var said = new StringWriter();
+        var stdout = System.Console.Out;
+        System.Console.SetOut(said);
+        try { Input("click CharacterSelectManager._enterGameButton", "frames 30"); } finally { System.Console.SetOut(stdout); }
+        Assert.Contains("_enterGameButton is not interactable: the click does nothing", said.ToString());
         Assert.Empty(Listed());
         Assert.False(NetworkServer.active);
     }
