@@ -14,8 +14,8 @@ public partial class Assets
         // Fists: one swing.
         _unarmed._combatParams = Swings();
         // The player model's animator controller: the attack (weapon anim state and swing state 0) plays the swing
-        // clip, whose events open the melee hitbox at 0.1 s and close it at 0.35 s, and loose a ranged weapon's shot at 0.1 s.
-        var swing = new AnimationClip { events = new[] {
+        // clip (0.4 s), whose events open the melee hitbox at 0.1 s and close it at 0.35 s, and loose a ranged weapon's shot at 0.1 s.
+        var swing = new AnimationClip { length = 0.4f, events = new[] {
             new AnimationEvent { functionName = "Init_HitboxCollider", time = 0.1f }, new AnimationEvent { functionName = "Init_RangedWeaponAttack", time = 0.1f },
             new AnimationEvent { functionName = "Init_ResetAllHitboxes", time = 0.35f } } };
         _playerAnimator = new RuntimeAnimatorController { states = new[] { new AnimatorState { name = "Attack 0", motion = swing,

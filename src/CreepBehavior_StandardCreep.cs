@@ -48,6 +48,7 @@ public class CreepBehavior_StandardCreep : CreepBehavior
     /// <summary>One melee swing: its animation, the freeze while it plays, and the hitboxes live for a quarter second.</summary>
     public void StandardCreep_OnAttack()
     {
+        _distanceHelperString = "Attack_" + _currentSwingState;
         _baseCreep.Server_CrossFadeAnim("Attack_" + _currentSwingState, 0.1f, 0);
         if (_randomizeSwingState) _currentSwingState = Random.Range(0, 2);
         Stop_Movement();
@@ -57,6 +58,24 @@ public class CreepBehavior_StandardCreep : CreepBehavior
             _hitbox._collider.enabled = true;
             _hitbox._timeBeforeColliderDisable = 0.25f;
         }
+    }
+
+    /// <summary>
+    /// A distance attack, if its chance comes up: the chosen attack's animation, whose clip's event
+    /// (CombatCreep_ShootProjectile) looses the shot, and the freeze while it plays. A missed roll
+    /// spends the chance until the next stop.
+    /// </summary>
+    public void StandardCreep_OnDistanceAttack()
+    {
+        if (Random.value >= _distanceAttackChanceBuffer)
+        {
+            _distanceAttackChanceBuffer = 0;
+            return;
+        }
+
+        _distanceHelperString = _chosenDistanceAttackString;
+        _baseCreep.Server_CrossFadeAnim(_chosenDistanceAttackString, 0.1f, 0);
+        Stop_Movement();
     }
 
     public void Stop_Movement()
@@ -129,8 +148,9 @@ public class CreepBehavior_StandardCreep : CreepBehavior
     }
 
     /// <summary>
-    /// Engaged, the creep fights its aggro target (its combat target) and swings once an attack-rate
-    /// period has passed while it stands near it.
+    /// Engaged, the creep fights its aggro target (its combat target): it swings once an attack-rate
+    /// period has passed while it stands near it, else, if it can, attacks from a distance once a
+    /// distance-attack period has passed while the target is within its distance-attack radius.
     /// </summary>
     public override void Behavior_OnUpdate()
     {
@@ -141,6 +161,11 @@ public class CreepBehavior_StandardCreep : CreepBehavior
         if (!_isPassiveCreep && !_initDistanceAttack && _currentAttackRateBuffer >= _attackRate && _baseCreep._pathFindCtrl._isStoppedAndNearTarget)
         {
             StandardCreep_OnAttack();
+        }
+        else if (!_isPassiveCreep && _canDistanceAttack && !_initDistanceAttack && _currentAttackRateBuffer >= _distanceAttackRate
+            && Vector3.Distance(transform.position, _baseCreep._combatScript._combatTarget.transform.position) <= _distanceAttackRadius)
+        {
+            StandardCreep_OnDistanceAttack();
         }
     }
 

@@ -712,8 +712,8 @@ public partial class PlayerStats : NetworkBehaviour
 
     public void Apply_BonusStats(StatStruct _struct)
     {
-        // Attributes come from the current stats while level and exp limits come from base stats;
-        // the parameter goes unused.
+        // Attributes and the level come from the current stats while the exp limit and affinities
+        // come from base stats; the parameter goes unused.
         _newStatStruct = new StatStruct
         {
             intellect = _statStruct.intellect,
@@ -729,7 +729,7 @@ public partial class PlayerStats : NetworkBehaviour
             maxMP = _statStruct.maxMP,
             _maxStamina = _statStruct._maxStamina,
 
-            level = _baseStatStruct.level,
+            level = _statStruct.level,
             maxEXPToNextLevel = _baseStatStruct.maxEXPToNextLevel,
             magicAffinity = _baseStatStruct.magicAffinity,
             physicalAffinity = _baseStatStruct.physicalAffinity,

@@ -284,6 +284,8 @@ public class ProjectileObject : MonoBehaviour
                 if (_dmgCollider._dmgColliderType == DmgColliderType.HitBox)
                 {
                     _dmgCollider.gameObject.GetComponent<Collider>().enabled = true;
+                    // A new flight: the targets the last one hit may be hit again.
+                    _dmgCollider._damageBufferPool.Clear();
                 }
 
                 if (_dmgCollider._dmgColliderType == DmgColliderType.HurtBox)

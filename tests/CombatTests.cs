@@ -92,8 +92,7 @@ public class CombatTests : SceneTest
         Assert.Equal(20, creep._statusEntity._currentHealth);   // 10 base damage
         EngineLoop.RunFrames(150);   // its lifetime (2 s) ends: it stops
         Assert.True(arrow._isStopped);
-        // Taken back by a pool and fired again, from 5 units before the creep: its hitbox hurts it once more.
-        arrow.gameObject.SetActive(false);
+        // Fired again as it is, from 5 units before the creep: its hitbox hurts it once more.
         Vector3 from = creep.transform.position - new Vector3(0, 0, 5);
         arrow.Initialize_Projectile(_player, from, creep.transform.position, Quaternion.identity, from, null, 1, _player.gameObject, true);
         for (int i = 0; i < 60 && creep._statusEntity._currentHealth == 20; i++) EngineLoop.RunFrames(1);
@@ -123,6 +122,17 @@ public class CombatTests : SceneTest
         _weapon._damageCreeps = false;
         Hit();
         Assert.Equal(15, Creep._statusEntity._currentHealth);
+    }
+
+    [Fact]
+    public void TheAttackKeyHeldASecond_SwingsOn_AndItsSwingsKillTheCreepInReach()
+    {
+        Creep creep = Creep;
+        WalkTo(creep.transform.position.x, creep.transform.position.z - 1.5f);
+        UnityEngine.Input.Press(KeyCode.Mouse0);
+        Input("frames 60");
+        UnityEngine.Input.Release(KeyCode.Mouse0);
+        Assert.True(creep._isDead);   // two swings of 15 against its 30 health
     }
 
     [Fact]
@@ -191,6 +201,22 @@ public class CombatTests : SceneTest
         Assert.True(creep.transform.position.z < 15, creep.transform.position.ToString());   // it came to the player
         EngineLoop.RunFrames(30);   // its swing's hitbox is open a quarter second
         Assert.Equal(health - 5, _player._statusEntity._currentHealth);   // one hit of its 5 base damage
+    }
+
+    [Fact]
+    public void TheSpittingSlime_SeesThePlayerBeyondItsReach_AndEachGlobItSpitsHurts()
+    {
+        Spawner("_spitterSpawner", FirstScene._assets._spitter, new Vector3(0, 0, -30), 1, Vector3.zero);
+        Enter();
+        WalkTo(0, -21);   // 9 units from it
+        var healths = new System.Collections.Generic.List<int> { _player._statusEntity._currentHealth };
+        for (int i = 0; i < 300 && healths.Count < 4; i++)
+        {
+            EngineLoop.RunFrames(1);
+            if (_player._statusEntity._currentHealth != healths.Last()) healths.Add(_player._statusEntity._currentHealth);
+        }
+        Assert.Equal(4, healths.Count);
+        Assert.All(healths.Zip(healths.Skip(1), (a, b) => a - b), lost => Assert.InRange(lost, 8, 12));   // three globs of 8 base damage (12 on a critical roll)
     }
 
     [Fact]
@@ -354,19 +380,31 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
-    public void TheSlimeDivaInHerArena_GoesThroughHerAttacks()
+    public void TheSlimeDivaInHerArena_GoesThroughHerAttacks_EachHurtingThePlayerItReaches()
     {
+        _weapon._damage = 100;
+        Hit();   // the open map's slime, which would come at the player in the cave's arena
         var (arena, spawner) = EnterArenaCave(FirstScene._assets._slimeDiva, 1);
         WalkTo(0, 11.5f);   // the session starts, she spawns (at -3, 20) and sees the player (9 away)
         EngineLoop.RunFrames(60 * 4);   // her boss behaviour begins 3 s after her spawn
         var diva = (CreepBehavior_slimeDiva)spawner._spawnedCreeps.Single()._creepBehavior;
         Assert.True(diva._initBehavior);
         Assert.Equal(CreepBehavior.CreepBehaviorState.engage, diva._currentCreepBehaviorState);
-        // Each 2 s the next: the ground spike's swing, an orb, a volley of bullets.
-        EngineLoop.RunFrames(60 * 6);
+        // The player steps into her orb's way (it flies north); she turns to it. Each 2 s the next: the ground
+        // spike's swing, an orb, a volley of bullets; each takes health from the player.
+        WalkTo(-6, 11.5f);
+        WalkTo(-3, 26);
+        var lost = new int[3];
+        for (int i = 0; i < 60 * 6; i++)
+        {
+            int health = _player._statusEntity._currentHealth;
+            EngineLoop.RunFrames(1);
+            lost[(diva._currentAttack + 2) % 3] += health - _player._statusEntity._currentHealth;   // by her last attack
+        }
         Assert.Equal(3, diva._currentAttack);
         Assert.Single(Object.FindObjectsOfType<NetworkIdentity>(), n => n.name == "Slime Orb(Clone)");
         Assert.Equal(4, Object.FindObjectsOfType<NetworkIdentity>().Count(n => n.name == "Slime Bullet(Clone)"));   // two rounds, left and right
+        Assert.True(lost[0] >= 12 && lost[1] >= 10 && lost[2] >= 16, string.Join(", ", lost));   // the spike's 12 base damage, the orb's 10, four bullets' 4 (more on a critical roll)
     }
 
     [Fact]

@@ -139,8 +139,13 @@ public class PlayerTests : SceneTest
     }
 
     [Fact]
-    public void ATrainersDialogChoice_GivesItsClass()
+    public void AfterTwoLevelUpsByKills_TheLevelHolds_AndATrainersDialogChoiceGivesItsClass()
     {
+        FirstScene._assets._creep._creepStatStruct.currentEXP = 400;   // slimes worth a level at level 1 and at 2
+        SlimeMap(_player, 2);
+        EngineLoop.RunFrames(300);
+        Swing(); Swing();                                                    // both fall to the second swing
+        Assert.Equal(("3", 3), (PlayerStats_Profile._current._statusLV.text, _player._pStats._statStruct.level));
         var dialog = ScriptableObject.CreateInstance<ScriptableDialogData>();
         dialog._dialogBranches = new[] { new DialogBranch { _branchTag = "train", _dialogHistory = new[] {
             new Dialog { _npcId = "Trainer", _dialogText = "Become a fighter?", _isSelectionDialog = true,

@@ -2,8 +2,8 @@
 // EngineLoop is not part of the real engine: it is the stand-in's driver, which the start and the tests call.
 //   Step()        runs one frame: pending loads, input, Start, the fixed step (FixedUpdate, then the physics step:
 //                 rigidbodies move, stopping at solid colliders, trigger enter/stay/exit; then WaitForFixedUpdate),
-//                 Update, Invoke, coroutines, LateUpdate, WaitForEndOfFrame, FrameEnd, then the objects destroyed
-//                 this frame.
+//                 Update, Invoke, coroutines, the animators' clip events, LateUpdate, WaitForEndOfFrame, FrameEnd,
+//                 then the objects destroyed this frame.
 //   RunFrames(n)  Step n times;  RunSeconds(s)  Step until s seconds (unscaled) of loop time have passed.
 //   The loop clock advances 1/60 s a frame (Time.deltaTime, and Time.fixedDeltaTime, so one FixedUpdate a frame).
 //   Reset()       destroys every object and clears the engine's static state (for tests); FrameEnd handlers stay.
@@ -68,6 +68,8 @@ namespace UnityEngine
             Phase = 3;
             RunInvokes();
             RunCoroutines(Ready);
+            // The engine's animation update (the animators' clip events) comes after the coroutines, before LateUpdate.
+            foreach (var a in _live.OfType<Animator>().ToArray()) if (a._running && a._started && !a._destroyed) Safe(a.UpdateAnimation);
             Phase = 4;
             Broadcast("LateUpdate");
             Phase = 5;

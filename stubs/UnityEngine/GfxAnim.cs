@@ -1,7 +1,8 @@
 // Stand-in for the engine (UnityEngine): animation — Animator parameters and states kept in dictionaries, AnimationCurve. Nothing is animated.
 // The animator's controller (the asset) holds its states: each plays a clip, whose events call their methods by name on the
 // components of the animator's object at their times on the loop's clock (once, as the state plays); a state is entered
-// by Play/CrossFade or, from any state, when the code sets an int parameter its conditions name and all of them hold.
+// by Play/CrossFade or, from any state, when the code sets an int parameter its conditions name and all of them hold
+// (unless it is playing still, within its clip's length), or sets its trigger (which the transition consumes).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -27,14 +28,16 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public AnimationEvent[] events = new AnimationEvent[0];
+        public float length = 1f;   // seconds
     }
 
-    /// <summary>A state of the controller: its clip, and the int parameters (name, value) that lead to it.</summary>
+    /// <summary>A state of the controller: its clip, and the int parameters (name, value) or the trigger that lead to it.</summary>
     public class AnimatorState
     {
         public string name;
         public AnimationClip motion;
         public Dictionary<string, int> conditions = new Dictionary<string, int>();
+        public string trigger;
     }
 
     public class RuntimeAnimatorController : Object
@@ -57,17 +60,24 @@ namespace UnityEngine
         {
             _ints[name] = value;
             foreach (var st in runtimeAnimatorController?.states ?? System.Array.Empty<AnimatorState>())
-                if (st.conditions.ContainsKey(name) && System.Linq.Enumerable.All(st.conditions, c => _ints.TryGetValue(c.Key, out var v) && v == c.Value)) Play(st.name);
+                if (st.conditions.ContainsKey(name) && System.Linq.Enumerable.All(st.conditions, c => _ints.TryGetValue(c.Key, out var v) && v == c.Value) && !Playing(st)) Play(st.name);
         }
         public void SetBool(string name, bool value) => _bools[name] = value;
-        public void SetTrigger(string name) => _bools[name] = true;
+        public void SetTrigger(string name)
+        {
+            _bools[name] = true;
+            var st = System.Array.Find(runtimeAnimatorController?.states ?? System.Array.Empty<AnimatorState>(), s => s.trigger == name);
+            if (st != null) { _bools[name] = false; Play(st.name); }
+        }
         public void ResetTrigger(string name) => _bools[name] = false;
         readonly Dictionary<int, float> _started = new Dictionary<int, float>();
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { _states[layer < 0 ? 0 : layer] = stateName; _started[layer < 0 ? 0 : layer] = Time.time - normalizedTime; if (layer <= 0) _played = -1f; }
+        // A state still within its clip keeps playing: the parameters that led to it, set again, don't start it over.
+        bool Playing(AnimatorState st) => _states.TryGetValue(0, out var s) && s == st.name && (Time.time - _started[0]) * speed < st.motion.length;
         public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1) => Play(stateName, layer);
         public void StopPlayback() { }
         // The base layer's clip: the events whose time has come since the last frame run, on this object's components.
-        void Update()
+        internal void UpdateAnimation()
         {
             var clip = System.Array.Find(runtimeAnimatorController?.states ?? System.Array.Empty<AnimatorState>(), st => _states.TryGetValue(0, out var s) && st.name == s)?.motion;
             if (clip == null) return;
