@@ -46,8 +46,8 @@ public static partial class FirstScene
         // One colour per item rarity (ItemRarity: common, uncommon, rare, exotic, unique, legendary).
         SceneFill.Get<InGameUI>()._itemRarityColors = new[] { Color.white, Color.green, Color.blue, Color.magenta, Color.yellow, Color.red };
         // The prompt window's quantity button opens the quantity prompt; the button by the currency counter drops the typed amount of coins.
-        Child(page._itemPromptWindowElement.gameObject, "_quantityButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(page.Enable_QuantityPrompt);
-        Child(page.gameObject, "_dropCurrencyButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(page.PromptCmd_DropCurrency);
+        JoinedButton(page._itemPromptWindowElement.gameObject, "_quantityButton", page.Enable_QuantityPrompt);
+        JoinedButton(page.gameObject, "_dropCurrencyButton", page.PromptCmd_DropCurrency);
         // The shop's tab buttons list its gear, consumables, trade goods and buyback.
         var shop = SceneFill.Get<ShopkeepManager>();
         Button ShopButton(string name) => shop.transform.Find(name).GetComponent<Button>();
@@ -58,12 +58,7 @@ public static partial class FirstScene
         // Its purchase button buys the chosen listing.
         Private<Button>(shop, "_purchaseButton").onClick.AddListener(shop.Purchase_SelectedItem);
         // The item page's tabs (gear, consumables, trade goods); the storage window's item tabs and its three pages.
-        page._inventoryTabButtons = new[] { ItemType.Gear, ItemType.Consumable, ItemType.Trade }.Select(t =>
-        {
-            var button = Child(page.gameObject, "_inventoryTab " + t, typeof(Button)).GetComponent<Button>();
-            button.onClick.AddListener(() => page.Init_InventoryTab((int)t));
-            return button;
-        }).ToArray();
+        page._inventoryTabButtons = new[] { ItemType.Gear, ItemType.Consumable, ItemType.Trade }.Select(t => JoinedButton(page.gameObject, "_inventoryTab " + t, () => page.Init_InventoryTab((int)t))).ToArray();
         storage._gearTabButton.onClick.AddListener(storage.SetTab_Gear);
         storage._consumableTabButton.onClick.AddListener(storage.SetTab_Consumable);
         storage._tradeItemTabButton.onClick.AddListener(storage.SetTab_Trade);
@@ -75,12 +70,12 @@ public static partial class FirstScene
         // The vanity mirror's apply button sends the new look, its close button closes it; its ear and mouth selectors
         // hold a button per part (three of each), shown as the scene shows them.
         mirror._applyAppearanceButton.onClick.AddListener(mirror.Send_NewCharacterAppearance);
-        Child(mirror.gameObject, "_closeButton", typeof(Button)).GetComponent<Button>().onClick.AddListener(mirror.Close_VanityMirror);
+        JoinedButton(mirror.gameObject, "_closeButton", mirror.Close_VanityMirror);
         for (int i = 0; i < 3; i++)
         {
             int part = i;
-            Child(mirror._earSelectorObj, "Ear " + i, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => mirror.Apply_EarValue(part));
-            Child(mirror._mouthSelectorObj, "Mouth " + i, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => mirror.Apply_MouthValue(part));
+            JoinedButton(mirror._earSelectorObj, "Ear " + i, () => mirror.Apply_EarValue(part));
+            JoinedButton(mirror._mouthSelectorObj, "Mouth " + i, () => mirror.Apply_MouthValue(part));
         }
         mirror._earSelectorObj.SetActive(true);
         mirror._mouthSelectorObj.SetActive(true);

@@ -62,14 +62,8 @@ public static partial class FirstScene
         creation._createCharacterButton.onClick.AddListener(creation.Create_Character);
         creation._statRollButton.onClick.AddListener(creation.Roll_AttributePoints);
         creation._statResetPointButton.onClick.AddListener(creation.Reset_AttributePoints);
-        Button PointButton(string name, int attribute, System.Action<int> handler)
-        {
-            var button = Child(creation.gameObject, name + " " + attribute, typeof(Button)).GetComponent<Button>();
-            button.onClick.AddListener(() => handler(attribute));
-            return button;
-        }
-        creation._addPointButtons = Enumerable.Range(0, 4).Select(i => PointButton("_addPointButton", i, creation.Add_PointToAttribute)).ToArray();
-        creation._subtractPointButtons = Enumerable.Range(0, 4).Select(i => PointButton("_subtractPointButton", i, creation.Subtract_PointToAttribute)).ToArray();
+        creation._addPointButtons = Enumerable.Range(0, 4).Select(i => JoinedButton(creation.gameObject, "_addPointButton " + i, () => creation.Add_PointToAttribute(i))).ToArray();
+        creation._subtractPointButtons = Enumerable.Range(0, 4).Select(i => JoinedButton(creation.gameObject, "_subtractPointButton " + i, () => creation.Subtract_PointToAttribute(i))).ToArray();
 
         // The video tab's full screen toggle and resolution list apply what they show.
         var settings = SceneFill.Get<SettingsManager>();

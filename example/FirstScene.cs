@@ -242,6 +242,14 @@ public static partial class FirstScene
         typeof(PlayerInventory), typeof(PlayerEquipment), typeof(PlayerVisual), typeof(PlayerTargeting), typeof(PlayerSound),
         typeof(PlayerQuesting), typeof(PlayerInteract), typeof(Player), typeof(__PlayerNetworkPeerSetup));
 
+    /// <summary>A button made on the scene's object parent, whose click calls the handler (its persistent call).</summary>
+    static Button JoinedButton(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
+    {
+        var button = Child(parent, name, typeof(Button)).GetComponent<Button>();
+        button.onClick.AddListener(onClick);
+        return button;
+    }
+
     /// <summary>A field of the owner's that its class keeps to itself ([SerializeField], not public), as the scene sets it.</summary>
     static T Private<T>(object owner, string field) => (T)owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
 
