@@ -22,10 +22,23 @@ public static partial class FirstScene
             hud.gameObject.AddComponent(t);
         // The HUD's and the target info's condition icons.
         hud._conditionIconPrefab = hud.GetComponent<TargetInfoDisplayManager>()._conditionIconPrefab = SceneFill.Prefab("_conditionIcon", typeof(UnityEngine.UI.Image), typeof(ConditionListDataEntry));
-        // The tab menu (key C), its pages in order: stats, skills, items, quests, who list.
+        // The tab menu (key C), its pages in its panel (the dolly) in order: stats, skills, items, quests, who list.
         var tab = Part(hud.gameObject, "_TabMenu", typeof(TabMenu));
+        var dolly = Part(tab, "_dollyElement", typeof(MenuElement));
+        tab.GetComponent<TabMenu>()._dollyElement = dolly.GetComponent<MenuElement>();
         var cells = new[] { typeof(StatsMenuCell), typeof(SkillsMenuCell), typeof(ItemMenuCell), typeof(QuestMenuCell), typeof(WhoMenuCell) }
-            .Select(t => (TabMenuCell)Part(tab, t.Name, t).GetComponent(t)).ToArray();
+            .Select(t => (TabMenuCell)Part(dolly, t.Name, t).GetComponent(t)).ToArray();
+        // The skills page's three tier groups, each holding its entries' content, and its prompt window.
+        var skills = (SkillsMenuCell)cells[1];
+        Transform Tier(string group, out CanvasGroup canvasGroup)
+        {
+            canvasGroup = Part(skills.gameObject, group, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
+            return Part(canvasGroup.gameObject, "_content").transform;
+        }
+        skills._noviceSkillContent = Tier("_noviceSkillGroup", out skills._noviceSkillGroup);
+        skills._classSkillContent = Tier("_classSkillGroup", out skills._classSkillGroup);
+        skills._tier2SkillContent = Tier("_tier2SkillGroup", out skills._tier2SkillGroup);
+        skills._itemPromptWindowElement = Part(skills.gameObject, "_skillPromptWindow", typeof(MenuElement)).GetComponent<MenuElement>();
         // The item page's preview model with its equipment display; its face is not made (as the menu's race display).
         var preview = Part(cells[2].gameObject, "_setRaceModel", typeof(PlayerRaceModel), typeof(RaceModelEquipDisplay)).GetComponent<PlayerRaceModel>();
         ((ItemMenuCell)cells[2])._setRaceModel = preview;
@@ -45,6 +58,9 @@ public static partial class FirstScene
         foreach (var part in tab.GetComponentsInChildren<Transform>(true)) SceneFill.FillObject(part.gameObject);
         preview._faceMesh = null;
         tab.GetComponent<TabMenu>()._menuCells = cells;
+        // The tab menu starts closed, holding its paging buttons; so does the skills page's prompt, holding its buttons.
+        Window(tab.GetComponent<TabMenu>()._dollyElement, tab.GetComponent<TabMenu>()._button_previousCell, tab.GetComponent<TabMenu>()._button_nextCell);
+        Window(skills._itemPromptWindowElement, skills._cancelButton, skills._unassignSkillButton, skills._unlearnSkillButton);
         hud._whoListMenu = (WhoMenuCell)cells[4];
         // The apply button's error feedback plays on its own animator.
         stats._statsCell_applyAttributePointsButton.gameObject.AddComponent<Animator>();
@@ -56,10 +72,10 @@ public static partial class FirstScene
         var hud = SceneFill.Get<InGameUI>();
         hud.GetComponent<ContainerBook>()._conditionBook.AddRange(new ScriptableCondition[] { _assets._condition, _assets._blessing });
         hud._zoneTypeGradients = Enum.GetNames(typeof(ZoneType)).Select(z => new TMPro.TMP_ColorGradient { name = z }).ToArray();
-        // The settings menu and the host console start closed over the game, their panels faded out; so does
-        // the map title card, until a map is entered.
-        SceneFill.Get<SettingsManager>()._settingsMenuElement._canvasGroup.alpha = 0;
-        SceneFill.Get<HostConsole>()._hostConsoleElement._canvasGroup.alpha = 0;
+        // The settings menu and the host console start closed over the game; the map title card faded out,
+        // until a map is entered.
+        Window(SceneFill.Get<SettingsManager>()._settingsMenuElement);
+        Window(SceneFill.Get<HostConsole>()._hostConsoleElement);
         hud._mapInstanceTitleGroup.alpha = 0;
 
         // The buttons' persistent calls: the tab menu's paging; the stats page's apply (the projection of the
@@ -80,7 +96,10 @@ public static partial class FirstScene
         var log = hud.GetComponentInChildren<QuestMenuCell>(true);
         foreach (var slot in log._questMenuCellSlots) slot.GetComponent<Button>().onClick.AddListener(slot.OnPointerClick);
         log._abandonQuestButton.onClick.AddListener(log.Button_onClick_AbandonQuest);
+        log._abandonQuestButton.gameObject.SetActive(false);   // hidden while no quest is chosen
+        // The who page's invite, leave and whisper buttons are for a chosen row: off until one is chosen.
         var who = hud._whoListMenu;
+        who._inviteToPartyButton.interactable = who._leavePartyButton.interactable = who._whisperButton.interactable = false;
         who._inviteToPartyButton.onClick.AddListener(who.Init_InviteToParty);
         who._leavePartyButton.onClick.AddListener(who.Init_LeaveParty);
         who._mutePeerButton.onClick.AddListener(who.Init_MutePeer);

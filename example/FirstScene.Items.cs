@@ -17,8 +17,9 @@ public static partial class FirstScene
         storage._storageEntryPrefab = SceneFill.Prefab("_storageEntry", typeof(ItemListDataEntry));
         (storage._storageSizes, storage._storageSizes_01, storage._storageSizes_02) = (new int[8], new int[7], new int[6]);
         SceneFill.Create("_VanityMirrorManager", typeof(VanityMirrorManager));
-        // The item page's slots hold what is bound and dropped on them at run time.
+        // The item page's slots hold what is bound and dropped on them at run time; a storage tab's tooltip, the slot hovered.
         SceneFill.Leave<ItemSlotUI>(nameof(ItemSlotUI._childDataEntry), nameof(ItemSlotUI._examiner), nameof(ItemSlotUI._playerInventory));
+        SceneFill.Leave<ItemStorageTab>(nameof(ItemStorageTab._itemSlotUI));
     }
 
     // The mirror's display model has no face: its expressions need the model's player, which nothing sets on it.
@@ -27,11 +28,12 @@ public static partial class FirstScene
         // The quick item bar's eight slots (keys 1-8, F1-F8).
         var bar = SceneFill.Get<InGameUI>().GetComponent<QuickItemActionBarGUI>();
         bar._quickItemSlots = Enumerable.Range(1, 8).Select(i => Child(bar.gameObject, "_quickItemSlot " + i, typeof(QuickItemSlot)).GetComponent<QuickItemSlot>()).ToArray();
-        // The item page's prompt window (the chosen item's buttons) and quantity prompt are panels of their own, closed, faded out.
+        // The item page's prompt window (holding the chosen item's buttons) and quantity prompt (its buttons) are windows of their own, closed.
         var page = SceneFill.Get<InGameUI>().GetComponentInChildren<ItemMenuCell>(true);
         page._itemPromptWindowElement = Child(page.gameObject, "_itemPromptWindow", typeof(MenuElement)).GetComponent<MenuElement>();
         page._itemCell_quantityPromptElement = Child(page.gameObject, "_quantityPrompt", typeof(MenuElement)).GetComponent<MenuElement>();
-        page._itemPromptWindowElement._canvasGroup.alpha = page._itemCell_quantityPromptElement._canvasGroup.alpha = 0;
+        Window(page._itemPromptWindowElement, page._equipButton, page._useButton, page._removeButton, page._transmogButton, page._dropButton, page._cancelButton);
+        Window(page._itemCell_quantityPromptElement, page._applyQuantityButton, page._cancelQuantityButton, page._addQuantityButton, page._subQuantityButton);
         // It lists the held items as copies of its entry prefab, one per slot: 36 slots, the inventory's size (12 a tab),
         // each counting the player prefab's inventory.
         page._listDataObject_prefab = SceneFill.Prefab("_inventoryEntry", typeof(ItemListDataEntry));
@@ -65,12 +67,14 @@ public static partial class FirstScene
         storage._storageTabButton_00.onClick.AddListener(storage.SetStorageTab_00);
         storage._storageTabButton_01.onClick.AddListener(storage.SetStorageTab_01);
         storage._storageTabButton_02.onClick.AddListener(storage.SetStorageTab_02);
+        // The gear and consumables tab groups each hold the tab's tooltip.
+        foreach (var group in new[] { storage._gearTabGroup, storage._consumableTabGroup }) { group.gameObject.AddComponent<ItemStorageTab>(); SceneFill.FillObject(group.gameObject); }
         var mirror = SceneFill.Get<VanityMirrorManager>();
         foreach (var model in mirror.GetComponentsInChildren<PlayerRaceModel>(true)) model._faceMesh = null;
-        // The vanity mirror's apply button sends the new look, its close button closes it; its ear and mouth selectors
-        // hold a button per part (three of each), shown as the scene shows them.
+        // The vanity mirror's window holds its apply button, which sends the new look, its close button, which closes it, and
+        // its ear and mouth selectors, each with a button per part (three of each), shown as the scene shows them.
+        Window(mirror._menuElement, mirror._applyAppearanceButton, JoinedButton(mirror.gameObject, "_closeButton", mirror.Close_VanityMirror), mirror._earSelectorObj.transform, mirror._mouthSelectorObj.transform);
         mirror._applyAppearanceButton.onClick.AddListener(mirror.Send_NewCharacterAppearance);
-        JoinedButton(mirror.gameObject, "_closeButton", mirror.Close_VanityMirror);
         for (int i = 0; i < 3; i++)
         {
             int part = i;

@@ -21,7 +21,7 @@ public static partial class FirstScene
         // Its buttons enter the dungeon at easy (basic), normal and hard (advance) difficulty, or open
         // the party's quest board.
         var menu = SceneFill.Get<DungeonPortalManager>();
-        menu._menuElement._canvasGroup.alpha = 0;   // closed until a portal opens it
+        Window(menu._menuElement, menu._enterDungeonButton_easy, menu._enterDungeonButton_normal, menu._enterDungeonButton_hard, menu._enterPartyButton);   // closed until a portal opens it
         menu._enterDungeonButton_easy.onClick.AddListener(() => menu.OnPress_EnterDungeon(ZoneDifficulty.Basic));
         menu._enterDungeonButton_normal.onClick.AddListener(() => menu.OnPress_EnterDungeon(ZoneDifficulty.Normal));
         menu._enterDungeonButton_hard.onClick.AddListener(() => menu.OnPress_EnterDungeon(ZoneDifficulty.Advance));

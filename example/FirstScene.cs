@@ -152,11 +152,11 @@ public static partial class FirstScene
         for (int i = 0; i < 3; i++) Child(menu._mainMenuSelectionBarObject, "Bar " + i, typeof(Button));
         menu._mainMenuSelectionBarObject.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => menu.Set_MenuCondition((int)MainMenuCondition.CharacterSelect));
         for (int i = 0; i < 3; i++) Child(SceneFill.Get<InGameUI>()._character, "Character " + i);
-        // The in-game interface: its (escape) menu starts closed, its panel faded out; its counters
-        // roll to their values, the world clock to the world time.
+        // The in-game interface: its (escape) menu starts closed; so does the zone list, holding its page buttons;
+        // its counters roll to their values, the world clock to the world time.
         var hud = SceneFill.Get<InGameUI>();
-        hud._escapeMenuElement._canvasGroup.alpha = 0;
-        zones._zoneSelectElement._canvasGroup.alpha = 0;
+        Window(hud._escapeMenuElement);
+        Window(zones._zoneSelectElement, zones._previousPageButton, zones._nextPageButton);
         zones._zoneSelectElement.lerpType = MenuElement.LerpType.Fade;
         // The audio manager's sound bank; the scripts pick some by number (the 50th: a dungeon key used).
         SceneFill.Get<AudioManager>().sounds = Enumerable.Range(0, 50).Select(i => new Sound { name = "Sound " + i }).ToArray();
@@ -241,6 +241,17 @@ public static partial class FirstScene
         typeof(StatusEntity), typeof(Statistics), typeof(PlayerMove), typeof(PlayerStats), typeof(PlayerPvp), typeof(PlayerCombat), typeof(PlayerCasting),
         typeof(PlayerInventory), typeof(PlayerEquipment), typeof(PlayerVisual), typeof(PlayerTargeting), typeof(PlayerSound),
         typeof(PlayerQuesting), typeof(PlayerInteract), typeof(Player), typeof(__PlayerNetworkPeerSetup));
+
+    /// <summary>
+    /// A window that the code opens and closes: it holds its controls and starts closed as the code closes it
+    /// (faded out, its group taking no clicks until it is opened).
+    /// </summary>
+    static void Window(MenuElement window, params Component[] controls)
+    {
+        window._canvasGroup.alpha = 0;
+        window._startDisabledOnEnable = true;
+        foreach (var control in controls) control.transform.SetParent(window.transform);
+    }
 
     /// <summary>A button made on the scene's object parent, whose click calls the handler (its persistent call).</summary>
     static Button JoinedButton(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)

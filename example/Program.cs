@@ -12,8 +12,9 @@ using Object = UnityEngine.Object;
 /// reads the user's input from standard input, one line each:
 ///   key F6                      press a key for one frame
 ///   type Type._field some text  click into a named input field, type the text and end the edit
-///   click Type._field           click the button a field holds (or the one its object sits in), if it is shown and interactable;
-///                               Type._field[i] the i-th of an array, Type._field/Child a child object of the one the field holds
+///   click Type._field           click the button a field holds (or the one its object sits in), if it is shown and interactable
+///                               and no window around it is closed; Type._field[i] the i-th of an array or list,
+///                               Type._field/Child a child object of the one the field holds
 ///   call Type.Method args...    call a component's public handler, as a button's click would (leaving a field typed into)
 ///   set Type._field value       move a slider, flip a toggle or pick a dropdown's option (by number)
 ///   show Type._field            print the field of every live component of that type, as the screen shows it
@@ -92,14 +93,19 @@ public static class Program
         string[] f = p[0].TrimEnd(']').Split('[');   // Type._field[i]: the i-th of the field's array
         var (owner, field) = Field(f[0]);
         object value = field.GetValue(owner);
-        if (f.Length > 1) value = value is Array a ? a.GetValue((int)Parse(f[1], typeof(int))) : throw new FormatException(f[0] + " is no array");
+        int i = f.Length > 1 ? (int)Parse(f[1], typeof(int)) : 0;
+        if (f.Length > 1) value = !(value is System.Collections.IList a) ? throw new FormatException(f[0] + " is no array or list") : i >= 0 && i < a.Count ? a[i] : throw new FormatException(path + ": no such element");
         GameObject clicked = value is Component c && c ? c.gameObject : value is GameObject g && g ? g : throw new FormatException(path + " holds no object");
         if (p.Length > 1) clicked = clicked.transform.Find(p[1])?.gameObject ?? throw new FormatException(path + ": no such child");
         Button button = clicked.GetComponentInParent<Button>(true) ?? throw new FormatException(path + " is no button");
         UnityEngine.EventSystems.EventSystem.current?.SetSelectedGameObject(null, null);   // the click leaves a field typed into
+        // The windows around it: a canvas group that is not interactable, or blocks no raycasts (a closed window), takes no click.
+        CanvasGroup closed = button.GetComponentsInParent<CanvasGroup>().FirstOrDefault(g => g.enabled && (!g.interactable || !g.blocksRaycasts));
         if (!button.gameObject.activeInHierarchy) Console.WriteLine(path + " is not shown: the click does nothing");
         else if (!button.interactable) Console.WriteLine(path + " is not interactable: the click does nothing");
-        else button.onClick.Invoke();
+        else if (closed != null) Console.WriteLine(path + " is in " + closed.name + ", which takes no clicks: the click does nothing");
+        else try { button.onClick.Invoke(); }
+            catch (Exception e) { Debug.LogException(e); }   // a handler's exception, logged as the engine's event system does
     }
 
     static void Set(string rest)

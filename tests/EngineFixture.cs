@@ -62,6 +62,16 @@ public abstract class SceneTest : EngineTest
         return spawner;
     }
 
+    /// <summary>Runs input lines as the start reads them, returning what the start and the game said meanwhile.</summary>
+    protected static string Said(params string[] lines)
+    {
+        var said = new StringWriter();
+        TextWriter stdout = System.Console.Out;
+        System.Console.SetOut(said);
+        try { Input(lines); } finally { System.Console.SetOut(stdout); }
+        return said.ToString();
+    }
+
     /// <summary>Runs a job, returning what the game logged as errors meanwhile.</summary>
     protected static string Errors(Action job)
     {

@@ -135,15 +135,70 @@ public class InterfaceTests : SceneTest
         Assert.Equal(2, _player._pInventory._heldItems.Where(i => i._itemName == "Health Potion").Sum(i => i._quantity));
     }
 
+    /// <summary>Buttons of closed windows take no click, and the start says why.</summary>
+    [Fact]
+    public void ClosedWindowsButtons_AreRefused_WithTheirReason()
+    {
+        HandOff(_quest);
+        int ear = _player._pVisual._pProfile._earVariation;
+        string said = Said("click TabMenu._button_nextCell", "click QuestMenuCell._abandonQuestButton", "click ItemMenuCell._equipButton",
+            "click VanityMirrorManager._earSelectorObj/Ear 2", "click ZoneSelectionManager._nextPageButton", "click DungeonPortalManager._enterDungeonButton_normal");
+
+        Assert.Contains("TabMenu._button_nextCell is in _dollyElement, which takes no clicks", said);
+        Assert.Contains("QuestMenuCell._abandonQuestButton is not shown", said);
+        Assert.Contains("ItemMenuCell._equipButton is in _itemPromptWindow, which takes no clicks", said);
+        Assert.Contains("Ear 2 is in _menuElement, which takes no clicks", said);
+        Assert.Contains("ZoneSelectionManager._nextPageButton is in _zoneSelectElement, which takes no clicks", said);
+        Assert.Contains("DungeonPortalManager._enterDungeonButton_normal is in _menuElement, which takes no clicks", said);
+        Assert.Equal((0, 1, ear), (Tab._currentCellSelection, _pQuest._scriptableQuests.Count, _player._pVisual._pProfile._earVariation));
+    }
+
+    [Fact]
+    public void TheTabMenusPagingButtons_PageItOnceKeyCOpensIt()
+    {
+        Input("key C", "frames 2", "click TabMenu._button_nextCell", "frames 25");
+        Assert.Equal(1, Tab._currentCellSelection);
+        Input("click TabMenu._button_previousCell", "frames 25");
+        Assert.Equal(0, Tab._currentCellSelection);
+    }
+
+    /// <summary>The skills page's class and subclass tabs each show their own group of entries; the page and its tabs stay shown.</summary>
+    [Fact]
+    public void TheSkillsPagesTabs_EachShowTheirOwnEntries_AndThePageStaysShown()
+    {
+        Input("key C", "frames 2", "click TabMenu._button_nextCell", "frames 25");
+        var skills = Tab._skillsCell;
+        float[] Shown() => new[] { skills._noviceSkillGroup, skills._classSkillGroup, skills._tier2SkillGroup }.Select(g => g.alpha).ToArray();
+        Assert.Equal("Slash", skills._noviceSkillContent.GetComponentInChildren<SkillListDataEntry>()._scriptSkill._skillName);
+
+        Input("click SkillsMenuCell._skillsCell_baseClassTab");
+        Assert.Equal(new[] { 0f, 1f, 0f }, Shown());
+        Assert.DoesNotContain("does nothing", Said("click SkillsMenuCell._skillsCell_subClassTab"));
+        Assert.Equal(new[] { 0f, 0f, 1f }, Shown());
+        Assert.Contains("_cancelButton is in _skillPromptWindow", Said("click SkillsMenuCell._cancelButton", "frames 25"));
+        var page = skills.GetComponent<CanvasGroup>();
+        Assert.True(page.alpha == 1 && page.interactable && Tab._skillsCell == Tab._menuCells[Tab._currentCellSelection]);
+    }
+
+    [Fact]
+    public void TheWhoPagesInvite_IsRefusedUntilARowIsChosen()
+    {
+        Input("key C", "frames 2", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25", "click WhoMenuCell._refreshListButton", "frames 70");
+        Assert.Contains("WhoMenuCell._inviteToPartyButton is not interactable", Said("click WhoMenuCell._inviteToPartyButton"));
+        Input("click WhoListDataEntry._dataEntryButton");
+        Assert.True(Tab._whoCell._inviteToPartyButton.interactable);
+    }
+
+    /// <summary>The quest log's abandon button shows once a quest is chosen; its first click asks, the second abandons.</summary>
     [Fact]
     public void AQuestIsAbandoned_FromTheQuestLog()
     {
         HandOff(_quest);
-        Input("key C", "frames 2", "call QuestMenuCellSlot.OnPointerClick");
-        Assert.True(Tab._questCell._abandonQuestButton.gameObject.activeSelf);
-        Input("call QuestMenuCell.Button_onClick_AbandonQuest");
+        Input("key C", "frames 2", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25");
+        Assert.Contains("QuestMenuCell._abandonQuestButton is not shown", Said("click QuestMenuCell._abandonQuestButton"));
+        Input("click QuestMenuCell._questMenuCellSlots[0]", "click QuestMenuCell._abandonQuestButton");
         Assert.Single(_pQuest._scriptableQuests);   // the first click asks for confirmation
-        Input("call QuestMenuCell.Button_onClick_AbandonQuest", "frames 2");
+        Input("click QuestMenuCell._abandonQuestButton", "frames 2");
 
         Assert.Empty(_pQuest._scriptableQuests);
         Assert.Empty(_pQuest._questProgressData);

@@ -143,7 +143,7 @@ public class LobbyTests : EngineTest
     }
 
     /// <summary>Lyra, an Elf with a point in strength, made and selected (the host runs from launch).</summary>
-    static readonly string[] MakeLyra = { "frames 10", "call MainMenuManager.Set_MenuCondition 4", "call CharacterCreationManager.SelectRace 1", "call CharacterCreationManager.ApplyRaceTemplate",
+    static readonly string[] MakeLyra = { "frames 10", "call MainMenuManager.Set_MenuCondition 2", "click CharacterSelectManager._characterCreateButton", "call CharacterCreationManager.SelectRace 1", "call CharacterCreationManager.ApplyRaceTemplate",
         "click CharacterCreationManager._addPointButtons[0]", "type CharacterCreationManager._characterNameInputField Lyra", "click CharacterCreationManager._createCharacterButton", "frames 30",
         "click CharacterSelectListDataEntry._characterFileSelectButton" };
 

@@ -52,11 +52,7 @@ public class MenuTests : SceneTest
         Assert.Contains("\"_cameraFieldOfViewSize\":60", File.ReadAllText(Saved("UserSettingProfile.txt")));
         Assert.Equal((60f, 1), (SettingsManager._current._cameraFieldOfViewSlider.value, SettingsManager._current._settingsProfile._cameraSensitivity));
 
-        var said = new StringWriter();
-        var stdout = System.Console.Out;
-        System.Console.SetOut(said);
-        try { Input("click CharacterSelectManager._enterGameButton", "frames 30"); } finally { System.Console.SetOut(stdout); }
-        Assert.Contains("_enterGameButton is not interactable: the click does nothing", said.ToString());
+        Assert.Contains("_enterGameButton is not interactable: the click does nothing", Said("click CharacterSelectManager._enterGameButton", "frames 30"));
         Assert.Empty(Listed());
         Assert.False(NetworkServer.active);
     }
@@ -147,7 +143,8 @@ public class MenuTests : SceneTest
 
     static readonly string[] MakeLyra =
     {
-        "call MainMenuManager.Set_MenuCondition 4",
+        "call MainMenuManager.Set_MenuCondition 2",
+        "click CharacterSelectManager._characterCreateButton",
         "call CharacterCreationManager.SelectRace 1",
         "call CharacterCreationManager.SelectBodyPreset_Female",
         "call CharacterCreationManager.ApplyRaceTemplate",
@@ -166,7 +163,7 @@ public class MenuTests : SceneTest
     [Fact]
     public void CreatingAFemaleOfTheSecondRace_SavesHerChoices()
     {
-        Input(MakeLyra.Take(4).ToArray());
+        Input(MakeLyra.Take(5).ToArray());
         var creation = Object.FindObjectOfType<CharacterCreationManager>();
         Assert.True(creation._characterNameInputField.interactable && creation._createCharacterButton.interactable);
         // The roll button deals the five points out at random; the reset button takes them back.
@@ -176,7 +173,7 @@ public class MenuTests : SceneTest
         Assert.Equal((0, dealt + 5), (creation._availableAttributePoints, Sum()));
         Input("click CharacterCreationManager._statResetPointButton");
         Assert.Equal((5, dealt), (creation._availableAttributePoints, Sum()));
-        Input(MakeLyra.Skip(4).ToArray());
+        Input(MakeLyra.Skip(5).ToArray());
 
         var saved = Entry("Lyra")._characterFileData._saveData;
         Assert.Equal(("Elf", 1, 1, 2, 3, 2), (saved._raceTag, saved._pap.raceID, (int)saved._pap.sex, (int)saved._pap.eyesID, (int)saved._pap.earID, (int)saved._strength));
@@ -343,5 +340,40 @@ public class MenuTests : SceneTest
         var p = NetworkClient.localPlayer.GetComponent<Player>();
         Assert.Equal(("Lyra", "Elf", "Female", 2, 1), (p._nickname, p._pVisual._playerAppearanceStruct._raceName, p._pVisual._gender, p._pStats._statStruct.strength, p._pStats._currentLevel));
         Assert.Equal(((float)made._bodyHue, (float)made._hairHue, (float)made._pap.eyesID), (p._pVisual._pProfile._bodyHue, p._pVisual._pProfile._hairHue, (float)p._pVisual._pProfile._eyeVariation));
+    }
+
+    /// A roll ends on its click: the creation screen's counters show the points it dealt, and a + after it adds to them.
+    [Fact]
+    public void ARollsPoints_ShowOnTheCreationScreen_AndAPlusAddsToThem()
+    {
+        Input(MakeLyra.Take(5).ToArray());
+        var creation = Object.FindObjectOfType<CharacterCreationManager>();
+        (string, string, string, string, string) Counters() => (creation._unspentPointsCounter.text, creation._strengthCounter.text, creation._mindCounter.text, creation._dexterityCounter.text, creation._vitalityCounter.text);
+        (string, string, string, string, string) Held() => ("" + creation._availableAttributePoints, "" + SelectedProfile._cp._strength, "" + SelectedProfile._cp._mind, "" + SelectedProfile._cp._dexterity, "" + SelectedProfile._cp._vitality);
+
+        Input("click CharacterCreationManager._statRollButton");
+        Assert.Equal(Held(), Counters());
+        string strength = creation._strengthCounter.text;
+        Input("click CharacterCreationManager._addPointButtons[0]");
+        Assert.Equal(Held(), Counters());
+        Assert.Equal(int.Parse(strength) + 1, int.Parse(creation._strengthCounter.text));
+    }
+
+    /// An option past the resolution list's end takes its last one, as the engine's dropdown does.
+    [Fact]
+    public void AResolutionPastTheList_TakesItsLastOne()
+    {
+        var list = SettingsManager._current._fullScreenResolutionDropdown;
+        Input("set SettingsManager._fullScreenResolutionDropdown 99");
+        Assert.Equal(list.options.Count - 1, list.value);
+        Assert.Equal(Screen.resolutions.Last().width, Screen.width);
+    }
+
+    /// A click whose handler throws (the enchanter's, with no player yet) is logged, and the start goes on.
+    [Fact]
+    public void AClicksException_IsLogged_AndTheStartGoesOn()
+    {
+        Assert.Contains("NullReferenceException", Errors(() => Input("click EnchanterManager._enchantItemButton")));
+        Assert.Contains("not interactable", Said("click CharacterSelectManager._enterGameButton"));
     }
 }

@@ -305,7 +305,7 @@ public class NpcTests : SceneTest
         Assert.Equal(gear, Storage()._itemDatas.Select(i => i._itemName));
     }
 
-    /// <summary>The enchanter NPC's dialog choice opens the enchanter; an inventory item put in its slot is enchanted for its price.</summary>
+    /// <summary>The enchanter NPC's second dialog choice opens the enchanter; an inventory item put in its slot is enchanted for its price.</summary>
     [Fact]
     public void EnchantingAnItem_ChargesItsPrice_AndIsRefusedWithoutIt()
     {
@@ -313,9 +313,9 @@ public class NpcTests : SceneTest
         _player._pInventory.Add_Item(sword);
         var dialog = ScriptableObject.CreateInstance<ScriptableDialogData>();
         dialog._dialogBranches = new[] { new DialogBranch { _branchTag = "enchant", _dialogHistory = new[] {
-            new Dialog { _npcId = "Enchanter", _dialogText = "Shall I enchant?", _isSelectionDialog = true, _dialogSelections = new[] { new DialogSelection { _selectionText = "Enchant", _enchanter = true } } } } } };
+            new Dialog { _npcId = "Enchanter", _dialogText = "Shall I enchant?", _isSelectionDialog = true, _dialogSelections = new[] { new DialogSelection { _selectionText = "Later" }, new DialogSelection { _selectionText = "Enchant", _enchanter = true } } } } } };
         Interact(Npc("Enchanter", dialog));
-        DialogManager._current._selectionButtons[0].onClick.Invoke();     // the choice's button
+        Input("click DialogManager._selectionButtons[1]");
         Assert.True(EnchanterManager._current._isOpen);
 
         ClickInventoryEntry(sword);
@@ -326,6 +326,18 @@ public class NpcTests : SceneTest
         _player._pInventory.Cmd_AddCurrency(1);
         Input("call EnchanterManager.Init_EnchantItem");
         Assert.Equal((1, 0), (sword._itemStatus._status.Count, _player._pInventory._heldCurrency));
+    }
+
+    /// <summary>The storage window's gear, consumables and trade tabs each switch to their items.</summary>
+    [Fact]
+    public void TheStorageWindowsItemTabs_EachSwitch()
+    {
+        var storage = Storage();
+        foreach (var (tab, type) in new[] { ("_consumableTabButton", ItemType.Consumable), ("_tradeItemTabButton", ItemType.Trade), ("_gearTabButton", ItemType.Gear) })
+        {
+            Assert.Equal("", Errors(() => Input("click ItemStorageManager." + tab)));
+            Assert.Equal(type, storage._currentItemTab);
+        }
     }
 
     /// <summary>A vanity mirror of the map (its trigger opens the mirror) changes the player's look by its part and apply buttons; its close button closes it.</summary>
@@ -339,7 +351,7 @@ public class NpcTests : SceneTest
         Input("click VanityMirrorManager._earSelectorObj/Ear 2", "click VanityMirrorManager._mouthSelectorObj/Mouth 1", "click VanityMirrorManager._applyAppearanceButton", "frames 5");
         Assert.Equal((2, 1), (_player._pVisual._pProfile._earVariation, _player._pVisual._pProfile._mouthVariation));
         Assert.True(mirror._isOpen);
-        mirror.transform.Find("_closeButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Input("click VanityMirrorManager._menuElement/_closeButton");
         Assert.False(mirror._isOpen);
     }
 }

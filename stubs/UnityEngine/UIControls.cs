@@ -129,7 +129,8 @@ namespace UnityEngine.UI
         int _value;
         public List<OptionData> options { get; set; } = new List<OptionData>();
         public UnityEvent<int> onValueChanged { get; set; } = new UnityEvent<int>();
-        public int value { get => _value; set { if (_value == value) return; _value = value; onValueChanged.Invoke(value); } }
+        // An option past the list takes the last one, as the engine's dropdown clamps it.
+        public int value { get => _value; set { if (options.Count > 0) value = Mathf.Clamp(value, 0, options.Count - 1); if (_value == value) return; _value = value; onValueChanged.Invoke(value); } }
         public void AddOptions(List<string> labels) { foreach (var l in labels) options.Add(new OptionData(l)); }
         public void ClearOptions() => options.Clear();
     }
