@@ -9,7 +9,7 @@ public partial class ItemSlotUI
 	public Image _itemHighlight;
 	public Text _itemCellQuantityText;
 
-	public ItemType _itemType;                  // item kind this slot holds or examines, None: any
+	public ItemType _itemType = ItemType.None;  // item kind this slot holds or examines, None: any
 	public ItemSlotUI _examiner;                // examine slot matched to this slot
 	public bool _isWhiteListed;
 

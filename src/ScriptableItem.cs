@@ -72,8 +72,8 @@ public abstract class ScriptableItem : ScriptableObject
     }
 }
 
-//kind of item; decides which subclass parameters are read
-public enum ItemType { None, Consumable, Trinket, Weapon, Armor, KeyItem, Currency, Trade, Gear }
+//kind of item; decides which subclass parameters are read; Gear, Consumable and Trade are the item tabs' numbers (0, 1, 2)
+public enum ItemType { Gear, Consumable, Trade, None, Trinket, Weapon, Armor, KeyItem, Currency }
 
 //ordered from least to most rare; also indexes the rarity colour arrays
 public enum ItemRarity { Common, Uncommon, Rare, Exotic, Unique, Legendary }

@@ -80,6 +80,21 @@ public class ItemTests : SceneTest
 
     void Wounded(int health) { _player._pStats._statStruct.maxHP = 100; _player._statusEntity._currentHealth = health; EngineLoop.RunFrames(2); }
 
+    /// The item page opens on its gear tab, listing the gear held; its consumables and trade tab buttons open theirs.
+    [Fact]
+    public void TheItemPage_OpensOnTheGearTab_AndItsTabButtonsOpenTheOthers()
+    {
+        PickUp(Dropped(A._ironSword, 1));
+        PickUp(Dropped(A._potion, 1));
+        ItemData sword = Inv._heldItems[0], potion = Inv._heldItems[1];
+        Assert.Same(Page._itemCell_gearContent, Entry(sword).transform.parent);
+        Assert.True(Page._itemCellTabObject.activeSelf);
+        SceneTest.Input("click ItemMenuCell._inventoryTabButtons[1]");
+        Assert.Same(Page._itemCell_consumableContent, Entry(potion).transform.parent);
+        SceneTest.Input("click ItemMenuCell._inventoryTabButtons[2]");
+        Assert.Same(Page._itemCell_tradeContent, Page._slotContainer);
+    }
+
     [Fact]
     public void PickingUpAnItemOnTheGround_PutsItIntoTheInventoryAndTakesItOutOfTheWorld()
     {
