@@ -148,6 +148,7 @@ public class StatsMenuCell : TabMenuCell
         _statsCell_magicDefenseCounter.text = "" + _pStats._statsInfo._statStruct._magicDefense;
         _statsCell_evasionCounter.text = "" + _pStats._statsInfo._statStruct._evasion;
         _statsCell_movementSpeedCounter.text = "" + _pStats._statsInfo._statStruct._movespeed;
+        foreach (AttributeListDataEntry _atbStat in _listDataEntries) _atbStat.Handle_AttributeData();
     }
 
     /// <summary>

@@ -72,6 +72,23 @@ public class StatsTests : SceneTest
         Assert.Equal((0, 0), (_stats._currentAttributePoints, Row._pointsPutIn));
     }
 
+    /// The stats page's rows show the player's attributes, a row's + button one more, and after apply the new values.
+    [Fact]
+    public void TheStatsPageRows_ShowTheAttributes_APointPutIn_AndTheAppliedValues()
+    {
+        GainLevels(1);
+        int[] values = _stats._syncAttributes.Select(a => a._attributeValue).ToArray();
+        string[] Shown() => UnityEngine.Object.FindObjectOfType<StatsMenuCell>()._listDataEntries.Select(e => ((AttributeListDataEntry)e)._attributeValueText.text).ToArray();
+        Input("key C", "frames 2");
+        Assert.Equal(values.Select(v => "" + v), Shown());
+        Input("click AttributeListDataEntry._attributeButton_singlePoint", "frames 1");
+        values[0]++;
+        Assert.Equal(values.Select(v => "" + v), Shown());
+        Input("click StatsMenuCell._statsCell_applyAttributePointsButton", "frames 10");
+        Assert.Equal(values, _stats._syncAttributes.Select(a => a._attributeValue));
+        Assert.Equal(values.Select(v => "" + v), Shown());
+    }
+
     /// Without free points the + button puts none in; a point taken back returns to the pool.
     [Fact]
     public void AttributeRows_KeepPointsWithinThePool()
