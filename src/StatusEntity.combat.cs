@@ -10,8 +10,8 @@ public partial class StatusEntity
     public BreakableObject _breakableObject;
 
     /// <summary>
-    /// ITakeDamage: a hitbox's hit, turned into the DamageStruct that Take_Damage works on (a
-    /// critical hit shows as Crit, anything else as Normal). Damage is dealt on the server only.
+    /// ITakeDamage: a hitbox's hit, turned into the DamageStruct that Take_Damage works on (as Normal:
+    /// the hitbox's damage has a critical hit multiplied already). Damage is dealt on the server only.
     /// </summary>
     public void DamageEntity(GameObject _attacker, int _level, DamageType _damageType, CombatColliderType _colliderType, int _damageValue,
         ScriptableCombatElement _combatElement, ConditionSlot _conditionSlot, Vector3 _hitPoint, bool _isCriticalHit, int _threatAmount)
@@ -22,7 +22,7 @@ public partial class StatusEntity
         // then stands for the sender, as in Cmd_TakeDamage. The hit entity is the target that loses health.
         StatusEntity _attackerStatus = _attacker != null && _attacker.GetComponent<Player>() != null ? _attacker.GetComponent<StatusEntity>() : this;
         DamageStruct _dmgStruct = new DamageStruct(_damageValue, 0f, DamageWeight.Punchable, _attackerStatus, _attackerStatus, this,
-            _isCriticalHit ? DamageType.Crit : DamageType.Normal, false, true, FloatTextColor.White, _hitPoint);
+            DamageType.Normal, false, true, FloatTextColor.White, _hitPoint);
         Take_Damage(_dmgStruct);
     }
 

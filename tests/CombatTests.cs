@@ -219,6 +219,24 @@ public class CombatTests : SceneTest
         Assert.All(healths.Zip(healths.Skip(1), (a, b) => a - b), lost => Assert.InRange(lost, 8, 12));   // three globs of 8 base damage (12 on a critical roll)
     }
 
+    /// <summary>Two spitting slimes spit at the player, whose health is topped up after each glob, until one is critical:
+    /// its 8 base damage times the crit multiplier once, 12.</summary>
+    [Fact]
+    public void ASpittingSlimesCriticalGlob_TakesItsDamageTimesTheCritMultiplierOnce()
+    {
+        Spawner("_spitterSpawner", FirstScene._assets._spitter, new Vector3(0, 0, -30), 2, new Vector3(-2, 0, 0), new Vector3(-0.5f, 0, 0));
+        Enter();
+        WalkTo(0, -21);   // 9 units from them
+        StatusEntity status = _player._statusEntity;
+        int full = status._currentHealth, lost = 8;
+        for (int i = 0; i < 3000 && lost == 8; i++)
+        {
+            EngineLoop.RunFrames(1);
+            if (status._currentHealth != full) (lost, status._currentHealth) = (full - status._currentHealth, full);
+        }
+        Assert.Equal(12, lost);
+    }
+
     [Fact]
     public void TheMekboarSeesThePlayer_RevsUpAndCharges()
     {
