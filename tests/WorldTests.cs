@@ -325,8 +325,11 @@ public class WorldTests : SceneTest, IDisposable
         Assert.Equal(0, _player._playerMapInstance._patternInstance._dungeonKeysAquired);
     }
 
-    [Fact]
-    public void TheRecallPortal_TakesThePlayerBackToItsScene()
+    /// <summary>
+    /// The hub with a portal to the dungeon, the dungeon with a recall portal to the hub's entrance; the host's player,
+    /// its skill learned and slotted, goes through to the dungeon and through the recall portal back to the hub.
+    /// </summary>
+    Portal RecalledToTheHub()
     {
         Portal toDungeon = null;
         RecallPortal recall = null;
@@ -345,6 +348,13 @@ public class WorldTests : SceneTest, IDisposable
 
         _player.GetComponent<PlayerInteract>().InteractQueue_RecallPortal(recall);
         EngineLoop.RunFrames(90);
+        return toDungeon;
+    }
+
+    [Fact]
+    public void TheRecallPortal_TakesThePlayerBackToItsScene()
+    {
+        Portal toDungeon = RecalledToTheHub();
 
         AssertIn("Hub", new Vector3(1, 0, 1));
         Assert.Equal("Hub", _player._recalledMapInstance);
@@ -353,6 +363,16 @@ public class WorldTests : SceneTest, IDisposable
         // Back in the dungeon, the recall key's cast (three seconds) takes it there again.
         Through(toDungeon);
         Input("key R", "frames 240");
+        AssertIn("Hub", new Vector3(1, 0, 1));
+        ShownAndCasts();
+    }
+
+    /// <summary>After a recall by its key, which uses the recall point up, a second press leaves the player in the map.</summary>
+    [Fact]
+    public void ASecondRecallKey_WithNoRecallPointLeft_LeavesThePlayerInTheMap()
+    {
+        Through(RecalledToTheHub());
+        Input("key R", "frames 240", "key R", "frames 240");
         AssertIn("Hub", new Vector3(1, 0, 1));
         ShownAndCasts();
     }
