@@ -24,8 +24,9 @@ public static partial class FirstScene
         hud._conditionIconPrefab = hud.GetComponent<TargetInfoDisplayManager>()._conditionIconPrefab = SceneFill.Prefab("_conditionIcon", typeof(UnityEngine.UI.Image), typeof(ConditionListDataEntry));
         // The tab menu (key C), its pages in its panel (the dolly) in order: stats, skills, items, quests, who list.
         var tab = Part(hud.gameObject, "_TabMenu", typeof(TabMenu));
+        var tabMenu = tab.GetComponent<TabMenu>();
         var dolly = Part(tab, "_dollyElement", typeof(MenuElement));
-        tab.GetComponent<TabMenu>()._dollyElement = dolly.GetComponent<MenuElement>();
+        tabMenu._dollyElement = dolly.GetComponent<MenuElement>();
         var cells = new[] { typeof(StatsMenuCell), typeof(SkillsMenuCell), typeof(ItemMenuCell), typeof(QuestMenuCell), typeof(WhoMenuCell) }
             .Select(t => (TabMenuCell)Part(dolly, t.Name, t).GetComponent(t)).ToArray();
         // The skills page's three tier groups, each holding its entries' content, and its prompt window.
@@ -57,9 +58,9 @@ public static partial class FirstScene
         (stats._listDataObject_prefab, stats._scriptableStatAttributes) = (row.gameObject, _assets._statAttributes);
         foreach (var part in tab.GetComponentsInChildren<Transform>(true)) SceneFill.FillObject(part.gameObject);
         preview._faceMesh = null;
-        tab.GetComponent<TabMenu>()._menuCells = cells;
+        tabMenu._menuCells = cells;
         // The tab menu starts closed, holding its paging buttons; so does the skills page's prompt, holding its buttons.
-        Window(tab.GetComponent<TabMenu>()._dollyElement, tab.GetComponent<TabMenu>()._button_previousCell, tab.GetComponent<TabMenu>()._button_nextCell);
+        Window(tabMenu._dollyElement, tabMenu._button_previousCell, tabMenu._button_nextCell);
         Window(skills._itemPromptWindowElement, skills._cancelButton, skills._unassignSkillButton, skills._unlearnSkillButton);
         hud._whoListMenu = (WhoMenuCell)cells[4];
         // The apply button's error feedback plays on its own animator.

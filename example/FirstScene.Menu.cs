@@ -51,12 +51,12 @@ public static partial class FirstScene
         // The select screen (the character menu's third child, as the main menu takes it) holds its create and delete
         // buttons and the delete prompt; the creation screen (the second) its create, roll, reset and point buttons.
         // The enter button stays on the menu: the select manager, which runs while its screen is hidden, writes its label every frame.
-        var screens = SceneFill.Get<InGameUI>()._character.transform;
+        Transform creationScreen = SceneFill.Get<InGameUI>()._character.transform.GetChild(1), selectScreen = creationScreen.parent.GetChild(2);
         var select = SceneFill.Get<CharacterSelectManager>();
         var creation = SceneFill.Get<CharacterCreationManager>();
         foreach (var c in new Component[] { select._characterCreateButton, select._characterDeleteButton, select._characterDeleteConfirmInput, select._characterDeleteConfirmButton })
-            c.transform.SetParent(screens.GetChild(2));
-        foreach (var c in new[] { creation._createCharacterButton, creation._statRollButton, creation._statResetPointButton }) c.transform.SetParent(screens.GetChild(1));
+            c.transform.SetParent(selectScreen);
+        foreach (var c in new[] { creation._createCharacterButton, creation._statRollButton, creation._statResetPointButton }) c.transform.SetParent(creationScreen);
         // The character select's create button opens the creation screen; the creation screen starts with five points to spend.
         select._characterCreateButton.onClick.AddListener(() => select._mainMenuManager.Set_MenuCondition((int)MainMenuCondition.CharacterCreation));
         // The enter button enters the game as the chosen character; the delete button opens the delete prompt,
@@ -70,8 +70,8 @@ public static partial class FirstScene
         creation._statRollButton.onClick.AddListener(creation.Roll_AttributePoints);
         creation._statRollButton.onClick.AddListener(creation.Stop_StatRoll);
         creation._statResetPointButton.onClick.AddListener(creation.Reset_AttributePoints);
-        creation._addPointButtons = Enumerable.Range(0, 4).Select(i => JoinedButton(screens.GetChild(1).gameObject, "_addPointButton " + i, () => creation.Add_PointToAttribute(i))).ToArray();
-        creation._subtractPointButtons = Enumerable.Range(0, 4).Select(i => JoinedButton(screens.GetChild(1).gameObject, "_subtractPointButton " + i, () => creation.Subtract_PointToAttribute(i))).ToArray();
+        creation._addPointButtons = Enumerable.Range(0, 4).Select(i => JoinedButton(creationScreen.gameObject, "_addPointButton " + i, () => creation.Add_PointToAttribute(i))).ToArray();
+        creation._subtractPointButtons = Enumerable.Range(0, 4).Select(i => JoinedButton(creationScreen.gameObject, "_subtractPointButton " + i, () => creation.Subtract_PointToAttribute(i))).ToArray();
 
         // The video tab's full screen toggle and resolution list apply what they show.
         var settings = SceneFill.Get<SettingsManager>();

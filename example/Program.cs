@@ -90,20 +90,23 @@ public static class Program
     static void Click(string path)
     {
         string[] p = path.Split('/', 2);   // Type._field/Child: a child object of the one the field holds
-        string[] f = p[0].TrimEnd(']').Split('[');   // Type._field[i]: the i-th of the field's array
+        string[] f = p[0].TrimEnd(']').Split('[');   // Type._field[i]: the i-th of the field's array or list
         var (owner, field) = Field(f[0]);
         object value = field.GetValue(owner);
-        int i = f.Length > 1 ? (int)Parse(f[1], typeof(int)) : 0;
-        if (f.Length > 1) value = !(value is System.Collections.IList a) ? throw new FormatException(f[0] + " is no array or list") : i >= 0 && i < a.Count ? a[i] : throw new FormatException(path + ": no such element");
+        if (f.Length > 1)
+        {
+            if (!(value is System.Collections.IList list)) throw new FormatException(f[0] + " is no array or list");
+            int i = (int)Parse(f[1], typeof(int));
+            value = i >= 0 && i < list.Count ? list[i] : throw new FormatException(path + ": no such element");
+        }
         GameObject clicked = value is Component c && c ? c.gameObject : value is GameObject g && g ? g : throw new FormatException(path + " holds no object");
         if (p.Length > 1) clicked = clicked.transform.Find(p[1])?.gameObject ?? throw new FormatException(path + ": no such child");
         Button button = clicked.GetComponentInParent<Button>(true) ?? throw new FormatException(path + " is no button");
         UnityEngine.EventSystems.EventSystem.current?.SetSelectedGameObject(null, null);   // the click leaves a field typed into
-        // The windows around it: a canvas group that is not interactable, or blocks no raycasts (a closed window), takes no click.
-        CanvasGroup closed = button.GetComponentsInParent<CanvasGroup>().FirstOrDefault(g => g.enabled && (!g.interactable || !g.blocksRaycasts));
         if (!button.gameObject.activeInHierarchy) Console.WriteLine(path + " is not shown: the click does nothing");
         else if (!button.interactable) Console.WriteLine(path + " is not interactable: the click does nothing");
-        else if (closed != null) Console.WriteLine(path + " is in " + closed.name + ", which takes no clicks: the click does nothing");
+        // The windows around it: a canvas group that is not interactable, or blocks no raycasts (a closed window), takes no click.
+        else if (button.GetComponentsInParent<CanvasGroup>().FirstOrDefault(g => g.enabled && (!g.interactable || !g.blocksRaycasts)) is CanvasGroup closed) Console.WriteLine(path + " is in " + closed.name + ", which takes no clicks: the click does nothing");
         else try { button.onClick.Invoke(); }
             catch (Exception e) { Debug.LogException(e); }   // a handler's exception, logged as the engine's event system does
     }
