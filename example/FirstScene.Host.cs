@@ -28,6 +28,11 @@ public static partial class FirstScene
         lobbies._lobbyTypeDropdown.AddOptions(new System.Collections.Generic.List<string> { "Public", "Friends", "Private" });
         lobbies._lobbyMaxConnectionSlider.value = 16;
         lobbies._streamModeToggle.isOn = true;
+        // The lobby list, password and lobby host windows, closed, each hold their controls.
+        Window(lobbies.lobbyListWindow_element, lobbies.dropDown_lobbyListFilter, lobbies._refreshButton, lobbies._cancelButton, lobbies._input_lobbyNameSearch);
+        Window(lobbies.passwordWindow_element, lobbies._joinLobbyPasswordInput, lobbies._joinPasswordLobbyButton, lobbies._cancelPasswordLobbyButton);
+        Window(lobbies._lobbyHostWindow_element, lobbies._cancelHostButton, lobbies._hostLobbyButton, lobbies._lobbyNameInput, lobbies._lobbyPasswordInput, lobbies._lobbyMotdInput,
+            lobbies._lobbyFocusDropdown, lobbies._lobbyTypeDropdown, lobbies._lobbyMaxConnectionSlider, lobbies._streamModeToggle);
     }
 
     static partial void Player_Host(GameObject player)

@@ -73,11 +73,27 @@ public static partial class FirstScene
         var hud = SceneFill.Get<InGameUI>();
         hud.GetComponent<ContainerBook>()._conditionBook.AddRange(new ScriptableCondition[] { _assets._condition, _assets._blessing });
         hud._zoneTypeGradients = Enum.GetNames(typeof(ZoneType)).Select(z => new TMPro.TMP_ColorGradient { name = z }).ToArray();
-        // The settings menu and the host console start closed over the game; the map title card faded out,
-        // until a map is entered.
-        Window(SceneFill.Get<SettingsManager>()._settingsMenuElement);
-        Window(SceneFill.Get<HostConsole>()._hostConsoleElement);
+        // The settings menu is a window on its own canvas, holding its key-bind buttons and its video, audio and
+        // other controls; the canvas starts hidden. The main menu shows the canvas (Open_SettingsMenu), the game
+        // opens the window (the escape menu's settings button); either closes with the canvas (Close_SettingsMenu).
+        var settings = SceneFill.Get<SettingsManager>();
+        settings._settingsMenuElement.transform.SetParent(settings._settingsMenuCanvas.transform);
+        foreach (var control in typeof(SettingsManager).GetFields().Select(f => f.GetValue(settings)).OfType<Selectable>().Concat(settings.keyBindButtons.Select(b => b.GetComponent<Button>())))
+            control.transform.SetParent(settings._settingsMenuElement.transform);
+        settings._settingsMenuCanvas.gameObject.SetActive(false);
+        // The host console starts closed over the game, holding its buttons and its input field; the map title card
+        // faded out, until a map is entered.
+        var console = SceneFill.Get<HostConsole>();
+        Window(console._hostConsoleElement, console._shutdownHostButton, console._consoleClearFieldButton, console._closeConsoleButton, console._kickPeerButton, console._banPeerButton, console._consoleInputField);
         hud._mapInstanceTitleGroup.alpha = 0;
+        // The escape menu holds its resume, settings and quit buttons (the quit button's label is the menu's quit text);
+        // the settings button shows the settings menu's canvas and opens its window.
+        var escape = hud._escapeMenuElement.gameObject;
+        JoinedButton(escape, "_resumeButton", hud.Close_EscapeMenu);
+        JoinedButton(escape, "_settingsButton", () => settings._settingsMenuCanvas.gameObject.SetActive(true)).onClick.AddListener(hud.Init_SettingsMenu);
+        var quit = Part(escape, "_quitGameButton", typeof(Button)).GetComponent<Button>();
+        hud._quitGameButtonText.transform.SetParent(quit.transform);
+        quit.onClick.AddListener(hud.Disconnect_Game);
 
         // The buttons' persistent calls: the tab menu's paging; the stats page's apply (the projection of the
         // rows' points, then their application); the skills page's tabs (class, subclass) and prompt's cancel,
@@ -92,8 +108,15 @@ public static partial class FirstScene
         skills._skillsCell_baseClassTab.onClick.AddListener(() => skills.Select_SkillTab((int)SkillTier.Tier1));
         skills._skillsCell_subClassTab.onClick.AddListener(() => skills.Select_SkillTab((int)SkillTier.Tier2));
         skills._cancelButton.onClick.AddListener(skills.Cancel_SkillPromptWindow);
+        // The novice icon is the novice tab's button; the page opens on that tab, as its click leaves it.
+        skills._skillsCell_noviceIcon.gameObject.AddComponent<Button>().onClick.AddListener(() => skills.Select_SkillTab((int)SkillTier.Novice));
+        skills.Select_SkillTab((int)SkillTier.Novice);
+        // A skill entry's icon is a button that slots its skill.
         foreach (var entry in Object.FindObjectsOfType<SkillListDataEntry>(true))
+        {
             Private<Button>(entry, "_skillRankUpButton").onClick.AddListener(entry.Init_UpgradeSkillRank);
+            Private<Image>(entry, "_skillIcon").gameObject.AddComponent<Button>().onClick.AddListener(entry.OnClick_SkillIcon);
+        }
         var log = hud.GetComponentInChildren<QuestMenuCell>(true);
         foreach (var slot in log._questMenuCellSlots) slot.GetComponent<Button>().onClick.AddListener(slot.OnPointerClick);
         log._abandonQuestButton.onClick.AddListener(log.Button_onClick_AbandonQuest);
@@ -107,9 +130,13 @@ public static partial class FirstScene
         who._refreshListButton.onClick.AddListener(who.Refresh_PlayerList);
         who._steamworksButton_openOverlay.onClick.AddListener(who.Init_OpenSteamOverlay);
         who._steamworksButton_openSteamProfile.onClick.AddListener(who.Init_OpenSteamProfile);
-        // The quest board's accept button takes the chosen quest.
+        // The quest board, closed, holds its accept button, which takes the chosen quest.
         var board = SceneFill.Get<QuestSelectionManager>();
         Private<Button>(board, "_questAcceptButton").onClick.AddListener(board.Accept_SelectedQuest);
+        Window(board._questSelectionElement, Private<Button>(board, "_questAcceptButton"));
+        // The party invite, closed, holds its accept and decline buttons.
+        var party = hud.GetComponent<PartyUIManager>();
+        Window(party._partyInviteElement, party._acceptInviteButton, party._declineInviteButton);
         // The world portal's zone list pages back and on.
         var zones = hud.GetComponent<ZoneSelectionManager>();
         zones._previousPageButton.onClick.AddListener(() => zones.Change_ZoneSelectionPage(zones.CurrentZoneSelectionPage - 1));

@@ -52,13 +52,22 @@ public static partial class FirstScene
         JoinedButton(page.gameObject, "_dropCurrencyButton", page.PromptCmd_DropCurrency);
         // The shop's tab buttons list its gear, consumables, trade goods and buyback.
         var shop = SceneFill.Get<ShopkeepManager>();
-        Button ShopButton(string name) => shop.transform.Find(name).GetComponent<Button>();
+        Button ShopButton(string name) => Private<Button>(shop, name);
         ShopButton("_gearTabButton").onClick.AddListener(shop.SetTab_Gear);
         ShopButton("_consumableTabButton").onClick.AddListener(shop.SetTab_Consumable);
         ShopButton("_tradeTabButton").onClick.AddListener(shop.SetTab_Trade);
         ShopButton("_buybackButton").onClick.AddListener(shop.SetTab_Buyback);
         // Its purchase button buys the chosen listing.
-        Private<Button>(shop, "_purchaseButton").onClick.AddListener(shop.Purchase_SelectedItem);
+        ShopButton("_purchaseButton").onClick.AddListener(shop.Purchase_SelectedItem);
+        // The shop window, closed, holds its tab and reroll buttons and its purchase and sell prompts, each closed holding its three buttons.
+        var purchasePrompt = Private<MenuElement>(shop, "_promptWindowElement");
+        Window(purchasePrompt, ShopButton("_purchaseButton"), ShopButton("_purchaseQuantityButton"), ShopButton("_cancelPromptButton"));
+        Window(shop._sellPromptWindowElement, ShopButton("_sellQuantityOneButton"), ShopButton("_sellQuantityButton"), ShopButton("_cancelSellPromptButton"));
+        Window(shop._shopKeepWindowElement, ShopButton("_gearTabButton"), ShopButton("_consumableTabButton"), ShopButton("_tradeTabButton"), ShopButton("_buybackButton"),
+            ShopButton("_rerollGambleButton"), purchasePrompt, shop._sellPromptWindowElement);
+        // The enchanter window, closed, holds its enchant, stone and clear buttons.
+        var enchanter = SceneFill.Get<EnchanterManager>();
+        Window(enchanter._enchanterMenuElement, enchanter._enchantItemButton, enchanter._applyMightStoneButton, enchanter._applyAgilityStoneButton, enchanter._applyFluxStoneButton, enchanter._clearEnchantButton);
         // The item page's tabs (gear, consumables, trade goods); the storage window's item tabs and its three pages.
         page._inventoryTabButtons = new[] { ItemType.Gear, ItemType.Consumable, ItemType.Trade }.Select(t => JoinedButton(page.gameObject, "_inventoryTab " + t, () => page.Init_InventoryTab((int)t))).ToArray();
         storage._gearTabButton.onClick.AddListener(storage.SetTab_Gear);
@@ -67,6 +76,9 @@ public static partial class FirstScene
         storage._storageTabButton_00.onClick.AddListener(storage.SetStorageTab_00);
         storage._storageTabButton_01.onClick.AddListener(storage.SetStorageTab_01);
         storage._storageTabButton_02.onClick.AddListener(storage.SetStorageTab_02);
+        // The storage window, closed, holds its item and storage tabs and its take, store and cancel buttons.
+        Window(storage._storageWindowElement, storage._gearTabButton, storage._consumableTabButton, storage._tradeItemTabButton, storage._storageTabButton_00,
+            storage._storageTabButton_01, storage._storageTabButton_02, storage._takeItemButton, storage._storeItemButton, storage._cancelButton);
         // The gear and consumables tab groups each hold the tab's tooltip.
         foreach (var group in new[] { storage._gearTabGroup, storage._consumableTabGroup }) { group.gameObject.AddComponent<ItemStorageTab>(); SceneFill.FillObject(group.gameObject); }
         var mirror = SceneFill.Get<VanityMirrorManager>();

@@ -52,6 +52,9 @@ public static partial class FirstScene
         // Its melee swing (the sword's) deals 15 base damage, to creeps too.
         var combat = net.playerPrefab.GetComponent<PlayerCombat>();
         (combat._meleeDamageCollider._damage, combat._meleeDamageCollider._damageCreeps) = (15, true);
+        // The death prompt, closed, holds its release and tear buttons.
+        var death = SceneFill.Get<DeathPromptManager>();
+        Window(death._deathPromptElement, death._releaseSoulButton, death._useTearButton);
         // The HUD's PvP flag is an image that shows the flag's sprite.
         SceneFill.Get<InGameUI>()._pvpFlagIcon.AddComponent<UnityEngine.UI.Image>();
     }

@@ -95,6 +95,8 @@ public static partial class FirstScene
         var settings = SceneFill.Create("_SettingsManager", typeof(SettingsManager));
         for (int i = 0; i < 4; i++) Child(settings, "Settings " + i);
         settings.transform.GetChild(3).gameObject.AddComponent<AudioSource>();
+        // The settings menu has a canvas of its own.
+        settings.GetComponent<SettingsManager>()._settingsMenuCanvas = Child(settings, "_settingsMenuCanvas", typeof(Canvas)).GetComponent<Canvas>();
         SceneFill.Create("_ProfileDataManager", typeof(ProfileDataManager));
         // The server's information, a networked scene object (spawned when the server starts); the
         // server applies a joining player's profile data only while it is there.
@@ -156,6 +158,11 @@ public static partial class FirstScene
         // its counters roll to their values, the world clock to the world time.
         var hud = SceneFill.Get<InGameUI>();
         Window(hud._escapeMenuElement);
+        // The dialog box's window (its canvas group, closed until a dialog starts) holds its choices' panel, which holds their buttons.
+        var dialog = dialogBox.GetComponent<DialogManager>();
+        dialog._selectionContainer.SetParent(dialog._dialogSelectionElement.transform);
+        dialog._dialogSelectionElement.transform.SetParent(dialog.dialogCanvasGroup.transform);
+        (dialog.dialogCanvasGroup.alpha, dialog.dialogCanvasGroup.interactable, dialog.dialogCanvasGroup.blocksRaycasts) = (0, false, false);
         Window(zones._zoneSelectElement, zones._previousPageButton, zones._nextPageButton);
         zones._zoneSelectElement.lerpType = MenuElement.LerpType.Fade;
         // The audio manager's sound bank; the scripts pick some by number (the 50th: a dungeon key used).

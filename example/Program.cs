@@ -10,8 +10,9 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The start: builds the first scene (FirstScene.Build), runs the engine stand-in's frame loop and
 /// reads the user's input from standard input, one line each:
-///   key F6                      press a key for one frame
-///   type Type._field some text  click into a named input field, type the text and end the edit
+///   key F6                      press a key for one frame (or one of the project's own input buttons: E_Key, Sprint, StrafeMode, PvP)
+///   press W / release W         hold a key (or input button) down, and let it go
+///   type Type._field some text  click into a named input field, type the text and end the edit (refused where a click is)
 ///   click Type._field           click the button a field holds (or the one its object sits in), if it is shown and interactable
 ///                               and no window around it is closed; Type._field[i] the i-th of an array or list,
 ///                               Type._field/Child a child object of the one the field holds
@@ -58,10 +59,9 @@ public static class Program
         {
             case "frames": EngineLoop.RunFrames(int.TryParse(rest, out n) ? n : throw new FormatException("frames takes a number")); break;
             case "quit": Application.Quit(); break;
-            case "key":
-                var key = (KeyCode)Parse(rest, typeof(KeyCode));
-                Input.Press(key); EngineLoop.RunFrames(1); Input.Release(key); EngineLoop.RunFrames(1);
-                break;
+            case "key": Hold(rest, true); EngineLoop.RunFrames(1); Hold(rest, false); EngineLoop.RunFrames(1); break;
+            case "press": Hold(rest, true); EngineLoop.RunFrames(1); break;
+            case "release": Hold(rest, false); EngineLoop.RunFrames(1); break;
             case "type": Type(rest); EngineLoop.RunFrames(1); break;
             case "click": Click(rest); EngineLoop.RunFrames(1); break;
             case "call": Call(rest); EngineLoop.RunFrames(1); break;
@@ -72,12 +72,24 @@ public static class Program
         }
     }
 
+    // The project's own input buttons (its input settings), which the code reads by name and the engine's defaults lack.
+    static readonly string[] _inputButtons = { "E_Key", "Sprint", "StrafeMode", "PvP" };
+
+    /// <summary>A key, or one of the project's input buttons, goes down and is held until it goes up.</summary>
+    static void Hold(string name, bool down)
+    {
+        if (_inputButtons.Contains(name)) Input.SetAxis(name, down ? 1f : 0f);
+        else if (down) Input.Press((KeyCode)Parse(name, typeof(KeyCode)));
+        else Input.Release((KeyCode)Parse(name, typeof(KeyCode)));
+    }
+
     static void Type(string rest)
     {
         string[] p = rest.Split(' ', 2);
         var (owner, field) = Field(p[0]);
         string text = p.Length > 1 ? p[1] : "";
         if (!(field.GetValue(owner) is InputField input)) throw new FormatException(p[0] + " is no input field");
+        if (Refused(input) is string why) { Console.WriteLine(p[0] + " " + why + ": nothing is typed"); return; }
         UnityEngine.EventSystems.EventSystem.current?.SetSelectedGameObject(input.gameObject, null);   // clicked into, as typing takes
         input.text = text;
         input.onEndEdit.Invoke(text);
@@ -103,12 +115,24 @@ public static class Program
         if (p.Length > 1) clicked = clicked.transform.Find(p[1])?.gameObject ?? throw new FormatException(path + ": no such child");
         Button button = clicked.GetComponentInParent<Button>(true) ?? throw new FormatException(path + " is no button");
         UnityEngine.EventSystems.EventSystem.current?.SetSelectedGameObject(null, null);   // the click leaves a field typed into
-        if (!button.gameObject.activeInHierarchy) Console.WriteLine(path + " is not shown: the click does nothing");
-        else if (!button.interactable) Console.WriteLine(path + " is not interactable: the click does nothing");
-        // The windows around it: a canvas group that is not interactable, or blocks no raycasts (a closed window), takes no click.
-        else if (button.GetComponentsInParent<CanvasGroup>().FirstOrDefault(g => g.enabled && (!g.interactable || !g.blocksRaycasts)) is CanvasGroup closed) Console.WriteLine(path + " is in " + closed.name + ", which takes no clicks: the click does nothing");
+        if (Refused(button) is string why) Console.WriteLine(path + " " + why + ": the click does nothing");
         else try { button.onClick.Invoke(); }
             catch (Exception e) { Debug.LogException(e); }   // a handler's exception, logged as the engine's event system does
+    }
+
+    /// <summary>Why a control takes no click: hidden, not interactable, or in a window around it that takes none; null when it takes one.</summary>
+    static string Refused(Selectable control)
+    {
+        if (!control.gameObject.activeInHierarchy)
+        {
+            var hidden = control.transform;
+            while (hidden.gameObject.activeSelf) hidden = hidden.parent;
+            return hidden == control.transform ? "is not shown" : "is in " + hidden.name + ", which is hidden";
+        }
+        if (!control.interactable) return "is not interactable";
+        // The windows around it: a canvas group that is not interactable, or blocks no raycasts (a closed window), takes no click.
+        var closed = control.GetComponentsInParent<CanvasGroup>().FirstOrDefault(g => g.enabled && (!g.interactable || !g.blocksRaycasts));
+        return closed != null ? "is in " + closed.name + ", which takes no clicks" : null;
     }
 
     static void Set(string rest)

@@ -105,6 +105,7 @@ public class PartyUIManager : MonoBehaviour
 
         _acceptInviteButton.onClick.AddListener(() => AcceptPartyInvite());
         _declineInviteButton.onClick.AddListener(() => DeclinePartyInvite());
+        _partyInviteElement.EnableElement(true);
 
         #region Audio
         SoundEffect_Data soundEffect_Data = new SoundEffect_Data{

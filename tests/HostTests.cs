@@ -64,6 +64,8 @@ public class HostTests : SceneTest
         Assert.True(console._isOpen);
         Assert.Equal(new[] { "Ayla", "Bob", "Cid" }, console._peerListEntries.Select(e => e.Call_PeerName()).OrderBy(n => n));
         Assert.Equal("Scene Hub", console._instanceListEntries.Single()._entryExtra.text);
+        Input("type HostConsole._consoleInputField /peers", "key Return");
+        Assert.Contains(": Cid (76561190000000003)", console._consoleTextField.text);
     }
 
     [Fact]

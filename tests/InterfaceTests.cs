@@ -142,7 +142,10 @@ public class InterfaceTests : SceneTest
         HandOff(_quest);
         int ear = _player._pVisual._pProfile._earVariation;
         string said = Said("click TabMenu._button_nextCell", "click QuestMenuCell._abandonQuestButton", "click ItemMenuCell._equipButton",
-            "click VanityMirrorManager._earSelectorObj/Ear 2", "click ZoneSelectionManager._nextPageButton", "click DungeonPortalManager._enterDungeonButton_normal");
+            "click VanityMirrorManager._earSelectorObj/Ear 2", "click ZoneSelectionManager._nextPageButton", "click DungeonPortalManager._enterDungeonButton_normal",
+            "click ShopkeepManager._sellQuantityButton", "click ShopkeepManager._gearTabButton", "click EnchanterManager._enchantItemButton", "click DeathPromptManager._releaseSoulButton",
+            "click ItemStorageManager._gearTabButton", "click QuestSelectionManager._questAcceptButton", "click PartyUIManager._acceptInviteButton", "click LobbyListManager._hostLobbyButton",
+            "click HostConsole._shutdownHostButton", "type HostConsole._consoleInputField /peers", "click SettingsManager.keyBindButtons[6]");
 
         Assert.Contains("TabMenu._button_nextCell is in _dollyElement, which takes no clicks", said);
         Assert.Contains("QuestMenuCell._abandonQuestButton is not shown", said);
@@ -150,6 +153,12 @@ public class InterfaceTests : SceneTest
         Assert.Contains("Ear 2 is in _menuElement, which takes no clicks", said);
         Assert.Contains("ZoneSelectionManager._nextPageButton is in _zoneSelectElement, which takes no clicks", said);
         Assert.Contains("DungeonPortalManager._enterDungeonButton_normal is in _menuElement, which takes no clicks", said);
+        foreach (var window in new[] { "_sellPromptWindowElement", "_shopKeepWindowElement", "_enchanterMenuElement", "_deathPromptElement", "_storageWindowElement", "_questSelectionElement",
+            "_partyInviteElement", "_lobbyHostWindow_element" })
+            Assert.Contains(" is in " + window + ", which takes no clicks: the click does nothing", said);
+        Assert.Contains("HostConsole._shutdownHostButton is in _hostConsoleElement, which takes no clicks", said);
+        Assert.Contains("HostConsole._consoleInputField is in _hostConsoleElement, which takes no clicks: nothing is typed", said);
+        Assert.Contains("SettingsManager.keyBindButtons[6] is in _settingsMenuCanvas, which is hidden", said);
         Assert.Equal((0, 1, ear), (Tab._currentCellSelection, _pQuest._scriptableQuests.Count, _player._pVisual._pProfile._earVariation));
     }
 
@@ -241,13 +250,28 @@ public class InterfaceTests : SceneTest
         Assert.Equal("150", hud._text_currencyCounter.text);
     }
 
+    /// <summary>Escape opens the escape menu and closes it again, and so does its resume button; its quit button ends the program.</summary>
     [Fact]
-    public void Escape_OpensAndClosesTheEscapeMenu()
+    public void Escape_OpensAndClosesTheEscapeMenu_ItsResumeClosesIt_AndItsQuitEndsTheProgram()
     {
         Input("key Escape", "frames 2");
         Assert.True(InGameUI._current._escapeMenuElement.isEnabled);
         Input("key Escape", "frames 2");
         Assert.False(InGameUI._current._escapeMenuElement.isEnabled);
+        Input("key Escape", "frames 2", "click InGameUI._escapeMenuElement/_resumeButton");
+        Assert.False(InGameUI._current._escapeMenuElement.isEnabled);
+        Input("key Escape", "frames 2", "click InGameUI._escapeMenuElement/_quitGameButton", "frames 30");
+        Assert.True(EngineLoop.QuitRequested);
+    }
+
+    /// <summary>The escape menu's settings button opens the settings, where a key is rebound; closed, the settings leave the game's interface shown.</summary>
+    [Fact]
+    public void TheEscapeMenusSettings_RebindAKey_AndCloseOverTheGame()
+    {
+        Input("key Escape", "frames 2", "click InGameUI._escapeMenuElement/_settingsButton", "frames 2", "click SettingsManager.keyBindButtons[6]", "key J", "call SettingsManager.Close_SettingsMenu");
+        Assert.Equal(KeyCode.J, InputControlManager.current._jump);
+        Assert.True(InGameUI._current.gameObject.activeInHierarchy);
+        Assert.False(SettingsManager._current._settingsMenuCanvas.gameObject.activeInHierarchy);
     }
 
     [Fact]

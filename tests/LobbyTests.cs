@@ -77,7 +77,7 @@ public class LobbyTests : EngineTest
     {
         Launch();
         Input("frames 10", "key F3", "type LobbyListManager._lobbyNameInput Ayla's Den", "set LobbyListManager._lobbyFocusDropdown 1",
-            "call LobbyListManager.Init_HostSteamLobby", "frames 3", "key F4", "frames 3");
+            "click LobbyListManager._hostLobbyButton", "frames 3", "key F4", "frames 3");
 
         LobbyDataEntry row = LobbyListManager._current._lobbyListEntries.Single().GetComponent<LobbyDataEntry>();
         Assert.Equal("Ayla's Den", row._lobbyNameText.text);
@@ -95,7 +95,7 @@ public class LobbyTests : EngineTest
     public void WithSteamRunning_APeerBannedByTheHost_IsRefusedWhenItJoinsAgain()
     {
         Launch();
-        Input("frames 10", "peer Bob", "type HostConsole._consoleInputField /ban Bob", "key Return", "peer Bob", "frames 70");
+        Input("frames 10", "peer Bob", "key F1", "type HostConsole._consoleInputField /ban Bob", "key Return", "peer Bob", "frames 70");
 
         Assert.Equal(new[] { Player._mainPlayer }, UnityEngine.Object.FindObjectsOfType<Player>());
         Assert.Single(NetworkServer.connections);

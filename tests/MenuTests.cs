@@ -238,7 +238,7 @@ public class MenuTests : SceneTest
     public void ClickingABindingAndPressingAKey_RebindsIt()
     {
         var jump = SettingsManager._current.keyBindButtons.Single(b => b.name == "Jump_KeyBind");
-        Input("call SettingsManager.OnClick_KeybindButton " + System.Array.IndexOf(SettingsManager._current.keyBindButtons, jump), "key J");
+        Input("call MainMenuManager.Open_SettingsMenu", "click SettingsManager.keyBindButtons[" + System.Array.IndexOf(SettingsManager._current.keyBindButtons, jump) + "]", "key J");
 
         Assert.Equal((KeyCode.J, "KeyJ"), (InputControlManager.current._jump, jump._buttonText.text));
         Assert.Contains("\"_inputJump\":\"KeyJ\"", File.ReadAllText(Saved("UserSettingProfile.txt")));
@@ -364,16 +364,16 @@ public class MenuTests : SceneTest
     public void AResolutionPastTheList_TakesItsLastOne()
     {
         var list = SettingsManager._current._fullScreenResolutionDropdown;
-        Input("set SettingsManager._fullScreenResolutionDropdown 99");
+        Input("set SettingsManager._fullScreenResolutionDropdown 0", "set SettingsManager._fullScreenResolutionDropdown 99");
         Assert.Equal(list.options.Count - 1, list.value);
         Assert.Equal(Screen.resolutions.Last().width, Screen.width);
     }
 
-    /// A click whose handler throws (the enchanter's, with no player yet) is logged, and the start goes on.
+    /// A click whose handler throws (the death prompt's release, opened by its key, with no player yet) is logged, and the start goes on.
     [Fact]
     public void AClicksException_IsLogged_AndTheStartGoesOn()
     {
-        Assert.Contains("NullReferenceException", Errors(() => Input("click EnchanterManager._enchantItemButton")));
+        Assert.Contains("NullReferenceException", Errors(() => Input("key E_Key", "click DeathPromptManager._releaseSoulButton")));
         Assert.Contains("not interactable", Said("click CharacterSelectManager._enterGameButton"));
     }
 }

@@ -61,7 +61,7 @@ public class NpcTests : SceneTest
     }
 
     /// <summary>A click on one of the shop window's tab buttons.</summary>
-    static void Tab(string button) { ShopkeepManager._current.transform.Find(button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); EngineLoop.RunFrames(1); }
+    static void Tab(string button) => Input("click ShopkeepManager." + button);
 
     /// <summary>A click on the shop's listing of the item: the first selects it, the second buys.</summary>
     static void ClickEntry(string item)
@@ -123,7 +123,8 @@ public class NpcTests : SceneTest
         var npc = Shopkeep();
         Interact(npc);
         Tab("_consumableTabButton");
-        ClickEntry("Health Potion"); ClickEntry("Health Potion");
+        ClickEntry("Health Potion");
+        Input("click ShopkeepManager._purchaseButton");
         return npc;
     }
 
@@ -254,7 +255,7 @@ public class NpcTests : SceneTest
         Assert.DoesNotContain("Health Potion", npc.GetComponent<NetNPC>()._vendorItems.Keys);
 
         ClickInventoryEntry(_player._pInventory._heldItems.Single());
-        Input("call ShopkeepManager.Sell_One");
+        Input("click ShopkeepManager._sellQuantityOneButton");
         Assert.Equal((0, 10), (Potions, _player._pInventory._heldCurrency));
 
         Tab("_buybackButton");
@@ -321,10 +322,10 @@ public class NpcTests : SceneTest
         ClickInventoryEntry(sword);
         _player._pInventory.Cmd_AddCurrency(99);
         EngineLoop.RunFrames(1);
-        Input("call EnchanterManager.Init_EnchantItem");
+        Input("click EnchanterManager._enchantItemButton");
         Assert.Empty(sword._itemStatus._status);                            // 100 asked, 99 held
         _player._pInventory.Cmd_AddCurrency(1);
-        Input("call EnchanterManager.Init_EnchantItem");
+        Input("frames 1", "click EnchanterManager._enchantItemButton");
         Assert.Equal((1, 0), (sword._itemStatus._status.Count, _player._pInventory._heldCurrency));
     }
 

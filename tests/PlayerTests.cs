@@ -38,14 +38,23 @@ public class PlayerTests : SceneTest
     [Fact]
     public void WalkingKeys_MoveThePlayer_AndTheDashKeyDashesFurther()
     {
-        Vector3 walked = Moved("key W", "frames 20");
-        Assert.True(walked.z > 0.1f && walked.z < 1f, walked.ToString());   // a frame's walk at the move speed
+        Vector3 walked = Moved("press W", "frames 9", "release W", "frames 20");
+        Assert.True(walked.z > 1f && walked.z < 3f, walked.ToString());     // ten frames' walk at the move speed
 
-        UnityEngine.Input.SetAxis("Sprint", 1);                                          // the dash key, held
-        Vector3 dashed = Moved("frames 30");
-        UnityEngine.Input.SetAxis("Sprint", 0);
-        Assert.True(dashed.magnitude > 3f, dashed.ToString());               // a fifth of a second at the dash speed
+        Vector3 dashed = Moved("press W", "press Sprint", "frames 30", "release Sprint", "release W");
+        Assert.True(dashed.magnitude > 8f, dashed.ToString());               // a fifth of a second at the dash speed, then the walk
         Assert.False(_player._statusEntity.isDash);
+    }
+
+    [Fact]
+    public void TheStrafeKey_TogglesStrafing_AndThePvPKeyFlagsThePlayer()
+    {
+        Input("key StrafeMode");
+        Assert.True(_player._pMove._strafeToggle);
+        Input("key StrafeMode");
+        Assert.False(_player._pMove._strafeToggle);
+        Input("key PvP", "frames 2");
+        Assert.Equal(VersusCondition.Arena_PvP_Ready, _player._pPvp._currentVersusCondition);
     }
 
     [Fact]
@@ -99,8 +108,7 @@ public class PlayerTests : SceneTest
         Input("frames 2");
         Assert.True(_player._pCombat._isDead);
 
-        Object.FindObjectOfType<DeathPromptManager>()._releaseSoulButton.onClick.Invoke();
-        Input("frames 10");
+        Input("key E_Key", "click DeathPromptManager._releaseSoulButton", "frames 10");
         Assert.Equal(new Vector3(4, 0, 4), _player.transform.position);
         Assert.True(_player._statusEntity._currentHealth > 0);
         Assert.False(_player._pCombat._isDead);

@@ -39,8 +39,18 @@ public class QuestTests : SceneTest
     {
         _player.GetComponent<PlayerInteract>().InteractQueue_DialogTrigger(_questGiver);
         EngineLoop.RunFrames(1);
-        DialogManager._current._selectionButtons[0].onClick.Invoke();
-        Input("click QuestSelectionManager._questAcceptButton", "frames 20");
+        Input("click DialogManager._selectionButtons[0]", "click QuestSelectionManager._questAcceptButton", "frames 20");
+    }
+
+    /// <summary>Once the quest giver's dialog has ended (its key pressed past the end), its choice takes no click.</summary>
+    [Fact]
+    public void AnEndedDialogsChoice_IsRefused()
+    {
+        _player.GetComponent<PlayerInteract>().InteractQueue_DialogTrigger(_questGiver);
+        Input("frames 30", "key Return", "frames 30", "key Return", "frames 30");
+        Assert.False(DialogManager._current._isDialogEnabled);
+        Assert.Contains("which takes no clicks", Said("click DialogManager._selectionButtons[0]"));
+        Assert.False(QuestSelectionManager._current._questSelectionElement.isEnabled);
     }
 
     /// <summary>A hit from the player fells a spawned slime (it dies on the next frame).</summary>

@@ -14,7 +14,8 @@ public class SkillTests : SceneTest
     SkillListDataEntry _entry;
 
     /// <summary>Hosts the game; at level 2 the skill point learns the first scene's skill ("Slash", the race's) by its rank-up
-    /// button in the skills menu, and its icon puts it in loadout slot 1: its skill object runs the manaflow behaviour.</summary>
+    /// button in the skills menu (key C opens the tab menu, E pages on to the skills), and a click on its icon puts it in
+    /// loadout slot 1: its skill object runs the manaflow behaviour.</summary>
     public SkillTests()
     {
         InputFile("host-game.txt");
@@ -25,9 +26,7 @@ public class SkillTests : SceneTest
         _skill._skillObject = skillObject;
         _player._pStats.GainExp(_player._pStats._statStruct.currentEXPToNextLevel, 1);
         _entry = (SkillListDataEntry)Object.FindObjectOfType<SkillsMenuCell>()._listDataEntries.Single();
-        _entry.Init_UpgradeSkillRank();
-        _entry.OnClick_SkillIcon();
-        EngineLoop.RunFrames(2);
+        Input("key C", "frames 25", "key E", "frames 25", "click SkillListDataEntry._skillRankUpButton", "click SkillListDataEntry._skillIcon", "key C", "frames 25");
     }
 
     int SkillObjects => Object.FindObjectsOfType<SkillObject>().Length;
@@ -58,6 +57,16 @@ public class SkillTests : SceneTest
         Assert.Equal(("1/1", 0), (_entry._skillRankText.text, _player._pStats._currentSkillPoints));
         Assert.Equal(("Slash", 1), (_cast._skillLoadoutSlots[0]._currentSkillName, _cast._skillLoadoutSlots[0]._currentRank));
         Assert.Contains(new SkillStruct("Slash", 1), _cast._playerSkillStructs);
+    }
+
+    /// <summary>The class tab hides the novice skills, whose icons then take no click; the novice icon shows them again.</summary>
+    [Fact]
+    public void TheNoviceIcon_GoesBackToTheNoviceSkills()
+    {
+        Input("key C", "frames 25", "key E", "frames 25", "click SkillsMenuCell._skillsCell_baseClassTab");
+        Assert.Contains("_noviceSkillGroup, which takes no clicks", Said("click SkillListDataEntry._skillIcon"));
+        Assert.DoesNotContain("does nothing", Said("click SkillsMenuCell._skillsCell_noviceIcon", "click SkillListDataEntry._skillIcon"));
+        Assert.Equal(SkillTier.Novice, Object.FindObjectOfType<SkillsMenuCell>()._currentSkillTab);
     }
 
     [Fact]
