@@ -19,15 +19,15 @@ public partial class ItemMenuCell
 	[Header("Examine Slots")]
 	public ItemSlotUI[] _examineList = new ItemSlotUI[0];   // per slot index: the slot that examines items of its _itemType
 
-	// The open tab lists the main player's held items: an entry for each one not listed yet, none
-	// for one no longer held.
+	// The open tab lists the main player's held items of its kind (a gear item's tab is Gear, any
+	// other's its _itemType): an entry for each one not listed yet, none for one no longer held.
 	public void Refresh_ItemListData()
 	{
 		ItemListDataEntry[] _listed = _inventoryItemDatasRunTime.GetComponentsInChildren<ItemListDataEntry>(true);
 		foreach (ItemListDataEntry _listEntry in _listed)
 			if (!_pInventory._heldItems.Contains(_listEntry._itemData)) { Destroy_ItemCells_SingleListData(_listEntry._itemData); }
 		foreach (ItemData _itemData in _pInventory._heldItems)
-			if (!_listed.Any(_e => _e._itemData == _itemData)) { Create_ItemListData(_itemData); }
+			if ((_itemData._isGear ? ItemType.Gear : _itemData._itemType) == _currentTab && !_listed.Any(_e => _e._itemData == _itemData)) { Create_ItemListData(_itemData); }
 	}
 
 	// The item is the very one worn in the vanity (illusion) slot.

@@ -91,6 +91,9 @@ public abstract class SceneTest : EngineTest
         return peer;
     }
 
+    /// <summary>The click on the item page's tab of the item's kind (the gear tab for gear), which lists it.</summary>
+    protected static string ItemTab(ItemData item) => "click ItemMenuCell._inventoryTabButtons[" + (item._isGear ? 0 : (int)item._itemType) + "]";
+
     /// <summary>The host clicks into the console's field, types the line and presses Enter.</summary>
     protected static void Console(string line)
     {

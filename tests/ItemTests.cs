@@ -51,11 +51,12 @@ public class ItemTests : SceneTest
 
     static ItemMenuCell Page => Object.FindObjectOfType<ItemMenuCell>();
 
-    /// The item page (key C opens the tab menu, E twice pages on to the items) lists the held items; the item's entry there.
+    /// The item page (key C opens the tab menu, E twice pages on to the items) lists the held items, each in the tab of its kind
+    /// (the gear tab for gear); the item's entry there.
     static ItemListDataEntry Entry(ItemData data)
     {
         if (TabMenu._current == null) SceneTest.Input("key C", "frames 25", "key E", "frames 25", "key E");
-        EngineLoop.RunFrames(1);
+        SceneTest.Input(ItemTab(data), "frames 1");
         return Page._slotContainer.GetComponentsInChildren<ItemListDataEntry>().Single(e => e._itemData == data);
     }
 
@@ -80,18 +81,19 @@ public class ItemTests : SceneTest
 
     void Wounded(int health) { _player._pStats._statStruct.maxHP = 100; _player._statusEntity._currentHealth = health; EngineLoop.RunFrames(2); }
 
-    /// The item page opens on its gear tab, listing the gear held; its consumables and trade tab buttons open theirs.
+    /// The item page opens on its gear tab, listing the sword held and not the potion; its consumables tab lists the potion only, its trade tab neither.
     [Fact]
-    public void TheItemPage_OpensOnTheGearTab_AndItsTabButtonsOpenTheOthers()
+    public void TheItemPage_OpensOnTheGearTab_AndEachTabListsOnlyTheHeldItemsOfItsKind()
     {
         PickUp(Dropped(A._ironSword, 1));
         PickUp(Dropped(A._potion, 1));
         ItemData sword = Inv._heldItems[0], potion = Inv._heldItems[1];
-        Assert.Same(Page._itemCell_gearContent, Entry(sword).transform.parent);
+        ItemData[] Listed(params string[] lines) { SceneTest.Input(lines.Append("frames 1").ToArray()); return Page._slotContainer.GetComponentsInChildren<ItemListDataEntry>().Select(e => e._itemData).ToArray(); }
+        Assert.Equal(new[] { sword }, Listed("key C", "frames 25", "key E", "frames 25", "key E"));
+        Assert.Same(Page._itemCell_gearContent, Page._slotContainer);
         Assert.True(Page._itemCellTabObject.activeSelf);
-        SceneTest.Input("click ItemMenuCell._inventoryTabButtons[1]");
-        Assert.Same(Page._itemCell_consumableContent, Entry(potion).transform.parent);
-        SceneTest.Input("click ItemMenuCell._inventoryTabButtons[2]");
+        Assert.Equal(new[] { potion }, Listed("click ItemMenuCell._inventoryTabButtons[1]"));
+        Assert.Empty(Listed("click ItemMenuCell._inventoryTabButtons[2]"));
         Assert.Same(Page._itemCell_tradeContent, Page._slotContainer);
     }
 

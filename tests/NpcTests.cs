@@ -237,10 +237,10 @@ public class NpcTests : SceneTest
         Assert.Equal(7, storage._itemDatas_01.Count);
     }
 
-    /// <summary>A left click on a held item's entry of the item page (key C opens the tab menu, E twice pages on to the items).</summary>
+    /// <summary>A left click on a held item's entry of the item page (key C opens the tab menu, E twice pages on to the items), in its kind's tab.</summary>
     static void ClickInventoryEntry(ItemData item, int pointerId = -1)
     {
-        Input("key C", "frames 25", "key E", "frames 25", "key E");
+        Input("key C", "frames 25", "key E", "frames 25", "key E", ItemTab(item));
         var page = UnityEngine.Object.FindObjectOfType<ItemMenuCell>();
         page._slotContainer.GetComponentsInChildren<ItemListDataEntry>().Single(e => e._itemData == item).OnPointerDown(new PointerEventData(null) { pointerId = pointerId });
     }
