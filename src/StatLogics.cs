@@ -30,7 +30,6 @@ public class StatLogics
     public bool _isCriticalHit;
     [Range(0f, 1f)]
     public float _critChance = 0.05f;
-    public float _critMultiplier = 1.5f;
 
     /// <summary>
     /// Damage of one hit: the base damage plus attack, cut down by defense (100 defense halves it),
@@ -43,7 +42,7 @@ public class StatLogics
         float _raw = (_baseDamage + Mathf.Max(0, _attack)) * (100f / (100f + Mathf.Max(0, _defense)));
         float _levelScale = 1f + Mathf.Clamp(_levelDifference - _recieverLevel, -25f, 25f) * 0.02f;
         _isCriticalHit = Random.value < _critChance;
-        _dmgOutput = Mathf.Max(1, Mathf.RoundToInt(_raw * _levelScale * (_isCriticalHit ? _critMultiplier : 1f)));
+        _dmgOutput = Mathf.Max(1, Mathf.RoundToInt(_raw * _levelScale));
         return this;
     }
 }

@@ -220,9 +220,9 @@ public class CombatTests : SceneTest
     }
 
     /// <summary>Two spitting slimes spit at the player, whose health is topped up after each glob, until one is critical:
-    /// its 8 base damage times the crit multiplier once, 12.</summary>
+    /// its 8 base damage times the crit power (1.5) once, 12, with the crit effect shown.</summary>
     [Fact]
-    public void ASpittingSlimesCriticalGlob_TakesItsDamageTimesTheCritMultiplierOnce()
+    public void ASpittingSlimesCriticalGlob_TakesItsDamageTimesTheCritPowerOnce()
     {
         Spawner("_spitterSpawner", FirstScene._assets._spitter, new Vector3(0, 0, -30), 2, new Vector3(-2, 0, 0), new Vector3(-0.5f, 0, 0));
         Enter();
@@ -235,6 +235,19 @@ public class CombatTests : SceneTest
             if (status._currentHealth != full) (lost, status._currentHealth) = (full - status._currentHealth, full);
         }
         Assert.Equal(12, lost);
+        Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "_hitCritPrefab(Clone)");
+    }
+
+    /// <summary>A player's critical swing (its crit rate, the prefab's, at 1) takes the creep its 15 damage times the
+    /// player's crit power (1.5) once, 22, and shows the number red.</summary>
+    [Fact]
+    public void APlayersCriticalHitOnACreep_TakesItsDamageTimesTheCritPowerOnce_ShownRed()
+    {
+        _player.GetComponent<Statistics>().accy.pysCritRate = 1f;
+        Hit();
+        Assert.Equal(8, Creep._statusEntity._currentHealth);
+        DamageNumberSlot number = Object.FindObjectsOfType<DamageNumberSlot>().Single();
+        Assert.Equal(("22", Color.red), (number._text.text, number._text.color));
     }
 
     [Fact]
