@@ -478,6 +478,7 @@ public class Player : NetworkBehaviour
     [Command]
     public void Cmd_ReturnToRecalledInstance()
     {
+        if (string.IsNullOrEmpty(_recalledMapInstance)) return;   // no recall point set (or the last recall used it up)
         _cachedSpawnPointTag = _recalledSpawnPointTag;
 
         Server_SceneTransport(_recalledMapInstance, _cachedSpawnPointTag, _debugDifficulty);

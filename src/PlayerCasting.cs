@@ -404,7 +404,7 @@ public class PlayerCasting : NetworkBehaviour {
         _castTimer = Mathf.Clamp(_castTimer - Time.deltaTime, 0, 5f);
         if (_castTimer <= 0f) Cmd_SpawnEarlySkillObj();
         if (_castTimer <= 0f) Cmd_CastInit();
-        if (_castTimer <= 0f && _currentCastSkill == _recallSkill && !string.IsNullOrEmpty(_player._recalledMapInstance)) _player.Cmd_ReturnToRecalledInstance();   // the recall takes the player back to its recall point, where one is set
+        if (_castTimer <= 0f && _currentCastSkill == _recallSkill) _player.Cmd_ReturnToRecalledInstance();   // the recall takes the player back to its recall point
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

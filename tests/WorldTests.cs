@@ -377,6 +377,27 @@ public class WorldTests : SceneTest, IDisposable
         ShownAndCasts();
     }
 
+    /// <summary>
+    /// A peer's client sends its recall from its own copy of the player, whose recall point the server's recall does
+    /// not null: after a trip to the dungeon, its recall portal (the point set) and a recall, a second recall, sent with
+    /// no point left, leaves the peer in the hub, shown.
+    /// </summary>
+    [Fact]
+    public void APeersSecondRecall_WithNoRecallPointLeft_LeavesItInItsMap()
+    {
+        Portal toDungeon = RecalledToTheHub();
+        Player bob = Join("Bob", "76561190000000002");
+        void Sent(Action command) { command(); EngineLoop.RunFrames(90); }                                   // by Bob's client
+        Sent(() => bob.GetComponent<PlayerInteract>().Cmd_InteractWithPortal(toDungeon, ZoneDifficulty.Normal));   // his dungeon menu
+        Sent(() => bob.Cmd_SceneTransport("Hub", "Entrance", ZoneDifficulty.Normal));                           // the dungeon's recall portal
+        Sent(() => bob.GetComponent<PlayerInteract>().Cmd_InteractWithPortal(toDungeon, ZoneDifficulty.Normal));
+        Sent(bob.Cmd_ReturnToRecalledInstance);                                                                // his recall key's cast, twice
+        Sent(bob.Cmd_ReturnToRecalledInstance);
+        Assert.Same(Instance("Hub"), bob._playerMapInstance);
+        Assert.Contains(bob.netIdentity, Instance("Hub")._peersInInstance);
+        Assert.False(bob._pVisual._forceHidden);
+    }
+
     /// <summary>The player is shown, and its skill's key casts from loadout slot 1.</summary>
     void ShownAndCasts()
     {
