@@ -40,6 +40,7 @@ public class DungeonPortalManager : MonoBehaviour
 
     public void OnPress_EnterDungeon(ZoneDifficulty _setDifficulty)
     {
+        _menuElement.EnableElement(false);
         // Needs _setPortal to be assigned; the portal sets it (with _scenePortal) when it opens the menu or is hovered.
         Player._mainPlayer.GetComponent<PlayerInteract>().Cmd_InteractWithPortal(this._setPortal, _setDifficulty);
     }

@@ -446,6 +446,23 @@ public class WorldTests : SceneTest, IDisposable
         Assert.Same(pattern._difficultyBreakableLootTables[(int)ZoneDifficulty.Advance], breakable._scriptLootTable);
     }
 
+    /// <summary>The dungeon portal menu closes as its trip starts: after the trip its Normal button takes no click, and the player stays.</summary>
+    [Fact]
+    public void TheDungeonPortalMenu_ClosesAtItsTrip()
+    {
+        Portal toDungeon = null;
+        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => toDungeon = PortalTo(scene, "Dungeon"));
+        MapScene("Dungeon", new Vector3(10, 0, 20));
+        HostIn("Hub");
+
+        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(toDungeon);
+        Input("click DungeonPortalManager._enterDungeonButton_normal", "frames 90");
+        AssertIn("Dungeon", new Vector3(10, 0, 20));
+        Assert.Contains("DungeonPortalManager._enterDungeonButton_normal is in _menuElement, which takes no clicks",
+            Said("click DungeonPortalManager._enterDungeonButton_normal", "frames 90"));
+        AssertIn("Dungeon", new Vector3(10, 0, 20));
+    }
+
     [Fact]
     public void TheTimeOfDay_Advances_AndTheMapsSunFollowsIt()
     {
