@@ -157,14 +157,20 @@ public class WorldTests : SceneTest, IDisposable
         Assert.Equal(spawn, _player.transform.position);
     }
 
-    [Fact]
-    public void WalkingIntoAPortal_MovesThePlayerIntoTheTargetMapInstanceAtItsSpawnPoint()
+    /// <summary>The hub with a portal to the dungeon, whose entrance is at (10, 0, 20); the host's player in the hub. The portal.</summary>
+    Portal InTheHub()
     {
         Portal portal = null;
         MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => portal = PortalTo(scene, "Dungeon"));
         MapScene("Dungeon", new Vector3(10, 0, 20));
         HostIn("Hub");
+        return portal;
+    }
 
+    [Fact]
+    public void WalkingIntoAPortal_MovesThePlayerIntoTheTargetMapInstanceAtItsSpawnPoint()
+    {
+        Portal portal = InTheHub();
         MoveTo(portal.transform.position);
         EngineLoop.RunFrames(90);
 
@@ -450,11 +456,7 @@ public class WorldTests : SceneTest, IDisposable
     [Fact]
     public void TheDungeonPortalMenu_ClosesAtItsTrip()
     {
-        Portal toDungeon = null;
-        MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => toDungeon = PortalTo(scene, "Dungeon"));
-        MapScene("Dungeon", new Vector3(10, 0, 20));
-        HostIn("Hub");
-
+        Portal toDungeon = InTheHub();
         _player.GetComponent<PlayerInteract>().InteractQueue_Portal(toDungeon);
         Input("click DungeonPortalManager._enterDungeonButton_normal", "frames 90");
         AssertIn("Dungeon", new Vector3(10, 0, 20));
