@@ -157,14 +157,20 @@ public class WorldTests : SceneTest, IDisposable
         Assert.Equal(spawn, _player.transform.position);
     }
 
-    [Fact]
-    public void WalkingIntoAPortal_MovesThePlayerIntoTheTargetMapInstanceAtItsSpawnPoint()
+    /// <summary>The hub with a portal to the dungeon, whose entrance is at (10, 0, 20); the host's player in the hub. The portal.</summary>
+    Portal InTheHub()
     {
         Portal portal = null;
         MapScene("Hub", new Vector3(1, 0, 1), (scene, map) => portal = PortalTo(scene, "Dungeon"));
         MapScene("Dungeon", new Vector3(10, 0, 20));
         HostIn("Hub");
+        return portal;
+    }
 
+    [Fact]
+    public void WalkingIntoAPortal_MovesThePlayerIntoTheTargetMapInstanceAtItsSpawnPoint()
+    {
+        Portal portal = InTheHub();
         MoveTo(portal.transform.position);
         EngineLoop.RunFrames(90);
 
@@ -377,6 +383,27 @@ public class WorldTests : SceneTest, IDisposable
         ShownAndCasts();
     }
 
+    /// <summary>
+    /// A peer's client sends its recall from its own copy of the player, whose recall point the server's recall does
+    /// not null: after a trip to the dungeon, its recall portal (the point set) and a recall, a second recall, sent with
+    /// no point left, leaves the peer in the hub, shown.
+    /// </summary>
+    [Fact]
+    public void APeersSecondRecall_WithNoRecallPointLeft_LeavesItInItsMap()
+    {
+        Portal toDungeon = RecalledToTheHub();
+        Player bob = Join("Bob", "76561190000000002");
+        void Sent(Action command) { command(); EngineLoop.RunFrames(90); }                                   // by Bob's client
+        Sent(() => bob.GetComponent<PlayerInteract>().Cmd_InteractWithPortal(toDungeon, ZoneDifficulty.Normal));   // his dungeon menu
+        Sent(() => bob.Cmd_SceneTransport("Hub", "Entrance", ZoneDifficulty.Normal));                           // the dungeon's recall portal
+        Sent(() => bob.GetComponent<PlayerInteract>().Cmd_InteractWithPortal(toDungeon, ZoneDifficulty.Normal));
+        Sent(bob.Cmd_ReturnToRecalledInstance);                                                                // his recall key's cast, twice
+        Sent(bob.Cmd_ReturnToRecalledInstance);
+        Assert.Same(Instance("Hub"), bob._playerMapInstance);
+        Assert.Contains(bob.netIdentity, Instance("Hub")._peersInInstance);
+        Assert.False(bob._pVisual._forceHidden);
+    }
+
     /// <summary>The player is shown, and its skill's key casts from loadout slot 1.</summary>
     void ShownAndCasts()
     {
@@ -423,6 +450,19 @@ public class WorldTests : SceneTest, IDisposable
         Assert.Equal(7, pattern._instancePatternID);
         Assert.Same(pattern._difficultyChestLootTables[(int)ZoneDifficulty.Advance], chest._lootTableOverride);
         Assert.Same(pattern._difficultyBreakableLootTables[(int)ZoneDifficulty.Advance], breakable._scriptLootTable);
+    }
+
+    /// <summary>The dungeon portal menu closes as its trip starts: after the trip its Normal button takes no click, and the player stays.</summary>
+    [Fact]
+    public void TheDungeonPortalMenu_ClosesAtItsTrip()
+    {
+        Portal toDungeon = InTheHub();
+        _player.GetComponent<PlayerInteract>().InteractQueue_Portal(toDungeon);
+        Input("click DungeonPortalManager._enterDungeonButton_normal", "frames 90");
+        AssertIn("Dungeon", new Vector3(10, 0, 20));
+        Assert.Contains("DungeonPortalManager._enterDungeonButton_normal is in _menuElement, which takes no clicks",
+            Said("click DungeonPortalManager._enterDungeonButton_normal", "frames 90"));
+        AssertIn("Dungeon", new Vector3(10, 0, 20));
     }
 
     [Fact]
