@@ -132,8 +132,9 @@ public static partial class FirstScene
         who._steamworksButton_openSteamProfile.onClick.AddListener(who.Init_OpenSteamProfile);
         // The quest board, closed, holds its accept button, which takes the chosen quest.
         var board = SceneFill.Get<QuestSelectionManager>();
-        Private<Button>(board, "_questAcceptButton").onClick.AddListener(board.Accept_SelectedQuest);
-        Window(board._questSelectionElement, Private<Button>(board, "_questAcceptButton"));
+        var accept = Private<Button>(board, "_questAcceptButton");
+        accept.onClick.AddListener(board.Accept_SelectedQuest);
+        Window(board._questSelectionElement, accept);
         // The party invite, closed, holds its accept and decline buttons.
         var party = hud.GetComponent<PartyUIManager>();
         Window(party._partyInviteElement, party._acceptInviteButton, party._declineInviteButton);
