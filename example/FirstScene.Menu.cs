@@ -49,14 +49,14 @@ public static partial class FirstScene
     static partial void Filled_Menu()
     {
         // The select screen (the character menu's third child, as the main menu takes it) holds its create and delete
-        // buttons and the delete prompt; the creation screen (the second) its create, roll, reset and point buttons.
+        // buttons and the delete prompt; the creation screen (the second) its name field and create, roll, reset and point buttons.
         // The enter button stays on the menu: the select manager, which runs while its screen is hidden, writes its label every frame.
         Transform creationScreen = SceneFill.Get<InGameUI>()._character.transform.GetChild(1), selectScreen = creationScreen.parent.GetChild(2);
         var select = SceneFill.Get<CharacterSelectManager>();
         var creation = SceneFill.Get<CharacterCreationManager>();
         foreach (var c in new Component[] { select._characterCreateButton, select._characterDeleteButton, select._characterDeleteConfirmInput, select._characterDeleteConfirmButton })
             c.transform.SetParent(selectScreen);
-        foreach (var c in new[] { creation._createCharacterButton, creation._statRollButton, creation._statResetPointButton }) c.transform.SetParent(creationScreen);
+        foreach (var c in new Component[] { creation._characterNameInputField, creation._createCharacterButton, creation._statRollButton, creation._statResetPointButton }) c.transform.SetParent(creationScreen);
         // The character select's create button opens the creation screen; the creation screen starts with five points to spend.
         select._characterCreateButton.onClick.AddListener(() => select._mainMenuManager.Set_MenuCondition((int)MainMenuCondition.CharacterCreation));
         // The enter button enters the game as the chosen character; the delete button opens the delete prompt,

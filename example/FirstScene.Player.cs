@@ -52,6 +52,8 @@ public static partial class FirstScene
         // Its melee swing (the sword's) deals 15 base damage, to creeps too.
         var combat = net.playerPrefab.GetComponent<PlayerCombat>();
         (combat._meleeDamageCollider._damage, combat._meleeDamageCollider._damageCreeps) = (15, true);
+        // Its physical and magical hits are critical one time in twenty, as a creep's are (StatLogics._critChance).
+        combat.GetComponent<Statistics>().accy = new Statistics.Accuracy { pysCritRate = 0.05f, mgcCritRate = 0.05f };
         // The death prompt, closed, holds its release and tear buttons.
         var death = SceneFill.Get<DeathPromptManager>();
         Window(death._deathPromptElement, death._releaseSoulButton, death._useTearButton);

@@ -154,17 +154,16 @@ public static partial class FirstScene
         for (int i = 0; i < 3; i++) Child(menu._mainMenuSelectionBarObject, "Bar " + i, typeof(Button));
         menu._mainMenuSelectionBarObject.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => menu.Set_MenuCondition((int)MainMenuCondition.CharacterSelect));
         for (int i = 0; i < 3; i++) Child(SceneFill.Get<InGameUI>()._character, "Character " + i);
-        // The in-game interface: its (escape) menu starts closed; so does the zone list, holding its page buttons;
-        // its counters roll to their values, the world clock to the world time.
+        // The in-game interface: its (escape) menu starts closed, holding its invite and host console buttons; so does
+        // the zone list, holding its page buttons; its counters roll to their values, the world clock to the world time.
         var hud = SceneFill.Get<InGameUI>();
-        Window(hud._escapeMenuElement);
+        Window(hud._escapeMenuElement, hud._inviteToLobbyButton, hud._hostConsoleButton);
         // The dialog box's window (its canvas group, closed until a dialog starts) holds its choices' panel, which holds their buttons.
         var dialog = dialogBox.GetComponent<DialogManager>();
         dialog._selectionContainer.SetParent(dialog._dialogSelectionElement.transform);
         dialog._dialogSelectionElement.transform.SetParent(dialog.dialogCanvasGroup.transform);
         (dialog.dialogCanvasGroup.alpha, dialog.dialogCanvasGroup.interactable, dialog.dialogCanvasGroup.blocksRaycasts) = (0, false, false);
         Window(zones._zoneSelectElement, zones._previousPageButton, zones._nextPageButton);
-        zones._zoneSelectElement.lerpType = MenuElement.LerpType.Fade;
         // The audio manager's sound bank; the scripts pick some by number (the 50th: a dungeon key used).
         SceneFill.Get<AudioManager>().sounds = Enumerable.Range(0, 50).Select(i => new Sound { name = "Sound " + i }).ToArray();
         foreach (var counter in new[] { hud._text_mainPlayerLevel, hud._text_currentHealthCounter, hud._text_currentManaCounter }) counter.gameObject.AddComponent<MenuLerpText>();
@@ -251,11 +250,12 @@ public static partial class FirstScene
 
     /// <summary>
     /// A window that the code opens and closes: it holds its controls and starts closed as the code closes it
-    /// (faded out, its group taking no clicks until it is opened).
+    /// (faded out, its group taking no clicks until it is opened); it fades in when opened and out when closed.
     /// </summary>
     static void Window(MenuElement window, params Component[] controls)
     {
         window._canvasGroup.alpha = 0;
+        window.lerpType = MenuElement.LerpType.Fade;
         window._startDisabledOnEnable = true;
         foreach (var control in controls) control.transform.SetParent(window.transform);
     }

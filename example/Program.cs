@@ -140,6 +140,7 @@ public static class Program
         string[] p = rest.Split(' ', 2);
         var (owner, field) = Field(p[0]);
         string value = p.Length > 1 ? p[1] : "";
+        if (field.GetValue(owner) is Selectable control && Refused(control) is string why) { Console.WriteLine(p[0] + " " + why + ": nothing is set"); return; }
         switch (field.GetValue(owner))
         {
             case Slider slider: slider.value = (float)Parse(value, typeof(float)); break;
@@ -207,10 +208,12 @@ public static class Program
 
     static void Show(string path)
     {
-        var (first, field) = Field(path);
+        string[] members = path.Split('.');   // Type._field, then the members of what it holds (_canvasGroup.alpha)
+        var (first, field) = Field(members[0] + "." + members[1]);
         foreach (var c in Object.FindObjectsOfType(first.GetType()))
         {
             object v = field.GetValue(c);
+            foreach (var m in members.Skip(2)) v = v.GetType().GetField(m, Members)?.GetValue(v) ?? v.GetType().GetProperty(m, Members)?.GetValue(v) ?? throw new FormatException(path + ": no member " + m);
             Console.WriteLine(path + ": " + (v is Text t ? t.text : v is TMPro.TMP_Text tm ? tm.text : v is InputField f ? f.text : v is Object o && o ? o.name : v)?.ToString().Replace("\n", " | "));
         }
     }

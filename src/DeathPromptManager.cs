@@ -67,9 +67,8 @@ public class DeathPromptManager : MonoBehaviour {
 
 		this._releaseSoulButton.onClick.AddListener (delegate {
 
-			// The recall request goes out before the prompt closes; the prompt is hidden even if
-			// the request does nothing.
-			Player._mainPlayer.Cmd_Respawn ();
+			// Only a fallen main player is respawned; the prompt closes either way.
+			if ( Player._mainPlayer != null && Player._mainPlayer._pCombat._isDead ) Player._mainPlayer.Cmd_Respawn ();
 			this._deathPromptElement.EnableElement (false);
 		});
 	}

@@ -653,7 +653,14 @@ public class Player : NetworkBehaviour
     public void Pend_PartyInvite()
     {
         _cachedInvitedPlayer = _invitedByPlayer;
-        PartyUIManager._current.Init_PartyInviteWindow();
+        Target_RevealPendingPartyInvite();
+    }
+
+    // The invite window opens on the invited player's own machine only: the client that owns this player.
+    [TargetRpc]
+    public void Target_RevealPendingPartyInvite()
+    {
+        if (isOwned) PartyUIManager._current.Init_PartyInviteWindow();
     }
 
     /// <summary>Cast speed of the hearth (recall) skill: twice as fast while the player stands in a safe zone.</summary>

@@ -114,6 +114,7 @@ public class CombatTests : SceneTest
     {
         var beside = Spawner("_besideSpawner", FirstScene._assets._creep, new Vector3(1, 0, 20), 1, Vector3.zero)._spawnedCreeps;
         Enter();
+        _player.GetComponent<Statistics>().accy.pysCritRate = 0;   // the seeded roll would crit one of them
         Hit();   // (15 base + 0 attack) against 0 defense at level 0, once
         Assert.Equal((15, 15), (Creep._statusEntity._currentHealth, beside.Single()._statusEntity._currentHealth));
         Assert.Same(_player.netIdentity, Creep._aggroedNetObj);
@@ -238,16 +239,21 @@ public class CombatTests : SceneTest
         Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "_hitCritPrefab(Clone)");
     }
 
-    /// <summary>A player's critical swing (its crit rate, the prefab's, at 1) takes the creep its 15 damage times the
-    /// player's crit power (1.5) once, 22, and shows the number red.</summary>
+    /// <summary>With the start's crit rate (the prefab's, one hit in twenty), the attack key held on a pack of slimes lands
+    /// a critical hit: its 15 damage times the player's crit power (1.5) once, 22, its number red; the others take 15, white.</summary>
     [Fact]
     public void APlayersCriticalHitOnACreep_TakesItsDamageTimesTheCritPowerOnce_ShownRed()
     {
-        _player.GetComponent<Statistics>().accy.pysCritRate = 1f;
-        Hit();
-        Assert.Equal(8, Creep._statusEntity._currentHealth);
-        DamageNumberSlot number = Object.FindObjectsOfType<DamageNumberSlot>().Single();
-        Assert.Equal(("22", Color.red), (number._text.text, number._text.color));
+        Spawner("_packSpawner", FirstScene._assets._creep, new Vector3(0, 0, 20), 20, Vector3.zero);
+        Enter();
+        WalkTo(0, 18.5f);
+        (string, Color)[] Numbers() => Object.FindObjectsOfType<DamageNumberSlot>().Select(n => (n._text.text, new Color(n._text.color.r, n._text.color.g, n._text.color.b))).ToArray();   // fading
+        UnityEngine.Input.Press(KeyCode.Mouse0);
+        for (int i = 0; i < 150 && !Numbers().Contains(("22", Color.red)); i++) EngineLoop.RunFrames(1);
+        UnityEngine.Input.Release(KeyCode.Mouse0);
+        var numbers = Numbers();
+        Assert.Contains(("22", Color.red), numbers);
+        Assert.All(numbers, n => Assert.True(n == ("22", Color.red) || n == ("15", Color.white)));
     }
 
     [Fact]

@@ -68,6 +68,18 @@ public class HostTests : SceneTest
         Assert.Contains(": Cid (76561190000000003)", console._consoleTextField.text);
     }
 
+    /// The console's window fades in once F1 opens it, and out once its close button closes it.
+    [Fact]
+    public void TheConsoleWindow_FadesInWhenOpened_AndOutWhenClosed()
+    {
+        InputFile("host-game.txt");
+        CanvasGroup window = HostConsole._current._hostConsoleElement._canvasGroup;
+        Input("key F1", "frames 60");
+        Assert.Equal(1f, window.alpha, 3);
+        Input("click HostConsole._closeConsoleButton", "frames 60");
+        Assert.Equal(0f, window.alpha, 3);
+    }
+
     [Fact]
     public void ConsoleShutdown_CountsDown_EjectsEveryPlayer_AndEndsTheHost()
     {

@@ -34,7 +34,7 @@ public class MenuTests : SceneTest
     public void ChangedSettings_AreSavedAndLoadedBackByTheNextScene()
     {
         // The field of view and the full screen and resolution are on the video tab, open by default; the volume on the audio tab.
-        Input("set SettingsManager._cameraFieldOfViewSlider 75", "set SettingsManager._fullScreenToggle false", "set SettingsManager._fullScreenResolutionDropdown 1",
+        Input("call MainMenuManager.Open_SettingsMenu", "set SettingsManager._cameraFieldOfViewSlider 75", "set SettingsManager._fullScreenToggle false", "set SettingsManager._fullScreenResolutionDropdown 1",
             "call SettingsManager.Set_SettingMenuSelectionIndex 1", "set SettingsManager._masterVolumeSlider -20", "call SettingsManager.Save_SettingsData");
 
         EngineLoop.Reset(); Screen.SetResolution(1280, 720, true); FirstScene.Build(); EngineLoop.RunFrames(2);
@@ -207,7 +207,7 @@ public class MenuTests : SceneTest
     [Fact]
     public void ACharacterInTheSecondDye_IsCreated()
     {
-        Input("call MainMenuManager.Set_MenuCondition 4", "call CharacterCreationManager.SelectRace 1", "call CharacterCreationManager.Apply_ArmorDyeValue 1",
+        Input("call MainMenuManager.Set_MenuCondition 2", "click CharacterSelectManager._characterCreateButton", "call CharacterCreationManager.SelectRace 1", "call CharacterCreationManager.Apply_ArmorDyeValue 1",
               "call CharacterCreationManager.ApplyRaceTemplate", "type CharacterCreationManager._characterNameInputField Rhea");
         Assert.True(Object.FindObjectOfType<CharacterCreationManager>()._createCharacterButton.interactable);
         Input("call CharacterCreationManager.Create_Character", "frames 30");
@@ -359,21 +359,36 @@ public class MenuTests : SceneTest
         Assert.Equal(int.Parse(strength) + 1, int.Parse(creation._strengthCounter.text));
     }
 
-    /// An option past the resolution list's end takes its last one, as the engine's dropdown does.
+    /// The settings' controls take nothing while the settings are hidden; shown, the resolution list applies its first option,
+    /// and one past its end takes its last, as the engine's dropdown does.
     [Fact]
-    public void AResolutionPastTheList_TakesItsLastOne()
+    public void TheHiddenSettingsRefuseASetting_AndShownAResolutionPastTheList_TakesItsLastOne()
     {
         var list = SettingsManager._current._fullScreenResolutionDropdown;
-        Input("set SettingsManager._fullScreenResolutionDropdown 0", "set SettingsManager._fullScreenResolutionDropdown 99");
+        Assert.Contains("_fullScreenResolutionDropdown is in _settingsMenuCanvas, which is hidden: nothing is set", Said("set SettingsManager._fullScreenResolutionDropdown 0"));
+        Assert.Equal(1920, Screen.width);
+        Input("call MainMenuManager.Open_SettingsMenu", "set SettingsManager._fullScreenResolutionDropdown 0");
+        Assert.Equal((0, 1280), (list.value, Screen.width));
+        Input("set SettingsManager._fullScreenResolutionDropdown 99");
         Assert.Equal(list.options.Count - 1, list.value);
         Assert.Equal(Screen.resolutions.Last().width, Screen.width);
     }
 
-    /// A click whose handler throws (the death prompt's release, opened by its key, with no player yet) is logged, and the start goes on.
+    /// At launch the escape menu's invite button and the creation screen's name field are refused, the console button is
+    /// hidden by the demo gate, and the death prompt's release, opened by its key with no player, respawns nothing and throws nothing.
     [Fact]
-    public void AClicksException_IsLogged_AndTheStartGoesOn()
+    public void AtLaunch_TheClosedScreensControlsAreRefused_AndTheReleaseRespawnsNothing()
     {
-        Assert.Contains("NullReferenceException", Errors(() => Input("key E_Key", "click DeathPromptManager._releaseSoulButton")));
-        Assert.Contains("not interactable", Said("click CharacterSelectManager._enterGameButton"));
+        string said = Said("click InGameUI._inviteToLobbyButton", "click InGameUI._hostConsoleButton", "type CharacterCreationManager._characterNameInputField Ayla",
+            "click CharacterSelectManager._enterGameButton");
+        Assert.Contains("InGameUI._inviteToLobbyButton is in _escapeMenuElement, which takes no clicks", said);
+        Assert.Contains("InGameUI._hostConsoleButton is not shown", said);
+        Assert.Contains("_characterNameInputField is in _character, which is hidden: nothing is typed", said);
+        Assert.Contains("not interactable", said);
+        Input("call MainMenuManager.Set_MenuCondition 2", "click CharacterSelectManager._characterCreateButton", "type CharacterCreationManager._characterNameInputField Ayla");
+        Assert.Equal("Ayla", Object.FindObjectOfType<CharacterCreationManager>()._characterNameInputField.text);
+
+        Assert.Equal("", Errors(() => Input("key E_Key", "click DeathPromptManager._releaseSoulButton")));
+        Assert.False(Object.FindObjectOfType<DeathPromptManager>()._deathPromptElement.isEnabled);
     }
 }

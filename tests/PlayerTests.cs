@@ -97,13 +97,19 @@ public class PlayerTests : SceneTest
         Assert.Equal(strength + 1, _player._pStats._syncAttributes[0]._attributeValue);   // the novice's gain
     }
 
-    [Fact]
-    public void ReleasingTheSoulOnTheDeathPrompt_RespawnsAtTheMapsSpawnPoint()
+    /// <summary>The map the player stands in, with its creep, and a spawn point at (4, 0, 4).</summary>
+    void MapWithSpawnPoint()
     {
         CreepMap();
         var spawn = FirstScene.Part(_player._playerMapInstance.gameObject, "SpawnPoint", typeof(SpawnPoint));
         spawn.transform.position = new Vector3(4, 0, 4);
         _player._playerMapInstance._instanceSpawnPoints.Add(spawn.GetComponent<SpawnPoint>());
+    }
+
+    [Fact]
+    public void ReleasingTheSoulOnTheDeathPrompt_RespawnsAtTheMapsSpawnPoint()
+    {
+        MapWithSpawnPoint();
         _player._statusEntity.Subtract_health(_player._statusEntity._currentHealth);   // fallen
         Input("frames 2");
         Assert.True(_player._pCombat._isDead);
@@ -112,6 +118,19 @@ public class PlayerTests : SceneTest
         Assert.Equal(new Vector3(4, 0, 4), _player.transform.position);
         Assert.True(_player._statusEntity._currentHealth > 0);
         Assert.False(_player._pCombat._isDead);
+    }
+
+    /// The death prompt opens by its key at any time; with the player alive its release respawns nothing and throws nothing.
+    [Fact]
+    public void TheDeathPromptsRelease_WithThePlayerAlive_RespawnsNothing_InTheLobbyOrAMap()
+    {
+        Assert.Equal("", Errors(() => Input("key E_Key", "click DeathPromptManager._releaseSoulButton", "frames 10")));   // in the lobby
+        MapWithSpawnPoint();
+        _player._statusEntity.Subtract_health(5);
+        Vector3 at = _player.transform.position;
+        Assert.Equal("", Errors(() => Input("key E_Key", "click DeathPromptManager._releaseSoulButton", "frames 10")));
+        Assert.True(_player._statusEntity._currentHealth <= 95);   // not restored (the creep may hit it meanwhile)
+        Assert.Equal(at, _player.transform.position);               // nor moved to the spawn point
     }
 
     [Fact]
@@ -235,14 +254,25 @@ public class PlayerTests : SceneTest
         bob.Cmd_InviteToParty(_player);                                       // Bob's who menu, on his client
         Input("frames 2");
         Assert.Equal(PartyInviteStatus.PendingInvite, _player._partyInviteStatus);
+        Assert.True(PartyUIManager._current._partyInviteElement.isEnabled);   // her invite window
 
-        PartyUIManager._current._acceptInviteButton.onClick.Invoke();
-        Input("frames 2");
+        Input("click PartyUIManager._acceptInviteButton", "frames 2");
         Assert.Same(bob._partyObject, _player._partyObject);
         Assert.Equal(new[] { bob, _player }, bob._partyObject._syncPartyPeers.ToArray());
 
         Input("call WhoMenuCell.Init_LeaveParty", "frames 2");                 // the who menu's leave button
         Assert.Null(_player._partyObject);
         Assert.Equal(new[] { bob }, bob._partyObject._syncPartyPeers.ToArray());
+    }
+
+    /// The host's invite from the who page opens the invite window on Bob's machine, not on hers.
+    [Fact]
+    public void TheHostsInvite_LeavesHerOwnInviteWindowClosed()
+    {
+        Player bob = Join("Bob", "76561190000000002");
+        Input("key C", "frames 2", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25",
+            "click WhoMenuCell._refreshListButton", "frames 70", "click WhoListDataEntry#2._dataEntryButton", "click WhoMenuCell._inviteToPartyButton", "frames 2");
+        Assert.Equal(PartyInviteStatus.PendingInvite, bob._partyInviteStatus);
+        Assert.False(PartyUIManager._current._partyInviteElement.isEnabled);
     }
 }

@@ -52,9 +52,9 @@ public class StartTests : SceneTest
     [Fact]
     public void TheNthComponent_IsPickedByItsNumber()
     {
-        Input("call MainMenuManager.Set_MenuCondition 2", "call CharacterCreationManager.SelectRace 0", "call CharacterCreationManager.ApplyRaceTemplate",
+        Input("call MainMenuManager.Set_MenuCondition 2", "click CharacterSelectManager._characterCreateButton", "call CharacterCreationManager.SelectRace 0", "call CharacterCreationManager.ApplyRaceTemplate",
             "type CharacterCreationManager._characterNameInputField Ayla", "call CharacterCreationManager.Create_Character", "frames 30",
-            "type CharacterCreationManager._characterNameInputField Bryn", "call CharacterCreationManager.Create_Character", "frames 30",
+            "click CharacterSelectManager._characterCreateButton", "type CharacterCreationManager._characterNameInputField Bryn", "call CharacterCreationManager.Create_Character", "frames 30",
             "call CharacterSelectListDataEntry#2.Select_CharacterData", "call MainMenuManager.Init_SingleplayerHost", "frames 120");
         Assert.Equal("Bryn", Player._mainPlayer._nickname);
     }

@@ -106,10 +106,11 @@ public static class LeanTween
 // The extension forms that src calls on components and objects.
 public static class LeanTweenExt
 {
+    // As LeanTween does, the group's alpha is read when the tween first runs, after the tweens made before it have moved it.
     public static LTDescr LeanAlpha(this CanvasGroup group, float to, float time)
     {
-        float from = group.alpha;
-        return LeanTween.Add(group.gameObject, time, r => group.alpha = LeanTween.Lerp(from, to, r));
+        float? from = null;
+        return LeanTween.Add(group.gameObject, time, r => group.alpha = LeanTween.Lerp(from ??= group.alpha, to, r));
     }
 
     public static LTDescr LeanScale(this GameObject gameObject, Vector3 to, float time)
