@@ -17,8 +17,9 @@ using Object = UnityEngine.Object;
 ///                               and no window around it is closed; Type._field[i] the i-th of an array or list,
 ///                               Type._field/Child a child object of the one the field holds
 ///   call Type.Method args...    call a component's public handler, as a button's click would (leaving a field typed into)
-///   set Type._field value       move a slider, flip a toggle or pick a dropdown's option (by number)
-///   show Type._field            print the field of every live component of that type, as the screen shows it
+///   set Type._field value       move a slider, flip a toggle or pick a dropdown's option (by number; refused where a click is)
+///   show Type._field            print the field of every live component of that type, as the screen shows it;
+///                               Type._field._member... the members of what it holds
 ///   peer Bob                    another player, on another machine, joins the running host with a character named Bob
 ///   peer Bob leave              that player leaves
 ///   frames 60 (or just 60)      run that many frames
@@ -140,8 +141,9 @@ public static class Program
         string[] p = rest.Split(' ', 2);
         var (owner, field) = Field(p[0]);
         string value = p.Length > 1 ? p[1] : "";
-        if (field.GetValue(owner) is Selectable control && Refused(control) is string why) { Console.WriteLine(p[0] + " " + why + ": nothing is set"); return; }
-        switch (field.GetValue(owner))
+        object control = field.GetValue(owner);
+        if (control is Selectable selectable && Refused(selectable) is string why) { Console.WriteLine(p[0] + " " + why + ": nothing is set"); return; }
+        switch (control)
         {
             case Slider slider: slider.value = (float)Parse(value, typeof(float)); break;
             case Toggle toggle: toggle.isOn = (bool)Parse(value, typeof(bool)); break;

@@ -91,6 +91,10 @@ public abstract class SceneTest : EngineTest
         return peer;
     }
 
+    /// <summary>The tab menu (key C) paged on to its who page (key E, four times), whose list is refreshed.</summary>
+    protected static void OpenWhoList() => Input("key C", "frames 2", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25",
+        "click WhoMenuCell._refreshListButton", "frames 70");
+
     /// <summary>The click on the item page's tab of the item's kind (the gear tab for gear), which lists it.</summary>
     protected static string ItemTab(ItemData item) => "click ItemMenuCell._inventoryTabButtons[" + (item._isGear ? 0 : (int)item._itemType) + "]";
 

@@ -192,7 +192,7 @@ public class InterfaceTests : SceneTest
     [Fact]
     public void TheWhoPagesInvite_IsRefusedUntilARowIsChosen()
     {
-        Input("key C", "frames 2", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25", "click WhoMenuCell._refreshListButton", "frames 70");
+        OpenWhoList();
         Assert.Contains("WhoMenuCell._inviteToPartyButton is not interactable", Said("click WhoMenuCell._inviteToPartyButton"));
         Input("click WhoListDataEntry._dataEntryButton");
         Assert.True(Tab._whoCell._inviteToPartyButton.interactable);

@@ -270,8 +270,8 @@ public class PlayerTests : SceneTest
     public void TheHostsInvite_LeavesHerOwnInviteWindowClosed()
     {
         Player bob = Join("Bob", "76561190000000002");
-        Input("key C", "frames 2", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25",
-            "click WhoMenuCell._refreshListButton", "frames 70", "click WhoListDataEntry#2._dataEntryButton", "click WhoMenuCell._inviteToPartyButton", "frames 2");
+        OpenWhoList();
+        Input("click WhoListDataEntry#2._dataEntryButton", "click WhoMenuCell._inviteToPartyButton", "frames 2");
         Assert.Equal(PartyInviteStatus.PendingInvite, bob._partyInviteStatus);
         Assert.False(PartyUIManager._current._partyInviteElement.isEnabled);
     }

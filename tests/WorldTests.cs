@@ -192,8 +192,7 @@ public class WorldTests : SceneTest, IDisposable
         });
         HostIn("Hub");
         Player bob = Join("Bob", "76561190000000002");
-        Input("key C", "frames 2", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25", "key E", "frames 25",
-            "click WhoMenuCell._refreshListButton", "frames 70");   // the host's who list
+        OpenWhoList();   // the host's who list
         Input("click WhoListDataEntry#2._dataEntryButton");   // Bob's row
         Assert.Same(bob, InGameUI._current._whoListMenu._selectedDataEntry._player);
         Input("click WhoMenuCell._inviteToPartyButton", "frames 2");
