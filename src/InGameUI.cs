@@ -385,11 +385,11 @@ public partial class InGameUI : MonoBehaviour {
 
 					if (Player._mainPlayer != null && Player._mainPlayer._pInventory != null && Player._mainPlayer._bufferingStatus == false) {
 
-						// An open escape menu disables the invite button, and every later check
-						// only runs while the button is still interactable.
-						if ( this._escapeMenuElement.isEnabled == true && this._inviteToLobbyButton.interactable == true ) {
+						// An open escape menu turns the invite button back on; the checks below turn
+						// it off again where an invite is refused.
+						if ( this._escapeMenuElement.isEnabled == true && this._inviteToLobbyButton.interactable == false ) {
 
-							this._inviteToLobbyButton.interactable = false;
+							this._inviteToLobbyButton.interactable = true;
 						}
 
 						// Disable interactivity if Party is in a Shrine, Boss Room, Dungeon, or Arena

@@ -264,6 +264,15 @@ public class InterfaceTests : SceneTest
         Assert.True(EngineLoop.QuitRequested);
     }
 
+    /// <summary>The escape menu's lobby invite button opens the invite overlay each time the menu is open, and is refused while it is closed.</summary>
+    [Fact]
+    public void TheEscapeMenusInviteButton_OpensTheInviteOverlay_OnlyWhileTheMenuIsOpen()
+    {
+        Assert.Contains("Steam overlay: invite friends to lobby", Said("key Escape", "frames 2", "click InGameUI._inviteToLobbyButton"));
+        Assert.Contains("_inviteToLobbyButton is in _escapeMenuElement, which takes no clicks", Said("key Escape", "frames 2", "click InGameUI._inviteToLobbyButton"));
+        Assert.Contains("Steam overlay: invite friends to lobby", Said("key Escape", "frames 2", "click InGameUI._inviteToLobbyButton"));
+    }
+
     /// <summary>The escape menu's settings button opens the settings, where a key is rebound; closed, the settings leave the game's interface shown.</summary>
     [Fact]
     public void TheEscapeMenusSettings_RebindAKey_AndCloseOverTheGame()
