@@ -17,6 +17,7 @@ public class AnimatedLightCookieTexture : MonoBehaviour
     {
         _currentTexIndex = 0;
         _lightSource.cookie = _lightCookieTextures[0];
+        StartCoroutine(AnimateTextures());
     }
 
     public IEnumerator AnimateTextures()
