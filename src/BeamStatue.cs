@@ -157,7 +157,7 @@ public class BeamStatue : NetworkBehaviour
             }
             else
             {
-                distance = (_currentDist) * (_beamLineRender.GetPosition(2).z / (_currentDist - 2));
+                distance = _currentDist;
 
                 _beamLineRender.SetPosition(2, new Vector3(transform.InverseTransformPoint(_eyeballTransform.position).x + _lookAtTargetAdjust,
                                transform.InverseTransformPoint(_eyeballTransform.position).y + 0.03f, transform.InverseTransformPoint(_eyeballTransform.position).z + distance));
