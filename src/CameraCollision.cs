@@ -110,8 +110,10 @@ public class CameraCollision : MonoBehaviour
                 }
             }
 
-            // Compares a point from TransformPoint with a local position, so the result depends on
-            // where the parent is.
+            // The desired point is brought into the parent's space before it is compared with the
+            // local position.
+            if (transform.parent != null)
+                desiredCameraPos = transform.parent.InverseTransformPoint(desiredCameraPos);
             loggedDistance = Vector3.Distance(desiredCameraPos, transform.localPosition);
             step += Time.deltaTime * smooth;
             // The fixed value replaces the sum above it, so the lerp closes half the gap every
