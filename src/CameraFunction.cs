@@ -106,7 +106,7 @@ public class CameraFunction : MonoBehaviour
             transform.rotation = localRotation;
 
             // ---------------- LIMIT CAMERA INVERT 
-            _RotX = transform.localEulerAngles.x;
+            _RotX = -Mathf.DeltaAngle(0f, transform.localEulerAngles.x);
             // Angles between -8 and 89 are clamped to -3 to 70 and eased toward 0 by 0.2 or 0.05
             // per frame, pulling the view back toward level.
             if (_RotX > -8 && _RotX < 89)
@@ -122,7 +122,7 @@ public class CameraFunction : MonoBehaviour
             }
             else
             {
-                // Angles past 89, such as 350, are negated and applied as they are.
+                // Angles outside that range, such as -10, are negated and applied as they are.
                 localRotation = Quaternion.Euler(-_RotX, _RotY, 0);
                 transform.localRotation = localRotation;
             }
