@@ -423,6 +423,8 @@ public class CharacterCreationManager : MonoBehaviour {
     /// </summary>
     public void Add_PointToAttribute(int _index)
     {
+        if (_availableAttributePoints <= 0)
+            return;
         switch(_index)
         {
             case 0:
@@ -448,15 +450,19 @@ public class CharacterCreationManager : MonoBehaviour {
         switch (_index)
         {
             case 0:
+                if (SelectedProfile._cp._strength <= (byte)(_attributeBaseValues[0] + _scriptablePlayerRaces[_currentRaceSelected]._strengthBoost)) return;
                 SelectedProfile._cp._strength--;
                 break;
             case 1:
+                if (SelectedProfile._cp._mind <= (byte)(_attributeBaseValues[1] + _scriptablePlayerRaces[_currentRaceSelected]._mindBoost)) return;
                 SelectedProfile._cp._mind--;
                 break;
             case 2:
+                if (SelectedProfile._cp._dexterity <= (byte)(_attributeBaseValues[2] + _scriptablePlayerRaces[_currentRaceSelected]._dexterityBoost)) return;
                 SelectedProfile._cp._dexterity--;
                 break;
             case 3:
+                if (SelectedProfile._cp._vitality <= (byte)(_attributeBaseValues[3] + _scriptablePlayerRaces[_currentRaceSelected]._vitalityBoost)) return;
                 SelectedProfile._cp._vitality--;
                 break;
         }

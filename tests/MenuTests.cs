@@ -342,9 +342,9 @@ public class MenuTests : SceneTest
         Assert.Equal(((float)made._bodyHue, (float)made._hairHue, (float)made._pap.eyesID), (p._pVisual._pProfile._bodyHue, p._pVisual._pProfile._hairHue, (float)p._pVisual._pProfile._eyeVariation));
     }
 
-    /// A roll ends on its click: the creation screen's counters show the points it dealt, and a + after it adds to them.
+    /// A roll ends on its click: the creation screen's counters show the points it dealt; it deals the whole pool, so a + after it adds nothing.
     [Fact]
-    public void ARollsPoints_ShowOnTheCreationScreen_AndAPlusAddsToThem()
+    public void ARollsPoints_ShowOnTheCreationScreen_AndAPlusWithNoPointLeftAddsNothing()
     {
         Input(MakeLyra.Take(5).ToArray());
         var creation = Object.FindObjectOfType<CharacterCreationManager>();
@@ -356,7 +356,7 @@ public class MenuTests : SceneTest
         string strength = creation._strengthCounter.text;
         Input("click CharacterCreationManager._addPointButtons[0]");
         Assert.Equal(Held(), Counters());
-        Assert.Equal(int.Parse(strength) + 1, int.Parse(creation._strengthCounter.text));
+        Assert.Equal(("0", strength), (creation._unspentPointsCounter.text, creation._strengthCounter.text));
     }
 
     /// The settings' controls take nothing while the settings are hidden; shown, the resolution list applies its first option,
