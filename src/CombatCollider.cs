@@ -185,9 +185,9 @@ public class CombatCollider : MonoBehaviour
     #region Parent Object
     public void Get_ParentObjectInfo()
     {
-        // Throws on a root object, since there is no parent. A player parent is checked before a
+        // Falls back to the root object when there is no parent. A player parent is checked before a
         // creep parent.
-        _parentObject = transform.parent.gameObject;
+        _parentObject = transform.parent != null ? transform.parent.gameObject : transform.root.gameObject;
         
         if(_parentObject != null && _parentObject.GetComponent<PlayerStats>())
         {
@@ -230,7 +230,7 @@ public class CombatCollider : MonoBehaviour
             {
                 _clientSideBuffer = _timeBeforeColliderEnable;
                 LeanTween.delayedCall(0.15f, () => {
-                    _collider.enabled = false;
+                    if(_collider != null) _collider.enabled = false;
                 });
 
                 _collider.enabled = true;
@@ -379,7 +379,10 @@ public class CombatCollider : MonoBehaviour
         {
             StatusEntity _hitEntityObj = _hitEntity.GetComponent<StatusEntity>();
 
-            Init_ProjectileCallback(_hitEntityObj, _hitPoint);
+            if(_hitEntityObj != null)
+            {
+                Init_ProjectileCallback(_hitEntityObj, _hitPoint);
+            }
         }
     }
 
