@@ -224,10 +224,10 @@ public class CreepBehavior_StandardCreep : CreepBehavior
                                         // unchanged, so this line is a plain assignment.
                                         _projectileHelpTransform.localRotation = Quaternion.Lerp(_projectileHelpTransform.localRotation, _offsetRotation, 1.0f);
                                         _projectileHelpTransform.position = _baseCreep._combatScript._creepWeapon.transform.position;
-                                        // Setting the right axis to the hit point overrides the
-                                        // rotation just set, so the projectile's local X ends up
-                                        // facing that world position taken as a direction.
-                                        _projectileHelpTransform.right = hit.point;
+                                        // Setting the right axis overrides the rotation just set,
+                                        // so the projectile's local X ends up facing the aim point
+                                        // turned 10 degrees in yaw.
+                                        _projectileHelpTransform.right = Quaternion.Euler(0, 10, 0) * (_projectileAimer.position - _projectileHelpTransform.position);
                                         Init_CreepProjectile(_index, true);
                                     break;
                                 }
@@ -303,7 +303,7 @@ public class CreepBehavior_StandardCreep : CreepBehavior
                                         _offsetRotation = Quaternion.Euler(_projectileAimer.localRotation.x, _projectileAimer.localRotation.y + 25, _projectileAimer.localRotation.z);
                                         _projectileHelpTransform.localRotation = Quaternion.Lerp(_projectileHelpTransform.localRotation, _offsetRotation, 1.0f);
                                         _projectileHelpTransform.position = _baseCreep._combatScript._creepWeapon.transform.position;
-                                        _projectileHelpTransform.right = hit.point;
+                                        _projectileHelpTransform.right = Quaternion.Euler(0, 25, 0) * (_projectileAimer.position - _projectileHelpTransform.position);
                                         Init_CreepProjectile(_index, true);
                                     break;
 
@@ -313,7 +313,7 @@ public class CreepBehavior_StandardCreep : CreepBehavior
                                         _offsetRotationTwo = Quaternion.Euler(_projectileAimer.localRotation.x, _projectileAimer.localRotation.y - 25, _projectileAimer.localRotation.z);
                                         _projectileHelpTransformTwo.localRotation = Quaternion.Lerp(_projectileHelpTransformTwo.localRotation, _offsetRotationTwo, 1.0f);
                                         _projectileHelpTransformTwo.position = _baseCreep._combatScript._creepWeapon.transform.position;
-                                        _projectileHelpTransformTwo.right = hit.point;
+                                        _projectileHelpTransformTwo.right = Quaternion.Euler(0, -25, 0) * (_projectileAimer.position - _projectileHelpTransformTwo.position);
                                         Init_CreepProjectile(_index, true);
                                     break;
                                 }
