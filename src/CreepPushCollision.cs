@@ -44,9 +44,9 @@ public class CreepPushCollision : MonoBehaviour
             GameObject _spawnObject = _creep._parentCreepSpawner._dropPointObject;
 
             // The spawner drop point is moved by 0, 1 or 2 times the offset, in either direction,
-            // and the force is then taken from its negated position, so a multiplier of 0 pushes
-            // toward the point's unchanged position.
+            // and the force pushes this creep away from the creep it touches.
             int _randSide = Random.Range(0, 2);
+            Vector3 _originalDropPoint = _spawnObject.transform.position;
             Vector3 _dirVector = gameObject.transform.position - _spawnObject.transform.position;
             int _v3Increase = Random.Range(0, 3);
 
@@ -58,9 +58,9 @@ public class CreepPushCollision : MonoBehaviour
                 case 1: _spawnObject.transform.position -= _dirVector * _v3Increase; break;
             }
 
-            _rb.AddForce(-_spawnObject.transform.position, ForceMode.Force);
-            // The shared drop point is moved to world origin afterwards, not back to where it was.
-            _spawnObject.transform.position = Vector3.zero;
+            _rb.AddForce(gameObject.transform.position - _collider.transform.position, ForceMode.Force);
+            // The shared drop point is moved back to where it was afterwards.
+            _spawnObject.transform.position = _originalDropPoint;
 
             // Two-second cooldown before this creep can push again.
             _pushJumpBuffer = 2;
