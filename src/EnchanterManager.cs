@@ -81,6 +81,8 @@ public class EnchanterManager : MonoBehaviour
 
     public float _dialogResponseBuffer;
 
+    private DamageType? _selectedStoneType;
+
     public void Awake()
     {
         _current = this;
@@ -149,6 +151,7 @@ public class EnchanterManager : MonoBehaviour
     {
         _setItemData = null;
         _scriptEquipment = null;
+        _selectedStoneType = null;
     }
 
     public void Handle_EnchanterBehavior()
@@ -280,6 +283,8 @@ public class EnchanterManager : MonoBehaviour
             _applyAgilityStoneButton.interactable = false;
             _applyFluxStoneButton.interactable = false;
         }
+
+        if (_selectedStoneType.HasValue) this.Init_StoneEnchant(_selectedStoneType.Value);
     }
 
     /// <summary>
@@ -288,6 +293,7 @@ public class EnchanterManager : MonoBehaviour
     /// </summary>
     public void Init_StoneEnchant(DamageType _stoneType)
     {
+        _selectedStoneType = _stoneType;
         Player _mainPlayer = NetworkClient.connection.identity.GetComponent<Player>();
 
         // Get the trade item, and how properly determine how much we need to cost it by.
