@@ -261,6 +261,7 @@ public class EquipToolTip : TooltipElement
         {
             _vendorValue = Mathf.RoundToInt(cachedValue * _equipTypeMod * _raritySellMod);
             _vendorValueCounter.text = _vendorValue.ToString();
+            _vendorValueTab.SetActive(true);
         }
         else
         {
