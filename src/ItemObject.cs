@@ -301,10 +301,10 @@ public class ItemObject : MonoBehaviour, IInteractable
 
     public void Init_FollowPlayerOnPickup()
     {
-        //if local, follow destination at localPosition
+        //if local, follow destination at its world position
         if (_localPickup)
         {
-            transform.localPosition = Vector3.MoveTowards(transform.localPosition, _pickupDestination.transform.localPosition, Time.deltaTime * 50);       //towards player
+            transform.position = Vector3.MoveTowards(transform.position, _pickupDestination.transform.position, Time.deltaTime * 50);       //towards player
         }
 
         //else on remote clients follow player
