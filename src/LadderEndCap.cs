@@ -13,9 +13,9 @@ public class LadderEndCap : MonoBehaviour
 
     public void Awake()
     {
-        // Only an object with exactly this name counts as the bottom cap; every other instance
-        // acts as a top cap.
-        _bottomEndcap = (gameObject.name == "Ladder_Example_Root/LadderAnchor/EndCap_Bottom") ? true : false;
+        // An object with exactly this name also counts as the bottom cap; otherwise the
+        // inspector flag decides.
+        _bottomEndcap = _bottomEndcap || ((gameObject.name == "Ladder_Example_Root/LadderAnchor/EndCap_Bottom") ? true : false);
     }
 
     public void OnTriggerStay(Collider other)
