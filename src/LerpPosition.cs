@@ -46,8 +46,8 @@ public partial class LerpPosition : MonoBehaviour
 
     public void Awake()
     {
-        // Overrides the Inspector flag: children are collected only when no list was serialized.
-        _collectChildPoints = _positionIndex == null;
+        // Keeps the Inspector flag; children are also collected when no points were serialized.
+        _collectChildPoints = _collectChildPoints || _positionIndex == null || _positionIndex.Count == 0;
 
         Init_ExtractPositionIndex();
     }
