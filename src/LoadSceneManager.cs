@@ -220,9 +220,9 @@ public partial class LoadSceneManager : MonoBehaviour
 
     public void Disable_LoadScreen()
     {
-        // Clearing the flag first lets the intro check in Init_LoadScreen pass again.
-        _isLoadingScreen = false;
-        Init_LoadScreen();
+        // Clearing the fade-in flag lets the fade group lerp back to clear while the loading screen is shown.
+        _fadeIn = false;
+        Init_LoadScreenDisable();
     }
 
     public void Init_LoadScreenDisable()
