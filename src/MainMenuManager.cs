@@ -287,8 +287,8 @@ public class MainMenuManager : MonoBehaviour
     }
 
     /// <summary>
-    /// On Android the client is started straight away and then, after three seconds, started a
-    /// second time at the end of this routine.
+    /// On Android the client is started straight away; the start at the end of this routine only
+    /// runs if no client is active by then.
     /// </summary>
     public IEnumerator Connect_TelepathyServer()
     {
@@ -323,7 +323,8 @@ public class MainMenuManager : MonoBehaviour
         yield return new WaitForSeconds(1.25f);
 
         // go!
-        NetworkManager.singleton.StartClient();
+        if(!NetworkClient.active)
+            NetworkManager.singleton.StartClient();
     }
 }
 
