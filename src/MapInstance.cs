@@ -315,7 +315,7 @@ public class MapInstance : NetworkBehaviour {
         _instanceTime = GameWorldManager._current._worldTime; // the world's time of day
         if (_patternInstance._instanceParty != null) {
             if (_patternInstance._boostTerrainRenderRange
-            && _patternInstance._pManager._overrideTerrainDetailDistance) {
+            && (_patternInstance._pManager == null || _patternInstance._pManager._overrideTerrainDetailDistance)) {
                 if (_patternInstance._pManager != null) {
                     if (_patternInstance._instanceParty._syncPartyPeers.Count > 0) {
                         // While the spawn group holds peers, terrain detail draws at full density
