@@ -334,7 +334,7 @@ public class PatternInstanceManager : NetworkBehaviour
                         else if (_setInstancePattern._hardBossSpawner != null && _mapInstance._dungeonDifficulty == ZoneDifficulty.Advance)
                         {
                             // use the hard mode boss
-                            _bossSpawner = _hardBossSpawner; // overriten
+                            _bossSpawner = _setInstancePattern._hardBossSpawner; // overriten
 
                             // Enable Normal Boss Light
                             _normalBossLightOverride.SetActive(true);
@@ -342,7 +342,7 @@ public class PatternInstanceManager : NetworkBehaviour
                         else if (_setInstancePattern._hardBossSpawner != null && _mapInstance._dungeonDifficulty == ZoneDifficulty.Expert)
                         {
                             // use the UNREAL mode boss
-                            _bossSpawner = _hardBossSpawner;
+                            _bossSpawner = _setInstancePattern._hardBossSpawner;
 
                             // Enable Hard Boss Light
                             _hardBossLightOverride.SetActive(true);
@@ -370,7 +370,7 @@ public class PatternInstanceManager : NetworkBehaviour
                         else  if (_setInstancePattern._hardBossLootTable != null)
                         {
                             // use the hard mode boss
-                            _normalBossLootTable = _hardBossLootTable; // overriten
+                            _normalBossLootTable = _setInstancePattern._hardBossLootTable; // overriten
                         }
 
                         // Init Loot Table based on difficulty
