@@ -269,6 +269,7 @@ public class PlayerEquipment : NetworkBehaviour
                 int key = Definitions.GetEquipSlotsList[_itemData._eSlots.ToString()];
                 this._equipSyncStruct._keys[key] = string.Empty;
                 this._equipSyncStruct._items[key] = null;
+                _equips.Remove(_itemData._eSlots == ItemEquipType.Weapon && _useHeavyShield ? _altWeaponKey : _itemData._eSlots.ToString());
                 if (_itemData._eSlots == ItemEquipType.Weapon) Cmd_EquipAttackingItem(null); else Cmd_UnEquipDefendingItem();
 
                 this.Init_SendEquipStruct();
