@@ -16,6 +16,8 @@ public class PlayerJumpCollider : MonoBehaviour
     /// </summary>
     [SerializeField] public float _colliderBufferTime;
     public float _currentBuffer;
+    private static bool _baseGravitySet;
+    private static Vector3 _baseGravity;
 
     public void Update()
     {
@@ -29,8 +31,7 @@ public class PlayerJumpCollider : MonoBehaviour
     // on Triggers if there is buffer to spare
     public void OnTriggerStay(Collider other)
     {
-        // Physics.gravity is global and is multiplied on each launch: a mod of 0.5 applied twice
-        // leaves a quarter of the gravity.
+        // Physics.gravity is global and is set to the original gravity times the mod on each launch.
         if (other.gameObject.GetComponent<Player>() && _currentBuffer <= 0)
         {
             // reset buffer
@@ -43,7 +44,12 @@ public class PlayerJumpCollider : MonoBehaviour
             _localPlayer._pMove.Init_Jump(_upwardsForce, _forwardForce, 1f);
 
             // modify player gravity
-            Physics.gravity *= _gravityMod;
+            if (!_baseGravitySet)
+            {
+                _baseGravity = Physics.gravity;
+                _baseGravitySet = true;
+            }
+            Physics.gravity = _baseGravity * _gravityMod;
         }
     }
 }
