@@ -109,7 +109,7 @@ public class PlayerPvp : NetworkBehaviour
             }
         }
         else
-            if (_arena_autoFlagTimer == 0 && _pvpToggleBuffer == 0)
+            if (_arena_autoFlagTimer == 0 && _pvpToggleBuffer <= 0)
         {
             _arena_autoFlagTimer = _arena_setAutoFlagTimer;
         }
