@@ -59,6 +59,9 @@ public partial class PlayerTargeting : NetworkBehaviour
     //Input Buffer Boolean
     public bool tabTargetBuffer = false;
 
+    //Targeting key press captured in Update, consumed in FixedUpdate.
+    private bool _targetKeyPressed = false;
+
     //Searching Reticle
     [Header("Lockon Reticle")]
     [SerializeField]
@@ -95,6 +98,11 @@ public partial class PlayerTargeting : NetworkBehaviour
     {
         if (hasAuthority)
         {
+            if (Input.GetKeyDown(KeyCode.A))
+            {
+                _targetKeyPressed = true;
+            }
+
             //Client Entitiy Cache Targeting 
             if (_isTargetingEntity == true)
             {
@@ -117,8 +125,10 @@ public partial class PlayerTargeting : NetworkBehaviour
 
         if (hasAuthority)
         {
-            // Key-down is read in FixedUpdate, so a press between physics steps can be missed.
-            if (Input.GetKeyDown(KeyCode.A) && gameObject.GetComponent<CharacterController>().isGrounded == true)
+            // Key-down is captured in Update and consumed here on the next physics step.
+            bool _pressed = _targetKeyPressed;
+            _targetKeyPressed = false;
+            if (_pressed && gameObject.GetComponent<CharacterController>().isGrounded == true)
             {
                 //Command Separator for Entity Targeting
                 NetworkIdentity _nId = null;
