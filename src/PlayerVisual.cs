@@ -305,7 +305,7 @@ public class PlayerVisual : NetworkBehaviour
     //// RANDOM SPIN
     [MethodImpl(MethodImplOptions.NoInlining)]
     [Command]   // CLIENT -> SERVER
-    public void Cmd_ResetSpinPlayerModel() { if (isLocalPlayer) { Rpc_ResetSpinPlayerModel(); } }
+    public void Cmd_ResetSpinPlayerModel() { Rpc_ResetSpinPlayerModel(); }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     [ClientRpc] // SERVER -> CLIENT
@@ -418,7 +418,7 @@ public class PlayerVisual : NetworkBehaviour
         _blockOrbEffect.gameObject.SetActive(true);
 
         // block orb effect / kill
-        if (_pCasting._currentBlockCount <= 0 && _pCasting._maxBlockCount == 0)
+        if (_pCasting._currentBlockCount <= 0 || _pCasting._maxBlockCount == 0)
         {
             _blockOrbEffect.setScale = Vector3.zero;
             _blockOrbMat.SetColor("_BaseColor", new Color(0, 0, 0, 0));
