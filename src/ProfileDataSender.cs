@@ -208,6 +208,10 @@ public class ProfileDataSender : MonoBehaviour
         Assign_PlayerSkill(_pCast, _message);
         Assign_PlayerInventory(_pInventory, _message);
         Assign_PlayerVisual(_pVisual, _message);
+        _pQuest._questsCompletedIDs = _message.questMessage._questsCompletedIDs;
+        _pQuest._questsInProgressIDs = _message.questMessage._questsInProgressIDs;
+        _pQuest._monstersCompletedIDs = _message.questMessage._monstersCompletedIDs;
+        _pQuest._monsterBountyProgressIDs = _message.questMessage._monsterBountyProgressIDs;
         Assign_QuestProgressData(_pQuest);
 
         // Gearing the player (if their gear ID is at 0 aka None).
