@@ -220,7 +220,7 @@ public class QuestTrigger : NetworkBehaviour, IInteractable
                                                 _questCtrl.Server_CompleteQuest(_patternInstanceManager._instanceFinishQuest);
                                             }
 
-                                            continue;
+                                            break;
                                         }
 
                                         //Once per player! This includes the SP mode!
@@ -259,7 +259,7 @@ public class QuestTrigger : NetworkBehaviour, IInteractable
                                                         _questCtrl.Server_CompleteQuest(_patternInstanceManager._instanceFinishQuest);
                                                     }
 
-                                                    continue;
+                                                    break;
                                                 }
 
 
@@ -320,7 +320,7 @@ public class QuestTrigger : NetworkBehaviour, IInteractable
                                                     }
                                                 }
 
-                                                continue;
+                                                break;
                                             }
 
                                             //Once per player! This includes the SP mode!
@@ -343,6 +343,8 @@ public class QuestTrigger : NetworkBehaviour, IInteractable
                         }
 
                     }
+
+                    break;
                 }
 
             }
