@@ -36,6 +36,7 @@ public class RotateObject : MonoBehaviour
         if (_lerpRotation)
         {
             Init_LerpValues();
+            _lerpTime = 0;
         }
     }
 
