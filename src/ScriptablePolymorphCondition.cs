@@ -27,9 +27,11 @@ public class ScriptablePolymorphCondition : ScriptableCondition
             // profile.
             _targetEntity._serverCustomGraphicsSpawnList.Add(_polymorphModelColor);
             GameObject _tempModel =  _creature._polymorphModelContainer.gameObject;
-            // Both renderer lookups must find a component, or this throws.
-            _tempModel.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial = _polymorphModelColor._material;
-            _tempModel.GetComponentInChildren<MeshRenderer>().sharedMaterial = _polymorphModelColor._material;
+            // Each renderer lookup that finds a component gets the profile material.
+            SkinnedMeshRenderer _skinnedRenderer = _tempModel.GetComponentInChildren<SkinnedMeshRenderer>();
+            if (_skinnedRenderer != null) _skinnedRenderer.sharedMaterial = _polymorphModelColor._material;
+            MeshRenderer _meshRenderer = _tempModel.GetComponentInChildren<MeshRenderer>();
+            if (_meshRenderer != null) _meshRenderer.sharedMaterial = _polymorphModelColor._material;
 
             if (_tempModel.GetComponentInChildren<RenderModify>() != null)
             {
