@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Mirror;
 
@@ -64,6 +65,19 @@ public class ScriptableStatusCondition : ScriptableCondition
     public float _changeGravityMultiplier;
     public bool _freezeGravity;
 
+    private readonly Dictionary<StatusEntity, int> _appliedStacks = new Dictionary<StatusEntity, int>();
+
+    private bool ReleaseStack(StatusEntity _targetEntity)
+    {
+        if (!_appliedStacks.TryGetValue(_targetEntity, out int _stacks) || _stacks <= 0)
+            return false;
+        if (_stacks == 1)
+            _appliedStacks.Remove(_targetEntity);
+        else
+            _appliedStacks[_targetEntity] = _stacks - 1;
+        return true;
+    }
+
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override void Init_ConditionEffect(StatusEntity _targetEntity, StatStruct _parentStatStruct)
     {
@@ -85,6 +99,8 @@ public class ScriptableStatusCondition : ScriptableCondition
             {
                 _targetEntity._entityStats.Recieve_StatModification(StatModificationTarget.TargetStatOnly, _statStruct, _parentStatStruct);
                 _targetEntity._stackableCondiitonCount++;
+                _appliedStacks.TryGetValue(_targetEntity, out int _stacks);
+                _appliedStacks[_targetEntity] = _stacks + 1;
             }
         }
         else
@@ -139,7 +155,7 @@ public class ScriptableStatusCondition : ScriptableCondition
         if (_stackStatStructApplication == true)
         {
             // Undoes one stack, matching the increment in Init, and never goes below zero.
-            if (_targetEntity._stackableCondiitonCount > 0)
+            if (ReleaseStack(_targetEntity) && _targetEntity._stackableCondiitonCount > 0)
             {
                 _targetEntity._entityStats.Recieve_StatModification(StatModificationTarget.TargetStatOnly, _statStruct, _targetEntity._entityStats._baseStatStruct, true);
                 _targetEntity._stackableCondiitonCount--;
