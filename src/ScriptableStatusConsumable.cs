@@ -69,31 +69,32 @@ public class ScriptableStatusConsumable : ScriptableConsumable
 			if (component.Check_SkillSlotsEmpty())
 			{
 				CombatText._current.New_ChatText(_statusEntity._pInfo._connID, "I dont have anything learned", CombatText.CombatTextType.COMBAT_DEFAULT);
-				// Returning here also skips the attribute reset and the self conditions for the
-				// same item.
-				return;
 			}
-			// Skill points are recomputed from level through Check_Stat, and the current and boost
-			// values are set equal.
-			component2._currentSkillPoints = (component2._boostSkillPoints = (int)Check.Check_Stat(_statusEntity._pInfo._level, component2._baseSkillPoints, component2._skillPointAmtStat));
-			component.Reset_SkillSlots();
-			CombatText._current.New_ChatText(_statusEntity._pInfo._connID, "Reset Skill Points!", CombatText.CombatTextType.COMBAT_DEFAULT);
+			else
+			{
+				// Skill points are recomputed from level through Check_Stat, and the current and boost
+				// values are set equal.
+				component2._currentSkillPoints = (component2._boostSkillPoints = (int)Check.Check_Stat(_statusEntity._pInfo._level, component2._baseSkillPoints, component2._skillPointAmtStat));
+				component.Reset_SkillSlots();
+				CombatText._current.New_ChatText(_statusEntity._pInfo._connID, "Reset Skill Points!", CombatText.CombatTextType.COMBAT_DEFAULT);
+			}
 		}
 		if (_resetAttributePoints)
 		{
 			if (component2.Check_AttributesEmpty())
 			{
 				CombatText._current.New_ChatText(_statusEntity._pInfo._connID, "I dont have any attributes", CombatText.CombatTextType.COMBAT_DEFAULT);
-				// Same early exit: the self conditions are skipped when no attributes are spent.
-				return;
 			}
-			component2._statPoints = (component2._boostStatPoints = (int)Check.Check_Stat(_statusEntity._pInfo._level, component2._baseStatPoints, component2._statPointAmtStat));
-			component2._strength = (component2._boostStrength = 0);
-			component2._intelligence = (component2._boostIntelligence = 0);
-			component2._vitality = (component2._boostVitality = 0);
-			component2._wisdom = (component2._boostWisdom = 0);
-			component2._dexterity = (component2._boostDexterity = 0);
-			CombatText._current.New_ChatText(_statusEntity._pInfo._connID, "Reset Attribute Points!", CombatText.CombatTextType.COMBAT_DEFAULT);
+			else
+			{
+				component2._statPoints = (component2._boostStatPoints = (int)Check.Check_Stat(_statusEntity._pInfo._level, component2._baseStatPoints, component2._statPointAmtStat));
+				component2._strength = (component2._boostStrength = 0);
+				component2._intelligence = (component2._boostIntelligence = 0);
+				component2._vitality = (component2._boostVitality = 0);
+				component2._wisdom = (component2._boostWisdom = 0);
+				component2._dexterity = (component2._boostDexterity = 0);
+				CombatText._current.New_ChatText(_statusEntity._pInfo._connID, "Reset Attribute Points!", CombatText.CombatTextType.COMBAT_DEFAULT);
+			}
 		}
 		// A null array throws here; an empty one skips the loop.
 		if (_selfConditions.Length == 0)
