@@ -139,13 +139,13 @@ public class SkillBehavior_agileTechnique : SkillObjectBehavior
         float startTime = 0; float length = 0;
         Quaternion myCurrentRotation = _pVisual.transform.rotation;
         
-        // The player turns toward the facing direction until the two Euler rotations nearly match.
-        while (startTime < length || Vector3.Distance(transform.rotation.eulerAngles, _pVisual.transform.rotation.eulerAngles) >= 0.01f)
+        // The player turns toward the facing direction until it is within 0.01 degrees of it.
+        while (startTime < length || Quaternion.Angle(_pVisual.transform.rotation, _pTargeting._myMeFacingDirection) >= 0.01f)
         {
             length += Time.deltaTime;
             startTime += Time.deltaTime;
 
-            _pVisual.transform.rotation = Quaternion.LerpUnclamped(_pVisual.transform.rotation, _pTargeting._myMeFacingDirection, startTime);
+            _pVisual.transform.rotation = Quaternion.Lerp(_pVisual.transform.rotation, _pTargeting._myMeFacingDirection, startTime);
             yield return new WaitForFixedUpdate();
         }
 
@@ -231,7 +231,7 @@ public class SkillBehavior_agileTechnique : SkillObjectBehavior
         while (currentForward != maxForward)
         {
             yield return new WaitForFixedUpdate();
-            currentForward += new Vector3(_myPlayer.transform.position.x + 2f, _myPlayer.transform.position.y + 2f, _myPlayer.transform.position.z + 5f);
+            currentForward = _myPlayer.transform.position;
             _pMove._disableDoubleJumpAnim = true;
 
             if (_myPlayer._pMove._playerController.isGrounded)

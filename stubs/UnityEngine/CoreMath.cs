@@ -239,6 +239,8 @@ namespace UnityEngine
             return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).Norm();
         }
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
+        // The angle in degrees of the turn between the two rotations.
+        public static float Angle(Quaternion a, Quaternion b) => (float)(2.0 * Math.Acos(Math.Min(Math.Abs(Dot(a.Norm(), b.Norm())), 1f))) * Mathf.Rad2Deg;
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
             t = Mathf.Clamp01(t);
