@@ -83,7 +83,7 @@ public class SkillBehavior_bombtrap : SkillObjectBehavior
         var lerpTime = 0f;
         _bombLerpScale._pos.prog = 0f;
         // launch bomb to front
-        while (Time.time < _bombLerpScale._lerpTime - 0.5f)
+        while (Time.time - _bombLerpScale._timeStarted < _bombLerpScale._lerpTime - 0.5f)
         {
             lerpTime = Mathf.Clamp01((Time.time - _bombLerpScale._timeStarted)
                 / _bombLerpScale._lerpTime);
@@ -166,6 +166,7 @@ public class SkillBehavior_bombtrap : SkillObjectBehavior
             if (other.gameObject.GetComponent<Player>() != _pVisual._player)
             {
                 _setToExplode = false;
+                _isBombDiscovered = false;
                 StartCoroutine(Init_BombExplosion());
             }
         }

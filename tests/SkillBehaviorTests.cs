@@ -156,7 +156,8 @@ public class SkillBehaviorTests : SceneTest
                 typeof(SkillBehavior_bombtrap));
             Assert.False(_player._pVisual._raceModelContainer.gameObject.activeSelf);
             Assert.True(_player._pVisual.gameObject.activeSelf);
-            Input("frames 10");
+            Input("frames 40");                                                          // thrown half a unit ahead, then set
+            Assert.InRange(Vector3.Dot(o.transform.position - _player.transform.position, _player.transform.forward), 0.4f, 0.6f);
             Assert.InRange(o.transform.position.y, -2.5f, -2f);                       // on the ground (sinking into it a little)
             Assert.True(Of<SkillBehavior_bombtrap>(o.gameObject)._setToExplode);
             bob.transform.position = o.transform.position;
