@@ -464,6 +464,11 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
                 break;
         }
 
+        if (_targetStats == null)
+        {
+            _targetStats = _pStats.Return_DefensePackage();
+        }
+
         // this param 'forceBlockAbsorb' comes from the shield on the status entity
         if (_pStats._forceAbsorbHit == true)
         {
@@ -485,9 +490,9 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
                         case (0):
                             _lowLevelBlock = true;
                             break;
-                        case (< 0):
-                            break;
                         case (> 0):
+                            break;
+                        case (< 0):
                             Apply_DamageStructCondition(_dmgStruct, true, true);
                             _setFloatTextColor = FloatTextColor.Green;
                             break;
@@ -653,6 +658,8 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
                             , new Vector3(0,0,0) // _particleToXYZ
                             , 0 // rank
                             );
+
+        Server_AddCondition(_incomingData);
 
         StatusEntityGUI _statusEntityGUI = GetComponent<StatusEntityGUI>();
         
