@@ -162,8 +162,10 @@ public class SteamLobby : MonoBehaviour
 
 	public void OnJoinRichRequest(GameRichPresenceJoinRequested_t _callback)
 	{
-		// This passes the friend's ID, not a lobby ID, to JoinLobby.
-		Init_LobbyJoinQuest(_callback.m_steamIDFriend);
+		// Looks up the lobby the friend is in and joins it.
+		FriendGameInfo_t _gameInfo;
+		if (SteamFriends.GetFriendGamePlayed(_callback.m_steamIDFriend, out _gameInfo))
+			Init_LobbyJoinQuest(_gameInfo.m_steamIDLobby);
 	}
 
 	// Init Lobby Join

@@ -24,6 +24,7 @@ namespace Steamworks
     public struct LobbyKicked_t { }
     public struct GameLobbyJoinRequested_t { public CSteamID m_steamIDLobby; }
     public struct GameRichPresenceJoinRequested_t { public CSteamID m_steamIDFriend; }
+    public struct FriendGameInfo_t { public CSteamID m_steamIDLobby; }
 
     // A registered handler for callbacks of type T; every live one gets each delivery.
     public sealed class Callback<T> where T : struct
@@ -71,6 +72,8 @@ namespace Steamworks
         public static string GetPersonaName() => "Player";
         public static bool SetRichPresence(string key, string value) { _richPresence[key] = value; return true; }
         public static void ActivateGameOverlayInviteDialog(CSteamID lobby) => Debug.Log("Steam overlay: invite friends to lobby " + lobby);
+        // A friend is in a game while it is a member of one of the lobbies held in memory.
+        public static bool GetFriendGamePlayed(CSteamID friend, out FriendGameInfo_t info) => SteamMatchmaking.FindMemberLobby(friend, out info);
     }
 
     public static class SteamMatchmaking
@@ -108,6 +111,14 @@ namespace Steamworks
 
         public static string GetLobbyData(CSteamID lobbyId, string key) =>
             _lobbies.TryGetValue(lobbyId.m_SteamID, out var lobby) && lobby.data.TryGetValue(key, out var v) ? v : "";
+
+        internal static bool FindMemberLobby(CSteamID member, out FriendGameInfo_t info)
+        {
+            foreach (var pair in _lobbies)
+                if (pair.Value.members.Contains(member)) { info = new FriendGameInfo_t { m_steamIDLobby = new CSteamID(pair.Key) }; return true; }
+            info = default;
+            return false;
+        }
 
         public static int GetNumLobbyMembers(CSteamID lobbyId) => _lobbies.TryGetValue(lobbyId.m_SteamID, out var lobby) ? lobby.members.Count : 0;
 
