@@ -45,7 +45,7 @@ public class TimerAnimatorObject : MonoBehaviour
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Init_Object()
     {
-        // Speed is only ever set to 0 in this class; nothing shown restores it once _isInit
+        // Speed is set to 0 here; Update restores it when _isInit
         // becomes true.
         _animator.speed = 0;
 
@@ -69,6 +69,13 @@ public class TimerAnimatorObject : MonoBehaviour
         // initialized.
         if (_intializeTimer >= _repeatRate)
         {
+            if (_isInit == false)
+            {
+                _animator.speed = 1;
+
+                if (_visualContainer != null)
+                    _visualContainer.SetActive(true);
+            }
             _isInit = true;
         }
         else if (_intializeTimer <= _repeatRate)
