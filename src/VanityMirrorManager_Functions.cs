@@ -266,6 +266,8 @@ public partial class VanityMirrorManager : MonoBehaviour
 		Randomize_HairStyle();
 		Randomize_Misc ();
 		Randomize_Face ();
+		_setRaceModel.PlayerVanityMode_SetHeadModelVariables ();
+		_setRaceModel.PlayerVanityMode_SetMiscModel ();
 	}
 
 	public void Randomize_HairStyle()
