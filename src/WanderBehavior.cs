@@ -29,17 +29,26 @@ public class WanderBehavior : NetworkBehaviour
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Update()
     {
+        if (!isServer || _disableWanderBehavior)
+        {
+            return;
+        }
 
+        if (_wanderResetTimer > 0)
+        {
+            _wanderResetTimer -= Time.deltaTime;
+        }
+
+        Handle_WanderingBehavior();
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override void OnStartClient()
     {
-        // A null connectionToClient means no client owns this object, and wandering is then turned
-        // off.
+        // A null connectionToClient means no client owns this object; wandering stays on.
         if (connectionToClient == null)
         {
-            _disableWanderBehavior = true;
+            _disableWanderBehavior = false;
         }
         else
         {
@@ -59,8 +68,8 @@ public class WanderBehavior : NetworkBehaviour
         if (_wanderResetTimer <= 0 && _pathFindCtrl.Return_ReachedDestination() == true)
         {
             New_WanderPosition();
-            // The next wait is random within [_wanderResetFloor, _wanderResetCeiling); nothing
-            // shown counts it down.
+            // The next wait is random within [_wanderResetFloor, _wanderResetCeiling); Update
+            // counts it down.
             _wanderResetTimer = Random.Range(_wanderResetFloor, _wanderResetCeiling);
 
         }
