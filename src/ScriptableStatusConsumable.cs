@@ -40,8 +40,7 @@ public class ScriptableStatusConsumable : ScriptableConsumable
 
 	public void Apply_ConsumableCalculation(StatusEntity _statusEntity)
 	{
-		StatusEntity component = _statusEntity;
-		PlayerStats component2 = _statusEntity.GetComponent<PlayerStats>();
+		PlayerStats _pStats = _statusEntity.GetComponent<PlayerStats>();
 		// Each amount is applied only when nonzero, so negative values drain the stat and still
 		// show a combat number.
 		if (_healthApply != 0)
@@ -66,7 +65,7 @@ public class ScriptableStatusConsumable : ScriptableConsumable
 		}
 		if (_resetSkillPoints)
 		{
-			if (component.Check_SkillSlotsEmpty())
+			if (_statusEntity.Check_SkillSlotsEmpty())
 			{
 				CombatText._current.New_ChatText(_statusEntity._pInfo._connID, "I dont have anything learned", CombatText.CombatTextType.COMBAT_DEFAULT);
 			}
@@ -74,25 +73,25 @@ public class ScriptableStatusConsumable : ScriptableConsumable
 			{
 				// Skill points are recomputed from level through Check_Stat, and the current and boost
 				// values are set equal.
-				component2._currentSkillPoints = (component2._boostSkillPoints = (int)Check.Check_Stat(_statusEntity._pInfo._level, component2._baseSkillPoints, component2._skillPointAmtStat));
-				component.Reset_SkillSlots();
+				_pStats._currentSkillPoints = (_pStats._boostSkillPoints = (int)Check.Check_Stat(_statusEntity._pInfo._level, _pStats._baseSkillPoints, _pStats._skillPointAmtStat));
+				_statusEntity.Reset_SkillSlots();
 				CombatText._current.New_ChatText(_statusEntity._pInfo._connID, "Reset Skill Points!", CombatText.CombatTextType.COMBAT_DEFAULT);
 			}
 		}
 		if (_resetAttributePoints)
 		{
-			if (component2.Check_AttributesEmpty())
+			if (_pStats.Check_AttributesEmpty())
 			{
 				CombatText._current.New_ChatText(_statusEntity._pInfo._connID, "I dont have any attributes", CombatText.CombatTextType.COMBAT_DEFAULT);
 			}
 			else
 			{
-				component2._statPoints = (component2._boostStatPoints = (int)Check.Check_Stat(_statusEntity._pInfo._level, component2._baseStatPoints, component2._statPointAmtStat));
-				component2._strength = (component2._boostStrength = 0);
-				component2._intelligence = (component2._boostIntelligence = 0);
-				component2._vitality = (component2._boostVitality = 0);
-				component2._wisdom = (component2._boostWisdom = 0);
-				component2._dexterity = (component2._boostDexterity = 0);
+				_pStats._statPoints = (_pStats._boostStatPoints = (int)Check.Check_Stat(_statusEntity._pInfo._level, _pStats._baseStatPoints, _pStats._statPointAmtStat));
+				_pStats._strength = (_pStats._boostStrength = 0);
+				_pStats._intelligence = (_pStats._boostIntelligence = 0);
+				_pStats._vitality = (_pStats._boostVitality = 0);
+				_pStats._wisdom = (_pStats._boostWisdom = 0);
+				_pStats._dexterity = (_pStats._boostDexterity = 0);
 				CombatText._current.New_ChatText(_statusEntity._pInfo._connID, "Reset Attribute Points!", CombatText.CombatTextType.COMBAT_DEFAULT);
 			}
 		}
@@ -101,13 +100,12 @@ public class ScriptableStatusConsumable : ScriptableConsumable
 		{
 			return;
 		}
-		ScriptableCondition[] selfConditions = _selfConditions;
-		foreach (ScriptableCondition scriptableCondition in selfConditions)
+		foreach (ScriptableCondition scriptableCondition in _selfConditions)
 		{
 			// Null entries in the list are skipped, and conditions are applied by asset name.
 			if (scriptableCondition != null)
 			{
-				component.Net_ApplySelfStatusCondition(scriptableCondition.name, _statusEntity.gameObject);
+				_statusEntity.Net_ApplySelfStatusCondition(scriptableCondition.name, _statusEntity.gameObject);
 			}
 		}
 	}
