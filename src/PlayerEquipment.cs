@@ -52,6 +52,8 @@ public class PlayerEquipment : NetworkBehaviour
     public bool _useHeavyShield => _pCombat != null && _pCombat._isUsingAltWeapon;
     // Key in _equips of a weapon put on while the alternative set is in hand.
     public const string _altWeaponKey = "AltWeapon";
+    // Key in _equips of a piece: its slot's name, or _altWeaponKey for a weapon while that set is in hand.
+    string Return_EquipKey(ItemData _itemData) => _itemData._eSlots == ItemEquipType.Weapon && _useHeavyShield ? _altWeaponKey : _itemData._eSlots.ToString();
 
     // The local player's equipment, and the icon its menu shows for an empty slot.
     public static PlayerEquipment _current => Player._mainPlayer != null ? Player._mainPlayer._pEquipment : null;
@@ -190,7 +192,7 @@ public class PlayerEquipment : NetworkBehaviour
                 }
 
                 // Clients should handle their own stuff :) but for armor..
-                _equips[_itemData._eSlots == ItemEquipType.Weapon && _useHeavyShield ? _altWeaponKey : _itemData._eSlots.ToString()] = new EquipData { _slot = (int)_itemData._eSlots, _item = _itemData, _scrip = _itemData._eData };
+                _equips[Return_EquipKey(_itemData)] = new EquipData { _slot = (int)_itemData._eSlots, _item = _itemData, _scrip = _itemData._eData };
                 GameObject _heldObject = _itemData._itemObject ? _itemData._itemObject.gameObject : null;
                 if (_itemData._eSlots == ItemEquipType.Weapon) Cmd_EquipAttackingItem(_heldObject); else Cmd_EquipDefendingItem(_heldObject);
                 
@@ -269,7 +271,7 @@ public class PlayerEquipment : NetworkBehaviour
                 int key = Definitions.GetEquipSlotsList[_itemData._eSlots.ToString()];
                 this._equipSyncStruct._keys[key] = string.Empty;
                 this._equipSyncStruct._items[key] = null;
-                _equips.Remove(_itemData._eSlots == ItemEquipType.Weapon && _useHeavyShield ? _altWeaponKey : _itemData._eSlots.ToString());
+                _equips.Remove(Return_EquipKey(_itemData));
                 if (_itemData._eSlots == ItemEquipType.Weapon) Cmd_EquipAttackingItem(null); else Cmd_UnEquipDefendingItem();
 
                 this.Init_SendEquipStruct();
