@@ -73,6 +73,7 @@ public class PlayerInventory : NetworkBehaviour
     public void Cmd_DropCurrency(int _amount)
     {
         _amount = Mathf.Min(_amount, _heldCurrency); // no more than is held
+        if (_amount <= 0) return; // nothing to drop
         _player._statusEntity.Server_SendStatusMessage("$" + _amount.ToString() + " [Dropped...]", "default", _cb);
         Subtract_Currency(_amount);
 
@@ -235,7 +236,7 @@ public class PlayerInventory : NetworkBehaviour
         {
             int _finalCost = (_shopItemStruct._itemPrice * _quantity);
 
-            if (_heldCurrency < _finalCost)
+            if (_quantity <= 0 || _heldCurrency < _finalCost)
             {
                 _player._statusEntity.Server_SendStatusMessage(
                     _shopItemStruct._itemName +
@@ -269,7 +270,7 @@ public class PlayerInventory : NetworkBehaviour
     {
         if (_itemData != null)
         {
-            if (_itemData._quantity < _quantity)
+            if (_quantity <= 0 || _itemData._quantity < _quantity)
             {
                 _player._statusEntity.Server_SendStatusMessage(
                     _itemData._itemName + " [x" + _itemData._quantity + "]" +
@@ -384,7 +385,7 @@ public class PlayerInventory : NetworkBehaviour
     [Command]
     public void Cmd_DropItem(ItemData _itemData, int _quantity)
     {
-        if (_heldItems.Count > 0) // held items greater than 0
+        if (_heldItems.Count > 0 && _quantity > 0) // held items greater than 0, and a positive amount
         {
             for (int i = 0; i < _heldItems.Count; i++) // held items
             {

@@ -183,7 +183,7 @@ public class ItemTests : SceneTest
     }
 
     /// The item page's drop button lays the chosen amount (typed in the quantity prompt, opened by its button) of the clicked item
-    /// in front of the player and takes it from the stack; coins dropped by their button (no more than held) lie there as coins worth the amount.
+    /// in front of the player and takes it from the stack; coins dropped by their button (no more than held) lie there as coins worth the amount; a negative amount drops nothing.
     [Fact]
     public void DroppingAnItemAndCurrency_LaysThemInTheWorld()
     {
@@ -191,6 +191,11 @@ public class ItemTests : SceneTest
         Inv.Cmd_AddCurrency(10);
         Click(Inv._heldItems[0]);
         Click(Page._itemPromptWindowElement.transform.Find("_quantityButton").GetComponent<UnityEngine.UI.Button>());
+        SceneTest.Input("type ItemMenuCell._itemCell_quantityDropInputField -2");
+        Click(Page._dropButton);
+        SceneTest.Input("type ItemMenuCell._itemCell_quantityDropInputField -5");
+        Click(Page.transform.Find("_dropCurrencyButton").GetComponent<UnityEngine.UI.Button>());
+        Assert.Equal((3, 10), (Inv._heldItems[0]._quantity, Inv._heldCurrency));   // a negative amount drops nothing
         SceneTest.Input("type ItemMenuCell._itemCell_quantityDropInputField 2");
         Click(Page._dropButton);
         SceneTest.Input("type ItemMenuCell._itemCell_quantityDropInputField 50");
