@@ -259,6 +259,7 @@ public class PlayerInteract : NetworkBehaviour
 
 	[Command] public void Cmd_SetPushblockParent(PushBlock _foundPushblock)
     {
+        if (_foundPushblock._parentPlayer != null && _foundPushblock._parentPlayer != _player) return; // a block another player holds stays with that player
         _foundPushblock.GetComponent<NetworkIdentity>().AssignClientAuthority(connectionToClient);
         _foundPushblock._parentPlayer = _player;
     }

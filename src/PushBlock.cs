@@ -132,6 +132,7 @@ public class PushBlock : NetworkBehaviour
     public void Cmd_RemoveParentPlayer()
     {
         _parentPlayer = null;
+        netIdentity.RemoveClientAuthority();
     }
     #endregion
 

@@ -566,6 +566,7 @@ public class WorldTests : SceneTest, IDisposable
         Assert.True(Vector3.Distance(new Vector3(0, 0, 6), block.transform.position) < 0.001f);
         Assert.False(block._isMoving);
         Assert.Equal(97, _player._statusEntity._currentStamina);
+        Assert.Null(block.netIdentity.connectionToClient);   // let go of, for any player to push next
     }
 
     [Fact]
