@@ -253,6 +253,7 @@ public partial class StatusEntity : NetworkBehaviour, ITakeDamage
     [Command]
     public void Cmd_RevivePlayer(Player _p)
     {
+        if (_p != _isPlayer || !_syncIsDead) return; // a player revives itself, once dead
         StatusEntity _pSt = _p.gameObject.GetComponent<StatusEntity>();
         _pSt._syncIsDead = false;
         _pSt._currentHealth = _pSt._pStats.Stat_Health;
