@@ -87,6 +87,8 @@ public class ConsoleCommandManager : MonoBehaviour
     }
 
     public void Init_BanClient(int _peerEntryIndex, int _conID) {
+        HC_PeerListEntry _entry = _hostConsole._peerListEntries[_peerEntryIndex];
+        BanManager._current.Ban_SteamID(_entry._playerSteamID, _entry.Call_PeerName());
         AtlyssNetworkManager._current.Server_DisconnectPeer(_conID);
     }
 
