@@ -94,7 +94,7 @@ public class PartyObjectBehavior : NetworkBehaviour
                 if (_syncPartyPeers[i] != null)
                 {
                     // Only peers whose object is active in the hierarchy are moved.
-                    if (_syncPartyPeers[i].netIdentity.isClient == true && _syncPartyPeers[i].netIdentity != null && _syncPartyPeers[i].gameObject.activeInHierarchy == true)
+                    if (_syncPartyPeers[i].netIdentity != null && _syncPartyPeers[i].netIdentity.isClient == true && _syncPartyPeers[i].gameObject.activeInHierarchy == true)
                     {
                         // Get and Setup AI on Character Classes
                         if (_syncPartyPeers[i]._charClassForm != null)
