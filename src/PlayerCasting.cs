@@ -373,6 +373,7 @@ public class PlayerCasting : NetworkBehaviour {
     public void Rpc_InitSkill(string _skillName) { 
         _castInput = true;
         Client_InitCastParams(_skillName);
+        _castInput = false;   // the server has taken this input: the owner's Update sends no second command
     }
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
