@@ -167,15 +167,9 @@ public class RenderModify : MonoBehaviour
         // Hue Base
         if (Player._mainPlayer && !_creationManager.isActiveAndEnabled)
         {
-            // Outside character creation the saved inventory values replace the slider values; hue
-            // is halved then, for a positive output, reduced by the same half again, which gives
-            // 0.
-            _hueCleanValue = Player._mainPlayer._pVisual._playerAppearanceStruct._raceColor._hue / 2;
-
-            if (Player._mainPlayer._pVisual._playerAppearanceStruct._raceColor._hue > 0)
-            {
-                _hueCleanValue -= Player._mainPlayer._pVisual._playerAppearanceStruct._raceColor._hue / 2;
-            }
+            // Outside character creation the saved inventory values replace the slider values; the
+            // hue is used as stored (in degrees), as the player's display applies it.
+            _hueCleanValue = Player._mainPlayer._pVisual._playerAppearanceStruct._raceColor._hue;
         }
 
         // Brightness
