@@ -23,12 +23,12 @@ public class PositionSet : MonoBehaviour
         // position
         if (SetRotation == false)
         {
-            // Sets the world position first; useLocalPosition then overwrites it with the same
-            // world-space value applied as a local position.
+            // Sets the world position first; useLocalPosition then overwrites it with the target's
+            // local position plus the adjustment (for an object under the target's parent).
             transform.position = target.position + positionAdjust;
 
             if (useLocalPosition == true)
-                transform.localPosition = target.position + positionAdjust;
+                transform.localPosition = target.localPosition + positionAdjust;
         }
         else
         {
@@ -37,7 +37,7 @@ public class PositionSet : MonoBehaviour
             transform.rotation = LookDirection.transform.rotation;
 
             if (useLocalPosition == true)
-                transform.localPosition = target.position + positionAdjust;
+                transform.localPosition = target.localPosition + positionAdjust;
         }
     }
 }

@@ -25,4 +25,21 @@ public class VisualHelperTests : EngineTest
         Assert.InRange(rot.transform.localEulerAngles.z, 89.5f, 90.5f);
         Assert.InRange(rot.transform.localEulerAngles.x, -0.5f, 0.5f);
     }
+
+    [Fact]
+    public void PositionSet_WithLocalPosition_KeepsTheObjectOnItsTargetUnderTheirParent()
+    {
+        var parent = new GameObject("parent");
+        parent.transform.position = new Vector3(10, 0, 0);
+        var target = new GameObject("target");
+        target.transform.SetParent(parent.transform, false);
+        target.transform.localPosition = new Vector3(1, 2, 0);
+        var follower = new GameObject("follower");
+        follower.transform.SetParent(parent.transform, false);
+        var set = follower.AddComponent<PositionSet>();
+        set.target = target.transform;
+        set.useLocalPosition = true;
+        EngineLoop.RunFrames(2);
+        Assert.Equal(target.transform.position, follower.transform.position);
+    }
 }
