@@ -533,18 +533,18 @@ public class PlayerRaceModel : MonoBehaviour
 
 		for (int i = 0; i < _assDynamicBones.Length; i++)
 		{
-			_assDynamicBones[i]._Gravity = new Vector3(-_boobWeight, _boobWeight * 15f, 0f);
-			_assDynamicBones[i]._Elasticity = _boobWeight;
-			_assDynamicBones[i]._Inert = _boobWeight / 100f;
-			_assDynamicBones[i]._Damping = _boobWeight / 100f;
+			_assDynamicBones[i]._Gravity = new Vector3(-_bottomWeight, _bottomWeight * 15f, 0f);
+			_assDynamicBones[i]._Elasticity = _bottomWeight;
+			_assDynamicBones[i]._Inert = _bottomWeight / 100f;
+			_assDynamicBones[i]._Damping = _bottomWeight / 100f;
 		}
 
 		for (int i = 0; i < _bellyDynamicBone.Length; i++)
 		{
-			_bellyDynamicBone[i]._Gravity = new Vector3(-_boobWeight, _boobWeight, 0f);
-			_bellyDynamicBone[i]._Elasticity = _boobWeight;
-			_bellyDynamicBone[i]._Inert = _boobWeight;
-			_bellyDynamicBone[i]._Damping = _boobWeight;
+			_bellyDynamicBone[i]._Gravity = new Vector3(-_bellyWeight, _bellyWeight, 0f);
+			_bellyDynamicBone[i]._Elasticity = _bellyWeight;
+			_bellyDynamicBone[i]._Inert = _bellyWeight;
+			_bellyDynamicBone[i]._Damping = _bellyWeight;
 		}
 	}
 

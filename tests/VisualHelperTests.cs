@@ -42,4 +42,15 @@ public class VisualHelperTests : EngineTest
         EngineLoop.RunFrames(2);
         Assert.Equal(target.transform.position, follower.transform.position);
     }
+
+    /// <summary>A look profile (as the vanity mirror sends it) sets the chest, bottom and belly dynamic bones each by its own weight.</summary>
+    [Fact]
+    public void ALookProfile_SetsEachBodyPartsDynamicBonesByItsOwnWeight()
+    {
+        var model = new GameObject("raceModel").AddComponent<PlayerRaceModel>();
+        DynamicBone Bone() => new GameObject("bone").AddComponent<DynamicBone>();
+        (model._boobDynamicBones, model._assDynamicBones, model._bellyDynamicBone) = (new[] { Bone() }, new[] { Bone() }, new[] { Bone() });
+        model.Apply_AppearanceProfile(new PlayerAppearance_Profile { _boobWeight = 1.2f, _bellyWeight = 0.5f, _bottomWeight = 0.8f });
+        Assert.Equal((1.2f, 0.8f, 0.5f), (model._boobDynamicBones[0]._Elasticity, model._assDynamicBones[0]._Elasticity, model._bellyDynamicBone[0]._Elasticity));
+    }
 }
