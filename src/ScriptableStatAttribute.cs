@@ -67,10 +67,10 @@ public partial class ScriptableStatAttribute : ScriptableObject
     }
 
     /// <summary>
-    /// Picks the formula for the context's stat type; any other stat type leaves the step with zero
-    /// values.
+    /// Picks the formula for the context's stat type and returns its step; any other stat type
+    /// leaves the step with zero values.
     /// </summary>
-    public void Calculate_StatByEnum(int i, ref StatCalcContext _context)
+    public StatCalcStep Calculate_StatByEnum(int i, ref StatCalcContext _context)
     {
         StatCalcStep _step = new StatCalcStep { i = i };
 
@@ -110,6 +110,7 @@ public partial class ScriptableStatAttribute : ScriptableObject
                 Calculate_MagicDamageBuff(ref _context, ref _step);
                 break;
         }
+        return _step;
     }
 
     public void Calculate_HealthRegen(ref StatCalcContext _context, ref StatCalcStep _step)
