@@ -25,4 +25,32 @@ public class VisualHelperTests : EngineTest
         Assert.InRange(rot.transform.localEulerAngles.z, 89.5f, 90.5f);
         Assert.InRange(rot.transform.localEulerAngles.x, -0.5f, 0.5f);
     }
+
+    [Fact]
+    public void PositionSet_WithLocalPosition_KeepsTheObjectOnItsTargetUnderTheirParent()
+    {
+        var parent = new GameObject("parent");
+        parent.transform.position = new Vector3(10, 0, 0);
+        var target = new GameObject("target");
+        target.transform.SetParent(parent.transform, false);
+        target.transform.localPosition = new Vector3(1, 2, 0);
+        var follower = new GameObject("follower");
+        follower.transform.SetParent(parent.transform, false);
+        var set = follower.AddComponent<PositionSet>();
+        set.target = target.transform;
+        set.useLocalPosition = true;
+        EngineLoop.RunFrames(2);
+        Assert.Equal(target.transform.position, follower.transform.position);
+    }
+
+    /// <summary>A look profile (as the vanity mirror sends it) sets the chest, bottom and belly dynamic bones each by its own weight.</summary>
+    [Fact]
+    public void ALookProfile_SetsEachBodyPartsDynamicBonesByItsOwnWeight()
+    {
+        var model = new GameObject("raceModel").AddComponent<PlayerRaceModel>();
+        DynamicBone Bone() => new GameObject("bone").AddComponent<DynamicBone>();
+        (model._boobDynamicBones, model._assDynamicBones, model._bellyDynamicBone) = (new[] { Bone() }, new[] { Bone() }, new[] { Bone() });
+        model.Apply_AppearanceProfile(new PlayerAppearance_Profile { _boobWeight = 1.2f, _bellyWeight = 0.5f, _bottomWeight = 0.8f });
+        Assert.Equal((1.2f, 0.8f, 0.5f), (model._boobDynamicBones[0]._Elasticity, model._assDynamicBones[0]._Elasticity, model._bellyDynamicBone[0]._Elasticity));
+    }
 }
