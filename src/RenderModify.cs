@@ -168,8 +168,14 @@ public class RenderModify : MonoBehaviour
         if (Player._mainPlayer && !_creationManager.isActiveAndEnabled)
         {
             // Outside character creation the saved inventory values replace the slider values; the
-            // hue is used as stored (in degrees), as the player's display applies it.
-            _hueCleanValue = Player._mainPlayer._pVisual._playerAppearanceStruct._raceColor._hue;
+            // two halves of a positive hue add up to the hue as stored (in degrees), as the player's
+            // display applies it.
+            _hueCleanValue = Player._mainPlayer._pVisual._playerAppearanceStruct._raceColor._hue / 2;
+
+            if (Player._mainPlayer._pVisual._playerAppearanceStruct._raceColor._hue > 0)
+            {
+                _hueCleanValue += Player._mainPlayer._pVisual._playerAppearanceStruct._raceColor._hue / 2;
+            }
         }
 
         // Brightness
