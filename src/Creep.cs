@@ -838,8 +838,8 @@ public partial class Creep : NetworkBehaviour
     #region Model Visual Updates (Ongoing - DONE)
     public void Update_CreepObject()
     {
-        // Hidden creeps keep their scale unless their spawner never respawns them.
-        if (_meshRends[0].enabled == false && !_parentCreepSpawner._preventRespawning)
+        // Hidden creeps keep their scale unless they have no spawner or it never respawns them.
+        if (_meshRends[0].enabled == false && _parentCreepSpawner != null && !_parentCreepSpawner._preventRespawning)
         {
             return;
         }
