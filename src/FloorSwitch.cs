@@ -95,15 +95,19 @@ public class FloorSwitch : NetworkBehaviour
                     _isPressed = true;
                 }   
             }
-            else if (!_peersOnSwitch.Contains(other.GetComponent<Player>())
+            else if (other.tag == "Environment"
             && (_floorSwitchType == FloorSwitchType.PUSHBLOCK_STEP || _floorSwitchType == FloorSwitchType.ANY_STEP)
-            && other.tag == "Environment")
+            && !_peersOnSwitch.Contains(other.GetComponent<PushBlock>()._parentPlayer))
             {
-                // Push blocks are tracked under their owning player, so removal on exit only
-                // matches when the leaving collider itself has a Player component.
+                // Push blocks are tracked under their owning player, once, so removal on exit only
+                // matches when the leaving collider itself has a Player component. A block at rest
+                // (its pusher let go) presses the switch without one.
                 Player _player = other.GetComponent<PushBlock>()._parentPlayer;
-                _player._peersOnFloorSwitch.Add(_netTrigger);
-                _peersOnSwitch.Add(_player);
+                if (_player != null)
+                {
+                    _player._peersOnFloorSwitch.Add(_netTrigger);
+                    _peersOnSwitch.Add(_player);
+                }
 
                 _isPressed = true;   
             }

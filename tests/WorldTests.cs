@@ -569,6 +569,32 @@ public class WorldTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void APushBlockPushedFromOneFloorSwitchOntoAnother_PressesBoth_AndItsPusherIsCountedOnce()
+    {
+        PushBlock block = null;
+        FloorSwitch from = null, onto = null;
+        MapScene("Crypt", new Vector3(0, 0, 0), (scene, map) =>
+        {
+            block = Root(scene, "Push Block", typeof(PushBlock), typeof(Rigidbody), typeof(BoxCollider)).GetComponent<PushBlock>();
+            block.tag = "Environment";
+            block.transform.position = new Vector3(0, 0, 2);
+            block.GetComponent<Rigidbody>().isKinematic = true;
+            (block._pushBlockRange, block._pushblockSpeed) = (4, 1);
+            // Switches that only a push block presses: one under the block's far side, and one where its push ends.
+            from = Trigger<FloorSwitch>(scene, "Floor Switch", new Vector3(0, 0, 2.9f), 1, typeof(NetTrigger));
+            onto = Trigger<FloorSwitch>(scene, "Floor Switch 2", new Vector3(0, 0, 6), 2, typeof(NetTrigger));
+            from._floorSwitchType = onto._floorSwitchType = FloorSwitch.FloorSwitchType.PUSHBLOCK_STEP;
+        });
+        HostIn("Crypt");
+
+        Input("key " + InputControlManager.current._interact, "frames 90");   // the block leaves the one and comes to rest on the other
+
+        Assert.True(from._isPressed && onto._isPressed);
+        Assert.Equal(new[] { _player }, from._peersOnSwitch);
+        Assert.Equal(new[] { from._netTrigger }, _player._peersOnFloorSwitch);
+    }
+
+    [Fact]
     public void ABeamStatue_LocksOntoAPlayerInItsRadius_AndReadiesItsBeam()
     {
         BeamStatue statue = null;
