@@ -275,9 +275,6 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
 
                 // Init a Pickup Requirement
                 Init_PickupItem(other.gameObject.GetComponent<NetworkIdentity>());
-
-                // remove the wait requirement incase any left over of it remained
-                _timerBuffer = false;
             }
 
             // Search for player interaction conditions
@@ -296,8 +293,8 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
             if (_timeBeforeEventInvoke > 0 && _timerBuffer == false)
             {
                 // The flag is set before the coroutine starts so later stay steps take the else-if
-                // and return. It is cleared on exit when _resetInvokeOnExit is set, by
-                // Reset_TimerBuffer, or above when a networked object is inside.
+                // and return. It is cleared on exit when _resetInvokeOnExit is set, or by
+                // Reset_TimerBuffer.
                 _timerBuffer = true;
                 // The cast drops the fraction: 1.5 waits 1 second, and 0.5 waits none and fires at
                 // once.

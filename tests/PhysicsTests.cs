@@ -36,6 +36,32 @@ public class PhysicsTests : SceneTest
     }
 
     [Fact]
+    public void ThePlayerStayingInATriggerWithADelay_FiresItsEventOnceAfterTheDelay()
+    {
+        // A map's trigger, as the map holds it: a trigger box whose event fires a second after a player steps in.
+        var go = new GameObject("Delayed Trigger");
+        go.SetActive(false);
+        go.AddComponent<NetworkIdentity>();
+        go.AddComponent<BoxCollider>().isTrigger = true;
+        var trigger = go.AddComponent<NetTrigger>();
+        SceneFill.FillObject(go);
+        (trigger._triggerEnabled, trigger._playerOnlyTrigger, trigger._timeBeforeEventInvoke) = (true, true, 1);
+        int fired = 0;
+        trigger._OnTriggerEvent.AddListener(() => fired++);
+        go.transform.position = new Vector3(0, 0, 10);
+        go.SetActive(true);
+        NetworkServer.Spawn(go);
+        EngineLoop.RunFrames(10);
+
+        _player.GetComponent<CharacterController>().Move(new Vector3(0, 0, 10) - _player.transform.position);
+        EngineLoop.RunFrames(30);
+        Assert.Equal(0, fired);
+
+        EngineLoop.RunFrames(120);   // staying in it
+        Assert.Equal(1, fired);
+    }
+
+    [Fact]
     public void TheInteractKey_FacingAnNpc_StartsItsDialog()
     {
         EngineLoop.RunFrames(5);
