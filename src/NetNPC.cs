@@ -267,9 +267,9 @@ public class NetNPC : NetworkBehaviour {
 
             // Within 0.5 units the waypoint counts as reached.
             if (_spacingFromTarget <= 0.5f) {
-                // The index moves forward first and is later overwritten by _nextWaypoint once the
-                // wait has elapsed.
-                _currentWaypoint += 1;
+                // A point with a wait holds the index until the wait has elapsed, when _nextWaypoint
+                // replaces it; a point without one moves it forward at once.
+                if (_currentNavPoint._bufferDelayTime <= 0) _currentWaypoint += 1;
                 _isMoving = false;
                 GetComponent<NetworkNavMeshAgent>()._isMoving = false;
                 Rpc_CrossFade_Anim("shopkeepIdle", 0.05f, 0);

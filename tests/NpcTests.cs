@@ -95,6 +95,40 @@ public class NpcTests : SceneTest
     }
 
     [Fact]
+    public void AnNpcOnItsRoute_WaitsAtEachPoint_ThenGoesOnToItsNextPoint_AndRoundAgain()
+    {
+        // A town NPC walking a route of two points 0.3 apart (each reached where it stands), waiting 20 frames at each.
+        var go = new GameObject("Walker");
+        go.SetActive(false);
+        go.AddComponent<NetworkIdentity>();
+        var npc = go.AddComponent<NetNPC>();
+        go.AddComponent<Animator>();
+        go.AddComponent<UnityEngine.AI.NavMeshAgent>();
+        go.AddComponent<NetworkNavMeshAgent>();
+        SceneFill.FillObject(go);
+        go.transform.position = new Vector3(20, 0, 20);
+        var route = new[] { new Vector3(20, 0, 20), new Vector3(20.3f, 0, 20) }.Select((at, i) =>
+        {
+            var point = new GameObject("Waypoint " + i).AddComponent<FriendlyNPCNavigationPoint>();
+            point.transform.position = at;
+            (point._nextWaypoint, point._bufferDelayTime) = (1 - i, 20);
+            return point;
+        }).ToArray();
+        typeof(NetNPC).GetField("_navigationWaypoints", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(npc, route);
+        typeof(NetNPC).GetField("_hasNavigation", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(npc, true);
+        go.SetActive(true);
+        NetworkServer.Spawn(go);
+
+        EngineLoop.RunFrames(5);
+        Assert.Equal((0, false), (npc._currentWaypoint, npc._isMoving));   // waiting at the first point
+        EngineLoop.RunFrames(25);
+        Assert.Equal(1, npc._currentWaypoint);                               // then on to the second
+        EngineLoop.RunFrames(20);
+        Assert.Equal(0, npc._currentWaypoint);                               // and, its wait there over, back to the first
+        Assert.Equal(route[1].transform.position, go.transform.position);
+    }
+
+    [Fact]
     public void BuyingFromAShopkeep_TakesThePriceAndPutsTheItemInTheInventory()
     {
         var shop = ShopkeepManager._current;
