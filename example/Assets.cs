@@ -51,10 +51,10 @@ public partial class Assets
         foreach (ScriptableItem item in new ScriptableItem[] { a._weapon, a._armor, a._potion }) item._itemPrefab = DropPrefab(item);
         a._loot = New<ScriptableLootTable>("Slime Loot");
         a._creep = New<ScriptableCreep>("Slime"); a._creep._creepName = "Slime";
-        // The slime's loot table picks a gear item; it gives 40 exp and has 30 health.
+        // The slime's loot table picks a gear item, which it always drops; it gives 40 exp and has 30 health.
         a._loot._lootGear = new[] { 0 };
         a._creep._creepLevel = 1; a._creep._creepStatStruct._maxHealth = 30; a._creep._creepStatStruct.currentEXP = 40;
-        a._creep._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true } } };
+        a._creep._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true }, _dropChance = 100 } };
         Creeps.Make(a._creep, a._loot, New<ScriptableCombatElement>("Neutral"));
         a._skill = New<ScriptableSkill>("Slash"); a._skill._skillName = "Slash";
         a._race._racialSkills = new[] { a._skill };

@@ -67,7 +67,7 @@ public partial class ItemDropEntity : NetworkBehaviour
             {
                 float _rngChance = UnityEngine.Random.Range(0f, 99.99999f);
                 
-                if (_rngChance >= _queryDrop._dropChance)
+                if (_rngChance < _queryDrop._dropChance)
                 {
                     Debug.Log("Dropped! " + _queryDrop._itemData._refItem + "; " + _rngChance + " | " + _queryDrop._dropChance);
                     

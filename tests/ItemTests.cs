@@ -325,7 +325,7 @@ public class ItemTests : SceneTest
         go.AddComponent<NetworkIdentity>();
         go.AddComponent<BoxCollider>();
         var chest = go.AddComponent<ItemDropEntity_Chest>();
-        chest._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true } } };
+        chest._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true }, _dropChance = 100 } };
         chest._lootTableOverride = A._loot;
         chest._currencyRate = 1;
         SceneFill.FillObject(go);

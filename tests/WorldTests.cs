@@ -631,7 +631,7 @@ public class WorldTests : SceneTest, IDisposable
             barrel = Trigger<BreakableObject>(scene, "Barrel", new Vector3(0, 0, 12), 1, typeof(ItemDropEntity));
             barrel._scriptLootTable = FirstScene._assets._loot;   // one gear item
             var drops = barrel.GetComponent<ItemDropEntity>();
-            drops._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true } } };
+            drops._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true }, _dropChance = 100 } };   // certain to drop
             drops._currencyRate = drops._currentCoinRate = 1;
         });
         HostIn("Crypt");
