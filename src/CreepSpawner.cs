@@ -630,7 +630,8 @@ public class CreepSpawner : NetworkBehaviour
         {
             if (_currentKillCount >= 15)
             {
-                _chanceToRespawn += ((1f - _chanceToRespawn) * 10); 
+                // Ten times the growth above: a share of what the chance lacks of 1.
+                _chanceToRespawn += ((1f - _chanceToRespawn) * 0.01f);
 
                 if (ServerPlayerManager._instance._totalPlayersInGame < 10)
                 {

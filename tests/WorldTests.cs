@@ -623,6 +623,26 @@ public class WorldTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void FivePlayersFellingSixteenSlimesOfAMap_KeepItsSpawnersRespawnChanceBetweenNeverAndAlways()
+    {
+        InputFile("host-game.txt");
+        _player = Player._mainPlayer;
+        foreach (string name in new[] { "Bob", "Cid", "Dee", "Eve" }) Input("peer " + name);
+        FirstScene._assets._creep._creepStatStruct.currentEXP = 0;   // slimes worth no experience: the host stays at its level
+        CreepSpawner spawner = SlimeMap(_player, 16);
+        EngineLoop.RunFrames(300);
+
+        foreach (Creep creep in spawner._spawnedCreeps.ToArray())   // the host fells each with a hit
+        {
+            creep._statusEntity.DamageEntity(_player.gameObject, 1, DamageType.Normal, default, 9999, null, null, Vector3.zero, false, 1);
+            EngineLoop.RunFrames(1);
+        }
+
+        Assert.Equal(16, spawner._currentKillCount);
+        Assert.InRange(spawner._chanceToRespawn, 0f, 1.2f);   // a rise of at most 0.4 under 0.8
+    }
+
+    [Fact]
     public void ABreakable_Breaks_DropsItsLoot_AndIsGone()
     {
         BreakableObject barrel = null;
