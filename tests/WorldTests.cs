@@ -570,6 +570,32 @@ public class WorldTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void APushBlockPushedFromOneFloorSwitchOntoAnother_PressesBoth_AndItsPusherIsCountedOnce()
+    {
+        PushBlock block = null;
+        FloorSwitch from = null, onto = null;
+        MapScene("Crypt", new Vector3(0, 0, 0), (scene, map) =>
+        {
+            block = Root(scene, "Push Block", typeof(PushBlock), typeof(Rigidbody), typeof(BoxCollider)).GetComponent<PushBlock>();
+            block.tag = "Environment";
+            block.transform.position = new Vector3(0, 0, 2);
+            block.GetComponent<Rigidbody>().isKinematic = true;
+            (block._pushBlockRange, block._pushblockSpeed) = (4, 1);
+            // Switches that only a push block presses: one under the block's far side, and one where its push ends.
+            from = Trigger<FloorSwitch>(scene, "Floor Switch", new Vector3(0, 0, 2.9f), 1, typeof(NetTrigger));
+            onto = Trigger<FloorSwitch>(scene, "Floor Switch 2", new Vector3(0, 0, 6), 2, typeof(NetTrigger));
+            from._floorSwitchType = onto._floorSwitchType = FloorSwitch.FloorSwitchType.PUSHBLOCK_STEP;
+        });
+        HostIn("Crypt");
+
+        Input("key " + InputControlManager.current._interact, "frames 90");   // the block leaves the one and comes to rest on the other
+
+        Assert.True(from._isPressed && onto._isPressed);
+        Assert.Equal(new[] { _player }, from._peersOnSwitch);
+        Assert.Equal(new[] { from._netTrigger }, _player._peersOnFloorSwitch);
+    }
+
+    [Fact]
     public void ABeamStatue_LocksOntoAPlayerInItsRadius_AndReadiesItsBeam()
     {
         BeamStatue statue = null;
@@ -598,6 +624,26 @@ public class WorldTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void FivePlayersFellingSixteenSlimesOfAMap_KeepItsSpawnersRespawnChanceBetweenNeverAndAlways()
+    {
+        InputFile("host-game.txt");
+        _player = Player._mainPlayer;
+        foreach (string name in new[] { "Bob", "Cid", "Dee", "Eve" }) Input("peer " + name);
+        FirstScene._assets._creep._creepStatStruct.currentEXP = 0;   // slimes worth no experience: the host stays at its level
+        CreepSpawner spawner = SlimeMap(_player, 16);
+        EngineLoop.RunFrames(300);
+
+        foreach (Creep creep in spawner._spawnedCreeps.ToArray())   // the host fells each with a hit
+        {
+            creep._statusEntity.DamageEntity(_player.gameObject, 1, DamageType.Normal, default, 9999, null, null, Vector3.zero, false, 1);
+            EngineLoop.RunFrames(1);
+        }
+
+        Assert.Equal(16, spawner._currentKillCount);
+        Assert.InRange(spawner._chanceToRespawn, 0f, 1.2f);   // a rise of at most 0.4 under 0.8
+    }
+
+    [Fact]
     public void ABreakable_Breaks_DropsItsLoot_AndIsGone()
     {
         BreakableObject barrel = null;
@@ -606,7 +652,7 @@ public class WorldTests : SceneTest, IDisposable
             barrel = Trigger<BreakableObject>(scene, "Barrel", new Vector3(0, 0, 12), 1, typeof(ItemDropEntity));
             barrel._scriptLootTable = FirstScene._assets._loot;   // one gear item
             var drops = barrel.GetComponent<ItemDropEntity>();
-            drops._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true } } };
+            drops._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true }, _dropChance = 100 } };   // certain to drop
             drops._currencyRate = drops._currentCoinRate = 1;
         });
         HostIn("Crypt");
