@@ -176,7 +176,7 @@ public class SkillToolTip : TooltipElement
             // Display cooldown time
             if (_scriptSkill._useCooldown)
             {
-                if (_coolDown != null) _coolDown.text = _scriptSkill._castingTime + "s";
+                if (_coolDown != null) _coolDown.text = _scriptSkill._cooldownTime + "s";
                 if (_cooldownTabObject != null)       _cooldownTabObject.SetActive(true);
             }
             else
@@ -332,7 +332,7 @@ public class SkillToolTip : TooltipElement
             // Display cooldown time
             if (_scriptSkill._useCooldown)
             {
-                if (_coolDown != null) _coolDown.text = _scriptSkill._castingTime + "s";
+                if (_coolDown != null) _coolDown.text = _scriptSkill._cooldownTime + "s";
                 if (_cooldownTabObject != null)       _cooldownTabObject.SetActive(true);
             }
             else

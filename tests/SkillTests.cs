@@ -57,6 +57,9 @@ public class SkillTests : SceneTest
         Assert.Equal(("1/1", 0), (_entry._skillRankText.text, _player._pStats._currentSkillPoints));
         Assert.Equal(("Slash", 1), (_cast._skillLoadoutSlots[0]._currentSkillName, _cast._skillLoadoutSlots[0]._currentRank));
         Assert.Contains(new SkillStruct("Slash", 1), _cast._playerSkillStructs);
+
+        (_skill._castingTime, _skill._cooldownTime) = (0.5f, 3f);              // the icon's tooltip shows the skill's cooldown
+        Assert.Contains("_coolDown.text: 3s", Said("call SkillListDataEntry.Init_SkillToolTipInfo", "frames 1", "show SkillToolTip._coolDown.text"));
     }
 
     /// <summary>The class tab hides the novice skills, whose icons then take no click; the novice icon shows them again.</summary>
