@@ -114,22 +114,6 @@ public class SkillsMenuCell : TabMenuCell
 		
 		_unassignSkillButton.onClick.AddListener(new UnityEngine.Events.UnityAction(PromptButton_UnassignSkill));
 		_unlearnSkillButton.onClick.AddListener(new UnityEngine.Events.UnityAction(PromptButton_RemoveSkill));
-		
-    // Opening the prompt for an assigned skill already removes its first loadout occurrence and
-    // sends the update, before any button is pressed.
-    if(_skillListEntry._scriptSkill._skillAssigned)
-    {
-      for (int i = 0; i < _pStats._skill_loadout_active.Length; i++)
-      {
-        var SKILL_INDEX = _pStats._skill_loadout_active[i];
-        
-        if (SKILL_INDEX == _skillListEntry._skillStructIndex) {
-          _pStats._skill_loadout_active[i] = (int)SkillIndex.None;
-          break;
-        }
-      }
-      _pStats.Cmd_UpdateClassSkills(_pStats._skill_loadout_active);
-    }
 	
 	}
 
@@ -141,6 +125,18 @@ public class SkillsMenuCell : TabMenuCell
 		{
 			_listEntry._scriptSkill._skillAssigned = false;
 			_aSrc_setSkill.Play();
+
+      // Unassigning takes the skill's first loadout occurrence out and sends the update.
+      for (int i = 0; i < _pStats._skill_loadout_active.Length; i++)
+      {
+        var SKILL_INDEX = _pStats._skill_loadout_active[i];
+        
+        if (SKILL_INDEX == _listEntry._skillStructIndex) {
+          _pStats._skill_loadout_active[i] = (int)SkillIndex.None;
+          break;
+        }
+      }
+      _pStats.Cmd_UpdateClassSkills(_pStats._skill_loadout_active);
 		}
 		Cancel_SkillPromptWindow();
 	}
