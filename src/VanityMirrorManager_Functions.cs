@@ -341,6 +341,12 @@ public partial class VanityMirrorManager : MonoBehaviour
 
 	public void Reset_Body()
 	{
+		_setRaceModel._heightWeight = 1f;
+		_setRaceModel._widthWeight = 1f;
+		_setRaceModel._armWeight = 1f;
+		_setRaceModel._boobWeight = 1f;
+		_setRaceModel._bellyWeight = 1f;
+		_setRaceModel._bottomWeight = 1f;
 		_bodySlider_height.value = _setRaceModel._heightWeight;
 		_bodySlider_width.value = _setRaceModel._widthWeight;
 		_bodySlider_armWidth.value = _setRaceModel._armWeight;

@@ -162,6 +162,17 @@ public class InterfaceTests : SceneTest
         Assert.Equal((0, 1, ear), (Tab._currentCellSelection, _pQuest._scriptableQuests.Count, _player._pVisual._pProfile._earVariation));
     }
 
+    /// <summary>The vanity mirror's reset body button puts the body's proportions back to their defaults, on the model and its sliders.</summary>
+    [Fact]
+    public void TheVanityMirrorsResetBody_PutsTheBodyBackToItsDefaults()
+    {
+        var mirror = VanityMirrorManager._current;
+        var model = mirror._setRaceModel;
+        Input("call VanityMirrorManager.Open_VanityMirror", "frames 30", "call VanityMirrorManager.SelectBodyPreset_Female", "call VanityMirrorManager.Reset_Body");
+        Assert.Equal(new[] { 1f, 1f, 1f, 1f, 1f, 1f }, new[] { model._heightWeight, model._widthWeight, model._armWeight, model._boobWeight, model._bellyWeight, model._bottomWeight });
+        Assert.Equal((1f, 1f), (mirror._bodySlider_height.value, mirror._bodySlider_bottomWidth.value));
+    }
+
     [Fact]
     public void TheTabMenusPagingButtons_PageItOnceKeyCOpensIt()
     {
