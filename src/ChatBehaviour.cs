@@ -659,11 +659,11 @@ public class ChatBehaviour : NetworkBehaviour
 		{
 			OnChatMessage(message);
 		}
-		// While focused the fade timer is left alone; otherwise longer messages stay visible
-		// longer.
-		if (!_focusedInChat)
+		// The local chat's fade timer: while focused it is left alone; otherwise longer messages
+		// stay visible longer.
+		if (!_current._focusedInChat)
 		{
-			_textFadeTimer = _emoteBuffer / 50 + 3;
+			_current._textFadeTimer = _emoteBuffer / 50 + 3;
 		}
 	}
 
@@ -685,7 +685,7 @@ public class ChatBehaviour : NetworkBehaviour
 	public void OnDestroy()
 	{
 		// The app quits only when the main player goes away with no network manager left.
-		if (object.Equals(Player._mainPlayer, this) && AtlyssNetworkManager._current == null)
+		if (object.Equals(Player._mainPlayer, _player) && AtlyssNetworkManager._current == null)
 		{
 			Application.Quit();
 		}

@@ -30,6 +30,12 @@ public class ChatTests : SceneTest
         EngineLoop.RunFrames(2);
 
         Assert.Equal("[GLOBAL] Ayla: hello there\n[GLOBAL] Bob: hi Ayla", ChatBox);
+
+        // A peer's line just before the host's chat would fade keeps it shown for the line's time.
+        EngineLoop.RunFrames(150);
+        peer._cB.Send_ChatMessage("still there?");
+        EngineLoop.RunFrames(60);
+        Assert.Equal(1f, _host._cB._chatboxTextGroup.alpha);
     }
 
     [Fact]
@@ -152,6 +158,19 @@ public class ChatTests : SceneTest
         Input("key Return");
         Assert.True(_host._cB._chatInput.isFocused);
         Assert.Equal("Type /help for Chat Guide", _host._cB.inputPlaceHolderText.text);
+    }
+
+    [Fact]
+    public void TheMainPlayersChat_GoingAwayWithNoNetworkManager_EndsTheProgram()
+    {
+        AtlyssNetworkManager manager = AtlyssNetworkManager._current;
+        Object.Destroy(manager.gameObject);
+        EngineLoop.RunFrames(1);
+        Assert.False(EngineLoop.QuitRequested);
+        Object.Destroy(_host._cB.gameObject);
+        EngineLoop.RunFrames(1);
+        manager.StopHost();   // ends the session that the destroyed manager held
+        Assert.True(EngineLoop.QuitRequested);
     }
 
     [Fact]
