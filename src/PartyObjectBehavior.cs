@@ -108,9 +108,12 @@ public class PartyObjectBehavior : NetworkBehaviour
                         // Peer i is placed 12 - i units ahead along the zone manager's forward:
                         // index 0 at 12, index 3 at 9. Height is flattened to the manager's y.
                         newForwardPos.y = _syncPartyPeers[i]._playerMapInstance.transform.position.y;
-                        // Uses _charClassForm even when the AI setup check above found it null.
-                        _syncPartyPeers[i]._charClassForm.transform.position = newForwardPos;
-                        _syncPartyPeers[i]._charClassForm.transform.rotation = _syncPartyPeers[i]._playerMapInstance.transform.rotation;
+                        // Only a peer with a character class form has one to place.
+                        if (_syncPartyPeers[i]._charClassForm != null)
+                        {
+                            _syncPartyPeers[i]._charClassForm.transform.position = newForwardPos;
+                            _syncPartyPeers[i]._charClassForm.transform.rotation = _syncPartyPeers[i]._playerMapInstance.transform.rotation;
+                        }
 
                         // Clear Broadcast
                         if (_syncPartyPeers[i]._cB != null)
