@@ -110,7 +110,7 @@ public class StatsMenuCell : TabMenuCell
         }
 
         _projectionStatStruct = new StatStruct(_pStats._statsInfo._statStruct);
-        _phantomAtbPoints = _pStats._statsInfo._statStruct._pointsInUse;
+        _phantomAtbPoints = _pStats._currentAttributePoints;
     }
 
     public override void Handle_CellUpdate()
@@ -160,7 +160,7 @@ public class StatsMenuCell : TabMenuCell
         PlayerStats _pStats = _mainPlayer._pStats;
 
         _projectionStatStruct = new StatStruct(_pStats._statsInfo._statStruct);
-        _phantomAtbPoints = _pStats._statsInfo._statStruct._pointsInUse;
+        _phantomAtbPoints = _pStats._currentAttributePoints;
 
         // Every entry in this cell's list is cast to AttributeListDataEntry; another entry type
         // there would throw.
@@ -183,10 +183,6 @@ public class StatsMenuCell : TabMenuCell
             _projectionStatStruct._evasion += _atbStat._pointsPutIn * (int)(_attributeData._attributeMod_Evasion);
             _projectionStatStruct._movespeed += _atbStat._pointsPutIn * (int)(_attributeData._attributeMod_Movespeed);
             _projectionStatStruct._pointsInUse += _atbStat._pointsPutIn;
-
-            // _phantomAtbPoints starts from _pointsInUse and drops by each row's points, so it
-            // counts down from the spent total.
-            _phantomAtbPoints -= _atbStat._pointsPutIn;
         }
     }
 

@@ -64,6 +64,7 @@ public class StatsTests : SceneTest
         Assert.Equal((0, 1), (tab._currentCellSelection, Row._pointsPutIn));
         Input("click StatsMenuCell._statsCell_applyAttributePointsButton", "frames 10");
         Assert.Equal(health + 20, UnityEngine.Object.FindObjectOfType<StatsMenuCell>()._projectionStatStruct._maxHealth);
+        Assert.Equal("PlayerAttribute: 0 points left", UnityEngine.Object.FindObjectOfType<StatsMenuCell>()._statsCell_attributePointCounter.text);
 
         Assert.Equal(strength + 1, _stats._syncAttributes[0]._attributeValue);
         Assert.Equal(strength + 1, _stats._statStruct.strength);
