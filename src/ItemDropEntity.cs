@@ -73,7 +73,7 @@ public partial class ItemDropEntity : NetworkBehaviour
                     
                     _queryDrop._dropped = true;
                     
-                    Client_DropItems(_netIDTag);
+                    Client_DropItems(_netIDTag, _queryDrop);
                 }
                 else
                 {
@@ -94,7 +94,7 @@ public partial class ItemDropEntity : NetworkBehaviour
                         
                         _queryDrop._dropped = true;
 
-                        Client_DropItems(_netIDTag);
+                        Client_DropItems(_netIDTag, _queryDrop);
                     }
                 }
             }
@@ -146,7 +146,7 @@ public partial class ItemDropEntity : NetworkBehaviour
     }
     
     [ClientCallback]
-    public void Client_DropItems(NetworkIdentity _netIDTag)
+    public void Client_DropItems(NetworkIdentity _netIDTag, ItemDrop _drop)
     {
         var _dataHandle = GameManager._current.Delegated_LoadLocalPlayerData(_netIDTag, true);
         PersistantData _playerData = _dataHandle.Item1;
@@ -155,7 +155,7 @@ public partial class ItemDropEntity : NetworkBehaviour
         
         for (int i = 0; i < _itemDrops.Length; i++)
         {
-            if (_itemDrops[i]._dropped)
+            if (_itemDrops[i] == _drop)
             {
                 int _slotCount = _itemDrops[i]._itemData._quantity;
 
