@@ -185,7 +185,7 @@ public partial class ItemDropEntity : NetworkBehaviour
                                 if (_lootTableOverride._lootGear.Length > 0)
                                 {
                                     int _rngDrop = ItemDrop._dropMethod_RNG_OneOfArray(_lootTableOverride._lootGear);
-                                    _itemDrops[i]._itemData._refItem = 0;
+                                    _itemDrops[i]._itemData._refItem = -1;
                                     
                                     ItemRarity _setRarity = ItemRarity.Common;
                                     if (_itemDrops[i]._overrideItemRarity)
@@ -205,7 +205,7 @@ public partial class ItemDropEntity : NetworkBehaviour
                                 if (_itemDrops[i]._itemGear.Length > 0)
                                 {
                                     int _rngDrop = ItemDrop._dropMethod_RNG_OneOfArray(_itemDrops[i]._itemGear);
-                                    _itemDrops[i]._itemData._refItem = 0;
+                                    _itemDrops[i]._itemData._refItem = -1;
                                     
                                     ItemRarity _setRarity = ItemRarity.Common;
                                     if (_itemDrops[i]._overrideItemRarity)
@@ -245,7 +245,7 @@ public partial class ItemDropEntity : NetworkBehaviour
                             if (_lootTableOverride._lootConsumable.Length > 0)
                             {
                                 int _rngDrop = ItemDrop._dropMethod_RNG_OneOfArray(_lootTableOverride._lootConsumable);
-                                _itemDrops[i]._itemData._refItem = 0;
+                                _itemDrops[i]._itemData._refItem = -1;
                                 
                                 ItemRarity _setRarity = ItemRarity.Common;
                                 if (_itemDrops[i]._overrideItemRarity)
@@ -265,7 +265,7 @@ public partial class ItemDropEntity : NetworkBehaviour
                             if (_itemDrops[i]._itemConsumable.Length > 0)
                             {
                                 int _rngDrop = ItemDrop._dropMethod_RNG_OneOfArray(_itemDrops[i]._itemConsumable);
-                                _itemDrops[i]._itemData._refItem = 0;
+                                _itemDrops[i]._itemData._refItem = -1;
                                 
                                 ItemRarity _setRarity = ItemRarity.Common;
                                 if (_itemDrops[i]._overrideItemRarity)
@@ -304,7 +304,7 @@ public partial class ItemDropEntity : NetworkBehaviour
                             if (_lootTableOverride._lootTrade.Length > 0)
                             {
                                 int _rngDrop = ItemDrop._dropMethod_RNG_OneOfArray(_lootTableOverride._lootTrade);
-                                _itemDrops[i]._itemData._refItem = 0;
+                                _itemDrops[i]._itemData._refItem = -1;
                                 
                                 ItemRarity _setRarity = ItemRarity.Common;
                                 if (_itemDrops[i]._overrideItemRarity)
@@ -324,7 +324,7 @@ public partial class ItemDropEntity : NetworkBehaviour
                             if (_itemDrops[i]._itemTrade.Length > 0)
                             {
                                 int _rngDrop = ItemDrop._dropMethod_RNG_OneOfArray(_itemDrops[i]._itemTrade);
-                                _itemDrops[i]._itemData._refItem = 0;
+                                _itemDrops[i]._itemData._refItem = -1;
                                 
                                 ItemRarity _setRarity = ItemRarity.Common;
                                 if (_itemDrops[i]._overrideItemRarity)
