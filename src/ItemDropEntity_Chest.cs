@@ -147,6 +147,7 @@ public class ItemDropEntity_Chest : ItemDropEntity
     {
         _isChestHidden = false;
         _isChestOpen = false;
+        _visualScaler.AdjustScale(Vector3.one);
         
         _currentResetTimer = _chestResetTimer;
     }
@@ -163,7 +164,7 @@ public class ItemDropEntity_Chest : ItemDropEntity
                     if (_isChestHidden == false) _visualScaler.AdjustScale(Vector3.zero);
                     
                     _chestOpenToResetTimer = 0;
-                    Appear_Chest();
+                    _isChestHidden = true;
                     
                     return;
                 }
