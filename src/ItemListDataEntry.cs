@@ -59,9 +59,7 @@ public partial class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IP
 				_quantityCounter.enabled = true;
 				_quantityCounter.text = _itemData._quantity + "";
 			} else {
-				// This assignment also writes zero into the item's quantity, so a stackable item
-				// whose counter text starts empty loses its count here.
-				_quantityCounter.text = (_itemData._quantity = 0) + "";
+				_quantityCounter.text = _itemData._quantity + "";
 				_quantityCounter.enabled = false;
 			}
 		}
