@@ -322,7 +322,8 @@ public class ItemTests : SceneTest
         Assert.True(errors.Length == 0, errors);
     }
 
-    /// A chest of the map, opened by the interact key, drops its loot to the player.
+    /// A chest of the map, opened by the interact key, drops its loot to the player, each entry once and only
+    /// from the table's gear; two seconds later it hides, and once its reset time has passed it stands closed again.
     [Fact]
     public void OpeningAChest_GivesItsLoot()
     {
@@ -330,9 +331,12 @@ public class ItemTests : SceneTest
         go.AddComponent<NetworkIdentity>();
         go.AddComponent<BoxCollider>();
         var chest = go.AddComponent<ItemDropEntity_Chest>();
-        chest._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true }, _dropChance = 100 } };
+        chest._itemDrops = new[] { new ItemDrop { _itemData = new ItemData { _useLootTable = true }, _dropChance = 100 },
+            new ItemDrop { _itemData = new ItemData { _useLootTable = true }, _dropChance = 100 } };
         chest._lootTableOverride = A._loot;
         chest._currencyRate = 1;
+        chest._currentResetTimer = 1;
+        GameManager._current._consumableScripts = new ScriptableItem[] { A._potion };
         SceneFill.FillObject(go);
         NetworkServer.Spawn(go);
         EngineLoop.RunFrames(1);
@@ -340,7 +344,14 @@ public class ItemTests : SceneTest
         Interact(chest);
         Assert.True(chest._isChestOpen);
         var saved = NetGameWrapper._NetGame.Load_PlayerData(_player.netIdentity, false).Item1;
-        Assert.Equal(ItemType.Gear, saved._inventoryData._inventoryGear.Single()._itemType);
+        Assert.Equal(new[] { ItemType.Gear, ItemType.Gear }, saved._inventoryData._inventoryGear.Select(g => g._itemType));
+        Assert.Empty(saved._inventoryData._inventoryConsumable);
+
+        EngineLoop.RunSeconds(2.5f);
+        Assert.True(chest._isChestHidden);
+        EngineLoop.RunSeconds(1);
+        Assert.False(chest._isChestHidden || chest._isChestOpen);
+        Assert.Equal(Vector3.one, chest.GetComponentInChildren<LerpScale>(true).setScale);
     }
 
     /// Shift + click on a consumable's entry of the item page puts it into the next quick slot; its key uses it.
