@@ -63,6 +63,7 @@ public class CreepSpawner : NetworkBehaviour
     public List<Creep> _creepsWithinSpawnerRadius;
     public bool _isSpawningCreeps;
     public bool _isDestroyingCreeps;
+    public Coroutine _spawnCreepsRoutine;
     [Space]
     /// <summary>Creeps of this spawner that have aggroed recently; each drops out 10 s after.</summary>
     public List<GameObject> _aggroEntries = new List<GameObject>();
@@ -278,7 +279,7 @@ public class CreepSpawner : NetworkBehaviour
     [ServerCallback]
     public void Init_CreepArenaSpawnPool()
     {
-        StopCoroutine(Init_SpawnedCreeps(_spawnInitializeTime));
+        if (_spawnCreepsRoutine != null) StopCoroutine(_spawnCreepsRoutine);
 
         if ((_creepArena && _creepArena._arenaCompleted))
         {
@@ -287,7 +288,7 @@ public class CreepSpawner : NetworkBehaviour
             return;
         }
 
-        StartCoroutine(Init_SpawnedCreeps(_spawnInitializeTime));
+        _spawnCreepsRoutine = StartCoroutine(Init_SpawnedCreeps(_spawnInitializeTime));
     }
 
     [ServerCallback]
