@@ -65,9 +65,9 @@ public class FloorSwitch : NetworkBehaviour
 
         public void Update()
         {
-            // The step buffer only decays while the switch is unpressed, so a pressed switch keeps
-            // its accumulated time.
-            if (!_isPressed && _playerStepBuffer > 0)
+            // The step buffer only decays while the switch is unpressed and no peer stands on it, so
+            // a pressed switch keeps its accumulated time.
+            if (!_isPressed && _peersOnSwitch.Count == 0 && _playerStepBuffer > 0)
             {
                 _playerStepBuffer -= Time.deltaTime;
             }
@@ -76,16 +76,16 @@ public class FloorSwitch : NetworkBehaviour
         [ServerCallback]
         public void OnTriggerStay(Collider other)
         {
-            // A player is added to the list once, so the buffer grows only on the first stay frame
-            // of each player, not every frame they stand there; a threshold above one frame's
-            // deltaTime may then never be reached.
-            if (!_peersOnSwitch.Contains(other.GetComponent<Player>())
-            && (_floorSwitchType == FloorSwitchType.PLAYER_STEP || _floorSwitchType == FloorSwitchType.ANY_STEP)
+            // A player is added to the list once; the buffer grows on every stay frame they stand there.
+            if ((_floorSwitchType == FloorSwitchType.PLAYER_STEP || _floorSwitchType == FloorSwitchType.ANY_STEP)
             && other.tag == "Player")
             {
                 Player _player = other.GetComponent<Player>();
-                _player._peersOnFloorSwitch.Add(_netTrigger);
-                _peersOnSwitch.Add(_player);
+                if (!_peersOnSwitch.Contains(_player))
+                {
+                    _player._peersOnFloorSwitch.Add(_netTrigger);
+                    _peersOnSwitch.Add(_player);
+                }
    
                 _playerStepBuffer += Time.deltaTime;
                 

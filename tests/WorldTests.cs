@@ -531,11 +531,13 @@ public class WorldTests : SceneTest, IDisposable
     [Fact]
     public void AFloorSwitch_IsPressedWhileAPlayerStandsOnIt()
     {
-        FloorSwitch floorSwitch = null;
+        FloorSwitch floorSwitch = null, slowSwitch = null;
         MapScene("Crypt", new Vector3(0, 0, 8), (scene, map) =>
         {
             floorSwitch = Trigger<FloorSwitch>(scene, "Floor Switch", new Vector3(4, 0, 8), 2, typeof(NetTrigger));
             floorSwitch._unpressOnTriggerExit = true;
+            slowSwitch = Trigger<FloorSwitch>(scene, "Slow Floor Switch", new Vector3(-4, 0, 8), 2, typeof(NetTrigger));
+            slowSwitch._setPlayerStepBuffer = 0.5f;   // pressed after half a second on it
         });
         HostIn("Crypt");
         Assert.False(floorSwitch._isPressed);
@@ -546,6 +548,11 @@ public class WorldTests : SceneTest, IDisposable
 
         MoveTo(new Vector3(0, 0, 8));   // and off
         Assert.False(floorSwitch._isPressed);
+
+        MoveTo(new Vector3(-4, 0, 8));   // onto the slow one
+        Assert.False(slowSwitch._isPressed);
+        EngineLoop.RunFrames(30);
+        Assert.True(slowSwitch._isPressed);
     }
 
     [Fact]
