@@ -22,8 +22,8 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
     [Header("Trigger Runtime Conditions")]
     [SerializeField] public Collider _triggerCollider; // Collider required to trigger
     /// <summary>
-    /// Rolled against Random.value on every stay step, only in the _triggerCollider path. At 0.25,
-    /// about one step in four passes.
+    /// Rolled against Random.value on every stay step outside the reset buffer, only in the
+    /// _triggerCollider path. At 0.25, about one step in four passes.
     /// </summary>
     [SerializeField, Range(0.01f,1)] public float _chanceForTrigger = 1; // When range trigger collider get close to trigger spawn chances
     /// <summary>
@@ -260,8 +260,8 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
                 return;
             }
 
-            // Enter Only Move Away To retrigger
-            if (_wasInteractedWith == true)
+            // Enter Only Move Away To retrigger; nor again while the reset buffer of the last firing runs
+            if (_wasInteractedWith == true || _triggerBuffer > 0f)
             {
                 return;
             }
@@ -336,6 +336,11 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
                                     // local player, so it is absent on a headless server.
                                     _triggerBuffer = _resetTimer;
                                 }
+                                else
+                                {
+                                    // A one-time trigger is done once it has fired.
+                                    Init_DisableTrigger();
+                                }
 
                                 // Play sound
                                 if (_activateTriggerAsrc != null)
@@ -360,6 +365,11 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
                         if (_oneTimeOnly == false)
                         {
                             _triggerBuffer = _resetTimer;
+                        }
+                        else
+                        {
+                            // A one-time trigger is done once it has fired.
+                            Init_DisableTrigger();
                         }
 
                         // Play sound
@@ -389,6 +399,11 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
                     if (_oneTimeOnly == false)
                     {
                         _triggerBuffer = _resetTimer;
+                    }
+                    else
+                    {
+                        // A one-time trigger is done once it has fired.
+                        Init_DisableTrigger();
                     }
 
                     // Play sound

@@ -62,6 +62,42 @@ public class PhysicsTests : SceneTest
     }
 
     [Fact]
+    public void ThePlayerStayingInATriggerWithAResetTime_FiresItsEventOnceUntilThatTimeRunsOut_AndAOneTimeOneOnce()
+    {
+        // A map's triggers, as the map holds them: trigger boxes whose event fires as a player steps in.
+        int fired = 0, firedOnce = 0;
+        NetTrigger Plain(string name, Vector3 at, System.Action onEvent)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            go.AddComponent<NetworkIdentity>();
+            go.AddComponent<BoxCollider>().isTrigger = true;
+            var trigger = go.AddComponent<NetTrigger>();
+            SceneFill.FillObject(go);
+            (trigger._triggerEnabled, trigger._playerOnlyTrigger, trigger._triggerCollider) = (true, true, null);
+            trigger._OnTriggerEvent.AddListener(() => onEvent());
+            go.transform.position = at;
+            go.SetActive(true);
+            NetworkServer.Spawn(go);
+            return trigger;
+        }
+        Plain("Plain Trigger", new Vector3(0, 0, 10), () => fired++)._resetTimer = 2;   // rests 2 seconds after it fires
+        Plain("One-Time Trigger", new Vector3(0, 0, 20), () => firedOnce++)._oneTimeOnly = true;
+        EngineLoop.RunFrames(10);
+
+        _player.GetComponent<CharacterController>().Move(new Vector3(0, 0, 10) - _player.transform.position);
+        EngineLoop.RunFrames(60);   // staying in it
+        Assert.Equal(1, fired);
+
+        EngineLoop.RunFrames(90);   // its reset time ran out: it fires again
+        Assert.Equal(2, fired);
+
+        _player.GetComponent<CharacterController>().Move(new Vector3(0, 0, 20) - _player.transform.position);
+        EngineLoop.RunFrames(60);
+        Assert.Equal(1, firedOnce);
+    }
+
+    [Fact]
     public void TheInteractKey_FacingAnNpc_StartsItsDialog()
     {
         EngineLoop.RunFrames(5);
