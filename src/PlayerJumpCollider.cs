@@ -32,7 +32,8 @@ public class PlayerJumpCollider : MonoBehaviour
     public void OnTriggerStay(Collider other)
     {
         // Physics.gravity is global and is set to the original gravity times the mod on each launch.
-        if (other.gameObject.GetComponent<Player>() && _currentBuffer <= 0)
+        if (other.gameObject.GetComponent<Player>() && _currentBuffer <= 0
+            && (!_onlyWorkMidAir || !other.gameObject.GetComponent<Player>()._pMove._playerController.isGrounded))
         {
             // reset buffer
             _currentBuffer = _colliderBufferTime;

@@ -98,6 +98,24 @@ public class PhysicsTests : SceneTest
     }
 
     [Fact]
+    public void AJumpPadThatOnlyWorksMidAir_LeavesAPlayerWalkingInOnTheGround()
+    {
+        // A map's jump pad, as the map holds it: a trigger box that launches a player who is in the air over it.
+        var go = new GameObject("Jump Pad");
+        go.SetActive(false);
+        go.AddComponent<BoxCollider>().isTrigger = true;
+        var pad = go.AddComponent<PlayerJumpCollider>();
+        (pad._upwardsForce, pad._gravityMod, pad._onlyWorkMidAir) = (20, 1, true);
+        go.transform.position = new Vector3(0, 0, 10);
+        go.SetActive(true);
+        EngineLoop.RunFrames(10);
+
+        _player.GetComponent<CharacterController>().Move(new Vector3(0, 0, 10) - _player.transform.position);
+        EngineLoop.RunFrames(30);
+        Assert.Equal(0, _player._pMove._jumpForce);
+    }
+
+    [Fact]
     public void TheInteractKey_FacingAnNpc_StartsItsDialog()
     {
         EngineLoop.RunFrames(5);
