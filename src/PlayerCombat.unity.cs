@@ -288,12 +288,12 @@ public partial class PlayerCombat : NetworkBehaviour
 
         while (_canComboAttack ){
 
+            Client_InitAttackAction(_commandBufferTimer);
+
             // Toggles attacking on, unless an air attack is pending, in which case the ground
             // queue does not count as attacking.
             _isAttacking = !_isAttacking && !_localAirAttackInput;
             _currentComboResetBuffer = _maxComboResetBuffer; //???VERY NECESSARY TO DO, DONT REMVOE OR ELSE GRRR
-
-            Client_InitAttackAction(_commandBufferTimer);
 
             _pAnimator.SetInteger("Weapon Anim State", 0);
             _pAnimator.SetInteger("Swing State", 0);

@@ -130,10 +130,13 @@ public class CombatTests : SceneTest
     {
         Creep creep = Creep;
         WalkTo(creep.transform.position.x, creep.transform.position.z - 1.5f);
+        int actions = 0;
+        _player._pCombat._attackEvents.weaponAction.AddListener(() => actions++);
         UnityEngine.Input.Press(KeyCode.Mouse0);
         Input("frames 60");
         UnityEngine.Input.Release(KeyCode.Mouse0);
         Assert.True(creep._isDead);   // two swings of 15 against its 30 health
+        Assert.True(actions > 1, actions.ToString());   // the attack goes off at each step of the queue, not at the press alone
     }
 
     [Fact]
