@@ -543,8 +543,8 @@ public class PlayerRaceModel : MonoBehaviour
 		{
 			_bellyDynamicBone[i]._Gravity = new Vector3(-_bellyWeight, _bellyWeight, 0f);
 			_bellyDynamicBone[i]._Elasticity = _bellyWeight;
-			_bellyDynamicBone[i]._Inert = _bellyWeight;
-			_bellyDynamicBone[i]._Damping = _bellyWeight;
+			_bellyDynamicBone[i]._Inert = _bellyWeight / 100f;
+			_bellyDynamicBone[i]._Damping = _bellyWeight / 100f;
 		}
 	}
 

@@ -52,5 +52,6 @@ public class VisualHelperTests : EngineTest
         (model._boobDynamicBones, model._assDynamicBones, model._bellyDynamicBone) = (new[] { Bone() }, new[] { Bone() }, new[] { Bone() });
         model.Apply_AppearanceProfile(new PlayerAppearance_Profile { _boobWeight = 1.2f, _bellyWeight = 0.5f, _bottomWeight = 0.8f });
         Assert.Equal((1.2f, 0.8f, 0.5f), (model._boobDynamicBones[0]._Elasticity, model._assDynamicBones[0]._Elasticity, model._bellyDynamicBone[0]._Elasticity));
+        Assert.Equal((0.005f, 0.005f), (model._bellyDynamicBone[0]._Inert, model._bellyDynamicBone[0]._Damping));   // a hundredth of its weight, as the chest's and bottom's
     }
 }
