@@ -420,7 +420,7 @@ public class CombatCollider : MonoBehaviour
         if(gameObject.activeInHierarchy)
         {
             int _levelDifference = 0;
-            StatStruct _statStruct = new StatStruct();
+            StatStruct _statStruct = _parentObject.GetComponent<PlayerStats>() ? _isParentPlayer._statStruct : new StatStruct();
             
             StatLogics _sl = new StatLogics();
             DamageType _setDmgType = new DamageType();
@@ -438,8 +438,9 @@ public class CombatCollider : MonoBehaviour
                     break;
                     
                     default:
-                        // This stat struct is new and empty, so the default case starts from its
-                        // zero attack. Both player and creep owners recalculate further down.
+                        // A player owner's hitbox starts from the player's attack, which stays for
+                        // tags not recalculated further down; other owners' stat struct is new and
+                        // empty, so they start from zero attack.
                         _senderAttack = _statStruct._atk;
                     break;
                 }

@@ -123,6 +123,16 @@ public class CombatTests : SceneTest
         _weapon._damageCreeps = false;
         Hit();
         Assert.Equal(15, Creep._statusEntity._currentHealth);
+
+        // A sword rolled with 5 attack put on, its hitbox tagged as the player's attack (not a projectile's), of 5 base
+        // damage: its swing counts the player's attack too, (5 + 5) times 1.1 for the attack over the creep's level.
+        var inv = _player._pInventory;
+        inv.Add_Item(inv.Create_ItemData(FirstScene._assets._weapon._itemName, 1));
+        inv._heldItems.Last().ItemBuffs._wAtkBonus = 5;
+        _player._pEquipment.Init_EquipItem(inv._heldItems.Last());
+        (_weapon._damageCreeps, _weapon._damage, _weapon.tag) = (true, 5, "PlayerAttack");
+        Hit();
+        Assert.Equal(15 - 11, Creep._statusEntity._currentHealth);
     }
 
     [Fact]
