@@ -219,8 +219,8 @@ public partial class CreepArena : NetworkBehaviour
         //Activate Any Single-Use Chests
         if (_randomize_activateChests)
         {
-            // A fixed four chests are taken from the front of the shuffled array; fewer than four
-            // candidates would throw.
+            // Four chests (all of them, when there are fewer) are taken from the front of the
+            // shuffled array.
             ItemDropEntity_Chest[] _chestsToActivate = new ItemDropEntity_Chest[4];
             System.Random _random = new System.Random();
             int _randomChestCount = 6;
@@ -248,7 +248,7 @@ public partial class CreepArena : NetworkBehaviour
             {
                 // Each pass swaps a random element into the first six places, so the first four
                 // picks come from a shuffled front of the array.
-                for (int j = 0; j < _randomChestCount; j++)
+                for (int j = 0; j < Mathf.Min(_randomChestCount, _creepArenaChests.Length); j++)
                 {
                     int _randIndex = _random.Next(_creepArenaChests.Length);
                     ItemDropEntity_Chest index = _creepArenaChests[_randIndex];
@@ -257,7 +257,7 @@ public partial class CreepArena : NetworkBehaviour
                 }
             }
 
-            for (int l = 0; l < _chestsToActivate.Length; l++)
+            for (int l = 0; l < Mathf.Min(_chestsToActivate.Length, _creepArenaChests.Length); l++)
             {
                 _chestsToActivate[l] = _creepArenaChests[m++];
                 NetworkIdentity _chestIdentity = _chestsToActivate[l].GetComponent<NetworkIdentity>();

@@ -394,6 +394,9 @@ public class CombatTests : SceneTest
     public void TheCreepArena_StartsAsThePlayerWalksIn_CountsItsWavesAndEnds()
     {
         var (arena, spawner) = EnterArenaCave(FirstScene._assets._creep, 2);
+        // It hands out chests at random: listing fewer than twelve, it takes four of the five in the cave.
+        arena._randomize_activateChests = true;
+        for (int i = 0; i < 5; i++) SceneFill.FillObject(FirstScene.Part(arena.gameObject, "Chest", typeof(NetworkIdentity), typeof(BoxCollider), typeof(ItemDropEntity_Chest)));
         Assert.Equal("Arena Cave", _player._playerMapInstance._sceneName);
         Assert.Equal(new[] { spawner }, arena._setSpawners);
         Assert.Empty(spawner._spawnedCreeps);   // shut until the session starts
