@@ -17,6 +17,7 @@ public class CreepBehavior_Mekboar : CreepBehavior
     public bool _isChargeAttacking = false;
     public bool _chargeFocus;
     public float _currentChargeCooldown = 0f;
+    public Coroutine _chargeRoutine;
 
     //==========================================================
     //                  CHARACTER FUNCTIONS
@@ -47,8 +48,8 @@ public class CreepBehavior_Mekboar : CreepBehavior
         base.Reset_Behavior();
         _isChargeAttacking = false;
         _chargeFocus = false;
-        // StopCoroutine is called with a new enumerator from Mekboar_Charge here.
-        StopCoroutine(Mekboar_Charge());
+        // The running charge stops, so it sets no charge flag after the reset.
+        if (_chargeRoutine != null) StopCoroutine(_chargeRoutine);
     }
 
     public override void Behavior_OnUpdate()
@@ -72,7 +73,7 @@ public class CreepBehavior_Mekboar : CreepBehavior
                 else if (_currentChargeCooldown <= 0 && !_chargeFocus)
                 {
                     _chargeFocus = true;
-                    StartCoroutine(Mekboar_Charge());
+                    _chargeRoutine = StartCoroutine(Mekboar_Charge());
                 }
                 break;
         }
