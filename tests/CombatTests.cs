@@ -123,6 +123,16 @@ public class CombatTests : SceneTest
         _weapon._damageCreeps = false;
         Hit();
         Assert.Equal(15, Creep._statusEntity._currentHealth);
+
+        // A sword rolled with 5 attack put on, its hitbox tagged as the player's attack (not a projectile's), of 5 base
+        // damage: its swing counts the player's attack too, (5 + 5) times 1.1 for the attack over the creep's level.
+        var inv = _player._pInventory;
+        inv.Add_Item(inv.Create_ItemData(FirstScene._assets._weapon._itemName, 1));
+        inv._heldItems.Last().ItemBuffs._wAtkBonus = 5;
+        _player._pEquipment.Init_EquipItem(inv._heldItems.Last());
+        (_weapon._damageCreeps, _weapon._damage, _weapon.tag) = (true, 5, "PlayerAttack");
+        Hit();
+        Assert.Equal(15 - 11, Creep._statusEntity._currentHealth);
     }
 
     [Fact]
@@ -130,10 +140,13 @@ public class CombatTests : SceneTest
     {
         Creep creep = Creep;
         WalkTo(creep.transform.position.x, creep.transform.position.z - 1.5f);
+        int actions = 0;
+        _player._pCombat._attackEvents.weaponAction.AddListener(() => actions++);
         UnityEngine.Input.Press(KeyCode.Mouse0);
         Input("frames 60");
         UnityEngine.Input.Release(KeyCode.Mouse0);
         Assert.True(creep._isDead);   // two swings of 15 against its 30 health
+        Assert.True(actions > 1, actions.ToString());   // the attack goes off at each step of the queue, not at the press alone
     }
 
     [Fact]
@@ -381,6 +394,9 @@ public class CombatTests : SceneTest
     public void TheCreepArena_StartsAsThePlayerWalksIn_CountsItsWavesAndEnds()
     {
         var (arena, spawner) = EnterArenaCave(FirstScene._assets._creep, 2);
+        // It hands out chests at random: listing fewer than twelve, it takes four of the five in the cave.
+        arena._randomize_activateChests = true;
+        for (int i = 0; i < 5; i++) SceneFill.FillObject(FirstScene.Part(arena.gameObject, "Chest", typeof(NetworkIdentity), typeof(BoxCollider), typeof(ItemDropEntity_Chest)));
         Assert.Equal("Arena Cave", _player._playerMapInstance._sceneName);
         Assert.Equal(new[] { spawner }, arena._setSpawners);
         Assert.Empty(spawner._spawnedCreeps);   // shut until the session starts
