@@ -320,10 +320,10 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
                     if (_resetInvokeOnExit == true && other.gameObject.GetComponent<Player>())
                     {
                         // if player is nearby then activate trigger
-                        if (Player._mainPlayer != null)
+                        if (other.gameObject.GetComponent<Player>() != null)
                         {
                             // Find Distance
-                            if (Vector3.Distance(Player._mainPlayer.transform.position, transform.position) <= _triggerCollider.transform.localScale.x * 0.6f)
+                            if (Vector3.Distance(other.transform.position, transform.position) <= _triggerCollider.transform.localScale.x * 0.6f)
                             {
                                 // initiialize on trigger event
                                 Init_OnTriggerEvent();
@@ -332,8 +332,8 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
                                 if (_oneTimeOnly == false)
                                 {
                                     // The reach check above uses 0.6 of the collider's x scale: a
-                                    // scale of 10 allows 6 units. Player._mainPlayer is the
-                                    // local player, so it is absent on a headless server.
+                                    // scale of 10 allows 6 units, measured from the entering
+                                    // player, whichever machine it plays on.
                                     _triggerBuffer = _resetTimer;
                                 }
                                 else
@@ -481,8 +481,8 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
     [ServerCallback]
     public IEnumerator TriggerTimer(int _timer)
     {
-        // Waits one second per count, so _timer 3 means 3 seconds. The reach check after it needs
-        // _triggerCollider to be set.
+        // Waits one second per count, so _timer 3 means 3 seconds. The reach check after it takes
+        // _triggerCollider's scale, or the trigger's own where none is set.
         for (int i = _timer; _timer > 0;_timer--) // Run a timer
         {
             yield return new WaitForSeconds(1);
@@ -491,11 +491,11 @@ public partial class NetTrigger : NetworkBehaviour , IInteractable
         // Check Reset Invoke bool
         if (_resetInvokeOnExit == true)
         {
-            // Check if player is nearby
-            if (Player._mainPlayer != null)
+            // Check if the one last seen in the trigger is nearby
+            if (_lastNetID != null)
             {
                 // Find Distance
-                if (Vector3.Distance(Player._mainPlayer.transform.position, transform.position) <= _triggerCollider.transform.localScale.x * 0.6f)
+                if (Vector3.Distance(_lastNetID.transform.position, transform.position) <= (_triggerCollider != null ? _triggerCollider.transform : transform).localScale.x * 0.6f)
                 {
                     // initiialize on trigger event
                     Init_OnTriggerEvent();

@@ -433,7 +433,7 @@ public class ProjectileObject : MonoBehaviour
     {
         if (_destroyOnStop == true)
         {
-            if (_projectileAnim.enabled == false)
+            if (_projectileAnim != null && _projectileAnim.enabled == false)
             {
                 if (_meshFilter != null)
                 {

@@ -45,7 +45,7 @@ public class PhysicsTests : SceneTest
         go.AddComponent<BoxCollider>().isTrigger = true;
         var trigger = go.AddComponent<NetTrigger>();
         SceneFill.FillObject(go);
-        (trigger._triggerEnabled, trigger._playerOnlyTrigger, trigger._timeBeforeEventInvoke) = (true, true, 1);
+        (trigger._triggerEnabled, trigger._playerOnlyTrigger, trigger._timeBeforeEventInvoke, trigger._triggerCollider) = (true, true, 1, null);
         int fired = 0;
         trigger._OnTriggerEvent.AddListener(() => fired++);
         go.transform.position = new Vector3(0, 0, 10);
@@ -59,6 +59,13 @@ public class PhysicsTests : SceneTest
 
         EngineLoop.RunFrames(120);   // staying in it
         Assert.Equal(1, fired);
+
+        trigger._resetInvokeOnExit = true;   // leaving resets its delay: back in, it fires again after it
+        _player.GetComponent<CharacterController>().Move(new Vector3(0, 0, 20) - _player.transform.position);
+        EngineLoop.RunFrames(10);
+        _player.GetComponent<CharacterController>().Move(new Vector3(0, 0, 10) - _player.transform.position);
+        EngineLoop.RunFrames(120);
+        Assert.Equal(2, fired);
     }
 
     [Fact]
@@ -95,6 +102,50 @@ public class PhysicsTests : SceneTest
         _player.GetComponent<CharacterController>().Move(new Vector3(0, 0, 20) - _player.transform.position);
         EngineLoop.RunFrames(60);
         Assert.Equal(1, firedOnce);
+    }
+
+    [Fact]
+    public void AnotherPlayerStayingInTriggersThatResetOnExit_FiresTheirEvents()
+    {
+        // A map's triggers that fire while the one in them is within reach: one set off by a peer's own collider, one after a
+        // second's delay. The peer walks in; the host's player stays at its spawn, away from both.
+        Player bob = Join("Bob", "76561190000000002");
+        int fired = 0, firedDelayed = 0;
+        foreach (var (z, delay) in new[] { (10, 0), (20, 1) })
+        {
+            var go = new GameObject("Reach Trigger");
+            go.SetActive(false);
+            go.AddComponent<NetworkIdentity>();
+            go.AddComponent<BoxCollider>().isTrigger = true;
+            var trigger = go.AddComponent<NetTrigger>();
+            SceneFill.FillObject(go);
+            (trigger._triggerEnabled, trigger._playerOnlyTrigger, trigger._resetInvokeOnExit, trigger._resetTimer, trigger._timeBeforeEventInvoke) = (true, true, true, 5, delay);
+            trigger._triggerCollider = delay == 0 ? bob.GetComponent<CharacterController>() : null;
+            trigger._OnTriggerEvent.AddListener(() => { if (delay == 0) fired++; else firedDelayed++; });
+            go.transform.position = new Vector3(0, 0, z);
+            go.SetActive(true);
+            NetworkServer.Spawn(go);
+        }
+        EngineLoop.RunFrames(10);
+
+        bob.GetComponent<CharacterController>().Move(new Vector3(0, 0, 10) - bob.transform.position);
+        EngineLoop.RunFrames(30);
+        Assert.Equal(1, fired);
+
+        bob.GetComponent<CharacterController>().Move(new Vector3(0, 0, 20) - bob.transform.position);
+        EngineLoop.RunFrames(120);
+        Assert.Equal(1, firedDelayed);
+    }
+
+    [Fact]
+    public void AProjectileDestroyedOnStop_WithNoAnimator_IsDestroyedAsItsLifetimeEnds()
+    {
+        // A projectile's prefab whose visual has no animator, flying for half a second.
+        var prefab = SceneFill.Prefab("Thrown Stone", typeof(Rigidbody), typeof(ProjectileObject)).GetComponent<ProjectileObject>();
+        (prefab._destroyOnStop, prefab._projectileLifetime, prefab._projectileAnim) = (true, 0.5f, null);
+        var stone = Object.Instantiate(prefab.gameObject);
+        EngineLoop.RunFrames(60);
+        Assert.True(stone == null);
     }
 
     [Fact]
