@@ -297,13 +297,13 @@ public class PlayerCasting : NetworkBehaviour {
             _cachedSlot = _skillLoadoutSlots[_modIndex];
         }
         if (_cachedInput == KeyCode.None) return;
+        _currentCoolDownIndex = _index;   // the selected slot's cooldown is the one Check_ConditionToCast reads
 		if (Check_ConditionToCast() && !_pCombat._weaponSwapQueued && (_pTargeting._targetingPlayer || _pTargeting._targetingReconciler) && (!_cachedSlot._requireFriendlyTarget || !_pTargeting._targetingEnemy)) {
 			SkillStruct _foundSkillStruct = _playerSkillStructs.Find(skillStruct => skillStruct._skillName.Contains(_cachedSlot._currentSkillName) && skillStruct._skillRank > 0);
 			if (_foundSkillStruct._skillName == null || (_cachedSlot._currentSkillName == null || _cachedSlot._currentSkillName == "")) return;
 			if (!Check_SkillCost(GameManager._current.LocateSkill(_foundSkillStruct._skillName), _foundSkillStruct._skillRank)) { _cachedSlot._cachedInput = KeyCode.None; _player._pSound.Play_InterfaceCancel(); return; }
 			if (_pVisual._isCarryingFlag && _pVisual._carriedFlagParent._movementType == FlagMovementType.SLOW && _foundSkillStruct._skillName.Contains("Hearth")) return;
 			_isQueuedSkill = true;
-			_currentCoolDownIndex = _index;
 			StartCoroutine(Queue_SkillCast_Local(_index, _foundSkillStruct, false));
 			_cachedInput = KeyCode.None;
 			_cachedSlot._cachedInput = KeyCode.None;

@@ -115,8 +115,15 @@ public class SkillTests : SceneTest
         Assert.Equal((1, false), (SkillObjects, _cast._isCasting));          // ended at once
         Input("key Alpha1", "frames 5");
         Assert.Equal(1, SkillObjects);
-        Input("frames 60", "key Alpha1", "frames 5");
+        var scroll = FirstScene._assets._scroll;                              // a scroll's skill in slot 2, off cooldown, casts meanwhile
+        scroll._scriptableSkill._skillObject = _skill._skillObject;
+        var inv = _player._pInventory;
+        inv.Add_Item(inv.Create_ItemData(scroll._itemName, 1));
+        inv.Init_UseConsumable(scroll, inv._heldItems.Single(h => h._item == scroll));
+        Input("frames 2", "key Alpha2", "frames 5");
         Assert.Equal(2, SkillObjects);
+        Input("frames 60", "key Alpha1", "frames 5");
+        Assert.Equal(3, SkillObjects);
     }
 
     [Fact]
