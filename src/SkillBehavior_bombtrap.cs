@@ -108,10 +108,9 @@ public class SkillBehavior_bombtrap : SkillObjectBehavior
         {
             _setBuffer = Mathf.Clamp(_setBuffer - Time.deltaTime, 0.0001f, 1f);
             yield return null;
-            // Landing before the countdown finishes stops this coroutine, so _isBombSet is not set
-            // by it.
+            // Landing before the countdown finishes ends it early: the bomb is set at once.
             if (_isGrounded)
-                yield break;
+                break;
         }
         _isBombSet = true;
         _bombFacePreExplode.SetActive(false);
