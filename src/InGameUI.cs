@@ -292,9 +292,8 @@ public partial class InGameUI : MonoBehaviour {
 
 	public void Update_FpsCounter () {
 
-		// The timer decays by a lerp, and a lerp toward zero only reaches exactly zero once float
-		// precision runs out, so refreshes are spaced far more than 1.5 seconds apart.
-		this._updateFpsCounterTime = Mathf.Lerp ( this._updateFpsCounterTime, 0, ( Time.deltaTime * 5 ) );
+		// The timer counts down in seconds, so the display refreshes every 1.5 seconds.
+		this._updateFpsCounterTime = Mathf.MoveTowards ( this._updateFpsCounterTime, 0, Time.deltaTime );
 
 		if ( _updateFpsCounterTime <= 0) {
 
