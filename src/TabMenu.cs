@@ -114,8 +114,9 @@ public class TabMenu : MonoBehaviour
         _menuCells = gameObject.GetComponentsInChildren<TabMenuCell>();
 
         // The player is located before its stats are read; before a game is joined there is none.
+        // An open menu whose player is lost goes on, to close itself.
         Handle_LocateMainPlayer();
-        if (_mainPlayer == null) return;
+        if (_mainPlayer == null && !_isOpen) return;
         _pStats = _mainPlayer._pStats;
         Handle_TabMenuControl();
 
@@ -167,7 +168,7 @@ public class TabMenu : MonoBehaviour
         _button_nextCell.gameObject.SetActive(_currentCellSelection < _menuCells.Length - 1);
         _button_previousCell.gameObject.SetActive(_currentCellSelection != 0);
 
-        // A lost player forces a close every frame until one is found again.
+        // A lost player forces a close; Update calls this without a player only while the menu is open.
         if (_mainPlayer == null)
             Close_TabMenu();
 

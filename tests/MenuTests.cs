@@ -391,4 +391,26 @@ public class MenuTests : SceneTest
         Assert.Equal("", Errors(() => Input("key E_Key", "click DeathPromptManager._releaseSoulButton")));
         Assert.False(Object.FindObjectOfType<DeathPromptManager>()._deathPromptElement.isEnabled);
     }
+
+    /// The tab menu, open when F12 stops the host and its player goes, closes itself.
+    [Fact]
+    public void StoppingTheHost_ClosesAnOpenTabMenu()
+    {
+        InputFile("host-game.txt");
+        Input("key C", "frames 25");
+        var tab = Object.FindObjectOfType<TabMenu>();
+        Assert.True(tab._isOpen);
+        Input("key F12", "frames 5");
+        Assert.Equal((false, false, null), (tab._isOpen, tab._dollyElement.isEnabled, TabMenu._current));
+    }
+
+    /// The FPS and ping counter refreshes every second and a half.
+    [Fact]
+    public void TheFpsCounter_RefreshesEverySecondAndAHalf()
+    {
+        var counter = Object.FindObjectOfType<InGameUI>().fpsCounter;
+        counter.text = "";
+        Input("frames 91");
+        Assert.StartsWith("60 FPS", counter.text);
+    }
 }
