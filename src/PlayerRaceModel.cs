@@ -340,8 +340,8 @@ public class PlayerRaceModel : MonoBehaviour
 	{
 		if (_restBlink)
 		{
+			Set_EyeCondition(EyeCondition.closed, Time.deltaTime);
 			Handle_CharacterExpression();
-			_currentEyeCondition = EyeCondition.closed;
 		}
 	}
 
@@ -467,11 +467,11 @@ public class PlayerRaceModel : MonoBehaviour
             }
 			else
             {
-				_earDisplays[i].sharedMaterial.SetColor(_TINT, _player._pStats._earColor);
-				_earDisplays[i].sharedMaterial.SetFloat(_HUE, _player._pStats._earColor.r);
-				_earDisplays[i].sharedMaterial.SetFloat(_SATURATION, _player._pStats._earColor.g);
-				_earDisplays[i].sharedMaterial.SetFloat(_BRIGHTNESS, _player._pStats._earColor.b);
-				_earDisplays[i].sharedMaterial.SetFloat(_CONTRAST, _player._pStats._earColor.a);
+				_earDisplays[i].material.SetColor(_TINT, _player._pStats._earColor);
+				_earDisplays[i].material.SetFloat(_HUE, _player._pStats._earColor.r);
+				_earDisplays[i].material.SetFloat(_SATURATION, _player._pStats._earColor.g);
+				_earDisplays[i].material.SetFloat(_BRIGHTNESS, _player._pStats._earColor.b);
+				_earDisplays[i].material.SetFloat(_CONTRAST, _player._pStats._earColor.a);
 			}
 		}
 
@@ -484,19 +484,19 @@ public class PlayerRaceModel : MonoBehaviour
 		{
 			if (_tailIsBodyColor)
 			{
-				_tailDisplays[i].sharedMaterial.SetColor(_TINT, _player._pStats._skinColor);
-				_tailDisplays[i].sharedMaterial.SetFloat(_HUE, _setSkinColorProfile._hue);
-				_tailDisplays[i].sharedMaterial.SetFloat(_SATURATION, _setSkinColorProfile._saturation);
-				_tailDisplays[i].sharedMaterial.SetFloat(_BRIGHTNESS, _setSkinColorProfile._brightness);
-				_tailDisplays[i].sharedMaterial.SetFloat(_CONTRAST, _setSkinColorProfile._contrast);
+				_tailDisplays[i].material.SetColor(_TINT, _player._pStats._skinColor);
+				_tailDisplays[i].material.SetFloat(_HUE, _setSkinColorProfile._hue);
+				_tailDisplays[i].material.SetFloat(_SATURATION, _setSkinColorProfile._saturation);
+				_tailDisplays[i].material.SetFloat(_BRIGHTNESS, _setSkinColorProfile._brightness);
+				_tailDisplays[i].material.SetFloat(_CONTRAST, _setSkinColorProfile._contrast);
 			}
 			else
             {
-				_tailDisplays[i].sharedMaterial.SetColor(_TINT, _player._pStats._tailColor);
-				_tailDisplays[i].sharedMaterial.SetFloat(_HUE, _player._pStats._tailColor.r);
-				_tailDisplays[i].sharedMaterial.SetFloat(_SATURATION, _player._pStats._tailColor.g);
-				_tailDisplays[i].sharedMaterial.SetFloat(_BRIGHTNESS, _player._pStats._tailColor.b);
-				_tailDisplays[i].sharedMaterial.SetFloat(_CONTRAST, _player._pStats._tailColor.a);
+				_tailDisplays[i].material.SetColor(_TINT, _player._pStats._tailColor);
+				_tailDisplays[i].material.SetFloat(_HUE, _player._pStats._tailColor.r);
+				_tailDisplays[i].material.SetFloat(_SATURATION, _player._pStats._tailColor.g);
+				_tailDisplays[i].material.SetFloat(_BRIGHTNESS, _player._pStats._tailColor.b);
+				_tailDisplays[i].material.SetFloat(_CONTRAST, _player._pStats._tailColor.a);
 			}
 		}
 
@@ -504,15 +504,15 @@ public class PlayerRaceModel : MonoBehaviour
 		{
 			if (_copyBodyColorProfile)
             {
-				_miscSkinnedDisplays[i].sharedMaterial.SetColor(_TINT, _player._pStats._skinColor);
-				_miscSkinnedDisplays[i].sharedMaterial.SetFloat(_HUE, _setSkinColorProfile._hue);
-				_miscSkinnedDisplays[i].sharedMaterial.SetFloat(_SATURATION, _setSkinColorProfile._saturation);
-				_miscSkinnedDisplays[i].sharedMaterial.SetFloat(_BRIGHTNESS, _setSkinColorProfile._brightness);
-				_miscSkinnedDisplays[i].sharedMaterial.SetFloat(_CONTRAST, _setSkinColorProfile._contrast);
+				_miscSkinnedDisplays[i].material.SetColor(_TINT, _player._pStats._skinColor);
+				_miscSkinnedDisplays[i].material.SetFloat(_HUE, _setSkinColorProfile._hue);
+				_miscSkinnedDisplays[i].material.SetFloat(_SATURATION, _setSkinColorProfile._saturation);
+				_miscSkinnedDisplays[i].material.SetFloat(_BRIGHTNESS, _setSkinColorProfile._brightness);
+				_miscSkinnedDisplays[i].material.SetFloat(_CONTRAST, _setSkinColorProfile._contrast);
 			}
             else
             {
-				_miscSkinnedDisplays[i].sharedMaterial.SetColor(_TINT, _player._pStats._tailColor);
+				_miscSkinnedDisplays[i].material.SetColor(_TINT, _player._pStats._tailColor);
 			}
 		}
 		#endregion

@@ -54,4 +54,27 @@ public class VisualHelperTests : EngineTest
         Assert.Equal((1.2f, 0.8f, 0.5f), (model._boobDynamicBones[0]._Elasticity, model._assDynamicBones[0]._Elasticity, model._bellyDynamicBone[0]._Elasticity));
         Assert.Equal((0.005f, 0.005f), (model._bellyDynamicBone[0]._Inert, model._bellyDynamicBone[0]._Damping));   // a hundredth of its weight, as the chest's and bottom's
     }
+
+    /// <summary>Two characters whose ears and tails share one material each show their own ear and tail colours.</summary>
+    [Fact]
+    public void CharactersSharingAPartsMaterial_EachShowTheirOwnColours()
+    {
+        var shared = new Material((Shader)null);
+        SkinnedMeshRenderer Part() { var r = new GameObject("part").AddComponent<SkinnedMeshRenderer>(); r.sharedMaterial = shared; return r; }
+        PlayerRaceModel Model(Color ear, Color tail)
+        {
+            var go = new GameObject("player");
+            var player = go.AddComponent<Player>();
+            player._pStats = go.AddComponent<PlayerStats>();
+            (player._pStats._earColor, player._pStats._tailColor) = (ear, tail);
+            var model = go.AddComponent<PlayerRaceModel>();
+            (model._player, model._setSkinColorProfile, model._earDisplays, model._tailDisplays, model._miscSkinnedDisplays) =
+                (player, new ColorAdjustShader_Profile(), new[] { Part() }, new[] { Part() }, new SkinnedMeshRenderer[0]);
+            model.Apply_CharacterDisplay();
+            return model;
+        }
+        var first = Model(Color.red, Color.green);
+        Model(Color.blue, Color.yellow);
+        Assert.Equal((Color.red, Color.green), (first._earDisplays[0].material.GetColor(PlayerRaceModel._TINT), first._tailDisplays[0].material.GetColor(PlayerRaceModel._TINT)));
+    }
 }
