@@ -110,13 +110,14 @@ public partial class CreepArena : NetworkBehaviour
     //Any spawning, dynamic changes, spawning creeps, anything dependent on triggers, that could or should be randomized, should start in here.
     public void Update()
     {
-        // Nothing runs until a session starts; both handlers below run only on the server
-        // instance.
+        // Nothing runs until a session starts; the wall handler runs on each client (the host's
+        // too), the wave handler only on the server instance.
         if (!_arenaEnabled) return;
+
+        Client_HandleCreepArenaParams();
 
         if (isServer)
         {
-            Client_HandleCreepArenaParams();
             Server_HandleCreepArenaParams();
         }
     }
@@ -180,8 +181,6 @@ public partial class CreepArena : NetworkBehaviour
         // A completed arena never restarts, even if it was not a one-time arena.
         if (_arenaCompleted) return;
 
-        Init_SendTriggerMessage();
-
         Debug.Log($"Creep Arena ({this}) has started.");
 
         // Teleport points are detached from their parents for the session, so moving slots do not
@@ -194,6 +193,8 @@ public partial class CreepArena : NetworkBehaviour
         // OnTriggerStay stops starting sessions once this is true.
         _arenaEnabled = true;
         _currentWave = 1;
+
+        Init_SendTriggerMessage();
 
         _arenaInitAsrc.Play();
 
@@ -324,8 +325,7 @@ public partial class CreepArena : NetworkBehaviour
     [ServerCallback]
     public void Init_SendTriggerMessage()
     {
-        // Runs before _arenaEnabled becomes true in Server_InitArenaSession, so when called from
-        // there this condition is false.
+        // Server_InitArenaSession calls this once it has set _arenaEnabled, so the condition holds there.
         if (_patternInstanceManager != null && _arenaEnabled)
         {
             _patternInstanceManager._traitObject.Server_InitTraitEditor(_patternInstanceManager.gameObject, false);

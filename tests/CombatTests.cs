@@ -357,6 +357,7 @@ public class CombatTests : SceneTest
             teleporter.transform.position = new Vector3(0, 0, -20);
             SceneFill.FillObject(teleporter);
             (pattern._bossRoomTeleporter = teleporter.GetComponent<BossRoomTeleporter>())._patternInstanceManager = pattern;
+            pattern._traitObject = FirstScene.Part(root, "Trait Editor", typeof(NetworkIdentity), typeof(InstanceTraitObject)).GetComponent<InstanceTraitObject>();
             var box = FirstScene.Part(root, "Arena", typeof(BoxCollider), typeof(CreepArena));
             (box.transform.position, box.GetComponent<BoxCollider>().isTrigger, box.GetComponent<BoxCollider>().size) = (new Vector3(0, 0, 10), true, Vector3.one * 4);
             arena = box.GetComponent<CreepArena>();
@@ -407,6 +408,7 @@ public class CombatTests : SceneTest
         Assert.True(arena._arenaEnabled);
         Assert.Equal(1, arena._currentWave);
         Assert.Equal(2, spawner._spawnedCreeps.Count);
+        Assert.Same(arena._patternInstanceManager.gameObject, arena._patternInstanceManager._traitObject._traitInstanceObject);   // its trait editor set to this instance
 
         // Each kill counts; the wave's last one starts the next wave, and the last wave cleared ends it.
         _weapon._damage = 100;
