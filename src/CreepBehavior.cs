@@ -96,10 +96,10 @@ public abstract class CreepBehavior : MonoBehaviour
     {
         _baseCreep.Command_PArry_AdjustVelocity(transform.forward * _velocityAmount);
 
-        _baseCreep.DisableMovement_ForTime(2.0f);
-        // Both calls run back to back, so the later and longer lock is meant to win; with a zero
-        // spawn time the creep still stays still for 12 seconds.
+        // Each lock replaces the pending one, so the dash's two-second lock, set last, is the one
+        // that holds.
         _baseCreep.DisableMovement_ForTime(_resetBehaviorOnSpawnTime + 12f);
+        _baseCreep.DisableMovement_ForTime(2.0f);
     }
 
     public void Generate_Projectile(int _index)
