@@ -328,7 +328,7 @@ public class CreepSpawner : NetworkBehaviour
     {
         Vector3 _positionToSpawn = new Vector3();
 
-        if (transform.childCount > 0)
+        if (_spawnPositions.Length > 0)
         {
             switch (_spawnOrderType)
             {

@@ -189,8 +189,10 @@ public class CombatTests : SceneTest
     {
         var wolves = Spawner("_wolfSpawner", FirstScene._assets._creep, new Vector3(20, 0, 0), 2, new Vector3(3, 0, 0), new Vector3(-3, 0, 0));
         wolves._chanceToRespawn = 1;
+        var lone = Spawner("_loneSpawner", FirstScene._assets._creep, new Vector3(-20, 0, 0), 1);   // no points: on itself
         Enter();
         Assert.Equal(new[] { 17f, 23f }, wolves._spawnedCreeps.Select(c => c.transform.position.x).OrderBy(x => x));
+        Assert.Equal(-20f, lone._spawnedCreeps.Single().transform.position.x);
 
         Creep killed = wolves._spawnedCreeps[0];
         _weapon._damage = 100;
