@@ -400,7 +400,7 @@ public class PlayerQuesting : NetworkBehaviour
         {
 			for (int j = 0; j < _scriptableQuests[_index]._questItemProgression.Length; j++)
             {
-				if (_questProgressData[_index]._itemProgression[j] == _scriptableQuests[_index]._questItemProgression[j]._itemGained._itemName)
+				if (_questProgressData[_index]._itemProgression[j] == _scriptableQuests[_index]._questItemProgression[i]._itemGained._itemName)
                 {
 					_pInventory.Equip_ItemProgressionKey(_questProgressData[_index]._itemProgression[j], _scriptableQuests[_index], i);
 				}

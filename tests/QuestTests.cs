@@ -199,6 +199,25 @@ public class QuestTests : SceneTest
         Assert.Empty(_player.GetComponent<QuestTrackerManager>()._questTrackElements);
     }
 
+    /// <summary>A quest to gather a shirt, then two potions: the player picks up the potions first, then the shirt.</summary>
+    [Fact]
+    public void GatheringTheQuestsItems_CompletesIt_TakingEachItemsOwnCount()
+    {
+        var gather = ScriptableObject.CreateInstance<ScriptableQuest>();
+        SceneFill.Fill(gather, null);
+        (gather.name, gather._questName, gather._questItemRewards) = ("Gather Supplies", "Gather Supplies", new QuestItemReward[0]);
+        gather._questItemProgression = new[] { new QuestItemReward { _itemGained = FirstScene._assets._armor, _quantityForCompletion = 1 },
+            new QuestItemReward { _itemGained = FirstScene._assets._potion, _quantityForCompletion = 2 } };
+        _pQuest.Accept_Quest(gather);
+
+        _player._pInventory.Target_AddItem(_player._pInventory.Create_ItemData("Health Potion", 3));
+        _player._pInventory.Target_AddItem(_player._pInventory.Create_ItemData("Cloth Shirt", 1));
+        EngineLoop.RunFrames(20);
+        Assert.True(_pQuest._finishedQuests.ContainsKey("Gather Supplies"));
+        Assert.Equal(1, Potions);
+        Assert.DoesNotContain(_player._pInventory._heldItems, i => i._itemName == "Cloth Shirt");
+    }
+
     [Fact]
     public void ReachingTheQuestsTrigger_CompletesItsObjective()
     {
