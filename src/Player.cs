@@ -567,7 +567,10 @@ public class Player : NetworkBehaviour
 
         if (_targetPlayer._partyObject == null)
         {
-            _targetPlayer.Cmd_SetPartyInviteCondition(PartyInviteStatus.PendingInvite);
+            // On the server already: the invitee's own command is refused from here (not its client), so its pending branch runs here.
+            _targetPlayer._partyInviteStatus = PartyInviteStatus.PendingInvite;
+            _targetPlayer.Pend_PartyInvite();
+            _targetPlayer.Handle_PartyIndicatorDisplay();
         }
         else Debug.Log("This player already has a party, we should handle this.");
 
