@@ -633,7 +633,6 @@ public partial class PlayerStats : NetworkBehaviour
 
 
     //CLASS UPGRADE AREA//CLASS UPGRADE AREA//CLASS UPGRADE AREA//CLASS UPGRADE AREA//CLASS UPGRADE AREA
-    [ClientCallback]
     public bool Check_RequestForClass(string _classTag, int _classTier, bool _isButtonPrompt)
     {
         if (_classTag != "NULL")
