@@ -187,7 +187,7 @@ public class DialogManager : MonoBehaviour
         {
             print("DIALOG: Dialog Prompt found...");
             _currentDialogUIPrompt._target_go = GameObject.FindGameObjectWithTag("Player");
-            _currentDialogUIPrompt._target_camera = Camera.current;
+            _currentDialogUIPrompt._target_camera = Camera.main;
         }
 
         _dialogBuffer = 0f;
