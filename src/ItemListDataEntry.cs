@@ -180,8 +180,8 @@ public partial class ItemListDataEntry : ListDataEntry, IPointerEnterHandler, IP
 	}
 
 	public void Disable_Tooltips () {
-		// Only a UI_Tooltip on this same object is closed; tooltips opened through UIManager are
-		// not reached here.
+		// Closes the tooltips opened through ToolTipManager, and a TooltipElement on this same object.
+		ToolTipManager._current.Disable_AllTooltips ();
 		TooltipElement _current = GetComponent<TooltipElement> ();
 		if (_current) {
 			_current.Disable_ToolTip ();

@@ -81,7 +81,7 @@ public class ItemTests : SceneTest
 
     void Wounded(int health) { _player._pStats._statStruct.maxHP = 100; _player._statusEntity._currentHealth = health; EngineLoop.RunFrames(2); }
 
-    /// The item page opens on its gear tab, listing the sword held and not the potion; its consumables tab lists the potion only, its trade tab neither.
+    /// The item page opens on its gear tab, listing the sword held and not the potion; its consumables tab lists the potion only, its trade tab neither; an entry shows its tooltip while hovered.
     [Fact]
     public void TheItemPage_OpensOnTheGearTab_AndEachTabListsOnlyTheHeldItemsOfItsKind()
     {
@@ -95,6 +95,14 @@ public class ItemTests : SceneTest
         Assert.Equal(new[] { potion }, Listed("click ItemMenuCell._inventoryTabButtons[1]"));
         Assert.Empty(Listed("click ItemMenuCell._inventoryTabButtons[2]"));
         Assert.Same(Page._itemCell_tradeContent, Page._slotContainer);
+
+        // hovering the potion's entry shows the item tooltip; leaving it hides it
+        SceneTest.Input("click ItemMenuCell._inventoryTabButtons[1]", "frames 1");
+        var entry = Page._slotContainer.GetComponentInChildren<ItemListDataEntry>();
+        entry.OnPointerEnter(null);
+        Assert.Equal(1, ToolTipManager._current._itemToolTip._toolTipMenuElement._canvasGroup.alpha);
+        entry.OnPointerExit(null);
+        Assert.Equal(0, ToolTipManager._current._itemToolTip._toolTipMenuElement._canvasGroup.alpha);
     }
 
     [Fact]
