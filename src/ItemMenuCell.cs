@@ -262,7 +262,7 @@ public partial class ItemMenuCell : TabMenuCell
 	}
 
 	/// <summary>
-	/// Toggles the prompt only when true; when false it just rewires apply to the drop action.
+	/// When true toggles the prompt and wires apply to the drop action; when false closes the prompt.
 	/// Either way the earlier apply listener set in Start is removed.
 	/// </summary>
 	public void PromptEnable_QuantityPrompt(bool _isTrue)
@@ -271,9 +271,10 @@ public partial class ItemMenuCell : TabMenuCell
 		if(_isTrue == true)
 		{
 			_itemCell_quantityPromptElement.Toggle_Element();
+			_applyQuantityButton.onClick.AddListener(delegate { PromptButton_DropItem(); });
 		} 
     else {
-			_applyQuantityButton.onClick.AddListener(delegate { PromptButton_DropItem(); });
+			_itemCell_quantityPromptElement.EnableElement(false);
 		}
 	}
 	

@@ -191,7 +191,8 @@ public class ItemTests : SceneTest
     }
 
     /// The item page's drop button lays the chosen amount (typed in the quantity prompt, opened by its button) of the clicked item
-    /// in front of the player and takes it from the stack; coins dropped by their button (no more than held) lie there as coins worth the amount; a negative amount drops nothing.
+    /// in front of the player and takes it from the stack; coins dropped by their button (no more than held) lie there as coins worth the amount; a negative amount drops nothing;
+    /// the quantity prompt's apply button drops the typed amount too, and its cancel button closes it.
     [Fact]
     public void DroppingAnItemAndCurrency_LaysThemInTheWorld()
     {
@@ -214,6 +215,11 @@ public class ItemTests : SceneTest
         var lying = Inv._droppedItemObjects.Where(o => o != null && NetworkServer.spawned.ContainsKey(o.GetComponent<NetworkIdentity>().netId)).ToArray();
         Assert.Equal(2, lying.Single(o => o._foundItem == A._potion)._local_itemData._quantity);
         Assert.Equal(10, lying.Single(o => o._foundItem == A._coins)._currencyDropAmount);
+
+        // the quantity prompt's apply drops the typed amount, and its cancel closes it
+        SceneTest.Input("type ItemMenuCell._itemCell_quantityDropInputField 1", "click ItemMenuCell._applyQuantityButton", "click ItemMenuCell._cancelQuantityButton", "frames 2");
+        Assert.Empty(Inv._heldItems);
+        Assert.False(Page._itemCell_quantityPromptElement.isEnabled);
     }
 
     void Use(ScriptableConsumable item) { Inv.Add_Item(Inv.Create_ItemData(item._itemName, 1)); Prompt(Inv._heldItems.Single(h => h._item == item), p => p._useButton); }
