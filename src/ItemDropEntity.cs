@@ -119,7 +119,7 @@ public partial class ItemDropEntity : NetworkBehaviour
     public IEnumerator Init_CoinRate(int _rate, float _currencyPercent)
     {
         GameManager _currentManager = GameManager._current;
-        int _coinPickups = Mathf.RoundToInt((_currencyDrop) / _rate);
+        int _coinPickups = Mathf.CeilToInt((float)_currencyDrop / _rate);
 
         int _coinsRemainder = _currencyDrop;
         int _currenctPickupValue = 0;

@@ -337,7 +337,7 @@ public class ItemTests : SceneTest
     }
 
     /// A chest of the map, opened by the interact key, drops its loot to the player, each entry once and only
-    /// from the table's gear; two seconds later it hides, and once its reset time has passed it stands closed again.
+    /// from the table's gear, and its coins in full; two seconds later it hides, and once its reset time has passed it stands closed again.
     [Fact]
     public void OpeningAChest_GivesItsLoot()
     {
@@ -349,6 +349,7 @@ public class ItemTests : SceneTest
             new ItemDrop { _itemData = new ItemData { _useLootTable = true }, _dropChance = 100 } };
         chest._lootTableOverride = A._loot;
         chest._currencyRate = 1;
+        (chest._currencyDrop, chest._currentCoinRate) = (5, 2);   // two pickups of 2 and one of 1
         chest._currentResetTimer = 1;
         GameManager._current._consumableScripts = new ScriptableItem[] { A._potion };
         SceneFill.FillObject(go);
@@ -362,6 +363,7 @@ public class ItemTests : SceneTest
         Assert.Empty(saved._inventoryData._inventoryConsumable);
 
         EngineLoop.RunSeconds(2.5f);
+        Assert.Equal(5, GameManager._current._personalCurrencyHeldServer);
         Assert.True(chest._isChestHidden);
         EngineLoop.RunSeconds(1);
         Assert.False(chest._isChestHidden || chest._isChestOpen);
