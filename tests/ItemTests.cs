@@ -81,7 +81,7 @@ public class ItemTests : SceneTest
 
     void Wounded(int health) { _player._pStats._statStruct.maxHP = 100; _player._statusEntity._currentHealth = health; EngineLoop.RunFrames(2); }
 
-    /// The item page opens on its gear tab, listing the sword held and not the potion; its consumables tab lists the potion only, its trade tab neither.
+    /// The item page opens on its gear tab, listing the sword held and not the potion; its consumables tab lists the potion only, its trade tab neither; an entry shows its tooltip while hovered.
     [Fact]
     public void TheItemPage_OpensOnTheGearTab_AndEachTabListsOnlyTheHeldItemsOfItsKind()
     {
@@ -95,6 +95,14 @@ public class ItemTests : SceneTest
         Assert.Equal(new[] { potion }, Listed("click ItemMenuCell._inventoryTabButtons[1]"));
         Assert.Empty(Listed("click ItemMenuCell._inventoryTabButtons[2]"));
         Assert.Same(Page._itemCell_tradeContent, Page._slotContainer);
+
+        // hovering the potion's entry shows the item tooltip; leaving it hides it
+        SceneTest.Input("click ItemMenuCell._inventoryTabButtons[1]", "frames 1");
+        var entry = Page._slotContainer.GetComponentInChildren<ItemListDataEntry>();
+        entry.OnPointerEnter(null);
+        Assert.Equal(1, ToolTipManager._current._itemToolTip._toolTipMenuElement._canvasGroup.alpha);
+        entry.OnPointerExit(null);
+        Assert.Equal(0, ToolTipManager._current._itemToolTip._toolTipMenuElement._canvasGroup.alpha);
     }
 
     [Fact]
@@ -183,7 +191,8 @@ public class ItemTests : SceneTest
     }
 
     /// The item page's drop button lays the chosen amount (typed in the quantity prompt, opened by its button) of the clicked item
-    /// in front of the player and takes it from the stack; coins dropped by their button (no more than held) lie there as coins worth the amount; a negative amount drops nothing.
+    /// in front of the player and takes it from the stack; coins dropped by their button (no more than held) lie there as coins worth the amount; a negative amount drops nothing;
+    /// the quantity prompt's apply button drops the typed amount too, and its cancel button closes it.
     [Fact]
     public void DroppingAnItemAndCurrency_LaysThemInTheWorld()
     {
@@ -206,6 +215,11 @@ public class ItemTests : SceneTest
         var lying = Inv._droppedItemObjects.Where(o => o != null && NetworkServer.spawned.ContainsKey(o.GetComponent<NetworkIdentity>().netId)).ToArray();
         Assert.Equal(2, lying.Single(o => o._foundItem == A._potion)._local_itemData._quantity);
         Assert.Equal(10, lying.Single(o => o._foundItem == A._coins)._currencyDropAmount);
+
+        // the quantity prompt's apply drops the typed amount, and its cancel closes it
+        SceneTest.Input("type ItemMenuCell._itemCell_quantityDropInputField 1", "click ItemMenuCell._applyQuantityButton", "click ItemMenuCell._cancelQuantityButton", "frames 2");
+        Assert.Empty(Inv._heldItems);
+        Assert.False(Page._itemCell_quantityPromptElement.isEnabled);
     }
 
     void Use(ScriptableConsumable item) { Inv.Add_Item(Inv.Create_ItemData(item._itemName, 1)); Prompt(Inv._heldItems.Single(h => h._item == item), p => p._useButton); }
@@ -323,7 +337,7 @@ public class ItemTests : SceneTest
     }
 
     /// A chest of the map, opened by the interact key, drops its loot to the player, each entry once and only
-    /// from the table's gear; two seconds later it hides, and once its reset time has passed it stands closed again.
+    /// from the table's gear, and its coins in full; two seconds later it hides, and once its reset time has passed it stands closed again.
     [Fact]
     public void OpeningAChest_GivesItsLoot()
     {
@@ -335,6 +349,7 @@ public class ItemTests : SceneTest
             new ItemDrop { _itemData = new ItemData { _useLootTable = true }, _dropChance = 100 } };
         chest._lootTableOverride = A._loot;
         chest._currencyRate = 1;
+        (chest._currencyDrop, chest._currentCoinRate) = (5, 2);   // two pickups of 2 and one of 1
         chest._currentResetTimer = 1;
         GameManager._current._consumableScripts = new ScriptableItem[] { A._potion };
         SceneFill.FillObject(go);
@@ -348,6 +363,7 @@ public class ItemTests : SceneTest
         Assert.Empty(saved._inventoryData._inventoryConsumable);
 
         EngineLoop.RunSeconds(2.5f);
+        Assert.Equal(5, GameManager._current._personalCurrencyHeldServer);
         Assert.True(chest._isChestHidden);
         EngineLoop.RunSeconds(1);
         Assert.False(chest._isChestHidden || chest._isChestOpen);
