@@ -13,6 +13,23 @@ public class PhysicsTests : SceneTest
         _player = Player._mainPlayer;
     }
 
+    /// <summary>A map's trigger, as the map holds it: a spawned trigger box, fired by players, whose event calls onEvent.</summary>
+    static NetTrigger Trigger(string name, Vector3 at, System.Action onEvent)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.AddComponent<NetworkIdentity>();
+        go.AddComponent<BoxCollider>().isTrigger = true;
+        var trigger = go.AddComponent<NetTrigger>();
+        SceneFill.FillObject(go);
+        (trigger._triggerEnabled, trigger._playerOnlyTrigger, trigger._triggerCollider) = (true, true, null);
+        trigger._OnTriggerEvent.AddListener(() => onEvent());
+        go.transform.position = at;
+        go.SetActive(true);
+        NetworkServer.Spawn(go);
+        return trigger;
+    }
+
     [Fact]
     public void ThePlayerMovedIntoATeleporter_IsSentToItsPoint()
     {
@@ -39,18 +56,9 @@ public class PhysicsTests : SceneTest
     public void ThePlayerStayingInATriggerWithADelay_FiresItsEventOnceAfterTheDelay()
     {
         // A map's trigger, as the map holds it: a trigger box whose event fires a second after a player steps in.
-        var go = new GameObject("Delayed Trigger");
-        go.SetActive(false);
-        go.AddComponent<NetworkIdentity>();
-        go.AddComponent<BoxCollider>().isTrigger = true;
-        var trigger = go.AddComponent<NetTrigger>();
-        SceneFill.FillObject(go);
-        (trigger._triggerEnabled, trigger._playerOnlyTrigger, trigger._timeBeforeEventInvoke, trigger._triggerCollider) = (true, true, 1, null);
         int fired = 0;
-        trigger._OnTriggerEvent.AddListener(() => fired++);
-        go.transform.position = new Vector3(0, 0, 10);
-        go.SetActive(true);
-        NetworkServer.Spawn(go);
+        var trigger = Trigger("Delayed Trigger", new Vector3(0, 0, 10), () => fired++);
+        trigger._timeBeforeEventInvoke = 1;
         EngineLoop.RunFrames(10);
 
         _player.GetComponent<CharacterController>().Move(new Vector3(0, 0, 10) - _player.transform.position);
@@ -73,23 +81,8 @@ public class PhysicsTests : SceneTest
     {
         // A map's triggers, as the map holds them: trigger boxes whose event fires as a player steps in.
         int fired = 0, firedOnce = 0;
-        NetTrigger Plain(string name, Vector3 at, System.Action onEvent)
-        {
-            var go = new GameObject(name);
-            go.SetActive(false);
-            go.AddComponent<NetworkIdentity>();
-            go.AddComponent<BoxCollider>().isTrigger = true;
-            var trigger = go.AddComponent<NetTrigger>();
-            SceneFill.FillObject(go);
-            (trigger._triggerEnabled, trigger._playerOnlyTrigger, trigger._triggerCollider) = (true, true, null);
-            trigger._OnTriggerEvent.AddListener(() => onEvent());
-            go.transform.position = at;
-            go.SetActive(true);
-            NetworkServer.Spawn(go);
-            return trigger;
-        }
-        Plain("Plain Trigger", new Vector3(0, 0, 10), () => fired++)._resetTimer = 2;   // rests 2 seconds after it fires
-        Plain("One-Time Trigger", new Vector3(0, 0, 20), () => firedOnce++)._oneTimeOnly = true;
+        Trigger("Plain Trigger", new Vector3(0, 0, 10), () => fired++)._resetTimer = 2;   // rests 2 seconds after it fires
+        Trigger("One-Time Trigger", new Vector3(0, 0, 20), () => firedOnce++)._oneTimeOnly = true;
         EngineLoop.RunFrames(10);
 
         _player.GetComponent<CharacterController>().Move(new Vector3(0, 0, 10) - _player.transform.position);
@@ -111,21 +104,11 @@ public class PhysicsTests : SceneTest
         // second's delay. The peer walks in; the host's player stays at its spawn, away from both.
         Player bob = Join("Bob", "76561190000000002");
         int fired = 0, firedDelayed = 0;
-        foreach (var (z, delay) in new[] { (10, 0), (20, 1) })
-        {
-            var go = new GameObject("Reach Trigger");
-            go.SetActive(false);
-            go.AddComponent<NetworkIdentity>();
-            go.AddComponent<BoxCollider>().isTrigger = true;
-            var trigger = go.AddComponent<NetTrigger>();
-            SceneFill.FillObject(go);
-            (trigger._triggerEnabled, trigger._playerOnlyTrigger, trigger._resetInvokeOnExit, trigger._resetTimer, trigger._timeBeforeEventInvoke) = (true, true, true, 5, delay);
-            trigger._triggerCollider = delay == 0 ? bob.GetComponent<CharacterController>() : null;
-            trigger._OnTriggerEvent.AddListener(() => { if (delay == 0) fired++; else firedDelayed++; });
-            go.transform.position = new Vector3(0, 0, z);
-            go.SetActive(true);
-            NetworkServer.Spawn(go);
-        }
+        var reach = Trigger("Reach Trigger", new Vector3(0, 0, 10), () => fired++);
+        var delayed = Trigger("Delayed Reach Trigger", new Vector3(0, 0, 20), () => firedDelayed++);
+        (reach._triggerCollider, delayed._timeBeforeEventInvoke) = (bob.GetComponent<CharacterController>(), 1);
+        foreach (var trigger in new[] { reach, delayed })
+            (trigger._resetInvokeOnExit, trigger._resetTimer) = (true, 5);
         EngineLoop.RunFrames(10);
 
         bob.GetComponent<CharacterController>().Move(new Vector3(0, 0, 10) - bob.transform.position);
