@@ -338,6 +338,7 @@ public class Player : NetworkBehaviour
         {
             Cmd_SetLatency((int)NetworkTime.rtt);
             Cache_Latency();
+            Handle_PartyInviteStatus();
         }
     }
 
@@ -639,6 +640,7 @@ public class Player : NetworkBehaviour
             if (_partyDeclineBuffer <= 0 && isOwned)
             {
                 Cmd_SetPartyInviteCondition(PartyInviteStatus.DeclinedInvite);
+                _partyInviteStatus = PartyInviteStatus.DeclinedInvite;   // this copy too, until the server's value arrives: the decline is sent once
 
                 if(_partyInviteStatus == PartyInviteStatus.DeclinedInvite)
                 {

@@ -240,7 +240,7 @@ public class PlayerQuesting : NetworkBehaviour
 						}
 					}
 
-					return;
+					break;   // one objective of this quest counts the kill; the next quests may count it too
 				}
 			}
 		}
@@ -266,7 +266,7 @@ public class PlayerQuesting : NetworkBehaviour
 						Check_QuestCompletion(i);
 					}
 
-					return;
+					break;   // the next quests may share the trigger
 				}
 			}
 		}
@@ -350,11 +350,15 @@ public class PlayerQuesting : NetworkBehaviour
 	public IEnumerator Buffer_AutoComplete(int _index)
     {
 		_isAutoCompletingQuest = true;
+		int _questCount = _scriptableQuests.Count;
 
 		yield return new WaitForSeconds(0.1f);
 		Client_CompleteQuest(_index);
 
 		_isAutoCompletingQuest = false;
+
+		// A quest completed on the same step was skipped while this one completed: with this one turned in, it is checked again.
+		for (int i = 0; i < _scriptableQuests.Count && _scriptableQuests.Count < _questCount; i++) Check_QuestCompletion(i);
 	}
 
     /// <summary>

@@ -280,7 +280,10 @@ public partial class PlayerStats : NetworkBehaviour
             _syncAttributes[i] = _temp;
         }
 
-        // Sent after the server slots are reset so the owning client clears its own counters too.
+        _currentAttributePoints = 0;
+        Init_ServerResetSkillPoints();
+
+        // Sent after the server slots and counters are reset so the owning client clears its own counters too.
         Target_ResetSkillPoints();
     }
 
@@ -293,10 +296,11 @@ public partial class PlayerStats : NetworkBehaviour
     [TargetRpc]
     public void Target_ResetSkillPoints()
     {
-        // Runs only on the owning client; changing the SyncList here does not change the server
-        // copy.
+        // Runs only on the owning client. The synced list is the server's to write: a remote client's
+        // copy takes the server's reset through the sync, so only a host writes it here.
         _currentSkillPoints = 0;
         _currentAttributePoints = 0;
+        if (!isServer) return;
 
         for (int i = 0; i < _syncAttributes.Count; i++)
         {

@@ -355,7 +355,7 @@ public class ProjectileObject : MonoBehaviour
         {
             if (_parentTransform != null)
             {
-                transform.rotation = new Quaternion(transform.rotation.x, _parentTransform.rotation.y, transform.rotation.z, transform.rotation.w);
+                transform.rotation = Quaternion.Euler(transform.eulerAngles.x, _parentTransform.eulerAngles.y, transform.eulerAngles.z);
             }
         }
 

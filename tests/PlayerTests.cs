@@ -265,6 +265,21 @@ public class PlayerTests : SceneTest
         Assert.Equal(new[] { bob }, bob._partyObject._syncPartyPeers.ToArray());
     }
 
+    /// An invite left unanswered for a minute is declined: her window closes and Bob may invite again.
+    [Fact]
+    public void AnUnansweredInvite_IsDeclinedAfterAMinute()
+    {
+        Player bob = Join("Bob", "76561190000000002");
+        bob.Cmd_InviteToParty(_player);
+        EngineLoop.RunSeconds(59);
+        Assert.True(PartyUIManager._current._partyInviteElement.isEnabled);
+        EngineLoop.RunSeconds(2);
+        Assert.Equal(PartyInviteStatus.DeclinedInvite, _player._partyInviteStatus);
+        Assert.False(PartyUIManager._current._partyInviteElement.isEnabled);
+        Assert.Null(bob._cachedInvitedPlayer);
+        Assert.Null(_player._partyObject);
+    }
+
     /// The host's invite from the who page opens the invite window on Bob's machine, not on hers.
     [Fact]
     public void TheHostsInvite_LeavesHerOwnInviteWindowClosed()

@@ -77,14 +77,19 @@ public class QuestTests : SceneTest
     public void SlayingTheQuestsCreeps_AdvancesItsObjectiveUntilItIsComplete()
     {
         AcceptOnTheBoard();
+        // A second hunt for the same slimes: each kill counts for both quests.
+        var cull = Object.Instantiate(_quest);
+        (cull.name, cull._questName) = ("Cull the Slimes", "Cull the Slimes");
+        _pQuest.Accept_Quest(cull);
         KillASlime();
         EngineLoop.RunFrames(20);
-        Assert.Equal(new[] { 1 }, _pQuest._questProgressData.Single()._creepKillProgression);
+        Assert.Equal(new[] { 1, 1 }, _pQuest._questProgressData.Select(p => p._creepKillProgression.Single()));
         Assert.Empty(_pQuest._finishedQuests);
 
         KillASlime();
         EngineLoop.RunFrames(20);
         Assert.True(_pQuest._finishedQuests.ContainsKey(_quest._questName));
+        Assert.True(_pQuest._finishedQuests.ContainsKey("Cull the Slimes"));
     }
 
     [Fact]
@@ -223,10 +228,15 @@ public class QuestTests : SceneTest
     {
         var scout = Scout(out QuestTrigger trigger);
         _pQuest.Accept_Quest(scout);
+        // A second quest that asks for the same marker: reaching it advances both.
+        var survey = Object.Instantiate(scout);
+        (survey.name, survey._questName) = ("Survey the Ruins", "Survey the Ruins");
+        _pQuest.Accept_Quest(survey);
 
         _player.GetComponent<PlayerInteract>().InteractQueue_QuestTrigger(trigger);
-        Assert.Equal(new[] { "ruins" }, _pQuest._questProgressData.Single()._triggerQueryProgression);
+        Assert.Equal(new[] { "ruins", "ruins" }, _pQuest._questProgressData.Select(p => p._triggerQueryProgression.Single()));
         EngineLoop.RunFrames(20);
         Assert.True(_pQuest._finishedQuests.ContainsKey("Scout the Ruins"));
+        Assert.True(_pQuest._finishedQuests.ContainsKey("Survey the Ruins"));
     }
 }

@@ -76,5 +76,12 @@ public class VisualHelperTests : EngineTest
         var first = Model(Color.red, Color.green);
         Model(Color.blue, Color.yellow);
         Assert.Equal((Color.red, Color.green), (first._earDisplays[0].material.GetColor(PlayerRaceModel._TINT), first._tailDisplays[0].material.GetColor(PlayerRaceModel._TINT)));
+        // Helm hair hides the ears; the display applied again without it shows them again.
+        first._useHelmHair = true;
+        first.Apply_CharacterDisplay();
+        Assert.False(first._earDisplays[0].enabled);
+        first._useHelmHair = false;
+        first.Apply_CharacterDisplay();
+        Assert.True(first._earDisplays[0].enabled);
     }
 }
