@@ -459,6 +459,7 @@ public class PlayerRaceModel : MonoBehaviour
 		#endregion
 
 		#region shader-displays
+		Show_Variation(_earDisplays, _setEarIndex, !_hideEars && !_useHelmHair);   // the chosen ears, hidden under helm hair
 		for (int i = 0; i < _earDisplays.Length; i++)
 		{
 			if (_useHelmHair)
@@ -467,7 +468,6 @@ public class PlayerRaceModel : MonoBehaviour
             }
 			else
             {
-				_earDisplays[i].enabled = !_hideEars && i == _setEarIndex;   // the chosen ears show again, as Show_Variation shows them
 				_earDisplays[i].material.SetColor(_TINT, _player._pStats._earColor);
 				_earDisplays[i].material.SetFloat(_HUE, _player._pStats._earColor.r);
 				_earDisplays[i].material.SetFloat(_SATURATION, _player._pStats._earColor.g);
